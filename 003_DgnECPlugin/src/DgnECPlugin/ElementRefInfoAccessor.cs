@@ -1,0 +1,10 @@
+using Bentley.Collections;
+namespace Bentley.DGNECPlugin
+    {
+    public class ElementRefInfoAccessor : NamedValueAccessor<ElementRefInfoAccessor, ElementRefInfo>
+        {
+        public ElementRefInfoAccessor ()
+            {
+            }
+        }
+    }

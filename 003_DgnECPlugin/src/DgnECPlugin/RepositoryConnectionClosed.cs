@@ -1,0 +1,11 @@
+using Bentley.Collections;
+
+namespace Bentley.DGNECPlugin
+    {
+    public class RepositoryConnectionClosed : NamedValueAccessor<RepositoryConnectionClosed, bool>
+        {
+        public RepositoryConnectionClosed ()
+            {
+            }
+        }
+    }

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+
+using Bentley.Collections;
+using Bentley.EC.Persistence;
+using Bentley.EC.Persistence.Operations;
+using Bentley.ECSystem;
+using Bentley.ECSystem.Repository;
+using Bentley.ECSystem.Operations;
+using Bentley.ECObjects;
+using Bentley.ECObjects.Logging;
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.Instance;
+using Bentley.ECSystem.Changes;
+using Bentley.ECSystem.Super;
+
+using Bentley.Exceptions;
+using Bentley.Ustn;
+using Bentley.Dgn.ECObjects;
+using Bentley.DgnPlatformNET;
+using Bentley.DgnPlatformNET.Elements;
+using Bentley.DgnPlatformNET.Configuration;
+using Bentley.EC.Persistence.Query;
+
+namespace Bentley.DGNECPlugin
+{
+    /// <summary>
+    /// be an implementation to make persistence strategies to DGNECPropertyEnabler Operations
+    /// </summary>
+    public class PropertyEnablerPersistenceStrategies : PersistenceStrategy
+    {
+        #region Private consts
+
+        private static string PROPERTYENABLER_LOCALKEY = "EPE::";
+
+        #endregion
+        
+        #region Constructor
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public PropertyEnablerPersistenceStrategies(IEnumerable<IECSchema> schemasBeingHandled) : base (schemasBeingHandled)
+        {
+        }
+        #endregion   
+ 
+        #region Public methods & properties
+
+        /// <inheritdoc />
+        unsafe public void PreProcessOperations (DgnRepositoryConnection connection, IList<ECOperation> operationSequence, IEnumerable<IECInstance> instances, Enum loadModifiers, Enum writeModifiers, IExtendedParameters extendedParameters)
+        {
+            string filePath; 
+            DgnModelRef overrideModelRef;
+            ElementRef overrideElementRef;
+
+            for (int index = 0; index < operationSequence.Count; ++index)
+            {
+                ECOperation operation = operationSequence[index];
+
+                if (operation is UpdateOperation)
+                {
+                    foreach (IECInstance instance in instances)
+                    { 
+                        // Check if the ElementRef needs to be saved/returned.
+                        if (SupportsSchema(instance.ClassDefinition.Schema))
+                        {   
+                            bool filePathOfECInstanceFound = Utils.TryGetElementInfo(connection, instance.InstanceId, out overrideModelRef, out overrideElementRef, out filePath);
+
+                            if (filePathOfECInstanceFound)
+                            {
+                                ElementRefInfoAccessor.SetIn (instance, new ElementRefInfo (overrideModelRef, overrideElementRef, ElementRefInfo.ElementState.Existing));
+                            }
+                            else
+                            {
+                                throw ThrowingPolicy.Apply (new DgnECPersistenceProviderException ("TryGetElementInfo failed to get ElementRef for ECInstance with instanceId of: " + instance.InstanceId));
+                            }                        
+                        }
+                    }
+                    continue; // property enabler will do the update
+                }
+
+                foreach (IECInstance instance in instances)
+                {
+                    if (SupportsSchema(instance.ClassDefinition.Schema) && !operation.IgnoreIfNotSupported)
+                    {
+                        throw ThrowingPolicy.Apply (new OperationNotSupportedException ("ECPropertyEnablers only support reading and modification of ECInstances.", operationSequence, index));
+                    }
+                }
+            }
+        }
+        /// <inheritdoc />
+        /// <remarks>
+        /// Calls <see cref="PropertyEnablerPersistenceStrategies.PreProcessOperations (DgnRepositoryConnection, IList{ECOperation}, IEnumerable{IECInstance}, Enum, Enum, IExtendedParameters)"/>.
+        /// </remarks>
+        public override void PreProcessOperations (DgnECOperationsContext operationsContext, IEnumerable<IECInstance> instances)
+        {
+            PreProcessOperations (operationsContext.DgnConnection, operationsContext.Operations, instances, operationsContext.LoadMods, operationsContext.WriteMods, operationsContext.ExtendedParameters);
+        }
+
+        /// <inheritdoc />
+        /// <remarks>
+        /// This is a no-op.
+        /// </remarks>
+        public override void PostProcessOperations (DgnECOperationsContext operationsContext, IEnumerable<IECInstance> instances)
+        {
+        }
+        /// <inheritdoc />
+        public override bool SupportsECRelationshipsPersistence { get { return false; } }
+
+        /// <inheritdoc />
+        /// <remarks>
+        /// Throws a <see cref="ProgrammerException" />.
+        /// </remarks>
+        /// <seealso cref="PersistenceStrategy.AppendECInstance"/>
+        public override string AppendECInstance (InstanceArgs instanceArgs)
+        {
+            throw ThrowingPolicy.Apply (new ProgrammerException ("PropertyEnablers do not support ECInstance append."));
+        }
+
+        /// <inheritdoc />
+        /// <remarks>
+        /// Throws a <see cref="ProgrammerException" />.
+        /// </remarks>
+        /// <seealso cref="PersistenceStrategy.ReplaceECInstance"/>
+        public override void ReplaceECInstance (InstanceArgs instanceArgs)
+        {
+            throw ThrowingPolicy.Apply (new ProgrammerException ("PropertyEnablers do not support ECInstance replacement."));
+        }
+
+        /// <inheritdoc />
+        /// <remarks>
+        /// PropertyEnablers should not delete anything, so this method should never be called...
+        /// </remarks>
+        /// <seealso cref="PersistenceStrategy.RemoveECInstance"/>
+        public override void RemoveECInstance (InstanceArgs instanceArgs)
+        {
+            Utils.Log.warning ("Unsupported method was called for PropertyEnablers");
+        }
+
+	    /// <inheritdoc />
+        public override PersistenceServicePolicy GetClassPolicy (RepositoryConnection connection, IECClass ecClass, ICollection<string> policyAssertions, IExtendedParameters extendedParameters)
+        {
+            var policy = DgnECPersistenceProvider.BuildDefaultRepositoryConnectionPolicy(Utils.GetDgnRepositoryConnection(connection));
+            var falsePolicyAssertion = new PolicyAssertion (false);
+            policy.Insertable = falsePolicyAssertion;
+            policy.Deleteable = falsePolicyAssertion;
+
+            return policy;
+        }
+        #endregion
+    }
+}

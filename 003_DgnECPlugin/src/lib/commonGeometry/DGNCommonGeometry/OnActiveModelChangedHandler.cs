@@ -1,0 +1,7 @@
+namespace Bentley.DGNECPlugin
+    {
+    /// <summary>
+    /// A delegate representing a handler function for the OnActiveModelChanged event.
+    /// </summary>
+    public delegate void OnActiveModelChangedHandler ();
+    }

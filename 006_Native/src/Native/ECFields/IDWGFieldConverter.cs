@@ -1,0 +1,9 @@
+namespace ObneVik
+{
+  public interface IDWGFieldConverter
+  {
+    int ConvertFromDWG( ECField field, string type, string accessString );
+    int ConvertToDWG( ECField field );
+    string EvaluatorID{ get; }
+  }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.UI;
+using Bentley.MicroStation.WinForms.ECPropertyPane;
+using Bentley.MicroStation;
+using Bentley.Internal.MicroStation.ElementHandle;
+
+namespace Bentley.MicroStation.Templates.Support
+{
+	public class DrawingTitleStructEditor : BasePropertyValuesListEditor
+	{
+        public DrawingTitleStructEditor ()
+#pragma warning disable 618	// disable the 'obsolete' warning
+		 : base ("Value")
+#pragma warning restore 618
+        {
+        }
+        
+
+        public override void LoadPropertyList (
+									System.ComponentModel.ITypeDescriptorContext context, 
+									object value, 
+									IECPropertyValue propertyValue, 
+									ECEnumerablePropertyDescriptor propertyDescriptor, 
+									IServiceProvider provider, 
+									ListBox pListBox)
+		{
+			TemplateExtensionManager.LoadStringPairListBox (pListBox, "DrawingViewMarker");
+		}
+	}
+
+	public class DrawingTitleTypeConverter : BaseStringArrayTypeConverter
+	{
+		public  DrawingTitleTypeConverter ()
+		{
+		}
+
+		public override List<StandardStringPairMember> GetStandardValueMemberArray()
+		{
+			return TemplateExtensionManager.GetStringPairArray ("DrawingViewMarker");
+		}
+ 
+	} //END of Supporting type converters class
+}

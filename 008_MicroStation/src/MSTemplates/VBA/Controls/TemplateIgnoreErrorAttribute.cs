@@ -1,0 +1,11 @@
+namespace Bentley.MicroStation.Templates.Support
+    {
+    public class TemplateIgnoreErrorAttribute
+        {
+        public TemplateIgnoreErrorAttribute
+            (
+            )
+            {
+            }
+        }
+    }

@@ -1,0 +1,48 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Bentley.ECObjects.UI;
+using Bentley.Internal.MicroStation;
+using Bentley.MicroStation.WinForms.ECPropertyPane;
+
+namespace Bentley.MicroStation.Templates.Support
+    {
+    /// <summary>
+    /// TextStyleTypeConverter
+    /// </summary>
+    public class TextStyleTypeConverter : BaseStringArrayTypeConverter
+        {
+        /// <summary>
+        /// TextStyleTypeConverter
+        /// </summary>
+        public TextStyleTypeConverter() : base()
+            {
+            }
+
+        /// <summary>
+        /// GetStandardValueMemberArray
+        /// </summary>
+        /// <returns></returns>
+        public override List<StandardStringPairMember>? GetStandardValueMemberArray ()
+            {
+            List<StandardStringPairMember> lstNames = new ();
+
+            ArrayList list = new ArrayList (TextStyle.GetAll (true));
+            lstNames.Add (new StandardStringPairMember (TemplateExtensionManager.GetLocalizedString ("ParensNone"), string.Empty));
+            foreach (TextStyle style in list)
+            {
+                bool alreadyInList = false;
+                foreach (StandardStringPairMember member in lstNames)
+                {
+                    if (string.Equals (member.DisplayString, style.Name))
+                        alreadyInList = true;
+                }
+                if (!alreadyInList)
+                    lstNames.Add (new StandardStringPairMember (style.Name, style.Name));
+                }
+            lstNames.TrimExcess ();
+
+            return lstNames;
+            }
+        }
+    }

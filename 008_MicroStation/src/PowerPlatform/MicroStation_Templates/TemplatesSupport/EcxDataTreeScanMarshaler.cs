@@ -1,0 +1,10 @@
+namespace Bentley.MicroStation.Templates.Support
+{
+
+public class EcxDataTreeScanMarshaler
+	{
+	/// <summary>Constructor</summary>
+	public EcxDataTreeScanMarshaler() {  }
+	}
+
+}

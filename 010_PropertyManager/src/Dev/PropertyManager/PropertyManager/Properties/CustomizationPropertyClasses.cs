@@ -1,0 +1,18 @@
+using Bentley.ECObjects;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Lightweight;
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.UI;
+using Bentley.Internal.MicroStation;
+using Bentley.Internal.MicroStation.Elements;
+using Bentley.Internal.MicroStation.WinForms;
+
+namespace Bentley.Properties.CustomizationData
+{
+	enum CustomizationPropertyType
+	{
+		Name							= 100,
+		DataType						= 101,
+		SortValue						= 200,
+	}
+}

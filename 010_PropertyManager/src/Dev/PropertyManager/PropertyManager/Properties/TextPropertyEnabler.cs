@@ -1,0 +1,17 @@
+using Bentley.Internal.MicroStation.Elements;
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.XML;
+using Bentley.ECObjects.Lightweight;
+using Bentley.EC.Persistence.Query;
+using Bentley.ECObjects.Persistence.Query;
+
+namespace Bentley.Properties.TextProperties
+{
+    enum TextPropertyStates
+    {
+        TRUE = 1,
+        FALSE = 0,
+        VARIES = -1
+    }
+}

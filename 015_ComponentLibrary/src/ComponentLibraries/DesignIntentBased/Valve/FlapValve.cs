@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using Bentley.Building.Mechanical.Api;
+using Bentley.Building.Mechanical.Components;
+using Bentley.Building.Mechanical.ComponentLibrary.Common;
+using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.MstnPlatformNET;
+using Bentley.Geometry;
+namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
+    {
+    public class FlapValve : OnePortPipingComponent
+        {
+        protected double mainLength;
+
+        public FlapValve ()
+            {
+            }
+
+        public override List<ElementHolder> Create3DElements ()
+            {
+            elements = new List<ElementHolder>();
+
+            try
+                {
+                Setup();
+                FlapValveDraw g = new FlapValveDraw(mainPort, mainLength);
+                List<ElementHolder> valveElements = g.Create3DElements();
+                if (valveElements != null) elements.AddRange(valveElements);
+
+                if (insulationThickness > .001)
+                    elements.AddRange(g.CreateInsulation(insulationThickness));
+
+                AdjustGeometryForFemaleEndPreps(mainPort);
+                CreateEndPreps();
+
+                // do the symbology as a part of the create
+                BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.ById,
+                                            _bmECObject);
+                }
+            catch (Exception e)
+                {
+                string commandError = e.Message;
+                }
+
+            return elements;
+            }
+
+        public override void Setup ()
+            {
+            base.Setup();
+            portInitializationSetup(mainLength);
+            var engagementLength = BMEndPrepHelper.GetEngagementLength(mainPort);
+            PlacementPoint pp = new PlacementPoint(DPoint3d.FromXYZ(mainLength - engagementLength, 0.0, 0.0));
+            pp.IsPort = false;
+            _placementPoints.Add(pp);
+            }
+
+        public override bool Convert ()
+            {
+            return true;
+            }
+        }
+    }

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using Bentley.Building.Mechanical.Api;
+using Bentley.Building.Mechanical.Components;
+using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.MstnPlatformNET;
+using Bentley.Geometry;
+namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
+    {
+    public class SmallOrificeValve : AirReleaseValve
+        {
+        public SmallOrificeValve ()
+            {
+            }
+
+        public override List<ElementHolder> Create3DElements ()
+            {
+            elements = new List<ElementHolder>();
+
+            try
+                {
+                Setup();
+                SmallOrificeValveDraw g = new SmallOrificeValveDraw(mainPort, valveLength, compDiameter, outletDiameter);
+                List<ElementHolder> valveElements = g.Create3DElements();
+                if (valveElements != null) elements.AddRange(valveElements);
+
+                if (insulationThickness > .001)
+                    elements.AddRange(g.CreateInsulation(insulationThickness));
+                AdjustGeometryForFemaleEndPreps(mainPort);
+                CreateEndPreps();
+
+                // do the symbology as a part of the create
+                BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.ById,
+                                            _bmECObject);
+                }
+            catch (Exception e)
+                {
+                string commandError = e.Message;
+                }
+            return elements;
+            }
+
+        public override void Setup ()
+            {
+            base.Setup();
+            }
+
+        }
+    }

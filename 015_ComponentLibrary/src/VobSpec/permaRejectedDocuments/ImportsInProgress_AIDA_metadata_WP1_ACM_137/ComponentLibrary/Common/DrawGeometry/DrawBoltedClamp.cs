@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+
+using Bentley.GeometryNET;
+using Bentley.Geometry;
+using Bentley.Building.Mechanical.Components;
+using Bentley.Building.Mechanical.ComponentLibrary.ECClasses;
+using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
+using Bentley.Building.Mechanical.ComponentLibrary.Common;
+using Bentley.Building.Api;
+using Bentley.Building.Mechanical.Api;
+
+namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
+{
+    //! Class for drawing a 'Bolted' Clamp, with insulation surrounding the body of the clamp
+    public class DrawBoltedClamp : BaseGeometry
+    {
+        //! The diameter of clamp
+        protected double diameter;
+        protected double length;
+        protected double width;
+        protected double thickness;
+
+        public DrawBoltedClamp(double diameter, double length, double width, double thickness)
+        {
+            this.diameter = diameter;
+            this.length = length;
+            this.width = width;
+            this.thickness = thickness;
+        }
+
+        public override List<ElementHolder> Create3DElements()
+        {
+            List<ElementHolder> components = new List<ElementHolder>();
+            try
+            {
+                Cylindrical cylindrical = new Cylindrical(diameter, diameter, length,
+                                                          DPoint3d.Zero,
+                                                          DPoint3d.FromXYZ(-length / 2.0, 0, 0),
+                                                          DVector3d.FromXYZ(1, 0, 0),
+                                                          (-diameter) * 0.20);
+                List<ElementHolder> cylinder = cylindrical.Create3DElements();
+                Plate plate = new Plate(length, width, thickness, 0,
+                                                          DPoint3d.FromXYZ(-length / 2.0, 0, 0),
+                                                          DVector3d.FromXYZ(1, 0, 0));
+                cylinder.AddRange(plate.Create3DElements());
+               if (cylinder != null)
+               {
+                    foreach (ElementHolder holder in cylinder)
+                   {
+                       holder.SetGraphicsType(BMdGraphicsType.BMdGraphicsTypeEquipment, false);
+                   }
+                   components.AddRange(cylinder);
+                } 
+            }
+            catch (Exception ex)
+            {
+            }
+            return components;
+        }
+
+        public override List<ElementHolder> CreateInsulation(double insulationThickness)
+        {
+            List<ElementHolder> components = new List<ElementHolder>();
+            this.diameter += insulationThickness * 2;
+            this.length += insulationThickness * 2;
+            this.width += insulationThickness * 2;
+            this.thickness += insulationThickness * 2;
+            components = Create3DElements();
+            if (components != null)
+            {
+                foreach (ElementHolder holder in components)
+                {
+                    holder.SetGraphicsType(BMdGraphicsType.BMdGraphicsTypeInsulation, false);
+                }
+            }
+            return components;
+        }
+    }
+}
