@@ -20,6 +20,14 @@ namespace Bentley.Ustn.Events
       {
       }
 
+    unsafe public ButtonEventArgs (Bentley.Ustn.MstnButtonEvent* ev)
+      {
+      _buttonEvent = (Bentley.Ustn.MstnButtonEvent*)MarshalingHelper.AllocateNativeStruct (sizeof(Bentley.Ustn.MstnButtonEvent));
+      *_buttonEvent = *ev;
+      _point = new Bentley.Geometry.DPoint3d (ev->point.x, ev->point.y, ev->point.z);
+      _screenPoint = new System.Drawing.Point ((int)ev->viewPoint.x, (int)ev->viewPoint.y);
+      }
+
     unsafe private void FreeButtonEvent ()
       {
       MarshalingHelper.FreeNativeStruct (_buttonEvent);

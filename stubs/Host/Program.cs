@@ -12,7 +12,7 @@ namespace Host
 {
     public static class Program
     {
-        static readonly string[] standIns = { "Host", "Bentley.Geometry", "Bentley.ECObjects", "MicroStation.StandIn", "Bentley.MicroStation.PrintManager" };
+        static readonly string[] standIns = { "Host", "Bentley.Geometry", "Bentley.ECObjects", "MicroStation.StandIn", "Bentley.MicroStation.PrintManager", "plotdlg", "Bentley.Catalog.OpenPlantPhysical.OPPtoEC" };
 
         public static int Main(string[] args)
         {

@@ -375,7 +375,7 @@ namespace Bentley.MicroStation.MaterialControl
             {
             if (1 == m_previewListView.SelectedItems.Count)
                 {
-                int tag = int.Parse  (m_previewListView.SelectedItems[0].Tag.ToString());
+                long tag = long.Parse  (m_previewListView.SelectedItems[0].Tag.ToString());
                 m_materialName = new String ((sbyte*) (tag + 4));
                 m_paletteName = new String ((sbyte*) (tag + 34));
                 m_override = true;

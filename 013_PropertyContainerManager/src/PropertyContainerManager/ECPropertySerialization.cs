@@ -7,10 +7,7 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 
-using Bentley.ECSystem.Mapping;
-using Bentley.ECSystem.Mapping.SchemaIO;
 using Bentley.EC.Persistence;
-using Bentley.EC.Persistence.Operations;
 
 using IServiceProvider = System.IServiceProvider;
 using Bentley.ApplicationFramework.Interfaces;

@@ -11,7 +11,7 @@ public class PrimitiveToolHelper : PrimitiveToolAdapter
 	int _prompt;
 	uint _cmdNumber;
 	int _cmdName;
-	unsafe mdlDesc* _mdlDescriptor;
+	unsafe Bentley.Ustn.mdlDesc* _mdlDescriptor;
 	bool _dynamicsStarted;
 	private static CommandUndoDelegateUnsafe _commandUndoDelegate;
 
@@ -46,7 +46,7 @@ public class PrimitiveToolHelper : PrimitiveToolAdapter
 		set { _cmdName = value; }
 	}
 
-	public override unsafe mdlDesc* MdlDescriptor
+	public override unsafe Bentley.Ustn.mdlDesc* MdlDescriptor
 	{
 		get { return _mdlDescriptor; }
 		set { _mdlDescriptor = value; }

@@ -5,7 +5,6 @@
 
 using System;
 using Bentley.MicroStation;
-using Bentley.MicroStation.AddIn;
 
 using System.Windows.Forms;
 using Bentley.Ustn;

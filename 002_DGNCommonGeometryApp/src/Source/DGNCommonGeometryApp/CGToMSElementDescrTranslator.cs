@@ -1,5 +1,4 @@
 using Bentley.Ustn.Element;
-using Bentley.Geometry.Collections;
 using Bentley.Geometry.Common;
 #region DTM Namespaces
 using Bentley.Ustn;

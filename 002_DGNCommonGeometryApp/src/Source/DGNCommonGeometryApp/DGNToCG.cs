@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Bentley.Geometry;
 using Bentley.Geometry.Common;
-using Bentley.Geometry.Collections;
 using Bentley.Ustn.Element;
-using Bentley.Geometry.RangeTree;
-using Bentley.Extensions;
 using Bentley.Ustn;
 using static NativeMethods;
 

@@ -50,6 +50,25 @@ namespace Bentley.MicroStation.WinForms
         Maroon = 15,
         Violet = 16,
         DarkYellow = 17,
+        /// <summary>
+        /// No color given: the default color.
+        /// </summary>
+        None = Default,
+        Invalid = Default,
+        NotSpecified = Default,
+        Null = Default,
+        /// <summary>
+        /// The background color of controls.
+        /// </summary>
+        Background = ControlBackground,
+        /// <summary>
+        /// The foreground color of controls.
+        /// </summary>
+        Foreground = -3,
+        /// <summary>
+        /// The color of the cell that holds the element.
+        /// </summary>
+        ByCell = -4,
     }
 
     /// <summary>
@@ -69,6 +88,11 @@ namespace Bentley.MicroStation.WinForms
         /// The input field comes from a Resource*.r or *.bmv file
         /// </summary>
         ResourceFile = 1,
+        /// <summary>
+        /// The icon comes from a Dgn Icon File (a design file or DGN library)
+        /// </summary>
+        DGNIcon = Dgnlib,
+        FromLibrary = Dgnlib,
     }
 
     /// <summary>
@@ -263,6 +287,12 @@ namespace Bentley.MicroStation.WinForms
         Globe = -82,
         SendMail = -81,
         VBAIDE = -80,
+        PrefIconBox1 = -15401,
+        PrefIconBox2 = -15402,
+        Swatches24 = IndexedColorTab,
+        TrueColor24 = TrueColorTab,
+        ColorBooks24 = ColorBookTab,
+        FillTab24 = GradientTab,
     }
 
     /// <summary>
@@ -286,6 +316,26 @@ namespace Bentley.MicroStation.WinForms
         /// Disabled icon colorings.
         /// </summary>
         Disabled = 0x0003,
+        /// <summary>
+        /// Normal icon colorings, under the other names callers use.
+        /// </summary>
+        Standard = Normal,
+        Default = Normal,
+        Regular = Normal,
+        NormalColor = Normal,
+        None = Normal,
+        /// <summary>
+        /// Full color icon.
+        /// </summary>
+        Color = 0x0004,
+        /// <summary>
+        /// Icon drawn for a menu.
+        /// </summary>
+        Menu = 0x0005,
+        /// <summary>
+        /// Large icon.
+        /// </summary>
+        Large = 0x0006,
     }
 
     /// <summary>
@@ -309,6 +359,24 @@ namespace Bentley.MicroStation.WinForms
         Small = 1766019949,
         /// Use this if you want MicroStation to go looking for one of the above icon types.
         SmallOrLarge = 0,
+        /// Resource ICO (same as Custom).
+        Icon = Custom,
+        /// Icon looked up by its name.
+        FromName = 1315007845,
+        /// Single byte (indexed color) icon, looked up by its name.
+        SingleByteIcon = 1396853091,
+        /// 32x32 palette icon.
+        Palette32x32 = 1349268274,
+        /// Icon of an element type.
+        ElementType = 1164727417,
+        /// The primary icon of an application.
+        PrimaryIconId = 1349667172,
+        /// Named PNG image.
+        NamedPng = 1313893991,
+        /// Scalable (vector) icon.
+        Scalable = 1399021932,
+        /// Icon of a command window user icon.
+        CmdWindowUsrIcon = 1129796937,
     }
 
     /// <summary>

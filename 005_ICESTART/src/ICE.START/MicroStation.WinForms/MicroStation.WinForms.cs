@@ -592,5 +592,35 @@ namespace Bentley.MicroStation.WinForms
     /// </summary>
     public class HHInterop
     {
+        private const uint HH_ALINK_LOOKUP = 0x0013;
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        private struct HH_AKLINK
+        {
+            public int cbStruct;
+            public int fReserved;
+            public string pszKeywords;
+            public string pszUrl;
+            public string pszMsgText;
+            public string pszMsgTitle;
+            public string pszWindow;
+            public int fIndexOnFail;
+        }
+
+        [DllImport("hhctrl.ocx", EntryPoint = "HtmlHelpA", CharSet = CharSet.Ansi)]
+        private static extern int HtmlHelp(int hwndCaller, string pszFile, uint uCommand, ref HH_AKLINK link);
+
+        /// <summary>
+        /// Opens the CHM file at the topic whose ALink names the help tag (the index when no topic has it).
+        /// </summary>
+        /// <returns>The help window's handle, or 0.</returns>
+        public static int HtmlHelp_ALINK_Lookup(int hwndCaller, string chmFile, string helpTag)
+        {
+            HH_AKLINK link = new HH_AKLINK();
+            link.cbStruct = Marshal.SizeOf(typeof(HH_AKLINK));
+            link.pszKeywords = helpTag;
+            link.fIndexOnFail = 1;
+            return HtmlHelp(hwndCaller, chmFile, HH_ALINK_LOOKUP, ref link);
+        }
     }
 }

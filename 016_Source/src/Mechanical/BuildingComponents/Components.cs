@@ -4,6 +4,7 @@ using Bentley.Ustn;
 using Bentley.Geometry;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using static Mdl;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -11,7 +12,7 @@ namespace Bentley.Building.Mechanical.Components
     ///  Describes the cursor in the Building Mechanical Component API.  A structure that defines the placement
     ///  of the cursor.
     /// </summary>
-    public class BMCursor
+    public partial class BMCursor
         {
         private DPoint3d _location;
         private DMatrix3d _orientation;
@@ -551,6 +552,8 @@ namespace Bentley.Building.Mechanical.Components
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get { return _construction; }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set { _construction = value; }
         }
 
         public unsafe int Visible

@@ -41,13 +41,13 @@ namespace Bentley.Building.Mechanical.Components
 		      Object retInstance = findMethod.Invoke(instance, args);
 		      if (retInstance != null)
 		      {
-		        MethodInfo createMethod = type1.GetMethod("CreateECInstance", types1, null);
+		        MethodInfo createMethod = type1.GetMethod("CreateECInstance", new Type[] { retInstance.GetType() }, null); // the overload taking the default instance found
 		        Object[] args2 = new Object[1];
 		        args2[0] = retInstance;
 		        _instance = (IECInstance) createMethod.Invoke(instance, args2);
 		      }
 
-		      if (_instance != null)
+		      if (retInstance != null) // the plain-end fallback is for a port without a default instance
 		      {
 		        IECPropertyValue endPreparation = _instance.GetPropertyValue("END_PREPARATION");
 		        if (endPreparation != null)

@@ -65,7 +65,7 @@ namespace Bentley.Building.Mechanical.Components
 				_instance = null;
 			}
 			_findConnectedPort = null;
-			_parentModelRef = Module1.mdlModelRef_getActive();
+			_parentModelRef = Mdl.mdlModelRef_getActive();
 		}
     
     public IECInstance Instance {
@@ -167,7 +167,8 @@ namespace Bentley.Building.Mechanical.Components
 			get
 			{
 				string str = "";
-				if (Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+				Type utils = Type.GetType("Bentley.DGNECPlugin.Utils, Bentley.DGNECPlugin"); // 003, reached by name: its Utils.cs is not built
+				if (null != utils && (bool)utils.GetMethod("IsPersistentId").Invoke(null, new object[] { _instance.InstanceId }))
 				{
 					if (null == _findConnectedPort)
 					{

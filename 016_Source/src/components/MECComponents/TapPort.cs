@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bentley.Building.Api;
 
 using Bentley.ECObjects.Instance;
 using Bentley.Geometry;

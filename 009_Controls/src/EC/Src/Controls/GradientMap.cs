@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Bentley.MicroStation.WinForms.Controls
 {
-    public class GradientMap : System.Windows.Forms.Control
+    public partial class GradientMap : System.Windows.Forms.Control
     {
         private Bitmap m_colorBitmap;
 

@@ -92,7 +92,7 @@ namespace Bentley.MicroStation.WinForms.Controls
             Pen backPen;
             Pen edgePen;
             SolidBrush brush;
-            ColorBookEntry cbEntry;
+            Bentley.Internal.MicroStation.ColorBookEntry cbEntry;
             int i, nRows;
             Rectangle rect;
             double colorsPerRow;

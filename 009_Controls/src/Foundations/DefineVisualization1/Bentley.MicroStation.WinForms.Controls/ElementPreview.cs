@@ -27,7 +27,7 @@ namespace Bentley.MicroStation.WinForms.Controls
             {
             IntPtr pElementDescrOut;
             Bentley.Ustn.Element.ElemHandle* pHandle = (Bentley.Ustn.Element.ElemHandle*)pHandleIn.ToPointer();
-            pElementDescrOut = new IntPtr(Module1.cn(pHandle, 0));
+            pElementDescrOut = new IntPtr(Module1.ElementDescrFromElementHandle(pHandle, null));
 
             if (((IntPtr.Zero != pElementDescrOut)))
                 {

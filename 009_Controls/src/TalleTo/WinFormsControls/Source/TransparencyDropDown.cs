@@ -341,7 +341,7 @@ namespace Bentley.MicroStation.WinForms.Controls
     /// form contains a text box, a list box and a slider to present the user with a quick way
     /// to select a transparency level for elements
     /// </summary>
-    internal sealed class TransparencyDropDownForm : IconPopup.DropDownFormBase
+    internal sealed class TransparencyDropDownForm : Bentley.UI.Controls.WinForms.IconPopup.DropDownFormBase
     {
         #region Fields
 

@@ -13,7 +13,7 @@ namespace Bentley.MicroStation.WinForms.Controls
     /// A custom form that is inherited from DropDownFormBase and provides
     /// LineWeightDropDownPanel.
     /// </summary>
-    internal sealed class LineWeightDropDownForm : IconPopup.DropDownFormBase
+    internal sealed class LineWeightDropDownForm : Bentley.UI.Controls.WinForms.IconPopup.DropDownFormBase
     {
         #region fields
 

@@ -6,7 +6,12 @@ namespace Bentley.Building.Mechanical.Components
         bmdFlangedEnd = 3,
         bmdFemaleEnd = 2,
         bmdMaleEnd = 1,
-        bmdUndefinedEnd = 0
+        bmdUndefinedEnd = 0,
+        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        Flange = bmdFlangedEnd,
+        Plain = bmdPlainEnd,
+        Saddle = 5,
+        Stub = 6,
         }
 
     }

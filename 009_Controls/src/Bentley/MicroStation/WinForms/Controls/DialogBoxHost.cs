@@ -62,7 +62,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 	/// </list>
 	/// </para>
 	/// </remarks>
-	public class DialogBoxHost : System.Windows.Forms.ContainerControl
+	public partial class DialogBoxHost : System.Windows.Forms.ContainerControl
 	{
 		private unsafe global::guidialog* m_dbP;
 		private DialogBoxHostProc m_hookProc;

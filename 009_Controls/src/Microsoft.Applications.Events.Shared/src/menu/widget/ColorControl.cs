@@ -11,6 +11,7 @@ using Bentley.Internal.MicroStation.Elements;
 using Bentley.UI.Controls.WinForms;
 using Color = System.Drawing.Color;
 using GradientKeyColor = Bentley.UI.Controls.WinForms.GradientKeyColor;
+using Icon = Bentley.MicroStation.WinForms.Icon;
 
 public class ColorControl : UserControl
     {

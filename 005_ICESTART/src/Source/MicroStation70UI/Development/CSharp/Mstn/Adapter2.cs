@@ -1015,7 +1015,7 @@ namespace Bentley.MicroStation.WinForms
             return true;
             }   // method
 
-        void DoDetach ()
+        unsafe void DoDetach ()
             {
             if (this.m_attachmentType == AttachmentType.Peer)
                 {

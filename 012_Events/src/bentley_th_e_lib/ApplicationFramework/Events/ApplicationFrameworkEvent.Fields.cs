@@ -1,0 +1,12 @@
+namespace Bentley.ApplicationFramework.Events
+  {
+  /// <summary>
+  /// Fields of ApplicationFrameworkEvent (the fragment the first commit lacks).
+  /// </summary>
+  public abstract partial class ApplicationFrameworkEvent
+    {
+    private static readonly string APPLICATION;
+    private readonly object m_source;
+    private readonly object m_eventTier;
+    }
+  }

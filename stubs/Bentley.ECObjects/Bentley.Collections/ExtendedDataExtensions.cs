@@ -1,0 +1,20 @@
+// Stand-in for Bentley.Collections' typed reads of extended data (EC framework): a named value of a dictionary, if it
+// is of the asked type.
+using System.Collections.Generic;
+
+namespace Bentley.Collections
+{
+    public static class ExtendedDataExtensions
+    {
+        public static bool TryGetValueAs<T>(this IDictionary<string, object> data, string key, out T value)
+        {
+            if (data != null && data.TryGetValue(key, out var found) && found is T typed)
+            {
+                value = typed;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+    }
+}

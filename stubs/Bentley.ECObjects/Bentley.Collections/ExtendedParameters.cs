@@ -1,0 +1,23 @@
+// Stand-in for Bentley.Collections.ExtendedParameters (EC framework): a dictionary of named values.
+using System.Collections.Generic;
+
+namespace Bentley.Collections
+{
+    public class ExtendedParameters : Dictionary<string, object>, IExtendedParameters
+    {
+        public static IExtendedParameters Create() => new ExtendedParameters();
+
+        public static IExtendedParameters Create(string key, object value) => new ExtendedParameters { { key, value } };
+
+        public bool TryGetValueAs<T>(string key, out T value)
+        {
+            if (TryGetValue(key, out var found) && found is T typed)
+            {
+                value = typed;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+    }
+}

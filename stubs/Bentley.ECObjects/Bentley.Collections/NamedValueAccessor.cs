@@ -1,0 +1,13 @@
+// Stand-in for Bentley.Collections.NamedValueAccessor<TAccessor, TValue> (EC framework): reads and writes a typed
+// value in extended parameters under the accessor type's full name.
+namespace Bentley.Collections
+{
+    public class NamedValueAccessor<TAccessor, TValue>
+    {
+        public static string Key => typeof(TAccessor).FullName;
+
+        public static void SetIn(IExtendedParameters parameters, TValue value) => parameters[Key] = value;
+
+        public static bool TryGetFrom(IExtendedParameters parameters, out TValue value) => parameters.TryGetValueAs(Key, out value);
+    }
+}

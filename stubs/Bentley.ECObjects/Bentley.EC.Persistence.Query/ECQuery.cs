@@ -1,0 +1,30 @@
+// Stand-in for Bentley.EC.Persistence.Query.ECQuery (EC framework): a query for instances of the classes it searches.
+using Bentley.ECObjects.Schema;
+
+namespace Bentley.EC.Persistence.Query
+{
+    public class ECQuery
+    {
+        public ECQuery(IECClass[] searchClasses)
+        {
+            SearchClasses = searchClasses;
+        }
+
+        public ECQuery() : this(new IECClass[0]) { }
+
+        public IECClass[] SearchClasses { get; private set; }
+
+        /// <summary>The search classes whose derived classes are searched too.</summary>
+        public System.Collections.Generic.List<IECClass> PolymorphicSearchClasses { get; } = new System.Collections.Generic.List<IECClass>();
+        public SelectCriteria SelectClause { get; } = new SelectCriteria();
+        public WhereCriteria WhereClause { get; } = new WhereCriteria();
+        /// <summary>Extended data of the query ("SelectAllFromDatabase" = "yes" selects every instance).</summary>
+        public System.Collections.Generic.IDictionary<string, object> ExtendedDataValueSetter { get; } = new System.Collections.Generic.Dictionary<string, object>();
+
+        public void AddSearchClass(IECClass ecClass, bool polymorphic)
+        {
+            SearchClasses = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(SearchClasses, ecClass));
+            if (polymorphic) PolymorphicSearchClasses.Add(ecClass);
+        }
+    }
+}

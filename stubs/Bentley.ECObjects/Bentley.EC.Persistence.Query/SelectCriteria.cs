@@ -1,0 +1,11 @@
+// Stand-in for Bentley.EC.Persistence.Query.SelectCriteria (EC framework): what a query loads of the found instances.
+using System.Collections.Generic;
+
+namespace Bentley.EC.Persistence.Query
+{
+    public class SelectCriteria
+    {
+        public bool SelectAllProperties { get; set; }
+        public List<RelatedInstanceSelectCriteria> SelectedRelatedInstances { get; } = new List<RelatedInstanceSelectCriteria>();
+    }
+}

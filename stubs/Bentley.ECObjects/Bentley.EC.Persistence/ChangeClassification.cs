@@ -1,0 +1,11 @@
+// Stand-in for Bentley.EC.Persistence.ChangeClassification (EC framework): the kind of change an instance-changed
+// event reports.
+namespace Bentley.EC.Persistence
+{
+    public enum ChangeClassification
+    {
+        Added,
+        Modified,
+        Deleted,
+    }
+}

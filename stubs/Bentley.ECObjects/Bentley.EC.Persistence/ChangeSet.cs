@@ -1,0 +1,49 @@
+// Stand-in for Bentley.EC.Persistence.ChangeSet (EC framework): the instances added or modified, waiting to be
+// committed through a PersistenceService.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.EC.Persistence
+{
+    public class ChangeSet : IEnumerable<IECInstance>, IDisposable
+    {
+        readonly List<IECInstance> instances = new List<IECInstance>();
+
+        public int Count => instances.Count;
+        public bool HasChanges => instances.Count > 0;
+
+        public void Add(IECInstance instance)
+        {
+            if (!instances.Contains(instance)) instances.Add(instance);
+        }
+
+        readonly Dictionary<IECInstance, ChangeSetElementState> states = new Dictionary<IECInstance, ChangeSetElementState>();
+
+        /// <summary>Adds the instance with the change to make (added, modified or deleted).</summary>
+        public void Add(IECInstance instance, ChangeSetElementState state)
+        {
+            Add(instance);
+            states[instance] = state;
+        }
+
+        public void Add(IECInstance instance, ChangeSetElementState state, bool includeRelated) => Add(instance, state);
+
+        /// <summary>The change recorded for the instance (Modified when none was given).</summary>
+        public ChangeSetElementState GetState(IECInstance instance) =>
+            states.TryGetValue(instance, out var state) ? state : ChangeSetElementState.Modified;
+
+        /// <summary>Records a change to an instance (adds it when not yet in the set).</summary>
+        public void MarkModified(IECInstance instance) => Add(instance);
+
+        public bool InChangeSet(IECInstance instance) => instances.Contains(instance);
+
+        public void Clear() { instances.Clear(); states.Clear(); }
+
+        public void Dispose() => Clear();
+
+        public IEnumerator<IECInstance> GetEnumerator() => instances.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

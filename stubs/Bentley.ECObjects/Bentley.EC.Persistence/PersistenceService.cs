@@ -1,0 +1,52 @@
+// Stand-in for Bentley.EC.Persistence.PersistenceService (EC framework): commits change sets to a repository
+// connection's in-memory store.
+using System.Linq;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.ECSystem.Operations;
+using Bentley.ECSystem.Repository;
+
+namespace Bentley.EC.Persistence
+{
+    public class PersistenceService
+    {
+        /// <summary>Writes each instance of the change set into the connection's store (replacing the one with the
+        /// same InstanceId). A closed connection terminates the batch.</summary>
+        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet)
+        {
+            if (!connection.IsOpen)
+                throw new BatchExecutionTerminatedException("connection " + connection.DisplayLabel + " is closed");
+            foreach (var instance in changeSet)
+            {
+                connection.Instances.RemoveAll(i => i.InstanceId == instance.InstanceId);
+                if (changeSet.GetState(instance) != ChangeSetElementState.Deleted)
+                    connection.Instances.Add(instance);
+                else if (instance is Bentley.ECObjects.Instance.IECRelationshipInstance relationship)
+                {
+                    relationship.Source?.GetRelationshipInstances().Remove(relationship);
+                    relationship.Target?.GetRelationshipInstances().Remove(relationship);
+                }
+            }
+        }
+
+        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet, Bentley.Collections.IExtendedParameters extendedParameters) =>
+            CommitChangeSet(connection, changeSet);
+
+        public QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize) =>
+            ExecuteQuery(connection, query, pageSize, LoadModifiers.Default, null);
+
+        /// <summary>The instances of the connection's store that the query selects, in pages of pageSize (all in one
+        /// page when pageSize is 0 or less).</summary>
+        public virtual QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize, LoadModifiers loadModifiers, Bentley.Collections.IExtendedParameters extendedParameters)
+        {
+            bool all = query.ExtendedDataValueSetter.TryGetValue("SelectAllFromDatabase", out var selectAll) && "yes".Equals(selectAll);
+            var found = new System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>();
+            foreach (var instance in connection.Instances)
+                if ((all || query.SearchClasses.Any(c => c.Name == instance.ClassDefinition.Name
+                        || query.PolymorphicSearchClasses.Contains(c) && instance.ClassDefinition.Is(c)))
+                    && query.WhereClause.All(w => w.Matches(instance)))
+                    found.Add(instance);
+            return new QueryResults(found, pageSize);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for Bentley.EC.Persistence.QueryResults (EC framework): the instances a query found, in pages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.EC.Persistence
+{
+    public class QueryResults : IDisposable
+    {
+        readonly List<IECInstance> instances;
+        readonly int pageSize;
+        int page;
+
+        public QueryResults(List<IECInstance> instances, int pageSize)
+        {
+            this.instances = instances;
+            this.pageSize = pageSize > 0 ? pageSize : Math.Max(1, instances.Count);
+        }
+
+        public int Count => instances.Count;
+        public IECInstance this[int index] => instances[index];
+        public IEnumerable<IECInstance> ElementsInAllPages => instances;
+        public int PageCount => (instances.Count + pageSize - 1) / pageSize;
+        public IEnumerable<IECInstance> ElementsInCurrentPage => instances.Skip(page * pageSize).Take(pageSize);
+
+        public void GotoPage(int pageIndex) => page = pageIndex;
+
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for Bentley.ECObjects.Lightweight.LightweightClass (EC framework): a class of lightweight properties; its
+// instances hold no values but read and write those of the object they are created for.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+
+namespace Bentley.ECObjects.Lightweight
+{
+    public class LightweightClass : IECClass
+    {
+        readonly List<IECProperty> properties = new List<IECProperty>();
+        string displayLabel;
+
+        public LightweightClass(string name) { Name = name; }
+
+        public LightweightClass(string name, bool isStruct) : this(name) { IsStruct = isStruct; }
+
+        public string Name { get; }
+        public string FullName => Schema == null ? Name : Schema.Name + ":" + Name;
+
+        public string DisplayLabel
+        {
+            get { return displayLabel ?? Name; }
+            set { displayLabel = value; }
+        }
+
+        public string Description { get; set; }
+        public bool IsStruct { get; }
+        public IECClass[] BaseClasses { get; set; } = new IECClass[0];
+
+        /// <summary>The schema the class belongs to: the first one that holds it.</summary>
+        public IECSchema Schema { get; set; }
+
+        /// <summary>Asked for each value before a write, unless the property has its own.</summary>
+        public ReadOnlyDelegate IsReadOnlyDelegate { get; set; }
+
+        public IECProperty this[string propertyName] =>
+            properties.FirstOrDefault(p => string.Equals(p.Name, propertyName, StringComparison.Ordinal));
+
+        public void Add(IECProperty property)
+        {
+            if (this[property.Name] != null)
+                throw new ArgumentException($"class {Name} already has a property {property.Name}");
+            properties.Add(property);
+            if (property is LightweightProperty lightweight) lightweight.ClassDefinition = this;
+        }
+
+        public IECInstance CreateInstance() => CreateInstance(null);
+
+        /// <summary>An instance presenting the given object.</summary>
+        public IECInstance CreateInstance(object instanceData) => new LightweightInstance(this, instanceData);
+
+        public IEnumerator<IECProperty> GetEnumerator() => properties.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        public override string ToString() => FullName;
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for Bentley.ECObjects.Lightweight.LightweightDateTimeType (EC framework): a lightweight DateTime property type whose
+// value is read and written through the caller's delegates.
+using System;
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.ECObjects.Lightweight
+{
+    public class LightweightDateTimeType : LightweightPrimitiveType
+    {
+        readonly ValueDelegate m_valueDelegate;
+        readonly SetDelegate m_setDelegate;
+
+        public delegate DateTime ValueDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, DateTime value);
+
+        public LightweightDateTimeType(ValueDelegate valueDelegate, SetDelegate setDelegate) : base("dateTime")
+        {
+            m_valueDelegate = valueDelegate;
+            m_setDelegate = setDelegate;
+        }
+
+        public LightweightDateTimeType(ValueDelegate valueDelegate) : this(valueDelegate, null) { }
+
+        public override Type NativeCLRType => typeof(DateTime);
+
+        public override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            m_valueDelegate(instanceData, propertyData, arrayIndex, propVal);
+
+        public override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value)
+        {
+            ThrowIfReadOnly(m_setDelegate, propVal);
+            m_setDelegate(instanceData, propertyData, arrayIndex, propVal, (DateTime)ConvertTo(value));
+        }
+    }
+}

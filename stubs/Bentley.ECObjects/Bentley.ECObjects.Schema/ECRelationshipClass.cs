@@ -1,0 +1,16 @@
+// Stand-in for Bentley.ECObjects.Schema.ECRelationshipClass (EC framework): an in-memory relationship class; its
+// instances are ECRelationshipInstances.
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.ECObjects.Schema
+{
+    public class ECRelationshipClass : ECClass, IECRelationshipClass
+    {
+        public ECRelationshipClass(string name) : base(name) { }
+
+        public ECRelationshipConstraint Source { get; } = new ECRelationshipConstraint();
+        public ECRelationshipConstraint Target { get; } = new ECRelationshipConstraint();
+
+        public new IECInstance CreateInstance() => new ECRelationshipInstance(this);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Bentley.ECObjects.Schema.ECRelationshipConstraintClass (EC framework): one class of a relationship end.
+namespace Bentley.ECObjects.Schema
+{
+    public class ECRelationshipConstraintClass
+    {
+        public ECRelationshipConstraintClass(IECClass ecClass) { Class = ecClass; }
+
+        public IECClass Class { get; }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for Bentley.ECSystem.Extensibility.EventHookManager (EC framework): hands each triggered event to the hooks
+// registered for that application.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Bentley.ECSystem.Extensibility
+{
+    public static class EventHookManager
+    {
+        static readonly List<IEventHookHandler> hooks = new List<IEventHookHandler>();
+
+        public static void RegisterEventHook(IEventHookHandler hook)
+        {
+            if (!hooks.Contains(hook)) hooks.Add(hook);
+        }
+
+        public static void UnregisterEventHook(IEventHookHandler hook) => hooks.Remove(hook);
+
+        /// <summary>Calls the hooks of that application; with stopWhenHandled, stops at the first that handles it.
+        /// Returns the return code the hooks set.</summary>
+        public static int TriggerEvent(string application, int hookCode, object args, bool stopWhenHandled)
+        {
+            var returnCode = 0;
+            foreach (var hook in hooks.ToList().Where(h => h.ApplicationTypes != null && h.ApplicationTypes.Contains(application)))
+                if (hook.EventCallback(application, hookCode, args, ref returnCode) && stopWhenHandled) break;
+            return returnCode;
+        }
+    }
+}

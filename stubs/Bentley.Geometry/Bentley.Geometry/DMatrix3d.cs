@@ -1,0 +1,60 @@
+// Stand-in for Bentley.Geometry.DMatrix3d (geometry library): a 3x3 matrix with real arithmetic (rows X, Y, Z;
+// a point or vector is a column that the matrix multiplies from the left).
+using System;
+
+namespace Bentley.Geometry
+{
+    public struct DMatrix3d
+    {
+        public double XX, XY, XZ, YX, YY, YZ, ZX, ZY, ZZ;
+
+        public static DMatrix3d Zero => new DMatrix3d();
+        public static DMatrix3d Identity { get { var m = new DMatrix3d(); m.InitIdentity(); return m; } }
+
+        public void InitIdentity()
+        {
+            this = new DMatrix3d { XX = 1, YY = 1, ZZ = 1 };
+        }
+
+        public DVector3d GetColumn(int index) =>
+            index == 0 ? new DVector3d(XX, YX, ZX) : index == 1 ? new DVector3d(XY, YY, ZY) : new DVector3d(XZ, YZ, ZZ);
+
+        public void InitColumns(ref DVector3d x, ref DVector3d y, ref DVector3d z)
+        {
+            XX = x.X; YX = x.Y; ZX = x.Z;
+            XY = y.X; YY = y.Y; ZY = y.Z;
+            XZ = z.X; YZ = z.Y; ZZ = z.Z;
+        }
+
+        public DVector3d Multiply(DVector3d v) =>
+            new DVector3d(XX * v.X + XY * v.Y + XZ * v.Z, YX * v.X + YY * v.Y + YZ * v.Z, ZX * v.X + ZY * v.Y + ZZ * v.Z);
+
+        public void MultiplyInPlace(ref DVector3d v) { v = Multiply(v); }
+
+        public static DMatrix3d FromProductOf(ref DMatrix3d a, ref DMatrix3d b)
+        {
+            var m = new DMatrix3d();
+            m.ProductOf(ref a, ref b);
+            return m;
+        }
+
+        /// <summary>this = a * b</summary>
+        public void ProductOf(ref DMatrix3d a, ref DMatrix3d b)
+        {
+            var c0 = a.Multiply(b.GetColumn(0));
+            var c1 = a.Multiply(b.GetColumn(1));
+            var c2 = a.Multiply(b.GetColumn(2));
+            InitColumns(ref c0, ref c1, ref c2);
+        }
+
+        /// <summary>Rotation by angle about axis (right hand rule).</summary>
+        public void InitRotation(ref DVector3d axis, Angle angle)
+        {
+            var u = axis.Normalize();
+            double c = Math.Cos(angle.Radians), s = Math.Sin(angle.Radians), t = 1 - c;
+            XX = t * u.X * u.X + c; XY = t * u.X * u.Y - s * u.Z; XZ = t * u.X * u.Z + s * u.Y;
+            YX = t * u.X * u.Y + s * u.Z; YY = t * u.Y * u.Y + c; YZ = t * u.Y * u.Z - s * u.X;
+            ZX = t * u.X * u.Z - s * u.Y; ZY = t * u.Y * u.Z + s * u.X; ZZ = t * u.Z * u.Z + c;
+        }
+    }
+}

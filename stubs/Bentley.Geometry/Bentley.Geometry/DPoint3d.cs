@@ -1,0 +1,51 @@
+// Stand-in for Bentley.Geometry.DPoint3d (geometry library): a 3D point with real arithmetic.
+using System;
+
+namespace Bentley.Geometry
+{
+    public struct DPoint3d
+    {
+        public double X;
+        public double Y;
+        public double Z;
+
+        /// <summary>Lower-case names of X, Y, Z, as the native struct has them.</summary>
+        public double x { get { return X; } set { X = value; } }
+        public double y { get { return Y; } set { Y = value; } }
+        public double z { get { return Z; } set { Z = value; } }
+
+        public DPoint3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public DPoint3d(double x, double y) : this(x, y, 0.0) { }
+
+        public static DPoint3d Zero => new DPoint3d(0, 0, 0);
+
+        public static DPoint3d FromXYZ(double x, double y, double z) => new DPoint3d(x, y, z);
+
+        public void Init(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public void AddInPlace(ref DVector3d vector) { X += vector.X; Y += vector.Y; Z += vector.Z; }
+
+        /// <summary>a * scaleA + b * scaleB</summary>
+        public static DPoint3d FromSumOf(ref DPoint3d a, double scaleA, ref DPoint3d b, double scaleB) =>
+            new DPoint3d(a.X * scaleA + b.X * scaleB, a.Y * scaleA + b.Y * scaleB, a.Z * scaleA + b.Z * scaleB);
+
+        /// <summary>origin + vector</summary>
+        public static DPoint3d FromSumOf(ref DPoint3d origin, ref DVector3d vector) =>
+            new DPoint3d(origin.X + vector.X, origin.Y + vector.Y, origin.Z + vector.Z);
+
+        /// <summary>origin + vector * scale</summary>
+        public static DPoint3d FromSumOf(ref DPoint3d origin, ref DVector3d vector, double scale) =>
+            new DPoint3d(origin.X + vector.X * scale, origin.Y + vector.Y * scale, origin.Z + vector.Z * scale);
+
+        public double Distance(ref DPoint3d other) => Distance(other);
+        public double Distance(DPoint3d other) => Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y) + (Z - other.Z) * (Z - other.Z));
+
+        public static DPoint3d operator +(DPoint3d a, DVector3d v) => new DPoint3d(a.X + v.X, a.Y + v.Y, a.Z + v.Z);
+        public static DPoint3d operator -(DPoint3d a, DVector3d v) => new DPoint3d(a.X - v.X, a.Y - v.Y, a.Z - v.Z);
+        public static DVector3d operator -(DPoint3d a, DPoint3d b) => new DVector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public static bool operator ==(DPoint3d a, DPoint3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
+        public static bool operator !=(DPoint3d a, DPoint3d b) => !(a == b);
+        public override bool Equals(object obj) => obj is DPoint3d p && p == this;
+        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919);
+        public override string ToString() => $"{X},{Y},{Z}";
+    }
+}

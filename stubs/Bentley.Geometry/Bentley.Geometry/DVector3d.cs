@@ -1,0 +1,51 @@
+// Stand-in for Bentley.Geometry.DVector3d (geometry library): a 3D vector with real arithmetic.
+using System;
+
+namespace Bentley.Geometry
+{
+    public struct DVector3d
+    {
+        public double X;
+        public double Y;
+        public double Z;
+
+        public DVector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+
+        public static DVector3d Zero => new DVector3d(0, 0, 0);
+        public static DVector3d UnitX => new DVector3d(1, 0, 0);
+        public static DVector3d UnitY => new DVector3d(0, 1, 0);
+        public static DVector3d UnitZ => new DVector3d(0, 0, 1);
+
+        public static DVector3d FromXYZ(double x, double y, double z) => new DVector3d(x, y, z);
+
+        public void Init(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public void Init(ref DPoint3d point) { X = point.X; Y = point.Y; Z = point.Z; }
+        public void ScaleInPlace(double scale) { X *= scale; Y *= scale; Z *= scale; }
+        public DVector3d CrossProduct(ref DVector3d other) => CrossProduct(other);
+
+        public double Magnitude => Math.Sqrt(X * X + Y * Y + Z * Z);
+
+        public double DotProduct(DVector3d other) => X * other.X + Y * other.Y + Z * other.Z;
+
+        public DVector3d CrossProduct(DVector3d other) =>
+            new DVector3d(Y * other.Z - Z * other.Y, Z * other.X - X * other.Z, X * other.Y - Y * other.X);
+
+        /// <summary>This vector scaled to length 1 (zero stays zero).</summary>
+        public DVector3d Normalize()
+        {
+            var length = Magnitude;
+            return length == 0 ? this : new DVector3d(X / length, Y / length, Z / length);
+        }
+
+        public static DVector3d operator +(DVector3d a, DVector3d b) => new DVector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        public static DVector3d operator -(DVector3d a, DVector3d b) => new DVector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public static DVector3d operator -(DVector3d a) => new DVector3d(-a.X, -a.Y, -a.Z);
+        public static DVector3d operator *(DVector3d a, double s) => new DVector3d(a.X * s, a.Y * s, a.Z * s);
+        public static DVector3d operator *(double s, DVector3d a) => a * s;
+        public static bool operator ==(DVector3d a, DVector3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
+        public static bool operator !=(DVector3d a, DVector3d b) => !(a == b);
+        public override bool Equals(object obj) => obj is DVector3d v && v == this;
+        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919);
+        public override string ToString() => $"{X},{Y},{Z}";
+    }
+}

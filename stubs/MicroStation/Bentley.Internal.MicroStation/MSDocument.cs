@@ -1,0 +1,8 @@
+// Stand-in for Bentley.Internal.MicroStation.MSDocument (MicroStation document management): only named by the print API's
+// contracts; no member is used in the repository.
+namespace Bentley.Internal.MicroStation
+{
+    public class MSDocument
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the MicroStation host's model handle: a hold on a loaded model, released when done.
+namespace Bentley.Internal.MicroStation
+{
+    public class ModelHandle
+    {
+        public bool Released { get; private set; }
+        public void ReleaseModel() => Released = true;
+    }
+}

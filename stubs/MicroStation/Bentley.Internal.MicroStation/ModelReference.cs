@@ -1,0 +1,34 @@
+// Stand-in for Bentley.Internal.MicroStation.ModelReference (MicroStation host API): a model of the open design
+// file; Active is the host stand-in's active model.
+using HostStandIn;
+
+namespace Bentley.Internal.MicroStation
+{
+    public partial class ModelReference
+    {
+        public ModelRecord Model { get; }
+
+        public ModelReference(ModelRecord model) { Model = model; }
+
+        public static ModelReference Active => new ModelReference(HostStandIn.Session.ActiveModel);
+
+        /// <summary>Units of resolution per meter: the stand-in's design files are in millimetres.</summary>
+        public double UORsPerMeter => 1000.0;
+
+        /// <summary>Units of resolution per master unit: master units are metres unless config MASTER_UNIT_UORS says otherwise.</summary>
+        public double UORsPerMasterUnit => Model?.File != null && Model.File.ConfigVariables.TryGetValue("MASTER_UNIT_UORS", out var uors)
+            ? double.Parse(uors, System.Globalization.CultureInfo.InvariantCulture) : UORsPerMeter;
+
+        /// <summary>3D unless the design file says "config MODEL_3D = false".</summary>
+        public bool Is3D => !(Model?.File != null && Model.File.ConfigVariables.TryGetValue("MODEL_3D", out var is3d) && is3d.Trim().ToLowerInvariant() == "false");
+
+        /// <summary>Read-only when the design file says "config READONLY = true".</summary>
+        public bool IsReadOnly => Model?.File != null && Model.File.ConfigVariables.TryGetValue("READONLY", out var ro) && ro.Trim().ToLowerInvariant() == "true";
+
+        public bool IsActive => Model != null && Model == HostStandIn.Session.ActiveModel;
+        public bool IsSelfAttachmentToActive => false;
+        public bool IsNonModel => false;
+        public System.IntPtr MSDgnFileIntPtr => System.IntPtr.Zero;
+        public ModelHandle ModelHandle { get; set; } = new ModelHandle();
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for Bentley.MicroStation.WinForms.ECPropertyPane.DisplayPriorityTypeConverter (MicroStation property pane): shows an element's display priority.
+using System;
+using System.ComponentModel;
+using System.Globalization;
+
+namespace Bentley.MicroStation.WinForms.ECPropertyPane
+{
+    public class DisplayPriorityTypeConverter : Int32Converter
+    {
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string) && value is int number) return Format(number);
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        protected virtual string Format(int value) => value.ToString(CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the native struct Bentley.Ustn.MstnButtonEvent (MicroStation native API): a button event of the host's
+// tool loop, its design point, its view point (screen pixels) and the view it happened in.
+using System;
+
+namespace Bentley.Ustn
+{
+    public struct MstnButtonEvent
+    {
+        public _dPoint3d point;
+        public _dPoint3d viewPoint;
+        public IntPtr viewport;
+    }
+}

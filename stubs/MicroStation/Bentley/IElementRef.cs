@@ -1,0 +1,27 @@
+// Stand-in for the host's native element reference (Bentley::IElementRef), which plug-ins only see through
+// pointers: here it names an element of the in-memory design file by its id.
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using HostStandIn;
+
+namespace Bentley
+{
+    [StructLayout(LayoutKind.Sequential)]
+    public struct IElementRef
+    {
+        public long ElementId;
+
+        /// <summary>Stand-in host: an unmanaged element reference for an element, as the host hands one to a plug-in.</summary>
+        public static IntPtr For(ElementRecord element)
+        {
+            var pointer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(IElementRef)));
+            Marshal.StructureToPtr(new IElementRef { ElementId = element.Id }, pointer, false);
+            return pointer;
+        }
+
+        /// <summary>Stand-in host: the element of the active design file that a reference names, or null.</summary>
+        public static unsafe ElementRecord Element(IElementRef* elemRef) =>
+            elemRef == null ? null : Session.ActiveFile.Models.Select(m => m.Find(elemRef->ElementId)).FirstOrDefault(e => e != null);
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for the native Bentley status codes (BentleyStatus): 0 success, 32768 error.
+public enum BentleyStatus
+{
+    SUCCESS = 0,
+    ERROR = 32768,
+}

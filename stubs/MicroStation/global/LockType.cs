@@ -1,0 +1,26 @@
+// Stand-in for the native MDL enum LockType (MicroStation native API): the locks a NamedTool entry sets.
+public enum LockType
+{
+    Angle,
+    Association,
+    Axis,
+    Boresite,
+    CellStretch,
+    Construction,
+    Depth,
+    FenceClip,
+    FenceOverlap,
+    FenceVoid,
+    Graphicgroup,
+    Grid,
+    Isometric,
+    Level,
+    Scale,
+    Selection,
+    SharedCell,
+    Snap,
+    Textnode,
+    TrueScaleCell,
+    Unit,
+    UseAnnotationscale,
+}

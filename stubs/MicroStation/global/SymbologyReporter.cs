@@ -1,0 +1,5 @@
+// Stand-in for the native MDL struct SymbologyReporter (MicroStation native API): collects the symbology differences
+// a template check finds, used only through pointers.
+public struct SymbologyReporter
+{
+}

@@ -1,0 +1,13 @@
+// Stand-in for the native MDL struct msElementDescr (MicroStation native API), used only through pointers.
+public unsafe struct msElementDescr
+{
+    // Layout as the callers address it: the user data (graphics type) at byte 32, the element at byte 40.
+    public msElementDescr* next;
+    public msElementDescr* previous;
+    /// <summary>GCHandle of the host stand-in's HostStandIn.ElementRecord this descriptor carries.</summary>
+    public System.IntPtr record;
+    public msElementDescr* firstElem;
+    public int userData;
+    public int reserved;
+    public msElementUnion el;
+}

@@ -1,0 +1,16 @@
+// Stand-in for the native MDL union msElementUnion (MicroStation native API): the element data of an element
+// descriptor, used only through pointers. Only the display properties word is read or written by the callers.
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Explicit, Size = 128)]
+public struct msElementUnion
+{
+    /// <summary>Display properties; bit 7 (0x80) is the invisible flag.</summary>
+    [FieldOffset(40)] public ushort props;
+
+    /// <summary>The element type (3 line, 4 line string, 27 B-spline curve, ...), read as the first word.</summary>
+    [FieldOffset(0)] public ushort type;
+
+    /// <summary>B-spline curve flags; 0x20000 in the bits 0x1E0000 marks an interpolation curve.</summary>
+    [FieldOffset(108)] public int curveFlags;
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Runtime.InteropServices;
+using Bentley.MicroStation.Tools;
+using Bentley.Ustn;
+using Bentley.Ustn.Events;
+using Xunit;
+
+public unsafe class ToolTests
+{
+    static MstnButtonEvent Event(double x, double y, double z, int sx, int sy, IntPtr view) =>
+        new MstnButtonEvent { point = new Bentley.Ustn._dPoint3d { x = x, y = y, z = z }, viewPoint = new Bentley.Ustn._dPoint3d { x = sx, y = sy }, viewport = view };
+
+    [Fact]
+    public void PlacementToolRaisesButtonKeyAndWheelEvents()
+    {
+        var tool = new PrimitiveToolHelper();
+        ButtonEventArgs data = null, wheel = null;
+        KeyEventArgs key = null;
+        tool.DataButtonEvent += (s, e) => data = e;
+        tool.MouseWheelEvent += (s, e) => wheel = e;
+        tool.ModifierKeyTransitionEvent += (s, e) => key = e;
+
+        var ev = Event(1.5, 2, 3, 40, 50, (IntPtr)77);
+        Assert.True(tool.OnDataButton(&ev));
+        var wheelEvent = new MstnMouseWheelEvent { buttonEvent = Event(4, 5, 6, 0, 0, IntPtr.Zero) };
+        tool.OnMouseWheel(&wheelEvent);
+        tool.OnModifierKeyTransition(true, 2);
+
+        Assert.Equal(1.5, data.Point.X);
+        Assert.Equal(3, data.Point.Z);
+        Assert.Equal(new System.Drawing.Point(40, 50), data.ScreenPoint);
+        Assert.Equal((IntPtr)77, data.Viewport->_tag0);
+        Assert.Equal(5, wheel.Point.Y);
+        Assert.True(key.WentDown);
+        Assert.Equal(2, key.Key);
+        data.Dispose();
+    }
+
+    [Fact]
+    public void ModifyToolRaisesDynamicsDecorateAndRestart()
+    {
+        var tool = new ElementSetToolHelper();
+        ButtonEventArgs dynamics = null;
+        ViewportEventArgs decorate = null;
+        bool restarted = false, undone = false;
+        tool.ComplexDynamicsEvent += (s, e) => dynamics = e;
+        tool.DecorateScreenEvent += (s, e) => decorate = e;
+        tool.RestartCommandEvent += (s, e) => restarted = true;
+        tool.UndoCommandEvent += (s, e) => undone = true;
+
+        var ev = Event(7, 8, 9, 1, 2, IntPtr.Zero);
+        tool.OnComplexDynamics(&ev);
+        var view = new Viewport();
+        tool.OnDecorateScreen(&view);
+        tool.OnRestartCommand();
+        tool.OnUndoAction();
+
+        Assert.Equal(8, dynamics.Point.Y);
+        Assert.Equal((IntPtr)(&view), decorate.Viewport->_tag0);
+        Assert.True(restarted);
+        Assert.True(undone);
+    }
+
+    [Fact]
+    public void UndoCallbackMarshalsAsFunctionPointer()
+    {
+        int calls = 0;
+        var helper = new Bentley.MicroStation.Tools.Marshal.CommandUndoDelegateUnsafeMarshalHelper { m_delegate = () => calls++ };
+        var memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(IntPtr.Size);
+        try
+        {
+            System.Runtime.InteropServices.Marshal.StructureToPtr(helper, memory, false);
+            var pointer = System.Runtime.InteropServices.Marshal.ReadIntPtr(memory);
+            Assert.NotEqual(IntPtr.Zero, pointer);
+            System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer<CommandUndoDelegateUnsafe>(pointer)();
+            Assert.Equal(1, calls);
+            GC.KeepAlive(helper.m_delegate);
+        }
+        finally { System.Runtime.InteropServices.Marshal.FreeHGlobal(memory); }
+    }
+}
