@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using Bentley.ECSystem;
 using Bentley.ECSystem.Session;
 using Bentley.ECSystem.Repository;
-using Bentley.ECSystem.Collections;
 using Bentley.ECSystem.Operations;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.Ustn.Interop;
 using Bentley.DGNECPlugin;
 using System.Collections;
-using Bentley.ECObjects.Schema.RelationshipClass;
 
 namespace Bentley.DGNECPlugin
     {

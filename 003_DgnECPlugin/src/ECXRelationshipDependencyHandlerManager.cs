@@ -10,6 +10,7 @@ namespace Bentley.DGNECPlugin
 	using Bentley.ECObjects.Instance;
 	using Bentley.ECObjects.Schema;
 	using Bentley.ECSystem;
+	using Bentley.EC.Persistence.Query;
 	using Bentley.Ustn.Element;
 
 	///---------------------------------------------------------------------------------------

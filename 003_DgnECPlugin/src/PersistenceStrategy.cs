@@ -18,7 +18,6 @@ namespace Bentley.DGNECPlugin
 	using Bentley.ECObjects;
 	using Bentley.ECObjects.Instance;
 	using Bentley.ECObjects.Schema;
-	using Bentley.ECSystem.Logging;
 	using Bentley.EC.Persistence;
 	using Bentley.Ustn;
 	using Bentley.Ustn.Element;
@@ -778,7 +777,7 @@ namespace Bentley.DGNECPlugin
 					if (null != ecClass)
 						return this.GetClassPolicy (connection, ecClass, policyAssertions, contextData);
 					else
-						ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound ("Class does not exist in the schema."));
+						ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound ("Class does not exist in the schema."));
 					}
 				}
 

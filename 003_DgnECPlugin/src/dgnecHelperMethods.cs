@@ -1,3 +1,4 @@
+using static Module1;
 using Bentley.MicroStation.InteropServices;
 using Bentley.Ustn.Element;
 
@@ -14,28 +15,16 @@ using Bentley.ECObjects.Instance;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Query;
 using Bentley.EC.Persistence.Operations;
-using Bentley.ECSystem.Collections;
 using Bentley.ECSystem.Operations;
 using Bentley.ECPlugin.Common;
 using Bentley.DGNECPlugin;
 using Bentley.Ustn;
-using Bentley.MicroStation.ECFields;
 using Bentley.DGNECPlugin.MdlHelpers;
-using Bentley.Ustn.Interop;
 using Bentley.EC.Presentation;
 using Bentley.ECSystem.Extensibility;
-using Value = Bentley.EC.Persistence.Query.Value;
-using PrimitiveValue = Bentley.EC.Persistence.Query.PrimitiveValue;
-using ArrayValue = Bentley.EC.Persistence.Query.ArrayValue;
-using StructValue = Bentley.EC.Persistence.Query.StructValue;
-using SearchPath = Bentley.EC.Persistence.Query.SearchPath;
-using RelatedInstanceSpecifier = Bentley.EC.Persistence.Query.RelatedInstanceSpecifier;
 using ECQuery = Bentley.EC.Persistence.Query.ECQuery;
 using WriteModifiers = Bentley.EC.Persistence.WriteModifiers;
 using Bentley.Windowing;
-using IResultSetQueryHandler = Bentley.EC.Persistence.Query.IResultSetQueryHandler;
-using IDatabaseReaderHandle = Bentley.EC.Persistence.Query.IDatabaseReaderHandle;
-using SchemaKey = Bentley.ECObjects.Schema.SchemaKey;
 
 namespace Bentley.DGNECPlugin
     {

@@ -2,15 +2,10 @@ using System;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
-using Bentley.MicroStation.Templates.Interfaces;
-using Bentley.ECObjects.Serialization;
 using Bentley.MicroStation.Templates.Support;
 using System.Xml.Serialization;
 using System.Resources;
 using System.Windows.Forms;
-using Bentley.MicroStation.ECCommands.Support;
-using Bentley.MicroStation.XmlObjectModels.COMSerialization;
-using Bentley.EC.Controls;
 
 namespace Bentley.MicroStation.Templates.Support
 {

@@ -43,7 +43,7 @@ namespace Bentley.Properties
             schema.AddClass(DoubleFormatProvider.GetFormatControllerClassInternal());
             schema.AddClass(IntegerFormatProvider.GetFormatControllerClassInternal());
 
-            ECObjects.AddSchemaLocater(new PropertyFormatter());
+            ECObjects.ECObjects.AddSchemaLocater(new PropertyFormatter());
 
             s_formatterSchema = schema;
 		}

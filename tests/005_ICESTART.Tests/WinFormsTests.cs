@@ -76,8 +76,8 @@ public class WinFormsTests
     [Fact]
     public void TheStandInHostIsNotMicroStation()
     {
-        Assert.False(Utilities.IsMicroStation);
-        Assert.False(Utilities.IsMicroStationMainThread);
+        Assert.False(Bentley.MicroStation.InteropServices.Utilities.IsMicroStation);
+        Assert.False(Bentley.MicroStation.InteropServices.Utilities.IsMicroStationMainThread);
         Assert.False(ProcessInformation.IsMicroStation);
         Assert.Null(Utils.ComApp);
     }

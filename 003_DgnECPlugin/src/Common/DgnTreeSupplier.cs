@@ -11,7 +11,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECSystem;
 using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Session;
-using Bentley.ECXAttributes;
 using Bentley.Windowing;
 using Bentley.ECObjects;
 using Bentley.Collections;
@@ -21,7 +20,6 @@ using Bentley.ECSystem.Repository;
 using Bentley.ConfigurableECPlugin;
 using Bentley.ECPlugin.Common;
 using Bentley.Internal.MicroStation;
-using Bentley.DGNECPlugin.Common;
 
 namespace Bentley.DGNECPlugin {
   /// <summary>

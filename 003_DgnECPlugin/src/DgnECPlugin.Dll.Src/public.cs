@@ -1,3 +1,4 @@
+using static Module1;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -493,7 +494,7 @@ namespace Bentley.DGNECPlugin
 
             IECSchema ecSchema = ecClass.Schema;
             if (null == ecSchema)
-                throw Exceptions.ThrowingPolicy.Apply (new ECObjectsException.ClassHasNoSchema ("An ECClass has no ECSchema while looking up PersistenceStrategy by ECSchema"));
+                throw Exceptions.ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassHasNoSchema ("An ECClass has no ECSchema while looking up PersistenceStrategy by ECSchema"));
 
             PersistenceStrategy strategy = GetStrategy (ecSchema);
 
@@ -638,7 +639,7 @@ namespace Bentley.DGNECPlugin
             get    { return mdlModelRef_getCache (m_rootModel.RootModel); }
         }
 
-        unsafe public USTN.DgnModelRef* RootModel
+        unsafe public USTN::DgnModelRef* RootModel
         {
             get { return m_rootModel.RootModel; }
         }

@@ -1,3 +1,4 @@
+using static Module1;
 #pragma warning disable
 namespace Bentley.DGNECPlugin {
     //__PUBLISH_SECTION_START__

@@ -1,3 +1,4 @@
+using static Module1;
 #pragma warning disable
 namespace Bentley.DGNECPlugin
 {
@@ -24,7 +25,7 @@ namespace Bentley.DGNECPlugin
     /// <summary>
     /// The Default persistence strategy actually persists the ECInstances onto the DGN file.
     /// </summary>
-    public class DefaultPersistenceStrategy : PersistenceStrategy, IECXRelationshipLocalReferenceChecker
+    public partial class DefaultPersistenceStrategy : PersistenceStrategy, IECXRelationshipLocalReferenceChecker
     {
         private bool m_traverseOneDirectionalBackwardRelationships;
 

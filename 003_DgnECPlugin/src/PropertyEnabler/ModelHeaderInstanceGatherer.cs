@@ -35,7 +35,7 @@ namespace Bentley.DGNECPlugin
                 {
                     IECClass sourceClass = sourceSchema.GetClass (classMap.SourceClassName);
                     if (null == sourceClass)
-                        throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (classMap.SourceClassName, sourceSchema.FullName));
+                        throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (classMap.SourceClassName, sourceSchema.FullName));
 
                     if (!sourceClass.IsCustomAttribute && !sourceClass.IsStruct && !(sourceClass is IECRelationshipClass))
                         m_classFilter.Add (sourceClass.Name, sourceClass.Name);

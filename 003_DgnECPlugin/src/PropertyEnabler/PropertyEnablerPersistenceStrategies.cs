@@ -8,18 +8,11 @@ using Bentley.ECSystem;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Operations;
 using Bentley.ECObjects;
-using Bentley.ECObjects.Logging;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECSystem.Changes;
-using Bentley.ECSystem.Super;
 
 using Bentley.Exceptions;
 using Bentley.Ustn;
-using Bentley.Dgn.ECObjects;
-using Bentley.DgnPlatformNET;
-using Bentley.DgnPlatformNET.Elements;
-using Bentley.DgnPlatformNET.Configuration;
 using Bentley.EC.Persistence.Query;
 
 namespace Bentley.DGNECPlugin

@@ -6,7 +6,6 @@ using Bentley.Collections;
 using Bentley.ECObjects.Schema;
 using Bentley.ECSystem;
 using Bentley.ECSystem.Repository;
-using Bentley.ECXAttributes;
 using Bentley.Exceptions;
 
 namespace Bentley.DGNECPlugin

@@ -8,12 +8,10 @@ using Bentley.DesignExplorer;
 using Bentley.EC.Presentation.View;
 using Bentley.Exceptions;
 using Bentley.ECObjects.Instance;
-using Bentley.MicroStation.Configuration;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Controls;
 using Bentley.EC.Plugin;
 using Bentley.Collections;
-using Bentley.ECSystem.Configuration;
 
 namespace Bentley.ECUISupport.DesignExplorerAdapter
 {

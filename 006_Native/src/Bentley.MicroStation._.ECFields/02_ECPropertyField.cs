@@ -15,6 +15,7 @@ using Bentley.Internal.MicroStation.Fields;
 using Bentley.Internal.MicroStation.Elements;
 
 using Bentley.Properties;
+using PropertyManager = Bentley.Properties.PropertyManager;
 
 namespace ObneVik
     {
@@ -238,7 +239,7 @@ namespace ObneVik
             if (null == instance && null != pvf)
                 {
                 int mode = 0;
-                if (null != ecField.GetData("AC_Format") as string || 1 == Module1.mdlSystem_getWorkmode())
+                if (null != ecField.GetData("AC_Format") as string || 1 == Mdl.mdlSystem_getWorkmode())
                     mode = 1;
 
                 instance = pvf.GetFormatControl(mode, false);
@@ -827,7 +828,7 @@ namespace ObneVik
             IECInstance                 activeInstance;
             IECPropertyValueFormatter   pvf = GetPropertyValueFormatter (ecField);
 
-            activeInstance = pvf.ConvertFormatControlToMode (Module1.mdlSystem_getWorkmode (), instance);
+            activeInstance = pvf.ConvertFormatControlToMode (Mdl.mdlSystem_getWorkmode (), instance);
             activeInstance = pvf.ConvertToEditorFormatInstance (activeInstance);
             if (Object.ReferenceEquals (activeInstance, instance))
                 activeInstance = ((ICloneable)activeInstance).Clone () as IECInstance;
@@ -1026,7 +1027,7 @@ namespace ObneVik
                     int             mode;
         
                     dwgString = sourceField.GetData("AC_Format") as string;
-                    mode = (null == dwgString && (1 != (Module1.mdlSystem_getWorkmode()))) ? 0 : 1;
+                    mode = (null == dwgString && (1 != (Mdl.mdlSystem_getWorkmode()))) ? 0 : 1;
                     handlerInfo.m_formatInstance = formatter.GetFormatControl(mode, false);
 
                     if (null != dwgString)

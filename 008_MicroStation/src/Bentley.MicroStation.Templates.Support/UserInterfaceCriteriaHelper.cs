@@ -11,11 +11,9 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects;
-using Bentley.ECObjects.Meta;
 
 using Bentley.Internal.MicroStation;
 
-using Bentley.MicroStation.WinForms.Controls;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 
 using Bentley.UI;
@@ -57,7 +55,7 @@ namespace Bentley.MicroStation.Templates.Support
 			m_list = GetStandardValueMemberArray();
 			}
 
-		public abstract List<StandardStringPairMember> GetStandardValueMemberArray();
+		public virtual List<StandardStringPairMember> GetStandardValueMemberArray() { return new List<StandardStringPairMember> (); }
 
 		private string GetExternalString (string internalString)
 			{

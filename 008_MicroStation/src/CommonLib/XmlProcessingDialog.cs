@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Bentley.Internal.MicroStation.XmlObjectModels;
 using Bentley.MicroStation.WinForms;
 
 namespace Bentley.MicroStation.Templates.Support

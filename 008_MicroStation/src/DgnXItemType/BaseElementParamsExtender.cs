@@ -12,15 +12,9 @@ using Bentley.ECObjects.UI;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.Utilities;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.DgnModel;
 
-using Bentley.Exceptions.DataServices;
-using Bentley.Internal.ExceptionManagement;
-using Bentley.Internal.ExceptionManagement.Support;
 
-using PostProcPolicy = Bentley.Internal.ExceptionManagement.Support.ManagePolicy.PostProcPolicy;
 
 namespace Bentley.MicroStation.Templates.Support
     {

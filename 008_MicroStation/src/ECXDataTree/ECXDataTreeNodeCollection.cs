@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text.RegularExpressions;
-using Bentley.MicroStation.XmlObjectModels;
 
 namespace Bentley.MicroStation.Templates.Support
     {

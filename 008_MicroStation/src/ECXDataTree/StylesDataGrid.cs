@@ -4,16 +4,10 @@ using System.Resources;
 using System.Security.Cryptography;
 
 using Bentley.MicroStation.WinForms;
-using Bentley.MicroStation.General;
 using Bentley.MicroStation.InteropServices;
-using Bentley.MicroStation.WinForms.Controls;
-using Bentley.MicroStation.Elements;
-using Bentley.Platform;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
-using Bentley.EC.Controls;
-using Bentley.ECObjects.Enumerations;
 
 namespace Bentley.MicroStation.Templates.Support
     {

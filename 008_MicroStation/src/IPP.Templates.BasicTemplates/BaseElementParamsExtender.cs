@@ -143,13 +143,13 @@ double masterPerMeter)
                             if (localPropValue.IsNull)
                                 localString = GetString ("SCLABEL_NotDefined");
                             else
-                                localString = (localPropValue.DoubleValue * Bentley.Internal.Math.FC_180OVERPI).ToString();
+                                localString = (localPropValue.DoubleValue * (180.0 / System.Math.PI)).ToString();
 
                             String dgnString;
                             if (dgnlibPropValue.IsNull)
                                 dgnString = GetString ("SCLABEL_NotDefined");
                             else
-                                dgnString = (dgnlibPropValue.DoubleValue * Bentley.Internal.Math.FC_180OVERPI).ToString();
+                                dgnString = (dgnlibPropValue.DoubleValue * (180.0 / System.Math.PI)).ToString();
 
                             elementErrorString += GenerateElementErrorString (localString,
                                                                                 dgnString,

@@ -7,21 +7,16 @@ using System.Drawing;
 
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using Bentley.Ustn.Text;
 using Bentley.Interop;                // for passing strings
 using Bentley.Interop.MicroStationDGN; // for point structures
-using Bentley.Interop.MDLSystem;
-using Bentley.Internal.MicroStation.Config;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECSystem;
-using Bentley.ECSystem.ConfigurationService;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Instance;
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.Templates.Support;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Application=Bentley.Internal.MicroStation.Application;
 
 namespace Bentley.MicroStation.Templates.Support
 {

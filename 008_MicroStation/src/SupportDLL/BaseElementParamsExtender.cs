@@ -1,17 +1,13 @@
 namespace Bentley.MicroStation.Templates.Support
 	{
 	using System;
+using Bentley.PowerPlatform;
 	using System.Drawing;
 	using Bentley.ECObjects.Instance;
 	using Bentley.ECObjects.Schema;
 	using Bentley.ECObjects.XML;
-	using Bentley.Exceptions;
 	using Bentley.Geometry;
-	using Bentley.MicroStation.ElementParameters;
-	using Bentley.MicroStation.Materials;
-	using Bentley.MicroStation.ECItems.Plot;
 	using Bentley.MicroStation.Interfaces;
-	using Bentley.PowerPlatform;
 	using MS   = Bentley.MicroStation;
 	using ECO  = Bentley.ECObjects;
 	using ECPP = Bentley.MicroStation.WinForms.ECPropertyPane;

@@ -5,6 +5,7 @@ using Bentley.ECObjects.UI;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 
 using BMI = Bentley.Internal.MicroStation;
+using Bentley.Internal.MicroStation;
 
 namespace Bentley.MicroStation.Templates.Support
     {

@@ -22,6 +22,7 @@ public enum TaskLayoutMode
     Icon = 0,
     List = 1,
     Panel = 2,
+    TopToBottom = 3,
 }
 
 public enum TaskType

@@ -118,7 +118,7 @@ namespace Bentley.MicroStation.Templates.Support
         public ECXDataTree( string  treeName,
                             UInt16 handlerIdMajor,
                             UInt16 handlerIdMinor,
-                            UInt16 sortType,
+                            UInt32 sortType,
                             string dgnlibListVar,          //  Cfg variable for Dgnlibs to be included for searching temlates                            
                             string systemlibListVar,
                             bool   refreshOnActiveFileChange
@@ -127,7 +127,7 @@ namespace Bentley.MicroStation.Templates.Support
             m_TreeName              = treeName;
             m_handlerIdMajor        = handlerIdMajor;
             m_handlerIdMinor        = handlerIdMinor;
-            m_SortType              = sortType;
+            m_SortType              = (UInt16)sortType;
             m_PathSeparator         = @"\";
             m_fileList              = new DgnFileList();
             m_DgnlibListVar         = dgnlibListVar;

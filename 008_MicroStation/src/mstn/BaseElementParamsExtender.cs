@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Bentley.DgnFileObjects;
-using Bentley.GeometryNET;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
@@ -19,7 +17,7 @@ using Bentley.Collections;
 
 namespace Bentley.MicroStation.Templates.Support
 {
-    public partial class BaseElementParamsExtender : IElementParamsExtender, IApplyElementParamsToHandle,
+    public unsafe partial class BaseElementParamsExtender : IElementParamsExtender, IApplyElementParamsToHandle,
                                              IStandardCheckProperties
     {
         internal partial class ElementParamsMenuEntry : ECContextMenuEntry, Bentley.ECSystem.Extensibility.IEventHookHandler

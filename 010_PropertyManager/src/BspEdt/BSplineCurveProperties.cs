@@ -1,6 +1,6 @@
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;

@@ -9,7 +9,7 @@ using WindowsForms = System.Windows.Forms;
 
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Lightweight;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.UI.XML;
 
 using Bentley.Geometry;

@@ -1,12 +1,11 @@
 using System;
 using Bentley.Geometry;
-using Bentley.MicroStation.Elements;
+using Bentley.MicroStation;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Lightweight;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.PropertyManagerImple;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECObjects;
 using PropertyPane = Bentley.ECObjects.UI.ECPropertyPane;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.ECObjects.Schema;
 using Bentley.MicroStation;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Lightweight;
 using PowerPlatform.AddIn;

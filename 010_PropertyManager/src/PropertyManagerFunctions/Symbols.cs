@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using Bentley.Units;
-using Bentley.UI.Threading;
 
 using Bentley.Geometry;
 using Bentley.MicroStation.InteropServices;
@@ -22,9 +21,6 @@ using Bentley.ECObjects.Expressions;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.WinForms;
-using Bentley.Internal.MicroStation.Collections;
-using Bentley.Internal.MicroStation.ElementHandler;
 
 namespace Bentley.Properties
 {
@@ -37,9 +33,9 @@ namespace Bentley.Properties
         ModelReference  m_modelReference;
         ModelReference  m_elementModelReference;
         ModelReference  m_selectedElementModelReference;
-        DgnFileObject   m_dgnFileObj;
-        DgnFileObject   m_elementDgnFileObj;
-        DgnFileObject   m_selectedElementDgnFileObj;
+        Bentley.Internal.MicroStation.DgnFileObject   m_dgnFileObj;
+        Bentley.Internal.MicroStation.DgnFileObject   m_elementDgnFileObj;
+        Bentley.Internal.MicroStation.DgnFileObject   m_selectedElementDgnFileObj;
 
         //--- Constructors
         public SymbolProvider ()
@@ -171,7 +167,7 @@ namespace Bentley.Properties
         {
             Assembly executingAssembly = Assembly.GetExecutingAssembly ();
             
-            ECInstanceList instanceList = PropertyManager.Instance.GetObjectProperties (DgnFileObject.GetMasterFile ());
+            ECInstanceList instanceList = PropertyManager.Instance.GetObjectProperties (Bentley.Internal.MicroStation.DgnFileObject.GetMasterFile ());
             
             DocumentPropertyList (instanceList, writer, "ActiveFile");
         }
@@ -192,7 +188,7 @@ namespace Bentley.Properties
                     
                     ModelReference selectedElementModelReference = elem.GetModelReference ();
 
-                    instanceList = PropertyManager.Instance.GetObjectProperties(new DgnFileObject(selectedElementModelReference));
+                    instanceList = PropertyManager.Instance.GetObjectProperties(new Bentley.Internal.MicroStation.DgnFileObject(selectedElementModelReference));
                     
                     DocumentPropertyList(instanceList, writer, "SelectedFile");
 
@@ -242,7 +238,7 @@ namespace Bentley.Properties
 
             if (null == requiredSymbolSets || requiredSymbolSets.Contains ("ActiveFile"))
             {
-                m_dgnFileObj = DgnFileObject.GetMasterFile ();
+                m_dgnFileObj = Bentley.Internal.MicroStation.DgnFileObject.GetMasterFile ();
                 
                 ECInstanceList instanceList = PropertyManager.Instance.GetObjectProperties (m_dgnFileObj);
                 
@@ -265,7 +261,7 @@ namespace Bentley.Properties
                         InstanceListSymbol selectedElementSymbol = new InstanceListSymbol ("SelectedElement", instanceList);
                         context.AddSymbol (selectedElementSymbol);
 
-                        m_selectedElementDgnFileObj = new DgnFileObject (selectedElement.GetModelReference ());
+                        m_selectedElementDgnFileObj = new Bentley.Internal.MicroStation.DgnFileObject (selectedElement.GetModelReference ());
                                                 
                         instanceList = PropertyManager.Instance.GetObjectProperties (m_selectedElementDgnFileObj);
                         
@@ -300,7 +296,7 @@ namespace Bentley.Properties
 
             if (null == requiredSymbolSets || requiredSymbolSets.Contains("ElementFile"))
             {
-                m_elementDgnFileObj = new DgnFileObject (element.GetModelReference ());
+                m_elementDgnFileObj = new Bentley.Internal.MicroStation.DgnFileObject (element.GetModelReference ());
 
                 ECInstanceList instanceList = PropertyManager.Instance.GetObjectProperties (m_elementDgnFileObj);
 

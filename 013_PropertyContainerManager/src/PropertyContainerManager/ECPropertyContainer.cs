@@ -139,6 +139,8 @@ namespace Bentley.ApplicationFramework
             }
         }
 
+        public virtual void Dispose() { }
+
         public virtual string ClassName
         {
             get

@@ -16,5 +16,10 @@ namespace Bentley.Collections
             value = default(T);
             return false;
         }
+
+        /// <summary>Stores the value under its type's name (as NamedValueAccessor&lt;T, T&gt; does).</summary>
+        public static void Set<T>(this IExtendedParameters parameters, T value) => NamedValueAccessor<T, T>.SetIn(parameters, value);
+
+        public static void SetIn<T>(this IExtendedParameters parameters, T value) => NamedValueAccessor<T, T>.SetIn(parameters, value);
     }
 }

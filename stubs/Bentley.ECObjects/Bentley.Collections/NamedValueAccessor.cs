@@ -9,5 +9,12 @@ namespace Bentley.Collections
         public static void SetIn(IExtendedParameters parameters, TValue value) => parameters[Key] = value;
 
         public static bool TryGetFrom(IExtendedParameters parameters, out TValue value) => parameters.TryGetValueAs(Key, out value);
+
+        /// <summary>The value in the extended data of an object (a connection, an instance ...); default when it holds none.</summary>
+        public static TValue GetFrom(object owner) => TryGetFrom(owner, out var value) ? value : default(TValue);
+
+        public static void SetIn(object owner, TValue value) => AttachedExtendedData.Of(owner)[Key] = value;
+
+        public static bool TryGetFrom(object owner, out TValue value) => AttachedExtendedData.Of(owner).TryGetValueAs(Key, out value);
     }
 }

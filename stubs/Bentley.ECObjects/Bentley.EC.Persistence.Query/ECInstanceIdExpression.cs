@@ -13,6 +13,8 @@ namespace Bentley.EC.Persistence.Query
             this.instanceIds = instanceIds;
         }
 
+        public string[] InstanceIdSet => instanceIds;
+
         public override bool Matches(IECInstance instance) => instanceIds.Contains(instance.InstanceId);
     }
 }

@@ -12,14 +12,19 @@ namespace Bentley.EC.Persistence.Query
 
         public ECQuery() : this(new IECClass[0]) { }
 
+        public ECQuery(IECClass searchClass) : this(new IECClass[] { searchClass }) { }
+
         public IECClass[] SearchClasses { get; private set; }
 
         /// <summary>The search classes whose derived classes are searched too.</summary>
         public System.Collections.Generic.List<IECClass> PolymorphicSearchClasses { get; } = new System.Collections.Generic.List<IECClass>();
         public SelectCriteria SelectClause { get; } = new SelectCriteria();
         public WhereCriteria WhereClause { get; } = new WhereCriteria();
+        /// <summary>The properties that order the results (none unless added).</summary>
+        public OrderByCriterion OrderBy { get; } = new OrderByCriterion();
         /// <summary>Extended data of the query ("SelectAllFromDatabase" = "yes" selects every instance).</summary>
         public System.Collections.Generic.IDictionary<string, object> ExtendedDataValueSetter { get; } = new System.Collections.Generic.Dictionary<string, object>();
+        public System.Collections.Generic.IDictionary<string, object> ExtendedData => ExtendedDataValueSetter;
 
         public void AddSearchClass(IECClass ecClass, bool polymorphic)
         {

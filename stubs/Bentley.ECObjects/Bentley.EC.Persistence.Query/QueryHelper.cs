@@ -11,6 +11,13 @@ namespace Bentley.EC.Persistence.Query
             new ECQuery(classNames.Select(schema.GetClass).Where(c => c != null).ToArray());
 
         /// <summary>Selects every relationship of the schema, with its related instances, along with the found ones.</summary>
+        /// <summary>Same, the direction given as flags: 1 forward, 2 backward, 3 both.</summary>
+        public static void SelectAllRelatedInstances(ECQuery query, IECSchema schema, bool selectAllProperties, int direction)
+        {
+            if ((direction & 1) != 0) SelectAllRelatedInstances(query, schema, selectAllProperties, RelatedInstanceDirection.Forward);
+            if ((direction & 2) != 0) SelectAllRelatedInstances(query, schema, selectAllProperties, RelatedInstanceDirection.Backward);
+        }
+
         public static void SelectAllRelatedInstances(ECQuery query, IECSchema schema, bool selectAllProperties, RelatedInstanceDirection direction)
         {
             foreach (var relationship in schema.GetClasses().OfType<IECRelationshipClass>())

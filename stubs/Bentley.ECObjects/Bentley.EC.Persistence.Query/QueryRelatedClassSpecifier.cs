@@ -13,6 +13,13 @@ namespace Bentley.EC.Persistence.Query
             Direction = direction;
         }
 
+        public QueryRelatedClassSpecifier(IECRelationshipClass relationshipClass, RelatedInstanceDirection direction, IECClass relatedClass)
+        {
+            RelationshipClass = relationshipClass;
+            RelatedClass = relatedClass;
+            Direction = direction;
+        }
+
         public IECRelationshipClass RelationshipClass { get; }
         public IECClass RelatedClass { get; }
         public RelatedInstanceDirection Direction { get; }

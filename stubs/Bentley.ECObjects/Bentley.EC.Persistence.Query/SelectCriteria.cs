@@ -6,6 +6,8 @@ namespace Bentley.EC.Persistence.Query
     public class SelectCriteria
     {
         public bool SelectAllProperties { get; set; }
+        /// <summary>The properties to load (all when SelectAllProperties).</summary>
+        public List<Bentley.ECObjects.Schema.IECProperty> SelectedProperties { get; set; } = new List<Bentley.ECObjects.Schema.IECProperty>();
         public List<RelatedInstanceSelectCriteria> SelectedRelatedInstances { get; } = new List<RelatedInstanceSelectCriteria>();
     }
 }

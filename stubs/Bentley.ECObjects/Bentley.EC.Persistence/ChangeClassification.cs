@@ -7,5 +7,11 @@ namespace Bentley.EC.Persistence
         Added,
         Modified,
         Deleted,
+        NORMAL,
+        UNDO_CHANGE,
+        REDO_CHANGE,
+        Persistence,
+        DEPENDENCY_CHANGE,
+        End,
     }
 }

@@ -11,6 +11,11 @@ namespace Bentley.EC.Persistence
     {
         readonly List<IECInstance> instances = new List<IECInstance>();
 
+        public ChangeSet() { }
+
+        /// <summary>A change set that is kept across several commits (a baseline).</summary>
+        public ChangeSet(bool persistent) { }
+
         public int Count => instances.Count;
         public bool HasChanges => instances.Count > 0;
 
@@ -36,6 +41,16 @@ namespace Bentley.EC.Persistence
 
         /// <summary>Records a change to an instance (adds it when not yet in the set).</summary>
         public void MarkModified(IECInstance instance) => Add(instance);
+
+        /// <summary>Records the instance as a new one.</summary>
+        public void MarkNew(IECInstance instance) => Add(instance, ChangeSetElementState.Added);
+
+        /// <summary>Takes the instance out of the set.</summary>
+        public bool Remove(IECInstance instance)
+        {
+            states.Remove(instance);
+            return instances.Remove(instance);
+        }
 
         public bool InChangeSet(IECInstance instance) => instances.Contains(instance);
 

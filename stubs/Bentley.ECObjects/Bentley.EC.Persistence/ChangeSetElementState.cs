@@ -6,5 +6,15 @@ namespace Bentley.EC.Persistence
         Added,
         Modified,
         Deleted,
+        Unchanged,
+        INVALID,
+        /// <summary>Taken out of the persisted set without being deleted (e.g. a joint left behind by a copy).</summary>
+        Dropped,
+        New = Added,
+        Created = Added,
+        Changed = Modified,
+        ADDED = Added,
+        MODIFIED = Modified,
+        DELETED = Deleted,
     }
 }

@@ -5,5 +5,9 @@ namespace Bentley.EC.Persistence
     {
         Default,
         LoadPrimaryClassOnly,
+        LoadRelationshipInstances = 2,
+        REGISTER_EC_GUIDS = 4,
+        None = Default,
+        NONE = Default,
     }
 }

@@ -10,6 +10,17 @@ namespace Bentley.EC.Persistence
 {
     public class PersistenceService
     {
+        readonly System.Collections.Generic.List<Bentley.EC.Plugin.PersistenceProvider> providers = new System.Collections.Generic.List<Bentley.EC.Plugin.PersistenceProvider>();
+
+        /// <summary>The context in which schemas of the connection are located: the connection itself.</summary>
+        public object GetSchemaContext(RepositoryConnection connection) => connection;
+
+        /// <summary>Adds an EC plugin's persistence provider.</summary>
+        public void AddProvider(Bentley.EC.Plugin.PersistenceProvider provider)
+        {
+            if (!providers.Contains(provider)) providers.Add(provider);
+        }
+
         /// <summary>Writes each instance of the change set into the connection's store (replacing the one with the
         /// same InstanceId). A closed connection terminates the batch.</summary>
         public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet)
@@ -35,6 +46,9 @@ namespace Bentley.EC.Persistence
         public QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize) =>
             ExecuteQuery(connection, query, pageSize, LoadModifiers.Default, null);
 
+        public QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize, Bentley.Collections.IExtendedParameters extendedParameters) =>
+            ExecuteQuery(connection, query, pageSize, LoadModifiers.Default, extendedParameters);
+
         /// <summary>The instances of the connection's store that the query selects, in pages of pageSize (all in one
         /// page when pageSize is 0 or less).</summary>
         public virtual QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize, LoadModifiers loadModifiers, Bentley.Collections.IExtendedParameters extendedParameters)
@@ -46,7 +60,7 @@ namespace Bentley.EC.Persistence
                         || query.PolymorphicSearchClasses.Contains(c) && instance.ClassDefinition.Is(c)))
                     && query.WhereClause.All(w => w.Matches(instance)))
                     found.Add(instance);
-            return new QueryResults(found, pageSize);
+            return new QueryResults(found, pageSize) { ContainerQuery = query };
         }
     }
 }

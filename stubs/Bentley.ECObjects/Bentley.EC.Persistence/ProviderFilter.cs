@@ -12,7 +12,13 @@ namespace Bentley.EC.Persistence
             Providers = providers;
         }
 
+        public ProviderFilter(bool include, string[] providers) : this(include, new List<string>(providers)) { }
+
         public bool Include { get; }
         public List<string> Providers { get; }
+
+        /// <summary>Puts the filter in the extended parameters of a request.</summary>
+        public static void SetIn(Bentley.Collections.IExtendedParameters parameters, ProviderFilter filter) =>
+            Bentley.Collections.NamedValueAccessor<ProviderFilter, ProviderFilter>.SetIn(parameters, filter);
     }
 }

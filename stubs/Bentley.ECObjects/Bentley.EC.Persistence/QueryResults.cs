@@ -18,8 +18,17 @@ namespace Bentley.EC.Persistence
             this.pageSize = pageSize > 0 ? pageSize : Math.Max(1, instances.Count);
         }
 
+        /// <summary>The results an EC plugin's data supplier found for a query.</summary>
+        public QueryResults(Bentley.ECSystem.Repository.RepositoryConnection connection, int count, int pageSize, Query.QueryResultsDataSupplier supplier, Query.ECQuery query)
+            : this(supplier.LoadAll(), pageSize)
+        {
+        }
+
         public int Count => instances.Count;
         public IECInstance this[int index] => instances[index];
+        public IECInstance GetElement(int index) => instances[index];
+        /// <summary>The query the results answer (set by the persistence service).</summary>
+        public Query.ECQuery ContainerQuery { get; set; }
         public IEnumerable<IECInstance> ElementsInAllPages => instances;
         public int PageCount => (instances.Count + pageSize - 1) / pageSize;
         public IEnumerable<IECInstance> ElementsInCurrentPage => instances.Skip(page * pageSize).Take(pageSize);

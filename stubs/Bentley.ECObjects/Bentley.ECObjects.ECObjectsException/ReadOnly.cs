@@ -8,5 +8,8 @@ namespace Bentley.ECObjects.ECObjectsException
     {
         public ReadOnly(IECPropertyValue propertyValue)
             : base("property " + (propertyValue == null ? "" : propertyValue.AccessString) + " is read-only") { }
+
+        /// <summary>An instance (by its id) that cannot be changed.</summary>
+        public ReadOnly(string instanceId) : base("instance " + instanceId + " is read-only") { }
     }
 }

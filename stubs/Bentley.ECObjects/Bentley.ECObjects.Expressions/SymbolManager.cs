@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 
 namespace Bentley.ECObjects.Expressions
 {
-    public class SymbolManager
+    public class SymbolManager : ECSymbolProviderManager
     {
         public List<IECSymbolProvider> Providers { get; } = new List<IECSymbolProvider>();
 

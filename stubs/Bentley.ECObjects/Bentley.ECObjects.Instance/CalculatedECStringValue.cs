@@ -2,7 +2,7 @@
 // property, with its calculation state.
 namespace Bentley.ECObjects.Instance
 {
-    public class CalculatedECStringValue : ECPropertyValue
+    public class CalculatedECStringValue : ECPropertyValue, IECCalculatedPropertyValue
     {
         public CalculatedECStringValue(StandaloneECInstance instance, Bentley.ECObjects.Schema.IECProperty property)
             : base(instance, property)

@@ -6,5 +6,7 @@ namespace Bentley.ECObjects.Instance
     {
         Calculated,
         PreCalculated,
+        Dirty,
+        NeedsCalculation,
     }
 }

@@ -8,5 +8,8 @@ namespace Bentley.ECObjects.Instance
     {
         public bool Has3DData { get; set; }
         public bool Has2DData { get; set; }
+
+        /// <summary>The first instance of the class of that name, or null.</summary>
+        public IECInstance GetInstanceByClassName(string className) => Find(i => i.ClassDefinition.Name == className);
     }
 }

@@ -14,7 +14,12 @@ namespace Bentley.ECObjects.Instance
         {
             Instance = instance;
             Property = property;
+            Container = instance;
         }
+
+        public IECValueContainer Container { get; internal set; }
+        public int ArrayIndex { get; internal set; } = -1;
+        public bool IsAlwaysNull => false;
 
         public IECProperty Property { get; }
         public IECType Type => Property.Type;
@@ -25,6 +30,12 @@ namespace Bentley.ECObjects.Instance
         public bool TryGetStringValue(out string value)
         {
             value = IsNull ? null : StringValue;
+            return !IsNull;
+        }
+
+        public bool TryGetDoubleValue(out double value)
+        {
+            value = IsNull ? 0.0 : DoubleValue;
             return !IsNull;
         }
 
@@ -61,8 +72,14 @@ namespace Bentley.ECObjects.Instance
 
         public bool IsArray => false;
         public bool IsStruct => false;
+        public bool IsPrimitive => !(this is IECArrayValue) && !(this is IECStructValue);
         public IECNamedValueContainer ContainedValues => null;
         public void SetToNull() => NativeValue = null;
+
+        public void Validate(object value)
+        {
+            if (Type is ECPrimitiveType primitive) primitive.Convert(value);
+        }
 
         public override string ToString() => AccessString + "=" + StringValue;
     }

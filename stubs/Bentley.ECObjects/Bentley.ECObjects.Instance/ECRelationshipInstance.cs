@@ -13,19 +13,18 @@ namespace Bentley.ECObjects.Instance
         public IECInstance Source
         {
             get { return source; }
-            set { Move(source, value); source = value; }
+            set { Detach(source, target); source = value; value?.GetRelationshipInstances().Add(this); }
         }
 
         public IECInstance Target
         {
             get { return target; }
-            set { Move(target, value); target = value; }
+            set { Detach(target, source); target = value; value?.GetRelationshipInstances().Add(this); }
         }
 
-        void Move(IECInstance from, IECInstance to)
+        void Detach(IECInstance end, IECInstance otherEnd)
         {
-            if (from != null && from != source || from != null && from != target) from.GetRelationshipInstances().Remove(this);
-            to?.GetRelationshipInstances().Add(this);
+            if (end != null && end != otherEnd) end.GetRelationshipInstances().Remove(this);
         }
     }
 }

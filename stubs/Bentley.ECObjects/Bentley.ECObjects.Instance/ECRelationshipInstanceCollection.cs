@@ -8,6 +8,13 @@ namespace Bentley.ECObjects.Instance
     {
         readonly List<IECRelationshipInstance> relationships = new List<IECRelationshipInstance>();
 
+        public ECRelationshipInstanceCollection() { }
+
+        /// <summary>The relationships of an instance (the owner).</summary>
+        public ECRelationshipInstanceCollection(IECInstance owner) { Owner = owner; }
+
+        public IECInstance Owner { get; }
+
         public int Count => relationships.Count;
 
         public void Add(IECRelationshipInstance relationship)

@@ -5,5 +5,6 @@ namespace Bentley.ECObjects.Instance
     {
         int Count { get; }
         IECPropertyValue this[int index] { get; }
+        void RemoveAt(int index);
     }
 }

@@ -19,7 +19,10 @@ namespace Bentley.ECObjects.Instance
         }
 
         public IECClass ClassDefinition { get; }
+        public IDictionary<string, object> ExtendedData { get; } = new Dictionary<string, object>();
+        public IDictionary<string, object> ExtendedDataValueSetter => ExtendedData;
         public string InstanceId { get; set; }
+        public string GetAsString(string accessString) => GetPropertyValue(accessString)?.StringValue;
         public bool IsReadOnly { get; set; }
         public object ReferenceObject { get; set; }
         public IECNamed Enabler { get; set; }

@@ -11,6 +11,10 @@ namespace Bentley.ECObjects.Lightweight
         Type NativeCLRType { get; }
         object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
         string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        /// <summary>Asked before the value is read; null when the type has none.</summary>
+        IsNullDelegate IsNullDelegate { get; set; }
         void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value);
         void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value);
         void SetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, int value);

@@ -51,7 +51,7 @@ namespace Bentley.ECObjects.Lightweight
         public IECInstance CreateInstance() => CreateInstance(null);
 
         /// <summary>An instance presenting the given object.</summary>
-        public IECInstance CreateInstance(object instanceData) => new LightweightInstance(this, instanceData);
+        public virtual IECInstance CreateInstance(object instanceData) => new LightweightInstance(this, instanceData);
 
         public IEnumerator<IECProperty> GetEnumerator() => properties.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -1,5 +1,5 @@
 // Stand-in for Bentley.ECObjects.Lightweight.LightweightDPoint3dType (EC framework): a lightweight Bentley.Geometry.DPoint3d property type whose
-// value is read and written through the caller's delegates.
+// value is read (into an out parameter) and written through the caller's delegates.
 using System;
 using Bentley.ECObjects.Instance;
 
@@ -10,7 +10,7 @@ namespace Bentley.ECObjects.Lightweight
         readonly ValueDelegate m_valueDelegate;
         readonly SetDelegate m_setDelegate;
 
-        public delegate Bentley.Geometry.DPoint3d ValueDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        public delegate void ValueDelegate(out Bentley.Geometry.DPoint3d value, object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
         public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, Bentley.Geometry.DPoint3d value);
 
         public LightweightDPoint3dType(ValueDelegate valueDelegate, SetDelegate setDelegate) : base("point3d")
@@ -23,8 +23,12 @@ namespace Bentley.ECObjects.Lightweight
 
         public override Type NativeCLRType => typeof(Bentley.Geometry.DPoint3d);
 
-        public override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
-            m_valueDelegate(instanceData, propertyData, arrayIndex, propVal);
+        public override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
+        {
+            Bentley.Geometry.DPoint3d value;
+            m_valueDelegate(out value, instanceData, propertyData, arrayIndex, propVal);
+            return value;
+        }
 
         public override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Bentley.ECObjects.Lightweight.LightweightDateTimeType (EC framework): a lightweight DateTime property type whose
-// value is read and written through the caller's delegates.
+// value is read (into an out parameter) and written through the caller's delegates.
 using System;
 using Bentley.ECObjects.Instance;
 
@@ -10,7 +10,7 @@ namespace Bentley.ECObjects.Lightweight
         readonly ValueDelegate m_valueDelegate;
         readonly SetDelegate m_setDelegate;
 
-        public delegate DateTime ValueDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        public delegate void ValueDelegate(out DateTime value, object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
         public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, DateTime value);
 
         public LightweightDateTimeType(ValueDelegate valueDelegate, SetDelegate setDelegate) : base("dateTime")
@@ -23,8 +23,12 @@ namespace Bentley.ECObjects.Lightweight
 
         public override Type NativeCLRType => typeof(DateTime);
 
-        public override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
-            m_valueDelegate(instanceData, propertyData, arrayIndex, propVal);
+        public override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
+        {
+            DateTime value;
+            m_valueDelegate(out value, instanceData, propertyData, arrayIndex, propVal);
+            return value;
+        }
 
         public override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value)
         {

@@ -20,8 +20,11 @@ namespace Bentley.ECObjects.Lightweight
 
         public LightweightClass LightweightClass { get; }
         public IECClass ClassDefinition => LightweightClass;
+        public System.Collections.Generic.IDictionary<string, object> ExtendedData { get; } = new System.Collections.Generic.Dictionary<string, object>();
+        public System.Collections.Generic.IDictionary<string, object> ExtendedDataValueSetter => ExtendedData;
         public object InstanceData { get; }
         public string InstanceId { get; set; }
+        public string GetAsString(string accessString) => GetPropertyValue(accessString)?.StringValue;
         public bool IsReadOnly { get; set; }
         public object ReferenceObject { get; set; }
         public IECNamed Enabler { get; set; }

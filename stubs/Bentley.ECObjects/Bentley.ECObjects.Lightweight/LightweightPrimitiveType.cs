@@ -19,6 +19,14 @@ namespace Bentley.ECObjects.Lightweight
         public virtual string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
             Convert.ToString(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
 
+        public virtual int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            Convert.ToInt32(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
+
+        public virtual double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            Convert.ToDouble(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
+
+        public IsNullDelegate IsNullDelegate { get; set; }
+
         public virtual void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) =>
             SetNativeValue(instanceData, propertyData, arrayIndex, propVal, ConvertTo(value));
 

@@ -25,6 +25,8 @@ namespace Bentley.ECObjects.Lightweight
         public IECInstance Instance => instance;
         public string AccessString => property.Name;
         public int ArrayIndex => arrayIndex;
+        public IECValueContainer Container => instance;
+        public bool IsAlwaysNull => false;
 
         IECLightweightType LwType => property.LightweightType;
 
@@ -32,18 +34,36 @@ namespace Bentley.ECObjects.Lightweight
         {
             get
             {
-                if (instance.IsReadOnly) return true;
+                if (instance.IsReadOnly || NullAnswer == LWIsNullReturnValue.IsNullAndReadonly) return true;
                 var check = property.IsReadOnlyDelegate ?? instance.LightweightClass.IsReadOnlyDelegate;
                 if (check != null) return check(instance.InstanceData, property.PropertyData, arrayIndex, this);
                 return property.IsReadOnly;
             }
         }
 
-        public bool IsNull => NativeValue == null;
+        LWIsNullReturnValue NullAnswer =>
+            LwType.IsNullDelegate == null ? LWIsNullReturnValue.DontCare : LwType.IsNullDelegate(instance.InstanceData, property.PropertyData, arrayIndex, this);
+
+        public bool IsNull
+        {
+            get
+            {
+                var answer = NullAnswer;
+                if (answer >= LWIsNullReturnValue.Null) return true;
+                if (answer == LWIsNullReturnValue.Valid) return false;
+                return NativeValue == null;
+            }
+        }
 
         public bool TryGetStringValue(out string value)
         {
             value = IsNull ? null : StringValue;
+            return !IsNull;
+        }
+
+        public bool TryGetDoubleValue(out double value)
+        {
+            value = IsNull ? 0.0 : DoubleValue;
             return !IsNull;
         }
 
@@ -71,7 +91,7 @@ namespace Bentley.ECObjects.Lightweight
 
         public double DoubleValue
         {
-            get { return Convert.ToDouble(NativeValue, CultureInfo.InvariantCulture); }
+            get { return LwType.GetDoubleValue(instance.InstanceData, property.PropertyData, arrayIndex, this); }
             set
             {
                 if (IsReadOnly) throw new ECObjectsException.ReadOnly(this);
@@ -82,7 +102,7 @@ namespace Bentley.ECObjects.Lightweight
 
         public int IntValue
         {
-            get { return Convert.ToInt32(NativeValue, CultureInfo.InvariantCulture); }
+            get { return LwType.GetIntValue(instance.InstanceData, property.PropertyData, arrayIndex, this); }
             set
             {
                 if (IsReadOnly) throw new ECObjectsException.ReadOnly(this);
@@ -93,6 +113,7 @@ namespace Bentley.ECObjects.Lightweight
 
         public bool IsArray => false;
         public bool IsStruct => false;
+        public bool IsPrimitive => true;
         public IECNamedValueContainer ContainedValues => null;
         public void SetToNull() => NativeValue = null;
 

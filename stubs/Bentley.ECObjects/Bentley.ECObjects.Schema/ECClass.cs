@@ -14,6 +14,11 @@ namespace Bentley.ECObjects.Schema
 
         public ECClass(string name) : this(name, false) { }
 
+        public ECClass(string name, IECClass baseClass, bool isStruct) : this(name, isStruct)
+        {
+            if (baseClass != null) BaseClasses = new[] { baseClass };
+        }
+
         public ECClass(string name, bool isStruct)
         {
             Name = name;
@@ -51,7 +56,14 @@ namespace Bentley.ECObjects.Schema
 
         public IECInstance CreateInstance() => new StandaloneECInstance(this);
 
+        /// <summary>Removes the class's own property of that name.</summary>
+        public void Remove(string propertyName) => properties.RemoveAll(p => p.Name == propertyName);
+
         public IECClass[] BaseClasses { get; set; } = new IECClass[0];
+
+        /// <summary>From the schema's isCustomAttributeClass / isDomainClass.</summary>
+        public bool IsCustomAttribute { get; set; }
+        public bool IsDomainClass { get; set; } = true;
 
         /// <summary>The custom attribute instances set on the class.</summary>
         public List<IECInstance> CustomAttributes { get; } = new List<IECInstance>();

@@ -23,5 +23,20 @@ namespace Bentley.ECObjects.Schema
                 if (baseClass.Is(other)) return true;
             return false;
         }
+
+        /// <summary>The class's properties: with the inherited ones, or only its own.</summary>
+        public static System.Collections.Generic.IEnumerator<IECProperty> GetEnumerator(this IECClass ecClass, bool includeInherited)
+        {
+            foreach (var property in ecClass)
+                if (includeInherited || property.ClassDefinition == ecClass) yield return property;
+        }
+
+        public static void Remove(this IECClass ecClass, string propertyName) => (ecClass as ECClass)?.Remove(propertyName);
+
+        extension(IECClass ecClass)
+        {
+            public bool IsCustomAttribute => ecClass is ECClass c && c.IsCustomAttribute;
+            public bool IsDomainClass => ecClass is ECClass c ? c.IsDomainClass : !ecClass.IsStruct;
+        }
     }
 }

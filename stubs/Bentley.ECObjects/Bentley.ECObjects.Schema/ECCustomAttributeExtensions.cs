@@ -18,6 +18,11 @@ namespace Bentley.ECObjects.Schema
         public static IECInstance GetCustomAttributes(this IECClass ecClass, IECClass attributeClass) =>
             attributeClass == null ? null : ecClass.GetCustomAttributes(attributeClass.Name);
 
+        /// <summary>The custom attribute of that class name set on a class or schema, or null.</summary>
+        public static IECInstance GetCustomAttributes(this IExtensibleMetadata container, string attributeClassName) =>
+            container is IECClass ecClass ? ecClass.GetCustomAttributes(attributeClassName)
+            : (container as ECSchema)?.CustomAttributes.FirstOrDefault(a => a.ClassDefinition.Name == attributeClassName);
+
         public static IECInstance GetCustomAttributes(this IECProperty property, string attributeClassName) =>
             property.GetCustomAttributes().FirstOrDefault(a => a.ClassDefinition.Name == attributeClassName);
 

@@ -4,15 +4,12 @@ using System.Globalization;
 
 namespace Bentley.ECObjects.Schema
 {
-    public class ECPrimitiveType : IECPrimitiveType
+    public class ECPrimitiveType : ECType, IECPrimitiveType
     {
-        public ECPrimitiveType(string name, Type valueType)
+        public ECPrimitiveType(string name, Type valueType) : base(name)
         {
-            Name = name;
             ValueType = valueType;
         }
-
-        public string Name { get; }
 
         /// <summary>The CLR type values of this EC type are held in.</summary>
         public Type ValueType { get; }

@@ -25,6 +25,12 @@ namespace Bentley.ECObjects.Schema
 
         public string Description { get; set; }
 
+        /// <summary>From the schema's readOnly.</summary>
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>The least value the property takes (null: no least value).</summary>
+        public object MinimumValue { get; set; }
+
         /// <summary>The custom attribute instances set on the property.</summary>
         public System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance> CustomAttributes { get; } = new System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>();
         public Bentley.ECObjects.Instance.IECInstance[] GetCustomAttributes() => CustomAttributes.ToArray();

@@ -10,6 +10,7 @@ namespace Bentley.ECObjects.Schema
 
         public ECRelationshipConstraint Source { get; } = new ECRelationshipConstraint();
         public ECRelationshipConstraint Target { get; } = new ECRelationshipConstraint();
+        public StrengthType Strength { get; set; } = StrengthType.Referencing;
 
         public new IECInstance CreateInstance() => new ECRelationshipInstance(this);
     }

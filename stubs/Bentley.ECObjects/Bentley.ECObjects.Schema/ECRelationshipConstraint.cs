@@ -11,5 +11,8 @@ namespace Bentley.ECObjects.Schema
         public void Add(IECClass ecClass) => classes.Add(new ECRelationshipConstraintClass(ecClass));
 
         public ECRelationshipConstraintClass[] GetClasses() => classes.ToArray();
+
+        /// <summary>Whether the class, or one of its base classes, is allowed at this end.</summary>
+        public bool SupportsClass(IECClass ecClass) => ecClass != null && classes.Exists(c => ecClass.Is(c.Class));
     }
 }

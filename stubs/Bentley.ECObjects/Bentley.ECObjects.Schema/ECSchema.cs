@@ -22,6 +22,9 @@ namespace Bentley.ECObjects.Schema
         public int VersionMajor { get; }
         public int VersionMinor { get; }
         public string NamespacePrefix { get; set; }
+
+        /// <summary>The custom attribute instances set on the schema.</summary>
+        public System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance> CustomAttributes { get; } = new System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>();
         public string FullName => ECObjects.FormatFullSchemaName(Name, VersionMajor, VersionMinor);
 
         public string DisplayLabel
@@ -46,6 +49,12 @@ namespace Bentley.ECObjects.Schema
             classes.Add(ecClass);
             if (ecClass is ECClass inMemory) inMemory.Schema = this;
         }
+
+        /// <summary>The schemas this one references.</summary>
+        public List<IECSchema> ReferencedSchemas { get; } = new List<IECSchema>();
+
+        /// <summary>Set by SupplementedSchemaBuilder: the supplemental schemas merged into this one (null when none).</summary>
+        public SupplementalSchemaInfo SupplementalInformation { get; set; }
 
         /// <summary>Releases spare capacity once the schema is complete.</summary>
         public void TrimToSize() => classes.TrimExcess();

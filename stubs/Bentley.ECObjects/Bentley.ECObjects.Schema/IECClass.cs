@@ -4,7 +4,7 @@ using Bentley.ECObjects.Instance;
 
 namespace Bentley.ECObjects.Schema
 {
-    public interface IECClass : IEnumerable<IECProperty>, IECType
+    public interface IECClass : IEnumerable<IECProperty>, IECType, IExtensibleMetadata
     {
         string Name { get; }
         /// <summary>"SchemaName:ClassName"</summary>

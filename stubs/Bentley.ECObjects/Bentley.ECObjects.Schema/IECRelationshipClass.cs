@@ -5,5 +5,6 @@ namespace Bentley.ECObjects.Schema
     {
         ECRelationshipConstraint Source { get; }
         ECRelationshipConstraint Target { get; }
+        StrengthType Strength { get; }
     }
 }

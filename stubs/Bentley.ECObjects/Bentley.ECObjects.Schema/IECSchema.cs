@@ -1,7 +1,7 @@
 // Stand-in for Bentley.ECObjects.Schema.IECSchema (EC framework): a named, versioned set of EC classes.
 namespace Bentley.ECObjects.Schema
 {
-    public interface IECSchema
+    public interface IECSchema : IExtensibleMetadata
     {
         string Name { get; }
         int VersionMajor { get; }

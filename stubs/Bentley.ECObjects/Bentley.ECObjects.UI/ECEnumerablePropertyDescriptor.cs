@@ -9,7 +9,7 @@ using Bentley.ECObjects.Instance;
 
 namespace Bentley.ECObjects.UI
 {
-    public class ECEnumerablePropertyDescriptor : PropertyDescriptor, IEnumerable
+    public class ECEnumerablePropertyDescriptor : PropertyDescriptor, IEnumerable<IECPropertyValue>
     {
         readonly List<IECPropertyValue> values;
 
@@ -21,7 +21,8 @@ namespace Bentley.ECObjects.UI
         /// <summary>The value of the first instance.</summary>
         public IECPropertyValue FirstPropertyValue => values.FirstOrDefault();
 
-        public IEnumerator GetEnumerator() => values.GetEnumerator();
+        public IEnumerator<IECPropertyValue> GetEnumerator() => values.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public override Type ComponentType => typeof(IECInstance);
         public override bool IsReadOnly => false;

@@ -8,5 +8,9 @@ namespace Bentley.ECObjects.UI
     {
         public static string GetDefaultDisplayString(IECPropertyValue propertyValue) =>
             propertyValue == null || propertyValue.IsNull ? string.Empty : propertyValue.StringValue;
+
+        /// <summary>The value (of the first instance) that the grid's context edits, or null.</summary>
+        public static IECPropertyValue GetPropertyValueFromContext(System.ComponentModel.ITypeDescriptorContext context) =>
+            (context?.PropertyDescriptor as ECEnumerablePropertyDescriptor)?.FirstPropertyValue;
     }
 }

@@ -54,7 +54,7 @@ namespace Bentley.ECObjects.UI
             public string ExtendedType;
             public string MemberExtendedType;
             public int Priority;
-            public bool Hidden, RequiresReload, IgnoreZ, AlwaysExpand, MembersIndependent, MemberNameFromValue, StandardValuesOnly;
+            public bool Hidden, HideMembers, RequiresRefresh, RequiresReload, IgnoreZ, AlwaysExpand, MembersIndependent, MemberNameFromValue, StandardValuesOnly;
             public string TrueString, FalseString, DWGPropertyName, DWGFormat;
             public string[] StandardNames;
             public int[] StandardValues;
@@ -129,8 +129,33 @@ namespace Bentley.ECObjects.UI
 
         public static PropertySettings GetSettings(IECProperty property) => s_propertySettings.GetValue(property, p => new PropertySettings());
 
+        /// <summary>The name of the property's extended type, or null when it has none.</summary>
+        public static string GetExtendedTypeName(IECProperty property) => GetSettings(property).ExtendedType;
+
+        /// <summary>The type converter of the property's extended type, or null.</summary>
+        public static Type GetTypeConverter(IECProperty property) => GetExtendedTypeInfo(GetExtendedTypeName(property))?.TypeConverter;
+
+        /// <summary>The formatter of the property's extended type, else of its type's name, or null.</summary>
+        public static IECPropertyValueFormatter GetPropertyValueFormatter(IECProperty property) =>
+            GetPropertyValueFormatter(GetExtendedTypeName(property)) ?? GetPropertyValueFormatter(property.Type?.Name);
+
+        /// <summary>The name AutoCAD knows the property by, or null when it has none.</summary>
+        public static string GetDWGPropertyName(IECProperty property) => GetSettings(property).DWGPropertyName;
+
         public static void SetExtendedType(IECProperty property, IECInstance extendedType) => GetSettings(property).ExtendedType = extendedType["Name"].StringValue;
         public static void SetExtendedType(IECProperty property, PropertyExtendedType extendedType) => GetSettings(property).ExtendedType = GetExtendedTypeName(extendedType);
+        public static void SetMemberExtendedType(IECProperty property, IECInstance extendedType) => GetSettings(property).MemberExtendedType = extendedType["Name"].StringValue;
+        public static void SetRequiresRefresh(IECProperty property) => GetSettings(property).RequiresRefresh = true;
+        public static void HideMembers(IECProperty property, bool hide) => GetSettings(property).HideMembers = hide;
+
+        /// <summary>The entry of that name among the menu entries, or null.</summary>
+        public static IECContextMenuEntry FindContextMenuEntryByName(IEnumerable<IECContextMenuEntry> entries, string name)
+        {
+            foreach (var entry in entries)
+                if ((entry as ECContextMenuEntry)?.Name == name) return entry;
+            return null;
+        }
+
         public static void SetMemberExtendedType(IECProperty property, PropertyExtendedType extendedType) => GetSettings(property).MemberExtendedType = GetExtendedTypeName(extendedType);
 
         public static IECInstance CreateCategory(string name, string displayLabel, string description, int priority)

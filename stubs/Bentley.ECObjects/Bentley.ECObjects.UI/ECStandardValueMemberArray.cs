@@ -5,5 +5,8 @@ namespace Bentley.ECObjects.UI
 {
     public class ECStandardValueMemberArray : List<ECStandardValueMember>
     {
+        public ECStandardValueMemberArray() { }
+
+        public ECStandardValueMemberArray(int capacity) : base(capacity) { }
     }
 }

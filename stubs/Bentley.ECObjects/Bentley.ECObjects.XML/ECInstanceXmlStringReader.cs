@@ -18,8 +18,12 @@ namespace Bentley.ECObjects.XML
             this.xml = xml;
         }
 
+        /// <summary>A reader for XML whose namespace names its schema (found through the schema locaters).</summary>
+        public ECInstanceXmlStringReader(string xml) : this(null, xml) { }
+
         public IECInstance Deserialize()
         {
+            if (schema == null) return new ECInstanceXmlReader().Deserialize(xml);
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                 return new ECInstanceXmlStreamReader(schema, stream).Deserialize();
         }

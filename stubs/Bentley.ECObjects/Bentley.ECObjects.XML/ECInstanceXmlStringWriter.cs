@@ -8,6 +8,11 @@ namespace Bentley.ECObjects.XML
 {
     public class ECInstanceXmlStringWriter
     {
+        /// <summary>Write the XML on one line, without indentation.</summary>
+        public bool Unformatted { get; set; }
+        /// <summary>Write for a report rather than to be read back.</summary>
+        public bool UseReportFormat { get; set; }
+
         public string Serialize(IECInstance instance)
         {
             XNamespace ns = instance.ClassDefinition.Schema?.FullName ?? string.Empty;
@@ -15,7 +20,7 @@ namespace Bentley.ECObjects.XML
             foreach (var value in instance)
                 if (!value.IsNull)
                     element.Add(new XElement(ns + value.AccessString, value.StringValue));
-            return element.ToString();
+            return element.ToString(Unformatted ? SaveOptions.DisableFormatting : SaveOptions.None);
         }
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for Bentley.ECObjects.XML.ECSchemaXmlStreamReader (EC framework): reads an ECSchema XML document (ECSchema
 // with schemaName, version "MM.mm", nameSpacePrefix; ECClass with typeName, displayLabel, isStruct, BaseClass children;
-// ECProperty with propertyName, typeName, displayLabel) into an in-memory schema. Malformed XML throws XmlException.
+// ECProperty and ECArrayProperty with propertyName, typeName, displayLabel; ECCustomAttributes of classes and properties, each child an
+// attribute instance of the class of that name declared before (else of
+// string properties, those whose elements hold elements string arrays), its child elements its values; ECRelationshipClass
+// with Source and Target holding Class class="...") into an in-memory schema. Malformed XML throws XmlException.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,16 +31,26 @@ namespace Bentley.ECObjects.XML
             var schema = new ECSchema((string)root.Attribute("schemaName"), int.Parse(version[0]),
                 version.Length > 1 ? int.Parse(version[1]) : 0, (string)root.Attribute("nameSpacePrefix"));
             var bases = new List<KeyValuePair<ECClass, string[]>>();
-            foreach (var classElement in root.Elements().Where(e => e.Name.LocalName == "ECClass"))
+            var relationships = new List<KeyValuePair<ECRelationshipClass, XElement>>();
+            foreach (var classElement in root.Elements().Where(e => e.Name.LocalName == "ECClass" || e.Name.LocalName == "ECRelationshipClass"))
             {
-                var ecClass = new ECClass((string)classElement.Attribute("typeName"), (string)classElement.Attribute("isStruct") == "True");
+                var isRelationship = classElement.Name.LocalName == "ECRelationshipClass";
+                var ecClass = isRelationship ? new ECRelationshipClass((string)classElement.Attribute("typeName"))
+                    : new ECClass((string)classElement.Attribute("typeName"), (string)classElement.Attribute("isStruct") == "True");
+                if (isRelationship) relationships.Add(new KeyValuePair<ECRelationshipClass, XElement>((ECRelationshipClass)ecClass, classElement));
+                ecClass.CustomAttributes.AddRange(CustomAttributes(classElement, schema));
+                ecClass.IsCustomAttribute = (string)classElement.Attribute("isCustomAttributeClass") == "True";
+                ecClass.IsDomainClass = (string)classElement.Attribute("isDomainClass") != "False" && !ecClass.IsStruct && !ecClass.IsCustomAttribute;
                 var label = (string)classElement.Attribute("displayLabel");
                 if (label != null) ecClass.DisplayLabel = label;
-                foreach (var propertyElement in classElement.Elements().Where(e => e.Name.LocalName == "ECProperty"))
+                foreach (var propertyElement in classElement.Elements().Where(e => e.Name.LocalName == "ECProperty" || e.Name.LocalName == "ECArrayProperty"))
                 {
-                    var property = new ECProperty((string)propertyElement.Attribute("propertyName"), TypeOf((string)propertyElement.Attribute("typeName")));
+                    var type = TypeOf((string)propertyElement.Attribute("typeName"));
+                    var property = new ECProperty((string)propertyElement.Attribute("propertyName"), propertyElement.Name.LocalName == "ECArrayProperty" ? new ECArrayType(type) : type);
+                    property.IsReadOnly = (string)propertyElement.Attribute("readOnly") == "True";
                     label = (string)propertyElement.Attribute("displayLabel");
                     if (label != null) property.DisplayLabel = label;
+                    property.CustomAttributes.AddRange(CustomAttributes(propertyElement, schema));
                     ecClass.Add(property);
                 }
                 bases.Add(new KeyValuePair<ECClass, string[]>(ecClass, classElement.Elements().Where(e => e.Name.LocalName == "BaseClass").Select(e => e.Value.Trim()).ToArray()));
@@ -45,7 +58,38 @@ namespace Bentley.ECObjects.XML
             }
             foreach (var pair in bases)
                 pair.Key.BaseClasses = pair.Value.Select(schema.GetClass).Where(c => c != null).ToArray();
+            foreach (var pair in relationships)
+                foreach (var end in pair.Value.Elements().Where(e => e.Name.LocalName == "Source" || e.Name.LocalName == "Target"))
+                    foreach (var constraintClass in end.Elements().Select(e => schema.GetClass((string)e.Attribute("class"))).Where(c => c != null))
+                        (end.Name.LocalName == "Source" ? pair.Key.Source : pair.Key.Target).Add(constraintClass);
             return schema;
+        }
+
+        /// <summary>The custom attribute instances under the element's ECCustomAttributes: each child element is one,
+        /// its child elements its string values (a string array where they hold elements).</summary>
+        static List<Instance.IECInstance> CustomAttributes(XElement owner, IECSchema schema)
+        {
+            var attributes = new List<Instance.IECInstance>();
+            foreach (var attributeElement in owner.Elements().Where(e => e.Name.LocalName == "ECCustomAttributes").SelectMany(e => e.Elements()))
+            {
+                var attributeClass = schema.GetClass(attributeElement.Name.LocalName);
+                if (attributeClass == null)
+                {
+                    attributeClass = new ECClass(attributeElement.Name.LocalName);
+                    foreach (var valueElement in attributeElement.Elements())
+                        attributeClass.Add(new ECProperty(valueElement.Name.LocalName, valueElement.HasElements ? (IECType)new ECArrayType(ECObjects.StringType) : ECObjects.StringType));
+                }
+                var attribute = attributeClass.CreateInstance();
+                foreach (var valueElement in attributeElement.Elements())
+                {
+                    if (!(attribute[valueElement.Name.LocalName] is Instance.IECArrayValue)) { attribute[valueElement.Name.LocalName].StringValue = valueElement.Value; continue; }
+                    var array = (Instance.IECArrayValue)attribute[valueElement.Name.LocalName];
+                    var i = 0;
+                    foreach (var item in valueElement.Elements()) array[i++].StringValue = item.Value;
+                }
+                attributes.Add(attribute);
+            }
+            return attributes;
         }
 
         static IECType TypeOf(string typeName)

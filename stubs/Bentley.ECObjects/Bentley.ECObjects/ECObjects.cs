@@ -62,5 +62,12 @@ namespace Bentley.ECObjects
 
         public static string FormatFullSchemaName(string schemaName, int versionMajor, int versionMinor) =>
             string.Format(CultureInfo.InvariantCulture, "{0}.{1:00}.{2:00}", schemaName, versionMajor, versionMinor);
+
+        static readonly System.Collections.Generic.Dictionary<string, IECType> installedTypes = new System.Collections.Generic.Dictionary<string, IECType>();
+
+        /// <summary>The type installed under that name, or null.</summary>
+        public static IECType GetInstalledType(string name) => installedTypes.TryGetValue(name, out var type) ? type : null;
+
+        public static void AddInstalledType(string name, IECType type) => installedTypes[name] = type;
     }
 }

@@ -9,6 +9,16 @@ namespace Bentley.ECSystem.Extensibility
     {
         static readonly List<IEventHookHandler> hooks = new List<IEventHookHandler>();
 
+        /// <summary>How TriggerEvent calls the hooks.</summary>
+        [System.Flags]
+        public enum TriggerEventFlags
+        {
+            None = 0,
+        }
+
+        public static int TriggerEvent(string application, int hookCode, object args, bool stopWhenHandled, TriggerEventFlags flags) =>
+            TriggerEvent(application, hookCode, args, stopWhenHandled);
+
         public static void RegisterEventHook(IEventHookHandler hook)
         {
             if (!hooks.Contains(hook)) hooks.Add(hook);

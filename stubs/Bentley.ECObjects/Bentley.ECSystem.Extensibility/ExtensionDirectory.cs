@@ -39,6 +39,16 @@ namespace Bentley.ECSystem.Extensibility
         public static Type[] GetImplementationsOf(Type generalType) =>
             types.Where(t => generalType.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
 
+        /// <summary>An array of generalType holding a new object of each implementation, for the caller's own use.</summary>
+        public static Array GetPrivateImplementationsOf(Type generalType)
+        {
+            var implementations = GetImplementationsOf(generalType);
+            var result = Array.CreateInstance(generalType, implementations.Length);
+            for (int i = 0; i < implementations.Length; i++)
+                result.SetValue(Activator.CreateInstance(implementations[i], true), i);
+            return result;
+        }
+
         /// <summary>An array of generalType holding the shared object of each implementation.</summary>
         public static Array GetSharedImplementationsOf(Type generalType)
         {

@@ -4,5 +4,7 @@ namespace Bentley.ECSystem.Operations
 {
     public abstract class ECOperation
     {
+        /// <summary>Whether a provider that does not support the operation skips it instead of failing.</summary>
+        public bool IgnoreIfNotSupported { get; set; }
     }
 }

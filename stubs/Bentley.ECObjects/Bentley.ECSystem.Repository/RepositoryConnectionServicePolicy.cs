@@ -6,5 +6,6 @@ namespace Bentley.ECSystem.Repository
     {
         public PolicyAssertion Openable { get; set; }
         public PolicyAssertion Hidden { get; set; }
+        public PolicyAssertion Creatable { get; set; }
     }
 }

@@ -4,5 +4,8 @@ namespace Bentley.ECSystem.Session
     public static class SessionManager
     {
         public static ECSession CreateSession() => new ECSession();
+
+        /// <summary>Ends the session: its named values are dropped.</summary>
+        public static void CloseSession(ECSession session) => session?.Clear();
     }
 }

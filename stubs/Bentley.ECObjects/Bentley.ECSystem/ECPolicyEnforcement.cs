@@ -5,5 +5,6 @@ namespace Bentley.ECSystem
     {
         eDisabled,
         eEnabled,
+        NotHandled,
     }
 }

@@ -8,5 +8,6 @@ namespace Bentley.Logging
         void info(string message);
         void warning(string message);
         void error(string message);
+        bool isSeverityEnabled(SEVERITY severity);
     }
 }

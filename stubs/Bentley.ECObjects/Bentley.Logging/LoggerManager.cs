@@ -18,6 +18,7 @@ namespace Bentley.Logging
             public void info(string message) => Write("info", message);
             public void warning(string message) => Write("warning", message);
             public void error(string message) => Write("error", message);
+            public bool isSeverityEnabled(SEVERITY severity) => true;
         }
     }
 }

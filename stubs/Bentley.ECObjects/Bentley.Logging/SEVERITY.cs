@@ -8,5 +8,14 @@ namespace Bentley.Logging
         INFO,
         WARNING,
         ERROR,
+        LOG_TRACE = TRACE,
+        LOG_DEBUG = DEBUG,
+        LOG_WARNING = WARNING,
+        LOG_ERROR = ERROR,
+        SEVERITY_trace = TRACE,
+        SEVERITY_DEBUG = DEBUG,
+        SEVERITY_debug = DEBUG,
+        SEVERITY_info = INFO,
+        error = ERROR,
     }
 }

@@ -15,6 +15,14 @@ namespace Bentley.Units.Core
 
         public string Name { get; }
         public string Dimension { get; }
+        /// <summary>The unit's short label (m, mm, ft, in, ...); the name where it has none.</summary>
+        public string ShortLabel => shortLabels.TryGetValue(Name, out var label) ? label : Name;
+
+        static readonly System.Collections.Generic.Dictionary<string, string> shortLabels = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "METRE", "m" }, { "MILLIMETRE", "mm" }, { "FOOT", "ft" }, { "INCH", "in" }, { "METRE_SQUARED", "m2" },
+            { "FOOT_SQUARED", "ft2" }, { "METRE_CUBED", "m3" }, { "RADIAN", "rad" }, { "DEGREE", "deg" },
+        };
         public double FactorToBase { get; }
 
         public bool CanConvertBetween(Unit other) => other != null && other.Dimension == Dimension;

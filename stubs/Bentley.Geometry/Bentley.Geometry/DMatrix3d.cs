@@ -11,6 +11,25 @@ namespace Bentley.Geometry
         public static DMatrix3d Zero => new DMatrix3d();
         public static DMatrix3d Identity { get { var m = new DMatrix3d(); m.InitIdentity(); return m; } }
 
+        /// <summary>The diagonal matrix with entries x, y, z.</summary>
+        public DMatrix3d(double x, double y, double z) : this() { XX = x; YY = y; ZZ = z; }
+
+        /// <summary>Rotation by angle about the axis of index 0 (X), 1 (Y) or 2 (Z).</summary>
+        public void InitRotation(int axisIndex, Angle angle)
+        {
+            var axis = axisIndex == 0 ? DVector3d.UnitX : axisIndex == 1 ? DVector3d.UnitY : DVector3d.UnitZ;
+            InitRotation(ref axis, angle);
+        }
+
+        /// <summary>Columns: xVector normalized, the part of zVector square to it as Z, Y = Z x X.</summary>
+        public void InitFrom2Vectors(ref DVector3d xVector, ref DVector3d zVector)
+        {
+            var x = xVector.Normalize();
+            var z = (zVector - x * x.DotProduct(zVector)).Normalize();
+            var y = z.CrossProduct(x);
+            InitColumns(ref x, ref y, ref z);
+        }
+
         public void InitIdentity()
         {
             this = new DMatrix3d { XX = 1, YY = 1, ZZ = 1 };
@@ -30,6 +49,9 @@ namespace Bentley.Geometry
             new DVector3d(XX * v.X + XY * v.Y + XZ * v.Z, YX * v.X + YY * v.Y + YZ * v.Z, ZX * v.X + ZY * v.Y + ZZ * v.Z);
 
         public void MultiplyInPlace(ref DVector3d v) { v = Multiply(v); }
+
+        /// <summary>result = this * v</summary>
+        public void Multiply(ref DVector3d result, ref DVector3d v) { result = Multiply(v); }
 
         public static DMatrix3d FromProductOf(ref DMatrix3d a, ref DMatrix3d b)
         {

@@ -23,6 +23,15 @@ namespace Bentley.Geometry
 
         public void Init(double x, double y, double z) { X = x; Y = y; Z = z; }
         public void AddInPlace(ref DVector3d vector) { X += vector.X; Y += vector.Y; Z += vector.Z; }
+        public void ScaleInPlace(double scale) { X *= scale; Y *= scale; Z *= scale; }
+
+        /// <summary>The point at radius and angle about Z, at height z.</summary>
+        public static DPoint3d FromCylindrical(double radius, Angle angle, double z) =>
+            new DPoint3d(radius * angle.Cos, radius * angle.Sin, z);
+
+        /// <summary>origin + DVector3d.FromSpherical(r, angleFromXY, angleInXY)</summary>
+        public static DPoint3d FromSphericalOffset(ref DPoint3d origin, double r, Angle angleFromXY, Angle angleInXY) =>
+            origin + DVector3d.FromSpherical(r, angleFromXY, angleInXY);
 
         /// <summary>a * scaleA + b * scaleB</summary>
         public static DPoint3d FromSumOf(ref DPoint3d a, double scaleA, ref DPoint3d b, double scaleB) =>

@@ -18,6 +18,12 @@ namespace Bentley.Geometry
 
         public void MultiplyInPlace(ref DPoint3d point) { point = Multiply(point); }
 
+        /// <summary>result = this * point</summary>
+        public void Multiply(ref DPoint3d result, ref DPoint3d point) { result = Multiply(point); }
+
+        /// <summary>result = the vector rotated by the matrix (no translation)</summary>
+        public void Multiply(ref DVector3d result, ref DVector3d vector) { result = Matrix.Multiply(vector); }
+
         /// <summary>Rotates the vector (no translation).</summary>
         public void MultiplyInPlace(ref DVector3d vector) { vector = Matrix.Multiply(vector); }
 

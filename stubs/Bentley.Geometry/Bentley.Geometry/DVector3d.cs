@@ -21,6 +21,27 @@ namespace Bentley.Geometry
         public void Init(double x, double y, double z) { X = x; Y = y; Z = z; }
         public void Init(ref DPoint3d point) { X = point.X; Y = point.Y; Z = point.Z; }
         public void ScaleInPlace(double scale) { X *= scale; Y *= scale; Z *= scale; }
+        public void NegateInPlace() { X = -X; Y = -Y; Z = -Z; }
+        public void NormalizeInPlace() { this = Normalize(); }
+
+        /// <summary>Lower-case names of X, Y, Z, as the native struct has them.</summary>
+        public double x { get { return X; } set { X = value; } }
+        public double y { get { return Y; } set { Y = value; } }
+        public double z { get { return Z; } set { Z = value; } }
+
+        /// <summary>Length r, turned by angleFromXY out of the XY plane and by angleInXY about Z from the X axis.</summary>
+        public static DVector3d FromSpherical(double r, Angle angleFromXY, Angle angleInXY) =>
+            new DVector3d(r * angleFromXY.Cos * angleInXY.Cos, r * angleFromXY.Cos * angleInXY.Sin, r * angleFromXY.Sin);
+
+        /// <summary>True when both vectors lie on one line (same or opposite direction).</summary>
+        public bool IsParallelOrOppositeTo(ref DVector3d other)
+        {
+            var c = CrossProduct(other);
+            return c.Magnitude <= 1e-10 * Magnitude * other.Magnitude;
+        }
+
+        /// <summary>A vector used as the point at its tip.</summary>
+        public static implicit operator DPoint3d(DVector3d v) => new DPoint3d(v.X, v.Y, v.Z);
         public DVector3d CrossProduct(ref DVector3d other) => CrossProduct(other);
 
         public double Magnitude => Math.Sqrt(X * X + Y * Y + Z * Z);

@@ -65,8 +65,15 @@ namespace Bentley.Internal.MicroStation.Elements
         }
 
         public ElementRecord Record { get; }
+
+        /// <summary>The element reference (IElementRef*) and model reference (DgnModelRef*) as pointers.</summary>
+        public IntPtr ElementRef => Bentley.IElementRef.For(Record);
+        public unsafe IntPtr ModelRef => (IntPtr)DgnModelRefP;
         public ElementType Type => TypeOf(Record.Type);
         public long ElementID => Record.Id;
+        /// <summary>The native element reference and model ref the host hands out for the element.</summary>
+        public unsafe Bentley.IElementRef* ElemRef => (Bentley.IElementRef*)Bentley.IElementRef.For(Record);
+        public unsafe Bentley.Ustn.DgnModelRef* DgnModelRefP => Mdl.ModelRefOf(Record.Model ?? HostStandIn.Session.ActiveModel);
 
         /// <summary>The element class (0 primary, 1 pattern component, 2 construction, 3 dimension, 4 primary rule,
         /// 5 linear patterned, 6 construction rule): record property class=N, else primary.</summary>
@@ -92,6 +99,17 @@ namespace Bentley.Internal.MicroStation.Elements
                 var root = this;
                 for (var parent = Parent; parent != null; parent = parent.Parent) root = parent;
                 return root;
+            }
+        }
+
+        /// <summary>The element's level: record property levelid=N (table entries: their table's id, see LevelIDs),
+        /// else the position of its level name in the level table, from 1.</summary>
+        public LevelID LevelID
+        {
+            get
+            {
+                if (Record.Properties.TryGetValue("levelid", out var id)) return (LevelID)uint.Parse(id);
+                return (LevelID)(uint)(Settings.LevelNames().IndexOf(Record.Level) + 1);
             }
         }
 

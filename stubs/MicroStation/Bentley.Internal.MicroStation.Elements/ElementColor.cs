@@ -12,6 +12,21 @@ namespace Bentley.Internal.MicroStation.Elements
 {
     public class ElementColor : ICloneable
     {
+        public ElementColor() { }
+
+        /// <summary>A colour offering the kinds the support names.</summary>
+        public ElementColor(ColorSupport support) { }
+
+        public ElementColor(ColorSupport support, int index) : this(support) { Index = index; }
+
+        /// <summary>Takes the session's active colour.</summary>
+        public void MatchActiveSettings()
+        {
+            Type = ColorType.Indexed;
+            Source = ColorSource.Element;
+            Index = Settings.ActiveColor;
+        }
+
         [Flags]
         public enum SupportedType
         {
@@ -79,6 +94,9 @@ namespace Bentley.Internal.MicroStation.Elements
         }
 
         public virtual object Clone() => MemberwiseClone();
+
+        /// <summary>The colour as the pane shows it (same text as ToString).</summary>
+        public string Format() => ToString();
 
         public override string ToString()
         {

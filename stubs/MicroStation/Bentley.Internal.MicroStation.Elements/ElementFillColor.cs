@@ -20,6 +20,10 @@ namespace Bentley.Internal.MicroStation.Elements
             SupportedTypes |= SupportedType.Gradient | SupportedType.NoFill;
         }
 
+        public ElementFillColor(ColorSupport support) : this() { }
+
+        public GradientKeyColor GetGradientKeyColor(int index) => index >= 0 && index < keys.Length ? keys[index] : null;
+
         public ElementColor GetGradientKey(int index) => index >= 0 && index < keys.Length ? keys[index] : null;
 
         public void SetGradientKeyColors(int numKeys, GradientKeyColor[] colors)

@@ -7,6 +7,9 @@ namespace Bentley.Internal.MicroStation.Elements
     public class GradientKeyColor : ElementColor
     {
         public double Location { get; set; }
+        public int Red => RGB.R;
+        public int Green => RGB.G;
+        public int Blue => RGB.B;
 
         public GradientKeyColor(double location, byte red, byte green, byte blue)
         {

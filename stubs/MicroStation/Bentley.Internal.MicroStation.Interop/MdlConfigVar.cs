@@ -10,6 +10,10 @@ namespace Bentley.Internal.MicroStation.Interop
         public static string GetExpandedConfigVar(string name) =>
             HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue(name, out var value) ? ExpandConfigVar(value) : null;
 
+        /// <summary>The variable's value as defined, or null.</summary>
+        public static string GetUnexpandedConfigVar(string name) =>
+            HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue(name, out var value) ? value : null;
+
         /// <summary>Expands the $(NAME) references of a text; an undefined variable expands to nothing.</summary>
         public static string ExpandConfigVar(string text) => Bentley.Internal.MicroStation.Environment.ExpandEmbeddedVariables(text);
     }

@@ -13,13 +13,13 @@ namespace Bentley.Internal.MicroStation.Interop
             {
                 case AngleFormat.DegMin:
                 {
-                    double abs = Math.Abs(degrees);
+                    double abs = System.Math.Abs(degrees);
                     int d = (int)abs;
                     return (degrees < 0 ? "-" : "") + d + "^" + NumberText.Format((abs - d) * 60, accuracy, leadingZero, trailingZeros, sepStyle, 0) + "'";
                 }
                 case AngleFormat.DegMinSec:
                 {
-                    double abs = Math.Abs(degrees);
+                    double abs = System.Math.Abs(degrees);
                     int d = (int)abs;
                     int m = (int)((abs - d) * 60);
                     double s = ((abs - d) * 60 - m) * 60;
@@ -28,7 +28,7 @@ namespace Bentley.Internal.MicroStation.Interop
                 case AngleFormat.Gradians:
                     return NumberText.Format(degrees * 400.0 / 360.0, accuracy, leadingZero, trailingZeros, sepStyle, 0) + "g";
                 case AngleFormat.Radians:
-                    return NumberText.Format(degrees * Math.PI / 180.0, accuracy, leadingZero, trailingZeros, sepStyle, 0) + "r";
+                    return NumberText.Format(degrees * System.Math.PI / 180.0, accuracy, leadingZero, trailingZeros, sepStyle, 0) + "r";
                 default:
                     return NumberText.Format(degrees, accuracy, leadingZero, trailingZeros, sepStyle, 0) + "°";
             }
@@ -38,7 +38,7 @@ namespace Bentley.Internal.MicroStation.Interop
         public static string FormatAngle(double radians, AngleFormat format, bool useActiveSettings, int accuracy, bool leadingZero,
             bool trailingZeros, int sepStyle, bool allowNegatives)
         {
-            double degrees = radians * 180.0 / Math.PI;
+            double degrees = radians * 180.0 / System.Math.PI;
             if (!allowNegatives && degrees < 0) degrees += 360.0;
             return Degrees(degrees, useActiveSettings ? AngleFormat.Active : format, accuracy, leadingZero, trailingZeros, sepStyle);
         }
@@ -51,7 +51,7 @@ namespace Bentley.Internal.MicroStation.Interop
         public static string FormatDirectionAngle(double radians, AngleFormat format, bool useActiveSettings, bool clockwise, AngleMode mode,
             int accuracy, bool leadingZero, bool trailingZeros, int sepStyle)
         {
-            double degrees = radians * 180.0 / Math.PI;
+            double degrees = radians * 180.0 / System.Math.PI;
             if (clockwise) degrees = -degrees;
             var fmt = useActiveSettings ? AngleFormat.Active : format;
             switch (mode)
@@ -62,7 +62,7 @@ namespace Bentley.Internal.MicroStation.Interop
                 {
                     double a = ((degrees % 360.0) + 360.0) % 360.0;
                     string ns = a <= 180.0 ? "N" : "S", ew = (a <= 90.0 || a >= 270.0) ? "E" : "W";
-                    double off = ns == "N" ? Math.Abs(90.0 - a) : Math.Abs(270.0 - a);
+                    double off = ns == "N" ? System.Math.Abs(90.0 - a) : System.Math.Abs(270.0 - a);
                     return ns + " " + Degrees(off, fmt, accuracy, leadingZero, trailingZeros, sepStyle) + " " + ew;
                 }
                 default:
@@ -78,17 +78,17 @@ namespace Bentley.Internal.MicroStation.Interop
             text = text.Trim();
             double value;
             if (text.EndsWith("r") && NumberText.TryParse(text, out value)) { radians = value; return 0; }
-            if (text.EndsWith("g") && NumberText.TryParse(text, out value)) { radians = value * Math.PI / 200.0; return 0; }
+            if (text.EndsWith("g") && NumberText.TryParse(text, out value)) { radians = value * System.Math.PI / 200.0; return 0; }
             var parts = text.Split(new[] { '^', '\'', '"', '°', ':' }, StringSplitOptions.RemoveEmptyEntries);
             double degrees = 0, scale = 1;
             bool negative = text.StartsWith("-");
             foreach (var part in parts)
             {
                 if (!NumberText.TryParse(part, out value)) return 1;
-                degrees += Math.Abs(value) / scale;
+                degrees += System.Math.Abs(value) / scale;
                 scale *= 60;
             }
-            radians = (negative ? -degrees : degrees) * Math.PI / 180.0;
+            radians = (negative ? -degrees : degrees) * System.Math.PI / 180.0;
             return 0;
         }
 

@@ -17,6 +17,11 @@ namespace Bentley.Internal.MicroStation
             return showAxisLabel && axis >= 0 && axis < 3 ? axisLabels[axis] + text : text;
         }
 
+        /// <summary>An angle in degrees as text.</summary>
+        public static string AngleToString(double degrees, object format, ModelReference modelRef) => degrees.ToString("0.####", CultureInfo.InvariantCulture);
+
+        public static double AngleFromString(string text, ModelReference modelRef) => double.Parse((text ?? "").Trim().TrimEnd('°'), NumberStyles.Float, CultureInfo.InvariantCulture);
+
         public static double CoordinateFromString(string text, ModelReference modelRef, int axis) => CoordinateFromString(text, modelRef, axis, false);
 
         /// <summary>The distance in units of resolution; text is in master units, optionally after its axis label.</summary>

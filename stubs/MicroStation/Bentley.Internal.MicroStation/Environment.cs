@@ -7,6 +7,11 @@ namespace Bentley.Internal.MicroStation
 {
     public static class Environment
     {
+        /// <summary>The expanded value of a configuration variable, or null when it is not defined.</summary>
+        public static bool IsVariableDefined(string name) => HostStandIn.Session.ActiveFile.ConfigVariables.ContainsKey(name);
+
+        public static string ExpandVariable(string name) => Bentley.Internal.MicroStation.Interop.MdlConfigVar.GetExpandedConfigVar(name);
+
         /// <summary>Replaces each $(NAME) by the variable's (expanded) value; an undefined variable gives nothing.</summary>
         public static string ExpandEmbeddedVariables(string text)
         {

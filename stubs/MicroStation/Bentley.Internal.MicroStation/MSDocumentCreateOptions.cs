@@ -4,5 +4,7 @@ namespace Bentley.Internal.MicroStation
 {
     public enum MSDocumentCreateOptions
     {
+        MSDocumentCreateOption_Default = 0,
+        MSDocumentCreateOption_WithAsk = 1,
     }
 }

@@ -9,6 +9,9 @@ namespace Bentley.Internal.MicroStation
 {
     public partial class ModelReference
     {
+        /// <summary>The model of that index in the active design file (a DgnModelRef handle, see NamedGroup).</summary>
+        public ModelReference(System.IntPtr modelRef) : this(HostStandIn.Session.ActiveFile.Models[(int)modelRef]) { }
+
         public DPoint3d GlobalOrigin
         {
             get

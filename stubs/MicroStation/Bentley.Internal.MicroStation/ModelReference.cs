@@ -12,6 +12,9 @@ namespace Bentley.Internal.MicroStation
 
         public static ModelReference Active => new ModelReference(HostStandIn.Session.ActiveModel);
 
+        /// <summary>The element of this model with that ID, or null.</summary>
+        public Elements.Element FindElementByID(long elementId) => Elements.Element.FromRecord(Model?.Find(elementId));
+
         /// <summary>Units of resolution per meter: the stand-in's design files are in millimetres.</summary>
         public double UORsPerMeter => 1000.0;
 
@@ -30,5 +33,8 @@ namespace Bentley.Internal.MicroStation
         public bool IsNonModel => false;
         public System.IntPtr MSDgnFileIntPtr => System.IntPtr.Zero;
         public ModelHandle ModelHandle { get; set; } = new ModelHandle();
+
+        /// <summary>The native model reference the host hands out for this model.</summary>
+        public unsafe Bentley.Ustn.DgnModelRef* DgnModelRefPtr => Model == null ? null : Bentley.DgnCache.ModelRefFor(Model);
     }
 }

@@ -12,7 +12,7 @@ namespace Bentley.Internal.MicroStation
         public static string Format(double value, int accuracy, bool leadingZero, bool trailingZeros, int sep, int thousands)
         {
             if (accuracy < 0 || accuracy > 12) accuracy = 4;
-            var text = Math.Abs(value).ToString("F" + accuracy, CultureInfo.InvariantCulture);
+            var text = System.Math.Abs(value).ToString("F" + accuracy, CultureInfo.InvariantCulture);
             string whole = text, fraction = "";
             int dot = text.IndexOf('.');
             if (dot >= 0) { whole = text.Substring(0, dot); fraction = text.Substring(dot + 1); }

@@ -5,6 +5,7 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Bentley.PropertyManager")]
+[assembly: InternalsVisibleTo("Bentley.MicroStation.Templates.Support")]
 
 namespace Bentley.Internal.MicroStation
 {
@@ -14,5 +15,28 @@ namespace Bentley.Internal.MicroStation
 
         public bool IsCapabilityEnabled(int capability) =>
             !(HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue("CAPABILITY_" + capability, out var value) && value.Trim().ToLowerInvariant() == "false");
+
+        /// <summary>Where a queued key-in comes from.</summary>
+        public enum InputSource { Unassigned, Tools, ApplicationMenu }
+
+        /// <summary>The graphics are up once a design file is open (the stand-in always has one).</summary>
+        public bool IsGraphicsInitialized => HostStandIn.Session.ActiveFile != null;
+
+        public string GetActiveFileName() => HostStandIn.Session.ActiveFile.Path;
+
+        public bool IsMasterFile3D() => new ModelReference(HostStandIn.Session.ActiveModel).Is3D;
+
+        /// <summary>Runs the key-in as the host's command line does (queued key-ins run at once here).</summary>
+        public void EnqueueKeyinFrom(string keyin, InputSource source) => HostStandIn.Session.RunKeyin(keyin);
+
+        public void NewDesignFile(string fileName) => HostStandIn.Session.OpenDesignFile(fileName);
+
+        public void ProcessDependencies() { }
+
+        public void RestartCurrentCommand() { }
+
+        public int PreferredTaskIconWidth => 24;
+
+        public int PreferredTaskIconHeight => 24;
     }
 }

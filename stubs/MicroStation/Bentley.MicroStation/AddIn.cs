@@ -50,12 +50,84 @@ namespace Bentley.MicroStation
         {
             if (string.Equals(libraryName, "bentley.expressionevaluator", System.StringComparison.OrdinalIgnoreCase))
             {
-                if (Bentley.ECObjects.Expressions.NamedExpressionManager.ExpressionEvaluator == null)
-                    Bentley.ECObjects.Expressions.NamedExpressionManager.ExpressionEvaluator = new Bentley.ECObjects.Expressions.ExpressionEvaluator();
+                if (Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator == null)
+                    Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator = new Bentley.ECObjects.Expressions.ExpressionEvaluator();
                 return true;
             }
             HostStandIn.Session.Message("add-in library not found: " + libraryName);
             return false;
+        }
+
+        public static bool LoadLibraryAddIn(string libraryName, string taskId, string commandLine) => LoadLibraryAddIn(libraryName, taskId, null, commandLine);
+
+        public delegate void EventHandler(AddIn sender, EventArgs e);
+        public delegate void NewDesignFileEventHandler(AddIn sender, NewDesignFileEventArgs e);
+        public delegate void CompressDesignFileEventHandler(AddIn sender, CompressDesignFileEventArgs e);
+        public delegate void ModelChangedEventHandler(AddIn sender, ModelChangedEventArgs e);
+        public delegate void ReferenceAttachedEventHandler(AddIn sender, ReferenceAttachedEventArgs e);
+        public delegate void ReferenceDetachedEventHandler(AddIn sender, ReferenceDetachedEventArgs e);
+        public delegate void UnloadingEventHandler(AddIn sender, UnloadingEventArgs e);
+
+        /// <summary>Host events: the host stand-in raises them through the Raise... methods.</summary>
+        public event NewDesignFileEventHandler NewDesignFileEvent;
+        public event CompressDesignFileEventHandler CompressDesignFileEvent;
+        public event ModelChangedEventHandler ModelChangedEvent;
+        public event EventHandler ExitDesignFileStateEvent;
+        public event ReferenceAttachedEventHandler ReferenceAttachedEvent;
+        public event ReferenceDetachedEventHandler ReferenceDetachedEvent;
+        public event UnloadingEventHandler UnloadingEvent;
+
+        public void RaiseNewDesignFile(NewDesignFileEventArgs e) => NewDesignFileEvent?.Invoke(this, e);
+        public void RaiseCompressDesignFile(CompressDesignFileEventArgs e) => CompressDesignFileEvent?.Invoke(this, e);
+        public void RaiseModelChanged(ModelChangedEventArgs e) => ModelChangedEvent?.Invoke(this, e);
+        public void RaiseExitDesignFileState() => ExitDesignFileStateEvent?.Invoke(this, EventArgs.Empty);
+        public void RaiseReferenceAttached(ReferenceAttachedEventArgs e) => ReferenceAttachedEvent?.Invoke(this, e);
+        public void RaiseReferenceDetached(ReferenceDetachedEventArgs e) => ReferenceDetachedEvent?.Invoke(this, e);
+        public void RaiseUnloading(UnloadingEventArgs e) => UnloadingEvent?.Invoke(this, e);
+
+        /// <summary>What the host tells about compressing the design file.</summary>
+        public class CompressDesignFileEventArgs : EventArgs
+        {
+            public enum When { Before = 1, After = 2 }
+
+            public CompressDesignFileEventArgs(When whenCode) { WhenCode = whenCode; }
+
+            public When WhenCode { get; }
+        }
+
+        /// <summary>What the host tells about a model that changed.</summary>
+        public class ModelChangedEventArgs : EventArgs
+        {
+            public enum ChangeType { Created = 1, Deleted = 2, Activated = 3, Renamed = 4 }
+
+            public ModelChangedEventArgs(Bentley.Internal.MicroStation.ModelReference modelReference, ChangeType change) { ModelReference = modelReference; Change = change; }
+
+            public Bentley.Internal.MicroStation.ModelReference ModelReference { get; }
+            public ChangeType Change { get; }
+        }
+
+        /// <summary>What the host tells about a reference attached to the active model.</summary>
+        public class ReferenceAttachedEventArgs : EventArgs
+        {
+            public ReferenceAttachedEventArgs(Bentley.Internal.MicroStation.ReferenceAttachment referenceAttachment) { ReferenceAttachment = referenceAttachment; }
+
+            public Bentley.Internal.MicroStation.ReferenceAttachment ReferenceAttachment { get; }
+        }
+
+        /// <summary>What the host tells about a reference detached from the active model.</summary>
+        public class ReferenceDetachedEventArgs : EventArgs
+        {
+            public ReferenceDetachedEventArgs(Bentley.Internal.MicroStation.ReferenceAttachment referenceAttachment) { ReferenceAttachment = referenceAttachment; }
+
+            public Bentley.Internal.MicroStation.ReferenceAttachment ReferenceAttachment { get; }
+        }
+
+        /// <summary>The host asks whether the add-in may be unloaded.</summary>
+        public class UnloadingEventArgs : EventArgs
+        {
+            public enum Response { Allow = 0, Refuse = 1 }
+
+            public Response ResponseCode { get; set; }
         }
 
         /// <summary>What the host tells about opening or closing a design file.</summary>
@@ -67,6 +139,12 @@ namespace Bentley.MicroStation
 
             public When WhenCode { get; }
             public string Name { get; }
+        }
+
+        /// <summary>What the host tells about a change of the selection set.</summary>
+        public class SelectionChangedEventArgs : EventArgs
+        {
+            public enum ActionKind { SelectionSetAdded = 1, SelectionSetRemove = 2, SelectionSetEmpty = 3, SelectionSetChanging = 4, SelectionSetChanged = 5 }
         }
     }
 }

@@ -5,5 +5,8 @@ namespace Bentley.UI.Controls.WinForms
     public class SeparatorListBoxItem
     {
         public override string ToString() => string.Empty;
+
+        /// <summary>Whether the separator is drawn highlighted under the mouse.</summary>
+        public bool DrawHotOnMouseOver { get; set; } = true;
     }
 }

@@ -5,5 +5,29 @@ namespace Bentley.Ustn.Element
     {
         /// <summary>The element descriptor the handle holds (callers read it as the handle's first word).</summary>
         public msElementDescr* descr;
+
+        /// <summary>The element the handle holds.</summary>
+        public msElementUnion* ElementCP => descr == null ? null : &descr->el;
+
+        /// <summary>The element reference the descriptor was read from.</summary>
+        public Bentley.IElementRef* ElementRef => descr == null ? null : descr->h.elementRef;
+
+        /// <summary>The model of the element.</summary>
+        public Bentley.Ustn.DgnModelRef* ModelRef
+        {
+            get
+            {
+                var record = ElementRef == null ? null : Bentley.IElementRef.Element(ElementRef);
+                return record == null ? null : Mdl.ModelRefOf(record.Model);
+            }
+        }
+
+        /// <summary>Stand-in host: a handle on the element a reference names (its descriptor read from the model).</summary>
+        public EditElemHandle(Bentley.IElementRef* elemRef, Bentley.Ustn.DgnModelRef* modelRef)
+        {
+            var record = Bentley.IElementRef.Element(elemRef);
+            descr = record == null ? null : Mdl.CreateElmdscr(record);
+            if (descr != null) descr->h.elementRef = elemRef;
+        }
     }
 }

@@ -8,5 +8,9 @@ namespace Bentley.Ustn
     {
         /// <summary>GCHandle of the host stand-in's HostStandIn.ModelRecord.</summary>
         public IntPtr model;
+
+        /// <summary>Managed value form of a model ref (C++/CLI wrappers): the native pointer it wraps.</summary>
+        public IntPtr m_value;
+        public static DgnModelRef Null => default(DgnModelRef);
     }
 }

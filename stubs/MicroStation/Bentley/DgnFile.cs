@@ -37,5 +37,31 @@ namespace Bentley
             var element = FileOf(dgnFile)?.Models.Select(m => m.Find((long)elementId)).FirstOrDefault(e => e != null);
             return element == null ? null : (IElementRef*)IElementRef.For(element);
         }
+
+        /// <summary>The file's first model (its default model).</summary>
+        public static Bentley.Ustn.DgnModelRef* GetFirstModelRef(DgnFile* dgnFile)
+        {
+            var model = FileOf(dgnFile)?.Models.FirstOrDefault();
+            return model == null ? null : DgnCache.ModelRefFor(model);
+        }
+
+        /// <summary>The element cache of a model.</summary>
+        public static DgnCache* GetCache(Bentley.Ustn.DgnModelRef* modelRef) =>
+            modelRef == null ? null : DgnCache.For((ModelRecord)GCHandle.FromIntPtr(modelRef->model).Target);
+
+        /// <summary>The cache of the file's first model.</summary>
+        public static DgnCache* dgnFileObj_getFirstLoadedCache(DgnFile* dgnFile) => GetCache(GetFirstModelRef(dgnFile));
+
+        /// <summary>The cache that holds the file's non-model data (here: the first model's cache).</summary>
+        public static DgnCache* GetNonModelCache(DgnFile* dgnFile) => dgnFileObj_getFirstLoadedCache(dgnFile);
+
+        /// <summary>1 unless the file is read-only.</summary>
+        public static int IsWriteable(DgnFile* dgnFile) => FileOf(dgnFile) != null && !DgnCache.IsFileReadOnly(FileOf(dgnFile)) ? 1 : 0;
+
+        /// <summary>0 when the file grants the rights asked for (the stand-in's files grant every right unless read-only).</summary>
+        public static int CheckRights(DgnFile* dgnFile, int rights, MessageDestination destination) => IsWriteable(dgnFile) == 1 ? 0 : 1;
+
+        /// <summary>The file's format: the stand-in's design files are V8 files (format 3).</summary>
+        public static int GetTargetFormat(DgnFile* dgnFile) => FileOf(dgnFile) == null ? 0 : 3;
     }
 }

@@ -12,6 +12,10 @@ namespace Bentley
     {
         public long ElementId;
 
+        /// <summary>Managed value form of an element ref (C++/CLI wrappers): the native pointer it wraps.</summary>
+        public IntPtr m_value;
+        public static IElementRef Null => default(IElementRef);
+
         /// <summary>Stand-in host: an unmanaged element reference for an element, as the host hands one to a plug-in.</summary>
         public static IntPtr For(ElementRecord element)
         {

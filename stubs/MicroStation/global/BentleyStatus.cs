@@ -3,4 +3,8 @@ public enum BentleyStatus
 {
     SUCCESS = 0,
     ERROR = 32768,
+    OK = SUCCESS,
+    Error = ERROR,
+    BSISUCCESS = SUCCESS,
+    BSIERROR = ERROR,
 }

@@ -4,4 +4,7 @@ public struct DgnFileObj
 {
     /// <summary>GCHandle of the host stand-in's HostStandIn.DesignFile.</summary>
     public System.IntPtr file;
+
+    /// <summary>The cache of the file's non-model data.</summary>
+    public static unsafe Bentley.DgnCache* getNonModelCache(Bentley.DgnFile* dgnFile) => Bentley.DgnFile.GetNonModelCache(dgnFile);
 }

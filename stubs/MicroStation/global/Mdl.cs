@@ -26,6 +26,18 @@ public static unsafe class Mdl
         return (Bentley.Ustn.DgnModelRef*)modelRef;
     }
 
+    /// <summary>The model ref the host hands out for a model of its design file.</summary>
+    public static Bentley.Ustn.DgnModelRef* ModelRefOf(ModelRecord model)
+    {
+        if (!modelRefs.TryGetValue(model, out var modelRef))
+        {
+            modelRef = Marshal.AllocHGlobal(sizeof(Bentley.Ustn.DgnModelRef));
+            ((Bentley.Ustn.DgnModelRef*)modelRef)->model = GCHandle.ToIntPtr(GCHandle.Alloc(model));
+            modelRefs[model] = modelRef;
+        }
+        return (Bentley.Ustn.DgnModelRef*)modelRef;
+    }
+
     public static ModelRecord ModelOf(Bentley.Ustn.DgnModelRef* modelRef) =>
         modelRef == null ? null : (ModelRecord)GCHandle.FromIntPtr(modelRef->model).Target;
 
@@ -141,4 +153,97 @@ public static unsafe class Mdl
 
     /// <summary>MicroStation's main window: the console stand-in has none, so null.</summary>
     public static HWND__* mdlNativeWindow_getMainHandle(int returnIfNoMain) => null;
+
+    /// <summary>Defines a config variable of the active design file (0 = done).</summary>
+    public static int mdlSystem_defineCfgVar(sbyte* name, sbyte* value, int level)
+    {
+        Session.ActiveFile.ConfigVariables[new string(name)] = new string(value);
+        return 0;
+    }
+
+    /// <summary>Writes a config variable to the user's config file: the stand-in keeps its variables in the design file, so it only defines it.</summary>
+    public static int mdlSystem_rewriteCfgVarFile(int option, sbyte* name, sbyte* value) => mdlSystem_defineCfgVar(name, value, 0);
+
+    /// <summary>Shows a message in the message center: the stand-in prints the brief and the detailed message.</summary>
+    public static void mdlOutput_messageCenter(int priority, string briefMessage, string detailedMessage, int openAlertBox) =>
+        Session.Message(string.IsNullOrEmpty(detailedMessage) ? briefMessage : briefMessage + " - " + detailedMessage);
+
+    /// <summary>Queues a key-in: the stand-in host runs it at once.</summary>
+    public static int mdlInput_sendKeyin(string keyin, int literal, int position, string taskId)
+    {
+        Session.RunKeyin(keyin);
+        return 0;
+    }
+
+    /// <summary>Whether the model ref is a reference attachment: the stand-in's models are all the file's own.</summary>
+    public static int mdlModelRef_isReference(Bentley.Ustn.DgnModelRef* modelRef) => 0;
+
+    /// <summary>Adds the element to the host stand-in's selection set (or removes it, for SelectionSetAction.Remove).</summary>
+    public static int mdlSelect_addElementByRef(Bentley.IElementRef* elementRef, Bentley.Ustn.DgnModelRef* modelRef, int unused, int action, int notify)
+    {
+        var element = ModelOf(modelRef)?.Find(elementRef->ElementId);
+        if (element == null) return -1;
+        if (action == 7) Session.SelectionSet.Remove(element);
+        else if (!Session.SelectionSet.Contains(element)) Session.SelectionSet.Add(element);
+        return 0;
+    }
+
+    public static int mdlSelect_freeAll()
+    {
+        Session.SelectionSet.Clear();
+        return 0;
+    }
+
+    /// <summary>Sets the size of the element descriptor pools: the stand-in has none to size.</summary>
+    public static void mdlElmdscr_setLargePools(int largePools) { }
+
+    /// <summary>C runtime pow and abs, as decompiled mixed-mode code calls them.</summary>
+    public static double pow(double x, double y) => Math.Pow(x, y);
+    public static double abs(double x) => Math.Abs(x);
+
+    /// <summary>The native constant pi / 180.</summary>
+    public static readonly double* fc_piover180P = AllocConstant(Math.PI / 180.0);
+
+    static double* AllocConstant(double value)
+    {
+        var p = (double*)Marshal.AllocHGlobal(sizeof(double));
+        *p = value;
+        return p;
+    }
+
+    /// <summary>Normalizes the vector in place; returns its former length.</summary>
+    public static double mdlVec_normalize2(_dPoint3d* vector)
+    {
+        var length = Math.Sqrt(vector->x * vector->x + vector->y * vector->y + vector->z * vector->z);
+        if (length > 0) { vector->x /= length; vector->y /= length; vector->z /= length; }
+        return length;
+    }
+
+    /// <summary>The outermost complex parent of an element: the stand-in's elements have no parents, so the element itself.</summary>
+    public static Bentley.IElementRef* mdlTFElementRef_GetOutermostParent(Bentley.IElementRef* elementRef) => elementRef;
+
+    /// <summary>Inlined ElemHandle::XAttributeIter::GetId.</summary>
+    public static uint ux(Bentley.Ustn.Element.ElemHandle.XAttributeIter* iter) => iter == null ? 0 : iter->id;
+
+    /// <summary>Inlined ElemHandle release of its element reference.</summary>
+    public static void vx(Bentley.Ustn.Element.ElemHandle* handle) => handle->m_elemRef.m_p = null;
+
+    /// <summary>Inlined ElemHandle release of what remains (its model).</summary>
+    public static void nx(Bentley.Ustn.Element.ElemHandle* handle) => handle->modelRef = null;
+
+    /// <summary>C runtime clock: milliseconds of the process.</summary>
+    public static int clock() => Environment.TickCount;
+
+    /// <summary>Opens a completion bar: the stand-in prints its message; the bar's handle.</summary>
+    public static IntPtr mdlDialog_completionBarOpen(sbyte* message)
+    {
+        Session.Message(new string(message));
+        return (IntPtr)1;
+    }
+
+    /// <summary>Advances a completion bar: the stand-in prints the percentage.</summary>
+    public static void mdlDialog_completionBarUpdate(IntPtr bar, int messageId, int percent) => Session.Message("completion " + percent + "%");
+
+    /// <summary>The id of the element an element reference names.</summary>
+    public static ulong elementRef_getElemID(Bentley.IElementRef* elementRef) => elementRef == null ? 0 : (ulong)elementRef->ElementId;
 }

@@ -14,6 +14,7 @@ using Bentley.Geometry;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 using HostStandIn;
+using DgnCache = Bentley.DgnCache;
 
 public static unsafe class NativeMethods
 {

@@ -2,4 +2,6 @@
 // a template check finds, used only through pointers.
 public struct SymbologyReporter
 {
+    /// <summary>Whether the element reported on is filled, and its fill mode.</summary>
+    public int isFilled, fillMode;
 }

@@ -10,4 +10,6 @@ public unsafe struct msElementDescr
     public int userData;
     public int reserved;
     public msElementUnion el;
+    /// <summary>The descriptor's header: the element reference it was read from.</summary>
+    public msElementDescrHeader h;
 }

@@ -7,19 +7,15 @@ using Bentley.MicroStation.InteropServices;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 using Bentley.EC.Persistence;
-using Bentley.EC.Persistence.Connection;
-using Bentley.EC.Persistence.Factory;
 using Bentley.EC.Persistence.Query;
 using Bentley.Exceptions;
 
-using Bentley.DGNECPlugin.Common;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 
-using Bentley.ECXAttributes;
 
 namespace Bentley.DGNECPlugin
 	{

@@ -2,15 +2,12 @@ using Bentley.MicroStation;
 using Bentley.MicroStation.InteropServices;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using Bentley.Ustn.Element.XAttributes;
 
-using Bentley.DGNECPlugin.Log;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 
-using Bentley.MicroStation.ECFields;
 
 namespace Bentley.DGNECPlugin
 	{

@@ -426,7 +426,7 @@ namespace Bentley.DGNECPlugin
 			RemoveRelation (relatedPepString);
 			}
 
-		public RelationAccessorEnumerator GetRelationAccessorEnumerator()
+		public RelationAccessorEnumeratorOnElemHandle GetRelationAccessorEnumerator()
 			{
 			CheckAndInitialize();
 
@@ -434,15 +434,15 @@ namespace Bentley.DGNECPlugin
 			
 			if (headerCache == null)
 				{
-				return new RelationAccessorEnumerator (m_relation, m_localKey);
+				return new RelationAccessorEnumeratorOnElemHandle (m_relation, m_localKey);
 				}
 			else if (headerCache.IsOrdered())
 				{
-				return new RelationAccessorEnumerator (m_relation, m_localKey, m_pepByOrderId.Values.GetEnumerator());
+				return new RelationAccessorEnumeratorOnElemHandle (m_relation, m_localKey, m_pepByOrderId.Values.GetEnumerator());
 				}
 			else
 				{
-				return new RelationAccessorEnumerator (m_relation, m_localKey, m_pepByKeyStrings.Values.GetEnumerator ());
+				return new RelationAccessorEnumeratorOnElemHandle (m_relation, m_localKey, m_pepByKeyStrings.Values.GetEnumerator ());
 				}
 			}
 
@@ -701,7 +701,7 @@ namespace Bentley.DGNECPlugin
 
 			foreach (RelationBlockSetCache relationBlockSetCache in m_relationInfoDictionary.Values)
 				{
-				RelationAccessorEnumerator rpathEnum = relationBlockSetCache.GetRelationAccessorEnumerator ();
+				RelationAccessorEnumeratorOnElemHandle rpathEnum = relationBlockSetCache.GetRelationAccessorEnumerator ();
 				list.Add (rpathEnum);
 				}
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-using Microsoft.VisualC;
 using System.Security.Permissions;
 
 using Bentley.ECObjects;
@@ -12,10 +11,7 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 using Bentley.EC.Persistence;
-using Bentley.EC.Persistence.Connection;
 using Bentley.EC.Persistence.Query;
-using Bentley.EC.Persistence.Changes;
-using Bentley.EC.Persistence.Creation;
 using Bentley.ECObjects.Standards;
 using Bentley.Exceptions;
 

@@ -4,19 +4,16 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.InteropServices;
-using Bentley.DgnECCommon;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Standards;
 using Bentley.ECObjects.Transformation;
 using Bentley.ECObjects.Units;
 using Bentley.ECSystem;
-using Bentley.ECSystem.Converters;
 using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Operations;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
-using Bentley.ECXAttributes;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Operations;
 using Bentley.EC.Persistence.Query;
@@ -844,7 +841,7 @@ namespace Bentley.DGNECPlugin
 
                     if (null == sourceSchema)
                     {
-                        throw ThrowingPolicy.Apply (new ECObjectsException.SchemaNotFound (schemaMap.SourceSchemaFullName));
+                        throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.SchemaNotFound (schemaMap.SourceSchemaFullName));
                     }
 
                     if (!dgnConnection.SupportsSchema (sourceSchema))
@@ -1169,7 +1166,7 @@ namespace Bentley.DGNECPlugin
                     IECClass ecClass = sourceSchema.GetClass (classMap.SourceClassName);
 
                     if (null == ecClass)
-                        throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (classMap.SourceClassName, sourceSchema.FullName));
+                        throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (classMap.SourceClassName, sourceSchema.FullName));
 
                     // Since we aren't selecting the specified class - we are selecting all its derived
                     // classes, if it is a EntityClass, we need to filter out struct and custom attribute classes.
@@ -1193,7 +1190,7 @@ namespace Bentley.DGNECPlugin
                     foreach (IECInstance foundInstance in results.ElementsInAllPages)
                     {
                         if (foundInstance.IsReadOnly)
-                            throw ThrowingPolicy.Apply (new ECObjectsException.ReadOnly (foundInstance.InstanceId));
+                            throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ReadOnly (foundInstance.InstanceId));
 
                         ClassMap map = selectableClasses[foundInstance.ClassDefinition];
 
@@ -1207,7 +1204,7 @@ namespace Bentley.DGNECPlugin
                         IECClass targetClass = GetTargetClass (foundInstance.ClassDefinition, schemaMaps, targetSchemas);
 
                         if (null == targetClass)
-                            throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (map.TargetClassName, targetSchema.FullName));
+                            throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (map.TargetClassName, targetSchema.FullName));
 
                         IECInstance transformedInstance = targetClass.CreateInstance();
 
@@ -1299,7 +1296,7 @@ namespace Bentley.DGNECPlugin
                 IECRelationshipClass sourceInstanceClass = sourceSchema.GetClass (classMap.SourceClassName) as IECRelationshipClass;
 
                 if (null == sourceInstanceClass)
-                    throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (classMap.SourceClassName, schemaMap.SourceSchemaFullName));
+                    throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (classMap.SourceClassName, schemaMap.SourceSchemaFullName));
 
                 selectableClasses.Add (sourceInstanceClass, classMap);
 
@@ -1368,7 +1365,7 @@ namespace Bentley.DGNECPlugin
                                 targetInstanceClass = GetTargetClass (foundRelationship.ClassDefinition, schemaMaps, targetSchemas) as IECRelationshipClass;
 
                                 if (null == targetInstanceClass)
-                                    throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (classMap.TargetClassName, schemaMap.TargetSchemaFullName));
+                                    throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (classMap.TargetClassName, schemaMap.TargetSchemaFullName));
 
                                 if (null != strategy)
                                 {
@@ -1449,7 +1446,7 @@ namespace Bentley.DGNECPlugin
 
             if (null == targetClass)
             {
-                throw ThrowingPolicy.Apply (new ECObjectsException.ClassNotFound (sourceClass.Name, targetSchema.FullName));
+                throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.ClassNotFound (sourceClass.Name, targetSchema.FullName));
             }
 
             return targetClass;
@@ -1485,14 +1482,14 @@ namespace Bentley.DGNECPlugin
         {
             SchemaGraphNode targetSchemaNode = targetSchemas [schemaMap.TargetSchemaFullName];
             if (null == targetSchemaNode)
-                throw ThrowingPolicy.Apply (new ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
+                throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
 
             IECSchema targetSchema = targetSchemaNode.PrimarySchema;
 
             if (null == targetSchema)
             {
                 //There'll always be a primary schema, our missing logic
-                throw ThrowingPolicy.Apply (new ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
+                throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
             }
 
             IECSchema supplementedTargetSchema = null;
@@ -1570,14 +1567,14 @@ namespace Bentley.DGNECPlugin
         {
             SchemaGraphNode targetSchemaNode = targetSchemas[schemaMap.TargetSchemaFullName];
             if (null == targetSchemaNode)
-                throw ThrowingPolicy.Apply (new ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
+                throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
 
             IECSchema targetSchema = targetSchemaNode.PrimarySchema;
 
             if (null == targetSchema)
             {
                 //There'll always be a primary schema, our missing logic
-                throw ThrowingPolicy.Apply (new ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
+                throw ThrowingPolicy.Apply (new Bentley.ECObjects.ECObjectsException.SchemaNotFound (schemaMap.TargetSchemaFullName));
             }
 
             // Transform existing relationships.
@@ -1621,7 +1618,7 @@ namespace Bentley.DGNECPlugin
                         foreach (IECInstance instance in results.ElementsInAllPages)
                         {
                             if (instance.IsReadOnly)
-                                throw ThrowingPolicy.Apply(new ECObjectsException.ReadOnly(instance.InstanceId));
+                                throw ThrowingPolicy.Apply(new Bentley.ECObjects.ECObjectsException.ReadOnly(instance.InstanceId));
 
                             instancesToBeRemoved.Add(instance);
                         }

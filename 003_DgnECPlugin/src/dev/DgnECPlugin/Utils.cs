@@ -1,8 +1,10 @@
+using static Module1;
 using System;
 using System.Collections.Generic;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECSystem.Repository;
+using Bentley.EC.Persistence.Query;
 using Bentley.Exceptions;
 using Bentley.Logging;
 using Bentley.Ustn;
@@ -450,7 +452,7 @@ namespace Bentley.DGNECPlugin
 
         static public unsafe bool ActiveModelIsReadOnly
         {
-            get { return (1 == mdlModelRef_isReadOnly(Utils.mdlModelRef_getActive())); }
+            get { return (1 == mdlModelRef_isReadOnly(mdlModelRef_getActive())); }
         }
 
         static public unsafe IntPtr GetDgnCachePForActiveModelIntPtr()

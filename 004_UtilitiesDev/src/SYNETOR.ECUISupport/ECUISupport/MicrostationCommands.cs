@@ -13,18 +13,13 @@ using Bentley.EC.Presentation.Navigation;
 using Bentley.Collections;
 using Bentley.ECSystem.Repository;
 using Bentley.EC.Presentation.Content;
-using Bentley.ECSystem.Configuration;
 using Bentley.ECSystem.Session;
-using Bentley.ECObjects.UnitStorage;
 using Bentley.MicroStation;
 using Bentley.Ustn;
 using Bentley.ECObjects.Units;
-using Bentley.MicroStation.Configuration;
 using Bentley.MicroStation.InteropServices;
-using Bentley.MicroStation.ViewModel;
 using Bentley.DesignExplorer;
 using Bentley.EC.AbstractUI;
-using Bentley.MicroStation.Extensibility;
 using Bentley.ComponentView;
 
 namespace Bentley.ECUISupport
@@ -134,7 +129,7 @@ namespace Bentley.ECUISupport
         private unsafe static extern IntPtr mdlModelRef_getActive();
 
         [DllImport("MDL Runtime")]
-        private unsafe static extern MdlDesc* mdlSystem_findMdlDesc(sbyte* sMdlId);
+        private unsafe static extern mdlDesc* mdlSystem_findMdlDesc(sbyte* sMdlId);
 
         private unsafe static sbyte* COMPONENTVIEW_ID = (sbyte*)((IntPtr)(Marshal.StringToHGlobalAnsi("frame2d")));  // this is the unique ID for the dependency library.
 

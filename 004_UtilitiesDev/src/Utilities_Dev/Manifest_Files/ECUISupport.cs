@@ -10,7 +10,6 @@ using Bentley.MicroStation;
 using Bentley.ECUISupport;
 
 using Bentley.EC.Persistence;
-using Bentley.EC.Persistence.Operations;
 using Bentley.EC.Persistence.Query;
 
 using Bentley.ECObjects;

@@ -47,7 +47,7 @@ namespace Bentley.MicroStation.WinForms
             {
                 if (null == s_pApp)
                 {
-                    s_pApp = Utilities.ComApp;
+                    s_pApp = Bentley.MicroStation.InteropServices.Utilities.ComApp;
                 }
                 return s_pApp;
             }

@@ -6,15 +6,11 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.Geometry.Common;
 using Bentley.MicroStation;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Fields;
 using Bentley.MicroStation.WinForms;
 using Bentley.Windowing;
-using Bentley.Windowing.WindowsForms;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.Fields;
 using Bentley.Internal.MicroStation.Interop;
-using Bentley.Internal.MicroStation.WinForms;
 
 namespace ObneVik
     {

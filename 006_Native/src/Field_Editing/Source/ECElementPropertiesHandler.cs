@@ -3,12 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.Internal.MicroStation.Common;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.Fields;
-using Bentley.Internal.MicroStation.WinForms;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Fields;
 using Bentley.MicroStation.WinForms;
 
 namespace ObneVik

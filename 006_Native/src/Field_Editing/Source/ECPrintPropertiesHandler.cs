@@ -7,12 +7,8 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.MicroStation;
 using Bentley.MicroStation.WinForms;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Fields;
-using Bentley.Internal.MicroStation.Common;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.Fields;
-using Bentley.Internal.MicroStation.WinForms;
 
 namespace ObneVik
     {

@@ -4,12 +4,9 @@ using System.Windows.Forms;
 using Bentley.ResourceManagement;
 using Bentley.MicroStation;
 using Bentley.MicroStation.WinForms;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Fields;
 using Bentley.MicroStation.Print;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.Internal.MicroStation.Common;
 using Bentley.Internal.MicroStation.Fields;
 
 namespace ObneVik

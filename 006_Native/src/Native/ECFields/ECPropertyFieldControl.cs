@@ -1,6 +1,6 @@
 namespace ObneVik
 {
-  public class ECPropertyFieldControl : System.Windows.Forms.UserControl, 
+  public partial class ECPropertyFieldControl : System.Windows.Forms.UserControl, 
     Bentley.ECObjects.UI.IECPresentationFilter
   {
     ECField m_fieldTemplate = null;
@@ -43,7 +43,7 @@ namespace ObneVik
       if (!propertyValue.IsPrimitive)
         return Bentley.ECObjects.UI.PresentationFilterReturnValue.NoOpinion;
 
-      if (1 == Module1.mdlSystem_getWorkmode())
+      if (1 == Mdl.mdlSystem_getWorkmode())
       {
         if (null == ECPropertyFieldHandler.GetDWGVariableName(propertyValue.Property))
           return Bentley.ECObjects.UI.PresentationFilterReturnValue.Hide;

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace ObneVik
 {
-  public class LinkPropertiesHandler : ECPropertyFieldHandler
+  public partial class LinkPropertiesHandler : ECPropertyFieldHandler
   {
     // Member Variables
     static string s_lookupHandlerKey = "LinkHandlerKey";

@@ -1,5 +1,6 @@
 #region Using Statements
 using System;
+using Bentley.PowerPlatform;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
@@ -8,11 +9,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using Bentley.MicroStation.InteropServices;
 using Bentley.MicroStation.WinForms;
-using Bentley.MicroStation.WinForms.ECPropertyPane.ControlFramework;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.CifNet;
-using Bentley.Internal.MicroStation.DgnFileFormat;
-using Bentley.PowerPlatform;
 
 #endregion
 

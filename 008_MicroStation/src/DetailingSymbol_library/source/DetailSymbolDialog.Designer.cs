@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using Bentley.MicroStation;
-using Bentley.MicroStation.General; // member of Toolbox (but belongs in MS namespace)
 using Bentley.MicroStation.WinForms;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Interop;
@@ -15,11 +14,7 @@ using System.ComponentModel;
 using System.IO;         // used by Directory class method
 using System.Runtime.InteropServices;  // for DllImport & StructLayout
 using Bentley.UI.Controls.WinForms;
-using Bentley.UI.Drawing;
 
-using Bentley.ApplicationAddIn.XML;
-using Bentley.Exceptions;
-using Bentley.Exceptions.UnhandledExceptionHandlers;
 
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.ECObjects.Instance;

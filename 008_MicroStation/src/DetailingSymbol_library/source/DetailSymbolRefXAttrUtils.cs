@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices; // unmanaged code interop support attributes
 
-using Bentley.Internal.MicroStation.ElementHandle;  // EditElementHandle
 using Bentley.Internal.MicroStation.XAttributes;    // XAttributeHandle
 using Bentley.ECObjects.Instance;
 

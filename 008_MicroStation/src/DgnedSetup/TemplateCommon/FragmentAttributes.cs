@@ -4,9 +4,9 @@ using Bentley.MicroStation;
 
 namespace Bentley.MicroStation.Templates.Support
 {
-    public class FragmentAttributes
+    public partial class FragmentAttributes
     {
-        [System.Runtime.CompilerServices.SuppressUnmanagedCodeSecurity]
+        [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.InteropServices.DllImport("XATTRIBUTESNET.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, EntryPoint = "LangModRemoveExtData")]
         private extern unsafe static int LangModRemoveExtData(ushort handlerIdMajor, ushort handlerIdMinor, Bentley.IElementRef* elemRef);
 

@@ -1,6 +1,5 @@
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.MicroStation.XmlObjectModels.Getti;
 
 namespace Bentley.MicroStation.Templates.Support
 {

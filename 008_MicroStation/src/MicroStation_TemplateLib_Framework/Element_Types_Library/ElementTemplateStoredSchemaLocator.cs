@@ -2,7 +2,7 @@ using global::System;
 
 namespace Bentley.MicroStation.Templates.Support
 {
-    internal class ElementTemplateStoredSchemaLocator : Bentley.ECObjects.Schema.IECSchemaLocater
+    internal partial class ElementTemplateStoredSchemaLocator : Bentley.ECObjects.Schema.IECSchemaLocater
     {
         private unsafe Bentley.Ustn.DgnModelRef* m_modelRef;
 

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Bentley.UI;
 using Bentley.UI.Controls;
-using Bentley.UI.Configuration;
 
 using System.Resources;
 using System.Drawing;
@@ -11,9 +10,6 @@ using Bentley.MicroStation;
 
 using System.Xml.XPath;
 
-using Bentley.ECXAttributes;
-using Bentley.ECSystem.XML;
-using Bentley.ECSystem.XML.DataObjects;
 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;

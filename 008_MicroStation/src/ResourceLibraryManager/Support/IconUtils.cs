@@ -10,7 +10,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 
 using Bentley.Interop.MicroStationDGN;
-using Bentley.MicroStation.ECPropertyPane;
 using System.IO;
 using Bentley.MicroStation.Templates.Support;
 

@@ -9,6 +9,8 @@ using System.Windows.Forms.Design;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Expressions;
 using Bentley.Internal.MicroStation;
+using NamedExpressionManager = Bentley.Internal.MicroStation.NamedExpressionManager;
+using Color = System.Drawing.Color;
 
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.MicroStation.Templates;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Bentley.ECObjects.Instance;
 using System.Windows.Forms;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Bentley.ECObjects.PropertyEditors;
 using Bentley.ECObjects.UI;
 using Bentley.Internal.MicroStation;
 

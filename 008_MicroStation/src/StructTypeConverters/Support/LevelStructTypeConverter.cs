@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal.MicroStation;
-using Bentley.ECObjects.PropertyEditors;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Schema;

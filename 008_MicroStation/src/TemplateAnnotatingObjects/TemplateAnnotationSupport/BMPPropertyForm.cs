@@ -17,7 +17,7 @@ namespace Bentley.MicroStation.Templates.Support
     /// <summary>
     /// Import new BMP for use in composite text boxes dialog
     /// </summary>
-    public class ImportBMP : Bentley.MicroStation.WinForms.Adapter
+    public partial class ImportBMP : Bentley.MicroStation.WinForms.Adapter
         {
         private System.Windows.Forms.PictureBox PictureBox24x24;
         private System.Windows.Forms.PictureBox PictureBox16x16;

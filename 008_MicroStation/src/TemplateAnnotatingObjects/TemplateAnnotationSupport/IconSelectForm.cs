@@ -11,7 +11,7 @@ namespace Bentley.MicroStation.Templates.Support
     /// <summary>
     /// ImportIcon is a form that allows import of icons from files such as symbology files
     /// </summary>
-    public class ImportIcon : Bentley.MicroStation.WinForms.Adapter
+    public partial class ImportIcon : Bentley.MicroStation.WinForms.Adapter
         {
         private System.Windows.Forms.Panel ListViewPanel;
         private System.Windows.Forms.Panel ButtonPanel;

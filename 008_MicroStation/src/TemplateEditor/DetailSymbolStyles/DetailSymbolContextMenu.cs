@@ -7,7 +7,6 @@ using System.Windows.Forms.Design;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.MicroStation.WinForms;
-using Bentley.UI.Drawing;
 using Bentley.Internal.MicroStation.Elements;
 
 namespace Bentley.MicroStation.Templates.Support

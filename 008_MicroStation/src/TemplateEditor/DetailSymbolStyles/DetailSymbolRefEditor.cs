@@ -8,16 +8,9 @@ using System.Windows.Forms.Design;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
-using Bentley.MicroStation.DgnPlatform;
 using Bentley.Internal;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.Datagroup;
-using Bentley.Internal.MicroStation.ECObjects;
-using Bentley.Internal.MicroStation.Templates;
-using Bentley.Internal.MicroStation.Templates.Support;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.WinForms;
-using Bentley.Internal.MicroStation.UndoRedo;
 using Bentley.Ustn.Element;
 
 namespace Bentley.MicroStation.Templates.Support

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using Bentley.MicroStation.WinForms;
-using Bentley.UI.Drawing;
-using Bentley.UI.Win32;
 using Bentley.Internal.MicroStation;
 
 namespace Bentley.MicroStation.Templates.Support

@@ -51,7 +51,7 @@ namespace Bentley.MicroStation.Templates.Support
 
                 if (ToolBoxEntryNodeType.ApplicationToolRef == NodeType)
                 {
-                    if (null != toolInstance && 0 != dataTreeNode.DgnFileP)
+                    if (null != toolInstance && IntPtr.Zero != dataTreeNode.DgnFilePtr)
                     {
                         Text = TemplateExtensionManager.GetLabelFromApplication(toolInstance, dataTreeNode.Name);
                     }

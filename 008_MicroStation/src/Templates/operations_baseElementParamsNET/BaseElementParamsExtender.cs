@@ -1,17 +1,13 @@
 using System;
+using Bentley.PowerPlatform;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.Templates;
 using Bentley.MicroStation.Templates.Support;
-using Ustation.NET;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Ustn.Element;
 using Bentley.MicroStation;
-using Bentley.ECObjects.Xml;
-using Bentley.Internal.DgnFileIO;
 using Bentley.ECObjects.UI;
-using Bentley.PowerPlatform;
 using System.Resources;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -25,7 +21,6 @@ namespace Bentley.MicroStation.Templates.Support
         private static string s_className = "Ustn_ElementParams";
         private static string s_itemTypeSelectorOptInCAClass = "ItemTypeSelectorOptIn";
         private static double s_minScaleValue = 1e-7;
-        private ECSchema m_schema;
 
         public virtual void CreateNewInstanceData (ECXDataTreeNode newTemplateInstance)
             {
@@ -52,7 +47,7 @@ namespace Bentley.MicroStation.Templates.Support
             }
 
         [return: MarshalAs (UnmanagedType.U1)]
-        public virtual unsafe bool CompareInstanceData (ECXDataTreeNode localNode, ECXDataTreeNode dgnlibNode, ref string differenceXmlText, string checkTypes, ref bool fixableError)
+        public virtual unsafe bool CompareInstanceData (ECXDataTreeNode localNode, ECXDataTreeNode dgnlibNode, ref string differenceXmlText, string checkTypes, out bool fixableError)
             {
             IECInstance dgnLibInstance;
             IECInstance localInstance;

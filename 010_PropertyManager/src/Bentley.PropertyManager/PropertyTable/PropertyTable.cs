@@ -10,12 +10,11 @@ using Bentley.ECObjects.XML;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.DgnModelRef;
-using Bentley.Internal.MicroStation.Native;
-using Bentley.Internal.MicroStation.Logging;
 
 namespace Bentley.Properties
     {
+    using NamedGroup = Bentley.Internal.MicroStation.Elements.NamedGroup;
+
     // ====================================================================================================
     internal class NamedGroupInfoCache
         {

@@ -28,6 +28,7 @@ using Bentley.UI.Controls;
 using Bentley.UI.Controls.WinForms;
 
 using Icon = Bentley.MicroStation.WinForms.Icon;
+using Color = System.Drawing.Color;
 
 
 namespace Bentley.Properties.TextProperties

@@ -7,7 +7,6 @@ using Bentley.ECObjects.ECObjectsException;
 using System.Windows.Forms;
 using Bentley.ECObjects.UI;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.Text;
 using Bentley.Geometry;
 using Bentley.ECObjects;
 

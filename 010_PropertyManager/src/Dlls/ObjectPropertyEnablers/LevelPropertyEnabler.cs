@@ -1,4 +1,5 @@
 using Bentley.Internal.MicroStation;
+using Bentley.MicroStation;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;

@@ -4,7 +4,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.MicroStation;
 using Bentley.MicroStation.VectorMath;

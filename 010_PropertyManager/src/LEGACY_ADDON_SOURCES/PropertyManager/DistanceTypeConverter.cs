@@ -6,7 +6,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Units;
 using Bentley.ECObjects.UI;
 using Bentley.Internal.MicroStation;
-using Bentley.MicroStation.ComponentModel;
 using Bentley.Units.Core;
 
 namespace Bentley.Properties

@@ -14,7 +14,6 @@ using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.Interop;
 using Bentley.MicroStation.WinForms;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Bentley.MicroStation.AddIn;
 
 using Bentley.ECObjects.Expressions;
 using Bentley.ECObjects.Instance;
@@ -25,14 +24,12 @@ using Bentley.ECObjects.XML;
 using Bentley.Properties.TextProperties;
 
 using Bentley.Units.Core;
-using Bentley.EC.Presentation.Interop;
-using Bentley.EC.Presentation.Content;
+using Unit = Bentley.Units.Core.Unit;
 using Bentley.ECObjects.Units;
 
 using Bentley.UI.Controls.WinForms;
 using ECPropertyPane = Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.Logging;
-using Bentley.ECSystem.Logging;
 using Bentley.DesignLinks;
 using Bentley.Windowing;
 
@@ -218,7 +215,7 @@ namespace Bentley.Properties
             if( instance.ReferenceObject is Element element )
                 return element.GetModelReference();
 
-            if( instance.ReferenceObject is DgnFileObject file )
+            if( instance.ReferenceObject is Bentley.Internal.MicroStation.DgnFileObject file )
                 return file.ModelReference;
 
             if( instance.ReferenceObject is TextStyle style )
@@ -388,7 +385,7 @@ namespace Bentley.Properties
                     int previousCount = ecInstanceList.Count;
                     try
                     {
-                        PropEnablerReturn propEnablerReturn = enabler.GetProperties(ecInstanceList, element, categoryMask);
+                        PropertyStatus propEnablerReturn = enabler.GetProperties(ecInstanceList, element, categoryMask);
 
                         for (int i = previousCount; i < ecInstanceList.Count; i++)
                         {
@@ -471,8 +468,8 @@ namespace Bentley.Properties
 
                     try
                     {
-                        PropEnablerReturn ret = enabler.GetProperties(ecInstanceList, mstnElement, (ECPropertyPane.PropertyCategory.AllCategories));
-                        if( PropEnablerReturn.Success == ret  )
+                        PropertyStatus ret = enabler.GetProperties(ecInstanceList, mstnElement, (ECPropertyPane.PropertyCategory.AllCategories));
+                        if( PropertyStatus.Success == ret  )
                         {
                             foreach( IECInstance ecInstanceTry in ecInstanceList )
                             {
@@ -665,12 +662,12 @@ namespace Bentley.Properties
         public ECInstanceList GetObjectProperties(object sourceObj)
         {
             ECInstanceList ecInstanceList = new ECInstanceList();
-            DgnFileObject? dgnFileObject = null;
+            Bentley.Internal.MicroStation.DgnFileObject? dgnFileObject = null;
             ModelReference? modelRef = null;
 
             if ((modelRef = sourceObj as ModelReference) == null)
             {
-                if ((dgnFileObject = sourceObj as DgnFileObject) != null)
+                if ((dgnFileObject = sourceObj as Bentley.Internal.MicroStation.DgnFileObject) != null)
                 {
                     modelRef = dgnFileObject!.ModelReference;
                 }
@@ -689,7 +686,7 @@ namespace Bentley.Properties
                     int previousCount = ecInstanceList.Count;
                     try
                     {
-                        PropEnablerReturn propEnablerReturn = objEnabler.GetProperties(ecInstanceList, sourceObj);
+                        PropertyStatus propEnablerReturn = objEnabler.GetProperties(ecInstanceList, sourceObj);
 
                         for (int i = previousCount; i < ecInstanceList.Count; i++)
                         {
@@ -771,8 +768,8 @@ namespace Bentley.Properties
 
                     try
                     {
-                        PropEnablerReturn ret = objEnabler.GetProperties(ecInstanceList, srcObject);
-                        if (PropEnablerReturn.Success == ret)
+                        PropertyStatus ret = objEnabler.GetProperties(ecInstanceList, srcObject);
+                        if (PropertyStatus.Success == ret)
                         {
                             foreach (IECInstance ecInstanceTry in ecInstanceList)
                             {

@@ -10,8 +10,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Expressions;
 using Bentley.ECObjects.UI;
 
-using Bentley.Internal.MicroStation.ECNavigation;
-using Bentley.Internal.MicroStation.DataGathering;
 
 namespace Bentley.Properties
                 {

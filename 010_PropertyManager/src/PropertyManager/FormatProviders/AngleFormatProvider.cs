@@ -7,7 +7,6 @@ using Bentley.ECObjects.UI;
 
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.DgnAngles;
-using Bentley.ECObjects.XmlSerialization;
 
 namespace Bentley.Properties
 {

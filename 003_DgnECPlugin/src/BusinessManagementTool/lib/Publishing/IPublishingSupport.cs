@@ -2,8 +2,6 @@ using System;
 using Bentley.ECSystem;
 using Bentley.Collections;
 using Bentley.EC.Persistence;
-using Bentley.MicroStation.Extensibility.Interfaces;
-using Bentley.MicroStation.ECFields;
 using Type = System.Type;
 using System.Security;
 using System.Security.Permissions;

@@ -1,4 +1,5 @@
 #define DEBUG
+using static Module1;
 
 using System;
 using System.Collections.Generic;
@@ -16,7 +17,6 @@ using Bentley.EC.Persistence.Operations;
 using Bentley.ECObjects.Schema;
 using Bentley.EC.Controls;
 using Bentley.ECSystem.Extensibility;
-using Bentley.ECSystem.Logging;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Operations;
 

@@ -12,7 +12,6 @@ using Bentley.EC.Persistence.Query;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 using Bentley.Exceptions;
-using Bentley.Collections.Generic;
 
 namespace Bentley.DGNECPlugin
     {

@@ -8,16 +8,11 @@ using Bentley.EC.Persistence.Query;
 using Bentley.EC.Persistence;
 using Bentley.Exceptions;
 using Bentley.DGNECPlugin.MdlHelpers;
-using Bentley.DGNECPlugin.MdlHelpers.ExtendedData;
 using Bentley.MicroStation.InteropServices;
-using Bentley.Logging.Diagnostics;
 using Bentley.Logging;
-using Bentley.DGNECPlugin.Common;
 using System.Collections;
 using Bentley.Collections;
-using Bentley.ECUISupport;
 using Bentley.MicroStation;
-using Bentley.MicroStation.ECInstances;
 
 namespace Bentley.DGNECPlugin
     {

@@ -6,7 +6,7 @@ namespace Bentley.DGNECPlugin
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
 
-    public class RelationAccessorEnumeratorOnElemHandle : IEnumerator<RelationAccessor>
+    public partial class RelationAccessorEnumeratorOnElemHandle : IEnumerator<RelationAccessor>
     {
         private string m_thisECInstanceLocalKey;
         private DirectedRelationship m_directedRelationship;

@@ -6,36 +6,24 @@ using System.IO;
 using System.Xml;
 
 using Bentley.Collections;
-using Bentley.PowerPlatform.FeatureAspects;
 
 using Bentley.ECSystem;
+using Bentley.ECSystem.Repository;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Formats;
-using Bentley.ECObjects.Walkers;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Standards;
 using Bentley.ECObjects.XML;
 using Bentley.EC.Persistence;
-using Bentley.MicroStation.EC;
-using Bentley.MicroStation.Abstractions;
 
 using Bentley.Logging;
 using Bentley.Geometry.Common;
-using Bentley.Geometry.SymbologyStroker;
 using Bentley.Geometry;
 
 using Bentley.UI;
 using Bentley.UI.Controls;
-using Bentley.UI.Controls.MicroStation;
 using Bentley.MicroStation.Interfaces;
-using Bentley.IO;
 using Bentley.MicroStation;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Elements.Behaviour;
-using Bentley.MicroStation.DataCollectionInterop;
-using Bentley.MicroStation.Elements.Handlers;
-using Bentley.Internal.MicroStation.DataCollectionInterop;
 using Bentley.Windowing;
 using Bentley.Ustn;
 

@@ -6,8 +6,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Windowing;
 using Bentley.ECObjects.XML;
-using Bentley.ECObjects.Schema.Query;
-using Bentley.ECObjects.Walkers;
 
 using Bentley.ECSystem;
 using Bentley.ECSystem.Extensibility;
@@ -15,26 +13,12 @@ using Bentley.ECSystem.Session;
 using Bentley.ECSystem.Repository;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Query;
-using Bentley.EC.Persistence.Cache;
 using Bentley.EC.Controls;
 
 using Bentley.UI;
 using Bentley.UI.Controls;
-using Bentley.UI.Controls.MicroStation;
-using Bentley.ECObjects.ClassHierarchy;
 using Bentley.ECObjects;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.ECFields;
-using Bentley.MicroStation.ECFields.Abstractions;
-using Bentley.MicroStation.Elements.Behaviour;
-using Bentley.EC.Controls.DgnPlatform;
-using Bentley.EC.AbstractUI.Controls;
-using Bentley.EC.AbstractUI.Controls.DgnPlatform;
-using Bentley.MicroStation.Abstractions.Events;
-using Bentley.EC.Persistence.Cache.Query;
-using Bentley.ECObjects.Tree;
-using Bentley.DGNECPlugin.Common;
 
 namespace Bentley.DGNECPlugin
     {

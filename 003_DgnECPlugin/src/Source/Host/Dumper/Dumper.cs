@@ -12,7 +12,7 @@ namespace Bentley.DGNECPlugin
 {
     public sealed partial class Dumper
     {
-        private static unsafe IElementRef* s_designFileHeader = null;
+        internal static unsafe IElementRef* s_designFileHeader = null;
 
         internal static XmlTextWriter      s_xmlWriter;
 

@@ -1,5 +1,4 @@
 using Bentley.ECObjects.Schema;
-using Bentley.ECXAttributes;
 
 namespace Bentley.DGNECPlugin
     {

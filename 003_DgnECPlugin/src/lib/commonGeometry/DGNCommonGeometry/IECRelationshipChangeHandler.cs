@@ -1,7 +1,6 @@
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Query;
 using BE = Bentley.ECObjects.Instance;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Operations;

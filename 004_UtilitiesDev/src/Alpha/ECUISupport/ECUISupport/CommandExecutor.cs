@@ -212,7 +212,7 @@ namespace Bentley.ECUISupport
 
             IExtendedParameters extendedParameters = ExtendedParameters.Create();
             extendedParameters.Add(DisplaySettingsData.ExtendedParametersKey, data);
-            s_inflationFactor = data.ZoomFactor;
+            s_inflationFactor = (double)data.ZoomFactor;
             s_applyOnlyToSelectedView = data.ApplyOnlyToSelectedView;
             MSAUICommandManagerExtension.UpdateCommandItems(null, false);
             bool selectWasActive = s_selectWasActive;

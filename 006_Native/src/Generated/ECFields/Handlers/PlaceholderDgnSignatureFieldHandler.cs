@@ -1,6 +1,6 @@
 namespace ObneVik
 {
-  public class PlaceholderDgnSignatureCellFieldHandler : ECPropertyFieldHandler
+  public partial class PlaceholderDgnSignatureCellFieldHandler : ECPropertyFieldHandler
   {
     unsafe private TransElemDescr* m_transientEdP;
     public override void CopyDataDictionaryFromTemplate(ECField destField, ECField templateField)

@@ -1,6 +1,6 @@
 namespace ObneVik
 {
-  public class PlaceHolderCellFieldHandler : ECPropertyFieldHandler
+  public partial class PlaceHolderCellFieldHandler : ECPropertyFieldHandler
   {
     unsafe private TransElemDescr* m_transientEdP;
     public override void CopyDataDictionaryFromTemplate(ECField destField, ECField templateField)

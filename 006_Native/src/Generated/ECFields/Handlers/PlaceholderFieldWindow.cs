@@ -18,7 +18,7 @@ namespace ObneVik
      {
        get 
        {
-           IntPtr parenthWnd = new System.IntPtr((void*)Module1.mdlNativeWindow_getMainHandle(0));
+           IntPtr parenthWnd = new System.IntPtr((void*)Mdl.mdlNativeWindow_getMainHandle(0));
          return parenthWnd;
        }
      }

@@ -4,7 +4,6 @@ namespace Bentley.MicroStation.Templates.Support
     using Bentley.ECObjects.Instance;
     using Bentley.ECObjects.Schema;
     using Bentley.ECObjects.UI;
-    using Microsoft.ApplicationBlocks.ExceptionManagement;
 
     public partial class BaseUIExtender : IUIExtender
     {

@@ -9,7 +9,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.MicroStation;
-using Bentley.Internal.MicroStation.ElementHandle;
 
 namespace Bentley.MicroStation.Templates.Support
 {

@@ -11,7 +11,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using System.Windows.Forms.Design;
 using Bentley.Interop.MicroStationDGN;
-using Bentley.Internal.MicroStationDGN;
 using Bentley.Internal.MicroStation.Interop;
 
 namespace Bentley.MicroStation.Templates.Support

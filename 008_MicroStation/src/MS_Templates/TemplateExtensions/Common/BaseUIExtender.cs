@@ -1,4 +1,5 @@
 using System;
+using static Module1;
 using System.Windows.Forms;
 
 using Bentley.Internal.MicroStation;
@@ -209,7 +210,7 @@ namespace Bentley.MicroStation.Templates.Support
                         }
                 else if (Name == "ToolSetting_StreamAngle")
                 {
-                    double streamAngle = Settings.StreamAngle * Bentley.Internal.Math.FC_PIOVER180;
+                    double streamAngle = Settings.StreamAngle * (System.Math.PI / 180.0);
                     propertyValue = SetStructureProperty(instance, "NamedTool.Tool_Settings.Settings.StreamAngle", streamAngle);
                 }
                 else if (Name == "ToolSetting_StreamArea")

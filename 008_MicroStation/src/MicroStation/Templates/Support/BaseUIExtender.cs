@@ -14,8 +14,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 
 using Bentley.MicroStation;
-using Bentley.MicroStation.Customize;
-using Bentley.MicroStation.Drawing.Wizards.Support; 
 using Bentley.MicroStation.Templates.Support; 
 
 

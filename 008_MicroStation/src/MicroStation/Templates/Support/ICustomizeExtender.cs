@@ -1,5 +1,4 @@
 using Bentley.Ustn.Element;
-using Bentley.MSD.DocumentServices;
 
 namespace Bentley.MicroStation.Templates.Support
 {

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 
 using Bentley.ECObjects.Instance;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.Styles;
-using Bentley.MicroStation.Styles.AddIn;
-using Bentley.MSD.DocumentServices;
 
-using StyleProcessor = Bentley.MicroStation.Styles.AddIn.StyleProcessor;
 
 namespace Bentley.MicroStation.Templates.Support
 {

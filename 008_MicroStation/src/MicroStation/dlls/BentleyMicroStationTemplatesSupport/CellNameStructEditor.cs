@@ -1,16 +1,11 @@
 using System.Windows.Forms;
 
-using Bentley.Exceptions;
-using Bentley.Internal.MicroStation.ElementSelector;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Elements.Models;
-using Bentley.Internal.MicroStation.Persistence;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal.MicroStation;
 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.UI.Configuration;
 using Bentley.Interop.MicroStationDGN;
 
 namespace Bentley.MicroStation.Templates.Support

@@ -4,6 +4,7 @@ using System.Globalization;
 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
+using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 
 namespace Bentley.MicroStation.Templates.Support

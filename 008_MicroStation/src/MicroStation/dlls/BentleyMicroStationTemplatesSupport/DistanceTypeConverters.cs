@@ -1,6 +1,7 @@
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
+using Bentley.Internal.MicroStation;
 using System.Globalization;
 
 namespace Bentley.MicroStation.Templates.Support

@@ -3,8 +3,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
 using Bentley.ECSystem;
 using Bentley.MicroStation;
-using Bentley.MicroStation.General;
-using Bentley.PowerPlatform.FeatureAspects;
 using System;
 using System.Resources;
 namespace Bentley.MicroStation.Templates.Support
@@ -198,7 +196,7 @@ namespace Bentley.MicroStation.Templates.Support
                 else if (memberProp.Name.Equals("Tab")) Bentley.Internal.MicroStation.Settings.Tab = memberValue.IntValue;
                 else if (memberProp.Name.Equals("StreamDelta")) Bentley.Internal.MicroStation.Settings.StreamDelta = memberValue.DoubleValue*value;
                 else if (memberProp.Name.Equals("StreamTolerance")) Bentley.Internal.MicroStation.Settings.StreamTolerance = memberValue.DoubleValue*value;
-                else if (memberProp.Name.Equals("StreamAngle")) Bentley.Internal.MicroStation.Settings.StreamAngle = memberValue.DoubleValue / Bentley.Internal.Math.FC_PIOVER180;
+                else if (memberProp.Name.Equals("StreamAngle")) Bentley.Internal.MicroStation.Settings.StreamAngle = memberValue.DoubleValue / (System.Math.PI / 180.0);
                 else if (memberProp.Name.Equals("StreamArea")) Bentley.Internal.MicroStation.Settings.StreamArea = memberValue.DoubleValue;
                 else if (memberProp.Name.Equals("AxisAngle")) Bentley.Internal.MicroStation.Settings.AxisAngle = memberValue.DoubleValue;
                 else if (memberProp.Name.Equals("GridMode")) Bentley.Internal.MicroStation.Settings.GridMode = (Bentley.Internal.MicroStation.GridModeType)memberValue.IntValue;

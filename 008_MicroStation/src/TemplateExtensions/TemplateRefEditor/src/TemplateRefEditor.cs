@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Bentley.ECObjects.UI;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.XmlObjectModels;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.UI.Dialog;
 
 namespace Bentley.MicroStation.Templates.Support
     {

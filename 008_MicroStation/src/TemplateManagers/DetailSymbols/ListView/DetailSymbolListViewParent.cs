@@ -224,7 +224,7 @@ namespace Bentley.MicroStation.Templates.Support
 				}
 			else if (toolTypeName.Equals ("Activate"))
 				{
-				ECXDataTreeNode activeOne = DetailSymbolExtender.GetActiveTemplate (SymbolType.detailSymbol);
+				ECXDataTreeNode activeOne = DetailSymbolExtender.GetActiveTemplate ((DetailSymbolStyleTypes) SymbolType.detailSymbol);
 				if (null != activeOne)
 					{
 					foreach (StyleListViewItem item in SelectedItems)
@@ -327,7 +327,7 @@ namespace Bentley.MicroStation.Templates.Support
 					item.Text = GetNextAvailableName (item.Text, item);
 
 					// Want to write it into the file.
-					localNode = new ECXDataTreeNode (DetailSymbolExtender.DataTree, item.Text, DetailSymbolExtender.DataTree.CurrentFile, SymbolType.detailSymbol, false);
+					localNode = new ECXDataTreeNode (DetailSymbolExtender.DataTree, item.Text, DetailSymbolExtender.DataTree.CurrentFile, (int) SymbolType.detailSymbol, false);
 					item.LocalDataTreeNode = localNode;
 					}
 				else
@@ -427,7 +427,7 @@ namespace Bentley.MicroStation.Templates.Support
 					item.Text = GetNextAvailableName (item.Text, item);
 
 					// Want to write it into the file.
-					localNode = new ECXDataTreeNode (DetailSymbolExtender.DataTree, item.Text, DetailSymbolExtender.DataTree.CurrentFile, SymbolType.detailSymbol, false);
+					localNode = new ECXDataTreeNode (DetailSymbolExtender.DataTree, item.Text, DetailSymbolExtender.DataTree.CurrentFile, (int) SymbolType.detailSymbol, false);
 					item.LocalDataTreeNode = localNode;
 					}
 				else

@@ -5,7 +5,6 @@ using Bentley.Internal.MicroStation;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 
-using Bentley.MicroStation.Templates.Validation;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -337,12 +336,12 @@ namespace Bentley.MicroStation.Templates.Support
                     {
                         string v0String, v1String;
                         double calcVal1, calcVal2;
-                        calcVal2 = v0Angle2.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
-                        calcVal1 = v0Angle1.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
+                        calcVal2 = v0Angle2.DoubleValue * (180.0 / System.Math.PI);
+                        calcVal1 = v0Angle1.DoubleValue * (180.0 / System.Math.PI);
                         v0String = string.Format ("{0},{1}", calcVal1.ToString (), calcVal2.ToString ());
 
-                        calcVal2 = v1Angle2.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
-                        calcVal1 = v1Angle1.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
+                        calcVal2 = v1Angle2.DoubleValue * (180.0 / System.Math.PI);
+                        calcVal1 = v1Angle1.DoubleValue * (180.0 / System.Math.PI);
                         v1String = string.Format ("{0},{1}", calcVal1.ToString (), calcVal2.ToString ());
 
                         associatedPropErrorString = FormatErrorString (v0String, v1String, checkType, labelString);
@@ -391,9 +390,9 @@ namespace Bentley.MicroStation.Templates.Support
                     if (v0.DoubleValue != v1.DoubleValue)
                     {
                         string v0String, v1String;
-                        double calcVal = v0.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
+                        double calcVal = v0.DoubleValue * (180.0 / System.Math.PI);
                         v0String = string.Format ("{0}", calcVal.ToString ());
-                        calcVal = v1.DoubleValue * Bentley.Internal.Math.FC_180OVERPI;
+                        calcVal = v1.DoubleValue * (180.0 / System.Math.PI);
                         v1String = string.Format ("{0}", calcVal.ToString ());
 
                         associatedPropErrorString = FormatErrorString (v0String, v1String, checkType, labelString);

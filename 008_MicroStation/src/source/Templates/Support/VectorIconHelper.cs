@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Bentley.ECObjects.Schema;
-using Bentley.MicroStation.WinForms.Templates;
 using Bentley.MicroStation.Templates;
 using Bentley.Internal.MicroStation.Interop;
 
@@ -16,7 +15,7 @@ namespace Bentley.MicroStation.Templates.Support
     /// <summary>
     /// Helper class for controlling settings for vector icons.
     /// </summary>
-    public class VectorIconHelper
+    public partial class VectorIconHelper
     {
         static int      s_rayBrightnessMode              = 1;
         static double   s_rayAdaptationLevel             = 150.0;

@@ -7,7 +7,7 @@ namespace Bentley.MicroStation.Templates.Support
     /// An ordered list (collection) of SimpleDataTreeNodes
     /// </summary>
     [System.Reflection.DefaultMember("Item")]
-    public class SimpleDataTreeNodeCollection : System.Collections.Generic.List<SimpleDataTreeNode>
+    public class SimpleDataTreeNodeCollection : System.Collections.Generic.List<SimpleDataTreeNode>, ITreeDataModel
     {
         #region Private data
         private SimpleDataTreeNode m_ParentNode;

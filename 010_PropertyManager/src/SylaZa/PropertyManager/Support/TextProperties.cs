@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Drawing.Design;
-using Bentley.MicroStation.WinForms.ECPropertyPane.Editors;
 
 using Bentley.MicroStation;
 using Bentley.ECObjects;

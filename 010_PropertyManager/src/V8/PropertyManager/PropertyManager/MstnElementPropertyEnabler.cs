@@ -5,7 +5,7 @@ using Bentley.Geometry;
 using Bentley.Internal.MicroStation.Elements;
 using System;
 
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 
 namespace Bentley.Properties
     {

@@ -11,7 +11,7 @@ using Bentley.ECObjects.UI;
 
 namespace Bentley.Properties
 {
-    public class BaseFormatProvider
+    public partial class BaseFormatProvider
     {
         internal const int  WORKMODE_DGN                        = 0;    // designfile database mode
         internal const int  WORKMODE_DWG                        = 1;    // Dwg database mode
@@ -117,7 +117,7 @@ namespace Bentley.Properties
 
             IECType type = propValue.Property.Type;
 
-            if (type == ECObjects.IntegerType)
+            if (type == ECObjects.ECObjects.IntegerType)
             {
                 int intVal = propValue.IntValue;
 
@@ -157,11 +157,11 @@ namespace Bentley.Properties
                 if (propName.Equals("BoolWord"))
                     return intVal == DefaultBoolWord;
             }
-            else if (type == ECObjects.StringType)
+            else if (type == ECObjects.ECObjects.StringType)
             {
                 return propValue.StringValue.Length == 0;
             }
-            else if (type == ECObjects.DoubleType)
+            else if (type == ECObjects.ECObjects.DoubleType)
             {
                 double dblVal = propValue.DoubleValue;
 
@@ -185,7 +185,7 @@ namespace Bentley.Properties
 
             IECType type = propValue.Property.Type;
 
-            if (type == ECObjects.IntegerType)
+            if (type == ECObjects.ECObjects.IntegerType)
             {
                 if (propName.Equals("Accuracy") || propName.Equals("Format") || propName.Equals("LabelFormat") ||
                     propName.Equals("MasterUnits") || propName.Equals("SecondaryUnits") || propName.Equals("Units"))
@@ -260,11 +260,11 @@ namespace Bentley.Properties
                     return;
                 }
             }
-            else if (type == ECObjects.StringType)
+            else if (type == ECObjects.ECObjects.StringType)
             {
                 return;
             }
-            else if (type == ECObjects.DoubleType)
+            else if (type == ECObjects.ECObjects.DoubleType)
             {
                 if (propName.Equals("CF"))
                 {
@@ -421,7 +421,7 @@ namespace Bentley.Properties
                                 "1.1E+01", "1.12E+01", "1.123E+01", "1.1234E+01", "1.12345E+01", "1.123456E+01", "1.1234567E+01", "1.12345678E+01"
                             };
 
-            AddProperty(theClass, "Accuracy", "Accuracy", ECObjects.IntegerType, FormatterSortPriority.Accuracy, true, displayStrings, standardValues);
+            AddProperty(theClass, "Accuracy", "Accuracy", ECObjects.ECObjects.IntegerType, FormatterSortPriority.Accuracy, true, displayStrings, standardValues);
         }
 
         internal static void AddDWGPrecision(IECClass theClass)
@@ -432,7 +432,7 @@ namespace Bentley.Properties
                                 "0", "1", "2", "3", "4", "5", "6", "7", "8"
                             };
 
-            AddProperty(theClass, "Accuracy", "Accuracy", ECObjects.IntegerType, FormatterSortPriority.Accuracy, true, displayStrings, standardValues);
+            AddProperty(theClass, "Accuracy", "Accuracy", ECObjects.ECObjects.IntegerType, FormatterSortPriority.Accuracy, true, displayStrings, standardValues);
         }
 
         internal static ECProperty AddBooleanProperty(IECClass theClass, String name, String displayLabel, String trueString, String falseString, bool allowDefault, FormatterSortPriority priority)
@@ -450,16 +450,16 @@ namespace Bentley.Properties
             String[]   displayStrings = { trueString, falseString};
 
             if (allowDefault)
-                return AddProperty(theClass, name, displayLabel, ECObjects.IntegerType, priority, true, displayStringsWithDefault, standardValuesWithDefault);
+                return AddProperty(theClass, name, displayLabel, ECObjects.ECObjects.IntegerType, priority, true, displayStringsWithDefault, standardValuesWithDefault);
             else
-                return AddProperty(theClass, name, displayLabel, ECObjects.IntegerType, priority, true, displayStrings, standardValues);
+                return AddProperty(theClass, name, displayLabel, ECObjects.ECObjects.IntegerType, priority, true, displayStrings, standardValues);
         }
 
         internal static void AddStandardProperties(IECClass theClass)
         {
-            AddProperty(theClass, "Name", "Name",                   ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
-            AddProperty(theClass, "Description", "Description",     ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
-            AddProperty(theClass, "CFormatString", "CFormatString", ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, "Name", "Name",                   ECObjects.ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, "Description", "Description",     ECObjects.ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, "CFormatString", "CFormatString", ECObjects.ECObjects.StringType,   FormatterSortPriority.NotDisplayed);
         }
 
         internal static IECProperty AddCaseProperty(IECClass theClass)
@@ -474,7 +474,7 @@ namespace Bentley.Properties
                                 PropertyManager.GetLocalizedString("Title")
                        };
 
-            return AddProperty(theClass, "Case", "Case", ECObjects.IntegerType, FormatterSortPriority.Case, true, displayStrings, standardValues);
+            return AddProperty(theClass, "Case", "Case", ECObjects.ECObjects.IntegerType, FormatterSortPriority.Case, true, displayStrings, standardValues);
         }
 
         // Returns the instance used to mark 'GeneralFormat' properties (creates it first if first call).
@@ -506,7 +506,7 @@ namespace Bentley.Properties
                                 PropertyManager.GetLocalizedString("Fractional")
                             };
 
-            AddProperty(theClass, "LuFmt", "Format", ECObjects.IntegerType, FormatterSortPriority.DisplayString, true, displayStrings, standardValues);
+            AddProperty(theClass, "LuFmt", "Format", ECObjects.ECObjects.IntegerType, FormatterSortPriority.DisplayString, true, displayStrings, standardValues);
             AddDWGPrecision(theClass);
         }
 
@@ -520,15 +520,15 @@ namespace Bentley.Properties
 
             if (wantConversionFactor)
             {
-                property = AddProperty(theClass, "CF", "ConversionFactor", ECObjects.DoubleType, FormatterSortPriority.ConversionFactor);
+                property = AddProperty(theClass, "CF", "ConversionFactor", ECObjects.ECObjects.DoubleType, FormatterSortPriority.ConversionFactor);
                 ECPropertyPane.SetCategory(property, generalFormatCategory);
             }
-            property = AddProperty(theClass, "PX", "Prefix", ECObjects.StringType, FormatterSortPriority.Prefix);
+            property = AddProperty(theClass, "PX", "Prefix", ECObjects.ECObjects.StringType, FormatterSortPriority.Prefix);
             ECPropertyPane.SetCategory(property, generalFormatCategory);
-            property = AddProperty(theClass, "SX", "Suffix", ECObjects.StringType, FormatterSortPriority.Suffix);
+            property = AddProperty(theClass, "SX", "Suffix", ECObjects.ECObjects.StringType, FormatterSortPriority.Suffix);
             ECPropertyPane.SetCategory(property, generalFormatCategory);
 
-            property = AddProperty(theClass, "DecimalSeparator", "DecimalSeparator",ECObjects.IntegerType, FormatterSortPriority.DecimalSeparator, true, displayStrings, standardValues);
+            property = AddProperty(theClass, "DecimalSeparator", "DecimalSeparator",ECObjects.ECObjects.IntegerType, FormatterSortPriority.DecimalSeparator, true, displayStrings, standardValues);
 
             if (wantThousandsSeparator)
             {
@@ -536,7 +536,7 @@ namespace Bentley.Properties
                 String[]   theDisplayStringsDefault = {PropertyManager.GetLocalizedString("ParensNone"), PropertyManager.GetLocalizedString("Period"), PropertyManager.GetLocalizedString ("Comma"), PropertyManager.GetLocalizedString ("Space")};
 
                 ECPropertyPane.SetCategory(property, generalFormatCategory);
-                property = AddProperty(theClass, "TS", "ThousandsSeparator", ECObjects.IntegerType, FormatterSortPriority.ThousandsSeparator, true, theDisplayStringsDefault, theStandardValuesDefault);
+                property = AddProperty(theClass, "TS", "ThousandsSeparator", ECObjects.ECObjects.IntegerType, FormatterSortPriority.ThousandsSeparator, true, theDisplayStringsDefault, theStandardValuesDefault);
             }
 
             if (wantListSeparator)
@@ -545,7 +545,7 @@ namespace Bentley.Properties
                 String[]   theDisplayStrings = {PropertyManager.GetLocalizedString("Comma"), PropertyManager.GetLocalizedString("Slash"), PropertyManager.GetLocalizedString("Semicolon")};
 
                 ECPropertyPane.SetCategory(property, generalFormatCategory);
-                property = AddProperty(theClass, "LS", "ListSeparator", ECObjects.IntegerType, FormatterSortPriority.ListSeparator, true, theDisplayStrings, theStandardValues);
+                property = AddProperty(theClass, "LS", "ListSeparator", ECObjects.ECObjects.IntegerType, FormatterSortPriority.ListSeparator, true, theDisplayStrings, theStandardValues);
             }
 
             ECPropertyPane.SetCategory(property, generalFormatCategory);
@@ -870,18 +870,18 @@ namespace Bentley.Properties
 
             String              propName = namePrefix + "Base";
 
-            AddProperty (theClass, propName, null, ECObjects.IntegerType, FormatterSortPriority.NotDisplayed);
+            AddProperty (theClass, propName, null, ECObjects.ECObjects.IntegerType, FormatterSortPriority.NotDisplayed);
             propName = namePrefix + "System";
-            AddProperty(theClass, propName, null, ECObjects.IntegerType, FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, propName, null, ECObjects.ECObjects.IntegerType, FormatterSortPriority.NotDisplayed);
             propName = namePrefix + "Numerator";
-            AddProperty(theClass, propName, null, ECObjects.DoubleType, FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, propName, null, ECObjects.ECObjects.DoubleType, FormatterSortPriority.NotDisplayed);
             propName = namePrefix + "Denominator";
-            AddProperty(theClass, propName, null, ECObjects.DoubleType, FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, propName, null, ECObjects.ECObjects.DoubleType, FormatterSortPriority.NotDisplayed);
             propName = namePrefix + "Label";
-            AddProperty(theClass, propName, null, ECObjects.StringType, FormatterSortPriority.NotDisplayed);
+            AddProperty(theClass, propName, null, ECObjects.ECObjects.StringType, FormatterSortPriority.NotDisplayed);
             propName = namePrefix + "Units";
 
-            return AddProperty(theClass, propName, displayLabel, ECObjects.IntegerType, priority, true, strings, theUnitNumbers);
+            return AddProperty(theClass, propName, displayLabel, ECObjects.ECObjects.IntegerType, priority, true, strings, theUnitNumbers);
         }
 
         internal static String ConvertToTitleCase(String input)

@@ -4,22 +4,10 @@ using System.IO;
 using System.Windows.Forms;
 
 using BentleyM = Bentley.MicroStation;
-using Bentley.MicroStation.Drawing;
-using Bentley.MicroStation.Materials;
-using Bentley.MicroStation.Styles;
-using Bentley.MicroStation.Windowing;
-using Bentley.ECObjects.Utils;
 using Bentley.ECSystem;
-using Bentley.ECSystem.Connection;
-using Bentley.ECObjects.AttributeClasses;
 using Bentley.EC.Controls;
 using Bentley.EC.AbstractUI;
-using Bentley.EC.WinFormsUtils;
-using Bentley.EC.ConfigurableUtilities;
-using Bentley.Platform;
-using Bentley.ECObjects.EC2Interop;
 using Bentley.ECObjects;
-using Bentley.Security;
 using Bentley.Collections;
 
 namespace Bentley.ECUISupport
@@ -248,7 +236,7 @@ namespace Bentley.ECUISupport
 
       MSAUICommandManagerExtension.UpdateCommandItems (null, false);
 
-      if (ElementLocatorManager.IsSupportedConnection (Module1.gl (extendedParameters), extendedParameters))
+      if (ElementLocatorManager.IsSupportedConnection (Module1.GetFirstFilterConnection (extendedParameters), extendedParameters))
         return m_instanceToolBar;
 
       return null;

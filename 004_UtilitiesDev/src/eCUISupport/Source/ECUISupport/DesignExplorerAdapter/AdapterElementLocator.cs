@@ -13,7 +13,6 @@ using Bentley.Collections;
 
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using Bentley.Ustn.ElementGraphics;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.DesignExplorer;
 

@@ -13,8 +13,6 @@ using Bentley.ECSystem.Session;
 using Bentley.ECSystem.Extensibility;
 using Bentley.DesignExplorer;
 using Bentley.UI;
-using Bentley.UI.Dockable;
-using Bentley.UI.Layout;
 using Bentley.Collections;
 using Bentley.Exceptions;
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Bentley.ECObjects.Instance;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Controls;
+using Bentley.EC.Persistence;
 using Bentley.EC.Presentation.Navigation;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;

@@ -1,13 +1,9 @@
 using System;
 
-using Microsoft.ApplicationBlocks.ExceptionManagement;
 using Bentley.Internal.MicroStation;
-using Bentley.MicroStation.WinForms.Controls;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.XMLSerialization;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.UI.TaskPanes;
 
 namespace Bentley.MicroStation.Templates.Support
 {

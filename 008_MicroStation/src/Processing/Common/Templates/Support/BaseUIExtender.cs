@@ -2,14 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.IO;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
-using Bentley.MicroStation.Processing;
 using Bentley.Windowing;
-using Bentley.ECObjects.UI.Type;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using PRIVATE.Microsoft.ApplicationBlocks.ExceptionManagement;
 
 namespace Bentley.MicroStation.Templates.Support
     {

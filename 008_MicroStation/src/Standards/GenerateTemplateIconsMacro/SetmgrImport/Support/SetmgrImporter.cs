@@ -3,16 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices;
-using Bentley.Globalization;
 
-using Bentley.GeometryNET;
 
 using Bentley.MicroStation;
 using Bentley.MicroStation.Templates;
-using Bentley.MicroStation.Macros;
 
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Dgn;
 
 using Bentley.MicroStation.InteropServices;
 
@@ -429,7 +425,7 @@ namespace Bentley.MicroStation.Templates.Support
             {
             if (0 != (cellSetP->validMask & (uint)CELLSTYLE_VALID.ANGLE))
                 {
-                double angle = Bentley.Internal.Math.FC_PIOVER180 * cellSetP->cellAngle;
+                double angle = (System.Math.PI / 180.0) * cellSetP->cellAngle;
                 SetToolSettingsValue (toolData, "Angle", angle.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
                 }
 

@@ -8,13 +8,10 @@ using System.Runtime.InteropServices ;
 
 using Bentley.Ustn ;
 using Bentley.MicroStation ;
-using Bentley.MicroStation.XmlObjectModels ;
 
 using Bentley.ECObjects ;
-using Bentley.ECXAttributes ;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Standards;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.XML;
 using Bentley.Collections;

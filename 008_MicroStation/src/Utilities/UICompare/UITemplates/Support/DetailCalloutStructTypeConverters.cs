@@ -1,7 +1,6 @@
 using System;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Value;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 
 namespace Bentley.MicroStation.Templates.Support

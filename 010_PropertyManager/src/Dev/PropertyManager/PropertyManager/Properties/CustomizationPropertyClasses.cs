@@ -5,7 +5,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.WinForms;
 
 namespace Bentley.Properties.CustomizationData
 {

@@ -4,7 +4,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Lightweight;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Persistence.Query;
 
 namespace Bentley.Properties.TextProperties
 {

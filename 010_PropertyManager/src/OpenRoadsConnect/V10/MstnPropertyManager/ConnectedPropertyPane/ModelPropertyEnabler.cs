@@ -5,7 +5,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
-using Bentley.Geometry.Mdl;
+using Bentley.MicroStation;
 using Bentley.Internal.MicroStation;
 using Bentley.ECObjects.UI;
 using Bentley.ECXAttributes;

@@ -11,26 +11,12 @@ using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Expressions;
-using Bentley.ECObjects.Expressions.Nodes;
-using Bentley.ECObjects.Query.DgnDb;
-using Bentley.ECObjects.Query.DgnDb.Queries;
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Units;
-using Bentley.ECObjects.XmlSerialization;
-using Bentley.ECObjects.XmlSerialization.Xsm;
-using Bentley.Internal.MicroStation.ECNavigation;
-using Bentley.EC.Presentation;
-using Bentley.EC.Presentation.Expressions;
-using Bentley.EC.Presentation.Query;
 using Bentley.Geometry;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.App;
 
-using Bentley.Internal.MicroStation.ElementHandle;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Collections;
-using Bentley.ECObjects.Schema.Sources;
-using Bentley.ECObjects.Schema.Sources.Xsd;
 
 namespace Bentley.Properties
     {

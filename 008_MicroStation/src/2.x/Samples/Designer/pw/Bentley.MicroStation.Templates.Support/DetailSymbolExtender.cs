@@ -8,6 +8,7 @@ using Bentley.Ustn.Element;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Interop;
+using Bentley.Interop.MDLSystem;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.UI;

@@ -11,7 +11,8 @@ public interface IPropertyEnabler : IECNamed
 public enum PropertyStatus
 {
     Success = 0,
-    NoProperties = -1
+    NoProperties = -1,
+    Disabled = -2
 }
 
 internal enum CaseConversion

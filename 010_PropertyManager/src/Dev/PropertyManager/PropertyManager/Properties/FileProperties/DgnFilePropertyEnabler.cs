@@ -6,7 +6,6 @@ using Bentley.ECObjects.XML;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Persistence.Query;
 
 namespace Bentley.Properties.DgnFileObject
 {

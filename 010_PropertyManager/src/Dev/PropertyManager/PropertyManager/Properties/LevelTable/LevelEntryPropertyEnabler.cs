@@ -1,12 +1,10 @@
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Utils;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Persistence.Query;
 
 namespace Bentley.Properties.TableEntry
 {

@@ -5,7 +5,6 @@ using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Persistence.Query;
 
 namespace Bentley.Properties.TableEntry
 {

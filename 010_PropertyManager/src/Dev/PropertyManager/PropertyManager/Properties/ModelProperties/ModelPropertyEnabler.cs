@@ -9,7 +9,6 @@ using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECObjects.Persistence.Query;
 
 namespace Bentley.Properties.Model
 {

@@ -6,7 +6,7 @@ using Bentley.MicroStation.WinForms;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.XmlAttributes;
 using Bentley.ECObjects.Exception;
 using Bentley.ECSystem;

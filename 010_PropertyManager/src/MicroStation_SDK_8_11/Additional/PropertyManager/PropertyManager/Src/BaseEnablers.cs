@@ -1,5 +1,5 @@
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.Internal.MicroStation.Elements;
 
 namespace Bentley.Properties

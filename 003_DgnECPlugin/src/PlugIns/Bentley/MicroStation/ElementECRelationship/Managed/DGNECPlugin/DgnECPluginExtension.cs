@@ -13,7 +13,7 @@ namespace Bentley.DGNECPlugin
     using Bentley.Collections;
     using System.Collections.Generic;
 
-    using Bentley.MicroStation.AddIn;
+    using static Bentley.MicroStation.AddIn;
 
     public abstract class DgnECPluginExtension
     {

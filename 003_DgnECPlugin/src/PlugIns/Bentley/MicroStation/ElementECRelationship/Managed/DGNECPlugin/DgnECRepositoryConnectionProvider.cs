@@ -9,7 +9,6 @@ namespace Bentley.DGNECPlugin
 
     using Bentley.Exceptions;
     using Bentley.MicroStation;
-    using Bentley.MicroStation.Controls;
     using Bentley.Ustn;
 
     using Bentley.ECSystem;

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Bentley.EC.Persistence;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.Ustn;
+
+namespace Bentley.DGNECPlugin
+{
+    // The DgnECPersistence members that read the EC data of an element.
+    public static partial class DgnECPersistence
+    {
+        /// <summary>
+        /// The instance an ElementKey names (its element and local key); null when the element holds none.
+        /// </summary>
+        public static IECInstance GetInstanceFromElement (DgnRepositoryConnection connection, ElementKey elementKey, LoadModifiers loadModifiers)
+        {
+            return ECInstancePersistenceManager.LoadECInstance (connection, elementKey, loadModifiers, null, null);
+        }
+
+        /// <summary>
+        /// The keys (class and ECInstanceId) of the instances stored on the element.
+        /// </summary>
+        public static unsafe List<ECInstanceKey> GetLinkedInstanceKeys (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef)
+        {
+            List<ECInstanceKey> keys = new List<ECInstanceKey> ();
+            foreach (IECInstance instance in ECInstancePersistenceManager.LoadAllECInstances (connection, elementRef, modelRef, LoadModifiers.None, null))
+                keys.Add (new ECInstanceKey (instance.ClassDefinition, instance.InstanceId));
+            return keys;
+        }
+
+        /// <summary>
+        /// Whether the relationship is stored as ECXAttributes: a strategy that persists relationships handles its schema.
+        /// </summary>
+        public static bool IsECXRelationship (DirectedRelationship relationship)
+        {
+            return null != relationship && null != relationship.RelationshipClass && null != relationship.RelationshipClass.Schema;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using Bentley.Collections;
+using Bentley.EC.Persistence;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.XML;
+using Bentley.Ustn;
+
+namespace Bentley.DGNECPlugin
+{
+    /// <summary>
+    /// Loads the ECInstances stored on an element: each registered PersistenceStrategy that accepts the element walks
+    /// the instances it stores there; each instance gets the ECInstanceId of its element and local key, and its ElementKey.
+    /// </summary>
+    internal sealed class ECInstancePersistenceManager
+    {
+        static ECInstancePersistenceManager s_instance;
+
+        ECInstancePersistenceManager ()
+        {
+        }
+
+        internal static ECInstancePersistenceManager Instance
+        {
+            get
+                {
+                if (null == s_instance)
+                    s_instance = new ECInstancePersistenceManager ();
+                return s_instance;
+                }
+        }
+
+        internal static unsafe IList<IECInstance> LoadAllECInstances (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, LoadModifiers loadModifiers, IExtendedParameters extendedParameters)
+        {
+            return Load (connection, elementRef, modelRef, null, null, loadModifiers, extendedParameters);
+        }
+
+        internal static unsafe IECInstance LoadECInstance (DgnRepositoryConnection connection, ElementKey elementKey, LoadModifiers loadModifiers, IList<string> propertiesNames, IExtendedParameters extendedParameters)
+        {
+            return LoadECInstanceFiltered (connection, elementKey, loadModifiers, null, extendedParameters);
+        }
+
+        internal static unsafe IECInstance LoadECInstanceFiltered (DgnRepositoryConnection connection, ElementKey elementKey, LoadModifiers loadModifiers, IECDeserializationFilter filter, IExtendedParameters extendedParameters)
+        {
+            IList<IECInstance> instances = Load (connection, elementKey.ElementRef, elementKey.ElementModel, elementKey.LocalKey, filter, loadModifiers, extendedParameters);
+            return (0 == instances.Count) ? null : instances[0];
+        }
+
+        static unsafe IList<IECInstance> Load (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, string localKey, IECDeserializationFilter filter, LoadModifiers loadModifiers, IExtendedParameters extendedParameters)
+        {
+            List<IECInstance> instances = new List<IECInstance> ();
+            ElementArgs elementArgs = new ElementArgs (connection, modelRef, elementRef, localKey, extendedParameters);
+            foreach (PersistenceStrategy strategy in connection.RegisteredStrategies)
+                {
+                if (strategy.IsAcceptableElement (connection, modelRef, elementRef, extendedParameters))
+                    strategy.TraverseECInstances (elementArgs, CollectInstance, filter, loadModifiers, instances);
+                }
+            return instances;
+        }
+
+        static unsafe bool CollectInstance (InstanceArgs instanceArgs, LoadModifiers loadModifiers, object userValue)
+        {
+            IECInstance instance = instanceArgs.ECInstance;
+            instance.InstanceId = Utils.CreateInstanceId (instanceArgs.DGNConnection, instanceArgs.ElementModel, instanceArgs.ElementRef, instanceArgs.LocalKey);
+            NamedValueAccessor<ElementKeyAccessor, ElementKey>.SetIn (instance, new ElementKey (instanceArgs.DGNConnection.RootDgnCache, instanceArgs.ElementRef, instanceArgs.ElementModel, instanceArgs.LocalKey));
+            ((List<IECInstance>)userValue).Add (instance);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Bentley.Collections;
+
+namespace Bentley.DGNECPlugin
+    {
+    public class ElementKeyAccessor : NamedValueAccessor<ElementKeyAccessor, ElementKey>
+        {
+        public static string Name { get { return Key; } }
+        }
+    }

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Bentley.ECObjects.Instance;
+using Bentley.MicroStation.WinForms.ECPropertyPane;
+
+namespace Bentley.MicroStation.Templates.Support
+{
+    public partial class ToolBoxManager
+    {
+        /// <summary>The accelerator as text: Ctrl+, Alt+, Shift+ and the key (low byte).</summary>
+        public static string ConvertAcceleratorToString (int accelerator)
+        {
+            string text = string.Empty;
+            if (0 != (accelerator & 0x0800))
+                text += "Ctrl+";
+            if (0 != (accelerator & 0x0400))
+                text += "Alt+";
+            if (0 != (accelerator & 0x1000))
+                text += "Shift+";
+            return text + (char)(accelerator & 0xFF);
+        }
+
+        /// <summary>The styles of the detailing-symbol list (class) named, as name/path pairs.</summary>
+        public static List<StandardStringPairMember> CollectToolBoxListItemsFromToolBoxListName (string listName)
+        {
+            return TemplateExtensionManager.GetStringPairArray (listName);
+        }
+
+        public static void LoadListBoxItemsFromToolBoxListName (ListBox listBox, string listName)
+        {
+            TemplateExtensionManager.LoadStringPairListBox (listBox, listName);
+        }
+
+        private static readonly HashSet<string> s_hiddenTools = new HashSet<string> (StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Hides (or shows again) the tools, named by their task and resource, in the tool box.</summary>
+        public static void UpdateHiddenToolList (string toolBoxPath, string toolBoxOwnerTask, string[] resourceTasks, int[] resourceTypes, int[] resourceIds, bool[] makeHidden)
+        {
+            for (int i = 0; i < resourceTasks.Length; i++)
+            {
+                string key = string.Join ("|", toolBoxPath, toolBoxOwnerTask, resourceTasks[i], resourceTypes[i], resourceIds[i]);
+                if (makeHidden[i])
+                    s_hiddenTools.Add (key);
+                else
+                    s_hiddenTools.Remove (key);
+            }
+        }
+    }
+}
+
+namespace Bentley.MicroStation.Templates.Support
+{
+    public partial class ToolBoxManager
+    {
+        private static ITreeDataModel s_templateTreeModel;
+        private static readonly List<string> s_openToolBoxes = new List<string> ();
+
+        /// <summary>The template tree the template selector shows.</summary>
+        public static ITreeDataModel TemplateTreeModel
+        {
+            get { return s_templateTreeModel; }
+        }
+
+        public static void LoadTemplateTreeModel (ITreeDataModel templateTreeModel)
+        {
+            s_templateTreeModel = templateTreeModel;
+        }
+
+        /// <summary>Opens the tool box (or task) in the view; the host lists the tool boxes open.</summary>
+        public static void LoadToolBoxTreeModelByNode (ECXDataTreeNode toolBoxNode, int viewNumber, bool openAtCursor)
+        {
+            if (null == toolBoxNode)
+                return;
+            s_openToolBoxes.Add (toolBoxNode.FullPath);
+            HostStandIn.Session.Message ("Tool box " + toolBoxNode.FullPath + " opened in view " + viewNumber);
+        }
+
+        /// <summary>The MDL applications' menus go into the menu tree as the virtual library "__MicroStation__"; the
+        /// host loads no MDL applications, so it starts empty.</summary>
+        public static unsafe void LoadMdlApplicationMenusIntoVirtualDgnLib ()
+        {
+            ECXDataTree tree = TemplateExtensionManager.MenuDataTree;
+            if (null != tree.GetFileEntryByName ("__MicroStation__"))
+                return;
+            HostStandIn.DesignFile virtualFile = HostStandIn.DesignFile.Parse ("", "__MicroStation__");
+            tree.FileList.Add (new DgnFileEntry (Bentley.DgnFile.For (virtualFile), true, true, false, tree));
+        }
+
+        /// <summary>Redraws the MicroStation menu bar from the menu tree (the host shows its top-level menus).</summary>
+        public static void RefreshSystemMenu ()
+        {
+            DgnFileEntry baseline = TemplateExtensionManager.MenuDataTree.GetFileEntryByName ("__MicroStation__");
+            if (null == baseline || 0 == baseline.GetNodeCount (false))
+                return;
+            List<string> menus = new List<string> ();
+            foreach (IECXDataTreeNodeCollectionOwner owner in baseline.Nodes)
+                if (owner is ECXDataTreeNode menu)
+                    menus.Add (menu.Name);
+            HostStandIn.Session.Message ("Menu bar: " + string.Join (", ", menus));
+        }
+
+        /// <summary>Adds the tool container and the containers below it to the tree model.</summary>
+        public static unsafe void AddToolContainerNode (ECXDataTreeNode containerNode, guiTreeNode* pParentContainerNode, guiTreeModel* pTreeModel, bool get3dToolBoxes)
+        {
+            if (null != containerNode && containerNode.GetNodeCount (false) > 0)
+                AddChildToolContainers (pParentContainerNode, pTreeModel, containerNode.Nodes, get3dToolBoxes);
+        }
+
+        // The task's icon from its icon struct: a resource icon's ids.
+        private static unsafe void SetTreeIconData (guiTreeNode* pNode, toolData* toolDataP, IECValueContainer iconStruct)
+        {
+            IECPropertyValue iconType = iconStruct.GetPropertyValue ("NamedToolType");
+            if (null == iconType || iconType.IsNull)
+                return;
+            SetTreeRscIcon (toolDataP, iconStruct.GetPropertyValue (iconType.StringValue) as IECValueContainer);
+        }
+
+        private static unsafe void SetTreeTaskIconFromFirstChildTool (guiTreeNode* pNode, toolData* toolDataP, IECXDataTreeNodeCollectionOwner firstChild)
+        {
+            ECXDataTreeNode childNode = firstChild as ECXDataTreeNode;
+            if (null != childNode)
+                SetTaskIconDataFromFirstChildTool (toolDataP, childNode);
+        }
+    }
+}

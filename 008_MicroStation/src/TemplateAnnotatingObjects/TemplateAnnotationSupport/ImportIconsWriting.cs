@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using HostStandIn;
+
+namespace Bentley.MicroStation.Templates.Support
+{
+    // Writing the picked icons into the active file: each icon is a model of the file named after it.
+    public partial class ImportIcon
+    {
+        // Copies the picked icon models of the DGN file into the active file; true when any was copied.
+        public bool WriteDgnIconsToFile ()
+        {
+            DesignFile source = DesignFile.Open (m_FileName);
+            bool written = false;
+            foreach (ListViewItem item in IconListView.SelectedItems)
+            {
+                ModelRecord icon = source.Models.FirstOrDefault (m => m.Name == item.Text);
+                if (null == icon || VectorIconHelper.ModelExistsInActiveFile (icon.Name))
+                    continue;
+                ModelRecord copy = Session.ActiveFile.AddModel (icon.Name);
+                foreach (ElementRecord element in icon.Elements)
+                    copy.Add (new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight, Style = element.Style, Points = element.Points.ToList () });
+                written = true;
+            }
+            return written;
+        }
+
+        // The picked icons of an .exe/.dll or MDL resource file become icon models with the placeholder drawing.
+        public bool WriteDllExeIconsToFile ()
+        {
+            bool written = false;
+            foreach (ListViewItem item in IconListView.SelectedItems)
+                if (0 == VectorIconHelper.GenerateIconModelFromSeed (item.Text) && 0 == VectorIconHelper.ImportPlaceHolderIcon (item.Text))
+                    written = true;
+            return written;
+        }
+
+        public bool WriteMDLResourceIconsToFile ()
+        {
+            return WriteDllExeIconsToFile ();
+        }
+    }
+
+    public partial class ImportBMP
+    {
+        // The bitmaps become the icon named in the dialog (an icon model with the placeholder drawing).
+        public bool WriteIconToFile ()
+        {
+            string iconName = NameTextBox.Text.Trim ();
+            return 0 == VectorIconHelper.GenerateIconModelFromSeed (iconName) && 0 == VectorIconHelper.ImportPlaceHolderIcon (iconName);
+        }
+    }
+}

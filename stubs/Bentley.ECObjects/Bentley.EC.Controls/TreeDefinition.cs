@@ -1,0 +1,65 @@
+// Stand-in for Bentley.EC.Controls.TreeDefinition (EC framework): what an EC browser tree shows: a named tree over a
+// repository connection, hosted in a control, with the property pane's filters and menu providers.
+using System;
+using System.Windows.Forms;
+using Bentley.Collections;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.UI;
+using Bentley.ECSystem.Repository;
+using Bentley.ECSystem.Session;
+
+namespace Bentley.EC.Controls
+{
+    public abstract class TreeDefinition : IDisposable
+    {
+        protected TreeDefinition(ECSession session, string name, RepositoryConnection connection, Control customControl, IExtendedParameters extendedParameters)
+        {
+            Session = session;
+            Name = name;
+            Connection = connection;
+            CustomControl = customControl;
+        }
+
+        protected TreeDefinition(ECSession session, string name, RepositoryConnection connection, bool hideRootNode, bool allowMultiSelect, IExtendedParameters extendedParameters)
+            : this(session, name, connection, (Control)null, extendedParameters)
+        {
+            HideRootNode = hideRootNode;
+            AllowMultiSelect = allowMultiSelect;
+            ExtendedParameters = extendedParameters;
+        }
+
+        public ECSession Session { get; }
+        public string Name { get; set; }
+        /// <summary>The name the tree window shows (the definition's name).</summary>
+        public string TreeName { get { return Name; } set { Name = value; } }
+        public RepositoryConnection Connection { get; private set; }
+        public bool HideRootNode { get; }
+        public bool AllowMultiSelect { get; }
+        public IExtendedParameters ExtendedParameters { get; }
+        public bool IsConnectionNullOrClosed => Connection == null || !Connection.IsOpen;
+
+        public void SetConnection(RepositoryConnection connection) => Connection = connection;
+        public Control CustomControl { get; }
+        /// <summary>The hub that the tree's events pass through.</summary>
+        public object EventHub { get; } = new object();
+        public bool IsDisposed { get; private set; }
+        public ECFilterList PropertyPaneFilterList { get; set; }
+        public ECMenuProviderList PropertyPaneMenuProviderList { get; set; }
+        public bool DoNotHandleEventsBetweenContentControls { get; set; }
+
+        public event OnTreeDefinitionRefreshHandler OnTreeDefinitionRefresh;
+
+        /// <summary>Refreshes the tree: tells the listeners of OnTreeDefinitionRefresh.</summary>
+        public void Refresh() => OnTreeDefinitionRefresh?.Invoke(this);
+
+        public virtual bool IsDefaultTreeDefinition => false;
+        public virtual bool IsNameEditable => true;
+        public virtual Control GetOptionsControl(Control applyButton) => null;
+        public virtual void AcceptOptions() { }
+        public virtual IECInstance GetInstanceToSave(RepositoryConnection connection) => null;
+        public virtual void Activate(ECSession session) { }
+        public virtual void EditConnection() { }
+
+        public void Dispose() => IsDisposed = true;
+    }
+}

@@ -1,0 +1,122 @@
+// Joins 008_MicroStation to the host: the element's template and detail-symbol style references are XAttributes
+// that the native template code and the property pane (010) read and write through TemplateReferenceAttributes and
+// DetailSymbolRefXAttrUtils. "host templateref ID" prints element ID's template reference, "host templateref ID
+// TEMPLATEID" sets it, "host templateref ID remove" removes it; "host styleref ..." does the same for the style.
+using System;
+using Bentley;
+using Bentley.MicroStation.Templates.Support;
+using HostStandIn;
+
+namespace Host.Joins
+{
+    public static class TemplateReferenceJoin
+    {
+        static void Run(string unparsed, string what, Func<IntPtr, ulong> get, Func<IntPtr, ulong, int> set, Func<IntPtr, int> remove)
+        {
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var element = Session.ActiveModel.Find(long.Parse(words[0])) ?? throw new ArgumentException("no element " + words[0]);
+            var elemRef = IElementRef.For(element);
+            if (words.Length > 1)
+            {
+                var status = words[1] == "remove" ? remove(elemRef) : set(elemRef, ulong.Parse(words[1]));
+                if (status != 0) Session.Out.WriteLine($"no {what} reference changed (status {status})");
+            }
+            Session.Out.WriteLine($"element {element.Id} {what} reference: {get(elemRef)}");
+        }
+
+        [HostKeyin("host templateref")]
+        public static void TemplateReference(string unparsed) =>
+            Run(unparsed, "template", TemplateReferenceAttributes.GetTemplateReference, TemplateReferenceAttributes.Set, TemplateReferenceAttributes.Remove);
+
+        [HostKeyin("host styleref")]
+        public static void StyleReference(string unparsed) =>
+            Run(unparsed, "style", DetailSymbolRefXAttrUtils.GetTemplateReference, DetailSymbolRefXAttrUtils.Set, DetailSymbolRefXAttrUtils.Remove);
+    }
+}
+
+namespace Host.Joins
+{
+    // Joins the element templates (008) to the host: the host creates the element-parameters extender and hands it to
+    // the template manager, then loads the element templates of the active file (the native customize start-up and
+    // file events do this in MicroStation). "host templates" lists the templates; "host template new PATH" makes one
+    // from the active settings; "host template apply ID PATH" applies it to element ID (and refers the element to it);
+    // "host template check ID PATH" says whether the element differs from it.
+    public static class ElementTemplateJoin
+    {
+        static ECXDataTree Start()
+        {
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+            var tree = TemplateExtensionManager.ElementTemplateDataTree;
+            unsafe
+            {
+                var activeFile = DgnFile.For(Session.ActiveFile);
+                TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+                TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+            }
+            return tree;
+        }
+
+        static ECXDataTreeNode Find(string path) =>
+            Start().FindNodeByPath(path, null) ?? throw new ArgumentException("no element template " + path);
+
+        [HostKeyin("host templates")]
+        public static void List(string unparsed)
+        {
+            var tree = Start();
+            foreach (DgnFileEntry file in tree.FileList)
+                foreach (var path in Paths(file.Nodes))
+                    Session.Out.WriteLine("template " + path);
+        }
+
+        static System.Collections.Generic.IEnumerable<string> Paths(ECXDataTreeNodeCollection nodes)
+        {
+            if (null == nodes) yield break;
+            foreach (IECXDataTreeNodeCollectionOwner owner in nodes)
+                if (owner is ECXDataTreeNode node)
+                {
+                    yield return node.FullPath;
+                    if (node.GetNodeCount(false) > 0)
+                        foreach (var child in Paths(node.Nodes)) yield return child;
+                }
+        }
+
+        [HostKeyin("host template new")]
+        public static void New(string unparsed)
+        {
+            var tree = Start();
+            var node = new ECXDataTreeNode(tree, unparsed.Trim(), tree.CurrentFile, -1, false);
+            TemplateExtensionManager.CreateDefaultTemplateData(node);
+            if (0 != node.WriteToDesignFile(false)) throw new InvalidOperationException("template " + node.FullPath + " not written");
+            Session.Out.WriteLine("template " + node.FullPath + " element " + node.ElementID);
+        }
+
+        static (ElementRecord element, ECXDataTreeNode template) Arguments(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var element = Session.ActiveModel.Find(long.Parse(words[0])) ?? throw new ArgumentException("no element " + words[0]);
+            return (element, Find(words[1].Trim()));
+        }
+
+        [HostKeyin("host template apply")]
+        public static unsafe void Apply(string unparsed)
+        {
+            var (element, template) = Arguments(unparsed);
+            var handle = new Bentley.Ustn.Element.EditElemHandle((IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model));
+            TemplateExtensionManager.ApplySymbologyToElement(&handle, template);
+            TemplateReferenceAttributes.Set(IElementRef.For(element), template.ElementID);
+            Session.Out.WriteLine(element.ToString());
+        }
+
+        [HostKeyin("host template check")]
+        public static unsafe void Check(string unparsed)
+        {
+            var (element, template) = Arguments(unparsed);
+            var handle = new Bentley.Ustn.Element.ElemHandle((IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model));
+            string noReport = null;   // the report's header names the library file through native code
+            bool fixable = false;
+            bool differs = TemplateExtensionManager.Instance.CompareElementData(&handle, template, ref noReport, null, ref fixable);
+            Session.Out.WriteLine("element " + element.Id + (differs ? " differs from" : " matches") + " template " + template.FullPath);
+        }
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for a MicroStation design link to a file: its target object is the linked document (an MSDocument); its
+// EC instance holds Name and Path; user data sub-ID 0x01020304 holds the link's public key.
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.Internal.MicroStation;
+
+namespace Bentley.DesignLinks
+{
+    public class FileLink : ILink, ILinkTreeLeaf, IFileDescriptor, ILinkTargetSpec
+    {
+        static IECClass s_class;
+        readonly string handlerKey, userKey;
+
+        public FileLink(string name, string path, string handlerKey, string userKey)
+        {
+            Name = name;
+            Path = path;
+            this.handlerKey = handlerKey;
+            this.userKey = userKey;
+        }
+
+        public string Name { get; }
+        public string Path { get; }
+
+        public bool IsTargetValid() => System.IO.File.Exists(Path);
+        public object GetTargetObject() => new MSDocument(Path);
+        public object GetTargetObject(string ancestorKey) => new MSDocument(ancestorKey);
+        public void ReleaseTargetObject(object target) => (target as MSDocument)?.Dispose();
+        public void ReleaseTargetObject(object target, string ancestorKey) => (target as MSDocument)?.Dispose();
+        public ILinkTargetSpec GetTargetSpec() => this;
+        public string GetAncestryKey() => Path;
+        public string GetHandlerKey() => handlerKey;
+        public ILink GetLink() => this;
+        public string GetUserData(uint subId) => subId == 0x01020304 ? userKey : null;
+        public MSDocumentMoniker CreateMonikerObject() => MSDocumentManager.GetInstance().CreateDocumentMoniker(Path, null, null, false);
+
+        public IECInstance ToECInstance()
+        {
+            if (s_class == null)
+            {
+                var ecClass = new ECClass("FileLink");
+                ecClass.Add(new ECProperty("Name", Bentley.ECObjects.ECObjects.StringType));
+                ecClass.Add(new ECProperty("Path", Bentley.ECObjects.ECObjects.StringType));
+                s_class = ecClass;
+            }
+            var instance = s_class.CreateInstance();
+            instance["Name"].StringValue = Name;
+            instance["Path"].StringValue = Path;
+            return instance;
+        }
+    }
+}

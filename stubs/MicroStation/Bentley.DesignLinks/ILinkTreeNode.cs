@@ -1,0 +1,8 @@
+// Stand-in for Bentley.DesignLinks.ILinkTreeNode (MicroStation design links): a node of an element's link tree.
+namespace Bentley.DesignLinks
+{
+    public interface ILinkTreeNode
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Bentley.Internal.MicroStation.Elements.IDynamicViewSettingsHost (MicroStation host API): an element that
+// carries dynamic view settings (a clip volume, a callout).
+namespace Bentley.Internal.MicroStation.Elements
+{
+    public interface IDynamicViewSettingsHost
+    {
+        DynamicViewSettings GetDynamicViewSettings();
+        void SetDynamicViewSettings(DynamicViewSettings settings);
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Bentley.Internal.MicroStation.GridOrientationType (MicroStation host API): the setting's values, cast from/to int by the callers.
+namespace Bentley.Internal.MicroStation
+{
+    public enum GridOrientationType
+    {
+    }
+}

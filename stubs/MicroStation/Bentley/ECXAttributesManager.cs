@@ -1,0 +1,46 @@
+// Stand-in for Bentley.ECXAttributesManager (native EC-on-DGN library (ECXAttributes), reached from mixed-mode code in
+// namespace Bentley): reads and writes EC instances stored as XAttributes on elements. Here the XAttributes of an
+// element are held in memory, by element id, each under its local key (the XAttribute id, a number).
+using System.Collections.Generic;
+using System.Linq;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.XML;
+
+namespace Bentley
+{
+    public static unsafe class ECXAttributesManager
+    {
+        static readonly Dictionary<long, SortedDictionary<uint, IECInstance>> stored = new Dictionary<long, SortedDictionary<uint, IECInstance>>();
+        static readonly HashSet<long> owned = new HashSet<long>();
+
+        static SortedDictionary<uint, IECInstance> On(IElementRef* elementRef)
+        {
+            if (!stored.TryGetValue(elementRef->ElementId, out var instances)) stored[elementRef->ElementId] = instances = new SortedDictionary<uint, IECInstance>();
+            return instances;
+        }
+
+        /// <summary>The instances stored on the element, by local key, that the filter (when given) accepts.</summary>
+        public static IEnumerable<KeyValuePair<string, IECInstance>> ReadInstances(IElementRef* elementRef, IECDeserializationFilter filter) =>
+            elementRef == null ? Enumerable.Empty<KeyValuePair<string, IECInstance>>()
+                : On(elementRef).Select(p => new KeyValuePair<string, IECInstance>(BuildLocalKey(p.Key), p.Value)).ToList();
+
+        /// <summary>Stores the instance on the element under a new local key, which it returns.</summary>
+        public static string AppendInstance(IElementRef* elementRef, IECInstance instance, bool elementIsOwned)
+        {
+            var instances = On(elementRef);
+            var id = instances.Count == 0 ? 1u : instances.Keys.Max() + 1;
+            instances[id] = instance;
+            if (elementIsOwned) owned.Add(elementRef->ElementId);
+            return BuildLocalKey(id);
+        }
+
+        /// <summary>Removes every instance stored on the element.</summary>
+        public static void Clear(IElementRef* elementRef) => stored.Remove(elementRef->ElementId);
+
+        public static string BuildLocalKey(uint xAttributeId) => xAttributeId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>The XAttribute id a local key names; 0 when it names none.</summary>
+        public static uint ParseLocalKey(string localKey) =>
+            uint.TryParse(localKey, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out var id) ? id : 0;
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for FileRscFlags (native MDL enum: flags of a resource-file change).
+public enum FileRscFlags
+{
+}

@@ -1,0 +1,4 @@
+// Stand-in for NamedElementList (native MDL struct: a named element list, used only through pointers).
+public struct NamedElementList
+{
+}

@@ -1,0 +1,69 @@
+using System;
+using Bentley;
+using Bentley.Internal.MicroStation;
+using Bentley.MicroStation.Templates.Support;
+using Bentley.Ustn.Element;
+using HostStandIn;
+using Xunit;
+using Session = HostStandIn.Session;
+
+// Jobs 1-3: element templates kept as data nodes of the active file, made from the active settings by the
+// element-parameters extender, applied to an element and compared with it (as "host template ..." does).
+public class ElementTemplateTests
+{
+    static unsafe ECXDataTreeNode NewTemplate(string name)
+    {
+        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
+            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+        var activeFile = DgnFile.For(Session.ActiveFile);
+        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        var tree = TemplateExtensionManager.ElementTemplateDataTree;
+        TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+        var node = new ECXDataTreeNode(tree, name, tree.CurrentFile, -1, false);
+        TemplateExtensionManager.CreateDefaultTemplateData(node);
+        Assert.Equal(0, node.WriteToDesignFile(false));
+        return node;
+    }
+
+    [Fact]
+    public unsafe void TemplateFromActiveSettingsIsAppliedToAnElementAndCompared()
+    {
+        Session.ActiveFile = DesignFile.Parse("element Line id=7 0,0 1,1");
+        Settings.LevelName = "Walls";
+        Settings.ActiveColor = 3;
+        Settings.LineWeight = 2;
+        var template = NewTemplate("Wall");
+
+        var element = Session.ActiveModel.Find(7);
+        var handle = new EditElemHandle((IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model));
+        Assert.True(TemplateExtensionManager.ApplySymbologyToElement(&handle, template));
+        Assert.Equal(("Walls", 3, 2), (element.Level, element.Color, element.Weight));
+
+        // The report's header names the library file through native code: compare without the report text.
+        var check = new ElemHandle((IElementRef*)IElementRef.For(element), null);
+        string noReport = null;
+        bool fixable = false;
+        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, null, ref fixable));
+        element.Weight = 5;
+        Assert.True(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, null, ref fixable));
+        Assert.True(fixable);
+        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, "BaseElementParams_Level|", ref fixable));
+    }
+
+    [Fact]
+    public unsafe void TemplatesAreReadBackFromTheFilesDataNodes()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        Settings.LevelName = "Doors";
+        var written = NewTemplate("Door");
+
+        var tree = TemplateExtensionManager.ElementTemplateDataTree;
+        Assert.Equal(1, tree.ReLoadFileData(tree.CurrentFile));
+        var read = tree.FindNodeByPath("Door", null);
+        Assert.NotSame(written, read);
+        Assert.Equal(written.ElementID, read.ElementID);
+        var instance = read.GetECInstanceByClassName(BaseElementParamsExtender.BaseClassName);
+        var levels = (Bentley.ECObjects.Instance.IECArrayValue)instance["Levels"];
+        Assert.Equal("Doors", ((Bentley.ECObjects.Instance.IECStructValue)levels[0])["Value"].StringValue);
+    }
+}

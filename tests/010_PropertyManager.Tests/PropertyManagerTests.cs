@@ -1,0 +1,146 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Bentley.ECObjects;
+using Bentley.ECObjects.Expressions;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.UI;
+using Bentley.Internal.MicroStation;
+using Bentley.Properties;
+using Bentley.Windowing;
+using HostStandIn;
+using Xunit;
+
+[Collection("host")]
+public class PropertyManagerTests
+{
+    static string Out => Path.GetTempPath();
+
+    // Loads the part as the host does, on a design file with two lines; MS_DATA holds a user filter hiding Probe.Value.
+    internal static void Load(string extra = "")
+    {
+        var data = Path.Combine(Out, "pmgrdata");
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "PropertyManagerFilter.txt"), "Probe.Value # hidden\n");
+        Session.Reset();
+        Session.ActiveFile = DesignFile.Parse("config _USTN_OUT = " + Out + "\nconfig MS_DATA = " + data + "\n" + extra
+            + "model Default\nelement Line 0,0,0 10,0,0\nelement Line 0,0,0 0,5,0\n");
+        Session.LoadAssembly(typeof(PropertyManager).Assembly);
+    }
+
+    // A value of a property of the active model (the reference object the converters read units from).
+    static IECPropertyValue ModelValue(object value)
+    {
+        var ecClass = new ECClass("Probe");
+        ecClass.Add(new ECProperty("Value", value is double ? ECObjects.DoubleType : ECObjects.StringType));
+        var instance = ecClass.CreateInstance();
+        instance.ReferenceObject = ModelReference.Active;
+        instance["Value"].NativeValue = value;
+        return instance["Value"];
+    }
+
+    [Fact]
+    public void LoadingTheManagerRegistersThePaneConvertersFormattersAndSymbols()
+    {
+        Load();
+        Assert.NotNull(PropertyManager.Instance);
+        Assert.Equal("DistanceTypeConverter", ECPropertyPane.GetExtendedTypeInfo("Distance").TypeConverter.Name);
+        Assert.Equal("DirectionAngleTypeConverter", ECPropertyPane.GetExtendedTypeInfo("DirectionAngle").TypeConverter.Name);
+        Assert.IsType<BooleanPropertyFormatter>(ECPropertyPane.GetPropertyValueFormatter("boolean"));
+        Assert.Contains(Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator.SymbolManager.Providers, p => p is SymbolProvider);
+        Assert.Contains("PMGR DUMPALLSTYLES", Session.Keyins);
+    }
+
+    [Fact]
+    public void DumpAllStylesWritesTheFormatterSchemaAndFormatInstances()
+    {
+        Load();
+        Session.RunKeyin("PMGR DUMPALLSTYLES pmgrstyles");
+        var text = File.ReadAllText(Path.Combine(Out, "pmgrstyles.xml"));
+        Assert.Contains("schemaName=\"MstnPropertyFormatter\"", text);
+        Assert.Contains("<DistanceClass instanceID=", text);
+        Assert.Contains("<FilesizeClass instanceID=", text);
+    }
+
+    [Fact]
+    public void FromSelectionDocksAPaneAndTestDropOpensADropTarget()
+    {
+        Load();
+        Session.SelectionSet.Add(Session.ActiveModel.Elements[0]);
+        var output = Session.RunKeyin("PMGR FROMSELECTION");
+        Assert.Contains("docked window 'BentleyPropertyManager' at Left", output);
+        var window = WindowManager.GetForMicroStation().Contents.Last();
+        Assert.Equal("BentleyPropertyManager", window.Form.Name);
+        window.Form.Close();
+        Assert.DoesNotContain("failed", Session.RunKeyin("PMGR TESTDROP"));
+    }
+
+    [Fact]
+    public void DistanceConverterWritesAndReadsMasterUnits()
+    {
+        Load();
+        var converter = (ECCustomFormatTypeConverter)Activator.CreateInstance(ECPropertyPane.GetExtendedTypeInfo("Distance").TypeConverter, true);
+        var value = ModelValue(2.5);
+        Assert.Equal("2.5000", converter.ConvertToString(value, null, 0, CultureInfo.InvariantCulture, 2.5));
+        Assert.Equal(0.75, (double)converter.ConvertFromString(value, null, 0, CultureInfo.InvariantCulture, "0.75"), 6);
+        Assert.Throws<NotSupportedException>(() => converter.ConvertFromString(value, null, 0, CultureInfo.InvariantCulture, "abc"));
+    }
+
+    [Fact]
+    public void CoordinatesAreWrittenRelativeToTheGlobalOrigin()
+    {
+        Load("config GLOBAL_ORIGIN = 1000,0,0\n");
+        Assert.Equal("12.3457", Bentley.Properties.CoordinateFormatter.CoordinateToString(13345.678, ModelReference.Active, 0, true));
+        Assert.Equal(13345.678, Bentley.Properties.CoordinateFormatter.CoordinateFromString("12.345678", ModelReference.Active, 0, true), 3);
+    }
+
+    [Fact]
+    public void SymbolProviderPublishesTheActiveAndSelectedSets()
+    {
+        Load();
+        var context = Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator.SymbolManager.CreateContext(null, null);
+        Assert.Equal(new[] { "ActiveModel", "ActiveFile" }, context.SymbolNames.ToArray());
+        Session.SelectionSet.Add(Session.ActiveModel.Elements[1]);
+        context = Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator.SymbolManager.CreateContext(null, null);
+        Assert.Contains("SelectedModel", context.SymbolNames);
+    }
+
+    [Fact]
+    public void FiltersHideZOf2DDataAndTheUsersHiddenProperties()
+    {
+        Load();
+        var filters = PropertyManager.Instance.PropertyFilters;
+        var value = ModelValue(1.0);
+        Func<ECInstanceList, IECPropertyValue, PresentationFilterReturnValue> filter = (list, v) =>
+            filters.FilterProperty("test", "grid", null, null, null, v, new ECInstanceListSet { list });
+        Assert.Equal(PresentationFilterReturnValue.HiddenProperty, filter(new ECInstanceList(), value));
+        var point = new ECClass("Point");
+        point.Add(new ECProperty("Z", ECObjects.DoubleType));
+        var z = point.CreateInstance()["Z"];
+        Assert.Equal(PresentationFilterReturnValue.HiddenProperty, filter(new ECInstanceList { Has2DData = true }, z));
+        Assert.Equal(PresentationFilterReturnValue.NoOpinion, filter(new ECInstanceList { Has3DData = true }, z));
+    }
+}
+
+[Collection("host")]
+public class EnablerTests
+{
+    [Fact]
+    public void ObjectPropertiesComeFromTheEnablersTheHostCreated()
+    {
+        PropertyManagerTests.Load("config MODEL_3D = false\n");
+        var line = Bentley.Internal.MicroStation.Elements.Element.FromRecord(Session.ActiveModel.Elements[0]);
+        var list = PropertyManager.Instance.GetElementProperties(line, ECPropertyPane.PropertyCategory.All, true);
+        Assert.True(list.Has2DData && !list.Has3DData);
+
+        var path = System.IO.Path.GetTempFileName();
+        var file = PropertyManager.Instance.GetObjectProperties(new Bentley.General.FileSummaryInformation(path));
+        var properties = file.Single(i => i.ClassDefinition.Name == "GenericFileProperties");
+        Assert.Equal(path, properties["FileName"].StringValue);
+        Assert.Equal(path, PropertyManager.Instance.EvaluateObjectProperty(null, "GenericFileProperties", "FileName", new Bentley.General.FileSummaryInformation(path)));
+        Assert.Throws<Bentley.ECObjects.ECObjectsException.ReadOnly>(() => properties["Author"].StringValue = "me");
+    }
+}
