@@ -4,12 +4,11 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using Bentley.Ustn.DgnPlatform; 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects;
 using Bentley.EC.Persistence;
-using Bentley.EC.Controls.ECUI;
+using Bentley.EC.Persistence.Query;
 using Bentley.ApplicationFramework.Interfaces;
 using Bentley.Building.Mechanical.Components;
 using Bentley.DGNECPlugin;
@@ -207,7 +206,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             if (null == instance) { return null; }
 
-            Port port = BMECApiUtilities.Instance.CreatePort(instance.ClassDefinition.Name);
+            Port port = Module1.CreatePortFromClassName(instance.ClassDefinition.Name);
             if (null != port)
             {
                 port.Instance = instance;
@@ -312,7 +311,7 @@ namespace Bentley.Building.Mechanical.Api
                 _changeSet               = new ChangeSet();
             }
 
-            if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+            if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId))
             {
                 _changeSet.Add(_instance);
                 _changeSet.MarkModified(_instance);
@@ -322,7 +321,7 @@ namespace Bentley.Building.Mechanical.Api
                     foreach (Port port in _ports)
                     {
                         IECRelationshipInstance compToPortRel;
-                        if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(port.Instance.InstanceId))
+                        if (true == DGNECPluginUtils.IsPersistentId(port.Instance.InstanceId))
                         {
                             _changeSet.Add(port.Instance);
                             _changeSet.MarkModified(port.Instance);
@@ -344,7 +343,7 @@ namespace Bentley.Building.Mechanical.Api
                 foreach (TapPort port in _tapPorts)
                 {
                     IECRelationshipInstance compToPortRel;
-                    if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(port.Instance.InstanceId))
+                    if (true == DGNECPluginUtils.IsPersistentId(port.Instance.InstanceId))
                     {
                         _changeSet.Add(port.Instance);
                         _changeSet.MarkModified(port.Instance);
@@ -376,11 +375,11 @@ namespace Bentley.Building.Mechanical.Api
                             _networkSystemInfo.NetworkSegmentToComponentRelation != relInst.ClassDefinition.Name) 
                         { 
                             // IECRelationshipInstance.Target will give us the instance next in the relationship
-                            if (false == _changeSet.InChangeSet(relInst.Target) && true == Bentley.DGNECPlugin.Utils.IsPersistentId(relInst.Target.InstanceId))
+                            if (false == _changeSet.InChangeSet(relInst.Target) && true == DGNECPluginUtils.IsPersistentId(relInst.Target.InstanceId))
                             {
                                 _changeSet.Add(relInst.Target, ChangeSetElementState.Modified);
                             }
-                            else if (false == _changeSet.InChangeSet(relInst.Target) && false == Bentley.DGNECPlugin.Utils.IsPersistentId(relInst.Target.InstanceId))
+                            else if (false == _changeSet.InChangeSet(relInst.Target) && false == DGNECPluginUtils.IsPersistentId(relInst.Target.InstanceId))
                             {
                                 _changeSet.Add(relInst.Target, ChangeSetElementState.Created);
                             }
@@ -556,7 +555,7 @@ namespace Bentley.Building.Mechanical.Api
             {
                 if (relationship.Source == _instance || relationship.Target == _instance)
                 {
-                    if (false == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId) && (false == _relationships.Contains(relationship)))
+                    if (false == DGNECPluginUtils.IsPersistentId(_instance.InstanceId) && (false == _relationships.Contains(relationship)))
                     {
                         _relationships.Add(relationship);
                     }
@@ -587,7 +586,7 @@ namespace Bentley.Building.Mechanical.Api
                 _tapPorts.Clear();
 
                 // sort the list
-                ctList.Sort(new Comparison<Bentley.Building.Mechanical.Components.Port>(ComparePorts));
+                ctList.Sort(new Comparison<Bentley.Building.Mechanical.Components.Port>(Module1.ComparePortsById));
                 int newIdx = 1;
 
                 // reconstruct the lists with the newly sorted values
@@ -638,7 +637,7 @@ namespace Bentley.Building.Mechanical.Api
             RemovePort(oldPort);
 
             // if the instance is a new one, we still don't need to add anything
-            if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+            if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId))
             {
                 PortChangesEntry entry = new PortChangesEntry(newPort, ChangeSetElementState.Created);
                 if (null == _portChanges)
@@ -691,7 +690,7 @@ namespace Bentley.Building.Mechanical.Api
 
         public virtual void ClearPorts()
         {
-            if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+            if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId))
             {
                 if (null == _portChanges)
                 {
@@ -732,7 +731,7 @@ namespace Bentley.Building.Mechanical.Api
 
         public virtual void AddPort(Bentley.Building.Mechanical.Components.Port port)
         {
-            if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+            if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId))
             {
                 PortChangesEntry entry = new PortChangesEntry(port, ChangeSetElementState.Created);
                 if (null == _portChanges)
@@ -750,8 +749,8 @@ namespace Bentley.Building.Mechanical.Api
 
         public virtual void RemovePort(Bentley.Building.Mechanical.Components.Port port)
         {
-            if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId) && 
-                true == Bentley.DGNECPlugin.Utils.IsPersistentId(port.Instance.InstanceId) )
+            if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId) && 
+                true == DGNECPluginUtils.IsPersistentId(port.Instance.InstanceId) )
             {
                 IECRelationshipInstanceCollection compPortRelInstances = _instance.GetRelationshipInstances();
 
@@ -1454,7 +1453,7 @@ namespace Bentley.Building.Mechanical.Api
         /// </summary>
         public unsafe void Refresh()
         {
-            if (false == _disposed && true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId))
+            if (false == _disposed && true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId))
             {
                 EditElemHandle* aeeh = (EditElemHandle*)Utilities.msd.msd_Malloc(Marshal.SizeOf(typeof(EditElemHandle)));
                 bool handled = false;
@@ -1834,7 +1833,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             get
             {
-                if (false == _disposed && true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId) && null == _elementRef)
+                if (false == _disposed && true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId) && null == _elementRef)
                 {
                     BMECApi api = BMECApi.Instance;
                     _elementRef = api.GetElementRef(_instance);
@@ -1865,7 +1864,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             get
             {
-                if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId) &&
+                if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId) &&
                     null != Element)
                 {
                     return Ustn.UstnApi.GetBrepList(Element, _modelRef);
@@ -1882,7 +1881,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             get
             {
-                if (true == Bentley.DGNECPlugin.Utils.IsPersistentId(_instance.InstanceId) &&
+                if (true == DGNECPluginUtils.IsPersistentId(_instance.InstanceId) &&
                     null != Element)
                 {
                     return Ustn.UstnApi.GetCenterline(Element, _modelRef);

@@ -383,7 +383,7 @@ namespace Bentley.Plant.Utilities
 			string value = key as string;
 			try
 			{
-				IECNamed d = SchemaUtilities.PlantSchema[value];
+				IECClass d = SchemaUtilities.PlantSchema[value];
 				return d.DisplayLabel;
 			}
 			catch(Exception e)

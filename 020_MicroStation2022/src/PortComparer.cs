@@ -1,26 +1,13 @@
 using System;
 using System.Windows.Forms;
 using System.Collections;
-using MSDGNModelsLib;
-using MSFMGRLib;
-using MSRMGRLib;
-using MstnPlatformDotNET.VBCompat;
 using Bentley.EC;
-using Bentley.EC.Xml;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Xml;
 using Bentley.ECObjects.Instance;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Query;
-using Bentley.EC.Persistence.Operations;
 using Bentley.Geometry;
 using Bentley.Windowing;
-using Bentley.SpecReader;
-using Bentley.ECObjects.Persistence;
-using Bentley.ECObjects.Persistence.Operations;
-using Bentley.PropertyManager;
-using Bentley.PropertyManager.Controls;
-using Bentley.PropertyManager.Controls.ListView;
 using Bentley.Interop.MicroStationDGN;
 
 

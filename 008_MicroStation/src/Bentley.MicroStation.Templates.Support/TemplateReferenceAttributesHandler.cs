@@ -4,7 +4,7 @@ namespace Bentley.MicroStation.Templates.Support
 	// that the manager has set them up.
 	public partial class TemplateReferenceAttributes
 		{
-		public static bool HandlerInitialized { get; private set; }
+		private static bool HandlerInitialized;
 
 		public static void InitializeHandler()
 			{

@@ -53,26 +53,19 @@ namespace Bentley.MicroStation.Templates.Support
 {
     public partial class ToolBoxManager
     {
+        // The template tree the template selector shows.
         private static ITreeDataModel s_templateTreeModel;
-        private static readonly List<string> s_openToolBoxes = new List<string> ();
-
-        /// <summary>The template tree the template selector shows.</summary>
-        public static ITreeDataModel TemplateTreeModel
-        {
-            get { return s_templateTreeModel; }
-        }
 
         public static void LoadTemplateTreeModel (ITreeDataModel templateTreeModel)
         {
             s_templateTreeModel = templateTreeModel;
         }
 
-        /// <summary>Opens the tool box (or task) in the view; the host lists the tool boxes open.</summary>
+        /// <summary>Opens the tool box (or task) in the view (the host says which).</summary>
         public static void LoadToolBoxTreeModelByNode (ECXDataTreeNode toolBoxNode, int viewNumber, bool openAtCursor)
         {
             if (null == toolBoxNode)
                 return;
-            s_openToolBoxes.Add (toolBoxNode.FullPath);
             HostStandIn.Session.Message ("Tool box " + toolBoxNode.FullPath + " opened in view " + viewNumber);
         }
 

@@ -1,22 +1,20 @@
 using System;
+using static Mdl;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.EC.Persistence;
-using Bentley.EC.Persistence.FileStore;
 using Bentley.EC.Persistence.Operations;
 using Bentley.EC.Persistence.Query;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Property;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Units;
 using Bentley.Geometry;
 using Bentley.Units;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using Bentley.Ustn.Geometry;
 
 using OPMCommon;
 
@@ -127,7 +125,7 @@ namespace Bentley.Building.Mechanical.Api
             {
                 ElemHandle.XAttributeIter* xAttributeIter = (ElemHandle.XAttributeIter*)xAttrHandle.ToPointer();
                 string localKey = "ECXA::" + Convert.ToString(ux(xAttributeIter));
-                instance.InstanceId = Bentley.DGNECPlugin.Utils.AppendLocalKey(callbackArgument.Prefix, localKey);
+                instance.InstanceId = DGNECPluginUtils.AppendLocalKey(callbackArgument.Prefix, localKey);
                 callbackArgument.InstanceList.Add(instance);
             }
 
@@ -521,7 +519,7 @@ namespace Bentley.Building.Mechanical.Api
             }
             return result;
         }
-        internal static void SetDoubleValue(IECInstance instance, string propName, double val)
+        internal static void SetDoubleValue(this IECInstance instance, string propName, double val)
         {
             IECPropertyValue propVal;
             if (null != instance)
@@ -531,7 +529,7 @@ namespace Bentley.Building.Mechanical.Api
             if (null != propVal)
                 propVal.DoubleValue = val;
         }
-        internal static double GetDoubleValue(IECInstance instance, string propName)
+        internal static double GetDoubleValue(this IECInstance instance, string propName)
         {
             IECPropertyValue propVal;
             if (null != instance)

@@ -11,11 +11,9 @@ using Bentley.EC.Persistence.Query;
 using Bentley.ECObjects.XML;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Presentation.Navigation;
-using Bentley.EC.Collections;
 
 using Bentley.ECSystem.Extensibility;//For triggering events after committing EC data.
 using Bentley.ECSystem.Repository;
-using Bentley.ECSystem.Plugins;
 
 using Bentley.Interop.MicroStationDGN;
 using Bentley.Plant.Utilities;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECSystem.Repository;
-using Bentley.ECSystem.Plugins;
 
 using Bentley.Interop.MicroStationDGN;
 

@@ -120,3 +120,45 @@ namespace Host.Joins
         }
     }
 }
+
+namespace Host.Joins
+{
+    // Joins the detailing-symbol styles (008) to the host: the host hands the style extender to the template manager
+    // and loads the styles of the active file. "host symbolstyle new NAME" saves a style made from the defaults;
+    // "host symbolstyle update NAME" writes it into the detailing symbols that refer to it ("host styleref ID STYLEID"
+    // refers a symbol to it) and prints how many changed.
+    public static class DetailSymbolStyleJoin
+    {
+        static ECXDataTree Start()
+        {
+            if (null == DetailSymbolExtender.Instance)
+                TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
+            var tree = DetailSymbolExtender.DataTree;
+            unsafe
+            {
+                var activeFile = DgnFile.For(Session.ActiveFile);
+                TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+                TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+            }
+            return tree;
+        }
+
+        [HostKeyin("host symbolstyle new")]
+        public static void New(string unparsed)
+        {
+            var tree = Start();
+            var style = new ECXDataTreeNode(tree, unparsed.Trim(), tree.CurrentFile, -1, false);
+            foreach (var instance in DetailSymbolExtender.Instance.CreateNewStyleInstanceList())
+                style.ECInstanceList.Add(instance);
+            if (0 != style.WriteToDesignFile(false)) throw new InvalidOperationException("style " + style.FullPath + " not written");
+            Session.Out.WriteLine("style " + style.FullPath + " element " + style.ElementID);
+        }
+
+        [HostKeyin("host symbolstyle update")]
+        public static void Update(string unparsed)
+        {
+            var style = Start().FindNodeByPath(unparsed.Trim(), null) ?? throw new ArgumentException("no style " + unparsed.Trim());
+            Session.Out.WriteLine(DetailSymbolExtender.UpdateElementsAssociatedWithTemplate(style, null) + " detailing symbols updated with style " + style.FullPath);
+        }
+    }
+}

@@ -7,7 +7,7 @@ namespace Bentley.MicroStation.Templates.Support
     // (its "ecx:major"/"ecx:minor" name the tree's handler); the fragment's text is the node's name.
     public partial class FragmentAttributes
     {
-        public static bool HandlerInitialized { get; private set; }
+        private static bool HandlerInitialized;
 
         public static void InitializeHandler()
         {

@@ -8,25 +8,15 @@ using Bentley.Ustn.Element;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Systems;
-using Bentley.Building.Mechanical.Utilities;
-using Bentley.Building.Mechanical.Api.Services.WirePinning;
-using Bentley.Building.Mechanical.Api.Tools;
-using Bentley.Building.Mechanical.Validation;
 using Bentley.Plant.Utilities;
 using Bentley.Plant.PlantAreaBrowser;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Walkers;
 using Ustation = Bentley.Ustn;
  
  
 
 using System.ComponentModel;
-using Bentley.Building.Systems.Domain;
-using Bentley.Building.Systems.Persistence;
-using Bentley.UI.Threading;
-using Bentley.UI.Win32;
 
 
 /// <summary>

@@ -8,9 +8,7 @@ using System.Runtime.InteropServices;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Collections;
-using Bentley.DgnEC;
 using Bentley.DGNECPlugin;
-using Bentley.DGNECPlugin.Common;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Query;
 using Bentley.ECObjects.Instance;
@@ -21,10 +19,10 @@ using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
 using Bentley.OPMS;
 using Bentley.OPMS.Client;
-using Bentley.OPMS.Client.MSHelpers;
 using Bentley.Plant.Utilities;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
+using Bentley.OPMS.Client.MSHelpers;
 using USTN.Interop.UstnDotNetInterop;
 
 namespace Bentley.Building.Mechanical.Api
@@ -1119,7 +1117,7 @@ namespace Bentley.Building.Mechanical.Api
                 long elementCount = agenda->elemCount;
                 if (1 == _groupCount)
                 {
-                    Module1.gl_startTime = Module1.clock();
+                    Module1.gl_startTime = Mdl.clock();
                     Module1.gl_clocksPerBarUpdate = 15000;
                 }
 
@@ -1140,14 +1138,14 @@ namespace Bentley.Building.Mechanical.Api
                 }
 
                 if (   (1 == _groupCount && elementCount > 30)
-                    || ((Module1.clock() - Module1.gl_startTime) > Module1.gl_clocksPerBarUpdate))
+                    || ((Mdl.clock() - Module1.gl_startTime) > Module1.gl_clocksPerBarUpdate))
                 {
                     IntPtr intPtrForString = Marshal.StringToHGlobalAnsi(progressBarString);
-                    Module1.gl_bar = Module1.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
+                    Module1.gl_bar = Mdl.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
                     Marshal.FreeHGlobal(intPtrForString);
 
                     Module1.gl_clocksPerBarUpdate = 500;
-                    Module1.gl_startTime = Module1.clock();
+                    Module1.gl_startTime = Mdl.clock();
                 }
 
                 if (0 == _preModifyList.Count)
@@ -1175,26 +1173,26 @@ namespace Bentley.Building.Mechanical.Api
                 if (0 == (Int32)Module1.gl_bar)
                 {
                     if (_groupCount == 1 && !_isGroupOperation &&
-                        ((Module1.clock() - Module1.gl_startTime) / 1000) > 1)
+                        ((Mdl.clock() - Module1.gl_startTime) / 1000) > 1)
                     {
                         IntPtr intPtrForString = Marshal.StringToHGlobalAnsi(progressBarString);
-                        Module1.gl_bar = Module1.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
+                        Module1.gl_bar = Mdl.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
                         Marshal.FreeHGlobal(intPtrForString);
                     }
-                    else if (_groupCount == 2 && ((Module1.clock() - Module1.gl_startTime) / 1000) > 2)
+                    else if (_groupCount == 2 && ((Mdl.clock() - Module1.gl_startTime) / 1000) > 2)
                     {
                         IntPtr intPtrForString = Marshal.StringToHGlobalAnsi(progressBarString);
-                        Module1.gl_bar = Module1.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
+                        Module1.gl_bar = Mdl.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
                         Marshal.FreeHGlobal(intPtrForString);
                     }
-                    else if (_groupCount > 100 && (Module1.clock() - Module1.gl_startTime) > Module1.gl_clocksPerBarUpdate)
+                    else if (_groupCount > 100 && (Mdl.clock() - Module1.gl_startTime) > Module1.gl_clocksPerBarUpdate)
                     {
                         IntPtr intPtrForString = Marshal.StringToHGlobalAnsi(progressBarString);
-                        Module1.gl_bar = Module1.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
+                        Module1.gl_bar = Mdl.mdlDialog_completionBarOpen((SByte*)intPtrForString.ToPointer());
                         Marshal.FreeHGlobal(intPtrForString);
 
                         Module1.gl_clocksPerBarUpdate = 500;
-                        Module1.gl_startTime = Module1.clock();
+                        Module1.gl_startTime = Mdl.clock();
                     }
 
                     if (0 == (Int32)Module1.gl_bar)
@@ -1202,7 +1200,7 @@ namespace Bentley.Building.Mechanical.Api
                         return;
                     }
                 }
-                Module1.mdlDialog_completionBarUpdate(Module1.gl_bar, 0, 20);
+                Mdl.mdlDialog_completionBarUpdate(Module1.gl_bar, 0, 20);
             }
 
             return;

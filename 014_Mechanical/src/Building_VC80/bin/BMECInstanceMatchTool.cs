@@ -7,18 +7,12 @@ using System.Xml;
 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Functions;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Plant.TypeConverters.VBPropUtil;
 using Bentley.DGNECPlugin;
 using Bentley.Ustn;
 
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.ElementHandle;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Interfaces;
-using Bentley.Internal.MicroStation.Commands;
-using Bentley.Internal.MicroStation.Extensions;
 
 namespace Bentley.Building.Mechanical.Api
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using Bentley.ApplicationFramework;
-using Bentley.Internal.ApplicationFramework;
 using Bentley.ApplicationFramework.Events;
 using Bentley.ApplicationFramework.Interfaces;
 

@@ -24,14 +24,17 @@ namespace Bentley.Building.Mechanical.Api
     public enum InstancePersistedType
     {
         Graphical = 0,
-        NonGraphical = 1
+        NonGraphical = 1,
+        Insert = 2
     }
 
     public enum InstancePersistedReason
     {
         Added = 0,
         Deleted = 1,
-        Updated = 2
+        Updated = 2,
+        Created = Added,
+        UnKnown = 3
     }
 
     public enum BMdAutoFittingType
@@ -71,15 +74,37 @@ namespace Bentley.Building.Mechanical.Api
         ArchSymbology = 7,
         AreaSymbology = 8,
         ReservedAreaSymbology = 9,
-        NoteSymbology = 10
-    }
-
-    public enum ComponentStatus
-    {
-		UnLocked = 0,
-		Locked = 1,
-		ReferencedOut = 2,
-		InReferenceFile = 3
+        NoteSymbology = 10,
+        // names the callers in 015/023 use
+        Model = 11,
+        Graphic = 12,
+        ById = 13,
+        Primary = 14,
+        Component = 15,
+        eBMSymbolBasisTypeComponent = 16,
+        Build = 17,
+        None = 18,
+        Solid = 19,
+        ComponentType = 20,
+        BySize = 21,
+        ByDiscipline = 22,
+        Representational = 23,
+        BySymbology = 24,
+        BMSYMBOLBASIS_FLOW = 25,
+        Trim = 26,
+        Schematic = 27,
+        Port = 28,
+        Bylevel = 29,
+        ByElement = 30,
+        VESSEL = 31,
+        SymbolBasisSegment = 32,
+        SymbolBasisByClass = 33,
+        Servicing = 34,
+        Line = 35,
+        ERIC = 36,
+        Ductwork = 37,
+        ByLevel = 38,
+        ByEquipment = 39
     }
 
     public enum MatchStatus
@@ -97,7 +122,8 @@ namespace Bentley.Building.Mechanical.Api
         Add = 5,
         Remove = 7,
         Changed = 8,
-        Changing = 9
+        Changing = 9,
+        Added = Add
     }
 
     public enum MessageCenterAction
@@ -105,7 +131,14 @@ namespace Bentley.Building.Mechanical.Api
         Message_Error = 10,
         Message_Warning = 11,
         Message_Info = 12,
-        Message_Debug = 13
+        Message_Debug = 13,
+        // names the callers in 015/023 use
+        Error = Message_Error,
+        Fail = Message_Error,
+        Warning = Message_Warning,
+        Info = Message_Info,
+        ClearAll = 14,
+        CreateStatus = 15
     }
 
     internal enum PortType
@@ -114,6 +147,8 @@ namespace Bentley.Building.Mechanical.Api
         RoundGas = 1,
         RectangularGas = 2,
         OvalGas = 3,
-        Tray = 4
+        Tray = 4,
+        RoundGasDuct = 5,
+        NonRoundGasDuct = 6
     }
 }

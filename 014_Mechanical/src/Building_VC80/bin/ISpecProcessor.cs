@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Bentley.Building.Mechanical.Api;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.QueryHelpers;
 using System.Windows.Forms;
 
 namespace Bentley.Building.Mechanical.Api

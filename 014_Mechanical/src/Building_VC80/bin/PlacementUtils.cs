@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.OPMS.Client.MSHelpers;
-using Bentley.Internal.MicroStation.Interfaces;
 using Bentley.Ustn;
 namespace Bentley.Building.Mechanical.Api
 {
@@ -30,8 +28,8 @@ namespace Bentley.Building.Mechanical.Api
 
             if (inUORs)
             {
-				DgnModelRef* dmr = Module1.mdlModelRef_getActive();
-				scale = Module1.mdlModelRef_getUorPerSub(dmr);
+				DgnModelRef* dmr = Mdl.mdlModelRef_getActive();
+				scale = Mdl.mdlModelRef_getUorPerSub(dmr);
 
 				*((double*)nativeVector) = *((double*)nativeVector) * scale;
 				*((double*)((IntPtr)nativeVector + 1 * 8)) = scale * *((double*)((IntPtr)nativeVector + 1 * 8));
@@ -42,13 +40,13 @@ namespace Bentley.Building.Mechanical.Api
 
         public unsafe static void ConvertPointInUORS(_dPoint3d* point)
         {
-            ConvertPointInUORS(Module1.mdlModelRef_getActive(), point);
+            ConvertPointInUORS(Mdl.mdlModelRef_getActive(), point);
         }
 
 
         public unsafe static void ConvertPointInUORS(DgnModelRef* modelRef, _dPoint3d* point)
         {
-            double scale = Module1.mdlModelRef_getUorPerSub(modelRef);
+            double scale = Mdl.mdlModelRef_getUorPerSub(modelRef);
 
             *((double*)point) = *((double*)point) * scale;
             *((double*)((IntPtr)point + 1 * 8)) = *((double*)((IntPtr)point + 1 * 8)) * scale;

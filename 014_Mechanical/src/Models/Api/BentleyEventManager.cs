@@ -7,10 +7,10 @@ namespace Bentley.Building.Mechanical.Api
     private string _instanceId = null;
     private string _className = null;
     private string _relationshipName = null;
-    private Bentley.ECObjects.Instance.RelatedInstanceDirection _direction;
+    private Bentley.EC.Persistence.Query.RelatedInstanceDirection _direction;
     private Bentley.ECObjects.Instance.IECInstance _instance = null;
 
-    public RelatedInstanceArgs(Bentley.ECObjects.Instance.IECInstance instance, string className, string relName, Bentley.ECObjects.Instance.RelatedInstanceDirection direction)
+    public RelatedInstanceArgs(Bentley.ECObjects.Instance.IECInstance instance, string className, string relName, Bentley.EC.Persistence.Query.RelatedInstanceDirection direction)
     {
       _classDefinition = instance.ClassDefinition;
       _instanceId = instance.InstanceId;
@@ -65,7 +65,7 @@ namespace Bentley.Building.Mechanical.Api
     /// <summary>
     /// Gets/Sets the _direction
     /// </summary>
-    public Bentley.ECObjects.Instance.RelatedInstanceDirection Direction
+    public Bentley.EC.Persistence.Query.RelatedInstanceDirection Direction
     {
       get { return _direction; }
       set { _direction = value; }
@@ -81,7 +81,7 @@ namespace Bentley.Building.Mechanical.Api
   public class RelationArgs
   {
     public RelationArgs(Bentley.ECObjects.Instance.IECInstance relatedInstance, string relName,
-      Bentley.ECObjects.Instance.RelatedInstanceDirection direction)
+      Bentley.EC.Persistence.Query.RelatedInstanceDirection direction)
     {
       _relatedInstance = relatedInstance;
       _relationshipName = relName;
@@ -90,7 +90,7 @@ namespace Bentley.Building.Mechanical.Api
 
     private Bentley.ECObjects.Instance.IECInstance _relatedInstance = null;
     private string _relationshipName = null;
-    private Bentley.ECObjects.Instance.RelatedInstanceDirection _direction = Bentley.ECObjects.Instance.RelatedInstanceDirection.Forward;
+    private Bentley.EC.Persistence.Query.RelatedInstanceDirection _direction = Bentley.EC.Persistence.Query.RelatedInstanceDirection.Forward;
 
     /// <summary>
     /// Gets the _relatedInstance
@@ -113,7 +113,7 @@ namespace Bentley.Building.Mechanical.Api
     /// <summary>
     /// Gets the _direction
     /// </summary>
-    public Bentley.ECObjects.Instance.RelatedInstanceDirection Direction
+    public Bentley.EC.Persistence.Query.RelatedInstanceDirection Direction
     {
       get { return _direction; }
       set { _direction = value; }
@@ -122,7 +122,7 @@ namespace Bentley.Building.Mechanical.Api
 
   public unsafe class SelectSetChangedEventArgs
   {
-    public unsafe SelectSetChangedEventArgs(SelectionSetAction action, Bentley.Ustn.IElementRef* elementRef, Bentley.Ustn.DgnModelRef* modelRef)
+    public unsafe SelectSetChangedEventArgs(SelectionSetAction action, Bentley.IElementRef* elementRef, Bentley.Ustn.DgnModelRef* modelRef)
     {
       _action = action;
       _elementRef = elementRef;
@@ -144,9 +144,9 @@ namespace Bentley.Building.Mechanical.Api
       }
     }
 
-    private unsafe Bentley.Ustn.IElementRef* _elementRef = null;
+    private unsafe Bentley.IElementRef* _elementRef = null;
 
-    public unsafe Bentley.Ustn.IElementRef* Element
+    public unsafe Bentley.IElementRef* Element
     {
       get
       {
@@ -450,18 +450,6 @@ namespace Bentley.Building.Mechanical.Api
   #endregion
 
   #region Event Delegates
-  public delegate void UpgradeElementEventDelegate(System.Object sender, UpgradeElementEventArgs args);
-
-  public delegate void InstancePersistedEventDelegate(System.Object sender, InstancePersistedEventArgs args);
-
-  public delegate void DisciplineChangeEventDelegate(System.Object sender, DisciplineChangeEventArgs e);
-
-  public delegate void SnappingElementEventDelegate(System.Object sender, SnappingElementEventArgs e);
-
-  public delegate void SelectSetChangedEventDelegate(System.Object sender, SelectSetChangedEventArgs e);
-
-  public delegate void LocatedObjectEventDelegate(System.Object sender, LocatedObjectEventArgs e);
-
   #endregion
   /// <summary>
   /// OpenPlant Event manager

@@ -1,3 +1,4 @@
+using Bentley.ECObjects.Instance;
 namespace Bentley.Building.Mechanical.Api
 {
   /// <summary>

@@ -5,7 +5,7 @@ using Bentley.EC.Persistence.Operations;
 
 namespace Bentley.Building.Mechanical.Api
 {
-    public class NetworkSystemInfo
+    public partial class NetworkSystemInfo : IDisposable
     {
         private BMdDiscipline _discipline;
         private string _component;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
+using Bentley.EC.Persistence.Query;
 using Bentley.Geometry;
 using Bentley.Plant.Utilities;
 using Bentley.Building.Mechanical.Components;

@@ -15,6 +15,7 @@ using Bentley.ECObjects.Schema;
 
 using Bentley.EC.Plugin;
 using Bentley.Collections;
+using Bentley.EC.Persistence;
 using Bentley.EC.AbstractUI;
 
 using Bentley.ECSystem.Extensibility;
@@ -237,7 +238,7 @@ namespace Bentley.Plant.PlantAreaBrowser
             IECClass plantClass = m_Utils.GetTopPlantAreaClass();
             ECInstanceList instanceList = m_dgn_utils.GetInstancesFromDgn(plantClass, connection);
             bool hasChildren = true;
-            List<IECClass> childClasses = m_Utils.GetChildClasses(plantClass);
+            System.Collections.ArrayList childClasses = m_Utils.GetChildClasses(plantClass);
             if (childClasses.Count == 0)
                 hasChildren = false;
             List<NavNode> navNodeList = new List<NavNode>();
@@ -325,7 +326,7 @@ namespace Bentley.Plant.PlantAreaBrowser
             for (int i = 0; i < instanceList.Count; i++)
             {
                 IECInstance childInstance = instanceList[i];
-                List<IECClass> childClasses = m_Utils.GetChildClasses(childInstance.ClassDefinition);
+                System.Collections.ArrayList childClasses = m_Utils.GetChildClasses(childInstance.ClassDefinition);
                 if (childClasses.Count == 0)
                     hasChildren = false;
                 NavNode childNode = null;

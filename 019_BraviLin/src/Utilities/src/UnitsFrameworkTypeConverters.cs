@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Data.OleDb;
 
 using Bentley.ECObjects.UI;
+using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 
@@ -205,7 +206,7 @@ namespace Bentley.Plant.TypeConverters
                 return value;
             }
 
-            throw new ECObjects.ECObjectsException ("Invalid Property Value");
+            throw new ArgumentException ("Invalid Property Value"); // Bentley.ECObjects.ECObjectsException is a namespace in the EC stand-in (010 imports it as one)
         }
 
         public override string ConvertToString (IECPropertyValue propVal, ECEnumerablePropertyDescriptor propertyDescriptor, int coordinateIndex, System.Globalization.CultureInfo culture, object value)

@@ -1,16 +1,9 @@
 using System;
 using System.Reflection;
-using CheckedTransactions;
-using Bentley.Interop.Isolator;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Interop.SettingsManager;
-using Bentley.MstnPlatformNET;
-using Bentley.Plant.SpecReader.MechanicalSpecApi;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.XML;
-using Bentley.ECObjects.XMLSerialization;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 using Bentley.Properties;

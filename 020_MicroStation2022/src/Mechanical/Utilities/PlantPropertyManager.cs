@@ -1,16 +1,14 @@
 using System.Windows.Forms;
-using CheckedTransactions;
 using Bentley.ECObjects.Instance;
 
 using Bentley.ECObjects.XML;
-using Bentley.ECObjects.UI.ECPropertyPane;
+using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Properties;
 using Bentley.ECObjects.UI;
 
 using ustn = Bentley.Interop.MicroStationDGN;
 
-using ECCommon = Bentley.Interop.OPMCommonEC;
 
 namespace Bentley.Plant.Utilities
 {
@@ -19,7 +17,7 @@ namespace Bentley.Plant.Utilities
 
         public PlantPropertyManager()
         {
-            PropertyManager.Instance.AddPresentationFilter(new PhysicalModelerPresentationFilter());
+            Bentley.Properties.PropertyManager.Instance.AddPresentationFilter(new PhysicalModelerPresentationFilter());
         }
 
         #region IECEnablerPropertyAccess Members

@@ -5,7 +5,7 @@ namespace Bentley.MicroStation.Templates.Support
     // The detail-symbol style reference as the path of the style it names.
     public partial class DetailSymbolRefXAttrUtils
     {
-        public static bool HandlerInitialized { get; private set; }
+        private static bool HandlerInitialized;
 
         public static void InitializeHandler()
         {

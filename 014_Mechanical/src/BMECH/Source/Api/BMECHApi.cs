@@ -7,11 +7,9 @@ using Bentley.ECObjects.Schema;
 using System.IO;
 using Bentley.ECSystem.Repository;
 using Bentley.Collections;
-using Bentley.Collections.Generic.Sequence;
 using Bentley.Plant.Utilities;
 using Bentley.EC.Persistence;
 using Bentley.EC.Persistence.Query;
-using Bentley.ECXAttributes;
 using Bentley.Geometry;
 using Bentley.ECSystem;
 using System.Runtime.InteropServices;
@@ -19,7 +17,6 @@ using Bentley.Plant.TypeConverters;
 using Bentley.DGNECPlugin;
 using Bentley.OPMS.Client;
 using Bentley.OPMS.Client.Common;
-using Bentley.OPMS.Client.MSHelpers;
 using Bentley.Ustn;
 using Bentley.OPMS.Common;
 using Bentley.Plant.PlantAreaBrowser;
@@ -30,11 +27,6 @@ using System.Collections;
 using Bentley.ECUISupport;
 using Bentley.Interop.MicroStationDGN;
 using Bentley.MicroStation;
-using Bentley.DGNECPlugin.Common;
-using Bentley.OPMS.Client.Subclasses;
-using BuildingMechanical.Components;
-using Bentley.ECSystem.QueryProviders;
-using BuildingMechanical;
 
 //---------------pinvoke signatures----------------
 namespace Bentley.Building.Mechanical.Api
@@ -47,13 +39,9 @@ namespace Bentley.Building.Mechanical.Api
     using Bentley.ECSystem.Repository;
     using Bentley.ECUISupport;
     using Bentley.Geometry;
-    using Bentley.Geometry.Serialization;
     using Bentley.MicroStation;
-    using Bentley.OPMS.Client.Subclasses;
     using Bentley.Plant.TypeConverters;
-    using Bentley.Plant.Utilities.Logging;
     using Bentley.Units;
-    using Bentley.Units.Units;
 #pragma warning disable 0067, 1591, 0419, 1570
     unsafe partial class Module1 {
         [DllImport(@"ustation.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="?mdlView_promote@@YAHPAUDynamicViewSettings@@@Z")]
@@ -630,7 +618,7 @@ namespace Bentley.Building.Mechanical.Api
                 {
                 if (0 != *(int*)Module1.msTransientElmPP)            // check if still an element being displayed - otherwise calling ms_tranfree will crash MicroStation
                     {
-                    Module1.mdlTransient_free(Module1.msTransientElmPP, 1);        // delete transient element immediately
+                    Bentley.MicroStation.Mdltransient.mdlTransient_free(Module1.msTransientElmPP, 1);        // delete transient element immediately
                     }
                 }
             else if (true == deferHilite)

@@ -9,6 +9,7 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects;
 using Bentley.EC.Persistence;
+using Bentley.EC.Persistence.Query;
 
 using Bentley.Ustn;
 using Bentley.Ustn.Element;

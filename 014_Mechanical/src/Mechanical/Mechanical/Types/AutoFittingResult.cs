@@ -5,9 +5,6 @@ using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
-using Bentley.ECObjects.Persistance;
-using Bentley.ECObjects.UnitsConversion;
-using Bentley.ECObjects.PropertyValue;
 using Bentley.ECSystem;
 
 using Bentley.Building.Mechanical.Components;

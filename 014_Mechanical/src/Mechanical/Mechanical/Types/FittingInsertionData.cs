@@ -2,9 +2,6 @@ using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
-using Bentley.ECObjects.Persistance;
-using Bentley.ECObjects.UnitsConversion;
-using Bentley.ECObjects.PropertyValue;
 using Bentley.ECSystem;
 
 namespace Bentley.Building.Mechanical.Api
@@ -12,7 +9,7 @@ namespace Bentley.Building.Mechanical.Api
     /// <summary>
     /// A wrapper class for the auto fitting rule and the inserted instance
     /// </summary>
-    internal class FittingInsertionData
+    internal partial class FittingInsertionData : System.IDisposable
     {
         #region MEMBERS
         //The rule being used to insert the auto fitting success.

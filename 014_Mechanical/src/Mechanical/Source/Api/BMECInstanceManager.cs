@@ -10,8 +10,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
 using Bentley.DGNECPlugin;
-using Bentley.DGNECPlugin.Common;
-using Bentley.MicroStation.ElementHandler;
 using Bentley.Plant.TypeConverters;
 using Bentley.ECSystem;
 using Bentley.ApplicationFramework.Interfaces;
@@ -342,7 +340,7 @@ namespace Bentley.Building.Mechanical.Api
             BMECApi api = BMECApi.Instance;
             IntPtr modelRefPtr = (IntPtr)modelRef;
 
-            return DgnECPersistence.CreatePartialInstanceId(api.Connection, modelRefPtr, Module1.elementRef_getElemID(elementRef));
+            return DgnECPersistence.CreatePartialInstanceId(api.Connection, modelRefPtr, Mdl.elementRef_getElemID(elementRef));
         }
 
         /// <summary>
@@ -375,9 +373,9 @@ namespace Bentley.Building.Mechanical.Api
         /// <returns>unit of measurements per master set for the current modelRef.</returns>
         static public unsafe double GetUORPerSub()
         {
-            DgnModelRef* modelRef = Module1.mdlModelRef_getActive();
+            DgnModelRef* modelRef = Mdl.mdlModelRef_getActive();
 
-            return Module1.mdlModelRef_getUorPerSub( modelRef );
+            return Mdl.mdlModelRef_getUorPerSub( modelRef );
 
         }
 
@@ -395,8 +393,8 @@ namespace Bentley.Building.Mechanical.Api
             System.IntPtr   valuePtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(value);
             sbyte*          valueChar = (sbyte*) valuePtr.ToPointer();
 
-            if (0 == Module1.mdlSystem_defineCfgVar(variableChar, valueChar, 4) &&
-                0 == Module1.mdlSystem_rewriteCfgVarFile(0, variableChar, valueChar) )
+            if (0 == Mdl.mdlSystem_defineCfgVar(variableChar, valueChar, 4) &&
+                0 == Mdl.mdlSystem_rewriteCfgVarFile(0, variableChar, valueChar) )
             {
                 return true;
             }
@@ -1005,7 +1003,7 @@ namespace Bentley.Building.Mechanical.Api
         public string EvaluateClassName(string className)
         {
             // Checks for specific config variable in the package first
-            string primary_class_config_var = this.FindConfigVariableName("OPM_" + className);
+            string primary_class_config_var = FindConfigVariableName("OPM_" + className);
 
             ArrayList subClasses = this.GetChildClasses(className);
 
@@ -1132,7 +1130,7 @@ namespace Bentley.Building.Mechanical.Api
             // Traverse the classes in the attributeschema
             IECClass cls;
             List<IECClass> alClasses = new List<IECClass>();
-            alClasses.AddRange(schema);
+            alClasses.AddRange(schema.GetClasses());
 
             for (int i = 0; i < alClasses.Count; i++)
             {

@@ -249,14 +249,14 @@ namespace Bentley.Building.Mechanical.Api
                 // call U&I shared function
                 if ((null != newEquip) && (null != newPort) && (null != existingEquip) && (null != existingPort))
                     {
-                    JointValidation.WarningDialogOptions showWarning = JointValidation.WarningDialogOptions.HideDialog;
+                    JointValidation.WarningDialogOptions showWarning = JointValidation.WarningDialogOptions.NeverShow;
                     if (showWarningDialog == 1)
                         {
-                        showWarning = JointValidation.WarningDialogOptions.ShowDialog;
+                        showWarning = JointValidation.WarningDialogOptions.ShowOnAttributeMismatch;
                         }
                     else if (showWarningDialog == 2)
                         {
-                        showWarning = JointValidation.WarningDialogOptions.ShowDialogNoAddtlBtns;
+                        showWarning = JointValidation.WarningDialogOptions.DonotShowOnOptionalAttributeMismatch;
                         }
                     
                     return JointValidation.ValidateComponents(existingEquip, existingPort, newEquip, newPort, showWarning, false, showJointErrors);

@@ -21,10 +21,8 @@ namespace Bentley.Building.Mechanical.Api
     using Bentley.ECSystem.Repository;
     using Bentley.ECSystem.Session;
     using Bentley.ECUISupport;
-    using Bentley.ECUISupport.KeyinCommands;
     using Bentley.Geometry;
     using Bentley.ResourceManagement;
-    using Bentley.SelectServer.Client;
     using Bentley.Ustn;
     using Bentley.Ustn.Element;
     using OPMCommon;
@@ -373,7 +371,7 @@ namespace Bentley.Building.Mechanical.Api
                 return (int)BUILDINGMECHANICAL.ERROR;
             }
 
-            if ((Utils.IsPersistentId(@object.Instance.InstanceId)) && (0 != Bentley.MicroStation.Mdlmodel.mdlModelRef_isActiveModel((Bentley.Ustn.DgnModelRef*)@object.ModelRef)))
+            if ((DGNECPluginUtils.IsPersistentId(@object.Instance.InstanceId)) && (0 != Bentley.MicroStation.Mdlmodel.mdlModelRef_isActiveModel((Bentley.Ustn.DgnModelRef*)@object.ModelRef)))
             {
                 if (!this.IsMcsOperationInProgress)
                     DeleteJoints(@object);
@@ -722,7 +720,7 @@ namespace Bentley.Building.Mechanical.Api
 
             if (null != instance)
             {
-                instancePersisted = Utils.IsPersistentId(instance.InstanceId);
+                instancePersisted = DGNECPluginUtils.IsPersistentId(instance.InstanceId);
             }
 
             return instancePersisted;

@@ -4,6 +4,7 @@ using System.Collections;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
+using Bentley.ECObjects.Lightweight;
 using Bentley.Units;
 using Bentley.EC.Presentation;
 using Bentley.EC.Presentation.Content;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using CheckedTransactions;
 using System.Collections;
 
-using Bentley.OPM.Tools.Utilities.Public.Workstyle;
-using Bentley.OPM.Tools.UserInterface.Utilities;
 
 
 namespace Bentley.Plant.Utilities

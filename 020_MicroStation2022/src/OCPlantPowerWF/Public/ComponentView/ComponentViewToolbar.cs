@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using CheckedTransactions;
 using System.Reflection;
 using Bentley.Plant;
 using Bentley.ECObjects.Instance;
 using Bentley.Geometry;
 
-using Bentley.OPM.Tools.BridgeLayer.Public;
-using Bentley.OPM.Tools.Utilities.Public.Workstyle;
 using Bentley.ECObjects.Schema;
 
 

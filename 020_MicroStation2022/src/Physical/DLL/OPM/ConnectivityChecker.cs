@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using System.Windows.Forms;
-using Bentley.DGN.AECOsm;
-using Bentley.DGNPlugins;
 using Bentley.Plant.SpecReader;
 
 namespace Bentley.Plant.Utilities

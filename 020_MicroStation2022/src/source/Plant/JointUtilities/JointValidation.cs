@@ -9,7 +9,6 @@ using System.Reflection;
 using Bentley.DGNECPlugin;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.PropertyManager;
 using Bentley.Plant.SpecReader;
 
 #endregion

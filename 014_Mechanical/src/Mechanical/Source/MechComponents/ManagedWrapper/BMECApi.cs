@@ -10,27 +10,22 @@ using Bentley.EC.Persistence.Query;
 using Bentley.ECSystem;
 using Bentley.ECSystem.Session;
 using Bentley.ECSystem.Repository;
-using Bentley.ECSystem.Provider;
-using Bentley.ECSystem.Provider.Dgn;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
 // ECSchemaClass & ECSchema extension methods
-using Bentley.ECObjects.Schema.XML;
 using Bentley.ECObjects.Instance;
 
-using Bentley.ECObjects.EC;
 
-using Bentley.Extensions.Collections.Generic;
 using Bentley.ECObjects.XML;
 
 using Bentley.DGNECPlugin;
 using Bentley.Plant.PlantAreaBrowser;
 using Bentley.Internal.MicroStation;
+using Bentley.Ustn;
 
 using Bentley.Building.Mechanical.Components;
 
-using Bentley.DGNECPlugin.Common;
 
 using System.Runtime.InteropServices;
 using System.Diagnostics;
@@ -345,7 +340,7 @@ namespace Bentley.Building.Mechanical.Api
             try
             {
                 // First check if the component has a persistent id before going ahead
-                if (!Utils.IsPersistentId(instance.InstanceId))
+                if (!DGNECPluginUtils.IsPersistentId(instance.InstanceId))
                 {
                     return instance;
                 }
@@ -366,7 +361,7 @@ namespace Bentley.Building.Mechanical.Api
                     }
 
                     // get the instances related to the given instance
-                    IList<IECInstance> vecInstances = DgnECPersistence.GetAllInstancesOnElement(Connection, elemRef.m_value, modelRef.m_value,
+                    IList<IECInstance> vecInstances = DGNECPluginUtils.GetAllInstancesOnElement(Connection, elemRef.m_value, modelRef.m_value,
                                                                                                 LoadModifiers.None, LoadModifiers.None, depth, extendedParams);
                     if (null != vecInstances)
                     {
@@ -661,7 +656,7 @@ namespace Bentley.Building.Mechanical.Api
             IECPropertyValue createdBy = instance.FindPropertyValue("CreatedBy", true, false, false);
             if (null != createdBy)
             {
-                createdBy.StringValue = Environment.GetEnvironmentVariable("USERNAME");
+                createdBy.StringValue = System.Environment.GetEnvironmentVariable("USERNAME");
             }
 
             // Created Time

@@ -7,24 +7,16 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Text;
 using Bentley.Ustn;
-using Bentley.Ustn.Cotasks;
 using Bentley.Ustn.Element;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.XmlSerialization;
 using Bentley.ECObjects.UI;
-using Bentley.DGNECManager;
-using Bentley.DGNECLib;
 using Bentley.Geometry;
 using Bentley.ECObjects;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
 using OPMCommon;
-using OPMCommon.BMEAPIStructs;
-using OPMCommon.Forms;
-using OPMCommon.Localization;
-using OPMCommon.MicrostationInterfaces;
 using Bentley.Plant.Utilities;
 
 namespace Bentley.Building.Mechanical.Api

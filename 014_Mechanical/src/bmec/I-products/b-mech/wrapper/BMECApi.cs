@@ -6,41 +6,18 @@ using System.Windows.Forms;
 using System.Resources;
 
 using Bentley.Geometry;
-using Bentley.Geometry.SymbologyStroker;
-using Bentley.DRSchema;
-using Bentley.DgnFile;
-using Bentley.DgnPlatform.Utility;
-using Bentley.DgnEC;
-using Bentley.DgnECManager;
-using Bentley.DgnPlatform;
-using Bentley.DgnPlatformNET;
-using Bentley.DgnPlatformNET.Elements;
 using Bentley.EC.Persistence;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Upgrade;
 using Bentley.Interop;
 using Bentley.Interop.MicroStationDGN;
 using Bentley.MicroStation;
-using Bentley.MicroStation.Controls;
-using Bentley.MicroStation.Elements;
 using Bentley.MicroStation.InteropServices;
 using Bentley.ECSystem.Session;
-using Bentley.ECSystem.Notification;
-using Bentley.ECSystem.Conversion;
 using Bentley.ECSystem.Repository;
-using Bentley.ECSystem.Repository.ECClass;
-using Bentley.ECSystem.Schema;
-using Bentley.ECSystem.Validation;
-using Bentley.ECSystem.Extensions;
-using Bentley.ECSystem.FlatEntry;
-using Bentley.ECSystem.FlatEntry.Shared;
-using Bentley.ECSystem.Searching;
-using Bentley.ECXAttributes;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Plant.Utilities;
-using Bentley.Plant.UtilityAgendas;
 using EventManager = Bentley.Building.Mechanical.Api.EventManager;
 
 #pragma warning disable 1591
@@ -122,7 +99,7 @@ namespace Bentley.Building.Mechanical.Api
                                 GC.WaitForPendingFinalizers();
                         }
                         if (unmanaged)
-                                Module1.mdlElmdscr_setLargePools(0);
+                                Mdl.mdlElmdscr_setLargePools(0);
                 }
 
                 private void ReleaseManagedResources()
@@ -489,7 +466,7 @@ namespace Bentley.Building.Mechanical.Api
                         if (knownObject != null)
                                 knownElementRef = knownObject.Element;
 
-                        List<BMECObject> objects = ScanObjectsAtPoint(knownElementRef, Module1.mdlModelRef_getActive(), pPoint, null);
+                        List<BMECObject> objects = ScanObjectsAtPoint(knownElementRef, Mdl.mdlModelRef_getActive(), pPoint, null);
                         if (null != objects)
                         {
                                 for (int i = 0; i < objects.Count; ++i)
@@ -512,7 +489,7 @@ namespace Bentley.Building.Mechanical.Api
                 }
                 public unsafe BMECObject ScanObjectAtPoint(_dPoint3d* pPoint)
                 {
-                        foreach (BMECObject obj in ScanObjectsAtPoint(Module1.mdlModelRef_getActive(), pPoint, null))
+                        foreach (BMECObject obj in ScanObjectsAtPoint(Mdl.mdlModelRef_getActive(), pPoint, null))
                         {
                                 return obj;
                         }
@@ -520,7 +497,7 @@ namespace Bentley.Building.Mechanical.Api
                 }
                 public unsafe BMECObject ScanObjectAtPoint(BMECObject knownObject, _dPoint3d* pPoint)
                 {
-                        foreach (BMECObject obj in ScanObjectsAtPoint(Module1.mdlModelRef_getActive(), pPoint, null))
+                        foreach (BMECObject obj in ScanObjectsAtPoint(Mdl.mdlModelRef_getActive(), pPoint, null))
                         {
                                 if (knownObject == null || obj.Instance.InstanceId != knownObject.Instance.InstanceId)
                                         return obj;
@@ -607,7 +584,7 @@ namespace Bentley.Building.Mechanical.Api
                     elementTypesToSkip.Add(BMdElementType.BMdDetectors);
                     elementTypesToSkip.Add(BMdElementType.BMdPhysicalEquipment);
 
-                    List<BMECObject> objects = bmechApi.ScanObjectsAtPoint(Module1.mdlModelRef_getActive(), pPoint, elementTypesToSkip);
+                    List<BMECObject> objects = bmechApi.ScanObjectsAtPoint(Mdl.mdlModelRef_getActive(), pPoint, elementTypesToSkip);
                     List<BMECObject> scanedObjects = new List<BMECObject>();
                     foreach (BMECObject obj in objects)
                     {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Bentley.ECObjects.Instance;
+using Bentley.EC.Persistence.Query;
 using Bentley.ECSystem.Repository;
 using Bentley.EC.Persistence;
 using Bentley.Plant.Utilities;
@@ -94,7 +95,7 @@ namespace Bentley.Building.Mechanical.Api
         /// </summary>
         public unsafe ComponentStatus GetComponentStatus(BMECObject @object)
         {
-            if (Module1.mdlModelRef_isReference((Bentley.Ustn.DgnModelRef*)@object.ModelRef) != 0)
+            if (Mdl.mdlModelRef_isReference((Bentley.Ustn.DgnModelRef*)@object.ModelRef) != 0)
             {
                 return ComponentStatus.InReferenceFile;
             }
@@ -345,9 +346,9 @@ namespace Bentley.Building.Mechanical.Api
 
             ChangeSet changeSet;
 
-            EC.Schema.IECRelationshipClass relationship = instance.ClassDefinition.Schema[relatedInstance] as EC.Schema.IECRelationshipClass;
+            Bentley.ECObjects.Schema.IECRelationshipClass relationship = instance.ClassDefinition.Schema[relatedInstance] as Bentley.ECObjects.Schema.IECRelationshipClass;
 
-            EC.Schema.IECRelationshipConstraintClass[] classes;
+            Bentley.ECObjects.Schema.IECRelationshipConstraintClass[] classes;
             if (RelatedInstanceDirection.Forward == direction)
             {
                 classes = relationship.Target.GetClasses();
@@ -753,11 +754,11 @@ namespace Bentley.Building.Mechanical.Api
                 if (null == elementRef || null == modelRef)
                     return;
 
-                Module1.mdlSelect_addElementByRef(elementRef, modelRef, 0, SelectionSetAction.Add, 0);
+                Mdl.mdlSelect_addElementByRef(elementRef, modelRef, 0, (int)SelectionSetAction.Add, 0);
             }
             else
             {
-                Module1.mdlSelect_freeAll();
+                Mdl.mdlSelect_freeAll();
             }
         }
 
@@ -779,7 +780,7 @@ namespace Bentley.Building.Mechanical.Api
             try
             {
                 if (null != eeh)
-                    seed = Module1.EditElemHandleConstruct(eeh, elementRef, Module1.mdlModelRef_getActive());
+                    seed = Module1.EditElemHandleConstruct(eeh, elementRef, Mdl.mdlModelRef_getActive());
                 constructed = true;
             }
             finally

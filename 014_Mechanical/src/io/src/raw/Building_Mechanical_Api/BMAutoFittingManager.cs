@@ -1272,7 +1272,7 @@ namespace Bentley.Building.Mechanical.Api
 
             foreach (AutoFittingInfo afInfo in autoFittingInfoList)
                 {
-                types.Add (afInfo.ElementType);
+                types.Add ((BMdAllowedTypes)afInfo.ElementType);
                 shapes.Add (afInfo.Shape);
                 }
 
@@ -2026,11 +2026,11 @@ namespace Bentley.Building.Mechanical.Api
         BMECApi                     bmecApi         = BMECApi.Instance;
         standardPipeline                                = bmecApi.StandardPreferencePipeline;
         IECInstance                 mainPipeline    = mainObject.NetworkSystem;
-        if ((null == mainPipeline) && !Bentley.DGNECPlugin.Utils.IsPersistentId (mainObject.Instance.InstanceId))
+        if ((null == mainPipeline) && !DGNECPluginUtils.IsPersistentId (mainObject.Instance.InstanceId))
             mainPipeline                                    = standardPipeline;
 
         IECInstance runPipeline    = runObject.NetworkSystem;
-        if ((runPipeline == null) && !Bentley.DGNECPlugin.Utils.IsPersistentId (runObject.Instance.InstanceId))
+        if ((runPipeline == null) && !DGNECPluginUtils.IsPersistentId (runObject.Instance.InstanceId))
             runPipeline                                     = standardPipeline;
 
         BMECInstanceManager         biMgr           = BMECInstanceManager.Instance;
@@ -2113,7 +2113,7 @@ namespace Bentley.Building.Mechanical.Api
                 return;
             }
 
-        if (null == bestPipeline.NetworkSystem && !Bentley.DGNECPlugin.Utils.IsPersistentId (bestPipeline.Instance.InstanceId))
+        if (null == bestPipeline.NetworkSystem && !DGNECPluginUtils.IsPersistentId (bestPipeline.Instance.InstanceId))
             {
             fittingObject.NetworkSystem                 = bmecApi.StandardPreferencePipeline;
             fittingObject.NetworkSegment                = bmecApi.StandardPreferenceSegment;
@@ -2451,7 +2451,7 @@ namespace Bentley.Building.Mechanical.Api
             List<MDPort>     ownedPortList = components[0].FindAllClosestPorts (pPoint);
             if (ownedPortList.Count > 1)
                 {
-                ValidConnectionInfo validConnInfo = bmecApi.GetValidConnectionInfoAtPoint (pPoint, components[1]);
+                ConnectionInfo validConnInfo = bmecApi.GetValidConnectionInfoAtPoint (pPoint, components[1]);
                 MDPort          runPort = validConnInfo.ComponentPort;
 
                 valid                                                       = bmecApi.ValidatePlacementCriteria (components[0], runPort, components[1], components[1].FindClosestPort(pPoint), showWarningDialog);
@@ -2461,7 +2461,7 @@ namespace Bentley.Building.Mechanical.Api
                 ownedPortList = components[1].FindAllClosestPorts (pPoint);
                 if (ownedPortList.Count > 1)
                     {
-                    ValidConnectionInfo validConnInfo   = bmecApi.GetValidConnectionInfoAtPoint (pPoint, components[0]);
+                    ConnectionInfo validConnInfo   = bmecApi.GetValidConnectionInfoAtPoint (pPoint, components[0]);
                     MDPort          runPort             = validConnInfo.ComponentPort;
 
                     valid                                                   = bmecApi.ValidatePlacementCriteria (components[0], components[0].FindClosestPort(pPoint), components[1], runPort, showWarningDialog);

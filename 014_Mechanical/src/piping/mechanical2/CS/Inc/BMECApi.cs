@@ -13,11 +13,11 @@ using Bentley.Ustn;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Collections;
 using Bentley.Plant.Utilities;
-using Bentley.OPMS.Client.MSHelpers;
 using Bentley.OPMS.Common;
 using Bentley.OPMS.Client.Common;
 using Bentley.ECObjects.XML;
 using Bentley.ECSystem.Repository;
+using Bentley.OPMS.Client.MSHelpers;
 using Bentley.DGNECPlugin.Export;
 
 namespace Bentley.Building.Mechanical.Api

@@ -1,0 +1,51 @@
+// Joins 014_Mechanical to the host: OpenPlant's placement commands (not in the repository) create components through
+// BMECInstanceManager (instances of the schema the config variables OPM_DIR_SCHEMAS / OPM_PRIMARY_SCHEMA name) and
+// BMECObject.Create (graphics of the component script, instance persisted in the model); the other parts reach
+// 014 by name (FindConfigVariableName, CreateECInstance, Show*Message, MarkFeature). These key-ins call the same entries:
+//   host bmec config NAME | host bmec instance CLASS | host bmec place CLASS [PROPERTY=VALUE ...]
+using System;
+using System.Linq;
+using Bentley.Building.Mechanical.Api;
+using Bentley.ECObjects.Instance;
+using HostStandIn;
+
+namespace Host.Joins
+{
+    public static class MechanicalJoin
+    {
+        [HostKeyin("host bmec config")]
+        public static void Config(string unparsed) => Session.Out.WriteLine(BMECInstanceManager.FindConfigVariableName(unparsed.Trim()));
+
+        static IECInstance Create(string className)
+        {
+            if (null == BMECInstanceManager.Instance.Schema) { Session.Out.WriteLine("no schema: set OPM_DIR_SCHEMAS and OPM_PRIMARY_SCHEMA"); return null; }
+            var instance = BMECInstanceManager.Instance.CreateECInstance(className);
+            if (null == instance) Session.Out.WriteLine("no class " + className);
+            return instance;
+        }
+
+        static void Print(IECInstance instance) =>
+            Session.Out.WriteLine(instance.ClassDefinition.Name + " " + instance.InstanceId + ": " +
+                string.Join(", ", instance.Where(v => v != null && v.IsPrimitive).Select(v => v.AccessString + "=" + (v.IsNull ? "" : v.StringValue))));
+
+        [HostKeyin("host bmec instance")]
+        public static void Instance(string unparsed)
+        {
+            var instance = Create(unparsed.Trim());
+            if (null != instance) Print(instance);
+        }
+
+        [HostKeyin("host bmec place")]
+        public static void Place(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var instance = words.Length == 0 ? null : Create(words[0]);
+            if (null == instance) return;
+            foreach (var pair in words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
+                instance[pair[0]].StringValue = pair[1];
+            var status = new BMECObject(instance).Create();
+            Session.Out.WriteLine(status == 0 ? "placed" : "not placed: " + status);
+            Print(instance);
+        }
+    }
+}

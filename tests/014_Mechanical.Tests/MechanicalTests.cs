@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Bentley.Building.Mechanical.Api;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.UI;
+using HostStandIn;
+using Xunit;
+
+// BMECApi and BMECInstanceManager are singletons: the tests share one design file that names the shipped schema.
+public class MechanicalTests
+{
+    static MechanicalTests()
+    {
+        Session.Reset();
+        Session.ActiveFile = DesignFile.Parse("config OPM_DIR_SCHEMAS = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas") +
+            "\nconfig OPM_DIR_WORKSPACE_SYSTEM = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Workspace") + Path.DirectorySeparatorChar +
+            "\nconfig OPM_PRIMARY_SCHEMA = BuildingMechanical.01.00\nconfig OPM_TRIMMED_ELBOW_ANGLE_TOL = 0.5\n");
+    }
+
+    static object CallByName(string typeName, string method, object target, params object[] args) =>
+        Assembly.Load("Bentley.Building.Mechanical.Api").GetType(typeName).GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(target, args);
+
+    [Fact]
+    public void FindConfigVariableNameAnswersByNameAsSpecReaderAsks()
+    {
+        Assert.Equal("0.5", CallByName("Bentley.Building.Mechanical.Api.BMECInstanceManager", "FindConfigVariableName", null, "OPM_TRIMMED_ELBOW_ANGLE_TOL"));
+        Assert.Equal("", BMECInstanceManager.FindConfigVariableName("OPM_NOT_DEFINED"));
+    }
+
+    [Fact]
+    public void SchemaOfTheConfigVariablesGivesInstancesWithDefaultsAndPaneConverters()
+    {
+        var manager = BMECInstanceManager.Instance;
+        Assert.Equal("BuildingMechanical", manager.Schema.Name);
+        var pipe = (IECInstance)CallByName("Bentley.Building.Mechanical.Api.BMECInstanceManager", "CreateECInstance", manager, "PIPE");
+        Assert.Equal("new instance", pipe.InstanceId);
+        Assert.Equal(0.0, pipe["NOMINAL_DIAMETER"].DoubleValue);
+        Assert.Null(manager.CreateECInstance("NO_SUCH_CLASS"));
+        Assert.Equal(typeof(HeadTypeConverter), ECPropertyPane.GetExtendedTypeInfo("HEAD_TYPE_LIST").TypeConverter);
+    }
+
+    [Fact]
+    public void MessagesFromOtherPartsReachTheMessageCenter()
+    {
+        Bentley.Plant.Utilities.WorkspaceUtilities.DisplayWarningMessage("pipe too short", "PIPE 7");
+        Assert.Contains("pipe too short - PIPE 7", Session.Messages);
+        Assert.Equal("Straight Tap", BMECApi.Instance.GetLocalizedString("StraightTap"));
+        Assert.Equal("XX-NoSuchKey-XX", BMECApi.Instance.GetLocalizedString("NoSuchKey"));
+    }
+
+    [Fact]
+    public void MarkFeatureIsRefusedByTheLicenceClient()
+    {
+        OPMCommon.FeaturesID.MarkFeature("0b5a4a3c-1e49-4f4d-9d3d-3b8a5d2a0f11", "key", "value");
+        Assert.Contains(Session.Messages, m => m.StartsWith("licence client: no licence server, feature 0b5a4a3c"));
+        Assert.Throws<FormatException>(() => new BMECApi().MarkFeature("not a guid"));
+    }
+
+    [Fact]
+    public void CreatingAnObjectPersistsItsInstanceAndRaisesTheEvent()
+    {
+        var api = BMECApi.Instance;
+        IECInstance persisted = null;
+        InstancePersistedReason reason = InstancePersistedReason.UnKnown;
+        api.PostGraphicsInstancePersistedEvent += (s, i, r) => { persisted = i; reason = r; };
+        Assert.NotNull(BMECInstanceManager.Instance.Schema);
+        var pipe = BMECInstanceManager.Instance.CreateECInstance("PIPE");
+        pipe["SPECIFICATION"].StringValue = "CS150";
+        Assert.Equal(0, new BMECObject(pipe).Create());
+        Assert.Same(pipe, persisted);
+        Assert.Equal(InstancePersistedReason.Created, reason);
+        Assert.Contains(pipe, api.Connection.Instances);
+    }
+
+    [Fact]
+    public void PortsOf016GetTheirInstanceFrom014()
+    {
+        Assert.NotNull(BMECInstanceManager.Instance.Schema);
+        Assert.Equal("FLUID_PORT", new Bentley.Building.Mechanical.Components.FluidPort().Instance.ClassDefinition.Name);
+    }
+
+    [Fact]
+    public void PaneConvertersOfferTheirListsAndRefuseNoValue()
+    {
+        var converter = new HeadTypeConverter();
+        Assert.Equal(OPMCommon.OPMConstantLists.HEADTYPES.Count, converter.GetStandardValues(null).Count);
+        Assert.Throws<Bentley.ECObjects.ECObjectsException.Validation>(() => converter.ConvertFromString(null, null, 0, null, (string)null));
+    }
+
+    [Fact]
+    public void AutoFittingRulesGiveTheBendClassForTheAngle()
+    {
+        var manager = BMECApi.Instance.FittingManager;
+        manager.Initialize();
+        Assert.Equal("PIPE_ELBOW_90_DEGREE_LONG_RADIUS", manager.GetBendRuleClass(90.0, "LONG"));
+        Assert.Equal("", manager.GetBendRuleClass(60.0, "LONG"));
+    }
+
+    [Fact]
+    public void MatchToolCopiesTheMatchOptionsPropertiesOfItsDiscipline()
+    {
+        Assert.NotNull(BMECInstanceManager.Instance.Schema);
+        var source = BMECInstanceManager.Instance.CreateECInstance("PIPE");
+        var target = BMECInstanceManager.Instance.CreateECInstance("PIPE");
+        source["SPECIFICATION"].StringValue = "SS300";
+        source["LINENUMBER"].StringValue = "L-1";
+        source["LENGTH"].DoubleValue = 5;
+        var tool = new BMECInstanceMatchTool { Source = source, Target = target };
+        List<string> matched = new List<string>(), queried = new List<string>();
+        Assert.Equal(MatchStatus.MatchesFound, tool.FindMatches("Piping", matched, queried));
+        Assert.Equal("SS300", target["SPECIFICATION"].StringValue);
+        Assert.True(target["LENGTH"].IsNull);
+        Assert.Equal(new[] { "SPECIFICATION" }, queried);
+        Assert.Equal(MatchStatus.NoDifference, tool.FindMatches("Piping", matched, queried));
+        Assert.Equal(MatchStatus.ParameterError, tool.FindMatches("", matched, queried));
+    }
+
+    [Fact]
+    public unsafe void CopyingManyElementsShowsTheCompletionBar()
+    {
+        var agenda = new Bentley.Ustn.Element.ElementAgenda();
+        for (int i = 0; i < 31; i++)
+        {
+            var element = Session.ActiveModel.Add(new ElementRecord { Type = "Line" });
+            Bentley.Ustn.Element.ElementAgendaAPI.Add(&agenda, (Bentley.IElementRef*)Bentley.IElementRef.For(element), Mdl.mdlModelRef_getActive(), false);
+        }
+        new BMAgendaManager().OnPreModifyAgenda(&agenda, USTN.Interop.UstnDotNetInterop.AgendaOperation.Modify, USTN.Interop.UstnDotNetInterop.AgendaModify.Copy, false);
+        Assert.Contains("Copying components", Session.Messages);
+        Assert.Contains("completion 20%", Session.Messages);
+    }
+}
