@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 
 namespace Bentley.DGNECPlugin
 	{
-	class DgnCacheInfo
+	partial class DgnCacheInfo
 		{
 		private DgnECRepository m_dgnECRepository;
 

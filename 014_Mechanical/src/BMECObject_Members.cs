@@ -202,6 +202,15 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
+        /// Returns the location of the nth port (ports, then tap ports).
+        /// </summary>
+        public DPoint3d GetNthPoint(int nTh)
+        {
+            Port port = GetNthPort(nTh);
+            return null == port ? DPoint3d.Zero : port.Location;
+        }
+
+        /// <summary>
         /// Returns the port closest to the point.
         /// </summary>
         public unsafe Port FindClosestPort(_dPoint3d* pPoint)

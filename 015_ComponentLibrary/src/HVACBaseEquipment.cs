@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Api.Internal;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;

@@ -6,6 +6,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Collections.Generic;
+using System.Windows.Forms;
 using HostStandIn;
 
 namespace Host
@@ -41,10 +43,25 @@ namespace Host
             return 0;
         }
 
+        // A modal dialog or message box that a key-in opens is printed and closed, so that the start runs unattended.
         static void Run(string keyin)
         {
             Console.WriteLine("> " + keyin);
+            var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            var timer = new Timer { Interval = 250 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && before.Add(f)).ToList())
+                {
+                    Console.WriteLine($"dialog opened: {form.Text} ({form.GetType().Name}), closed");
+                    form.Close();
+                }
+            };
+            timer.Start();
             Session.RunKeyin(keyin);
+            timer.Stop();
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => before.Add(f)).ToList())
+                Console.WriteLine($"window opened: {form.Text} ({form.GetType().Name})");
         }
 
         [HostKeyin("host keyins")]

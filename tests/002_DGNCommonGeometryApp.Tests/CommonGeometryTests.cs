@@ -3,6 +3,7 @@ using System.Linq;
 using Bentley.DGNCommonGeometry;
 using Bentley.Geometry;
 using Bentley.Geometry.Common;
+using Bentley.Collections;
 using Bentley.Ustn.Element;
 using HostStandIn;
 using Xunit;

@@ -66,4 +66,31 @@ public class ElementTemplateTests
         var levels = (Bentley.ECObjects.Instance.IECArrayValue)instance["Levels"];
         Assert.Equal("Doors", ((Bentley.ECObjects.Instance.IECStructValue)levels[0])["Value"].StringValue);
     }
+
+    // Job 9: the customize XML export and import: a file's templates written as XML and read into another file.
+    [Fact]
+    public unsafe void TemplatesExportedAsXmlAreImportedIntoAnotherFile()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        Settings.LevelName = "Stairs";
+        NewTemplate("Stair");
+        var tree = TemplateExtensionManager.ElementTemplateDataTree;
+        var text = new System.IO.StringWriter();
+        var writer = new System.Xml.XmlTextWriter(text);
+        tree.ExportDataToXml(writer, false);
+        writer.Flush();
+
+        Session.ActiveFile = DesignFile.Parse("");
+        var otherFile = DgnFile.For(Session.ActiveFile);
+        TemplateExtensionManager.Instance.SetActiveDgnFile(otherFile);
+        TemplateExtensionManager.LoadDataTree(tree, otherFile, false, false);
+        Assert.Null(tree.FindNodeByPath("Stair", tree.CurrentFile));
+        var xml = new System.Xml.XmlDocument();
+        xml.LoadXml(text.ToString());
+        tree.ProcessImportDataFromXmlNode(tree.CurrentFile, xml.DocumentElement, true, 0);
+
+        var imported = tree.FindNodeByPath("Stair", tree.CurrentFile);
+        var levels = (Bentley.ECObjects.Instance.IECArrayValue)imported.GetECInstanceByClassName(BaseElementParamsExtender.BaseClassName)["Levels"];
+        Assert.Equal("Stairs", ((Bentley.ECObjects.Instance.IECStructValue)levels[0])["Value"].StringValue);
+    }
 }

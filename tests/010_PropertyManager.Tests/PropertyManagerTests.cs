@@ -138,9 +138,65 @@ public class EnablerTests
 
         var path = System.IO.Path.GetTempFileName();
         var file = PropertyManager.Instance.GetObjectProperties(new Bentley.General.FileSummaryInformation(path));
-        var properties = file.Single(i => i.ClassDefinition.Name == "GenericFileProperties");
+        var properties = file.First(i => i.ClassDefinition.Name == "GenericFileProperties"); // each Load adds the enablers again
         Assert.Equal(path, properties["FileName"].StringValue);
         Assert.Equal(path, PropertyManager.Instance.EvaluateObjectProperty(null, "GenericFileProperties", "FileName", new Bentley.General.FileSummaryInformation(path)));
         Assert.Throws<Bentley.ECObjects.ECObjectsException.ReadOnly>(() => properties["Author"].StringValue = "me");
+    }
+
+    [Fact]
+    public void LevelPropertiesReadAndRewriteTheLevel()
+    {
+        PropertyManagerTests.Load("config LEVEL_Default = color=3 weight=2 desc=Base level\n");
+        var level = new Level(ModelReference.Active, (LevelID)1);
+        var props = PropertyManager.Instance.GetObjectProperties(level).First(i => i.ClassDefinition.Name == "GeneralLevelProperties");
+        Assert.Equal("Base level", props["Description"].StringValue);
+        Assert.Equal(2, props["ByLevelWeight"].IntValue);
+        props["OverrideColorFlag"].NativeValue = true;
+        props["Name"].StringValue = "Walls";
+        Assert.All(Session.ActiveModel.Elements, e => Assert.Equal("Walls", e.Level));
+        Assert.Contains("colorflag=1", Session.ActiveFile.ConfigVariables["LEVEL_Walls"]);
+        Assert.False(Session.ActiveFile.ConfigVariables.ContainsKey("LEVEL_Default"));
+    }
+
+    [Fact]
+    public void LevelMaskPropertiesSwitchTheViewsLevels()
+    {
+        PropertyManagerTests.Load();
+        var record = Session.ActiveModel.Add(new ElementRecord { Type = "View" });
+        var view = (Bentley.Internal.MicroStation.Elements.View)Bentley.Internal.MicroStation.Elements.Element.FromRecord(record);
+        var holder = new Bentley.Internal.MicroStation.WinForms.HostAndLMTreeEntryHolder(view, view.GetLevelMask().Entries[0]);
+        var mask = PropertyManager.Instance.GetObjectProperties(holder).First(i => i.ClassDefinition.Name == "GeneralLevelMaskProperties");
+        Assert.Equal(true, mask["Levels_1"].NativeValue);
+        mask["Levels_1"].NativeValue = false;
+        Assert.Equal("Default", record.Properties["levelsoff"]);
+        Assert.Null(mask["Display"]);
+    }
+
+    [Fact]
+    public void TextStylePropertiesAreReflectedWithUnitsAndReadOnlyRules()
+    {
+        PropertyManagerTests.Load();
+        var style = new TextStyle("Std") { Vertical = true };
+        var props = PropertyManager.Instance.GetObjectProperties(style).First(i => i.ClassDefinition.Name == "GeneralTextStyleObjProperties");
+        props["Height"].DoubleValue = 2.0;
+        Assert.Equal(2000.0, style.Height);
+        Assert.True(props["Fractions"].IsReadOnly);
+        Assert.False(props["Vertical"].IsReadOnly);
+        style.IsLibraryStyle = true;
+        Assert.True(props["Vertical"].IsReadOnly);
+    }
+
+    [Fact]
+    public void DgnFilePropertiesReadAndWriteTheFileAndListItsDesignHistory()
+    {
+        PropertyManagerTests.Load("config Author = Ann\nconfig DESIGN_HISTORY = 1|Ann|2024-01-02|first;2|Bob|2024-02-03|second\n");
+        var file = PropertyManager.Instance.GetObjectProperties(DgnFileObject.GetMasterFile()).First(i => i.ClassDefinition.Name == "DgnFileProperties");
+        Assert.Equal("Ann", file["Author"].StringValue);
+        file["Title"].StringValue = "Plan";
+        Assert.Equal("Plan", Session.ActiveFile.ConfigVariables["Title"]);
+        Assert.Equal(2, file["DesignRevisionCount"].IntValue);
+        Assert.Matches("^1, .*, Ann, first; 2, .*, Bob, second$", file["DesignRevisions"].StringValue);
+        Assert.Throws<Bentley.ECObjects.ECObjectsException.ReadOnly>(() => file["DesignRevisions"].StringValue = "x");
     }
 }

@@ -99,6 +99,14 @@ namespace Bentley.DGNECPlugin
         {
         }
         /// <inheritdoc />
+        /// <remarks>
+        /// The property enablers hold no ECInstances on the element: nothing to walk.
+        /// </remarks>
+        public override bool TraverseECInstances (ElementArgs elementArgs, TraverseECInstancesDelegate traverseElementInstances, Bentley.ECObjects.XML.IECDeserializationFilter filter, LoadModifiers loadModifiers, object instanceList)
+        {
+            return true;
+        }
+        /// <inheritdoc />
         public override bool SupportsECRelationshipsPersistence { get { return false; } }
 
         /// <inheritdoc />

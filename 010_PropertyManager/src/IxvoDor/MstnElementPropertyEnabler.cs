@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Bentley.Internal;
 using Bentley.ECObjects;
-using Bentley.ECObjects.Data;
 using Bentley.ECObjects.Instance;
 
 using WindowsForms = System.Windows.Forms;
@@ -10,7 +9,6 @@ using WindowsForms = System.Windows.Forms;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Lightweight;
 using static Bentley.ECObjects.UI.ECPropertyPane;
-using Bentley.ECObjects.UI.XML;
 
 using Bentley.Geometry;
 using Bentley.Internal.MicroStation.Elements;

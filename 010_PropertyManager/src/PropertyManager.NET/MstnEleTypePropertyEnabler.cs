@@ -1,12 +1,8 @@
 using System;
 
 using Bentley.Geometry;
-using Bentley.MstnPlatformNET;
 
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.ElementEnabler;
-using Bentley.Internal.MicroStation.ElementHandler;
-using Bentley.Internal.MicroStation.ElementCache;
 using Bentley.Internal.MicroStation;
 
 

@@ -6,11 +6,8 @@ using Bentley.MicroStation;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Lightweight;
-using PowerPlatform.AddIn;
 using Bentley.Windowing;
 using Bentley.ECObjects.Instance;
-using Bentley.Properties.Logging;
-using Bentley.ECObjects.Collections;
 using Bentley.ECObjects;
 
 namespace Bentley.Properties

@@ -10,6 +10,7 @@ using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Geometry;
+using Bentley.MicroStation;
 
 namespace Bentley.Properties
 {

@@ -10,24 +10,14 @@ using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Lightweight;
 
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.LevelTable;
-using Bentley.Internal.MicroStation.ColorTable;
-using Bentley.Internal.MicroStation.CAD;
-using Bentley.Internal.MicroStation.CellElements;
-using Bentley.Internal.MicroStation.Annotations;
-using Bentley.Internal.MicroStation.LineStyles;
 
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation;
 using Bentley.MicroStation.Templates;
 using BMI = Bentley.Internal.MicroStation;
-using Bentley.MicroStation.Elements;
-using Bentley.MicroStation.DataAccess;
 
 using Bentley.Geometry;
-using Bentley.Geometry.Convert;
 
-using ustation = MicroStationNET;
 
 namespace Bentley.Properties
     {

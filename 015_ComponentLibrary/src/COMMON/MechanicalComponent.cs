@@ -3,17 +3,9 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round;
 using Bentley.Geometry;
-using Bentley.ECObjects.ECObjectCatalog;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.ViewModel;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Building.Mechanical.Api;
 using Bentley.ECObjects.Instance;
-using Bentley.Building.Mechanical.Privates;
-using Bentley.ECObjects.Utils;
-using Bentley.Building.Mechanical.Utilities;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.NativeStructs;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.Exceptions;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.PropertyEditor.UserPromptProcessor;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common
 {

@@ -2,17 +2,8 @@ using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.ECObjectCatalog;
-using Bentley.ECObjects.DgnFile;
-using Bentley.MicroStation.Probe;
-using Bentley.Building.Mechanical.Privates;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.ViewModel;
-using Bentley.Building.Mechanical.Utilities;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.NativeStructs;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.Exceptions;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.PropertyEditor.UserPromptProcessor;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Utilities;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Api;
 using Bentley.ECObjects.Instance;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.NativeStructs;
-using Bentley.ECObjects.Utils;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common
 {

@@ -43,24 +43,24 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
 		}
 		
 		public void ValidateProperties() {
-			if (angle < HvacComponent.TakeOff.LowestAngle) {
-				angle = HvacComponent.TakeOff.LowestAngle;
+			if (angle < TakeOff.LowestAngle) {
+				angle = TakeOff.LowestAngle;
 				_bmECObject.SetDoubleValue("ANGLE", angle);
 			}
-			else if (angle > HvacComponent.TakeOff.MaximumAngle) {
-				angle = HvacComponent.TakeOff.MaximumAngle;
+			else if (angle > TakeOff.MaximumAngle) {
+				angle = TakeOff.MaximumAngle;
 				_bmECObject.SetDoubleValue("ANGLE", angle);
 			}
 			angle = angle * (System.Math.PI / 180);
 			if (angle != (System.Math.PI / 2)) {
-				double value = (System.Math.Abs(runwidth / 2d / System.Math.Tan(angle)) + HvacComponent.TakeOff.LowestLength);
+				double value = (System.Math.Abs(runwidth / 2d / System.Math.Tan(angle)) + TakeOff.LowestLength);
 				if (inlinelength < value) {
 					inlinelength = System.Math.Round(value + .004d, 2);
 					_bmECObject.SetDoubleValue("LENGTH", inlinelength);
 				}
 			}
-			if (inlinelength < HvacComponent.TakeOff.LowestLength) {
-				inlinelength = HvacComponent.TakeOff.LowestLength;
+			if (inlinelength < TakeOff.LowestLength) {
+				inlinelength = TakeOff.LowestLength;
 				_bmECObject.SetDoubleValue("LENGTH", inlinelength);
 			}
 			
@@ -68,12 +68,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
 				ductdiameter = -ductdiameter;
 				_bmECObject.SetDoubleValue("DUCT_DIAMETER", ductdiameter);
 			}
-			if (runheight < HvacComponent.TakeOff.LowestDimension) {
-				runheight = HvacComponent.TakeOff.LowestDimension;
+			if (runheight < TakeOff.LowestDimension) {
+				runheight = TakeOff.LowestDimension;
 				_bmECObject.SetDoubleValue("RUN_HEIGHT", runheight);
 			}
-			if (runwidth < HvacComponent.TakeOff.LowestDimension) {
-				runwidth = HvacComponent.TakeOff.LowestDimension;
+			if (runwidth < TakeOff.LowestDimension) {
+				runwidth = TakeOff.LowestDimension;
 				_bmECObject.SetDoubleValue("RUN_WIDTH", runwidth);
 			}
 			

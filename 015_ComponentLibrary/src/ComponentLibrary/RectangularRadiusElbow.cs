@@ -95,7 +95,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         #region Constructor
         public RectangularRadiusElbow()
         {
-            _discipline = Discipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -4,7 +4,6 @@ using System.IO;
 using Bentley.MicroStation;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Xml;
 
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;

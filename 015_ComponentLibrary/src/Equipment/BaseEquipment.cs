@@ -60,7 +60,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             }
         }
 
-        public void MarkAsModel(List<ElementHolder> graphics, int startPos)
+        public void MarkAsModel(List<ElementHolder> graphics, int startPos = 0)
         {
             for (int g = startPos; g < graphics.Count; g++)
             {

@@ -34,7 +34,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double paramR = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_R");
             double paramE = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_E");
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             nonPortLocation.x = paramR * Math.Sin(paramARadians);
             nonPortLocation.y = paramR * Math.Cos(paramARadians);
@@ -45,7 +45,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             portLocation.z = paramE;
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = 0;
             direction.y = 0;
             direction.z = 1;
@@ -93,7 +93,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             if (pv != null)
                 pv.DoubleValue = length;
 
-            DPoint3d nonPortLocation, portLocation;
+            DPoint3d nonPortLocation = new DPoint3d(), portLocation = new DPoint3d();
 
             portLocation.x = (shellRadius + projection) * Math.Sin(paramARadians);
             portLocation.y = (shellRadius + projection) * Math.Cos(paramARadians);
@@ -104,7 +104,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             nonPortLocation.z = paramE;
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = Math.Sin(paramARadians);
             direction.y = Math.Cos(paramARadians);
             direction.z = 0;
@@ -130,7 +130,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double paramR = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_R");
             double paramE = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_E");
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             double sinA = Math.Sin(paramARadians);
             double cosA = Math.Cos(paramARadians);
@@ -144,7 +144,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             portLocation.z = nonPortLocation.z;
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = sinA;
             direction.y = cosA;
             direction.z = 0;
@@ -172,7 +172,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double paramC = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_C");
             double paramE = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_E");
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             double sinA = Math.Sin(paramARadians);
             double cosA = Math.Cos(paramARadians);
@@ -186,7 +186,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             portLocation.z = paramE + paramC * Math.Sin(paramDRadians);
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = sinA * Math.Cos(paramDRadians);
             direction.y = cosA * Math.Cos(paramDRadians);
             direction.z = Math.Sin(paramDRadians);
@@ -219,7 +219,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double xOffset = paramB * Math.Sin(paramAPlus90Radians);
             double yOffset = paramB * Math.Cos(paramAPlus90Radians);
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             double sinA = Math.Sin(paramARadians);
             double cosA = Math.Cos(paramARadians);
@@ -233,7 +233,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             portLocation.z = paramE + paramC * Math.Sin(paramDRadians);
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = sinA * Math.Cos(paramDRadians);
             direction.y = cosA * Math.Cos(paramDRadians);
             direction.z = Math.Sin(paramDRadians);
@@ -264,7 +264,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double xOffset = paramB * Math.Sin(paramAPlus90Radians);
             double yOffset = paramB * Math.Cos(paramAPlus90Radians);
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             double sinA = Math.Sin(paramARadians);
             double cosA = Math.Cos(paramARadians);
@@ -279,7 +279,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
             // Calculate new direction.  It would not be correct to use nonPortLocation and portLocation to create a direction,
             // because the direction would be *toward* the shell rather than pointing away from the shell.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = sinA;
             direction.y = cosA;
             direction.z = 0;
@@ -306,7 +306,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double y = InstanceUtil.GetPropertyAsDouble(nozzle, "PARAM_C");
             double z = zAxis.Magnitude;
 
-            DPoint3d portLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             nonPortLocation.x = x;
             nonPortLocation.y = y;
@@ -318,7 +318,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
 
             // Calculate new direction.
-            DPoint3d direction;
+            DPoint3d direction = new DPoint3d();
             direction.x = 0;
             direction.y = 0;
             direction.z = 1;
@@ -350,7 +350,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
             double paramARadiansPlusD = paramARadians + paramDRadians;
 
-            DPoint3d portLocation, centerLocation, nonPortLocation;
+            DPoint3d portLocation = new DPoint3d(), centerLocation = new DPoint3d(), nonPortLocation = new DPoint3d();
 
             nonPortLocation.x = paramR * Math.Sin(paramARadians);
             nonPortLocation.y = paramR * Math.Cos(paramARadians);
@@ -365,13 +365,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             portLocation.z = centerLocation.z;
 
             // Calculate new direction1
-            DPoint3d direction1;
+            DPoint3d direction1 = new DPoint3d();
             direction1.x = 0;
             direction1.y = 0;
             direction1.z = 1;
 
             // Calculate new direction2.
-            DPoint3d direction2;
+            DPoint3d direction2 = new DPoint3d();
             direction2.x = Math.Sin(paramARadiansPlusD);
             direction2.y = Math.Cos(paramARadiansPlusD);
             direction2.z = 0;
@@ -410,17 +410,17 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             double xOffset = paramB * Math.Sin(paramAPlus90);
             double yOffset = paramB * Math.Cos(paramAPlus90);
 
-            DPoint3d nonPortDirection;
+            DPoint3d nonPortDirection = new DPoint3d();
             nonPortDirection.x = Math.Sin(paramARadians);
             nonPortDirection.y = Math.Cos(paramARadians);
             nonPortDirection.z = 0;
 
-            DPoint3d portDirection;
+            DPoint3d portDirection = new DPoint3d();
             portDirection.x = Math.Sin(paramAMinus90) * Math.Sin(paramDRadians);
             portDirection.y = Math.Cos(paramAMinus90) * Math.Sin(paramDRadians);
             portDirection.z = Math.Cos(paramDRadians);
 
-            DPoint3d nonPortLocation, centerLocation, portLocation;
+            DPoint3d nonPortLocation = new DPoint3d(), centerLocation = new DPoint3d(), portLocation = new DPoint3d();
 
             centerLocation.x = (paramC * nonPortDirection.x) + xOffset;
             centerLocation.y = (paramC * nonPortDirection.y) + yOffset;
@@ -463,17 +463,17 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
             double paramAMinus90 = paramARadians - (Math.PI / 2.0);
 
-            DPoint3d nonPortDirection;
+            DPoint3d nonPortDirection = new DPoint3d();
             nonPortDirection.x = Math.Sin(paramARadians);
             nonPortDirection.y = Math.Cos(paramARadians);
             nonPortDirection.z = 0;
 
-            DPoint3d portDirection;
+            DPoint3d portDirection = new DPoint3d();
             portDirection.x = Math.Sin(paramAMinus90) * Math.Sin(paramDRadians);
             portDirection.y = Math.Cos(paramAMinus90) * Math.Sin(paramDRadians);
             portDirection.z = Math.Cos(paramDRadians);
 
-            DPoint3d nonPortLocation, centerLocation, portLocation;
+            DPoint3d nonPortLocation = new DPoint3d(), centerLocation = new DPoint3d(), portLocation = new DPoint3d();
 
             centerLocation.x = paramC * nonPortDirection.x;
             centerLocation.y = paramC * nonPortDirection.y;

@@ -94,21 +94,21 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 EquipDatum.ZAxisPt = DPoint3d.FromXYZ(xOut + (pumpLength), yOut, zOut); //Shaft axis
                 EquipDatum.YAxisPt = DPoint3d.FromXYZ(xOut, yOut, zOut + (pumpDiameter / 2));//0 degree marker
                 EquipDatum.DatumName = "impeller-out";
-                Common.DrawGeometry.EquipmentDatum pump1 = new Common.DrawGeometry.EquipmentDatum(EquipDatum);
+                EquipmentDatum pump1 = new EquipmentDatum(EquipDatum);
                 elements.AddRange(pump1.Create3DElements());
 
                 EquipDatum.Origin = DPoint3d.FromXYZ(xOut, yOut, zOut);
                 EquipDatum.ZAxisPt = DPoint3d.FromXYZ(xOut - (pumpLength), yOut, zOut); //Shaft axis
                 EquipDatum.YAxisPt = DPoint3d.FromXYZ(xOut, yOut, zOut + (pumpDiameter / 2));//0 degree marker
                 EquipDatum.DatumName = "impeller-in";
-                Common.DrawGeometry.EquipmentDatum pump2 = new Common.DrawGeometry.EquipmentDatum(EquipDatum);
+                EquipmentDatum pump2 = new EquipmentDatum(EquipDatum);
                 elements.AddRange(pump2.Create3DElements());
 
                 EquipDatum.Origin = DPoint3d.FromXYZ(xOut - (pumpLength) / 2, yOut, zOut);
                 EquipDatum.ZAxisPt = DPoint3d.FromXYZ(xOut - (pumpLength) / 2, yOut + (pumpDiameter / 2), zOut);
                 EquipDatum.YAxisPt = DPoint3d.FromXYZ(xOut - (pumpLength) / 2, yOut, zOut + (pumpDiameter / 2));//0 degree marker
                 EquipDatum.DatumName = "impeller-center";
-                Common.DrawGeometry.EquipmentDatum pump3 = new Common.DrawGeometry.EquipmentDatum(EquipDatum);
+                EquipmentDatum pump3 = new EquipmentDatum(EquipDatum);
                 elements.AddRange(pump3.Create3DElements());
             }
             catch (Exception)

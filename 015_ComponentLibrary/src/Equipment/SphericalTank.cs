@@ -101,7 +101,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 EquipDatum.ZAxisPt = DPoint3d.FromXYZ(0, 0, planeOfSymetryOffset + (diameter / 2));
                 EquipDatum.YAxisPt = DPoint3d.FromXYZ(diameter / 2, 0, planeOfSymetryOffset);
                 EquipDatum.DatumName = "shell";
-                Common.DrawGeometry.EquipmentDatum skid = new Common.DrawGeometry.EquipmentDatum(EquipDatum);
+                EquipmentDatum skid = new EquipmentDatum(EquipDatum);
                 elements.AddRange(skid.Create3DElements());
 
             }

@@ -4,9 +4,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Api.Internal;
 using Bentley.Geometry;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.ComponentLibrary;
-using Bentley.Building.Mechanical.ComponentLibrary.Helpers;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 
@@ -37,7 +36,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public RectangularTransition()
         {
-            _discipline = BMdElementDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -12,6 +12,7 @@ namespace Bentley.Collections
         public static System.Collections.Generic.IDictionary<string, object> Of(object owner)
         {
             if (owner is IExtendedParameters parameters) return parameters;
+            if (owner is System.Collections.Generic.IDictionary<string, object> data) return data; // an item's own extended data
             if (owner is Bentley.ECSystem.Repository.RepositoryConnection connection) return connection.ExtendedDataValueSetter;
             return table.GetValue(owner, o => new ExtendedParameters());
         }

@@ -4,9 +4,10 @@ using System.Collections.Generic;
 
 namespace Bentley.ConfigurableECPlugin
 {
-    public static class DisplayItemType
+    public sealed class DisplayItemType
     {
-        public const string Key = "DisplayItemType";
+        /// <summary>The same key NamedValueAccessor&lt;DisplayItemType, string&gt; reads and writes.</summary>
+        public const string Key = "Bentley.ConfigurableECPlugin.DisplayItemType";
 
         public static bool TryGetFrom(IDictionary<string, object> extendedData, out string type)
         {

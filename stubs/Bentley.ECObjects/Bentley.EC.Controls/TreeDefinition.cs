@@ -60,6 +60,15 @@ namespace Bentley.EC.Controls
         public virtual void Activate(ECSession session) { }
         public virtual void EditConnection() { }
 
-        public void Dispose() => IsDisposed = true;
+        /// <summary>Frees what a derived definition holds when the definition is disposed.</summary>
+        protected virtual void ClearLocalResourcesOnDispose(bool disposing) { }
+        public virtual void ActivateGroupPanel() { }
+        /// <summary>The application types whose events reach EventCallback; none by default.</summary>
+        public virtual string[] ApplicationTypes => new string[0];
+        public virtual bool EventCallback(string application, int hookCode, object args, ref int returnCode) => false;
+        public virtual int OrderPriority => 100;
+        public virtual bool ShowWaitFormDuringRefresh { get; set; }
+
+        public void Dispose() { ClearLocalResourcesOnDispose(true); IsDisposed = true; }
     }
 }

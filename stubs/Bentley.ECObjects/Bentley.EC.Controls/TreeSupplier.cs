@@ -14,5 +14,9 @@ namespace Bentley.EC.Controls
         public virtual TreeDefinition[] GetDefaultTrees(ECSession session) => new TreeDefinition[0];
         public abstract TreeDefinition CreateTreeDefinition(ECSession session);
         public abstract TreeDefinition LoadTreeDefinition(ECSession session, IECInstance instance);
+        /// <summary>Whether a connection may hold the supplier's data (SetQuery is then called).</summary>
+        public virtual bool MayHaveData(Bentley.ECSystem.Repository.RepositoryConnection connection) => true;
+        /// <summary>Sets the query the supplier's trees run on a connection; nothing by default.</summary>
+        public virtual void SetQuery(Bentley.ECSystem.Repository.RepositoryConnection connection, Bentley.EC.Persistence.Query.ECQuery query) { }
     }
 }

@@ -24,6 +24,9 @@ namespace Bentley.ECObjects.Instance
         public static IECPropertyValue FindPropertyValue(this IECInstance instance, string accessString, bool includeNulls) =>
             instance.FindPropertyValue(accessString, includeNulls, false, false);
 
+        public static IECPropertyValue FindPropertyValue(this IECInstance instance, string accessString, bool includeNulls, bool includeStructs) =>
+            instance.FindPropertyValue(accessString, includeNulls, includeStructs, false);
+
         /// <summary>The member value of that name, or null.</summary>
         public static IECPropertyValue FindPropertyValue(this IECStructValue structValue, string accessString, bool includeNulls, bool includeStructs, bool includeArrays) =>
             structValue[accessString];

@@ -32,7 +32,8 @@ namespace Bentley.ECObjects.Lightweight
         public IECClass[] BaseClasses { get; set; } = new IECClass[0];
 
         /// <summary>The schema the class belongs to: the first one that holds it.</summary>
-        public IECSchema Schema { get; set; }
+        public IECSchema Schema { get { return m_schema; } set { m_schema = value; } }
+        protected IECSchema m_schema;
 
         /// <summary>Asked for each value before a write, unless the property has its own.</summary>
         public ReadOnlyDelegate IsReadOnlyDelegate { get; set; }

@@ -11,7 +11,7 @@ namespace Bentley.ECObjects.Lightweight
         readonly SetDelegate m_setDelegate;
 
         public delegate void ValueDelegate(out Bentley.Geometry.DPoint3d value, object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
-        public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, Bentley.Geometry.DPoint3d value);
+        public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, ref Bentley.Geometry.DPoint3d value);
 
         public LightweightDPoint3dType(ValueDelegate valueDelegate, SetDelegate setDelegate) : base("point3d")
         {
@@ -33,7 +33,8 @@ namespace Bentley.ECObjects.Lightweight
         public override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value)
         {
             ThrowIfReadOnly(m_setDelegate, propVal);
-            m_setDelegate(instanceData, propertyData, arrayIndex, propVal, (Bentley.Geometry.DPoint3d)ConvertTo(value));
+            var native = (Bentley.Geometry.DPoint3d)ConvertTo(value);
+            m_setDelegate(instanceData, propertyData, arrayIndex, propVal, ref native);
         }
     }
 }

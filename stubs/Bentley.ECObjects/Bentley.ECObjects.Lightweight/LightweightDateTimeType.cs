@@ -11,7 +11,7 @@ namespace Bentley.ECObjects.Lightweight
         readonly SetDelegate m_setDelegate;
 
         public delegate void ValueDelegate(out DateTime value, object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
-        public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, DateTime value);
+        public delegate void SetDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, ref DateTime value);
 
         public LightweightDateTimeType(ValueDelegate valueDelegate, SetDelegate setDelegate) : base("dateTime")
         {
@@ -33,7 +33,8 @@ namespace Bentley.ECObjects.Lightweight
         public override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value)
         {
             ThrowIfReadOnly(m_setDelegate, propVal);
-            m_setDelegate(instanceData, propertyData, arrayIndex, propVal, (DateTime)ConvertTo(value));
+            var native = (DateTime)ConvertTo(value);
+            m_setDelegate(instanceData, propertyData, arrayIndex, propVal, ref native);
         }
     }
 }

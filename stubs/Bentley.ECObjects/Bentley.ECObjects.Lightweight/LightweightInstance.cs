@@ -23,6 +23,8 @@ namespace Bentley.ECObjects.Lightweight
         public System.Collections.Generic.IDictionary<string, object> ExtendedData { get; } = new System.Collections.Generic.Dictionary<string, object>();
         public System.Collections.Generic.IDictionary<string, object> ExtendedDataValueSetter => ExtendedData;
         public object InstanceData { get; }
+        /// <summary>For a member of a struct array, its index (the values are read with it); else -1.</summary>
+        public int ArrayIndex { get; set; } = -1;
         public string InstanceId { get; set; }
         public string GetAsString(string accessString) => GetPropertyValue(accessString)?.StringValue;
         public bool IsReadOnly { get; set; }
@@ -42,7 +44,7 @@ namespace Bentley.ECObjects.Lightweight
         public IECPropertyValue GetPropertyValue(string accessString)
         {
             var property = LightweightClass[accessString] as LightweightProperty;
-            return property == null ? null : new LightweightPropertyValue(this, property, -1);
+            return property == null ? null : new LightweightPropertyValue(this, property, ArrayIndex);
         }
 
         internal void OnPropertyValueChanged(IECPropertyValue value) =>

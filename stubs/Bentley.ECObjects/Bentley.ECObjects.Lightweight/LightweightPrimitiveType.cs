@@ -27,6 +27,9 @@ namespace Bentley.ECObjects.Lightweight
 
         public IsNullDelegate IsNullDelegate { get; set; }
 
+        /// <summary>Asked for each value of a property of this type before a write, unless the property has its own.</summary>
+        public ReadOnlyDelegate IsReadOnlyDelegate { get; set; }
+
         public virtual void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) =>
             SetNativeValue(instanceData, propertyData, arrayIndex, propVal, ConvertTo(value));
 

@@ -35,7 +35,7 @@ namespace Bentley.ECObjects.Lightweight
             get
             {
                 if (instance.IsReadOnly || NullAnswer == LWIsNullReturnValue.IsNullAndReadonly) return true;
-                var check = property.IsReadOnlyDelegate ?? instance.LightweightClass.IsReadOnlyDelegate;
+                var check = property.IsReadOnlyDelegate ?? (LwType as LightweightPrimitiveType)?.IsReadOnlyDelegate ?? instance.LightweightClass.IsReadOnlyDelegate;
                 if (check != null) return check(instance.InstanceData, property.PropertyData, arrayIndex, this);
                 return property.IsReadOnly;
             }

@@ -15,6 +15,10 @@ namespace Bentley.ECObjects.Schema
         public static IECInstance GetCustomAttributes(this IECClass ecClass, string attributeClassName) =>
             ecClass.GetCustomAttributeList().FirstOrDefault(a => a.ClassDefinition.Name == attributeClassName);
 
+        /// <summary>Whether the class carries a custom attribute whose class has that name.</summary>
+        public static bool IsDefined(this IECClass ecClass, string attributeClassName) =>
+            ecClass.GetCustomAttributes(attributeClassName) != null;
+
         public static IECInstance GetCustomAttributes(this IECClass ecClass, IECClass attributeClass) =>
             attributeClass == null ? null : ecClass.GetCustomAttributes(attributeClass.Name);
 

@@ -16,7 +16,7 @@ namespace Bentley.ECObjects.Schema
         public Type NativeCLRType => ValueType;
 
         /// <summary>Converts a value (or its string form) to this type's CLR type; null stays null.</summary>
-        public object Convert(object value)
+        public virtual object Convert(object value)
         {
             if (value == null || ValueType.IsInstanceOfType(value)) return value;
             if (value is string text)

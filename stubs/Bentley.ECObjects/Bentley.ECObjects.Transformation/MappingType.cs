@@ -8,5 +8,6 @@ namespace Bentley.ECObjects.Transformation
         Add,
         Delete,
         Update,
+        ClassMapOnly,
     }
 }

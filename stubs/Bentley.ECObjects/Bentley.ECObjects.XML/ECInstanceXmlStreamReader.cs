@@ -30,9 +30,30 @@ namespace Bentley.ECObjects.XML
             foreach (var child in root.Elements())
             {
                 var value = instance.GetPropertyValue(child.Name.LocalName) ?? throw new XmlException($"class {ecClass.Name} has no property {child.Name.LocalName}");
-                value.StringValue = child.Value;
+                ReadValue(value, child);
             }
             return instance;
+        }
+
+        // As ECInstanceXmlStringWriter writes them: an array's members in order, a struct's members by name.
+        static void ReadValue(IECPropertyValue value, XElement element)
+        {
+            if (value is IECArrayValue array)
+            {
+                int index = 0;
+                foreach (var member in element.Elements())
+                    ReadValue(array[index++], member);
+            }
+            else if (value is IECStructValue structValue)
+            {
+                foreach (var member in element.Elements())
+                {
+                    var memberValue = structValue.GetPropertyValue(member.Name.LocalName);
+                    if (memberValue != null) ReadValue(memberValue, member);
+                }
+            }
+            else
+                value.StringValue = element.Value;
         }
     }
 }

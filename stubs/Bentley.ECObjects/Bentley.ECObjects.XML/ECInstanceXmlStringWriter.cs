@@ -18,9 +18,34 @@ namespace Bentley.ECObjects.XML
             XNamespace ns = instance.ClassDefinition.Schema?.FullName ?? string.Empty;
             var element = new XElement(ns + instance.ClassDefinition.Name, new XAttribute("instanceID", instance.InstanceId ?? string.Empty));
             foreach (var value in instance)
-                if (!value.IsNull)
-                    element.Add(new XElement(ns + value.AccessString, value.StringValue));
+                AddValue(element, ns, value.AccessString, value);
             return element.ToString(Unformatted ? SaveOptions.DisableFormatting : SaveOptions.None);
+        }
+
+        // A primitive value as its text; a struct as its members; an array as one element per member (named after the
+        // struct class, or "value").
+        static void AddValue(XElement parent, XNamespace ns, string name, IECPropertyValue value)
+        {
+            if (value is IECArrayValue array)
+            {
+                if (array.Count == 0) return;
+                var arrayElement = new XElement(ns + name);
+                for (int i = 0; i < array.Count; i++)
+                {
+                    var member = array[i];
+                    AddValue(arrayElement, ns, member is ECStructValue structMember ? structMember.StructClass.Name : "value", member);
+                }
+                parent.Add(arrayElement);
+            }
+            else if (value is IECStructValue structValue)
+            {
+                var structElement = new XElement(ns + name);
+                foreach (var member in structValue)
+                    AddValue(structElement, ns, member.Property.Name, member);
+                parent.Add(structElement);
+            }
+            else if (!value.IsNull)
+                parent.Add(new XElement(ns + name, value.StringValue));
         }
     }
 }

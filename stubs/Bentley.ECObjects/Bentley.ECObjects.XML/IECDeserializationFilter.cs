@@ -4,5 +4,8 @@ namespace Bentley.ECObjects.XML
 {
     public interface IECDeserializationFilter
     {
+        bool AcceptableSchema(Bentley.ECObjects.Schema.IECSchema schema);
+        bool AcceptableClass(Bentley.ECObjects.Schema.IECSchema schema, string className);
+        bool AcceptableProperty(Bentley.ECObjects.Instance.IECNamedValueContainer container, string propertyName);
     }
 }

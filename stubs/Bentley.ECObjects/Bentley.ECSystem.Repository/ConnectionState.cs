@@ -10,6 +10,7 @@ namespace Bentley.ECSystem.Repository
         eClosed = 1,
         eDoesNotApply = 2,
         eOpen = 4,
+        Open = eOpen,
         eConnectedWithOtherProvider = 8,
         Connected = eOpen | eConnectedWithOtherProvider,
     }

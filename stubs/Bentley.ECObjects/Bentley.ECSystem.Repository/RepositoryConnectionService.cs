@@ -35,7 +35,12 @@ namespace Bentley.ECSystem.Repository
             return ConnectionState.eDoesNotApply;
         }
 
-        public virtual void Close(RepositoryConnection connection, IExtendedParameters extendedParameters) => connection.Close();
+        public virtual void Close(RepositoryConnection connection, IExtendedParameters extendedParameters)
+        {
+            new CloseConnectionPreEvent(connection).Trigger(false, 0);
+            connection.Close();
+            new CloseConnectionPostEvent(connection).Trigger(false, 0);
+        }
 
         /// <summary>Opens a connection: through the added connection provider of that EC plugin, if any; else on the
         /// in-memory repository of that EC plugin and location.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for Bentley.Geometry.Common.Factory (Common Geometry library): the default factory, creating plain
 // in-memory geometry objects that carry extended data.
+using Bentley.Collections;
 using System.Collections.Generic;
 using System.Linq;
 

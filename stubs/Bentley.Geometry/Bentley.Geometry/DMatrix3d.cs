@@ -38,6 +38,26 @@ namespace Bentley.Geometry
         public DVector3d GetColumn(int index) =>
             index == 0 ? new DVector3d(XX, YX, ZX) : index == 1 ? new DVector3d(XY, YY, ZY) : new DVector3d(XZ, YZ, ZZ);
 
+        public DVector3d ColumnX => GetColumn(0);
+        public DVector3d ColumnY => GetColumn(1);
+        public DVector3d ColumnZ => GetColumn(2);
+        public void TransposeInPlace()
+        {
+            var x = RowX; var y = RowY; var z = RowZ;
+            InitColumns(ref x, ref y, ref z);
+        }
+
+        public DVector3d RowX => new DVector3d(XX, XY, XZ);
+        public DVector3d RowY => new DVector3d(YX, YY, YZ);
+        public DVector3d RowZ => new DVector3d(ZX, ZY, ZZ);
+
+        public void InitRows(ref DVector3d x, ref DVector3d y, ref DVector3d z)
+        {
+            XX = x.X; XY = x.Y; XZ = x.Z;
+            YX = y.X; YY = y.Y; YZ = y.Z;
+            ZX = z.X; ZY = z.Y; ZZ = z.Z;
+        }
+
         public void InitColumns(ref DVector3d x, ref DVector3d y, ref DVector3d z)
         {
             XX = x.X; YX = x.Y; ZX = x.Z;

@@ -22,6 +22,8 @@ namespace Bentley.Geometry
         public static DPoint3d FromXYZ(double x, double y, double z) => new DPoint3d(x, y, z);
 
         public void Init(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public void Init(ref DPoint3d point) { X = point.X; Y = point.Y; Z = point.Z; }
+        public void Init(ref DVector3d vector) { X = vector.X; Y = vector.Y; Z = vector.Z; }
         public void AddInPlace(ref DVector3d vector) { X += vector.X; Y += vector.Y; Z += vector.Z; }
         public void ScaleInPlace(double scale) { X *= scale; Y *= scale; Z *= scale; }
 
@@ -46,6 +48,10 @@ namespace Bentley.Geometry
             new DPoint3d(origin.X + vector.X * scale, origin.Y + vector.Y * scale, origin.Z + vector.Z * scale);
 
         public double Distance(ref DPoint3d other) => Distance(other);
+        public double DistanceSquared(ref DPoint3d other) => (X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y) + (Z - other.Z) * (Z - other.Z);
+        /// <summary>Distance from the origin.</summary>
+        public double Magnitude => Math.Sqrt(X * X + Y * Y + Z * Z);
+        public bool IsEqual(ref DPoint3d other) => X == other.X && Y == other.Y && Z == other.Z;
         public double Distance(DPoint3d other) => Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y) + (Z - other.Z) * (Z - other.Z));
 
         public static DPoint3d operator +(DPoint3d a, DVector3d v) => new DPoint3d(a.X + v.X, a.Y + v.Y, a.Z + v.Z);

@@ -58,6 +58,17 @@ namespace Bentley.Geometry
             return length == 0 ? this : new DVector3d(X / length, Y / length, Z / length);
         }
 
+        public static DVector3d FromCrossProduct(ref DVector3d a, ref DVector3d b) => a.CrossProduct(b);
+
+        /// <summary>Sets this to a x b.</summary>
+        public void CrossProduct(ref DVector3d a, ref DVector3d b) { this = a.CrossProduct(b); }
+
+        /// <summary>Sets this to vector scaled to length 1; returns the original length.</summary>
+        public double Normalize(ref DVector3d vector) { var length = vector.Magnitude; this = vector.Normalize(); return length; }
+
+        /// <summary>Sets this to (target - origin) scaled to length 1; returns the distance.</summary>
+        public double NormalizedDifferenceOf(ref DPoint3d target, ref DPoint3d origin) { var d = target - origin; return Normalize(ref d); }
+
         public static DVector3d operator +(DVector3d a, DVector3d b) => new DVector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static DVector3d operator -(DVector3d a, DVector3d b) => new DVector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static DVector3d operator -(DVector3d a) => new DVector3d(-a.X, -a.Y, -a.Z);

@@ -162,3 +162,46 @@ namespace Host.Joins
         }
     }
 }
+
+namespace Host.Joins
+{
+    // Joins the Customize tools (008) to the host: the host hands the UI extender to the template manager and loads
+    // the tool boxes of the active file. "host namedtool new NAME COMMAND" makes a tool running the key-in COMMAND with the
+    // default tool data; "host namedtool activate NAME" activates it (its settings and locks, then its command).
+    public static class CustomizeToolJoin
+    {
+        static ECXDataTree Start()
+        {
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+            var tree = TemplateExtensionManager.ToolBoxDataTree;
+            unsafe
+            {
+                var activeFile = DgnFile.For(Session.ActiveFile);
+                TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+                TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+            }
+            return tree;
+        }
+
+        [HostKeyin("host namedtool new")]
+        public static void New(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var tree = Start();
+            var tool = new ECXDataTreeNode(tree, words[0], tree.CurrentFile, -1, false);
+            TemplateExtensionManager.CreateDefaultToolData(tool);
+            if (words.Length > 1)
+                tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)["NamedTool.ProcessingData.CmdString"].StringValue = words[1];
+            if (0 != tool.WriteToDesignFile(false)) throw new InvalidOperationException("tool " + tool.FullPath + " not written");
+            Session.Out.WriteLine("tool " + tool.FullPath + " element " + tool.ElementID);
+        }
+
+        [HostKeyin("host namedtool activate")]
+        public static void Activate(string unparsed)
+        {
+            var tool = Start().FindNodeByPath(unparsed.Trim(), null) ?? throw new ArgumentException("no tool " + unparsed.Trim());
+            Session.Out.WriteLine(0 == TemplateExtensionManager.ActivateToolInstance(tool) ? "tool " + tool.FullPath + " activated" : "tool " + tool.FullPath + " not activated");
+        }
+    }
+}

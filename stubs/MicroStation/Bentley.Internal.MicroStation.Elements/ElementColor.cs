@@ -59,7 +59,7 @@ namespace Bentley.Internal.MicroStation.Elements
             {
                 Source = index == -1 ? ColorSource.ByLevel : ColorSource.ByCell;
                 if (index == -1)
-                    RGB = IndexToRgb((int)new Level(modelRef, (LevelID)Settings.GetLevelIdFromName(Settings.Level)).ElementColor, modelRef);
+                    RGB = IndexToRgb(new Level(modelRef, (LevelID)Settings.GetLevelIdFromName(Settings.Level)).ElementColor.Index, modelRef);
                 return;
             }
             if (index < 0 || index > 255) throw new ArgumentOutOfRangeException(nameof(index));

@@ -18,6 +18,30 @@ namespace Bentley.Internal.MicroStation
         /// <summary>Units of resolution per meter: the stand-in's design files are in millimetres.</summary>
         public double UORsPerMeter => 1000.0;
 
+        /// <summary>Storage units per meter: the stand-in stores in UORs.</summary>
+        public double StorageUnitsPerMeter => UORsPerMeter;
+
+        /// <summary>The model's insertion base (UORs), kept as the design file's variable "MODEL.INSBASE" = "x,y,z".</summary>
+        public Bentley.Geometry.DPoint3d InsertionBase
+        {
+            get
+            {
+                var point = new Bentley.Geometry.DPoint3d();
+                if (Model?.File != null && Model.File.ConfigVariables.TryGetValue(Model.Name + ".INSBASE", out var text))
+                {
+                    var xyz = text.Split(',');
+                    point.Init(double.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), double.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture),
+                        xyz.Length > 2 ? double.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture) : 0.0);
+                }
+                return point;
+            }
+            set
+            {
+                Model.File.ConfigVariables[Model.Name + ".INSBASE"] =
+                    string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", value.X, value.Y, value.Z);
+            }
+        }
+
         /// <summary>Units of resolution per master unit: master units are metres unless config MASTER_UNIT_UORS says otherwise.</summary>
         public double UORsPerMasterUnit => Model?.File != null && Model.File.ConfigVariables.TryGetValue("MASTER_UNIT_UORS", out var uors)
             ? double.Parse(uors, System.Globalization.CultureInfo.InvariantCulture) : UORsPerMeter;

@@ -7,5 +7,6 @@ namespace Bentley.Internal.MicroStation
         Rsc = 1,
         Shx = 2,
         TrueType = 3,
+        True = TrueType,
     }
 }

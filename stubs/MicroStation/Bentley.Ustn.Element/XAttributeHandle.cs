@@ -1,7 +1,9 @@
 // Stand-in for Bentley.Ustn.Element.XAttributeHandle (native MicroStation XAttribute handle, used only through pointers).
 namespace Bentley.Ustn.Element
 {
-    public struct XAttributeHandle
+    public unsafe struct XAttributeHandle
     {
+        /// <summary>The element the XAttribute is on.</summary>
+        public Bentley.IElementRef* elRef;
     }
 }

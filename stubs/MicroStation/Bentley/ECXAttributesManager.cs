@@ -34,6 +34,40 @@ namespace Bentley
             return BuildLocalKey(id);
         }
 
+        static readonly Dictionary<System.IntPtr, HashSet<string>> schemasByCache = new Dictionary<System.IntPtr, HashSet<string>>();
+
+        /// <summary>Whether the schema is stored in the file of the given cache.</summary>
+        public static bool IsSchemaStoredInGiveDgnCache(DgnCache* cache, Bentley.ECObjects.Schema.IECSchema schema) =>
+            cache != null && schemasByCache.TryGetValue((System.IntPtr)cache, out var names) && names.Contains(schema.FullName);
+
+        /// <summary>Stores the schema in the file of the model (the connection it is imported through is not kept).</summary>
+        public static void ImportSchema(object connection, Bentley.Ustn.DgnModelRef* modelRef, Bentley.ECObjects.Schema.IECSchema schema, bool replace)
+        {
+            var model = modelRef == null ? null : (HostStandIn.ModelRecord)System.Runtime.InteropServices.GCHandle.FromIntPtr(modelRef->model).Target;
+            if (model == null) return;
+            var cache = (System.IntPtr)DgnCache.For(model);
+            if (!schemasByCache.TryGetValue(cache, out var names)) schemasByCache[cache] = names = new HashSet<string>();
+            names.Add(schema.FullName);
+        }
+
+        /// <summary>Whether the element is owned by the instance stored under the local key.</summary>
+        public static bool IsElementOwnedByECInstance(IElementRef* elementRef, string localKey) =>
+            elementRef != null && owned.Contains(elementRef->ElementId) && On(elementRef).ContainsKey(ParseLocalKey(localKey));
+
+        /// <summary>Stores the instance on the element in place of the one under the local key.</summary>
+        public static void ReplaceInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = instance;
+
+        /// <summary>Writes the instance's values over the one stored under the local key.</summary>
+        public static void UpdateInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = instance;
+
+        /// <summary>Removes the instance stored under the local key.</summary>
+        public static void RemoveInstance(IElementRef* elementRef, string localKey, IECInstance instance)
+        {
+            var instances = On(elementRef);
+            instances.Remove(ParseLocalKey(localKey));
+            if (instances.Count == 0) owned.Remove(elementRef->ElementId);
+        }
+
         /// <summary>Removes every instance stored on the element.</summary>
         public static void Clear(IElementRef* elementRef) => stored.Remove(elementRef->ElementId);
 

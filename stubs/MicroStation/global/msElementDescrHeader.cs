@@ -5,4 +5,7 @@ public unsafe struct msElementDescrHeader
 
     /// <summary>The number of components of a complex element (cell).</summary>
     public uint nElem;
+
+    /// <summary>The model the element was read from (its redline model when it has one).</summary>
+    public Bentley.Ustn.DgnModelRef* redlineModelRefP;
 }

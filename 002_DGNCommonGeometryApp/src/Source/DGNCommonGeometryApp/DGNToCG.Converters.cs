@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
 using Bentley.Geometry.Common;
+using Bentley.Collections;
 using Bentley.Ustn.Element;
 using Bentley.Ustn;
 using static NativeMethods;

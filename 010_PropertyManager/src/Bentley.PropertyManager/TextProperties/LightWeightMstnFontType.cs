@@ -1,8 +1,6 @@
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.ECObjectsException;
-using Bentley.ECObjects.Utilities;
-using Bentley.ECObjects.BeidEnabled;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation;
 using System;

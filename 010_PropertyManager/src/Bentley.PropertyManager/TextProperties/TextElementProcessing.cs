@@ -2,16 +2,11 @@ using Bentley.Geometry;
 using Bentley.Units;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Logging;
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.Text;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.ECObjectsException;
-using Bentley.ECObjects.Utilities;
-using Bentley.ECObjects.DataQuery;
-using Bentley.Internal.MicroStation.Collections;
 using System.Linq;
-using Bentley.ECObjects.Navigation;
 using MS = Bentley.Internal.MicroStation;
 
 using System;

@@ -1,16 +1,12 @@
 using System;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Datagroup;
-using Bentley.Internal.MicroStation.Tcb;
 using Bentley.MicroStation;
 using Bentley.ECObjects;
-using Bentley.ECObjects.Catalog;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.UI;
-using Bentley.UI.StatusBar;
 using Bentley.Windowing;
 using Bentley.Geometry;
 using Bentley.PowerPlatform;

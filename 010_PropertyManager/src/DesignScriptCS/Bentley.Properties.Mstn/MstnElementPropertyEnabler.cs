@@ -5,26 +5,19 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.Metadata;
-using Bentley.ECObjects.Values;
 
 using Bentley.ECObjects.Lightweight;
 
 using Bentley.General;
-using Bentley.General.EC;
 using Bentley.Geometry;
 
 using BM = Bentley.MicroStation;
-using BME = Bentley.MicroStation.Elements;
-using MSTNETypes = Bentley.MicroStation.Elements.ElementTypes;
 
 using BMI = Bentley.Interop.MicroStationDGN;
 
-using Bentley.SAF;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.UI;
 
 using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;
 using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;

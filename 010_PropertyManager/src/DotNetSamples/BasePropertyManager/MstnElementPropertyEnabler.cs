@@ -7,20 +7,14 @@ using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.MicroStation;
-using Bentley.MicroStation.VectorMath;
 using Bentley.Geometry;
 using Bentley.Geometry.Common;
 using Bentley.MicroStation.Templates;
-using Bentley.Tools;
 
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation;
-using Bentley.Internal.MicroStation.ECObjects;
-using Bentley.Internal.MicroStation.Handler;
-using Bentley.Internal.MicroStation.NamedGroups;
 
 using Bentley.DesignLinks;
-using Bentley.MicroStation.Templates.DesignLinks;
 
 namespace Bentley.Properties
 {

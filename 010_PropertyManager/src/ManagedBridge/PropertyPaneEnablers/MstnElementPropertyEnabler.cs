@@ -11,9 +11,6 @@ using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.Collections;
-using Bentley.Internal.MicroStation.ElementHandle;
-using Bentley.Internal.MicroStation.ECPropertyPane;
 
 using Bentley.ECObjects.UI;
 using Bentley.ECObjects.Schema;

@@ -3,13 +3,10 @@ using System.Windows.Forms;
 
 using Bentley.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.MicroStation.WinForms.ECPropertyPane.Interfaces;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Bentley.MicroStation.ECPropertyPane;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.ECXml;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
 

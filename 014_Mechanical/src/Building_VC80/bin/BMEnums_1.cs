@@ -104,7 +104,9 @@ namespace Bentley.Building.Mechanical.Api
         ERIC = 36,
         Ductwork = 37,
         ByLevel = 38,
-        ByEquipment = 39
+        ByEquipment = 39,
+        ByLocation = 40,
+        Profile = 41
     }
 
     public enum MatchStatus

@@ -3,9 +3,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
     using System;
     using System.Collections.Generic;
     using Bentley.Building.Mechanical.Components;
-    using Bentley.Building.Mechanical.Components.Attributes;
-    using Bentley.Building.Mechanical.Components.Segments;
-    using Bentley.Building.Mechanical.Components.Styles;
     using Bentley.Geometry;
     using Bentley.ECObjects.Instance;
 
@@ -39,7 +36,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         ///</summary>
         public CentrifugalUtilityFan()
             {
-            this._discipline = BMdDiscipline.Mechanical;
+            this._discipline = (ushort)BMdDiscipline.Mechanical;
             this._app = new BMApplication();
 
             this._fluidPorts = new List<Port>();

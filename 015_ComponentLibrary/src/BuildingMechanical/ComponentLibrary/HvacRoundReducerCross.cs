@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Geometry.SMInterop;
 using Bentley.ECObjects;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
@@ -37,7 +36,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
         //* Constructor and INIT methods [public]                             *
         //*********************************************************************
         public HvacRoundReducerCross () {
-            _discipline = BMdDiscipline.BMdDiscipline_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMdDiscipline_HVAC;
 
             mainPort = new RoundGasPort();
             mainPort.ID = (int)BMHvacEITInstancePort.Main;

@@ -32,7 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public BlastGate()
         {
             _app = new BMApplication();
-            _discipline = BMdDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

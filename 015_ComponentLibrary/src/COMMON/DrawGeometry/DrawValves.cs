@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Geometry;
-using static Bentley.Building.Mechanical.ComponentLibrary.Common.DrawCommon;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 {

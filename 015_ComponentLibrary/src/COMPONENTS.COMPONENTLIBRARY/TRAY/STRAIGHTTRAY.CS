@@ -80,7 +80,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Tray
             {
                 Setup();
 
-                DrawGeometry.TrayLinear lt = new DrawGeometry.TrayLinear(mainLength, mainWidth,depth,0.0,0.0);
+                Common.DrawGeometry.TrayLinear lt = new Common.DrawGeometry.TrayLinear(mainLength, mainWidth,depth,0.0,0.0);
                 List<ElementHolder> elms = lt.Create3DElements();
 
                 BMApplication trnLib = new BMApplication();
@@ -95,7 +95,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Tray
 
                 elements = trnLib.TranslateElement(elements, splVector, cursorVector);
                 this.CreateEndPreps();
-                DrawGeometry.BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.ByLocation, _bmECObject);
+                Common.DrawGeometry.BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.ByLocation, _bmECObject);
             }
             catch (Exception exc)
             {

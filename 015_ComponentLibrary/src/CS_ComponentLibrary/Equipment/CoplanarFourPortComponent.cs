@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Api;
-using MechanicalLibrary_Namespace;
-using DDevice;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 {

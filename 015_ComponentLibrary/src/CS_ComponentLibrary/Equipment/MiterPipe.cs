@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.MstnPlatformNET;
-using MechanicalLibrary_Namespace;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using MechanicalLibrary_Namespace;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 {

@@ -1,7 +1,6 @@
 using System;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using MechanicalLibrary_Namespace;
 using System.Collections.Generic;
     
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment

@@ -23,7 +23,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         // Constructor for this component class
         public HvacRoundLateral()
         {
-            _discipline = BMdDiscipline.BMDISCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMDISCIPLINE_HVAC;
 
             // Creating component ports
             mainPort = new RoundGasPort();

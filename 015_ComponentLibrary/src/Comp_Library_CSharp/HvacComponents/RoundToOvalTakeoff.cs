@@ -25,7 +25,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundToOvalTakeoff()
         {
-            _discipline = BMdDiscipline.BMDISCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMDISCIPLINE_HVAC;
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

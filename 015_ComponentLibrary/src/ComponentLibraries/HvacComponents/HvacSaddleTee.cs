@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Api;
-using Bentley.MicroStation.Elements;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 
@@ -29,7 +28,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacSaddleTee()
         {
-            _discipline = BEDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.Utilities;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.ECContent;
 using MicroStationDGN = Bentley.Interop.MicroStationDGN;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents

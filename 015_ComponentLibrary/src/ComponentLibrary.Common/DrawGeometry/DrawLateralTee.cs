@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Graphics;
-using Bentley.Geometry.SymbolGeometry;
-using Bentley.MicroStation.Elements;
-using Bentley.Building.Mechanical.Services;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 {

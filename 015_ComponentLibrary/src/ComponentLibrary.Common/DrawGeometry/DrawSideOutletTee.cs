@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
-using Bentley.Geometry.SymbolGeometry;
-using Bentley.MicroStation.Elements;
-using Bentley.Building.Mechanical.QueryServices;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
-using Bentley.Building.Mechanical.Graphics;
-using Bentley.Building.Mechanical.Services;
 using Bentley.Building.Mechanical.Components;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
-using Bentley.Building.Mechanical.Services;
-using Bentley.Building.Mechanical.QueryServices;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 {

@@ -1,6 +1,5 @@
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.MicroStation.Components;
 using System;
 using System.Collections.Generic;
 

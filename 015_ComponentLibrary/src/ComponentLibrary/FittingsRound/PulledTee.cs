@@ -2,6 +2,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 {
     using Bentley.Building.Mechanical.Api;
     using Bentley.Building.Mechanical.Components;
+    using Bentley.Building.Mechanical.ComponentLibrary.Common;
     using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
     using Bentley.ECObjects.Instance;
     using Bentley.Geometry;

@@ -24,7 +24,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacConicalTee()
         {
-            _discipline = BMdDisciplineType.DT_Hvac;
+            _discipline = (ushort)BMdDiscipline.DT_Hvac;
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

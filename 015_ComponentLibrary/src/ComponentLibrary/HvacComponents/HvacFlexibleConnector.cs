@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Bentley.MstnPlatformNET;
 using Bentley.ECObjects.Instance;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;

@@ -27,7 +27,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacRoundSegmentedElbow()
         {
-            _discipline = BMdDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -41,7 +41,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public OvalCross()
         {
-            _discipline = Discipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             this.mainPort = new OvalGasPort();
             this.mainPort.ID = 1;

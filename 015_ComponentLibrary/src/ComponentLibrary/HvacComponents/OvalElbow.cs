@@ -10,7 +10,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         {
         public OvalElbow ()
             {
-            _discipline = BMdComponentDiscipline.BMDDISCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMDDISCIPLINE_HVAC;
             mainPort = new OvalGasPort ();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Factories;
 using Bentley.Geometry;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents

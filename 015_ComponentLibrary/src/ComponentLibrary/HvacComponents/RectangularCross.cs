@@ -5,7 +5,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
   using Bentley.Building.Mechanical.Api;
   using Components;
   using Bentley.Geometry;
-  using OPM;
 
   public class RectangularCross : HvacComponent
     {

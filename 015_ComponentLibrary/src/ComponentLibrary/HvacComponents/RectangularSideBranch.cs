@@ -32,7 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularSideBranch()
         {            
-            _discipline = BMdDiscipline.BMD_DISCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMD_DISCIPLINE_HVAC;
             _ports.Add(new RectangularGasPort());
             _ports.Add(new RectangularGasPort());
             _ports.Add(new RectangularGasPort());

@@ -33,7 +33,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public RectangularTee()
         {
-            _discipline = enumBMdDiscipline.BMdDiscipline_MECHANICAL;
+            _discipline = (ushort)BMdDiscipline.BMdDiscipline_MECHANICAL;
             _ports.Add(new RectangularGasPort());
             _ports.Add(new RectangularGasPort());
             _ports.Add(new RectangularGasPort());

@@ -33,7 +33,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public RectangularToOvalTakeoff()
         {
 
-            this._discipline = Discipline.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -30,7 +30,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularToRoundTakeoff()
         {
-            this._discipline = Discipline.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

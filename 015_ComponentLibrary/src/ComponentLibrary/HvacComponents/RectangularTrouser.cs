@@ -29,7 +29,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularTrouser()
         {
-            _discipline = BMdDiscipline.BMD_DISCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMD_DISCIPLINE_HVAC;
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.ECObjects.Instance;
-using Bentley.DataAccess;
 using Bentley.Geometry;
 using Bentley.MicroStation;
 using Bentley.ComponentView;
-using Bentley.DataAccess.SchemaDefinition;
-using Bentley.MicroStation.Environment;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
-using Bentley.MicroStation.Smartmodel;
-using Bentley.SmartModelEnvironment;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 
@@ -37,7 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundCap()
         {
-            _discipline = (ushort)Discipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             // need one own port
             mainPort = new RoundGasPort(); mainPort.ID = 1; mainPort.Name = "MAIN_PORT";
             _ports.Add(mainPort);

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.ECObjects.Instance;
-using Bentley.DataAccess;
 using Bentley.Geometry;
 using Bentley.MicroStation;
 using Bentley.ComponentView;
-using Bentley.DataAccess.SchemaDefinition;
-using Bentley.MicroStation.Environment;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
-using Bentley.MicroStation.Smartmodel;
-using Bentley.SmartModelEnvironment;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
@@ -32,7 +27,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundFlexConnection()
         {
-            _discipline = (ushort)Discipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             // need two own ports
             mainPort = new RoundGasPort(); mainPort.ID = 1; mainPort.Name = "MAIN_PORT";
             runPort = new RoundGasPort(); runPort.ID = 2; runPort.Name = "RUN_PORT";

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Bentley.ECObjects.Instance;
-using Bentley.DataAccess;
 using Bentley.Geometry;
 using Bentley.MicroStation;
 using Bentley.ComponentView;
-using Bentley.DataAccess.SchemaDefinition;
-using Bentley.MicroStation.Environment;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
-using Bentley.MicroStation.Smartmodel;
-using Bentley.SmartModelEnvironment;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 
@@ -41,7 +36,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundTakeoff()
         {
-            _discipline = (ushort)Discipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             // need two own ports
             mainPort = new RoundGasPort(); mainPort.ID = 1; mainPort.Name = "MAIN_PORT";
             // hide plain end on main port

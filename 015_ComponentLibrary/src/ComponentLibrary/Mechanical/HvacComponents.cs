@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.MathUtilities;
 using Bentley.Geometry;
-using Bentley.Building.Api;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 

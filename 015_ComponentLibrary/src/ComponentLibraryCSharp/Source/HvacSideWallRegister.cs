@@ -4,9 +4,6 @@ using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.Facility;
-using Bentley.Building.Mechanical.Context;
-using Bentley.Building.Mechanical.Properties;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

@@ -4,11 +4,7 @@ using System.Linq;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.SketchGeometry;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.Facility;
-using Bentley.Building.Mechanical.Context;
-using Bentley.Building.Mechanical.Properties;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {
@@ -18,7 +14,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         #region Public Methods
         public RectangularGooseNeck()
         {
-            _discipline = BMdServDiscipline.BMHVAC;
+            _discipline = (ushort)BMdDiscipline.BMHVAC;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -40,7 +40,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public RoundCross()
             : base()
         {
-            _discipline = BMDiscipline.HvacMech;
+            _discipline = (ushort)BMdDiscipline.HvacMech;
             // four port for two parallel branches
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -40,7 +40,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public OvalOffset()
         {
-            _discipline = DesignDiscipline.Mechanical_HVAC_Metric;
+            _discipline = (ushort)BMdDiscipline.Mechanical_HVAC_Metric;
 
             mainPort = new OvalGasPort();
             mainPort.ID = 1;

@@ -32,7 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         {
             _app = new BMApplication();
             // Set the discipline to CHW
-            _discipline = BMdDiscipline.CHW;
+            _discipline = (ushort)BMdDiscipline.CHW;
 
             // Create collections
             _fluidPorts = new List<Port>();

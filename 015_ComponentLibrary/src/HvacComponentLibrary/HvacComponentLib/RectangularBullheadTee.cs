@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Bentley.Building.OPMApi;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 

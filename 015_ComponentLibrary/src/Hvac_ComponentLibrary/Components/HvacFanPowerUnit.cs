@@ -54,7 +54,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     #region Constructor
     public HvacFanPowerUnit() : base()
     {
-      _discipline = BMdDiscipline.Mechanical;
+      _discipline = (ushort)BMdDiscipline.Mechanical;
 
       this.mainPort = new RoundGasPort();
       this.mainPort.ID = 1;

@@ -17,7 +17,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         // All component subclasses require a constructor to add the ports to the internal ports list.
         public OvalToRoundTakeoff()
         {
-            _discipline = BMdDiscipline.BMDSCIPLINE_HVAC;
+            _discipline = (ushort)BMdDiscipline.BMDSCIPLINE_HVAC;
 
             // Construct Ports
             mainPort = new OvalGasPort();

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.ECData;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.Resources;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 

@@ -1,8 +1,5 @@
-using Bentley.DgnPlatformNET;
-using Bentley.Common;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Building.ProductModel;
 
 
 

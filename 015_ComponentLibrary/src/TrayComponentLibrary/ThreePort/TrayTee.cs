@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Bentley.DgnPlatformNET;
-using Bentley.Common;
+using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Building.ProductModel;
-using Bentley.Common.Serialization;
 
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Tray

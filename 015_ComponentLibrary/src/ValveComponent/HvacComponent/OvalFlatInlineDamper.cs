@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bentley.MstnPlatformNET;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 
@@ -46,7 +45,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public OvalFlatInlineDamper()
         {
             //Initialize the discipline to Mechanical
-            _discipline = BMdSystemDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
 
             //Initialize BMApplication object
             _app = new BMApplication();

@@ -130,6 +130,18 @@ namespace Bentley.Building.Mechanical.Components
             {
             return CreateElement("PointString", origin, origin + direction, origin + orientation);
             }
+        /// <summary>
+        /// A surface swept about the center: points sweep center and cross-section point, with its sizes kept.
+        /// </summary>
+        public ElementHolder CreateRevolvedSurface(DPoint3d sweepCenter, DPoint3d crossSection, double length, double radius, double thickness, double sweepAngle)
+            {
+            ElementHolder surface = CreateElement("RevolvedSurface", sweepCenter, crossSection);
+            surface.Element.Properties["length"] = length.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Element.Properties["radius"] = radius.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Element.Properties["thickness"] = thickness.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Element.Properties["sweepAngle"] = sweepAngle.ToString("0.###", CultureInfo.InvariantCulture);
+            return surface;
+            }
         public ElementHolder CreateSphereElement(DPoint3d center, double radius)
             {
             ElementHolder sphere = CreateElement("Sphere", center);
@@ -312,6 +324,15 @@ namespace Bentley.Building.Mechanical.Components
             return (Math.Abs(power - Math.Round(power)) < 1.0e-9) ? "Metric" : "Imperial";
             }
         /// <summary>
+        /// Whether HVAC components add their centerline: the configuration variable BMECH_HVAC_ADD_CENTERLINE set to 1 or true.
+        /// </summary>
+        public bool GetHvacAddCenterLineValue()
+            {
+            string value;
+            return null != HostStandIn.Session.ActiveFile && HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue("BMECH_HVAC_ADD_CENTERLINE", out value)
+                && ("1" == value || "true".Equals(value, StringComparison.OrdinalIgnoreCase));
+            }
+        /// <summary>
         /// A surface area in square UORs as square master units of the active model.
         /// </summary>
         public unsafe double ConvertSurfaceArea(double surfaceArea)
@@ -333,6 +354,21 @@ namespace Bentley.Building.Mechanical.Components
         /// <summary>
         /// Where the paths of the two elements (their point sequences) cross, within tolerance UORs; 0 when found.
         /// </summary>
+        /// <summary>
+        /// Up to maxCount points where the two element paths cross, within the tolerance; null when they do not.
+        /// </summary>
+        public List<DPoint3d> PathIntersect(int maxCount, ElementHolder element1, ElementHolder element2, int tolerance)
+            {
+            List<DPoint3d> points = new List<DPoint3d>();
+            List<double[]> path2 = element2.Element.Points;
+            for (int j = 0; j + 1 < path2.Count && points.Count < maxCount; j++)
+                {
+                DPoint3d intersection = DPoint3d.Zero;
+                if (0 == PathIntersect(ref intersection, element1, CreateElement("Line", ToPoint(path2[j]), ToPoint(path2[j + 1])), tolerance))
+                    points.Add(intersection);
+                }
+            return points.Count > 0 ? points : null;
+            }
         public int PathIntersect(ref DPoint3d intersection, ElementHolder element1, ElementHolder element2, int tolerance)
             {
             List<double[]> path1 = element1.Element.Points, path2 = element2.Element.Points;

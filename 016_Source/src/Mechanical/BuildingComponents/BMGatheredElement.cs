@@ -154,6 +154,10 @@ namespace Bentley.Building.Mechanical.Components
                 SurfaceArea += Area(end1Data) + Area(end2Data);
             return AddElement(element, graphicsType, componentType);
             }
+        public int AddSurface(BMechEndData end1Data, BMechEndData end2Data, DPoint3d offsetVec, BMdGraphicsType graphicsType, BMdComponentType componentType)
+            {
+            return AddSurface(end1Data, end2Data, offsetVec, graphicsType, componentType, 0.0);
+            }
         public int AddSurface(BMechEndData end1Data, BMechEndData end2Data, DVector3d offsetVec, BMdGraphicsType graphicsType, BMdComponentType componentType, Double length)
             {
             return AddSurface(end1Data, end2Data, ToPoint(offsetVec), graphicsType, componentType, length);
@@ -247,6 +251,13 @@ namespace Bentley.Building.Mechanical.Components
             end.Width = width;
             end.Depth = height;
             return AddSolid(end, end, DPoint3d.Zero, graphicsType, componentType, length);
+            }
+        /// <summary>
+        /// Adds an HVAC end connection (flange, male or female end): a sleeve of the bore profile, that long, at the cursor.
+        /// </summary>
+        public int AddConnection(BMechEndData endData, BMechEndData boreData, double length, BMdHvacConnectionType connectionType, BMdComponentType componentType, BMdGraphicsType graphicsType)
+            {
+            return AddSurface(boreData, boreData, DPoint3d.Zero, graphicsType, componentType, length);
             }
         /// <summary>
         /// Adds a flange: the end profile as a solid of that thickness.

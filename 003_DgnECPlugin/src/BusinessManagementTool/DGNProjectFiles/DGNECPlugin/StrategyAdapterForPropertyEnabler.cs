@@ -134,11 +134,14 @@ namespace Bentley.DGNECPlugin
                 }
             }
 
+        public override string Name { get { return EnablerName; } set { } }
+        public override string DisplayLabel { get { return EnablerDisplayLabel; } set { } }
+
         /// <summary>
         /// Registers this enabler with the PropertyManager and hooks the repository events
         /// </summary>
         protected StrategyAdapterForPropertyEnabler ()
-            : base ( this.EnablerName, this.EnablerDisplayLabel )
+            : base ( null, null ) // the name and label come from the derived class: Name/DisplayLabel below
             {
             this.RemoveExistingPropertyEnablers ();
             PropertyManager.Instance.AddElementPropertyEnabler ( this );

@@ -253,7 +253,7 @@ namespace Bentley.DGNECPlugin
             }
 
         /// <summary>Tests whether a predefined set of related instances satisfies the RelatedCriionsWhereCriteria, loading those instances from the DgnFile if not defined. </summary>
-        public bool LoadAndEvaluateRelatedInstancesForWhereCriteria (IECInstance instance, IECModel model, RelatedCriterion relatedCriterion)
+        public unsafe bool LoadAndEvaluateRelatedInstancesForWhereCriteria (IECInstance instance, IECModel model, RelatedCriterion relatedCriterion)
             {
             if (null == instance || null == instance.InstanceId)
                 throw new ProgrammerException ("instance and its InstanceId must be non-null.");

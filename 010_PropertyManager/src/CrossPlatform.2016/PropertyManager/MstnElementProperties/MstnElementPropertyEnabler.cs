@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
-using Bentley.MicroStation.ECPropertyPane;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Bentley.MicroStation.ECPropertyPane.ElementBinding;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;

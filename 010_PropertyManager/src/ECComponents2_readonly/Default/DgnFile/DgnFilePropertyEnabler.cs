@@ -7,9 +7,9 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
 
 using Bentley.Geometry;
-using Bentley.PowerPlatform.FeatureAspects;
 using Bentley.Units;
 using Bentley.ECXAttributes;
+using Bentley.MicroStation;
 
 using DWGInstance = Bentley.Internal.RealDwg.DwgFileWrapper;
 
@@ -285,7 +285,7 @@ namespace Bentley.Properties.DgnFileObject
             string                  pstr                = propertyDataIn as string;
             DWGInstance             dwgInstance         = (DWGInstance) (instanceDataIn);
 
-            pointOut.x = pointOut.y = pointOut.z = 0.0;
+            pointOut = new DPoint3d (0.0, 0.0, 0.0);
 
             switch (propertyDataIn as string)
                 {
@@ -581,7 +581,7 @@ namespace Bentley.Properties.DgnFileObject
             { 
             DgnFileObject dgnFileObject = sourceObjectIn as DgnFileObject;
             if (null == dgnFileObject)
-                return Bentley.PowerPlatform.FeatureAspects.PropertyStatus.NoProperties;
+                return PropertyStatus.NoProperties;
 
             propertyListOut.Add (DgnFilePropertiesClass.CreateInstance ((dgnFileObject)));
 
@@ -591,7 +591,7 @@ namespace Bentley.Properties.DgnFileObject
                 propertyListOut.Add (DwgFilePropertiesClass.CreateInstance ((dwgInstance)));
                 }
 
-            return Bentley.PowerPlatform.FeatureAspects.PropertyStatus.Success;
+            return PropertyStatus.Success;
             }
 
         public virtual PropertyStatus EvaluateProperty (out object valueOut, string classNameIn, string accessStringIn, object sourceObjIn)

@@ -11,16 +11,13 @@ using System.Drawing.Design;
 
 using Bentley.UI.Controls.WinForms;
 using Bentley.UI;
-using Bentley.UI.Mdi;
 
-using Bentley.ECObjects.XmlSerialization;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.UI;
-using Bentley.ECObjects.IO.MtEC;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;

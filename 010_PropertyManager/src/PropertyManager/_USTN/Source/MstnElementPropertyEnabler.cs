@@ -8,7 +8,6 @@ using Bentley.ECObjects.Lightweight;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.Geometry;
-using Bentley.Geometry.Mdl;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 

@@ -5,7 +5,6 @@ using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.MicroStation.Templates.Support;
 
-using Bentley.DesignLinks.BusinessEntities;
 
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;

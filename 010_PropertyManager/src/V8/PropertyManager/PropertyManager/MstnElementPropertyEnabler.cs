@@ -1,6 +1,5 @@
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
-using Bentley.ECObjects.Metadata;
 using Bentley.Geometry;
 using Bentley.Internal.MicroStation.Elements;
 using System;

@@ -62,6 +62,12 @@ namespace Bentley.Building.Mechanical.Api
             return InstanceDefinedAsClass(instance.ClassDefinition, className, checkBaseClasses);
             }
 
+        /// <summary>Checks the class of the instance and its base classes.</summary>
+        public bool InstanceDefinedAsClass(IECInstance instance, string className)
+            {
+            return InstanceDefinedAsClass(instance, className, true);
+            }
+
         /// <summary>
         /// Checks if the given instance is a graphical area instance.
         /// </summary>

@@ -4,7 +4,6 @@ using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
-using Bentley.ECObjects.PropertyValue;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {
@@ -32,7 +31,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public CentrifugalInlineFanRound()
         {
-            _discipline = BMDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             _app = new BMApplication();
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

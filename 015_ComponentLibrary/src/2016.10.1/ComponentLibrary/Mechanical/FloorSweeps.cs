@@ -4,7 +4,6 @@ using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
-using Bentley.ECObjects.PropertyValue;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {
@@ -36,7 +35,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public FloorSweeps()
         {
-            _discipline = BMDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             _app = new BMApplication();
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.UI;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.Wireframes;
-using Bentley.Building.HVAC.PhysicalModel.Connections;
-using Bentley.HVAC.GraphicalModel.Symbology;
 using Bentley.Geometry;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents

@@ -41,7 +41,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public RectangularBreech()
         {
-            _discipline = BMdDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -203,7 +203,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             parts.Add(pointerPolyElem);
             parts.Add(gatheredElement.Create());
 
-            DrawGeometry.BaseGeometry.SetSymbologyForElementTypes(parts, 0, -1, BMSymbolBasisType.ByDiscipline, _bmECObject);
+            Common.DrawGeometry.BaseGeometry.SetSymbologyForElementTypes(parts, 0, -1, BMSymbolBasisType.ByDiscipline, _bmECObject);
 
             // ends:
             this.CreateEndPreps();

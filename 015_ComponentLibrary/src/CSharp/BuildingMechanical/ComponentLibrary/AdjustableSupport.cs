@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
-using Structural;
 using OPMCommon;
 using Bentley.ECObjects.Instance;
-using Bentley.Building.TransactionServices;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 {

@@ -5,7 +5,6 @@ using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.MstnPlatformNET;
 using Bentley.Geometry;
 namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
     {

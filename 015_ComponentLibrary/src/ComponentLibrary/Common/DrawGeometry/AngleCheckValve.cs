@@ -1,12 +1,9 @@
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.ComponentLibrary.ConnectivityRules;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Constants;
 using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
 using OPM = Bentley.ECObjects.Instance;
-using BMEnumerations = Bentley.Building.Mechanical.Constants.BMEnumerations;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 {

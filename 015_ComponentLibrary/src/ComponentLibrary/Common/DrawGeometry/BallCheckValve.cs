@@ -1,18 +1,15 @@
 using System;
 
-using BMEnumerations = Bentley.Building.Mechanical.Constants.BMEnumerations;
 using ElementHolder = Bentley.Building.Mechanical.Components.ElementHolder;
 using FluidPort = Bentley.Building.Mechanical.Components.FluidPort;
 using BMechEndData = Bentley.Building.Mechanical.Components.BMechEndData;
 using Bentley.Building.Mechanical.Api;
 using System.Collections.Generic;
-using Bentley.Building.Mechanical.ComponentLibrary.ConnectivityRules;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using OPM = Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.Building.Mechanical.Constants;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 {

@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Bentley.MstnPlatformNET;
 using Bentley.Building.Mechanical.Api;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects;
 using Bentley.Interop.MicroStationDGN;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.Internal;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Geometry;

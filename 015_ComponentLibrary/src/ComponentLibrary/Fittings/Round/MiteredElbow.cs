@@ -134,7 +134,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             // Create EndPreps
             CreateEndPreps();
 
-            BaseGeometry.SetSymbologyForElementTypes(elements, BMdGraphicsType.FittingGeometry, -1, BMSymbolBasisType.BySize, _bmECObject);
+            BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.BySize, _bmECObject);
 
             return elements;
         }

@@ -32,7 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 
             DrawPipesBends pipebend = new DrawPipesBends(mainPort, runPort, m_angle, m_offset, m_length, style);
             elements = pipebend.Create3DElements();
-            BaseGeometry.SetSymbologyForElementTypes(elements, BMdGraphicsType.FittingGeometry, -1, BMSymbolBasisType.BySize, _bmECObject);
+            BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, BMSymbolBasisType.BySize, _bmECObject);
             CreateEndPreps();
             return elements;
         }

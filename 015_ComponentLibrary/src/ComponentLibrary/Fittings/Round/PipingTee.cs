@@ -8,7 +8,6 @@ using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.PortHelpers;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 {

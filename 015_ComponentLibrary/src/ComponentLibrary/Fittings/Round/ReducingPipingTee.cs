@@ -3,7 +3,6 @@ using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.PortHelpers;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 {

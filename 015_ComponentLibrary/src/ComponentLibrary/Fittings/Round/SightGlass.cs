@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Api;
+using Bentley.ECObjects;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;

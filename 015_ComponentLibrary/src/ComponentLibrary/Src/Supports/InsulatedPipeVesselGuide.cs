@@ -37,13 +37,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 _app.CreateGatheredElement(); 
                 
                 currentLocation.x = currentLocation.y = currentLocation.z = 0.0;
-                DVector3d u_xVector;
+                DVector3d u_xVector = new DVector3d();
                 u_xVector.x = 1; u_xVector.y = u_xVector.z = 0.0;
-                DVector3d u_normal;
+                DVector3d u_normal = new DVector3d();
                 u_normal.x = u_normal.z = 0.0; u_normal.y = 1;
-                DVector3d u_currentDir;
+                DVector3d u_currentDir = new DVector3d();
                 u_currentDir.x = u_currentDir.z = 0.0; u_currentDir.y = -1;
-                DVector3d zDir;
+                DVector3d zDir = new DVector3d();
                 zDir.x = zDir.y = 0.0;
                 zDir.z = -1;
                 double tempSupLength = SupportLength * 0.05; 

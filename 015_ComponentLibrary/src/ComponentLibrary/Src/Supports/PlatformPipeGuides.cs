@@ -1,3 +1,4 @@
+using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Instance;
@@ -26,11 +27,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
             {
                 Setup();
                 _app.CreateGatheredElement();
-                DPoint3d origin;
+                DPoint3d origin = new DPoint3d();
                 origin.x = origin.y = origin.z = 0.0;
-                DPoint3d box_origin;
+                DPoint3d box_origin = new DPoint3d();
                 box_origin.x = box_origin.y = box_origin.z = 0.0;
-                DVector3d boxindex;
+                DVector3d boxindex = new DVector3d();
                 boxindex.x = 1; boxindex.y = boxindex.z = 0.0;
                 double angle = 0.0;
                 RectangularBlock[] rectBlock1 = new RectangularBlock[GuideCount];

@@ -53,7 +53,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 currentLocation.x = currentLocation.y = 0;
                 SetSupportPoint(currentLocation);
                 currentLocation = DPoint3d.FromXYZ(height, angle, rot);
-                DVector3d u_normal, u_xVector;
+                DVector3d u_normal = new DVector3d(), u_xVector = new DVector3d();
                 u_normal.x = u_normal.z = 0;
                 u_normal.y = 1;
                 u_xVector.x = u_xVector.y = 0; u_xVector.z = 1;

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Components;
-using OpmCom;
-using Bentley.MicroStation.ComponentModel;
-using Bentley.Building.Mechanical.Interfaces;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.Api.Begin;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

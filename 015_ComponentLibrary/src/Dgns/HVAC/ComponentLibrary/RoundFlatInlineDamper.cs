@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Components;
-using OpmCom;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.Api.Begin;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {
@@ -27,7 +25,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 		/// </summary>
 		public RoundFlatInlineDamper()
 		{
-			_discipline = (BMdDiscipline.GAS);
+			_discipline = (ushort)(BMdDiscipline.GAS);
 			_app = (new BMApplication());
                         mainPort = new RoundGasPort();
 			mainPort.isFixedEndprep = true;

@@ -4,8 +4,6 @@ using BM = Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.ECSchemaHelper;
-using OPM = opm.Common;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.ComponentLibrary.ComponentBMECComponentAttributes;
-using Bentley.Building.Mechanical.ComponentLibrary.Elements;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

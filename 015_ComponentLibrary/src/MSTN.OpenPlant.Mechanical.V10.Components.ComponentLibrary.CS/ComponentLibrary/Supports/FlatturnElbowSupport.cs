@@ -1,6 +1,4 @@
-using Bentley.Building.Mechanical.Components.Interfaces;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.ComponentLibrary.BF;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.ECObjects.Instance;
@@ -36,7 +34,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 _app.CreateGatheredElement();
 
                 DVector3d dirZ;
-                DPoint3d ptOrg;
+                DPoint3d ptOrg = new DPoint3d();
 
                 dirZ = DVector3d.FromXYZ(0, 0, 1);
 

@@ -1,13 +1,11 @@
 using Bentley.ECObjects.Instance;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Building.Mechanical.ComponentLibrary.BF;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using System;
 using Bentley.Geometry;
 using Bentley.ECObjects.Schema;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Components.Interfaces;
 using Bentley.Building.Mechanical.Components;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports

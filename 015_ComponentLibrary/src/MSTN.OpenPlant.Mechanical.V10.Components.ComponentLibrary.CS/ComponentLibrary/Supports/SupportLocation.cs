@@ -1,5 +1,4 @@
 using Bentley.ECObjects.Instance;
-using Bentley.Building.Mechanical.ComponentLibrary.BF;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using System;
@@ -7,7 +6,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Components.Interfaces;
 using Bentley.Building.Mechanical.Components;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports

@@ -22,7 +22,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public DoubleToSingleTransition()
         {
-            _discipline = BMdDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -20,7 +20,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public FieldCutAdapter()
         {
-            _discipline = BMdDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -26,7 +26,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         //Constructor
         public OvalDuct()
         {
-            _discipline = BMdDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
             m_lengthLowLimit = 0.5;
             mainPort = new OvalGasPort();
             runPort = new OvalGasPort();

@@ -38,7 +38,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public RoundTee()
             : base()
         {
-            _discipline = BMdHVACDisciplineType.BMdDiscRound;
+            _discipline = (ushort)BMdDiscipline.BMdDiscRound;
 
             // Let's add some ports...
             this.mainPort = new RoundGasPort();

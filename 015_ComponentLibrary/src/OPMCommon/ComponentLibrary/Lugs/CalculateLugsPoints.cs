@@ -24,22 +24,22 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Lugs
             int lugsTotalNumber = BMECObject.GetIntValue(lugs, "PARAM_D"); // Number of lugs
             int maxNumberLugs = 36;
 
-            DPoint3d loc ;
+            DPoint3d loc = new DPoint3d();
             loc.x = lugRadius * Math.Sin(lugAngleRadians);
             loc.y = lugRadius * Math.Cos(lugAngleRadians);
             loc.z = equipmentBaseElevation + (lugHeight/2) ;
 
-            DPoint3d itemDirection;
+            DPoint3d itemDirection = new DPoint3d();
             itemDirection.x = Math.Sin(lugAngleRadians);
             itemDirection.y = Math.Cos(lugAngleRadians);
             itemDirection.z = 0;
 
-            DPoint3d itemDirection2;
+            DPoint3d itemDirection2 = new DPoint3d();
             itemDirection2.x = 0;
             itemDirection2.y = 0;
             itemDirection2.z = 1;
 
-            DPoint3d itemCenter;
+            DPoint3d itemCenter = new DPoint3d();
             itemCenter.x = 0;
             itemCenter.y = 0;
             itemCenter.z = loc.z;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.ComponentLibrary.HvacComponents.Helpers;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.Persistence.Operations;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

@@ -46,7 +46,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundDuct()
         {
-            this._discipline = MechBuildDiscipline.Hvac;
+            this._discipline = (ushort)BMdDiscipline.Hvac;
             this.mainPort = new RoundGasPort();
             this.mainPort.ID = 1;
             this.mainPort.Name = "MAIN_PORT";

@@ -86,7 +86,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundTransition()
         {
-            this._discipline = MechBuildDiscipline.Hvac;
+            this._discipline = (ushort)BMdDiscipline.Hvac;
             this.mainPort = new RoundGasPort();
             this.mainPort.ID = 1;
             this.mainPort.Name = "MAIN_PORT";

@@ -42,7 +42,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularOgee()
         {
-            this._discipline = BMdDiscipline.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
             this.mainPort = new RectangularGasPort();
             this.mainPort.ID = 1;
             this.mainPort.Name = "MAIN_PORT";

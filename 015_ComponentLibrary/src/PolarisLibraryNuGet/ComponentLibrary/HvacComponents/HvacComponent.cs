@@ -3,19 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using BM = Bentley.Building.Mechanical.Api;
-using BMC = Bentley.Building.Mechanical.Constants;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.Components;
-using OPM.Common;
 
 using Bentley.Geometry;
 using BMCL = Bentley.Building.Mechanical.ComponentLibrary;
 using BMCLD = Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Globals;
-using Bentley.MI.Error;
-using Bentley.Globals.Messages;
-using Bentley.Globals.Formatting.Options;
-using Bentley.Globals.Formatting;
 using Bentley.ECObjects.Schema;
 using Bentley.Collections;
 using Bentley.ECObjects.Instance;
@@ -587,7 +580,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         ///<param name="propertyName">Name of the Property on the component</param>
         ///<param name="reportMissing">Not used.</param>
         ///<returns>The property value as a string. If the property value is null it returns a blank</returns>
-        public string GetPropertyAsString(string propertyName, bool reportMissing)
+        public string GetPropertyAsString(string propertyName, bool reportMissing = false)
         {
             string value;
             value = _bmECObject.GetStringValue(propertyName);
@@ -602,7 +595,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         ///<param name="propertyName">Name of the Property on the component</param>
         ///<param name="reportMissing">Not used.</param>
         ///<returns>The property value as a double.</returns>
-        public double GetPropertyAsDouble(string propertyName, bool reportMissing)
+        public double GetPropertyAsDouble(string propertyName, bool reportMissing = false)
         {
             double valueInDouble;
             valueInDouble = _bmECObject.GetDoubleValue(propertyName);
@@ -614,7 +607,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         ///<param name="propertyName">Name of the Property on the component</param>
         ///<param name="reportMissing">Not used.</param>
         ///<returns>The property value as an integer.</returns>
-        public int GetPropertyAsInt(string propertyName, bool reportMissing)
+        public int GetPropertyAsInt(string propertyName, bool reportMissing = false)
         {
             int value;
             value = _bmECObject.GetIntValue(propertyName);
@@ -624,21 +617,21 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         ///<summary>
         ///Sets the property value for the given string value. 
         ///</summary>
-        public bool SetPropertyAsString(String propertyName, String value, bool reportMissing)
+        public bool SetPropertyAsString(String propertyName, String value, bool reportMissing = false)
         {
             return _bmECObject.SetStringValue(propertyName, value);
         }
         ///<summary>
         ///Sets the property value for the given double value. 
         ///</summary>
-        public bool SetPropertyAsDouble(String propertyName, double value, bool reportMissing)
+        public bool SetPropertyAsDouble(String propertyName, double value, bool reportMissing = false)
         {
             return _bmECObject.SetDoubleValue(propertyName, value);
         }
         ///<summary>
         ///Sets the property value for the given integer value. 
         ///</summary>
-        public bool SetPropertyAsInt(String propertyName, int value, bool reportMissing)
+        public bool SetPropertyAsInt(String propertyName, int value, bool reportMissing = false)
         {
             return _bmECObject.SetIntValue(propertyName, value);
         }

@@ -31,7 +31,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoundOffset()
         {
-            _discipline = Discipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
 
             // Create ports
             mainPort = new RoundGasPort();

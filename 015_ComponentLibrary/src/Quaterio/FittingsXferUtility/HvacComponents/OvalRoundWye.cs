@@ -91,7 +91,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public OvalRoundWye()
         {
-            this._discipline = BMdDiscipline.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
 
             this.mainPort = new OvalGasPort();
 

@@ -1,5 +1,3 @@
-using Bentley.Building.Mechanical.ComponentLibrary.Symbology;
-using Bentley.Building.Mechanical.Utilities;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Api;

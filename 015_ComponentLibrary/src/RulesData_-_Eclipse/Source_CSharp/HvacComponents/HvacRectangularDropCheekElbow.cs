@@ -1,10 +1,8 @@
-using Bentley.Building.Mechanical.SceneSetup;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bentley.Geometry.RotMatrix;
 using Bentley.Building.Mechanical.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.GeometryCreator.SweepType;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Geometry;
 

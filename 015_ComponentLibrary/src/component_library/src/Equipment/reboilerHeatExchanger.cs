@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
-using Bentley.Building.Mechanical.ComponentLibrary.GeometryCreator.SweepType;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Geometry;
 
@@ -197,9 +196,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                  // add placement ports
                 if (shellClToFloor > largeShellDiameter / 2 + 0.0001)
                 {
-	                PlacementPoint leftSupport = new PlacementPoint(DPoint3d.FromXYZ(leftTo1stSupport,0,0));
-	                leftSupport.IsPort = false;
-	                _placementPoints.Add(leftSupport);
+	                PlacementPoint leftSupportPoint = new PlacementPoint(DPoint3d.FromXYZ(leftTo1stSupport,0,0));
+	                leftSupportPoint.IsPort = false;
+	                _placementPoints.Add(leftSupportPoint);
                 }
 
                 PlacementPoint smallPlacementPoint = new PlacementPoint(DPoint3d.FromXYZ(smallPortOriginX, 0, shellClToFloor - largeShellDiameter / 2 + smallShellDiameter / 2 ));

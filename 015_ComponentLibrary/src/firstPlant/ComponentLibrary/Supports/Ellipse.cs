@@ -26,9 +26,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
             try
             {
                 DMatrix3d matrix3D = DMatrix3d.Identity;
-                DVector3d ppat;
-                DVector3d pdir;
-                DVector3d psem;
+                DVector3d ppat = new DVector3d();
+                DVector3d pdir = new DVector3d();
+                DVector3d psem = new DVector3d();
                 ppat.x = 0;
                 ppat.y = 0;
                 ppat.z = 1;

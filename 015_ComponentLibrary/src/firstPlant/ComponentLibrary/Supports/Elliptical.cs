@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.GeometryNET;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.GeometryNET;
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 {
     public class PadPlate:PipeSupportGeometry

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
-using Bentley.MicroStation.Elements;
 using Bentley.MicroStation;
 using Bentley.Geometry;
-using Bentley.Building.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 {

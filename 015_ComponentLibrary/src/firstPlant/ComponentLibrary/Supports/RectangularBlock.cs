@@ -120,7 +120,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
             elems.Add(c2);
 
             List<ElementHolder> gatheredList = new List<ElementHolder>();
-            DPoint3d  Vertex;
+            DPoint3d Vertex = new DPoint3d();
             Vertex.x=0; Vertex.y=0; Vertex.z=0;
             ElementHolder g1 = bmApp.CreateMSCellElement(elems, Vertex, 0, rotAxis, rotAngle);
             gatheredList.Add(g1);
@@ -216,7 +216,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 gatheredList.Add(chanellSide);
             }
 
-            DPoint3d Vertex;
+            DPoint3d Vertex = new DPoint3d();
             Vertex.x = 0; Vertex.y = 0; Vertex.z = 0;
             
             ElementHolder g1 = bmApp.CreateMSCellElement(gatheredList, Vertex, 0, RotAxis, RotAngle);

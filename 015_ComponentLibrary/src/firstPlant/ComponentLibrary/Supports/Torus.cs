@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
-using Bentley.MicroStation.Elements;
 using Bentley.MicroStation;
 using Bentley.Geometry;
 using BGeom = Bentley.Geometry;

@@ -43,5 +43,16 @@ namespace Bentley.Building.Mechanical.Components
         SsSupport = bmdDiscipline_Support,
         Support = bmdDiscipline_Support,
         Mechanical = 10,
+        // HVAC names used by 015 issue 18 callers
+        Air = bmdDiscipline_HVAC,
+        BMDDISCIPLINE_HVAC = bmdDiscipline_HVAC,
+        BMHVAC = bmdDiscipline_HVAC,
+        BMdDiscRound = bmdDiscipline_HVAC,
+        DT_Hvac = bmdDiscipline_HVAC,
+        HvacMech = bmdDiscipline_HVAC,
+        M = bmdDiscipline_HVAC,
+        Mechanical_HVAC_Metric = bmdDiscipline_HVAC,
+        kDuct = bmdDiscipline_HVAC,
+        BMdDiscipline_MECHANICAL = Mechanical,
         }
     }

@@ -1,10 +1,8 @@
 using Bentley.Geometry;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.MicroStation.Extensions.ECPropertyPane;
 
 using Bentley.Internal.MicroStation.Elements;
-using ITextStyle = Bentley.Internal.MicroStation.Elements.ITextStyle;
 
 namespace Bentley.Properties
   {

@@ -1,18 +1,13 @@
 using System;
 
 using Bentley.ECObjects;
-using Bentley.ECObjects.Descriptors;
 using Bentley.ECObjects.Expressions;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Schema.Interop;
-using Bentley.ECObjects.XmlSerialization;
 using Bentley.ECObjects.UI;
 using Bentley.Geometry;
-using Bentley.Internal.MicroStation.DataExchange;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.MicroStation.PropertyPaneMgr;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;
 using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;

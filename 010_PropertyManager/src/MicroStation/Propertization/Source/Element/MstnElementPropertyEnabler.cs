@@ -1,20 +1,14 @@
 using System;
-using Bentley.MicroStation.AddIn;
 using Bentley.Windowing;
-using Bentley.MicroStation.WinForms.Utilities.Converters;
 using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
-using Bentley.Internal.ECObjectsNative.MicroStation;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using Bentley.Geometry.Interop;
 using Bentley.Geometry;
 using System.Collections.Generic;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECObjects.Lightweight;
-using Bentley.MicroStation.Native.Tags;
-using Bentley.MicroStation.Native.Tags.MicroStation;
 using Bentley.Units;
 using Bentley.MicroStation.Templates.Support;
 

@@ -8,12 +8,10 @@ using Bentley.Geometry;
 
 using elt = Bentley.Interop.MicroStationDGN;
 using schema = Bentley.ECObjects.Schema;
-using mdl = Bentley.MicroStation.Templates.Support.MdlExtensions;
 using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;
 using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.Internal.MicroStation.ElementFactory;
 using Bentley.Internal.MicroStation;
 
 namespace Bentley.Properties

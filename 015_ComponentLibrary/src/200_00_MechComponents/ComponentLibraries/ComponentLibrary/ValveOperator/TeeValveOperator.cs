@@ -6,6 +6,7 @@ using Bentley.Geometry;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
+using ComponentDiscipline = Bentley.Building.Mechanical.Components.BMdDiscipline;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.ValveOperator
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Building.Mechanical.Common;
 using Bentley.Building.Mechanical.Components;
-using PInvoke = Bentley.Building.Mechanical.Api.BuildingMechanicalPInvoke;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Common;
-using PInvoke = Bentley.Building.Mechanical.Api.BuildingMechanicalPInvoke;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Geometry;

@@ -1,7 +1,5 @@
 using System;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Mechanical.Common;
-using PInvoke = Bentley.Building.Mechanical.Api.BuildingMechanicalPInvoke;
 using Bentley.Building.Mechanical.Components;
 using OPMCommon.Equipment;
 using Bentley.Geometry;

@@ -4,7 +4,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     using Bentley.ECObjects.Instance;
     using Bentley.Geometry;
     using ComponentLibrary.Common.DrawGeometry;
-    using ComponentLibrary.PrimitiveGeometry;
     using System;
     using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Api;
-using Bentley.MstnPlatformNET;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
@@ -10,8 +9,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Api = Bentley.Building;
 using MS = Bentley.Building.Mechanical;
-using Iv = Bentley.Building.Mechanical.Appl.ItemValues;
-using Bentley.Building.Mechanical.Components.ShapeTable;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 {

@@ -36,7 +36,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RoofCurb()
         {
-            _discipline = Discipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

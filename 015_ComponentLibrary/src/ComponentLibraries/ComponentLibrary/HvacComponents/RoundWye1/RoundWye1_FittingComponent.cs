@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Bentley.Geometry;
 using Bentley.MicroStation;
-using Bentley.MicroStation.Elements;
 using Bentley.Building.Mechanical;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Instance;
-using OpenPlantModeler.Common;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {

@@ -4,7 +4,6 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 using Bentley.Geometry;
-using ElementHandle = Bentley.MicroStation.Elements.ElementHandle;
 using Bentley.Building.Mechanical;
 using Bentley.Building.Mechanical.Components;
 

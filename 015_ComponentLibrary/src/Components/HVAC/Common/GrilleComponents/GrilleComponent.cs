@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.ECDOM;
-using Bentley.Building.Mechanical.API;
 using Bentley.Geometry;
 using GeometryNet = Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
@@ -46,16 +44,16 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 			    SetPropertyAsDouble("FRAME_DIAMETER", frameDiameter, true);
 		    }
 
-		    if ( stripThickness < COMMON.HvacUtil.GetGrilleMinValue(1.0) )
-			    stripThickness = COMMON.HvacUtil.GetGrilleMinValue(1.0);
+		    if ( stripThickness < HvacUtil.GetGrilleMinValue(1.0) )
+			    stripThickness = HvacUtil.GetGrilleMinValue(1.0);
 
 		    double sqrt2 = Math.Sqrt(2.0);
 
 		    innerOffset = 0.05 * mainDiameter;
 		    side        = 0.9  * mainDiameter / sqrt2;
 
-		    if ( side < COMMON.HvacUtil.GetGrilleMinValue(100.0 / sqrt2) )
-			    side = COMMON.HvacUtil.GetGrilleMinValue(100.0 / sqrt2);
+		    if ( side < HvacUtil.GetGrilleMinValue(100.0 / sqrt2) )
+			    side = HvacUtil.GetGrilleMinValue(100.0 / sqrt2);
 
 		    double diagonal = mainDiameter / sqrt2;
 
@@ -246,8 +244,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 			    SetPropertyAsDouble("FRAME_DIAMETER", frameDiameter, true);
 		    }
 
-		    if ( stripThickness < COMMON.HvacUtil.GetGrilleMinValue(1.0) )
-			    stripThickness = COMMON.HvacUtil.GetGrilleMinValue(1.0);
+		    if ( stripThickness < HvacUtil.GetGrilleMinValue(1.0) )
+			    stripThickness = HvacUtil.GetGrilleMinValue(1.0);
 
 		    if ( frameDiameter > mainDiameter )
 		    {
@@ -255,8 +253,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 			    SetPropertyAsDouble("FRAME_DIAMETER", frameDiameter, true);
 		    }
 
-		    if ( frameDiameter < COMMON.HvacUtil.GetGrilleMinValue(90.0) )
-			    frameDiameter = COMMON.HvacUtil.GetGrilleMinValue(90.0);
+		    if ( frameDiameter < HvacUtil.GetGrilleMinValue(90.0) )
+			    frameDiameter = HvacUtil.GetGrilleMinValue(90.0);
 
 		    if ( numStrips == 0 && stripThickness == 0.0 )
 		    {
@@ -413,8 +411,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 SetPropertyAsDouble("FRAME_DIAMETER", frameDiameter, true);
             }
 
-            if (stripThickness < COMMON.HvacUtil.GetGrilleMinValue(1.0))
-                stripThickness = COMMON.HvacUtil.GetGrilleMinValue(1.0);
+            if (stripThickness < HvacUtil.GetGrilleMinValue(1.0))
+                stripThickness = HvacUtil.GetGrilleMinValue(1.0);
 
             if (frameDiameter > mainDiameter)
             {
@@ -422,8 +420,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 SetPropertyAsDouble("FRAME_DIAMETER", frameDiameter, true);
             }
 
-            if (frameDiameter < COMMON.HvacUtil.GetGrilleMinValue(90.0))
-                frameDiameter = COMMON.HvacUtil.GetGrilleMinValue(90.0);
+            if (frameDiameter < HvacUtil.GetGrilleMinValue(90.0))
+                frameDiameter = HvacUtil.GetGrilleMinValue(90.0);
 
             if (numStrips == 0 && stripThickness == 0.0)
             {

@@ -4,7 +4,6 @@ using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.Xml;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     {
@@ -47,7 +46,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacOvalSupplyDiffuser ()
             {
-            _discipline = HVACDiscipline.Air;
+            _discipline = (ushort)BMdDiscipline.Air;
             mainPort = new OvalGasPort ();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.App;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Building.Mechanical.ComponentLibrary.HvacComponents;
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment

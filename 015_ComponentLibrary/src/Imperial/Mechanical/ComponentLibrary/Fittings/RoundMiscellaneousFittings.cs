@@ -7,8 +7,6 @@ using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Geometry;
-using OPMCommon.Entity.Common;
-using OPMCommon.Entity.Common.Display;
 
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round

@@ -1,8 +1,6 @@
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Geometry;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.OPM;
-using Bentley.Building.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.InlineDevices.Round
 {

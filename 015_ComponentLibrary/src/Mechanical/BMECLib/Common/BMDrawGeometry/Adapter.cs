@@ -10,9 +10,7 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
-using Bentley.Geometry.RotationMatrixHelpers;
 using Bentley.MicroStation;
-using Bentley.MicroStation.Elements;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;

@@ -3,8 +3,6 @@ using Bentley.Geometry;
 using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.Interfaces;
-using Bentley.Building.Mechanical.Utilities;
 
 #region M_BUILDINGDESIGNMECHANICAL
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry

@@ -25,7 +25,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacElbowSilencer()
         {
-            _discipline = DiscType.kDuct;
+            _discipline = (ushort)BMdDiscipline.kDuct;
             mainPort = new RoundGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -22,7 +22,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacFlexibleDuct()
         {
-            _discipline = DiscType.kDuct;
+            _discipline = (ushort)BMdDiscipline.kDuct;
             _pathElement = null;
 
             mainPort = new RoundGasPort();

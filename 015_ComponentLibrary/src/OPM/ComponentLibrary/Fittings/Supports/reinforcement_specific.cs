@@ -35,7 +35,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
       {
         double boltDiameter = diameter / 8;
         DPoint3d centerPt = DPoint3d.FromXYZ(-boltDiameter / 2, 0, 0);
-        DrawCone cone = new DrawCone(centerPt, diameter, diameter, boltDiameter, 0);
+        DrawCone cone = new DrawCone(centerPt, diameter, diameter, boltDiameter, 0, BMdCursorDirection.Normal);
         List<ElementHolder> _el = cone.Create3DElements();
         if (_el != null && _el.Count > 0)
           elements.Add(_el[0]);

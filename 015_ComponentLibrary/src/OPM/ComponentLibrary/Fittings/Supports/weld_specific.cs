@@ -54,7 +54,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
         string defaultWeldSphereRadius = BMECInstanceManager.FindConfigVariableName("OPM_DEFAULT_WELD_SPHERE_RADIUS");
         if (defaultWeldSphereRadius != "")
         {
-          radius = Convert.ToDouble(defaultWeldSphereRadius.Trim(), System.Globalization.NumberFormatInfo.InvariantInfo);
+          radius = System.Convert.ToDouble(defaultWeldSphereRadius.Trim(), System.Globalization.NumberFormatInfo.InvariantInfo);
         }
 
         ElementHolder sphereCenter = null;
@@ -102,7 +102,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
         }
         BaseGeometry.SetSymbologyForElementTypes(elements, 0, -1, default(BMSymbolBasisType), _bmECObject);
         if (dotCenter != null)
-            dotCenter.LineWeight = lineweight;
+            dotCenter.LineWeight = (int)lineweight;
 
         string useCustomWeldSymbology = BMECInstanceManager.FindConfigVariableName("OPM_USE_CUSTOM_WELD_SYMBOLOGY");
         if (useCustomWeldSymbology.CompareTo("1") !=0)

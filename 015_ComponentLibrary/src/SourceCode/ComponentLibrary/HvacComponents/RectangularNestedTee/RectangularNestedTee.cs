@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
-using Bentley.MicroStation.DgnPlatform;
 using Bentley.Building.Mechanical.Components;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
-using Bentley.MicroStation.DgnPlatform.Common;
-using Bentley.MicroStation.DgnPlatform.Elements;
-using Bentley.MicroStation.DgnPlatform.Geometry;
-using Bentley.MicroStation.DgnPlatform.ManagedAppHelpers;
 using BM = Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 
@@ -55,7 +50,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public RectangularNestedTee()
         {
-            _discipline = (int)Discipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -8,6 +8,7 @@ using Bentley.ECObjects.Lightweight;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.WinForms;
+using Bentley.MicroStation;
 
 namespace Bentley.Properties.LevelMask
 {

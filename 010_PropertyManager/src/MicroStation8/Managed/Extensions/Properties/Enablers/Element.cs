@@ -7,8 +7,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
 using static Bentley.ECObjects.UI.ECPropertyPane;
-using Bentley.ECObjects.XmlAttributes;
-using Bentley.ECObjects.Exception;
 using Bentley.ECSystem;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Geometry;

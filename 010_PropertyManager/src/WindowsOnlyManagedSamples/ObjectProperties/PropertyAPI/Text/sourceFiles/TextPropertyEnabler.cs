@@ -5,7 +5,6 @@ using Bentley.Geometry;
 
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
-using Bentley.MicroStation.DgnPlatformNET.Elements;
 
 using Bentley.MicroStation;
 using Bentley.MicroStation.Text;

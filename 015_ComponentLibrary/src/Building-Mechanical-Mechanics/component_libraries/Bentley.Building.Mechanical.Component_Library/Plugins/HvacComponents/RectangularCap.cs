@@ -33,7 +33,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 		/// </summary>
 		public RectangularCap() : base()
 		{
-			this._discipline = BMdDiscipline.HVAC;
+			this._discipline = (ushort)BMdDiscipline.HVAC;
 			this.mainPort = new RectangularGasPort();
 			this.mainPort.ID = 1;
 			this.mainPort.Name = "MAIN_PORT";

@@ -22,7 +22,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RadiusPressureReliefAccessDoor()
         {
-            _discipline = BMdDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             // Add Ports
             mainPort = new RoundGasPort();

@@ -23,7 +23,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         
         public RadiusFlatPanelAccessDoor()
         {
-            _discipline = BMdDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             // Add Ports
             mainPort = new RoundGasPort();

@@ -1,6 +1,5 @@
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 {
-    using Bentley.Building.Mechanical.Api.Component;
     using Bentley.Building.Mechanical.Components;
     using Bentley.Geometry;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
-using Bentley.MicroStation.Mechanical.HVAC.Api;
 using Bentley.Building.Mechanical.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents

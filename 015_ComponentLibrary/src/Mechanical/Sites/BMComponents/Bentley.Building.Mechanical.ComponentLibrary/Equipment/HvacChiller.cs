@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Bentley.Building.Mechanical.Api.Delivery.ABD.Services;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry;
 using Bentley.Geometry;

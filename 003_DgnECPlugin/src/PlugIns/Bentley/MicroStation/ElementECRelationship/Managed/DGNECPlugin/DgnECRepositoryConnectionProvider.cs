@@ -39,7 +39,7 @@ namespace Bentley.DGNECPlugin
             m_ecpluginIdentifier = new ECPluginIdentifier ("Bentley.DGNECPlugin", "DGN EC Repository");
         }
         
-        private static void OpenAppropriateModel (RepositoryConnection connection, DgnECConnectionOptions options, RepositoryIdentifier repositoryIdentifier, 
+        private static unsafe void OpenAppropriateModel (RepositoryConnection connection, DgnECConnectionOptions options, RepositoryIdentifier repositoryIdentifier, 
                                                     string filePath, string modelName, IExtendedParameters extendedParameters)
         {
             if (!String.IsNullOrEmpty (modelName) && modelName.Equals (DgnECPersistence.ConnectionExtendedParameterKey_DgnCacheP_as_IntPtr))

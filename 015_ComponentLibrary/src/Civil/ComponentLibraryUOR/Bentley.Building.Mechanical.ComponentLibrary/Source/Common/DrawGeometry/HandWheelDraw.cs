@@ -5,7 +5,7 @@ using Bentley.Geometry;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
     {
-    public class HandWheelDraw
+    public class HandWheelDraw : ValveOperatorDraw
         {
 
         #region MemberVariables
@@ -99,7 +99,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         /// <summary>
         /// Creates the Visualization of Hand Wheel Operator as a cell.
         /// </summary>
-        public List<ElementHolder> Create3DElements()
+        public override List<ElementHolder> Create3DElements()
             {
             List<ElementHolder> wheelElements = new List<ElementHolder>();
 

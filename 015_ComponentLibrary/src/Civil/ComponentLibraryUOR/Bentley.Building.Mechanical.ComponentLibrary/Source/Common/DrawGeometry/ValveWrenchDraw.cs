@@ -6,7 +6,7 @@ using Bentley.Geometry;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
     {
-    public class ValveWrenchDraw
+    public class ValveWrenchDraw : ValveOperatorDraw
         {
 
 
@@ -66,7 +66,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         /// <summary>
         /// Creates Valve Wrench type operator with handle.
         /// </summary>
-        public List<ElementHolder> Create3DElements()
+        public override List<ElementHolder> Create3DElements()
         {
             List<ElementHolder> eleHolder = new List<ElementHolder>();
 

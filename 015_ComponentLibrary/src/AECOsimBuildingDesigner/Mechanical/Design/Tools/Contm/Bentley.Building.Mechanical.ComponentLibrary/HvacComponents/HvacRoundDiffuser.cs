@@ -44,7 +44,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacRoundDiffuser()
         {
-            _discipline = BMDisciplineType.M;
+            _discipline = (ushort)BMdDiscipline.M;
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -234,15 +234,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         {
                             if (riseoffset == 0 && runoffset == 0)
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOROR-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length));
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOROR-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length));
                                 _bmECObject.SetStringValue("DESCRIPTION", "Rectangular to oval concentric transition");
                                 _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                             }
                             else
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORORE-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length));
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORORE-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length));
                                 _bmECObject.SetStringValue("DESCRIPTION", "Rectangular to oval eccentric transition");
                                 _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                             }
@@ -251,15 +251,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         {
                             if (riseoffset == 0 && runoffset == 0)
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORORI-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                    Convert.ToString(runwidth) + "-" + Convert.ToString(length) + "-" + Convert.ToString(width));
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORORI-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                    System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length) + "-" + System.Convert.ToString(width));
                                 _bmECObject.SetStringValue("DESCRIPTION", "Double wall-Rectangular to oval concentric transition");
                                 _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                             }
                             else
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOROREI-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length) + "-" + Convert.ToString(width));
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOROREI-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length) + "-" + System.Convert.ToString(width));
                                 _bmECObject.SetStringValue("DESCRIPTION", "Double wall-Rectangular to oval eccentric transition");
                                 _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                             }

@@ -227,22 +227,22 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                 double width = GetWallThickness();
 
-                if (Convert.ToDouble(length) >= 12)
+                if (System.Convert.ToDouble(length) >= 12)
                 {
                     if ((spec.ToLower()).Contains("safe"))
                     {
                         if (width == 0)
                         {
-                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTU-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length));
+                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTU-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length));
                             _bmECObject.SetStringValue("DESCRIPTION", "square to round transition - gasketed");
                             _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
 
                         }
                         else
                         {
-                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTUI-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length) + "-" + Convert.ToString(width));
+                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTUI-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length) + "-" + System.Convert.ToString(width));
                             _bmECObject.SetStringValue("DESCRIPTION", "Double wall-square to round transition-" + "gasketed");
                             _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                         }
@@ -251,15 +251,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     {
                         if (width == 0)
                         {
-                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRT-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length));
+                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRT-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length));
                             _bmECObject.SetStringValue("DESCRIPTION", "square to round transition");
                             _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                         }
                         else
                         {
-                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTI-" + Convert.ToString(mainwidth) + "-" + Convert.ToString(mainheight) + "-" +
-                                Convert.ToString(runwidth) + "-" + Convert.ToString(length) + "-" + Convert.ToString(width));
+                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "RRTI-" + System.Convert.ToString(mainwidth) + "-" + System.Convert.ToString(mainheight) + "-" +
+                                System.Convert.ToString(runwidth) + "-" + System.Convert.ToString(length) + "-" + System.Convert.ToString(width));
                             _bmECObject.SetStringValue("DESCRIPTION", "Double wall-square to round transition");
                             _bmECObject.SetStringValue("MANUFACTURER", "Privoza");
                         }

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Bentley.GeometryNET;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
-using Bentley.Building.Mechanical.ComponentLibrary.ECClasses;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Building.Api;
 using Bentley.Building.Mechanical.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry

@@ -1,0 +1,59 @@
+using System;
+using System.Runtime.InteropServices;
+using Bentley.ECSystem.Repository;
+using Bentley.Ustn;
+
+namespace Bentley.DGNECPlugin
+    {
+    // The plugin's own native glue (DgnECPlugin's mixed-mode layer): the change-track callbacks handed to
+    // MicroStation, the repository of a cache, and the MicroStation functions EventManager calls through it.
+    internal static unsafe class NativeMethods
+        {
+        const string Ustation = "ustation.dll";
+
+        delegate void ElementChangeCallbackFunc (msElementDescr* newDescr, msElementDescr* oldDescr, changeTrackInfo* undoInfoP, int* cantBeUndoneFlag);
+        delegate void XAttributeChangeCallbackFunc (Bentley.Ustn.Element.XAttributeHandle* xAttr, changeTrackInfo* infoP, int* cantBeUndoneFlag);
+        delegate void ElementUndoRedoCallbackFunc (msElementDescr* afterUndoRedo, msElementDescr* beforeUndoRedo, CHANGE_TRACK_Action action, int isUndo, changeTrackInfo* info, CHANGE_TRACK_Source source);
+        delegate void XAttributeUndoRedoCallbackFunc (Bentley.Ustn.Element.XAttributeHandle* xAttr, CHANGE_TRACK_Action action, int isUndo, changeTrackInfo* info, CHANGE_TRACK_Source source);
+        delegate void ChangeTrackMarkFunc ();
+        delegate void ChangeTrackUndoRedoFinishedFunc ([MarshalAs (UnmanagedType.U1)] bool isUndo);
+
+        // the delegates stay referenced for as long as MicroStation holds their pointers
+        static readonly ElementChangeCallbackFunc s_elementChange = EventManager.ElementChangeCallback;
+        static readonly XAttributeChangeCallbackFunc s_xAttributeChange = EventManager.XAttributeChangeCallback;
+        static readonly ElementUndoRedoCallbackFunc s_elementUndoRedo = EventManager.ElementUndoRedoCallback;
+        static readonly XAttributeUndoRedoCallbackFunc s_xAttributeUndoRedo = EventManager.XAttributeUndoRedoCallback;
+        static readonly ChangeTrackMarkFunc s_mark = EventManager.ChangeTrackMark;
+        static readonly ChangeTrackUndoRedoFinishedFunc s_undoRedoFinished = EventManager.ChangeTrackUndoRedoFinished;
+
+        internal static IntPtr ElementChangeCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_elementChange); } }
+        internal static IntPtr XAttributeChangeCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_xAttributeChange); } }
+        internal static IntPtr ElementUndoRedoCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_elementUndoRedo); } }
+        internal static IntPtr XAttributeUndoRedoCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_xAttributeUndoRedo); } }
+        internal static IntPtr ChangeTrackMarkPtr { get { return Marshal.GetFunctionPointerForDelegate (s_mark); } }
+        internal static IntPtr ChangeTrackUndoRedoFinishedPtr { get { return Marshal.GetFunctionPointerForDelegate (s_undoRedoFinished); } }
+
+        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern global::mdlDesc* mdlSystem_setCurrMdlDesc (global::mdlDesc* mdlDesc);
+        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlChangeTrack_setFunction (CHANGE_TRACK_Callbacks callbackType, void* function);
+
+        internal static DgnModelRef* mdlModelRef_getActive () { return global::Module1.mdlModelRef_getActive (); }
+        internal static Bentley.DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef) { return global::Module1.mdlModelRef_getCache (modelRef); }
+        internal static Bentley.DgnCache* elementRef_getCache (Bentley.IElementRef* elementRef) { return global::Module1.elementRef_getCache (elementRef); }
+
+        /// <summary>The repository of the file that holds the cache (kept on the file's non-model cache); null when none is open.</summary>
+        internal static DgnECRepository ManagerFromCacheID (Bentley.DgnCache* cache)
+            {
+            if (null == cache)
+                return null;
+            return DgnCacheInfo.GetOrCreate (global::Module1.dgnFileObj_getNonModelCache (global::Module1.dgnCache_getDgnFile (cache))).OwningDgnECRepository;
+            }
+
+        /// <summary>Whether the connection is a DGN EC connection, and whether its root model is read-only.</summary>
+        internal static bool GetRepositoryConnection (RepositoryConnection connection, out bool isReadOnly)
+            {
+            DgnRepositoryConnection dgnConnection = null == connection ? null : Utils.GetDgnRepositoryConnection (connection);
+            isReadOnly = null != dgnConnection && dgnConnection.IsRootModelReadOnly;
+            return null != dgnConnection;
+            }
+        }
+    }

@@ -1,0 +1,52 @@
+// Stand-in for Bentley.ECObjects.Lightweight.LightweightArrayType (EC framework): an array of structs of a lightweight
+// class; the caller's delegate counts the members, member N is an instance of the struct class over the same object
+// whose values are read with array index N.
+using System;
+using System.Linq;
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.ECObjects.Lightweight
+{
+    public class LightweightArrayType : IECLightweightType
+    {
+        public delegate int CountDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+
+        readonly CountDelegate count;
+
+        public LightweightArrayType(LightweightClass structClass, CountDelegate countDelegate)
+        {
+            StructClass = structClass;
+            count = countDelegate;
+        }
+
+        public LightweightClass StructClass { get; }
+        public string Name => StructClass.Name + "[]";
+        public Type NativeCLRType => typeof(IECInstance[]);
+        public IsNullDelegate IsNullDelegate { get; set; }
+
+        public object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            Enumerable.Range(0, GetIntValue(instanceData, propertyData, arrayIndex, propVal))
+                .Select(i => (IECInstance)new LightweightInstance(StructClass, instanceData) { ArrayIndex = i }).ToArray();
+
+        public string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            string.Join("; ", ((IECInstance[])GetNativeValue(instanceData, propertyData, arrayIndex, propVal))
+                .Select(member => string.Join(", ", member.Select(v => v.StringValue))));
+
+        public int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            count(instanceData, propertyData, arrayIndex, propVal);
+
+        public double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            GetIntValue(instanceData, propertyData, arrayIndex, propVal);
+
+        public void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value) =>
+            throw new ECObjectsException.ReadOnly(propVal);
+        public void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) =>
+            throw new ECObjectsException.ReadOnly(propVal);
+        public void SetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, int value) =>
+            throw new ECObjectsException.ReadOnly(propVal);
+        public void SetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, double value) =>
+            throw new ECObjectsException.ReadOnly(propVal);
+
+        public override string ToString() => Name;
+    }
+}

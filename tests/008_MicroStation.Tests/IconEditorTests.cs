@@ -1,0 +1,31 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Bentley.MicroStation.Templates.Support;
+using HostStandIn;
+using Xunit;
+using Session = HostStandIn.Session;
+
+// Job 8: icons: a vector icon is a model of the design file named after it; the icon editor's list shows them.
+public class IconEditorTests
+{
+    [Fact]
+    public unsafe void NewVectorIconIsMadeOnceAndListedByTheIconEditor()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "h14-icons.dgn.txt");
+        File.WriteAllText(path, "element Line id=1 0,0 1,1");
+        Session.OpenDesignFile(path);
+        TemplateExtensionManager.Instance.SetActiveDgnFile(Bentley.DgnFile.For(Session.ActiveFile));
+
+        Assert.Equal(0, VectorIconHelper.GenerateIconModelFromSeed("Wall"));
+        Assert.Equal(0, VectorIconHelper.ImportPlaceHolderIcon("Wall"));
+        Assert.NotEqual(0, VectorIconHelper.GenerateIconModelFromSeed("Wall"));   // the icon exists already
+        Assert.True(VectorIconHelper.ModelExistsInActiveFile("Wall"));
+        Assert.Single(Session.ActiveFile.Models.Single(m => m.Name == "Wall").Elements);
+
+        // The editor's list (its own toolbar icons are native MicroStation icons, so the list is filled as it does).
+        var list = new ListView();
+        IconUtils.LoadListViewWithDgnIcons(TemplateExtensionManager.Instance.GetActiveFileName(), list, new ImageList());
+        Assert.Equal(new[] { "Wall" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+    }
+}

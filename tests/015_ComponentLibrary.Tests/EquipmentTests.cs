@@ -1,0 +1,66 @@
+using System.Linq;
+using Bentley.Building.Mechanical.Api;
+using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
+using Bentley.Building.Mechanical.ComponentLibrary.Supports;
+using Xunit;
+
+// Equipment and pipe supports placed as "host bmec place CLASS" places them (014's BMECObject.Create), with the helpers of PipingTests.cs.
+public partial class ComponentLibraryTests
+{
+    [Fact]
+    public void PlacingAReservedAreaDrawsOneBoxOnTheSideItsNegativeSizesName()
+    {
+        var added = PlaceScript(Piping("RESERVED_AREA", "Equipment.ReservedArea", 0,
+            ("LENGTH", 100), ("WIDTH", 40), ("HEIGHT", 20), ("E_WIDTH", -1), ("E_HEIGHT", 1)), out var placed);
+        Assert.IsType<ReservedArea>(placed.Component);
+        var box = Assert.Single(added);
+        Assert.All(box.Points, p => Assert.True(p[1] <= 1e-9)); // the box lies on the -Y side only
+    }
+
+    [Fact]
+    public void APipeAnchorTooWideForItsPipeTakesThePipeNominalSize()
+    {
+        var pipe = Piping("PIPE_H20", "Fittings.Round.Pipe", 0, ("OUTSIDE_DIAMETER", 10), ("NOMINAL_DIAMETER", 8));
+        var anchor = Piping("DIRECTIONAL_PIPE_ANCHOR", "Supports.DirectionalPipeAnchor", 0,
+            ("BOX_DISTANCE", 30), ("BOX_HEIGHT", 5), ("BOX_THICKNESS", 1), ("BOX_WIDTH", 4));
+        var before = HostStandIn.Session.ActiveModel.Elements.Count;
+        var placed = new BMECObject(anchor) { RelatedInstance = pipe };
+        Assert.Equal(0, placed.Create());
+        Assert.IsType<DirectionalPipeAnchor>(placed.Component);
+        Assert.Equal(8, anchor["BOX_DISTANCE"].DoubleValue);
+        Assert.True(HostStandIn.Session.ActiveModel.Elements.Count > before);
+    }
+}
+
+public partial class ComponentLibraryTests
+{
+    [Fact]
+    public void AHorizontalTrayElbowWithoutARunLengthTakesItsMainLengthForTheRun()
+    {
+        var schema = (Bentley.ECObjects.Schema.ECSchema)BMECInstanceManager.Instance.Schema;
+        if (null == schema.GetClass("TRAY_PORT")) // the catalog's tray port: a fluid port with a width and height
+        {
+            var trayPort = new Bentley.ECObjects.Schema.ECClass("TRAY_PORT", schema.GetClass("FLUID_PORT"), false);
+            foreach (var name in new[] { "OUTSIDE_WIDTH", "NOMINAL_HEIGHT" }) trayPort.Add(new Bentley.ECObjects.Schema.ECProperty(name, Bentley.ECObjects.ECObjects.DoubleType));
+            schema.AddClass(trayPort);
+        }
+        var added = PlaceScript(Piping("HORIZONTAL_ELBOW_TRAY", "Tray.HorizontalElbowTray", 0, ("FACE_TO_CENTER_MAIN", 50), ("ANGLE", 90)), out var placed);
+        var elbow = Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Tray.HorizontalElbowTray>(placed.Component);
+        var run = elbow.Ports[1].Location; // a 90 degree bend: the run leaves 50 (the main length) to the side
+        Assert.Equal(50, run.X, 9);
+        Assert.Equal(50, run.Y, 9);
+        Assert.NotEmpty(added);
+    }
+
+    [Fact]
+    public void AnAxialNozzleStandsItsLengthBelowItsPortAtTheGivenAngle()
+    {
+        var nozzle = Piping("NOZZLE_H20", "Nozzles.Nozzle", 0, ("LENGTH", 20), ("PARAM_A", 90), ("PARAM_R", 10), ("PARAM_E", 50));
+        var points = new System.Collections.Generic.Dictionary<string, Bentley.Geometry.DPoint3d>();
+        new CalculateAxialPoints(points, nozzle, default, default, default);
+        Assert.Equal(50, points["portLocation"].Z);
+        Assert.Equal(30, points["nonPortLocation"].Z);
+        Assert.Equal(10, points["nonPortLocation"].X, 9);
+        Assert.Equal(1, points["portDirection"].Z);
+    }
+}

@@ -1,0 +1,84 @@
+using System.Linq;
+using Bentley.Building.Mechanical.Api;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using HostStandIn;
+using Xunit;
+
+// Pipe fittings, inline devices, valves and valve operators placed as "host bmec place CLASS" places them (014's
+// BMECObject.Create): an EC class whose CREATION_ATTRIBUTE names the script, in the schema ComponentLibraryTests loads.
+public partial class ComponentLibraryTests
+{
+    static readonly ECRelationshipClass HasPort = new ECRelationshipClass("PIPING_COMPONENT_HAS_PORT");
+
+    // The instance as the catalog hands it: its ports' instances (PORT_SEQUENCE_NUMBER 1..n) related to it.
+    static IECInstance Piping(string ecClass, string scriptClass, int ports, params (string name, double value)[] values)
+    {
+        // the host has loaded the EC expression evaluator that symbology goes through
+        Bentley.MicroStation.AddIn.LoadLibraryAddIn("bentley.expressionevaluator", "EVALUATOR", "");
+        var schema = BMECInstanceManager.Instance.Schema;
+        var ecClassDef = schema.GetClass(ecClass) as ECClass;
+        if (null == ecClassDef)
+        {
+            var creation = new ECClass("CREATION_ATTRIBUTE");
+            foreach (var p in new[] { "ASSEMBLY_NAME", "NAMESPACE", "CLASS_NAME" }) creation.Add(new ECProperty(p, Bentley.ECObjects.ECObjects.StringType));
+            var attribute = creation.CreateInstance();
+            attribute["ASSEMBLY_NAME"].StringValue = "Bentley.Building.Mechanical.ComponentLibrary";
+            attribute["NAMESPACE"].StringValue = "Bentley.Building.Mechanical.ComponentLibrary." + scriptClass.Substring(0, scriptClass.LastIndexOf('.'));
+            attribute["CLASS_NAME"].StringValue = scriptClass.Substring(scriptClass.LastIndexOf('.') + 1);
+            ecClassDef = new ECClass(ecClass, schema.GetClass("PLANT_BASE_OBJECT"), false);
+            ecClassDef.CustomAttributes.Add(attribute);
+            foreach (var (name, _) in values) ecClassDef.Add(new ECProperty(name, Bentley.ECObjects.ECObjects.DoubleType));
+            ((ECSchema)schema).AddClass(ecClassDef);
+        }
+        var instance = BMECInstanceManager.Instance.CreateECInstance(ecClass);
+        foreach (var (name, value) in values) instance[name].DoubleValue = value;
+        for (int i = 1; i <= ports; i++)
+        {
+            var port = BMECInstanceManager.Instance.CreateECInstance("FLUID_PORT");
+            port["PORT_SEQUENCE_NUMBER"].IntValue = i;
+            port["NOMINAL_DIAMETER"].DoubleValue = port["OUTSIDE_DIAMETER"].DoubleValue = 10;
+            var relationship = (IECRelationshipInstance)HasPort.CreateInstance();
+            relationship.Source = instance;
+            relationship.Target = port;
+        }
+        return instance;
+    }
+
+    static System.Collections.Generic.List<ElementRecord> PlaceScript(IECInstance instance, out BMECObject placed)
+    {
+        var before = Session.ActiveModel.Elements.Count;
+        placed = new BMECObject(instance);
+        Assert.Equal(0, placed.Create());
+        return Session.ActiveModel.Elements.Skip(before).ToList();
+    }
+
+    [Fact]
+    public void PlacingAGateValveDrawsItsBodyBetweenItsTwoPorts()
+    {
+        var added = PlaceScript(Piping("GATE_VALVE", "Valve.GateValve", 2, ("LENGTH", 100)), out var placed);
+        var valve = Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Valve.GateValve>(placed.Component);
+        Assert.Equal(100, valve.Ports[1].Location.X, 6);
+        Assert.Equal(100, added.SelectMany(e => e.Points).Max(p => p[0]), 6);   // the body runs from port to port
+    }
+
+    [Fact]
+    public void PlacingAHandwheelOnAValveDrawsItsOperator()
+    {
+        var added = PlaceScript(Piping("HANDWHEEL", "ValveOperator.Handwheel", 0, ("DIAMETER", 50), ("LENGTH", 80), ("ANGLE", 0)), out var placed);
+        Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.ValveOperator.Handwheel>(placed.Component);
+        Assert.NotEmpty(added);
+        var points = added.SelectMany(e => e.Points).ToList();
+        Assert.Equal(25, points.Max(p => p[0]), 6);              // the wheel's radius
+        Assert.True(points.Max(p => p[2]) >= 80);                // up the stem, at LENGTH
+    }
+
+    [Fact]
+    public void PipeBendAngleOutOfRangeIsClampedWithAWarning()
+    {
+        var bend = Piping("PIPE_BEND", "Fittings.Round.PipeBend", 2, ("LENGTH_TO_BEND", 50), ("LENGTH_AFTER_BEND", 50), ("BEND_POINT_RADIUS", 3), ("ANGLE", 400));
+        PlaceScript(bend, out _);
+        Assert.InRange(bend["ANGLE"].DoubleValue, 1, 350);
+        Assert.Contains(Session.Messages, m => m.Contains("°"));
+    }
+}
