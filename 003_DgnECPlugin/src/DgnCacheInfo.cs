@@ -12,6 +12,7 @@ using Bentley.ECSystem.Extensibility;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 using System.Runtime.InteropServices;
+using Bentley.EC.Persistence.Query;
 
 namespace Bentley.DGNECPlugin
 	{

@@ -53,7 +53,7 @@ namespace Bentley.DGNECPlugin
 			}
 		}
 
-	class DgnModelRefWrapper
+	partial class DgnModelRefWrapper
 		{
 		static ILogger s_log = Bentley.ECSystem.Logging.LoggerManager.CreateLogger ("DgnECPlugin.DgnModelRefWrapper");
 		unsafe DgnModelRef* m_rootModelP;

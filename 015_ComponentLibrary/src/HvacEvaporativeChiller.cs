@@ -41,13 +41,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 // chilled in, chilled out
 
                 dir = GetConnectDirection(chilledInConnectSide);
-                nc = GetConnectLocation(chilledInConnectSide, chilledInLength, chilledInSideOffset, chilledInBottomOffset, "CHILLER");
-                Cylinder chilledInCylinder = new Cylinder(chilledInDia, chilledInDia, chilledInLength, DVector3d.Zero, nc, dir);
+                nc = GetConnectLocation(chilledInConnectSide, chilledInLength, chilledInSideOffset, chilledInBottomOffset, "CHILLER", false);
+                Cylinder chilledInCylinder = new Cylinder(chilledInDia, chilledInDia, chilledInLength, DVector3d.Zero, nc, dir, 0.0);
                 holder.AddRange(chilledInCylinder.Create3DElements());
 
                 dir = GetConnectDirection(chilledOutConnectSide);
-                nc = GetConnectLocation(chilledOutConnectSide, chilledOutLength, chilledOutSideOffset, chilledOutBottomOffset, "CHILLER");
-                Cylinder chilledOutCylinder = new Cylinder(chilledOutDia, chilledOutDia, chilledOutLength, DVector3d.Zero, nc, dir);
+                nc = GetConnectLocation(chilledOutConnectSide, chilledOutLength, chilledOutSideOffset, chilledOutBottomOffset, "CHILLER", false);
+                Cylinder chilledOutCylinder = new Cylinder(chilledOutDia, chilledOutDia, chilledOutLength, DVector3d.Zero, nc, dir, 0.0);
                 holder.AddRange(chilledOutCylinder.Create3DElements());
 
 
@@ -55,15 +55,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 // drain
 
                 dir = GetConnectDirection(drainConnectSide);
-                nc = GetConnectLocation(drainConnectSide, drainConnectLength, drainSideOffset, drainBottomOffset, "DRAIN");
-                Cylinder drainCylinder = new Cylinder(drainDia, drainDia, drainConnectLength, DVector3d.Zero, nc, dir);
+                nc = GetConnectLocation(drainConnectSide, drainConnectLength, drainSideOffset, drainBottomOffset, "DRAIN", false);
+                Cylinder drainCylinder = new Cylinder(drainDia, drainDia, drainConnectLength, DVector3d.Zero, nc, dir, 0.0);
                 holder.AddRange(drainCylinder.Create3DElements());
 
                 // electric
 
                 dir = GetConnectDirection(eleConnectSide);
-                nc = GetConnectLocation(eleConnectSide, eleConnectLength, eleSideOffset, eleBottomOffset, "ELECTRIC");
-                Cylinder eleCylinder = new Cylinder(eleDia, eleDia, eleConnectLength, DVector3d.Zero, nc, dir);
+                nc = GetConnectLocation(eleConnectSide, eleConnectLength, eleSideOffset, eleBottomOffset, "ELECTRIC", false);
+                Cylinder eleCylinder = new Cylinder(eleDia, eleDia, eleConnectLength, DVector3d.Zero, nc, dir, 0.0);
                 holder.AddRange(eleCylinder.Create3DElements());
 
 

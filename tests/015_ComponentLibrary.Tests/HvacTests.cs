@@ -1,3 +1,4 @@
+using System.Linq;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.ComponentLibrary.HvacComponents;
 using Bentley.ECObjects.Schema;
@@ -38,5 +39,61 @@ public partial class ComponentLibraryTests
         Assert.Equal(0, ((Bentley.Building.Mechanical.Components.GasPort)elbow.Ports[0]).Direction.DotProduct(((Bentley.Building.Mechanical.Components.GasPort)elbow.Ports[1]).Direction), 9);
         Assert.Equal(15, placed.GetDoubleValue("RADIUS"));
         Assert.NotEmpty(added);
+    }
+
+    // An HVAC script whose class also has text properties (connection type, cell library, ...), placed as Piping places it.
+    static Bentley.ECObjects.Instance.IECInstance Hvac(string ecClass, string script, (string, double)[] values, params (string name, string value)[] texts)
+    {
+        Piping(ecClass, script, 0, values);
+        var definition = (ECClass)BMECInstanceManager.Instance.Schema.GetClass(ecClass);
+        foreach (var (name, _) in texts) if (null == definition[name]) definition.Add(new ECProperty(name, Bentley.ECObjects.ECObjects.StringType));
+        var instance = Piping(ecClass, script, 0, values);
+        foreach (var (name, value) in texts) instance[name].StringValue = value;
+        return instance;
+    }
+
+    [Fact]
+    public void PlacingAnAirFilterDrawsItsLibraryCellsOnTheFacesOfItsBox()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var library = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h15-hvac.cel");
+        System.IO.File.WriteAllText(library, "model FILTER_TOP\nelement Line 0,0 10,10\nmodel FILTER_SIDE\nmodel FILTER_FRONT\nelement Line 0,0 4,2\n");
+        var added = PlaceScript(Hvac("HVAC_AIR_FILTER", "HvacComponents.HvacAirFilter", new[] { ("LENGTH", 40.0), ("WIDTH", 20.0), ("HEIGHT", 10.0), ("MAIN_WIDTH", 30.0), ("MAIN_HEIGHT", 8.0), ("MAIN_DIAMETER", 0.0) },
+            ("CONNECTION_TYPE", "RECTANGULAR"), ("CELL_LIBRARY", library), ("CELL_SYMBOL", "FILTER_TOP;FILTER_SIDE;FILTER_FRONT;scale=0.5"), ("COMPONENT_SHAPE", "")), out var placed);
+        Assert.Equal(20, placed.GetDoubleValue("MAIN_WIDTH"));                    // a port no wider than the filter, written back
+        var top = added.Where(e => e.Properties.TryGetValue("cell", out var c) && c == "FILTER_TOP").ToList();
+        Assert.Equal(new[] { -5.0, 5.0 }, top.Select(e => e.Points[0][2]).OrderBy(z => z));   // on the top face and the copy on the bottom one
+        Assert.Equal(20, top[0].Points.Max(p => p[0]) - top[0].Points.Min(p => p[0]), 6);     // half the length, as the scale asks
+        var front = added.Where(e => e.Properties.TryGetValue("cell", out var c) && c == "FILTER_FRONT").ToList();
+        Assert.Equal(new[] { -10.0, 10.0 }, front.Select(e => e.Points[0][1]).OrderBy(y => y));
+    }
+
+    [Fact]
+    public void PlacingAStarGrilleDrawsItsFrameOutsideAnOutwardFlangeAndItsStarCover()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var added = PlaceScript(Hvac("HVAC_RECT_STAR_GRILLE_END", "HvacComponents.HvacRectangularStarGrilleEnd", new[] { ("MAIN_WIDTH", 400.0), ("MAIN_HEIGHT", 200.0), ("LENGTH", 10.0), ("FRAME_WIDTH", 50.0), ("INNER_DIAMETER", 20.0), ("SLOT_THICKNESS", 5.0), ("NUMBER_OF_SLOTS", 6.0), ("CONNECTION_DIAMETER", 0.0), ("CONNECTION_LENGTH", 0.0) },
+            ("CONNECTION_TYPE", "FLANGE_OUT"), ("CONNECTION_PROFILE", "RECTANGULAR")), out _);
+        Assert.Contains(added, e => e.Properties.TryGetValue("end2Width", out var w) && w == "500" && e.Properties["end2Depth"] == "300");   // the frame, FRAME_WIDTH outside the port
+        var slots = added.Where(e => e.Properties.ContainsKey("hole")).ToList();
+        Assert.Equal(6, slots.Count);                                                         // NUMBER_OF_SLOTS cut from the cover
+        Assert.All(slots.SelectMany(e => e.Points), p => Assert.Equal(10, p[0]));            // the cover at the grille's face, LENGTH out
+    }
+
+    [Fact]
+    public void AnOvalTeeBranchWhoseFlatMeetsTheRoundOfTheMainSitsFurtherAlongIt()
+    {
+        GasPortClass("OVAL_GAS_PORT");
+        double Offset(double branchWidth)
+        {
+            var tee = Hvac("OVAL_TEE", "HvacComponents.OvalTee", new[] { ("MAIN_WIDTH", 400.0), ("MAIN_HEIGHT", 200.0), ("RUN_WIDTH", 400.0), ("RUN_HEIGHT", 200.0), ("BRANCH_WIDTH", branchWidth), ("BRANCH_HEIGHT", 80.0),
+                ("LENGTH", 30.0), ("ANGLE", 45.0), ("BRANCH_OFFSET", 0.0), ("BRANCH_LENGTH", 0.0), ("TAPER_LENGTH", 0.0) }, ("BRANCH_AXIS", "MAJOR"), ("BRANCH_TYPE", "STRAIGHT_TAP"), ("MANUFACTURER", ""));
+            PlaceScript(tee, out _);
+            Assert.True(tee["BRANCH_LENGTH"].DoubleValue > 0 && tee["LENGTH"].DoubleValue > 30);   // raised to their least values, written back
+            return tee["BRANCH_OFFSET"].DoubleValue;
+        }
+        // a branch narrower than high on a main wider than high: its flat (80 - 60) / 2 leaves the main's round (radius 100)
+        // lower by 0.5, which the 45° branch carries 0.5 along the main
+        Assert.Equal(0.5, Offset(60) - Offset(120), 2);
     }
 }

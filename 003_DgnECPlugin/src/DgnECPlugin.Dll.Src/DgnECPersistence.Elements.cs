@@ -29,6 +29,24 @@ namespace Bentley.DGNECPlugin
         }
 
         /// <summary>
+        /// The extended data key of the order id of an ordered relationship instance.
+        /// </summary>
+        public const string OrderIdKey = "OrderId";
+
+        /// <summary>
+        /// The extended data key of the count an instance-count query reports for a class.
+        /// </summary>
+        public const string InstanceCountKey = "InstanceCount";
+
+        /// <summary>
+        /// The instance an ECXAttribute holds; null when it holds none.
+        /// </summary>
+        public static unsafe IECInstance GetInstanceFromECXAttribute (DgnRepositoryConnection connection, Bentley.Ustn.Element.XAttributeHandle* xAttr, LoadModifiers loadModifiers)
+        {
+            return global::Module1.GetIECInstanceForXAttribute (connection, xAttr, loadModifiers, null);
+        }
+
+        /// <summary>
         /// Whether the relationship is stored as ECXAttributes: a strategy that persists relationships handles its schema.
         /// </summary>
         public static bool IsECXRelationship (DirectedRelationship relationship)

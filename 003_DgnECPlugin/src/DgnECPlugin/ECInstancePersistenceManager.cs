@@ -45,6 +45,27 @@ namespace Bentley.DGNECPlugin
             return (0 == instances.Count) ? null : instances[0];
         }
 
+        /// <summary>
+        /// The instance stored on the element under the local key (through the filter when one is given).
+        /// </summary>
+        internal static unsafe IECInstance LoadECInstance (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, int reserved, string localKey,
+                                                          LoadModifiers loadModifiers, IList<string> propertiesNames, IExtendedParameters extendedParameters, IECDeserializationFilter filter)
+        {
+            IList<IECInstance> instances = Load (connection, elementRef, modelRef, localKey, filter, loadModifiers, extendedParameters);
+            return (0 == instances.Count) ? null : instances[0];
+        }
+
+        /// <summary>
+        /// The keys (class and ECInstanceId) of the instances stored on the element.
+        /// </summary>
+        internal static unsafe List<ECInstanceKey> GetAllECInstanceKeys (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, IExtendedParameters extendedParameters)
+        {
+            List<ECInstanceKey> keys = new List<ECInstanceKey> ();
+            foreach (IECInstance instance in Load (connection, elementRef, modelRef, null, null, LoadModifiers.None, extendedParameters))
+                keys.Add (new ECInstanceKey (instance.ClassDefinition, instance.InstanceId));
+            return keys;
+        }
+
         static unsafe IList<IECInstance> Load (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, string localKey, IECDeserializationFilter filter, LoadModifiers loadModifiers, IExtendedParameters extendedParameters)
         {
             List<IECInstance> instances = new List<IECInstance> ();

@@ -24,7 +24,7 @@ namespace Bentley.DGNECPlugin
         public Bentley.DgnCache* RootCache { get { return m_rootCache; } }
         public IElementRef* ElementRef { get { return m_elementRef; } }
         public DgnModelRef* ElementModel { get { return m_elementModel; } }
-        public string LocalKey { get { return m_localKey; } }
+        public string LocalKey { get { return m_localKey; } set { m_localKey = value; } }
         public bool LocalKeyDefined { get { return !string.IsNullOrEmpty (m_localKey); } }
     }
 }

@@ -13,11 +13,15 @@ using Bentley.Ustn;
 internal static unsafe partial class Module1
 {
     /// <summary>
-    /// Whether the connection is one the DgnEC plugin opened (it carries its DgnRepositoryConnection).
+    /// Whether the connection is an open connection to a DGN EC repository (its plugin is the DgnEC plugin and it was
+    /// not closed).
     /// </summary>
     internal static bool IsValidConnection (RepositoryConnection connection)
     {
-        return null != connection && null != Utils.GetDgnRepositoryConnection (connection);
+        if (null == connection || null == connection.RepositoryIdentifier || DgnECPersistence.PluginID != connection.RepositoryIdentifier.ECPluginID)
+            return false;
+        bool isClosed;
+        return !(Bentley.Collections.NamedValueAccessor<RepositoryConnectionClosed, bool>.TryGetFrom (connection, out isClosed) && isClosed);
     }
 
     /// <summary>
@@ -65,5 +69,37 @@ internal static unsafe partial class Module1
             throw Bentley.Exceptions.ThrowingPolicy.Apply (new ArgumentNullException ("operationSequence"));
         if (0 == operationSequence.Count)
             Utils.Log.warning ("ExecuteOperations called with no operation on " + connection);
+    }
+
+    /// <summary>
+    /// The instance an ElementKey names (the properties named, all when none are).
+    /// </summary>
+    internal static IECInstance GetIECInstanceForElementRef (DgnRepositoryConnection connection, ElementKey elementKey, LoadModifiers loadModifiers, IList<string> propertiesNames, IExtendedParameters extendedParameters)
+    {
+        if (null == elementKey)
+            return null;
+        return ECInstancePersistenceManager.LoadECInstance (connection, elementKey, loadModifiers, propertiesNames, extendedParameters);
+    }
+
+    /// <summary>
+    /// The instance an ECXAttribute holds; null when it holds none.
+    /// </summary>
+    internal static IECInstance GetIECInstanceForXAttribute (DgnRepositoryConnection connection, Bentley.Ustn.Element.XAttributeHandle* xAttr, LoadModifiers loadModifiers, IExtendedParameters extendedParameters)
+    {
+        string instanceId = Utils.GetInstanceIdForECXAttribute (connection, xAttr);
+        if (null == instanceId)
+            return null;
+        ElementKey elementKey;
+        if (!Utils.TryGetElementKey (connection, instanceId, out elementKey))
+            return null;
+        return ECInstancePersistenceManager.LoadECInstance (connection, elementKey, loadModifiers, null, extendedParameters);
+    }
+
+    /// <summary>
+    /// The keys (class and ECInstanceId) of the instances stored on the element.
+    /// </summary>
+    internal static List<ECInstanceKey> GetECInstanceKeysFromElementRef (DgnRepositoryConnection connection, Bentley.IElementRef* elementRef, DgnModelRef* modelRef, IExtendedParameters extendedParameters)
+    {
+        return ECInstancePersistenceManager.GetAllECInstanceKeys (connection, elementRef, modelRef, extendedParameters);
     }
 }

@@ -55,5 +55,55 @@ namespace Bentley.DGNECPlugin
             isReadOnly = null != dgnConnection && dgnConnection.IsRootModelReadOnly;
             return null != dgnConnection;
             }
+            /// <summary>
+        /// Brings the open DgnEC connections up to date after a host event: before a reference is detached their
+        /// extensions are told; after a change they refresh their schemas and persistence strategies.
+        /// </summary>
+        internal static void SyncRepositoryConnections (bool refresh, EventType eventType, EventArgs eventArgs)
+            {
+            System.Collections.Generic.ICollection<RepositoryConnection> connections = DgnECRepositoryConnectionProvider.GetInstance ().GetAllOpenConnections (null);
+            if (null == connections)
+                return;
+            foreach (RepositoryConnection connection in new System.Collections.Generic.List<RepositoryConnection> (connections))
+                {
+                DgnRepositoryConnection dgnConnection = Utils.GetDgnRepositoryConnection (connection);
+                if (null == dgnConnection)
+                    continue;
+                if (EventType.DetachReferenceEvent == eventType)
+                    {
+                    Bentley.MicroStation.AddIn.ReferenceDetachedEventArgs detached = eventArgs as Bentley.MicroStation.AddIn.ReferenceDetachedEventArgs;
+                    if (null != detached)
+                        dgnConnection.OnRefrenceDetaching (detached);
+                    }
+                if (refresh)
+                    dgnConnection.UpdatePersistenceStrategiesAndSchemas (eventType, eventArgs);
+                }
+            }
+
+        delegate int LocateCallbackFunc (IElementRef* elementRef, DgnModelRef* modelRef, int action);
+        static readonly LocateCallbackFunc s_locate = LocateElementCallback;
+
+        /// <summary>The locate-row callback handed to MicroStation (DgnTreeSupplier syncs the tree with the element located).</summary>
+        internal static void* LocateCallback { get { return Marshal.GetFunctionPointerForDelegate (s_locate).ToPointer (); } }
+
+        static int LocateElementCallback (IElementRef* elementRef, DgnModelRef* modelRef, int action)
+            {
+            return 0;
+            }
+
+        internal static int mdlLocate_setFunction (MDL_LOCATE_Callbacks callbackType, void* function)
+            {
+            return global::Module1.mdlLocate_setFunction ((int)callbackType, function);
+            }
+        }
+
+    /// <summary>
+    /// The kinds of locate callbacks MicroStation takes (mdlLocate_setFunction).
+    /// </summary>
+    internal enum MDL_LOCATE_Callbacks
+        {
+        MDL_LOCATE_PREGLOBAL = 1,
+        MDL_LOCATE_POSTLOCATE = 2,
+        MDL_LOCATE_row = 3,
         }
     }

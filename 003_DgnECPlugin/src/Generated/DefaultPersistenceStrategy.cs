@@ -198,7 +198,7 @@ namespace Bentley.DGNECPlugin
         /// <returns>True if the element has the same local ID</returns>
         public virtual unsafe bool IsElementOwnedByECInstance(IElementRef* elementRef, IECInstance instance)
             {
-            var instanceArgs = new InstanceArgs (null, 0, elementRef, Utils.GetLocalKey (instance.InstanceId), instance, null);
+            var instanceArgs = new InstanceArgs (null, null, elementRef, Utils.GetLocalKey (instance.InstanceId), instance, null);
             return IsElementOwnedByECInstance (instanceArgs);
             }
 
@@ -418,7 +418,7 @@ namespace Bentley.DGNECPlugin
                 localIdsToTargetOrderIdsMap.Add (localId, null);
                 }
 
-            var elementArgs = new ElementArgs (null, 0, elRef, null, null);
+            var elementArgs = new ElementArgs (null, null, elRef, null, null);
             TraverseECInstances (elementArgs, HandleMissingLocalKeyTargetsWithStrategy, null, LoadModifiers.Default, localIdsToTargetOrderIdsMap);
             return localIdsToTargetOrderIdsMap.Keys;
             }

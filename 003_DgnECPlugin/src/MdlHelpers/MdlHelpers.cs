@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Bentley.DGNECPlugin.MdlHelpers
     {   
-    public class ModelScannerCriteria : IDisposable
+    public partial class ModelScannerCriteria : IDisposable
         {
         unsafe internal scanCriteria* _scanCriteria;
 
@@ -61,7 +61,7 @@ namespace Bentley.DGNECPlugin.MdlHelpers
             }
         }
 
-    public class ElementRefEnumerator
+    public partial class ElementRefEnumerator
         {
         ModelScannerCriteria _modelScannerCriteria;
         int _currElemIndex;

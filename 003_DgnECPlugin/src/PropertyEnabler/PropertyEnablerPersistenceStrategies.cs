@@ -44,8 +44,8 @@ namespace Bentley.DGNECPlugin
         unsafe public void PreProcessOperations (DgnRepositoryConnection connection, IList<ECOperation> operationSequence, IEnumerable<IECInstance> instances, Enum loadModifiers, Enum writeModifiers, IExtendedParameters extendedParameters)
         {
             string filePath; 
-            DgnModelRef overrideModelRef;
-            ElementRef overrideElementRef;
+            DgnModelRef* overrideModelRef;
+            IElementRef* overrideElementRef;
 
             for (int index = 0; index < operationSequence.Count; ++index)
             {

@@ -20,6 +20,11 @@ namespace Bentley.MicroStation.Templates.Support
 			return xAttr.IsValid ? BitConverter.ToUInt64 (xAttr.Data, 0) : 0;
 			}
 
+		public static ulong GetReferencedTemplateIDFromHandle(Bentley.Ustn.Element.ElemHandle* elemHandle)
+			{
+			return (null == elemHandle || null == elemHandle->elemRef) ? 0 : GetReferencedTemplateID (elemHandle->elemRef);
+			}
+
 		public static int RemoveTemplateReferences(Bentley.IElementRef* elemRef)
 			{
 			return new XAttributeHandle (elemRef, HandlerMajorId, HandlerMinorId, XAttrId).Delete();

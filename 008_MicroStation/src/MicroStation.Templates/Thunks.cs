@@ -17,6 +17,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.Templates.Support;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
+using Font = Bentley.Ustn.Font;   // the native font, not System.Drawing's
 
 namespace Bentley.MicroStation.Templates.Support
 {

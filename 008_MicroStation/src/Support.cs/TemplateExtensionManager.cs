@@ -1382,7 +1382,7 @@ namespace Bentley.MicroStation.Templates.Support
                 if (0 == String.Compare("None", criteriaProperty.StringValue, ignoreCase:(true)))
                     return null;
 
-                uicriteria *uiCriteriaP = (uicriteria *) Module1.dlmSystem_mdlCallocWithDescr(1, 8, Module1.mdlSystem_getUstnMdlDesc());
+                uicriteria *uiCriteriaP = (uicriteria *) global::Module1.dlmSystem_mdlCallocWithDescr(1, 8, global::Module1.mdlSystem_getUstnMdlDesc());
                 uiCriteriaP->criteriaP = ToolBoxManager.GetReturnStringPointer(criteriaProperty.StringValue);
                 uiCriteriaP->dgnfileP = ToolBoxManager.GetReturnStringPointer(dgnFileName);
                 return uiCriteriaP;
@@ -1657,11 +1657,11 @@ namespace Bentley.MicroStation.Templates.Support
         }
         public static void InterfaceUserPrefFilePushOpen()
         {
-            Module1.mdlDialog_interfaceUserPrefFilePushOpen(0);
+            global::Module1.mdlDialog_interfaceUserPrefFilePushOpen(0);
         }
         public static void InterfaceUserPrefFilePopClose()
         {
-            Module1.mdlDialog_interfaceUserPrefFilePopClose();
+            global::Module1.mdlDialog_interfaceUserPrefFilePopClose();
         }
 
         public static String GetApplicationName()
@@ -1773,7 +1773,7 @@ namespace Bentley.MicroStation.Templates.Support
                     char* pString;
                     IntPtr stringPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(destinationDirectory);
                     pString = (char*)stringPtr.ToPointer();
-                    int returnStatus = Module1.aob(Module1.mdlModelRef_getCache(Module1.mdlModelRef_getActive()), pString);
+                    int returnStatus = global::Module1.aob(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
                     stringPtr = new System.IntPtr(pString);
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(stringPtr);
                     return returnStatus;
@@ -1784,7 +1784,7 @@ namespace Bentley.MicroStation.Templates.Support
                 unsafe
                 {
                     char* pString = null;
-                    int returnStatus = Module1.aob(Module1.mdlModelRef_getCache(Module1.mdlModelRef_getActive()), pString);
+                    int returnStatus = global::Module1.aob(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
 
                     return returnStatus;
                 }
@@ -1888,8 +1888,8 @@ namespace Bentley.MicroStation.Templates.Support
         }
         public static unsafe void GetViewPopupMenuEntries(List<ManagedEditMenuData> menuEntries)
         {
-            Bentley.Ustn.DgnModelRef* modelPtr = Module1.mdlModelRef_getActive();
-            int fileDimension = ((null == modelPtr) ? 2: ((0 == Module1.mdlModelRef_treatAs3D(Module1.mdlModelRef_getActive())) ? 2 : 3));
+            Bentley.Ustn.DgnModelRef* modelPtr = global::Module1.mdlModelRef_getActive();
+            int fileDimension = ((null == modelPtr) ? 2: ((0 == global::Module1.mdlModelRef_treatAs3D(global::Module1.mdlModelRef_getActive())) ? 2 : 3));
 
             // Debug spacer for ToolBoxManager.CreateEditMenuEntry entries:
             if (s_showDebugEntries)
@@ -1923,8 +1923,8 @@ namespace Bentley.MicroStation.Templates.Support
         }
         public static unsafe void GetTentativePopupMenuEntries(List<ManagedEditMenuData> menuEntries)
         {
-            Bentley.Ustn.DgnModelRef* modelPtr = Module1.mdlModelRef_getActive();
-            int fileDimension = ((null == modelPtr) ? 2 : ((0 == Module1.mdlModelRef_treatAs3D(Module1.mdlModelRef_getActive())) ? 2 : 3));
+            Bentley.Ustn.DgnModelRef* modelPtr = global::Module1.mdlModelRef_getActive();
+            int fileDimension = ((null == modelPtr) ? 2 : ((0 == global::Module1.mdlModelRef_treatAs3D(global::Module1.mdlModelRef_getActive())) ? 2 : 3));
 
             // Debug spacer for ToolBoxManager.CreateEditMenuEntry entries:
             if (s_showDebugEntries)
@@ -1960,8 +1960,8 @@ namespace Bentley.MicroStation.Templates.Support
 
         public static unsafe void GetEditMenuEntries(List<ManagedEditMenuData> menuEntries)
         {
-            Bentley.Ustn.DgnModelRef* modelPtr = Module1.mdlModelRef_getActive();
-            int fileDimension = ((null == modelPtr) ? 2 : ((0 == Module1.mdlModelRef_treatAs3D(Module1.mdlModelRef_getActive())) ? 2 : 3));
+            Bentley.Ustn.DgnModelRef* modelPtr = global::Module1.mdlModelRef_getActive();
+            int fileDimension = ((null == modelPtr) ? 2 : ((0 == global::Module1.mdlModelRef_treatAs3D(global::Module1.mdlModelRef_getActive())) ? 2 : 3));
 
             // Debug spacer for ToolBoxManager.CreateEditMenuEntry entries:
             if (s_showDebugEntries)

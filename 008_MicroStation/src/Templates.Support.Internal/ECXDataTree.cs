@@ -179,7 +179,7 @@ namespace Bentley.MicroStation.Templates.Support
 
                     if (tempFile.UnloadVirtualOnDgnClose || false == tempFile.IsVirtualFile)
                         {
-                        if (tempFile.IsVirtualFile || 0 != Module1.dgnFileObj_isOutdated( tempFile.DgnFileP ))
+                        if (tempFile.IsVirtualFile || 0 != global::Module1.dgnFileObj_isOutdated( tempFile.DgnFileP ))
                             ClearFileData( tempFile );
                         }
                     }
@@ -366,7 +366,7 @@ namespace Bentley.MicroStation.Templates.Support
 				DgnFileEntry tempFile = (DgnFileEntry) m_fileList[n];
                 Bentley.DgnFile* file_p = tempFile.DgnFileP;
 
-                if (null != file_p && 0 == Module1.wcsicmp( fileName, Module1.dgnFileObj_wGetName(file_p)))
+                if (null != file_p && 0 == global::Module1.wcsicmp( fileName, global::Module1.dgnFileObj_wGetName(file_p)))
 					{
 					if (tempFile.IsActiveFile)
 						ClearActiveFileData();
@@ -512,7 +512,7 @@ namespace Bentley.MicroStation.Templates.Support
             if (null != m_fileList.GetEntryByDgnFileP ((System.IntPtr) (void *) libFileObj))
                 return 0;
 
-            int TargetFormat = Module1.dgnFileObj_getTargetFormat ( libFileObj );
+            int TargetFormat = global::Module1.dgnFileObj_getTargetFormat ( libFileObj );
 
             if (TargetFormat != 2 && TargetFormat != 3)
                 return 0;

@@ -8,10 +8,12 @@ using WindowsForms = System.Windows.Forms;
 
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Lightweight;
+using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.Geometry;
 using Bentley.Internal.MicroStation.Elements;
+using View = Bentley.Internal.MicroStation.Elements.View;
 
 namespace Bentley.Properties
     {

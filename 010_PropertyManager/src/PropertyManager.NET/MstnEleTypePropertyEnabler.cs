@@ -11,6 +11,7 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Lightweight;
+using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.General;
@@ -380,7 +381,7 @@ namespace Bentley.Properties
         void GetSharedCellInstancePointDelegate(out DPoint3d valueOut, Object instanceData, Object propertyData, int arrayIndex, IECPropertyValue propVal)
             {
             SharedCellInstance cellElem = instanceData as SharedCellInstance;
-            valueOut.x = 0;
+            valueOut = new DPoint3d (0.0, 0.0, 0.0);
             valueOut.y = 0;  
             valueOut.z = 0;
             if (null != cellElem)

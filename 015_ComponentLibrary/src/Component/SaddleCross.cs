@@ -38,7 +38,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacSaddleCross()
         {
-            _discipline = BM.BMdComponentDiscipline.Mechanical;
+            _discipline = (ushort)BMdDiscipline.Mechanical;
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -30,7 +30,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacOvalToRectangularLateral()
         {
-            _discipline = BMdComponent.BMcDiscipline.BMC_DISCIP_GAS;  // by default the discipline of Hvac shall be Gas and user wants it to be mech, they will change this..
+            _discipline = (ushort)BMdDiscipline.BMC_DISCIP_GAS;  // by default the discipline of Hvac shall be Gas and user wants it to be mech, they will change this..
 
             ///////////////////////////////////////////
             // Instance variable initialization

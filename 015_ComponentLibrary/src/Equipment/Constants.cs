@@ -1,6 +1,6 @@
 namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 {
-    public class Constants
+    public partial class Constants
     {
         /// <summary>
         /// A distance that is considered small enough to be insignificant, in UORs

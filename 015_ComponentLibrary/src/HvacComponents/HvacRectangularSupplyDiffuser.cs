@@ -55,7 +55,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public HvacRectangularSupplyDiffuser()
             : base()
         {
-            _discipline = (int)DisciplineType.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -6,6 +6,9 @@ namespace Bentley.Collections
 {
     public static class ExtendedDataExtensions
     {
+        /// <summary>Sets the named value (adding or replacing it).</summary>
+        public static void Set(this IDictionary<string, object> data, string key, object value) => data[key] = value;
+
         public static bool TryGetValueAs<T>(this IDictionary<string, object> data, string key, out T value)
         {
             if (data != null && data.TryGetValue(key, out var found) && found is T typed)

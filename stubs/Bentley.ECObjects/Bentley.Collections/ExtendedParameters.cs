@@ -9,6 +9,14 @@ namespace Bentley.Collections
 
         public static IExtendedParameters Create(string key, object value) => new ExtendedParameters { { key, value } };
 
+        /// <summary>A copy of the parameters (empty when null).</summary>
+        public static IExtendedParameters Create(IDictionary<string, object> source)
+        {
+            var copy = new ExtendedParameters();
+            if (source != null) foreach (var pair in source) copy[pair.Key] = pair.Value;
+            return copy;
+        }
+
         public bool TryGetValueAs<T>(string key, out T value)
         {
             if (TryGetValue(key, out var found) && found is T typed)

@@ -8,6 +8,9 @@ namespace Bentley.Collections
 
         public static void SetIn(IExtendedParameters parameters, TValue value) => parameters[Key] = value;
 
+        /// <summary>Whether the parameters hold a value under the accessor's key.</summary>
+        public static bool IsContainedIn(IExtendedParameters parameters) => parameters != null && parameters.ContainsKey(Key);
+
         public static bool TryGetFrom(IExtendedParameters parameters, out TValue value) => parameters.TryGetValueAs(Key, out value);
 
         /// <summary>The value in the extended data of an object (a connection, an instance ...); default when it holds none.</summary>

@@ -26,6 +26,9 @@ namespace Bentley.Collections
         public int Count { get; }
         public int PageSize { get; }
 
+        /// <summary>All the items, page after page.</summary>
+        public IEnumerable<T> ElementsInAllPages => supplier.GetItems();
+
         public IEnumerator<T> GetEnumerator() => supplier.GetItems().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

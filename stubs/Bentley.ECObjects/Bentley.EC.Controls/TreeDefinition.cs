@@ -28,6 +28,47 @@ namespace Bentley.EC.Controls
             ExtendedParameters = extendedParameters;
         }
 
+        /// <summary>A definition of a tree over the repository the identifier names (connected on activation).</summary>
+        protected TreeDefinition(ECSession session, string name, RepositoryIdentifier repositoryIdentifier, bool hideRootNode, bool allowMultiSelect, IExtendedParameters extendedParameters)
+            : this(session, name, (RepositoryConnection)null, hideRootNode, allowMultiSelect, extendedParameters ?? new ExtendedParameters())
+        {
+            RepositoryIdentifier = repositoryIdentifier;
+        }
+
+        /// <summary>The repository the tree shows (its connection's, when connected).</summary>
+        public RepositoryIdentifier RepositoryIdentifier { get; protected set; }
+        /// <summary>The identity under which the tree is saved.</summary>
+        public string TreeID { get; set; }
+        /// <summary>The presentation options of the tree (one instance of the presentation options class).</summary>
+        public ECInstanceList PresentationOptions { get; set; }
+        /// <summary>How the details pane lists the items.</summary>
+        public View DetailsPaneListViewStyle { get; set; } = View.Details;
+        /// <summary>Whether the tree accepts ad hoc (user typed) queries.</summary>
+        public bool SupportsAdHocQueries { get; set; }
+        /// <summary>The control that shows the tree's nodes.</summary>
+        public NavigationTreeControl NavigationTreeControl { get; } = new NavigationTreeControl();
+        /// <summary>Whether the tree's panel is the one open.</summary>
+        public bool IsActive { get; set; }
+        /// <summary>Whether the tree must be rebuilt before it is shown again.</summary>
+        public bool ContentOutOfDate { get; set; }
+
+        /// <summary>Raised with the message of an error of the tree.</summary>
+        public event EventHandler<TreeDefinitionErrorEventArgs> ErrorOccurred;
+
+        /// <summary>Tells the listeners (and the output) of an error of the tree.</summary>
+        public void FireErrorEvent(string message)
+        {
+            Console.Error.WriteLine("tree " + Name + ": " + message);
+            ErrorOccurred?.Invoke(this, new TreeDefinitionErrorEventArgs(message));
+        }
+
+        /// <summary>Closes the tree's panel (it is no longer active).</summary>
+        public void ClosePanel() => IsActive = false;
+
+        /// <summary>The location of the repository of the connection (its identifier's).</summary>
+        protected static string GetRepositoryLocationFromConnection(RepositoryConnection connection) =>
+            connection?.RepositoryIdentifier?.Location ?? connection?.Location;
+
         public ECSession Session { get; }
         public string Name { get; set; }
         /// <summary>The name the tree window shows (the definition's name).</summary>

@@ -14,6 +14,8 @@ namespace Bentley.EC.Persistence.Query
 
         public ECQuery(IECClass searchClass) : this(new IECClass[] { searchClass }) { }
 
+        public ECQuery(System.Collections.Generic.IList<IECClass> searchClasses) : this(System.Linq.Enumerable.ToArray(searchClasses)) { }
+
         public IECClass[] SearchClasses { get; private set; }
 
         /// <summary>The search classes whose derived classes are searched too.</summary>
@@ -25,6 +27,9 @@ namespace Bentley.EC.Persistence.Query
         /// <summary>Extended data of the query ("SelectAllFromDatabase" = "yes" selects every instance).</summary>
         public System.Collections.Generic.IDictionary<string, object> ExtendedDataValueSetter { get; } = new System.Collections.Generic.Dictionary<string, object>();
         public System.Collections.Generic.IDictionary<string, object> ExtendedData => ExtendedDataValueSetter;
+
+        /// <summary>Adds a search class (polymorphic: its derived classes are searched too).</summary>
+        public void AddSearchClass(IECClass ecClass) => AddSearchClass(ecClass, true);
 
         public void AddSearchClass(IECClass ecClass, bool polymorphic)
         {

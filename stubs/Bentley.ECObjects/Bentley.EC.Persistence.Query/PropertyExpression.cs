@@ -18,6 +18,9 @@ namespace Bentley.EC.Persistence.Query
             this.value = value;
         }
 
+        /// <summary>The property compared.</summary>
+        public IECProperty LeftSideProperty => property;
+
         public override bool Matches(IECInstance instance)
         {
             var found = instance[property.Name];

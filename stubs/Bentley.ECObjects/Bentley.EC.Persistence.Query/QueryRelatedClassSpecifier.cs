@@ -4,26 +4,28 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.EC.Persistence.Query
 {
-    public class QueryRelatedClassSpecifier
+    public class QueryRelatedClassSpecifier : RelatedClassSpecifier
     {
         public QueryRelatedClassSpecifier(IECSchema schema, string relationshipSchemaName, string relationshipClassName, RelatedInstanceDirection direction, string relatedClassName)
+            : base(schema.GetClass(relationshipClassName) as IECRelationshipClass, direction)
         {
-            RelationshipClass = schema.GetClass(relationshipClassName) as IECRelationshipClass;
             RelatedClass = schema.GetClass(relatedClassName);
-            Direction = direction;
         }
 
         public QueryRelatedClassSpecifier(IECRelationshipClass relationshipClass, RelatedInstanceDirection direction, IECClass relatedClass)
+            : base(relationshipClass, direction)
         {
-            RelationshipClass = relationshipClass;
             RelatedClass = relatedClass;
-            Direction = direction;
         }
 
-        public IECRelationshipClass RelationshipClass { get; }
+        public QueryRelatedClassSpecifier(IECRelationshipClass relationshipClass, bool isRelationshipPolymorphic, RelatedInstanceDirection direction, IECClass relatedClass, bool isRelatedPolymorphic)
+            : this(relationshipClass, direction, relatedClass)
+        {
+            IsRelationshipPolyMorphic = isRelationshipPolymorphic;
+            IsRelatedPolyMorphic = isRelatedPolymorphic;
+        }
+
         public IECClass RelatedClass { get; }
-        public RelatedInstanceDirection Direction { get; }
-        public bool IsRelationshipPolyMorphic { get; set; }
         public bool IsRelatedPolyMorphic { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Bentley.EC.Persistence.Query
 {
-    public class RelatedInstanceSelectCriteria
+    public class RelatedInstanceSelectCriteria : SelectCriteria
     {
         public RelatedInstanceSelectCriteria(QueryRelatedClassSpecifier relatedClassSpecifier, bool selectAllProperties)
         {
@@ -13,7 +13,5 @@ namespace Bentley.EC.Persistence.Query
         }
 
         public QueryRelatedClassSpecifier RelatedClassSpecifier { get; }
-        public bool SelectAllProperties { get; }
-        public List<RelatedInstanceSelectCriteria> SelectedRelatedInstances { get; } = new List<RelatedInstanceSelectCriteria>();
     }
 }

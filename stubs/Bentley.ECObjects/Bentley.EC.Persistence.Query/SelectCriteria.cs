@@ -5,6 +5,13 @@ namespace Bentley.EC.Persistence.Query
 {
     public class SelectCriteria
     {
+        public SelectCriteria() { }
+
+        public SelectCriteria(bool selectAllProperties)
+        {
+            SelectAllProperties = selectAllProperties;
+        }
+
         public bool SelectAllProperties { get; set; }
         /// <summary>The properties to load (all when SelectAllProperties).</summary>
         public List<Bentley.ECObjects.Schema.IECProperty> SelectedProperties { get; set; } = new List<Bentley.ECObjects.Schema.IECProperty>();

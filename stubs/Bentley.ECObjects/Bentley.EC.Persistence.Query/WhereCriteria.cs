@@ -5,5 +5,11 @@ namespace Bentley.EC.Persistence.Query
 {
     public class WhereCriteria : List<WhereCriterion>
     {
+        readonly Dictionary<int, LogicalOperator> operators = new Dictionary<int, LogicalOperator>();
+
+        /// <summary>Sets how the criterion at the index combines with the next one (And by default).</summary>
+        public void SetLogicalOperatorAfter(int index, LogicalOperator logicalOperator) => operators[index] = logicalOperator;
+
+        public LogicalOperator GetLogicalOperatorAfter(int index) => operators.TryGetValue(index, out var op) ? op : LogicalOperator.And;
     }
 }

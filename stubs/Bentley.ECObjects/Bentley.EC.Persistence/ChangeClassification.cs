@@ -13,5 +13,7 @@ namespace Bentley.EC.Persistence
         Persistence,
         DEPENDENCY_CHANGE,
         End,
+        /// <summary>A change of a resource (a file the repository depends on).</summary>
+        Resource,
     }
 }

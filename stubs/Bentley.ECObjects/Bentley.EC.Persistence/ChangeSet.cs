@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.ECObjects.Instance;
 
 namespace Bentley.EC.Persistence
@@ -54,7 +55,18 @@ namespace Bentley.EC.Persistence
 
         public bool InChangeSet(IECInstance instance) => instances.Contains(instance);
 
-        public void Clear() { instances.Clear(); states.Clear(); }
+        /// <summary>An enumerator over the instances of the set (the flags choose none out).</summary>
+        public IEnumerator<IECInstance> GetEnumerator(ChangeSetEnumeratorFlags flags) => instances.ToList().GetEnumerator();
+
+        readonly Dictionary<IECInstance, IECInstance> baselines = new Dictionary<IECInstance, IECInstance>();
+
+        /// <summary>Records the state the instance had before it was changed.</summary>
+        public void SetBaseline(IECInstance instance, IECInstance baseline) => baselines[instance] = baseline;
+
+        /// <summary>The state the instance had before it was changed; null when none was recorded.</summary>
+        public IECInstance GetBaseline(IECInstance instance) => baselines.TryGetValue(instance, out var baseline) ? baseline : null;
+
+        public void Clear() { instances.Clear(); states.Clear(); baselines.Clear(); }
 
         public void Dispose() => Clear();
 

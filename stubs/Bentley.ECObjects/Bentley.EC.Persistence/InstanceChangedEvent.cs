@@ -11,6 +11,16 @@ namespace Bentley.EC.Persistence
             Arguments = arguments;
         }
 
-        public InstanceChangedEventArgs Arguments { get; }
+        public InstanceChangedEventArguments Arguments { get; }
+
+        /// <summary>The event of the changes the arguments report; the sender is not kept.</summary>
+        public InstanceChangedEvent(InstanceChangedEventArguments arguments, object sender)
+        {
+            Arguments = arguments;
+        }
+
+        /// <summary>Calls the hooks registered for ApplicationKey (hook code 1) with the event; returns what they returned.</summary>
+        public int Trigger(bool stopWhenHandled) =>
+            Bentley.ECSystem.Extensibility.EventHookManager.TriggerEvent(ApplicationKey, 1, this, stopWhenHandled);
     }
 }

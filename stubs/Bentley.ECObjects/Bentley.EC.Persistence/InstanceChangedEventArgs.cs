@@ -1,21 +1,14 @@
 // Stand-in for Bentley.EC.Persistence.InstanceChangedEventArgs (EC framework): what an instance-changed event reports:
-// the connection, the kind of change, the changed instances and relationships.
-using System.Collections.Generic;
+// the connection, the kind of change, the changed instances and relationships (see InstanceChangedEventArguments).
 using Bentley.ECSystem.Repository;
 
 namespace Bentley.EC.Persistence
 {
-    public class InstanceChangedEventArgs
+    public class InstanceChangedEventArgs : InstanceChangedEventArguments
     {
         public InstanceChangedEventArgs(RepositoryConnection connection, ChangeClassification changeClassification)
+            : base(connection, changeClassification)
         {
-            Connection = connection;
-            ChangeClassification = changeClassification;
         }
-
-        public RepositoryConnection Connection { get; }
-        public ChangeClassification ChangeClassification { get; }
-        public List<InstanceChangeRecord> InstanceChangeRecords { get; } = new List<InstanceChangeRecord>();
-        public List<InstanceChangeRecord> RelationshipChangeRecords { get; } = new List<InstanceChangeRecord>();
     }
 }

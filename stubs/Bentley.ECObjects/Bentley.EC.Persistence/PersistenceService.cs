@@ -40,6 +40,35 @@ namespace Bentley.EC.Persistence
             }
         }
 
+        /// <summary>The schema of that name the connection's plugin holds in a version the match type accepts (exact: that
+        /// version; latest write compatible: that major version, the minor at least as high); null when it holds none.</summary>
+        public IECSchema SupportsSchema(RepositoryConnection connection, string ecPluginId, string schemaName, int versionMajor, int versionMinor, SchemaMatchType matchType)
+        {
+            foreach (var fullName in GetSchemaFullNames(connection))
+            {
+                var parts = fullName.Split('.');
+                if (parts.Length < 3 || string.Join(".", parts.Take(parts.Length - 2)) != schemaName) continue;
+                int major = int.Parse(parts[parts.Length - 2]), minor = int.Parse(parts[parts.Length - 1]);
+                bool accepted = matchType == SchemaMatchType.Exact ? major == versionMajor && minor == versionMinor
+                    : matchType == SchemaMatchType.LatestWriteCompatible ? major == versionMajor && minor >= versionMinor
+                    : true;
+                if (!accepted) continue;
+                var provider = providers.FirstOrDefault(p => p.GetECPluginIdentifier(connection.Session)?.ECPluginID == ecPluginId);
+                return provider != null ? provider.GetSchema(connection, fullName) : Bentley.ECObjects.ECObjects.LocateSchema(fullName);
+            }
+            return null;
+        }
+
+        /// <summary>The full names of the schemas of the connection: those its plugin's provider reports, else those
+        /// of the classes of the instances in its store.</summary>
+        public string[] GetSchemaFullNames(RepositoryConnection connection)
+        {
+            var provider = providers.FirstOrDefault(p => connection.ECPluginId != null && p.GetECPluginIdentifier(connection.Session)?.ECPluginID == connection.ECPluginId);
+            if (provider != null)
+                return provider.GetLocalSchemaNames(connection);
+            return connection.Instances.Select(i => i.ClassDefinition.Schema.FullName).Distinct().ToArray();
+        }
+
         public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet, Bentley.Collections.IExtendedParameters extendedParameters) =>
             CommitChangeSet(connection, changeSet);
 

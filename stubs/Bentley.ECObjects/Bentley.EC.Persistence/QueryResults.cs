@@ -6,13 +6,22 @@ using Bentley.ECObjects.Instance;
 
 namespace Bentley.EC.Persistence
 {
-    public class QueryResults : IDisposable
+    public class QueryResults : Bentley.Collections.PageableContainer<IECInstance>, IDisposable
     {
+        /// <summary>Supplies the found instances to the container.</summary>
+        sealed class ListSupplier : Bentley.Collections.IPageableContainerDataSupplier<IECInstance>
+        {
+            readonly List<IECInstance> items;
+            public ListSupplier(List<IECInstance> items) { this.items = items; }
+            public IEnumerable<IECInstance> GetItems() => items;
+        }
+
         readonly List<IECInstance> instances;
         readonly int pageSize;
         int page;
 
         public QueryResults(List<IECInstance> instances, int pageSize)
+            : base(instances.Count, pageSize, new ListSupplier(instances))
         {
             this.instances = instances;
             this.pageSize = pageSize > 0 ? pageSize : Math.Max(1, instances.Count);
@@ -24,12 +33,12 @@ namespace Bentley.EC.Persistence
         {
         }
 
-        public int Count => instances.Count;
+        public new int Count => instances.Count;
         public IECInstance this[int index] => instances[index];
         public IECInstance GetElement(int index) => instances[index];
         /// <summary>The query the results answer (set by the persistence service).</summary>
         public Query.ECQuery ContainerQuery { get; set; }
-        public IEnumerable<IECInstance> ElementsInAllPages => instances;
+        public new IEnumerable<IECInstance> ElementsInAllPages => instances;
         public int PageCount => (instances.Count + pageSize - 1) / pageSize;
         public IEnumerable<IECInstance> ElementsInCurrentPage => instances.Skip(page * pageSize).Take(pageSize);
 

@@ -17,5 +17,9 @@ namespace Bentley.EC.Plugin
         public abstract NavNode GetNodeByMoniker(RepositoryConnection connection, string moniker, IExtendedParameters extendedParameters);
         public abstract string GetMonikerByNode(RepositoryConnection connection, NavNode navNode, IExtendedParameters extendedParameters);
         public abstract ECPluginIdentifier GetECPluginIdentifier(ECSession session);
+
+        /// <summary>The classes of the presentation options of the trees the provider builds (none by default).</summary>
+        public virtual System.Collections.Generic.ICollection<Bentley.ECObjects.Schema.IECClass> GetTreePresentationOptionsInfo(RepositoryConnection connection, IExtendedParameters extendedParameters) =>
+            new System.Collections.Generic.List<Bentley.ECObjects.Schema.IECClass>();
     }
 }

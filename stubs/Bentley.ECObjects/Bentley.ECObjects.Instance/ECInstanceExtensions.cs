@@ -39,6 +39,20 @@ namespace Bentley.ECObjects.Instance
         extension(IECRelationshipInstanceCollection collection)
         {
             public IECInstance Owner => (collection as ECRelationshipInstanceCollection)?.Owner;
+
+            /// <summary>The instances at the other end of the relationships (from the owner).</summary>
+            public List<IECInstance> GetRelatedInstances()
+            {
+                var owner = (collection as ECRelationshipInstanceCollection)?.Owner;
+                var related = new List<IECInstance>();
+                foreach (var relationship in collection)
+                {
+                    var other = ReferenceEquals(relationship.Source, owner) ? relationship.Target : relationship.Source;
+                    if (other != null && !related.Contains(other))
+                        related.Add(other);
+                }
+                return related;
+            }
         }
 
         /// <summary>Adds a new relationship of that class between the owner and the related instance (the owner is the

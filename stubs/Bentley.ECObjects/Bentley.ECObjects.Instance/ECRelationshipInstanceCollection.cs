@@ -24,6 +24,15 @@ namespace Bentley.ECObjects.Instance
 
         public bool Remove(IECRelationshipInstance relationship) => relationships.Remove(relationship);
 
+        public IECRelationshipInstance this[int index] { get => relationships[index]; set => relationships[index] = value; }
+        public int IndexOf(IECRelationshipInstance relationship) => relationships.IndexOf(relationship);
+        public void Insert(int index, IECRelationshipInstance relationship) { if (!relationships.Contains(relationship)) relationships.Insert(index, relationship); }
+        public void RemoveAt(int index) => relationships.RemoveAt(index);
+        public void Clear() => relationships.Clear();
+        public bool Contains(IECRelationshipInstance relationship) => relationships.Contains(relationship);
+        public void CopyTo(IECRelationshipInstance[] array, int arrayIndex) => relationships.CopyTo(array, arrayIndex);
+        public bool IsReadOnly => false;
+
         public IEnumerator<IECRelationshipInstance> GetEnumerator() => relationships.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 namespace Bentley.ECObjects.Instance
 {
-    public interface IECRelationshipInstanceCollection : IEnumerable<IECRelationshipInstance>
+    public interface IECRelationshipInstanceCollection : IList<IECRelationshipInstance>
     {
-        int Count { get; }
-        void Add(IECRelationshipInstance relationship);
-        bool Remove(IECRelationshipInstance relationship);
     }
 }

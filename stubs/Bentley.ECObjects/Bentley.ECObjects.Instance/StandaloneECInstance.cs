@@ -8,7 +8,7 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Instance
 {
-    public class StandaloneECInstance : IECInstance, Bentley.Collections.IExtendable
+    public class StandaloneECInstance : ECInstance, IECInstance, Bentley.Collections.IExtendable
     {
         readonly Dictionary<string, ECPropertyValue> values = new Dictionary<string, ECPropertyValue>();
 

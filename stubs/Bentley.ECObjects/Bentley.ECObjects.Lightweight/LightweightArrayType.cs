@@ -19,18 +19,34 @@ namespace Bentley.ECObjects.Lightweight
             count = countDelegate;
         }
 
+        /// <summary>An array of primitive values: member N is the member type's value read with array index N.</summary>
+        public LightweightArrayType(IECLightweightType memberType, CountDelegate countDelegate)
+        {
+            MemberType = memberType;
+            count = countDelegate;
+        }
+
         public LightweightClass StructClass { get; }
-        public string Name => StructClass.Name + "[]";
-        public Type NativeCLRType => typeof(IECInstance[]);
+        public IECLightweightType MemberType { get; }
+        public string Name => (StructClass?.Name ?? MemberType.Name) + "[]";
+        public Type NativeCLRType => StructClass != null ? typeof(IECInstance[]) : typeof(object[]);
         public IsNullDelegate IsNullDelegate { get; set; }
 
-        public object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
-            Enumerable.Range(0, GetIntValue(instanceData, propertyData, arrayIndex, propVal))
-                .Select(i => (IECInstance)new LightweightInstance(StructClass, instanceData) { ArrayIndex = i }).ToArray();
+        public object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
+        {
+            var members = Enumerable.Range(0, GetIntValue(instanceData, propertyData, arrayIndex, propVal));
+            if (StructClass == null) return members.Select(i => MemberType.GetNativeValue(instanceData, propertyData, i, propVal)).ToArray();
+            return members.Select(i => (IECInstance)new LightweightInstance(StructClass, instanceData) { ArrayIndex = i }).ToArray();
+        }
 
-        public string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
-            string.Join("; ", ((IECInstance[])GetNativeValue(instanceData, propertyData, arrayIndex, propVal))
+        public string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
+        {
+            if (StructClass == null)
+                return string.Join("; ", Enumerable.Range(0, GetIntValue(instanceData, propertyData, arrayIndex, propVal))
+                    .Select(i => MemberType.GetStringValue(instanceData, propertyData, i, propVal)));
+            return string.Join("; ", ((IECInstance[])GetNativeValue(instanceData, propertyData, arrayIndex, propVal))
                 .Select(member => string.Join(", ", member.Select(v => v.StringValue))));
+        }
 
         public int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
             count(instanceData, propertyData, arrayIndex, propVal);

@@ -9,7 +9,7 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Lightweight
 {
-    public class LightweightClass : IECClass
+    public class LightweightClass : IECClass, IECLightweightType
     {
         readonly List<IECProperty> properties = new List<IECProperty>();
         string displayLabel;
@@ -17,6 +17,13 @@ namespace Bentley.ECObjects.Lightweight
         public LightweightClass(string name) { Name = name; }
 
         public LightweightClass(string name, bool isStruct) : this(name) { IsStruct = isStruct; }
+
+        /// <summary>A class deriving from another: it starts with the base class's properties.</summary>
+        public LightweightClass(string name, LightweightClass baseClass) : this(name)
+        {
+            BaseClasses = new IECClass[] { baseClass };
+            properties.AddRange(baseClass);
+        }
 
         public string Name { get; }
         public string FullName => Schema == null ? Name : Schema.Name + ":" + Name;
@@ -53,6 +60,20 @@ namespace Bentley.ECObjects.Lightweight
 
         /// <summary>An instance presenting the given object.</summary>
         public virtual IECInstance CreateInstance(object instanceData) => new LightweightInstance(this, instanceData);
+
+        // Used as the type of a struct property: the value is an instance of this class over the same object.
+        public Type NativeCLRType => typeof(IECInstance);
+        public IsNullDelegate IsNullDelegate { get; set; }
+        public object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            new LightweightInstance(this, instanceData) { ArrayIndex = arrayIndex };
+        public string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+            string.Join(", ", ((IECInstance)GetNativeValue(instanceData, propertyData, arrayIndex, propVal)).Select(v => v.StringValue));
+        public int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) => throw new ECObjectsException.ReadOnly(propVal);
+        public double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) => throw new ECObjectsException.ReadOnly(propVal);
+        public void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value) => throw new ECObjectsException.ReadOnly(propVal);
+        public void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) => throw new ECObjectsException.ReadOnly(propVal);
+        public void SetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, int value) => throw new ECObjectsException.ReadOnly(propVal);
+        public void SetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, double value) => throw new ECObjectsException.ReadOnly(propVal);
 
         public IEnumerator<IECProperty> GetEnumerator() => properties.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -9,7 +9,7 @@ using Bentley.ECObjects.Instance;
 
 namespace Bentley.ECObjects.Lightweight
 {
-    public class LightweightInstance : IECInstance
+    public class LightweightInstance : ECInstance, IECInstance
     {
         public LightweightInstance(LightweightClass classDefinition, object instanceData)
         {

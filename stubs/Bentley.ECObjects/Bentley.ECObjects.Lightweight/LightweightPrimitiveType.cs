@@ -7,36 +7,29 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Lightweight
 {
-    public abstract class LightweightPrimitiveType : IECLightweightType, IECPrimitiveType
+    public abstract class LightweightPrimitiveType : LightweightType, IECPrimitiveType
     {
-        protected LightweightPrimitiveType(string name) { Name = name; }
+        protected LightweightPrimitiveType(string name) : base(name) { }
 
-        public string Name { get; }
-        public abstract Type NativeCLRType { get; }
-        public abstract object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
-        public abstract void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value);
+        public abstract override object GetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal);
+        public abstract override void SetNativeValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, object value);
 
-        public virtual string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+        public override string GetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
             Convert.ToString(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
 
-        public virtual int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+        public override int GetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
             Convert.ToInt32(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
 
-        public virtual double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
+        public override double GetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal) =>
             Convert.ToDouble(GetNativeValue(instanceData, propertyData, arrayIndex, propVal), CultureInfo.InvariantCulture);
 
-        public IsNullDelegate IsNullDelegate { get; set; }
-
-        /// <summary>Asked for each value of a property of this type before a write, unless the property has its own.</summary>
-        public ReadOnlyDelegate IsReadOnlyDelegate { get; set; }
-
-        public virtual void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) =>
+        public override void SetStringValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, string value) =>
             SetNativeValue(instanceData, propertyData, arrayIndex, propVal, ConvertTo(value));
 
-        public virtual void SetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, int value) =>
+        public override void SetIntValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, int value) =>
             SetNativeValue(instanceData, propertyData, arrayIndex, propVal, ConvertTo(value));
 
-        public virtual void SetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, double value) =>
+        public override void SetDoubleValue(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal, double value) =>
             SetNativeValue(instanceData, propertyData, arrayIndex, propVal, ConvertTo(value));
 
         /// <summary>A value (or its string form) in this type's native CLR type.</summary>

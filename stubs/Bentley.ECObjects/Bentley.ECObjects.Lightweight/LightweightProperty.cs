@@ -1,42 +1,30 @@
 // Stand-in for Bentley.ECObjects.Lightweight.LightweightProperty (EC framework): a property of a lightweight class; its
-// type reads and writes the value, its property data tells the type's delegates which value is meant.
+// type reads and writes the value, its property data tells the type's delegates which value is meant. An ECProperty
+// (name, label, description, read-only, custom attributes).
 using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Lightweight
 {
-    public class LightweightProperty : IECProperty
+    public class LightweightProperty : ECProperty
     {
-        string displayLabel;
-
-        public LightweightProperty(string name, IECLightweightType type, object propertyData)
+        public LightweightProperty(string name, IECLightweightType type, object propertyData) : base(name, type)
         {
-            Name = name;
-            Type = type;
             PropertyData = propertyData;
         }
 
-        public string Name { get; }
-        public IECType Type { get; }
         public IECLightweightType LightweightType => (IECLightweightType)Type;
         public object PropertyData { get; }
-        public IECClass ClassDefinition { get; internal set; }
 
-        public string DisplayLabel
-        {
-            get { return displayLabel ?? Name; }
-            set { displayLabel = value; }
-        }
-
-        public string Description { get; set; }
-
-        /// <summary>The custom attribute instances set on the property.</summary>
-        public System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance> CustomAttributes { get; } = new System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>();
-        public Bentley.ECObjects.Instance.IECInstance[] GetCustomAttributes() => CustomAttributes.ToArray();
-        public bool IsReadOnly { get; set; }
         /// <summary>Sort priority in the pane (higher first).</summary>
         public int Priority { get; set; }
         public ReadOnlyDelegate IsReadOnlyDelegate { get; set; }
 
-        public override string ToString() => Name;
+        // The property-pane settings of the property (kept by Bentley.ECObjects.UI.ECPropertyPane; SetExtendedType: PropertyPaneExtensions).
+        public void SetCategory(Bentley.ECObjects.Instance.IECInstance category) => Bentley.ECObjects.UI.ECPropertyPane.SetCategory(this, category);
+        public void SetCategory(Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory category) =>
+            Bentley.ECObjects.UI.ECPropertyPane.SetCategory(this, Bentley.ECObjects.UI.ECPropertyPane.CreateStandardCategoryAttribute(category));
+        public void SetPriority(int priority) => Bentley.ECObjects.UI.ECPropertyPane.SetPriority(this, priority);
+        public void SetDWGPropertyName(string dwgName) => Bentley.ECObjects.UI.ECPropertyPane.SetDWGPropertyName(this, dwgName);
+
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the EC framework's lightweight property value: reads and writes one value of the object behind a
 // lightweight instance through the property's type; a write is refused when the value is read-only.
 using System;
+using System.Linq;
 using System.Globalization;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
@@ -25,7 +26,8 @@ namespace Bentley.ECObjects.Lightweight
         public IECInstance Instance => instance;
         public string AccessString => property.Name;
         public int ArrayIndex => arrayIndex;
-        public IECValueContainer Container => instance;
+        /// <summary>The instance; for a member of a struct array, the member's value (its ArrayIndex is the member's index).</summary>
+        public IECValueContainer Container => instance.ArrayIndex >= 0 ? new LightweightStructMemberValue(instance) : (IECValueContainer)instance;
         public bool IsAlwaysNull => false;
 
         IECLightweightType LwType => property.LightweightType;
@@ -35,9 +37,11 @@ namespace Bentley.ECObjects.Lightweight
             get
             {
                 if (instance.IsReadOnly || NullAnswer == LWIsNullReturnValue.IsNullAndReadonly) return true;
-                var check = property.IsReadOnlyDelegate ?? (LwType as LightweightPrimitiveType)?.IsReadOnlyDelegate ?? instance.LightweightClass.IsReadOnlyDelegate;
-                if (check != null) return check(instance.InstanceData, property.PropertyData, arrayIndex, this);
-                return property.IsReadOnly;
+                // Read-only when any of the property's, its type's and its class's delegates says so (the class's: e.g. a
+                // locked element); with no delegate, the property's flag.
+                var checks = new[] { property.IsReadOnlyDelegate, (LwType as LightweightType)?.IsReadOnlyDelegate, instance.LightweightClass.IsReadOnlyDelegate };
+                if (checks.All(c => c == null)) return property.IsReadOnly;
+                return checks.Any(c => c != null && c(instance.InstanceData, property.PropertyData, arrayIndex, this));
             }
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the EC framework's array type: the type of a property holding a list of primitive or struct values.
 namespace Bentley.ECObjects.Schema
 {
-    public class ECArrayType : IECType
+    public class ECArrayType : IECArrayType
     {
         public ECArrayType(IECType elementType)
         {

@@ -12,6 +12,9 @@ namespace Bentley.ECObjects.Schema
         public ECRelationshipConstraint Target { get; } = new ECRelationshipConstraint();
         public StrengthType Strength { get; set; } = StrengthType.Referencing;
 
+        /// <summary>The direction the strength runs in.</summary>
+        public Bentley.EC.Persistence.Query.RelatedInstanceDirection StrengthDirection { get; set; } = Bentley.EC.Persistence.Query.RelatedInstanceDirection.Forward;
+
         public new IECInstance CreateInstance() => new ECRelationshipInstance(this);
     }
 }

@@ -12,6 +12,12 @@ namespace Bentley.ECObjects.Schema
 
         public ECRelationshipConstraintClass[] GetClasses() => classes.ToArray();
 
+        /// <summary>The most instances at this end (int.MaxValue: unbounded, "N").</summary>
+        public int UpperLimit { get; set; } = int.MaxValue;
+
+        /// <summary>Whether classes derived from the constraint classes are allowed too.</summary>
+        public bool IsPolymorphic { get; set; } = true;
+
         /// <summary>Whether the class, or one of its base classes, is allowed at this end.</summary>
         public bool SupportsClass(IECClass ecClass) => ecClass != null && classes.Exists(c => ecClass.Is(c.Class));
     }

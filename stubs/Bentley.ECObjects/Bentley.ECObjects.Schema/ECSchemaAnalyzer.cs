@@ -17,6 +17,13 @@ namespace Bentley.ECObjects.Schema
         public ECClassDescriptor GetClassDescriptor(IECClass ecClass) =>
             schemas.Any(s => s.GetClass(ecClass.Name) != null) ? new ECClassDescriptor(this, ecClass) : null;
 
+        /// <summary>The descriptor of the class of that name in the schema of that name; null when no schema holds it.</summary>
+        public ECClassDescriptor GetClassDescriptor(string schemaName, string className)
+        {
+            var ecClass = schemas.Where(s => s.Name == schemaName).Select(s => s.GetClass(className)).FirstOrDefault(c => c != null);
+            return ecClass == null ? null : new ECClassDescriptor(this, ecClass);
+        }
+
         public class ECClassDescriptor
         {
             readonly ECSchemaAnalyzer analyzer;
@@ -29,6 +36,8 @@ namespace Bentley.ECObjects.Schema
             }
 
             /// <summary>The classes deriving directly from the class; all those deriving from it when recursive.</summary>
+            public List<IECClass> GetDerivedClasses() => GetDerivedClasses(true);
+
             public List<IECClass> GetDerivedClasses(bool recursive)
             {
                 var all = analyzer.schemas.SelectMany(s => s.GetClasses()).ToList();

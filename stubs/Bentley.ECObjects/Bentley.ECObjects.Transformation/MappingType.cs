@@ -9,5 +9,7 @@ namespace Bentley.ECObjects.Transformation
         Delete,
         Update,
         ClassMapOnly,
+        /// <summary>The schema is new (nothing to transform from).</summary>
+        New,
     }
 }

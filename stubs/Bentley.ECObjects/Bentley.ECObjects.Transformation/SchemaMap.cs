@@ -5,7 +5,7 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Transformation
 {
-    public class SchemaMap
+    public class SchemaMap : IECSchemaMap
     {
         public IECSchema SourceSchema { get; set; }
         public string SourceSchemaFullName { get; set; }

@@ -185,6 +185,7 @@ namespace Bentley.ECObjects.UI
             CreateCategory(category.ToString(), category.ToString(), null, 0);
 
         public static void SetCategory(IECProperty property, IECInstance category) => GetSettings(property).Category = category;
+        public static void SetCategory(IECProperty property, PropertyCategory category) => SetCategory(property, CreateStandardCategoryAttribute(category));
         public static void SetPriority(IECProperty property, int priority) => GetSettings(property).Priority = priority;
         public static void HideProperty(IECProperty property) => GetSettings(property).Hidden = true;
         public static void HideProperty(IECProperty property, bool hide, bool hideMembers) => GetSettings(property).Hidden = hide;

@@ -6,5 +6,30 @@ namespace Bentley.ECObjects.Units
     {
         public static bool Initialized { get; private set; }
         public static void Initialize() => Initialized = true;
+
+        static readonly System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema> customizations = new System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema>();
+
+        /// <summary>The unit customization schemas loaded into the units system.</summary>
+        public static System.Collections.Generic.IList<Bentley.ECObjects.Schema.IECSchema> LoadedCustomizations => customizations;
+
+        /// <summary>Whether the schema name names a unit customization schema (its name holds "UnitCustomization").</summary>
+        public static bool IsUnitCustomizationSchemaName(string schemaName) =>
+            schemaName != null && schemaName.IndexOf("UnitCustomization", System.StringComparison.OrdinalIgnoreCase) >= 0;
+
+        public static bool IsUnitCustomizationSchema(Bentley.ECObjects.Schema.IECSchema schema) => schema != null && IsUnitCustomizationSchemaName(schema.Name);
+
+        public static bool IsUnitCustomizationSchema(string schemaName) => IsUnitCustomizationSchemaName(schemaName);
+
+        /// <summary>The names among those given that name unit customization schemas.</summary>
+        public static System.Collections.Generic.List<string> CreateListOfUnitCustomizationSchemaNames(string[] schemaNames) =>
+            new System.Collections.Generic.List<string>(System.Linq.Enumerable.Where(schemaNames, IsUnitCustomizationSchemaName));
+
+        /// <summary>Loads the customizations of the schemas into the units system (a schema loaded before is not added twice).</summary>
+        public static void LoadUnitsFrameworkCustomizations(Bentley.ECObjects.Schema.IECSchema[] schemas)
+        {
+            foreach (var schema in schemas)
+                if (schema != null && !customizations.Contains(schema))
+                    customizations.Add(schema);
+        }
     }
 }

@@ -60,9 +60,23 @@ namespace Bentley.ECObjects.XML
                 pair.Key.BaseClasses = pair.Value.Select(schema.GetClass).Where(c => c != null).ToArray();
             foreach (var pair in relationships)
                 foreach (var end in pair.Value.Elements().Where(e => e.Name.LocalName == "Source" || e.Name.LocalName == "Target"))
+                {
+                    var cardinality = ((string)end.Attribute("cardinality") ?? "").Trim('(', ')').Split(',');
+                    if (cardinality.Length == 2)
+                        (end.Name.LocalName == "Source" ? pair.Key.Source : pair.Key.Target).UpperLimit = int.TryParse(cardinality[1].Trim(), out var upper) ? upper : int.MaxValue;
                     foreach (var constraintClass in end.Elements().Select(e => schema.GetClass((string)e.Attribute("class"))).Where(c => c != null))
                         (end.Name.LocalName == "Source" ? pair.Key.Source : pair.Key.Target).Add(constraintClass);
+                }
             return schema;
+        }
+
+        /// <summary>Reads the schema document's classes into the given schema.</summary>
+        public void Deserialize(ECSchema schema)
+        {
+            var read = Deserialize();
+            foreach (var ecClass in read.GetClasses().ToList())
+                if (schema.GetClass(ecClass.Name) == null)
+                    schema.AddClass((ECClass)ecClass);
         }
 
         /// <summary>The custom attribute instances under the element's ECCustomAttributes: each child element is one,

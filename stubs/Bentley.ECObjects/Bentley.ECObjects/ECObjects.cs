@@ -43,6 +43,9 @@ namespace Bentley.ECObjects
         }
 
         /// <summary>Same, for a full name "Name.MM.mm" (or a bare name, any version).</summary>
+        /// <summary>The schema of that full name (latest version when the name has none).</summary>
+        public static IECSchema LocateSchema(string schemaFullName) => LocateSchema(schemaFullName, SchemaMatchType.Exact, null, null);
+
         public static IECSchema LocateSchema(string schemaFullName, SchemaMatchType matchType, IECSchema parentSchema, object context)
         {
             var parts = schemaFullName.Split('.');

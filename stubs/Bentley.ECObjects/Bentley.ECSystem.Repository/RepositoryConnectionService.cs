@@ -5,7 +5,7 @@ using Bentley.ECSystem.Session;
 
 namespace Bentley.ECSystem.Repository
 {
-    public class RepositoryConnectionService
+    public class RepositoryConnectionService : System.IDisposable
     {
         /// <summary>The instances of each repository (EC plugin and location): the connections to it share them.</summary>
         static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>> repositories =
@@ -44,6 +44,13 @@ namespace Bentley.ECSystem.Repository
 
         /// <summary>Opens a connection: through the added connection provider of that EC plugin, if any; else on the
         /// in-memory repository of that EC plugin and location.</summary>
+        /// <summary>Opens a connection to the repository the identifier names.</summary>
+        public RepositoryConnection Open(ECSession session, RepositoryIdentifier repositoryIdentifier, ConnectionInfo connectionInfo, IExtendedParameters extendedParameters) =>
+            Open(session, repositoryIdentifier.ECPluginID, repositoryIdentifier.Location, connectionInfo, extendedParameters);
+
+        /// <summary>The service is shared: disposing it releases nothing.</summary>
+        public void Dispose() { }
+
         public virtual RepositoryConnection Open(ECSession session, string ecPluginId, string location, ConnectionInfo connectionInfo, IExtendedParameters extendedParameters)
         {
             var opened = OpenConnection(session, ecPluginId, location, connectionInfo, extendedParameters);

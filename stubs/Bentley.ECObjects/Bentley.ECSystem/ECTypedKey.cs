@@ -23,6 +23,8 @@ namespace Bentley.ECSystem
         public string SchemaName { get; }
         public string ClassName { get; }
         public string Id { get; }
+        /// <summary>The ECInstanceId of the instance the key names (its Id).</summary>
+        public string InstanceId => Id;
 
         public override string ToString() => TypeSystem + ":" + SchemaName + "." + ClassName + ":" + Id;
     }

@@ -6,6 +6,9 @@ namespace Bentley.Exceptions
 {
     public static class HandlingPolicy
     {
+        /// <summary>Reports the exception with what was being done when it occurred.</summary>
+        public static void Apply(string message, Exception exception) => Console.Error.WriteLine("handled: " + message + " " + exception.GetType().Name + ": " + exception.Message);
+
         public static void Apply(Exception exception) => Console.Error.WriteLine("handled: " + exception.GetType().Name + ": " + exception.Message);
     }
 }

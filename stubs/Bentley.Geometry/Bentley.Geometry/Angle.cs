@@ -27,5 +27,6 @@ namespace Bentley.Geometry
         public const double PiOver2 = Math.PI / 2.0;
         public static Angle TWOPI => FromRadians(2.0 * Math.PI);
         public static double RadiansToDegrees(double radians) => radians * 180.0 / Math.PI;
+        public Angle Negation() => FromRadians(-Radians);
     }
 }

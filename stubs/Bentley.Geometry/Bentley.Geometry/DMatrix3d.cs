@@ -14,6 +14,60 @@ namespace Bentley.Geometry
         /// <summary>The diagonal matrix with entries x, y, z.</summary>
         public DMatrix3d(double x, double y, double z) : this() { XX = x; YY = y; ZZ = z; }
 
+        /// <summary>This = the rotation by the angle in the XY plane (about Z).</summary>
+        public void InitXYRotation(Angle angle)
+        {
+            InitIdentity();
+            XX = angle.Cos; XY = -angle.Sin;
+            YX = angle.Sin; YY = angle.Cos;
+        }
+
+        /// <summary>A uniform scale matrix (the identity for 1.0).</summary>
+        public DMatrix3d(double scale) : this(scale, scale, scale) { }
+
+        /// <summary>The identity when asked for (else zero).</summary>
+        public DMatrix3d(bool identity) : this() { if (identity) InitIdentity(); }
+
+        /// <summary>This = transpose of the matrix.</summary>
+        public void TransposeOf(ref DMatrix3d matrix) { var m = matrix; m.TransposeInPlace(); this = m; }
+
+        /// <summary>This = RotZ(z) * RotY(y) * RotX(x) * scale (angles in radians).</summary>
+        public void InitXRotationYRotationZRotationScale(double xAngle, double yAngle, double zAngle, double scale)
+        {
+            double cx = Math.Cos(xAngle), sx = Math.Sin(xAngle), cy = Math.Cos(yAngle), sy = Math.Sin(yAngle), cz = Math.Cos(zAngle), sz = Math.Sin(zAngle);
+            XX = scale * cz * cy; XY = scale * (cz * sy * sx - sz * cx); XZ = scale * (cz * sy * cx + sz * sx);
+            YX = scale * sz * cy; YY = scale * (sz * sy * sx + cz * cx); YZ = scale * (sz * sy * cx - cz * sx);
+            ZX = scale * -sy;     ZY = scale * cy * sx;                   ZZ = scale * cy * cx;
+        }
+
+        public void InitXRotationYRotationZRotationScale(Angle xAngle, Angle yAngle, Angle zAngle, double scale) =>
+            InitXRotationYRotationZRotationScale(xAngle.Radians, yAngle.Radians, zAngle.Radians, scale);
+
+        public bool IsXRotationYRotationZRotationScale(out Angle xAngle, out Angle yAngle, out Angle zAngle, out double scale)
+        {
+            bool isRotation = IsXRotationYRotationZRotationScale(out double x, out double y, out double z, out scale);
+            xAngle = Angle.FromRadians(x); yAngle = Angle.FromRadians(y); zAngle = Angle.FromRadians(z);
+            return isRotation;
+        }
+
+        /// <summary>Whether this is RotZ(z) * RotY(y) * RotX(x) * scale (orthogonal columns of one length, no mirror); the
+        /// angles (radians) and scale.</summary>
+        public bool IsXRotationYRotationZRotationScale(out double xAngle, out double yAngle, out double zAngle, out double scale)
+        {
+            var c0 = GetColumn(0); var c1 = GetColumn(1); var c2 = GetColumn(2);
+            scale = c0.Magnitude;
+            xAngle = yAngle = zAngle = 0.0;
+            const double tol = 1.0e-9;
+            if (scale < tol || Math.Abs(c1.Magnitude - scale) > tol * scale || Math.Abs(c2.Magnitude - scale) > tol * scale ||
+                Math.Abs(c0.DotProduct(c1)) > tol * scale * scale || Math.Abs(c0.DotProduct(c2)) > tol * scale * scale || Math.Abs(c1.DotProduct(c2)) > tol * scale * scale ||
+                c0.CrossProduct(c1).DotProduct(c2) < 0)
+                return false;
+            yAngle = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -ZX / scale)));
+            xAngle = Math.Atan2(ZY, ZZ);
+            zAngle = Math.Atan2(YX, XX);
+            return true;
+        }
+
         /// <summary>Rotation by angle about the axis of index 0 (X), 1 (Y) or 2 (Z).</summary>
         public void InitRotation(int axisIndex, Angle angle)
         {
@@ -27,6 +81,20 @@ namespace Bentley.Geometry
             var x = xVector.Normalize();
             var z = (zVector - x * x.DotProduct(zVector)).Normalize();
             var y = z.CrossProduct(x);
+            InitColumns(ref x, ref y, ref z);
+        }
+
+        /// <summary>Rotation by angle about the axis X, Y or Z.</summary>
+        public void InitRotation(RotMatrix.Axis axis, Angle angle) => InitRotation((int)axis, angle);
+        public void InitRotation(AxisIndex axis, Angle angle) => InitRotation((int)axis, angle);
+
+        /// <summary>Columns: X toward xPoint from origin, Y the part toward yPoint square to it, Z = X x Y.</summary>
+        public void InitOrthogonalFrameFromOriginXY(ref DPoint3d origin, ref DPoint3d xPoint, ref DPoint3d yPoint)
+        {
+            var x = (xPoint - origin).Normalize();
+            var toY = yPoint - origin;
+            var y = (toY - x * x.DotProduct(toY)).Normalize();
+            var z = x.CrossProduct(y);
             InitColumns(ref x, ref y, ref z);
         }
 

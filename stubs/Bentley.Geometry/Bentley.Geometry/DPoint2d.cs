@@ -7,6 +7,10 @@ namespace Bentley.Geometry
         public double Y;
 
         public DPoint2d(double x, double y) { X = x; Y = y; }
+        public double x { get { return X; } set { X = value; } }
+        public double y { get { return Y; } set { Y = value; } }
+        public double Distance(ref DPoint2d other) => System.Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
+        public void SubtractInPlace(ref DVector2d vector) { X -= vector.X; Y -= vector.Y; }
 
         public static DPoint2d Zero => new DPoint2d(0, 0);
 

@@ -18,6 +18,19 @@ namespace Bentley.Geometry
         public DPoint3d(double x, double y) : this(x, y, 0.0) { }
 
         public static DPoint3d Zero => new DPoint3d(0, 0, 0);
+        public static DPoint3d UnitZ => new DPoint3d(0, 0, 1);
+
+        /// <summary>This = a + fraction * (b - a).</summary>
+        public void Interpolate(ref DPoint3d a, double fraction, ref DPoint3d b) =>
+            this = new DPoint3d(a.X + fraction * (b.X - a.X), a.Y + fraction * (b.Y - a.Y), a.Z + fraction * (b.Z - a.Z));
+
+        /// <summary>This = origin + scale * vector.</summary>
+        public void SumOf(ref DPoint3d origin, ref DVector3d vector, double scale) =>
+            this = new DPoint3d(origin.X + scale * vector.X, origin.Y + scale * vector.Y, origin.Z + scale * vector.Z);
+
+        /// <summary>Whether every coordinate is within tolerance of the other's.</summary>
+        public bool IsEqual(ref DPoint3d other, double tolerance) =>
+            Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance && Math.Abs(Z - other.Z) <= tolerance;
 
         public static DPoint3d FromXYZ(double x, double y, double z) => new DPoint3d(x, y, z);
 

@@ -16,6 +16,16 @@ namespace Bentley.Geometry
             Translation = new DVector3d(m03, m13, m23);
         }
 
+        public DVector3d ColumnX => Matrix.ColumnX;
+        public DVector3d ColumnY => Matrix.ColumnY;
+        public DVector3d ColumnZ => Matrix.ColumnZ;
+
+        /// <summary>Sets the matrix columns (the translation stays).</summary>
+        public void InitColumns(ref DVector3d x, ref DVector3d y, ref DVector3d z) { Matrix.InitColumns(ref x, ref y, ref z); }
+
+        /// <summary>Sets the matrix rows (the translation stays).</summary>
+        public void InitRows(ref DVector3d x, ref DVector3d y, ref DVector3d z) { Matrix.InitRows(ref x, ref y, ref z); }
+
         public void MultiplyInPlace(ref DPoint3d point) { point = Multiply(point); }
 
         /// <summary>result = this * point</summary>

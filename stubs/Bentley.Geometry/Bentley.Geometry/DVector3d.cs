@@ -10,6 +10,14 @@ namespace Bentley.Geometry
         public double Z;
 
         public DVector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public DVector3d(double x, double y) : this(x, y, 0.0) { }
+        /// <summary>The vector from start to end.</summary>
+        public DVector3d(ref DPoint3d start, ref DPoint3d end) : this(end.X - start.X, end.Y - start.Y, end.Z - start.Z) { }
+
+        /// <summary>The angle of the vector's projection in the XY plane, from the X axis.</summary>
+        public Angle AngleXY => Angle.FromRadians(Math.Atan2(Y, X));
+        /// <summary>The angle from the XY plane towards Z.</summary>
+        public Angle AngleXYPlaneTowardsZ => Angle.FromRadians(Math.Atan2(Z, Math.Sqrt(X * X + Y * Y)));
 
         public static DVector3d Zero => new DVector3d(0, 0, 0);
         public static DVector3d UnitX => new DVector3d(1, 0, 0);
@@ -23,6 +31,21 @@ namespace Bentley.Geometry
         public void ScaleInPlace(double scale) { X *= scale; Y *= scale; Z *= scale; }
         public void NegateInPlace() { X = -X; Y = -Y; Z = -Z; }
         public void NormalizeInPlace() { this = Normalize(); }
+        public void SubtractInPlace(ref DVector3d vector) { X -= vector.X; Y -= vector.Y; Z -= vector.Z; }
+        /// <summary>The position vector of the point.</summary>
+        public DVector3d(ref DPoint3d point) { X = point.X; Y = point.Y; Z = point.Z; }
+        public void AddInPlace(ref DVector3d vector) { X += vector.X; Y += vector.Y; Z += vector.Z; }
+        /// <summary>Sets this to the vector scaled.</summary>
+        public void Scale(ref DVector3d vector, double scale) { this = vector * scale; }
+        /// <summary>Sets this to the negated vector.</summary>
+        public void Negate(ref DVector3d vector) { this = -vector; }
+        /// <summary>The distance between the tips of the two vectors.</summary>
+        public double Distance(ref DVector3d other) => (this - other).Magnitude;
+        public double DotProduct(ref DVector3d other) => DotProduct(other);
+        /// <summary>a x b scaled to length 1.</summary>
+        public static DVector3d FromNormalizedCrossProduct(ref DVector3d a, ref DVector3d b) => a.CrossProduct(b).Normalize();
+        /// <summary>The angle (0..pi) between this and the other vector.</summary>
+        public Angle AngleTo(ref DVector3d other) => Angle.FromRadians(Math.Atan2(CrossProduct(other).Magnitude, DotProduct(other)));
 
         /// <summary>Lower-case names of X, Y, Z, as the native struct has them.</summary>
         public double x { get { return X; } set { X = value; } }

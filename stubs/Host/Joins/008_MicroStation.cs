@@ -205,3 +205,52 @@ namespace Host.Joins
         }
     }
 }
+
+namespace Host.Joins
+{
+    // Joins the native template API of 008 (its Module1 thunks, which native MicroStation calls) where the host calls
+    // it: "host mdlcustomize load" tells the customize code that the design file was loaded as the active one
+    // (mdlCustomize_processFileEvents LOADED_DGN: every tree loads the file and its libraries); "host mdltemplate
+    // apply ID PATH" loads the template by path and applies it to element ID (mdlElementTemplate_loadByPath,
+    // _applyElementParams, _getPath); "host mdltemplate purge" deletes the templates no element refers to
+    // (mdlCustomize_deleteUnusedElementTemplates). The thunks that go through native code (renderer, fonts, detailing-
+    // symbol style handlers, and NEW_ACTIVE_DGN, whose template-selector refresh reads library file names through
+    // ustation.dll) are not reached here.
+    public static class NativeTemplateApiJoin
+    {
+        [HostKeyin("host mdlcustomize load")]
+        public static unsafe void LoadActiveFile(string unparsed)
+        {
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+            global::Module1.mdlCustomize_processFileEvents(CustomizationCondition.LOADED_DGN, DgnFile.For(Session.ActiveFile), null);
+            var entry = TemplateExtensionManager.ElementTemplateDataTree.CurrentFile;
+            Session.Out.WriteLine("customize data loaded: " + (null == entry ? 0 : entry.GetNodeCount(false)) + " element templates");
+        }
+
+        [HostKeyin("host mdltemplate apply")]
+        public static unsafe void Apply(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var element = Session.ActiveModel.Find(long.Parse(words[0])) ?? throw new ArgumentException("no element " + words[0]);
+            ElementTemplate* template = null;
+            fixed (char* path = words[1].Trim())
+                if (0 != Bentley.MicroStation.Templates.Support.Module1.mdlElementTemplate_loadByPath(&template, path))
+                    throw new ArgumentException("no element template " + words[1].Trim());
+            char* pathBuf = stackalloc char[256];
+            Bentley.MicroStation.Templates.Support.Module1.mdlElementTemplate_getPath(template, pathBuf, 256);
+            int status = Bentley.MicroStation.Templates.Support.Module1.mdlElementTemplate_applyElementParams(template, (IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model), 0);
+            Session.Out.WriteLine("template " + new string(pathBuf) + " applied (status " + status + "): " + element);
+        }
+
+        [HostKeyin("host mdltemplate purge")]
+        public static unsafe void Purge(string unparsed)
+        {
+            int deleted = 0;
+            int status = global::Module1.mdlCustomize_deleteUnusedElementTemplates(&deleted, DgnFile.For(Session.ActiveFile), 0);
+            Session.Out.WriteLine(deleted + " unused element templates deleted (status " + status + ")");
+        }
+    }
+}

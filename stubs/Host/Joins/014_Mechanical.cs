@@ -2,7 +2,8 @@
 // BMECInstanceManager (instances of the schema the config variables OPM_DIR_SCHEMAS / OPM_PRIMARY_SCHEMA name) and
 // BMECObject.Create (graphics of the component script, instance persisted in the model); the other parts reach
 // 014 by name (FindConfigVariableName, CreateECInstance, Show*Message, MarkFeature). These key-ins call the same entries:
-//   host bmec config NAME | host bmec instance CLASS | host bmec place CLASS [PROPERTY=VALUE ...]
+//   host bmec config NAME | host bmec instance CLASS | host bmec place CLASS [PORTS=n] [PROPERTY=VALUE ...]
+// PORTS=n relates n FLUID_PORT instances (PORT_SEQUENCE_NUMBER 1..n) as the catalog hands a piping component.
 using System;
 using System.Linq;
 using Bentley.Building.Mechanical.Api;
@@ -42,7 +43,19 @@ namespace Host.Joins
             var instance = words.Length == 0 ? null : Create(words[0]);
             if (null == instance) return;
             foreach (var pair in words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
-                instance[pair[0]].StringValue = pair[1];
+            {
+                if (pair[0] != "PORTS") { instance[pair[0]].StringValue = pair[1]; continue; }
+                for (int i = 1; i <= int.Parse(pair[1]); i++)
+                {
+                    var port = Create("FLUID_PORT");
+                    if (null == port) return;
+                    port["PORT_SEQUENCE_NUMBER"].IntValue = i;
+                    var relationship = (Bentley.ECObjects.Instance.IECRelationshipInstance)
+                        new Bentley.ECObjects.Schema.ECRelationshipClass("PIPING_COMPONENT_HAS_PORT").CreateInstance();
+                    relationship.Source = instance;
+                    relationship.Target = port;
+                }
+            }
             var status = new BMECObject(instance).Create();
             Session.Out.WriteLine(status == 0 ? "placed" : "not placed: " + status);
             Print(instance);

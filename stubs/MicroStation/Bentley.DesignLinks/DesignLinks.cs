@@ -2,7 +2,7 @@
 // on first request.
 namespace Bentley.DesignLinks
 {
-    public class DesignLinks
+    public class DesignLinks : ILinkManager
     {
         static DesignLinks s_manager;
 
@@ -14,6 +14,24 @@ namespace Bentley.DesignLinks
             if (element == null) return null;
             var tree = new LinkTree(element.Record);
             return tree.GetChildCount() == 0 ? null : tree;
+        }
+
+        public unsafe int ReadAnnotationLinkTree(ref ILinkTree tree, System.IntPtr elementRef, bool onlyThisModelRef)
+        {
+            var record = Bentley.IElementRef.Element((Bentley.IElementRef*)elementRef);
+            if (record == null) return 1;
+            tree = new LinkTree(record);
+            return tree.GetRoot().GetChildCount() == 0 ? 1 : 0;
+        }
+
+        public void WriteLinkTree(ILinkTree tree) => (tree as LinkTree)?.Write();
+
+        public unsafe int WriteAnnotationLinkTreeDirect(ILinkTree tree, System.IntPtr elementRef, System.IntPtr modelRef)
+        {
+            var record = Bentley.IElementRef.Element((Bentley.IElementRef*)elementRef);
+            if (record == null || !(tree is LinkTree links)) return 1;
+            links.Write(record);
+            return 0;
         }
 
         /// <summary>Fetches the link's target document so that it is valid: the stand-in's targets are local files, so

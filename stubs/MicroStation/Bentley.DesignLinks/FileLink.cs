@@ -32,6 +32,21 @@ namespace Bentley.DesignLinks
         public string GetHandlerKey() => handlerKey;
         public ILink GetLink() => this;
         public string GetUserData(uint subId) => subId == 0x01020304 ? userKey : null;
+        public string GetName() => Name;
+        /// <summary>The tree the link was read into (set by LinkTree).</summary>
+        public ILinkTree Tree { get; internal set; }
+        public ILinkTree GetTree() => Tree;
+
+        /// <summary>The file links' icon (a blank 16 x 16 placeholder, added to the list on first use).</summary>
+        public int GetImageIndex(Bentley.UI.Controls.WinForms.NamedImageList imageList, object owner)
+        {
+            int index = imageList.IndexOf("FileLink");
+            return index >= 0 ? index : imageList.AddNamedImage("FileLink", new System.Drawing.Bitmap(16, 16));
+        }
+
+        /// <summary>Writes the link into an element record (property link.NAME = path|handlerKey|userKey).</summary>
+        public void WriteTo(HostStandIn.ElementRecord record) =>
+            record.Properties["link." + Name] = Path + "|" + handlerKey + (userKey == null ? "" : "|" + userKey);
         public MSDocumentMoniker CreateMonikerObject() => MSDocumentManager.GetInstance().CreateDocumentMoniker(Path, null, null, false);
 
         public IECInstance ToECInstance()

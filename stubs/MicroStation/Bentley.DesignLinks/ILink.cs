@@ -12,5 +12,7 @@ namespace Bentley.DesignLinks
         void ReleaseTargetObject(object target, string ancestorKey);
         IECInstance ToECInstance();
         ILinkTargetSpec GetTargetSpec();
+        /// <summary>The index of the link type's icon in the image list (added on first use), or -1.</summary>
+        int GetImageIndex(Bentley.UI.Controls.WinForms.NamedImageList imageList, object owner);
     }
 }

@@ -4,5 +4,8 @@ namespace Bentley.DesignLinks
     public interface ILinkTreeNode
     {
         string Name { get; }
+        string GetName();
+        /// <summary>The tree the node belongs to.</summary>
+        ILinkTree GetTree();
     }
 }

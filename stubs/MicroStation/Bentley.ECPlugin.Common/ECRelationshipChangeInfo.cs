@@ -16,6 +16,14 @@ namespace Bentley.ECPlugin.Common
             TargetInstanceId = targetInstanceId;
         }
 
+        /// <summary>A change to a relationship taken in a direction (the direction is kept).</summary>
+        public ECRelationshipChangeInfo(TransactionType transactionType, ChangeSetElementState changeAction, Bentley.DirectedRelationship relationship, string sourceInstanceId, string targetInstanceId)
+            : this(transactionType, changeAction, relationship?.RelationshipClass, sourceInstanceId, targetInstanceId)
+        {
+            Relationship = relationship;
+        }
+
+        public Bentley.DirectedRelationship Relationship { get; }
         public IECRelationshipClass RelationshipClass { get; }
         public string SourceInstanceId { get; }
         public string TargetInstanceId { get; }

@@ -11,6 +11,9 @@ namespace Bentley.ECXAttributes
     {
         static readonly Dictionary<IntPtr, List<IECSchema>> imported = new Dictionary<IntPtr, List<IECSchema>>();
 
+        /// <summary>The extended parameter key under which a connection reports the external schemas it misses.</summary>
+        public const string MISSING_EXTERNAL_SCHEMAS = "MISSING_EXTERNAL_SCHEMAS";
+
         public static bool Initialized { get; private set; }
 
         public static void Initialize() => Initialized = true;
@@ -28,11 +31,43 @@ namespace Bentley.ECXAttributes
         public static IList<IECSchema> GetImportedSchemas(IntPtr dgnFile) =>
             imported.TryGetValue(dgnFile, out var schemas) ? schemas.ToList() : new List<IECSchema>();
 
+        /// <summary>The schema of that name and version stored in the file of the cache; null when none is.</summary>
+        public static IECSchema FindStoredSchema(IntPtr dgnCache, string schemaName, int versionMajor, int versionMinor)
+        {
+            unsafe
+            {
+                return Bentley.ECXAttributesManager.GetStoredSchemas((Bentley.DgnCache*)dgnCache)
+                    .FirstOrDefault(s => s.Name == schemaName && s.VersionMajor == versionMajor && s.VersionMinor == versionMinor);
+            }
+        }
+
         /// <summary>Whether a schema with the namespace (full name, or name) is imported into any file.</summary>
         public static bool DoesSchemaExistsInCache(string schemaNamespace, out IECSchema schema)
         {
             schema = imported.Values.SelectMany(s => s).FirstOrDefault(s => s.FullName == schemaNamespace || s.Name == schemaNamespace);
             return schema != null;
+        }
+
+        // The EC instances kept on models' header elements (by model), visited by TraverseModelHeaderElement.
+        static readonly Dictionary<HostStandIn.ModelRecord, List<Bentley.ECObjects.Instance.IECInstance>> modelHeaderInstances =
+            new Dictionary<HostStandIn.ModelRecord, List<Bentley.ECObjects.Instance.IECInstance>>();
+
+        public delegate bool ProcessInstance(Bentley.ECObjects.Instance.IECInstance instance, object userObject);
+        public delegate bool RejectInstance(string xml, Bentley.ECObjects.Instance.IECInstance instance, object userObject);
+
+        /// <summary>Keeps an instance on the model's header element.</summary>
+        public static void AddModelHeaderInstance(Bentley.Internal.MicroStation.ModelReference model, Bentley.ECObjects.Instance.IECInstance instance)
+        {
+            if (!modelHeaderInstances.TryGetValue(model.Model, out var list)) modelHeaderInstances[model.Model] = list = new List<Bentley.ECObjects.Instance.IECInstance>();
+            list.Add(instance);
+        }
+
+        /// <summary>Calls process for each instance on the model's header element until it returns true.</summary>
+        public static void TraverseModelHeaderElement(ProcessInstance process, RejectInstance reject, Bentley.Internal.MicroStation.ModelReference model, object userObject)
+        {
+            if (model?.Model == null || !modelHeaderInstances.TryGetValue(model.Model, out var list)) return;
+            foreach (var instance in list.ToList())
+                if (process(instance, userObject)) return;
         }
     }
 }

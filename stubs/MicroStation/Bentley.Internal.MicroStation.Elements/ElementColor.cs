@@ -14,6 +14,17 @@ namespace Bentley.Internal.MicroStation.Elements
     {
         public ElementColor() { }
 
+        /// <summary>The colour of an element's raw colour index (an index into its model's colour table).</summary>
+        public unsafe ElementColor(uint rawColor, Bentley.Ustn.DgnModelRef* modelRef)
+        {
+            Index = (int)rawColor;
+            RGB = IndexToRgb(Index, null);
+        }
+
+        /// <summary>The raw colour index an element stores for this colour (-1 ByLevel, -2 ByCell).</summary>
+        public int GetRawColorIndex(ModelReference modelRef) =>
+            Source == ColorSource.ByLevel ? -1 : Source == ColorSource.ByCell ? -2 : Index;
+
         /// <summary>A colour offering the kinds the support names.</summary>
         public ElementColor(ColorSupport support) { }
 
@@ -80,7 +91,7 @@ namespace Bentley.Internal.MicroStation.Elements
             }
             double hue = (index % 16) * 360.0 / 16, shade = 1.0 - (index / 16) / 16.0;
             int sector = (int)(hue / 60) % 6;
-            double f = hue / 60 - Math.Floor(hue / 60);
+            double f = hue / 60 - System.Math.Floor(hue / 60);
             int v = (int)(255 * shade), p = 0, q = (int)(v * (1 - f)), t = (int)(v * f);
             switch (sector)
             {

@@ -6,5 +6,7 @@ namespace Bentley.Internal.MicroStation.Elements
     {
         DynamicViewSettings GetDynamicViewSettings();
         void SetDynamicViewSettings(DynamicViewSettings settings);
+        /// <summary>Whether the element's display follows its dynamic view settings.</summary>
+        bool UsesDynamicViewSettings();
     }
 }

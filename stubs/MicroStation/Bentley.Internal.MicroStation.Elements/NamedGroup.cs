@@ -17,6 +17,9 @@ namespace Bentley.Internal.MicroStation.Elements
             Never = 0,
             Always = 1,
             IfGroupLock = 2,
+            None = Never,
+            Both = Always,
+            GroupLock = IfGroupLock,
         }
 
         readonly ElementRecord record;
@@ -30,7 +33,41 @@ namespace Bentley.Internal.MicroStation.Elements
         NamedGroup(ElementRecord record) { this.record = record; }
 
         public string Name => record.Properties.TryGetValue("name", out var name) ? name : "";
-        public string Description => record.Properties.TryGetValue("description", out var description) ? description : "";
+        public string Description
+        {
+            get { return record.Properties.TryGetValue("description", out var description) ? description : ""; }
+            set { record.Properties["description"] = value; }
+        }
+
+        /// <summary>The group's type (record property grouptype=...), empty for a plain group.</summary>
+        public string Type => record.Properties.TryGetValue("grouptype", out var type) ? type : "";
+
+        /// <summary>Whether selecting a member selects the group (record property selectable=, on unless false).</summary>
+        public bool IsSelectable
+        {
+            get { return !record.Properties.TryGetValue("selectable", out var on) || bool.Parse(on); }
+            set { record.Properties["selectable"] = value.ToString().ToLowerInvariant(); }
+        }
+
+        /// <summary>Read-only when its model is.</summary>
+        public bool IsReadOnly => new ModelReference(record.Model).IsReadOnly;
+
+        public int MemberCount => Members().Count;
+
+        /// <summary>The members that are named groups themselves.</summary>
+        public int GroupCount => Members().Keys.Count(id => string.Equals(record.Model.Find(id)?.Type, "NamedGroup", StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The propagation new members get (record property defaultprop=F:B:G).</summary>
+        public void GetDefaultPropagationFlags(out Propagation forward, out Propagation backward, out Propagation group)
+        {
+            var flags = record.Properties.TryGetValue("defaultprop", out var text) ? text.Split(':').Select(int.Parse).ToArray() : new[] { 0, 0, 0 };
+            forward = (Propagation)flags[0];
+            backward = (Propagation)flags[1];
+            group = (Propagation)flags[2];
+        }
+
+        public void SetDefaultPropagationFlags(Propagation forward, Propagation backward, Propagation group) =>
+            record.Properties["defaultprop"] = (int)forward + ":" + (int)backward + ":" + (int)group;
         public IntPtr ElementRef => new IntPtr(record.Id);
         public IntPtr DgnModelRef => new IntPtr(record.Model.File.Models.IndexOf(record.Model));
 

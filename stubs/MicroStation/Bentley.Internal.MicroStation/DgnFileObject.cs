@@ -39,6 +39,29 @@ namespace Bentley.Internal.MicroStation
         public int FormatMajorVersion => Get("FormatMajorVersion") == string.Empty ? 8 : int.Parse(Get("FormatMajorVersion"));
         public int FormatMinorVersion => Get("FormatMinorVersion") == string.Empty ? 0 : int.Parse(Get("FormatMinorVersion"));
 
+        /// <summary>The native file pointer: the stand-in's file APIs work on the open file, as ModelReference.MSDgnFileIntPtr.</summary>
+        public System.IntPtr DgnFileIntPtr => ModelReference.MSDgnFileIntPtr;
+
         public static DgnFileObject GetMasterFile() => new DgnFileObject(ModelReference.Active);
+
+        /// <summary>Adds the names of the named groups of the file's model of that name (all models for null or empty).</summary>
+        public void GetNamedGroups(System.Collections.ArrayList names, string modelName)
+        {
+            foreach (var model in File.Models)
+                if (string.IsNullOrEmpty(modelName) || model.Name == modelName)
+                    foreach (var element in model.Elements)
+                        if (string.Equals(element.Type, "NamedGroup", System.StringComparison.OrdinalIgnoreCase) && element.Properties.TryGetValue("name", out var name))
+                            names.Add(name);
+        }
+
+        /// <summary>Adds the names of the file's display styles (config DISPLAYSTYLES = A;B).</summary>
+        public void GetDisplayStyles(System.Collections.ArrayList names)
+        {
+            if (File.ConfigVariables.TryGetValue("DISPLAYSTYLES", out var list))
+                foreach (var name in list.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries)) names.Add(name.Trim());
+        }
+
+        /// <summary>Lets go of the file (the stand-in keeps its files open).</summary>
+        public void ReleaseFile() { }
     }
 }

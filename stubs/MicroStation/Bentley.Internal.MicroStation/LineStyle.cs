@@ -12,7 +12,12 @@ namespace Bentley.Internal.MicroStation
     {
         public LineStyleID ID { get; }
         public bool IsCustom => ID < LineStyleID.Code0 || ID > LineStyleID.Code7;
-        public string Name { get; }
+        public string Name { get; set; }
+
+        /// <summary>The style a line-style table entry stands for (record property styleid=N), or null.</summary>
+        public static explicit operator LineStyle(Elements.Element entry) =>
+            entry is Elements.TableEntry && entry.Record.Properties.TryGetValue("styleid", out var id)
+                ? new LineStyle(entry.GetModelReference(), (LineStyleID)int.Parse(id, CultureInfo.InvariantCulture)) : null;
 
         public LineStyle(ModelReference modelRef, LineStyleID id)
         {

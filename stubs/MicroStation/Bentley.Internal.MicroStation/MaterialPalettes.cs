@@ -37,8 +37,8 @@ namespace Bentley.Internal.MicroStation
             if (records.TryGetValue(key, out var record)) return record;
             record = Marshal.AllocHGlobal(RecordSize);
             var bytes = new byte[RecordSize];
-            Encoding.Default.GetBytes(material, 0, Math.Min(material.Length, PaletteOffset - NameOffset - 1), bytes, NameOffset);
-            Encoding.Default.GetBytes(palette, 0, Math.Min(palette.Length, RecordSize - PaletteOffset - 1), bytes, PaletteOffset);
+            Encoding.Default.GetBytes(material, 0, System.Math.Min(material.Length, PaletteOffset - NameOffset - 1), bytes, NameOffset);
+            Encoding.Default.GetBytes(palette, 0, System.Math.Min(palette.Length, RecordSize - PaletteOffset - 1), bytes, PaletteOffset);
             Marshal.Copy(bytes, 0, record, RecordSize);
             return records[key] = record;
         }

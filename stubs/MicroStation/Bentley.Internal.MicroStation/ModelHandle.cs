@@ -5,5 +5,10 @@ namespace Bentley.Internal.MicroStation
     {
         public bool Released { get; private set; }
         public void ReleaseModel() => Released = true;
+
+        /// <summary>The model held (set by its ModelReference).</summary>
+        internal HostStandIn.ModelRecord Model { get; set; }
+
+        public SheetDefinition SheetDefinition => new SheetDefinition(Model);
     }
 }

@@ -8,7 +8,7 @@ namespace Bentley.Internal.MicroStation
     {
         public ModelRecord Model { get; }
 
-        public ModelReference(ModelRecord model) { Model = model; }
+        public ModelReference(ModelRecord model) { Model = model; ModelHandle.Model = model; }
 
         public static ModelReference Active => new ModelReference(HostStandIn.Session.ActiveModel);
 
@@ -51,6 +51,13 @@ namespace Bentley.Internal.MicroStation
 
         /// <summary>Read-only when the design file says "config READONLY = true".</summary>
         public bool IsReadOnly => Model?.File != null && Model.File.ConfigVariables.TryGetValue("READONLY", out var ro) && ro.Trim().ToLowerInvariant() == "true";
+
+        /// <summary>Whether the model's annotation scale is given to its annotations: "config <model>.PROPAGATEANNOTATIONSCALE = true".</summary>
+        public bool IsPropagateAnnotationScale
+        {
+            get { return Model?.File != null && Model.File.ConfigVariables.TryGetValue(Model.Name + ".PROPAGATEANNOTATIONSCALE", out var on) && on.Trim().ToLowerInvariant() == "true"; }
+            set { Model.File.ConfigVariables[Model.Name + ".PROPAGATEANNOTATIONSCALE"] = value ? "true" : "false"; }
+        }
 
         public bool IsActive => Model != null && Model == HostStandIn.Session.ActiveModel;
         public bool IsSelfAttachmentToActive => false;

@@ -8,5 +8,8 @@ namespace Bentley.Internal.MicroStation
         Shx = 2,
         TrueType = 3,
         True = TrueType,
+        rsc = Rsc,
+        shx = Shx,
+        ttf = TrueType,
     }
 }

@@ -17,6 +17,17 @@ namespace Bentley.Internal.MicroStation
         public double ScaleFactor { get; }
         public double Value => ScaleFactor;
 
+        /// <summary>The named scale with that factor, else an unnamed one ("1:N" / "N:1") of the factor.</summary>
+        public static Scale FindByFactor(double factor)
+        {
+            using (var scales = new ScaleEnumerator())
+                while (scales.MoveNext())
+                    if (System.Math.Abs(scales.Current.ScaleFactor - factor) <= 1e-9 * System.Math.Max(1.0, System.Math.Abs(factor))) return scales.Current;
+            var name = factor >= 1 ? factor.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture) + ":1"
+                                   : "1:" + (1 / factor).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
+            return new Scale(name, ref factor);
+        }
+
         public override string ToString() => Name;
     }
 }

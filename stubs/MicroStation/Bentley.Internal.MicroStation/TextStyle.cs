@@ -66,6 +66,32 @@ namespace Bentley.Internal.MicroStation
             return styles;
         }
 
+        /// <summary>The style's number in the file: its place in TEXTSTYLES, from 1 (0 when not in the file).</summary>
+        public uint ID => (uint)(GetAll(false).FindIndex(t => t.Name == Name) + 1);
+
+        /// <summary>The file's style with that number, or null (the stand-in's file is the active one).</summary>
+        public static TextStyle GetByIDInFile(uint id, IntPtr dgnFile)
+        {
+            var styles = GetAll(false);
+            return id >= 1 && id <= styles.Count ? styles[(int)id - 1] : null;
+        }
+
+        public static TextStyle GetByNameInFile(string name, IntPtr dgnFile) => GetAll(false).Find(t => t.Name == name);
+
+        public bool IsStylePresentInFile(IntPtr dgnFile) => ID != 0;
+
+        /// <summary>Adds the style to the file's styles (TEXTSTYLES) and returns the file's copy.</summary>
+        public TextStyle CopyToFile(IntPtr dgnFile)
+        {
+            var variables = HostStandIn.Session.ActiveFile.ConfigVariables;
+            variables["TEXTSTYLES"] = variables.TryGetValue("TEXTSTYLES", out var names) && names.Trim().Length > 0 ? names + ";" + Name : Name;
+            return GetByNameInFile(Name, dgnFile);
+        }
+
+        /// <summary>The style a text-style table entry stands for (the entry's name), or null.</summary>
+        public static explicit operator TextStyle(Elements.Element entry) =>
+            entry is Elements.TableEntry tableEntry ? new TextStyle(tableEntry.Name) : null;
+
         public override string ToString() => Name;
     }
 }

@@ -6,5 +6,7 @@ namespace Bentley.PowerPlatform
     {
         PPLUS_q1_2008_06 = 1,
         VectorIcons = 2,
+        /// <summary>Read-only product (a viewer): no edits.</summary>
+        ReadOnly = 3,
     }
 }

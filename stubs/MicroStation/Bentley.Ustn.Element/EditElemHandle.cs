@@ -6,6 +6,14 @@ namespace Bentley.Ustn.Element
         /// <summary>The element descriptor the handle holds (callers read it as the handle's first word).</summary>
         public msElementDescr* descr;
 
+        /// <summary>The model the handle was given (read as an ElemHandle's model, its second word).</summary>
+        public Bentley.Ustn.DgnModelRef* modelRef;
+
+        /// <summary>The descriptor the handle holds, without loading one.</summary>
+        public msElementDescr* PeekElement(bool allowNull) => descr;
+
+        public void SetDgnModelRef(Bentley.Ustn.DgnModelRef* modelRef) => this.modelRef = modelRef;
+
         /// <summary>The element the handle holds.</summary>
         public msElementUnion* ElementCP => descr == null ? null : &descr->el;
 
@@ -28,6 +36,7 @@ namespace Bentley.Ustn.Element
             var record = Bentley.IElementRef.Element(elemRef);
             descr = record == null ? null : Mdl.CreateElmdscr(record);
             if (descr != null) descr->h.elementRef = elemRef;
+            this.modelRef = modelRef;
         }
     }
 }

@@ -51,5 +51,6 @@ namespace Bentley.Ustn.Element
         public msElementUnion* GetElementCP() => descr == null ? null : &descr->el;
         public msElementDescr* GetElemDescrCP() => descr;
         public Bentley.Ustn.DgnModelRef* GetDgnModelRefP() => modelRef;
+        public Bentley.Ustn.DgnModelRef* GetDgnModelRef() => modelRef;
     }
 }

@@ -12,5 +12,9 @@ namespace Bentley.Ustn
         /// <summary>Managed value form of a model ref (C++/CLI wrappers): the native pointer it wraps.</summary>
         public IntPtr m_value;
         public static DgnModelRef Null => default(DgnModelRef);
+
+        /// <summary>The element cache of the model (null for a model ref that holds none).</summary>
+        public unsafe Bentley.DgnCache* GetCache() =>
+            model == IntPtr.Zero ? null : Bentley.DgnCache.For((HostStandIn.ModelRecord)System.Runtime.InteropServices.GCHandle.FromIntPtr(model).Target);
     }
 }

@@ -15,6 +15,10 @@ namespace Bentley
         public IECRelationshipClass RelationshipClass { get; }
         public RelatedInstanceDirection RelatedDirection { get; }
 
+        /// <summary>The relationship and direction a query follows.</summary>
+        public static implicit operator DirectedRelationship(RelatedClassSpecifier specifier) =>
+            specifier == null ? null : new DirectedRelationship(specifier.RelationshipClass, specifier.Direction);
+
         /// <summary>The same relationship taken in the other direction.</summary>
         public DirectedRelationship ConstructInverse() => new DirectedRelationship(RelationshipClass,
             RelatedDirection == RelatedInstanceDirection.Forward ? RelatedInstanceDirection.Backward : RelatedInstanceDirection.Forward);

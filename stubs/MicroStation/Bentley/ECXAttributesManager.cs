@@ -48,6 +48,73 @@ namespace Bentley
             var cache = (System.IntPtr)DgnCache.For(model);
             if (!schemasByCache.TryGetValue(cache, out var names)) schemasByCache[cache] = names = new HashSet<string>();
             names.Add(schema.FullName);
+            if (!storedSchemas.TryGetValue(cache, out var schemas)) storedSchemas[cache] = schemas = new List<Bentley.ECObjects.Schema.IECSchema>();
+            if (replace) schemas.RemoveAll(s => s.Name == schema.Name);
+            if (!schemas.Exists(s => s.FullName == schema.FullName)) schemas.Add(schema);
+        }
+
+        static readonly Dictionary<System.IntPtr, List<Bentley.ECObjects.Schema.IECSchema>> storedSchemas = new Dictionary<System.IntPtr, List<Bentley.ECObjects.Schema.IECSchema>>();
+
+        /// <summary>Imports the schema into the file of the model, replacing none.</summary>
+        public static void ImportSchema(object connection, Bentley.Ustn.DgnModelRef* modelRef, Bentley.ECObjects.Schema.IECSchema schema) =>
+            ImportSchema(connection, modelRef, schema, false);
+
+        /// <summary>Brings the instances of the source schema stored in the file of the model over to the schema that
+        /// replaces it: each stored instance of a class of the source schema becomes an instance of the class of the same
+        /// name in the target schema, with the values of the properties both classes have.</summary>
+        public static void UpdateInstancesForSchemaInDgnFileCache(Bentley.Ustn.DgnModelRef* modelRef, Bentley.ECObjects.Schema.IECSchema sourceSchema, Bentley.ECObjects.Schema.IECSchema targetSchema)
+        {
+            if (sourceSchema == null || targetSchema == null) return;
+            foreach (var instances in stored.Values)
+                foreach (var key in instances.Keys.ToList())
+                {
+                    var instance = instances[key];
+                    if (instance.ClassDefinition.Schema?.FullName != sourceSchema.FullName) continue;
+                    var targetClass = targetSchema.GetClass(instance.ClassDefinition.Name);
+                    if (targetClass == null) continue;
+                    var updated = targetClass.CreateInstance();
+                    updated.InstanceId = instance.InstanceId;
+                    foreach (var property in targetClass)
+                    {
+                        var value = instance[property.Name];
+                        if (value != null && !value.IsNull && updated[property.Name] != null) updated[property.Name].NativeValue = value.NativeValue;
+                    }
+                    instances[key] = updated;
+                }
+        }
+
+        /// <summary>The schemas stored in the file of the cache.</summary>
+        public static IList<Bentley.ECObjects.Schema.IECSchema> GetStoredSchemas(DgnCache* cache) =>
+            cache != null && storedSchemas.TryGetValue((System.IntPtr)cache, out var schemas) ? schemas.ToList() : new List<Bentley.ECObjects.Schema.IECSchema>();
+
+        /// <summary>Imports the schema into the file of the connection's root model (the connection's RootDgnCache); the
+        /// extended parameters are not read.</summary>
+        public static void ImportSchema(object connection, Bentley.ECObjects.Schema.IECSchema schema, Bentley.Collections.IExtendedParameters extendedParameters)
+        {
+            var property = connection?.GetType().GetProperty("RootDgnCache");
+            var cache = property == null ? null : (DgnCache*)System.Reflection.Pointer.Unbox(property.GetValue(connection));
+            var model = DgnCache.ModelOf(cache);
+            if (model == null) return;
+            ImportSchema(connection, global::Mdl.ModelRefOf(model), schema, false);
+        }
+
+        /// <summary>Stores the target schema in the file of the cache in place of the source schema.</summary>
+        public static void RenameAndReplaceSchema(DgnCache* cache, Bentley.ECObjects.Schema.IECSchema sourceSchema, Bentley.ECObjects.Schema.IECSchema targetSchema)
+        {
+            DeleteSchema(cache, sourceSchema);
+            var model = DgnCache.ModelOf(cache);
+            if (model != null) ImportSchema(null, global::Mdl.ModelRefOf(model), targetSchema, true);
+        }
+
+        public static bool DeleteSchema(DgnCache* cache, Bentley.ECObjects.Schema.IECSchema schema) => schema != null && DeleteSchema(cache, schema.FullName);
+
+        /// <summary>Removes the schema (by name) from the file of the cache; false when it was not stored there.</summary>
+        public static bool DeleteSchema(DgnCache* cache, string schemaName)
+        {
+            if (cache == null || !storedSchemas.TryGetValue((System.IntPtr)cache, out var schemas)) return false;
+            var removed = schemas.RemoveAll(s => s.Name == schemaName || s.FullName == schemaName) > 0;
+            if (removed && schemasByCache.TryGetValue((System.IntPtr)cache, out var names)) names.RemoveWhere(n => n == schemaName || n.StartsWith(schemaName + ".", System.StringComparison.Ordinal));
+            return removed;
         }
 
         /// <summary>Whether the element is owned by the instance stored under the local key.</summary>

@@ -24,6 +24,14 @@ namespace Bentley
             return pointer;
         }
 
+        /// <summary>1 when the element is a component of a complex element (it names its parent), else 0.</summary>
+        public int IsComplexComponent()
+        {
+            var id = ElementId;
+            var element = Session.ActiveFile.Models.Select(m => m.Find(id)).FirstOrDefault(e => e != null);
+            return element != null && element.Properties.ContainsKey("parent") ? 1 : 0;
+        }
+
         /// <summary>Stand-in host: the element of the active design file that a reference names, or null.</summary>
         public static unsafe ElementRecord Element(IElementRef* elemRef) =>
             elemRef == null ? null : Session.ActiveFile.Models.Select(m => m.Find(elemRef->ElementId)).FirstOrDefault(e => e != null);

@@ -1,4 +1,4 @@
-// Stand-in for the native Bentley status codes (BentleyStatus): 0 success, 32768 error.
+// Stand-in for the native Bentley status codes (BentleyStatus): 0 success, 32768 error, -126 bad argument.
 public enum BentleyStatus
 {
     SUCCESS = 0,
@@ -7,4 +7,5 @@ public enum BentleyStatus
     Error = ERROR,
     BSISUCCESS = SUCCESS,
     BSIERROR = ERROR,
+    BAD_ARGUMENT = -126,
 }

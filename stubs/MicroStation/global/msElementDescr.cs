@@ -12,4 +12,11 @@ public unsafe struct msElementDescr
     public msElementUnion el;
     /// <summary>The descriptor's header: the element reference it was read from.</summary>
     public msElementDescrHeader h;
+
+    /// <summary>The element data under its other (older) name.</summary>
+    public msElementUnion entity => el;
+
+    /// <summary>The model of the element the descriptor carries.</summary>
+    public Bentley.Ustn.DgnModelRef* dgnModel =>
+        record == System.IntPtr.Zero ? null : Mdl.ModelRefOf(((HostStandIn.ElementRecord)System.Runtime.InteropServices.GCHandle.FromIntPtr(record).Target).Model);
 }

@@ -9,6 +9,20 @@ public unsafe struct toolData
     public char* tipStringP;
     public uicriteria* toggleStateCriteriaP;
 
+    // The tool's linkage form (tool id, tool tip, task, icon, command and its argument), as the NamedTool API fills it.
+    public char* toolId;
+    public char* balloonStr;
+    public char* taskId;
+    public int linkageType;
+    public int classId;
+    public int linkageVersion;
+    public char* pIconName;
+    public int commandNumber;
+    public char* unparsed;
+    public int id1;
+    public int id2;
+    public tagToolDisplay toolDisplay;
+
     public unsafe struct TaskIconDataT
     {
         public int type;

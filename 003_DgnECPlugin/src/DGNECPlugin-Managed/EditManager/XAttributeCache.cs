@@ -292,7 +292,7 @@ namespace Bentley.DGNECPlugin
 				if (pepDescriptor.m_ownerBlock.IsOrdered () )
 					{
 					ECXRelationshipOrderId orderId = pepDescriptor.m_orderIdObject;
-					if (null != orderId)
+					if (null != (object)orderId)
 						m_pepByOrderId.Remove (orderId);
 					}
 				}
@@ -561,7 +561,7 @@ namespace Bentley.DGNECPlugin
 
 			if (pepDescriptor.m_ownerBlock.IsOrdered())
 				{
-				if (null != pepDescriptor.m_orderIdObject)
+				if (null != (object)pepDescriptor.m_orderIdObject)
 					{
 					if (m_pepByOrderId.ContainsKey (pepDescriptor.m_orderIdObject))
 						m_pepByOrderId.Remove (pepDescriptor.m_orderIdObject);
@@ -582,7 +582,7 @@ namespace Bentley.DGNECPlugin
 			if (pepDescriptor.m_ownerBlock.IsOrdered())
 				{
 				ECXRelationshipOrderId orderId = pepDescriptor.m_orderIdObject;
-				if (null != orderId)
+				if (null != (object)orderId)
 					m_pepByOrderId.Remove (orderId);
 				}
 			}

@@ -1,3 +1,4 @@
+using static Module1;
 namespace Bentley.DGNECPlugin
     {
     using System;

@@ -29,6 +29,7 @@ using Bentley.PowerPlatform;
 using Bentley.ConfigurableECPlugin;
 
 using Environment = Bentley.Internal.MicroStation.Environment;
+using Bentley.ECSystem.Logging;
 
 //-----------------------------------------------------------------------------------------
 

@@ -53,6 +53,8 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe void wrapper_tmr_addElementRefToQVRefreshList (Bentley.IElementRef* elemRef, Bentley.Ustn.DgnModelRef* modelRef) { }
 
+        private static void wrapper_tmr_cancelQVRefresh () { }
+
         private static unsafe int wrapper_dgnFileObj_isWriteable (Bentley.DgnFile* dgnFile)
             {
             DesignFile file = Bentley.DgnFile.FileOf (dgnFile);
@@ -137,7 +139,7 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe ECXDataTreeNode wrapper_getDataTreeNodeFromElementTemplate (global::ElementTemplate* elementTemplateP)
             {
-            return null == elementTemplateP || IntPtr.Zero == elementTemplateP->node ? null : (ECXDataTreeNode)GCHandle.FromIntPtr (elementTemplateP->node).Target;
+            return null == elementTemplateP || 0 == elementTemplateP->node.handle ? null : (ECXDataTreeNode)GCHandle.FromIntPtr (new IntPtr (elementTemplateP->node.handle)).Target;
             }
     }
 }

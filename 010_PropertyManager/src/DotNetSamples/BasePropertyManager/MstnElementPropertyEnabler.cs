@@ -18,6 +18,8 @@ using Bentley.DesignLinks;
 
 namespace Bentley.Properties
 {
+    using NamedGroup = Bentley.Internal.MicroStation.Elements.NamedGroup;
+
     public partial class MstnElementPropertyEnabler : BaseElementPropertyEnabler
     {
         #region linestyle parameters handling

@@ -26,6 +26,7 @@ namespace Bentley.Properties
         #region Constants
         private enum PropertyIndex
             {
+            Ignore                  =       0,      // a property whose delegates take no index
             ElementDescr            =       1,
             Level                   =       2,
             Color                   =       3,

@@ -85,7 +85,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         /// </summary>
         public CentrifugalInlineFanRectangular()
         {
-            _discipline = BuildingDiscipline.Equipment;
+            _discipline = (ushort)BMdDiscipline.Equipment;
             _app = new BMApplication();
             _fluidPorts = new List<Port>();
             _placementPoints = new List<PlacementPoint>();

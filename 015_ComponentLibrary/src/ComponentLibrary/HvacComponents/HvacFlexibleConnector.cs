@@ -181,7 +181,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             DPoint3d vertex = DPoint3d.Zero;
             DMatrix3d m;
             m = DMatrix3d.Identity;
-            DVector3d r0, r1, r2;
+            DVector3d r0 = new DVector3d(), r1 = new DVector3d(), r2 = new DVector3d();
             r0.x = 0; r0.y = 0; r0.z = 1;
             r1.x = 1; r1.y = 0; r1.z = 0;
             r2.x = 0; r2.y = 1; r2.z = 0;

@@ -40,7 +40,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
     public RectangularCross()
       {
-      _discipline = HvacAspects.Disciplines.Ductwork;
+      _discipline = (ushort)BMdDiscipline.Ductwork;
 
       mainPort = new RectangularGasPort
         {

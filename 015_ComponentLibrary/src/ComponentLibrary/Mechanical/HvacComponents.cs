@@ -37,7 +37,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         #region Constructors
         public RectangularMiteredElbow()
         {            
-            this._discipline = HAS.ServerDomain.DesignContent.Enums.BuildingDiscipline.Mechanical;
+            this._discipline = (ushort)BMdDiscipline.Mechanical;
 
             this.mainPort = new RectangularGasPort();
             this.mainPort.ID = 1;

@@ -769,9 +769,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public void setFittingDefaults()
         {
-            double le_lowestLimit = this.Branch.LowestDimension;
-            double le_lowestAngle = this.Branch.LowestAngle;
-            double le_maxmumAngle = this.Branch.MaximumAngle;
+            double le_lowestLimit = Branch.LowestDimension;
+            double le_lowestAngle = Branch.LowestAngle;
+            double le_maxmumAngle = Branch.MaximumAngle;
             //增加侧管和管的大小的判断条件
             double BeyondBranchToMainAndRun = HvacUtil.ConvertValue(4);
 

@@ -126,35 +126,35 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
                 ChillerTube topTube = new ChillerTube(location, direction);
                 location = DPoint3d.Zero;
-                topTube.CreateTube(this.width, this.width, this.length, DVector3d.Zero, angleInRadians, location, direction);
+                topTube.CreateTube(this.width, this.width, this.length, DVector3d.Zero, angleInRadians, location, direction, 0.0);
                 totalElementsToCreate.AddRange(topTube.Create3DElements());
 
                 //// Create chiller inlet connection
                 direction = this.GetConnectDirection(this.chilledInConnectSide);
                 location = this.GetConnectLocation(this.chilledInConnectSide, this.chilledInLength, this.chilledInSideOffset, this.chilledInBottomOffset, Constants.CHILLER, false);
 
-                Cylinder chillerInConnection = new Cylinder(this.chilledInDia, this.chilledInDia, this.chilledInLength, DVector3d.Zero, location, direction);
+                Cylinder chillerInConnection = new Cylinder(this.chilledInDia, this.chilledInDia, this.chilledInLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(chillerInConnection.Create3DElements());
 
                 //// Create chiller outlet connection
                 direction = this.GetConnectDirection(this.chilledOutConnectSide);
                 location = this.GetConnectLocation(this.chilledOutConnectSide, this.chilledOutLength, this.chilledOutSideOffset, this.chilledOutBottomOffset, Constants.CHILLER, false);
 
-                Cylinder chillerOutConnection = new Cylinder(this.chilledOutDia, this.chilledOutDia, this.chilledOutLength, DVector3d.Zero, location, direction);
+                Cylinder chillerOutConnection = new Cylinder(this.chilledOutDia, this.chilledOutDia, this.chilledOutLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(chillerOutConnection.Create3DElements());
 
                 //// Create Drain connection
                 direction = this.GetConnectDirection(this.drainConnectSide);
                 location = this.GetConnectLocation(this.drainConnectSide, this.drainConnectLength, this.drainSideOffset, this.drainBottomOffset, "DRAIN", false);
 
-                Cylinder chillerDrain = new Cylinder(this.drainDia, this.drainDia, this.drainConnectLength, DVector3d.Zero, location, direction);
+                Cylinder chillerDrain = new Cylinder(this.drainDia, this.drainDia, this.drainConnectLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(chillerDrain.Create3DElements());
 
                 //// Create Electric and Control Panel connection
                 direction = this.GetConnectDirection(this.eleConnectSide);
                 location = this.GetConnectLocation(this.eleConnectSide, this.eleConnectLength, this.eleSideOffset, this.eleBottomOffset, Constants.ELECTRIC, false);
 
-                Cylinder chillerEleConnection = new Cylinder(this.eleDia, this.eleDia, this.eleConnectLength, DVector3d.Zero, location, direction);
+                Cylinder chillerEleConnection = new Cylinder(this.eleDia, this.eleDia, this.eleConnectLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(chillerEleConnection.Create3DElements());
 
                 //// Create vertical tube with wedge
@@ -226,21 +226,21 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
                 ChillerTube bottomTube = new ChillerTube(location, direction);
                 location = DPoint3d.Zero;
-                bottomTube.CreateTube(this.width, this.width, this.length, DVector3d.Zero, angleInRadians, location, direction);
+                bottomTube.CreateTube(this.width, this.width, this.length, DVector3d.Zero, angleInRadians, location, direction, 0.0);
                 totalElementsToCreate.AddRange(bottomTube.Create3DElements());
 
                 //// Create condenser inlet connection
                 direction = this.GetConnectDirection(this.condenserInConnectSide);
                 location = this.GetConnectLocation(this.condenserInConnectSide, this.condenserInLength, this.condenserInSideOffset, this.condenserInBottomOffset, Constants.CONDENSER, false);
 
-                Cylinder conderInConnection = new Cylinder(this.condenserInDia, this.condenserInDia, this.condenserInLength, DVector3d.Zero, location, direction);
+                Cylinder conderInConnection = new Cylinder(this.condenserInDia, this.condenserInDia, this.condenserInLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(conderInConnection.Create3DElements());
 
                 //// Create condenser outlet connection
                 direction = this.GetConnectDirection(this.condenserOutConnectSide);
                 location = this.GetConnectLocation(this.condenserOutConnectSide, this.condenserOutLength, this.condenserOutSideOffset, this.condenserOutBottomOffset, Constants.CONDENSER, false);
 
-                Cylinder conderOutConnection = new Cylinder(this.condenserOutDia, this.condenserOutDia, this.condenserOutLength, DVector3d.Zero, location, direction);
+                Cylinder conderOutConnection = new Cylinder(this.condenserOutDia, this.condenserOutDia, this.condenserOutLength, DVector3d.Zero, location, direction, 0.0);
                 totalElementsToCreate.AddRange(conderOutConnection.Create3DElements());
 
                 for (int i = 1; i < 25; i++)
@@ -323,11 +323,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
                     location.X = location.X + (this.ctrlWidth * 0.875);
                     location.Z -= box / 2;
-                    Cuboid ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction);
+                    Cuboid ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction, 0.0);
                     totalElementsToCreate.AddRange(ctrl1.Create3DElements());
 
                     location.X = location.X - (this.ctrlWidth * 0.75);
-                    ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction);
+                    ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction, 0.0);
                     totalElementsToCreate.AddRange(ctrl1.Create3DElements());
                 }
                 else if (this.ctrlConnectionSide.Equals(Constants.FRONT))
@@ -350,11 +350,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
                     location.X = location.X - (this.ctrlWidth * 0.875);
                     location.Z -= box / 2;
-                    Cuboid ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction);
+                    Cuboid ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction, 0.0);
                     totalElementsToCreate.AddRange(ctrl1.Create3DElements());
 
                     location.X = location.X + (this.ctrlWidth * 0.75);
-                    ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction);
+                    ctrl1 = new Cuboid(curveSize, box, this.ctrlLength, DVector3d.Zero, location, direction, 0.0);
                     totalElementsToCreate.AddRange(ctrl1.Create3DElements());
                 }
             }

@@ -45,7 +45,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
 		public Scrubber()
 		{
-			_discipline = BMMechanical.HVAC;
+			_discipline = (ushort)BMdDiscipline.HVAC;
 
 			_app = new BMApplication();
 			_fluidPorts = new List<Port>();

@@ -84,7 +84,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             //Rotating Wrench body
             Bentley.Geometry.DMatrix3d RotationMatrix = new DMatrix3d();
-            damperAngle = Angle.DegreesToRadians(damperAngle);
+            damperAngle = Bentley.Geometry.Angle.DegreesToRadians(damperAngle);
             Angle Angle = Bentley.Geometry.Angle.FromRadians(damperAngle);
             RotationMatrix.InitRotation(1, Angle);
 

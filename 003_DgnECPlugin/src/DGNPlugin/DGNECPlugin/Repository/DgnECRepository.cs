@@ -1219,7 +1219,7 @@ namespace Bentley.DGNECPlugin
 
             ElementKey elKey = Utils.GetElementKey(dgnConnection, sourceInstanceId);
 
-            DgnECRepository.CallbackForSelectingRelatedInstancesForSelectAllFromDatabase callback
+            CallbackForSelectingRelatedInstancesForSelectAllFromDatabase callback
                 = new CallbackForSelectingRelatedInstancesForSelectAllFromDatabase(instancesDictionary, dgnConnection, loadModifiers);
 
             foreach (PersistenceStrategy strategy in dgnConnection.RegisteredStrategies)

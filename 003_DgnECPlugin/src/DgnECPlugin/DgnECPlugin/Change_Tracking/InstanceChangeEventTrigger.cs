@@ -22,7 +22,7 @@ namespace Bentley.DGNECPlugin
     //! InstanceChanged events that are raised for the instance state transitions in a 
     //! transaction.
     //---------------------------------------------------------------------------------------
-    internal class InstanceChangeEventTrigger
+    internal partial class InstanceChangeEventTrigger
         {
         #region Private members
 
@@ -918,7 +918,7 @@ namespace Bentley.DGNECPlugin
                 DgnModelRef* rootModelRef = null;
                 if (rootElementRef != null)
                     {
-                    rootModelRef = Utils.GetTargetReferenceModel (m_dgnConnection, rootElementRef, 0, null);
+                    rootModelRef = Utils.GetTargetReferenceModel (m_dgnConnection, rootElementRef, null, null);
                     rootInstanceId = Utils.CreateInstanceId(m_dgnConnection, rootModelRef, rootElementRef, rootLocalKey);
                     }
                 string thisInstanceId = Utils.CreateInstanceId(m_dgnConnection, thisModelRef, thisElementRef, thisLocalKey);

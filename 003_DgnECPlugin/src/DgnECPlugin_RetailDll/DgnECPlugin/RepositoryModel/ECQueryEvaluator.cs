@@ -18,7 +18,7 @@ namespace Bentley.DGNECPlugin
     /////////////////////////////////////////////////////////////////////////////////////////////////////
     // DgnECQueryEvaluator     9/2009
     /////////////////////////////////////////////////////////////////////////////////////////////////////
-    internal class DgnECQueryEvaluator : EvaluationHelper
+    internal partial class DgnECQueryEvaluator : EvaluationHelper
         {
         private Dictionary <ECInstanceIdExpression, bool> m_isPartial;  // maps an ECInstanceId expression to a bool indicating whether it is a partial expression (i.e. is not constrained to a single ElementKey)
         //input parameters

@@ -19,6 +19,7 @@ using Bentley.UI;
 using Bentley.UI.Controls;
 using Bentley.ECObjects;
 using Bentley.Internal.MicroStation.Elements;
+using Bentley.ECPlugin.Common;
 
 namespace Bentley.DGNECPlugin
     {

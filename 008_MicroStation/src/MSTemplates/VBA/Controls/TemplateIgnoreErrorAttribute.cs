@@ -1,6 +1,6 @@
 namespace Bentley.MicroStation.Templates.Support
     {
-    public class TemplateIgnoreErrorAttribute
+    public partial class TemplateIgnoreErrorAttribute
         {
         public TemplateIgnoreErrorAttribute
             (

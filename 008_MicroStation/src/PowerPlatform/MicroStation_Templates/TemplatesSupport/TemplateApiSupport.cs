@@ -1,7 +1,7 @@
 using Bentley.ECObjects.Instance;
 using Bentley.MicroStation.Templates.Support;
 
-public class TemplateApiSupport
+public partial class TemplateApiSupport
 {
     TemplateApiSupport()
     { }

@@ -179,7 +179,7 @@ namespace Bentley.MicroStation.Templates.Support
         private unsafe void ActivateSettings(Bentley.ECObjects.Instance.IECValueContainer settingsStructProperty)
         {
             double uorPerMeter = TemplateExtensionManager.MetersToUORs(1, Bentley.Internal.MicroStation.ModelReference.Active);
-            double currentMasterUnit =  Module1.mdlModelRef_getUorPerMaster (Module1.mdlModelRef_getActive ());
+            double currentMasterUnit =  global::Module1.mdlModelRef_getUorPerMaster (global::Module1.mdlModelRef_getActive ());
             double value = currentMasterUnit / uorPerMeter;
             foreach (Bentley.ECObjects.Instance.IECPropertyValue memberValue in settingsStructProperty)
             {

@@ -356,7 +356,7 @@ namespace Bentley.MicroStation.Templates.Support
 						localNode.RawECInstanceList.Add (newOne);
 						}
 
-					if (! Module1.validateStyle (localNode, originalInstanceList))
+					if (! global::Module1.validateStyle (localNode, originalInstanceList))
 						{
 						// Validate the style.  Let the style do any validations that it wants to do.
 						return;
@@ -456,7 +456,7 @@ namespace Bentley.MicroStation.Templates.Support
 						localNode.RawECInstanceList.Add(newOne);
 						}
 
-					if (! Module1.validateStyle (localNode, originalInstanceList))
+					if (! global::Module1.validateStyle (localNode, originalInstanceList))
 						{
 						// Validate the style.  Let the style do any validations that it wants to do.
 						return;

@@ -9,5 +9,15 @@ namespace Bentley.Internal.MicroStation
 
         public bool IsCapabilityEnabled(int capability) =>
             !(HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue("CAPABILITY_" + capability, out var value) && value.Trim().ToLowerInvariant() == "false");
+
+        public bool IsCapabilityEnabled(Capability capability) => IsCapabilityEnabled((int)capability);
+
+        /// <summary>The command the next undo mark belongs to ("" for none).</summary>
+        public string CurrentCommandName { get; private set; } = string.Empty;
+
+        public void SetCurrentCommandName(string name) => CurrentCommandName = name ?? string.Empty;
+
+        /// <summary>Starts a new group of changes undone together, named by the current command.</summary>
+        public void SetUndoMark() => new UndoMark(CurrentCommandName, false);
     }
 }

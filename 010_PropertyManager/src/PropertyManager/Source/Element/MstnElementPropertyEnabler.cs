@@ -27,6 +27,8 @@ using WinForms = Bentley.MicroStation.WinForms;
 
 namespace Bentley.Properties
    {
+    using NamedGroup = Bentley.Internal.MicroStation.Elements.NamedGroup;
+
     /// <summary>
     /// Enabler for MicroStation-specific ECProperties.
     /// </summary>

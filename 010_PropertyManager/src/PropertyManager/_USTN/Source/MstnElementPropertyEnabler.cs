@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
+using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 using Bentley.Geometry;

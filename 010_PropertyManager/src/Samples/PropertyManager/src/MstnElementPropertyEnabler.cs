@@ -9,6 +9,7 @@ namespace Bentley.Properties
 	using Bentley.Geometry;
 	using Bentley.Internal.MicroStation;
 	using Bentley.Internal.MicroStation.Elements;
+	using Bentley.MicroStation.WinForms.ECPropertyPane;
 	using MstnElement = Bentley.Internal.MicroStation.Elements.Element;
 	using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;
 	using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;

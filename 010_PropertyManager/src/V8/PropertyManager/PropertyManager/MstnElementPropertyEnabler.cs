@@ -4,6 +4,7 @@ using Bentley.Geometry;
 using Bentley.Internal.MicroStation.Elements;
 using System;
 
+using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 
 namespace Bentley.Properties

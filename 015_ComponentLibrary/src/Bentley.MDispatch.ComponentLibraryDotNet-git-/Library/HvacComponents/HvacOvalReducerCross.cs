@@ -44,7 +44,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         //---------- Constructor ---------//
         public HvacOvalReducerCross()
         {
-            _discipline = HvacComponent.MDiscipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
 
             mainPort = new OvalGasPort();
             mainPort.ID = 1;

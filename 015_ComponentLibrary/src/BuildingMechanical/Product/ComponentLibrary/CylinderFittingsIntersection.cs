@@ -123,15 +123,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 symbolElements.Add(gatheredElement.Create());
                 DMatrix3d concenMatrix = DMatrix3d.Identity;
-                DVector3d temp;
+                DVector3d temp = new DVector3d();
                 temp.x = 0;
                 temp.y = 0;
                 temp.z = 1.0;
-                DVector3d temptw;
+                DVector3d temptw = new DVector3d();
                 temptw.x = 1.0;
                 temptw.y = 0;
                 temptw.z = 0;
-                DVector3d temptw1;
+                DVector3d temptw1 = new DVector3d();
                 temptw1.x = 0;
                 temptw1.y = 1;
                 temptw1.z = 0;

@@ -38,7 +38,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public OvalToRectangularTakeoff()
         {
 
-            this._discipline = (int)DisciplineType.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
             //Instantiates a oval model port, with a name of MAIN_PORT, location,
             //default branch message, and orientation.
             mainPort = new OvalGasPort();

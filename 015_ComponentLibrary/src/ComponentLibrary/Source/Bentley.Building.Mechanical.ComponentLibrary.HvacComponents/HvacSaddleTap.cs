@@ -22,7 +22,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacSaddleTap()
         {
-            this._discipline = BentleyBuildingMechanicalComponentsDefsECSchemaRelationshipClass.Discipline.HVAC;
+            this._discipline = (ushort)BMdDiscipline.HVAC;
             this.mainPort = new RoundGasPort();
             this.mainPort.ID = 1;
             this.mainPort.Name = "MAIN_PORT";

@@ -49,7 +49,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public RectangularWye()
             : base()
         {
-            _discipline = (Int32)HvacComponent.Discipline.RectangularGas;
+            _discipline = (ushort)BMdDiscipline.RectangularGas;
             // Create ports
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;

@@ -26,12 +26,12 @@ namespace Bentley.Building.Mechanical.Components.NonGraphical
             _fluidPorts = new List<Port>();
 
         }
-        public List<Bentley.Building.Mechanical.BMechEndData> EndDataCollection
+        public List<BMechEndData> EndDataCollection
         {
             get
             {
-                List<Bentley.Building.Mechanical.BMechEndData> list = new
-               List<Bentley.Building.Mechanical.BMechEndData>();
+                List<BMechEndData> list = new
+               List<BMechEndData>();
 
                 return list;
             }

@@ -114,7 +114,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                     bmECObjectTranslation.y *= moveFactor;
                     bmECObjectTranslation.z *= moveFactor;
                     transform.MultiplyInPlace(ref bmECObjectTranslation);
-                    transform.Translation = bmECObjectTranslation;
+                    transform.Translation = bmECObjectTranslation - DPoint3d.Zero;
                     _bmECObject.Transform3d = transform;
 
                 }

@@ -957,7 +957,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             HvacRoundTeeValidation validation = new HvacRoundTeeValidation(minDimTee, this.m_branch_Diameter, this.m_angle);
             //Branch length along the branch centerline
             double limit = validation.CalculateBranchLengthLowLimit(0);
-            limit += this.Branch.LowestLength;
+            limit += Branch.LowestLength;
 
             if (m_branch_Length < limit)
             {
@@ -980,7 +980,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             }
 
             limit = validation.CalculateLengthLowLimit(m_main_Reducing_Length + m_run_Reducing_Length);
-            limit += this.Branch.LowestMainDistance + this.Branch.LowestRunDistance;
+            limit += Branch.LowestMainDistance + Branch.LowestRunDistance;
             double lengthLimit = limit;
 
             if (this.m_length < limit)
@@ -993,14 +993,14 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             //Offset
             limit = validation.CalculateBranchOffsetLowLimit(m_main_Reducing_Length);
-            limit += this.Branch.LowestMainDistance;
+            limit += Branch.LowestMainDistance;
             if (m_branch_Offset < limit)
             {
                 this.m_branch_Offset = Math.Round(limit + 0.004, 2);
                 _bmECObject.SetDoubleValue("BRANCH_OFFSET", this.m_branch_Offset);
             }
 
-            double limitUpper = validation.CalculateBranchOffsetUpperLimit(m_run_Reducing_Length) - this.Branch.LowestRunDistance;
+            double limitUpper = validation.CalculateBranchOffsetUpperLimit(m_run_Reducing_Length) - Branch.LowestRunDistance;
 
             if (limit > limitUpper)
             {
@@ -1021,7 +1021,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             //Recalculate Length if branch length and/or offset hav been changed
             limit = validation.CalculateLengthLowLimit(m_main_Reducing_Length + m_run_Reducing_Length);
-            limit += this.Branch.LowestMainDistance + this.Branch.LowestRunDistance;
+            limit += Branch.LowestMainDistance + Branch.LowestRunDistance;
             if (this.m_length < limit)
             {
                 //Length

@@ -101,7 +101,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Lugs
                 DPoint3d tr = values[keyString];
                 translation = DPoint3d.FromXYZ(tr.X * uorPerStorage, values[keyString].Y * uorPerStorage, values[keyString].Z * uorPerStorage);
             }
-            transform.Translation = translation;
+            transform.Translation = translation - DPoint3d.Zero;
             return transform;
  }    
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ECO = Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Instance;
 using System.Reflection;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles
@@ -94,7 +95,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles
             }
         }
 
-        public void MarkAsModel(List<ElementHolder> graphics, int startPos)
+        public void MarkAsModel(List<ElementHolder> graphics, int startPos = 0)
         {
             for (int pos = startPos; pos < graphics.Count; pos++)
             {
@@ -194,7 +195,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles
                     translation.AddInPlace(ref xOffset);
                 }
             }
-            transform.Translation = translation;
+            transform.Translation = translation - DPoint3d.Zero;
             return transform;
         }
 
@@ -216,7 +217,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles
                     DVector3d rowz = transform.ColumnZ;
                     DVector3d rowx = DVector3d.FromXYZ(rowz.X, transform.ColumnZ.Y, transform.ColumnZ.Z);
                     transform.InitColumns(ref cols, ref colz, ref rowx);
-                    transform.Translation = translation;
+                    transform.Translation = translation - DPoint3d.Zero;
 
                 }
 

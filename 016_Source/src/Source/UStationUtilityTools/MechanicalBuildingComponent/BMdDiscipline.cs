@@ -54,5 +54,13 @@ namespace Bentley.Building.Mechanical.Components
         Mechanical_HVAC_Metric = bmdDiscipline_HVAC,
         kDuct = bmdDiscipline_HVAC,
         BMdDiscipline_MECHANICAL = Mechanical,
+        // more names of 015 issue 18 callers (the rest of the HVAC files)
+        HvacDiscipline = bmdDiscipline_HVAC,
+        AirSide = bmdDiscipline_HVAC,
+        Ductwork = bmdDiscipline_HVAC,
+        BMC_DISCIP_GAS = GAS,
+        RectangularGas = GAS,
+        DiscMech = Mechanical,
+        BM_DISCIPLINE_Mechanical = Mechanical,
         }
     }

@@ -133,6 +133,11 @@ namespace Bentley.Building.Mechanical.Components
 		double GetDoubleValue(string propName);
 
 		/// <summary>
+		/// Units of resolution per sub unit of the active model (BMECObject.GetActiveUorPerSub)
+		/// </summary>
+		double GetActiveUorPerSub();
+
+		/// <summary>
 		/// Utility method to handle extracting the string value from the ECProperty 
 		/// contained within the mechanical component's properties
 		/// </summary>

@@ -78,7 +78,7 @@ namespace Bentley.DGNECPlugin
 		public string LocalKey { get { return m_localKey; } }
 	}
 
-	internal class DgnModelIndexer {
+	internal partial class DgnModelIndexer {
 
 		private unsafe DgnModelRef*							m_modelRef;
 		private IDictionary<IECClass, IList<IndexECInstanceInfo>>	m_indexByClass;

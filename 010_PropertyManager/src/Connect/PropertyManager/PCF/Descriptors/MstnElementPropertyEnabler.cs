@@ -11,6 +11,7 @@ using Bentley.Internal.MicroStation.Elements;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;
 using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;
+using ECObjectsException = Bentley.ECObjects.ECObjectsException.ECObjectsException;
 
 namespace Bentley.Properties
 {

@@ -11,6 +11,7 @@ using Bentley.Internal.MicroStation.Elements;
 using Bentley.ECObjects.Lightweight;
 using Bentley.Units;
 using Bentley.MicroStation.Templates.Support;
+using ECObjectsException = Bentley.ECObjects.ECObjectsException.ECObjectsException;
 
 namespace Bentley.Properties
     {
@@ -519,7 +520,7 @@ namespace Bentley.Properties
                     if (!element.IsInActiveFile || element.IsEffectivelyLocked)
                         return;
 
-                    ECXDataTreeNode newTemplate = TemplateExtensionManager.ElementTemplateDataTree.FindNodeByPath(value);
+                    ECXDataTreeNode newTemplate = TemplateExtensionManager.ElementTemplateDataTree.FindNodeByPath(value, null);
                     if (null != newTemplate)
                         {
                         bool refreshPublishedTemplates = false;
@@ -533,7 +534,7 @@ namespace Bentley.Properties
                         TemplateExtensionManager.ApplyElementParams(ref element, newTemplate, null, true);
                         
                         if (refreshPublishedTemplates)
-                            TemplateExtensionManager.RefreshPublishedTemplates();
+                            TemplateExtensionManager.RefreshPublishedTemplates(null);
                         }
                     else
                         {
@@ -549,7 +550,7 @@ namespace Bentley.Properties
 
                     ECXDataTreeNode newTemplate = null;
                     if (!String.IsNullOrEmpty(value))
-                        newTemplate = DetailSymbolExtender.DataTree.FindNodeByPath(value);
+                        newTemplate = DetailSymbolExtender.DataTree.FindNodeByPath(value, null);
 
                     if (null != newTemplate)
                         {

@@ -12,6 +12,8 @@ using Bentley.ECXAttributes;
 
 namespace Bentley.Properties.Model
     {
+    using NamedGroup = Bentley.Internal.MicroStation.Elements.NamedGroup;
+
     [InstanceOnLoad]
     public class ModelPropertyEnabler : BaseObjectPropertyEnabler
         {
@@ -603,7 +605,7 @@ namespace Bentley.Properties.Model
             {
             ModelPropertySelector propertySelector = (ModelPropertySelector)propertyDataIn;
             ModelReference modelRef = (ModelReference)instanceDataIn;
-            pointOut.x = 0; pointOut.y = 0; pointOut.z = 0;
+            pointOut = new DPoint3d (0.0, 0.0, 0.0);
 
             switch (propertySelector)
                 {
@@ -1429,7 +1431,7 @@ namespace Bentley.Properties.Model
                     return null;
 
                 ArrayList typeList = new ArrayList ();
-                DgnFileObject fileInfo = new DgnFileObject (refAttach);
+                Bentley.Internal.MicroStation.DgnFileObject fileInfo = new Bentley.Internal.MicroStation.DgnFileObject (refAttach);
                 fileInfo.GetNamedGroups (typeList, refAttach.Name);
                 fileInfo.ReleaseFile ();
 
@@ -1448,7 +1450,7 @@ namespace Bentley.Properties.Model
                 {
                 ArrayList typeList = new ArrayList ();
 
-                DgnFileObject fileInfo = new DgnFileObject (ModelReference.Active);
+                Bentley.Internal.MicroStation.DgnFileObject fileInfo = new Bentley.Internal.MicroStation.DgnFileObject (ModelReference.Active);
                 fileInfo.GetDisplayStyles (typeList);
                 fileInfo.ReleaseFile ();
 

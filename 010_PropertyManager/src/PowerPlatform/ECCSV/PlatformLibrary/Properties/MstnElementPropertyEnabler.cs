@@ -13,6 +13,7 @@ using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtende
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation;
+using Bentley.ECObjects.Schema;
 
 namespace Bentley.Properties
     {

@@ -175,7 +175,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             if (retVal != null)
             {
-                SetTypeAndSymbology(ref retVal, Solid);
+                SetTypeAndSymbology(ref retVal, BMdGraphicsType.Solid);
             }
 
             return retVal;
@@ -197,7 +197,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             if (retVal != null)
             {
-                SetTypeAndSymbology(ref retVal, CenterLine);
+                SetTypeAndSymbology(ref retVal, BMdGraphicsType.CenterLine);
             }
 
             return retVal;

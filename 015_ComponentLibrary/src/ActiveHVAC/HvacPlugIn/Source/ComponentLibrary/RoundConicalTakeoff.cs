@@ -26,7 +26,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         #region Contructor
         public RoundConicalTakeoff()
         {
-            _discipline = (int)HvacApp.Discipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             // create the instances of the ports
             mainPort = new RoundGasPort();

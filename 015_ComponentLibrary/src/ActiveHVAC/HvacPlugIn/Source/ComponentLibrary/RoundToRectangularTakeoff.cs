@@ -27,7 +27,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         #region Contructor
         public RoundToRectangularTakeoff()
         {
-            _discipline = (int)HvacApp.Discipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
 
             // create the instances of the ports
             mainPort = new RoundGasPort();

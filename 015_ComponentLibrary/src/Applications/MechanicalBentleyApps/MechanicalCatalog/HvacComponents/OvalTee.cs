@@ -42,7 +42,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public OvalTee()
         {
-            this._discipline = (ushort)BMdDiscipline.HvacDiscipline;
+            this._discipline = (ushort)Comp.BMdDiscipline.HvacDiscipline;
             mainPort = new Comp.OvalGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -17,7 +17,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 	
 		public UpblastCentrifugalExhaustVentilator()
 		{	
-			_discipline = Discipline.HVAC;
+			_discipline = (ushort)BMdDiscipline.HVAC;
 			_app = new BMApplication();
 			_fluidPorts = new List<Port>();
 			_placementPoints = new List<PlacementPoint>();

@@ -65,7 +65,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularDamper()
         {
-            _discipline = BMD.DisciplineType.DiscMech;
+            _discipline = (ushort)BMdDiscipline.DiscMech;
 
             mainPort_rect = new RectangularGasPort();
             mainPort_rect.ID = 1;

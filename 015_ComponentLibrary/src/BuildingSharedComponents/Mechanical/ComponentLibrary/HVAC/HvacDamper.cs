@@ -35,7 +35,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public RoundDamper()
             {
             // Damper always in Mechanical
-            this._discipline = (BMdBuildingAnalyticalType)(BMdBuildingAnalyticalType.Mechanical);
+            this._discipline = (ushort)(BMdDiscipline.Mechanical);
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -4,7 +4,6 @@ using Bentley.Building.Mechanical.Api;
 using Bentley.ECObjects.Instance;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
-using Bentley.Building.Mechanical.ComponentLibrary.Common.Data;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Grille.Round
 {

@@ -49,7 +49,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public OvalRoundCross()
         {
-            _discipline = BMdDuctType.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             mainPort = new OvalGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

@@ -27,7 +27,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public HvacRoundBreech()
         {
-            _discipline = HVAC_DISCIPLINE.BM_DISCIPLINE_Mechanical;
+            _discipline = (ushort)BMdDiscipline.BM_DISCIPLINE_Mechanical;
 
             mainPort = new RoundGasPort();
             mainPort.ID = 1;

@@ -65,7 +65,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public SingleInletVariableAirVolumeDevice()
             {
-            _discipline = BMdDiscipline.Hvac;
+            _discipline = (ushort)BMdDiscipline.Hvac;
             mainPort_rect = new RectangularGasPort();
             mainPort_rect.ID = 1;
             mainPort_rect.Name = "MAIN_PORT";
@@ -388,7 +388,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             DVector3d normal = DVector3d.FromXYZ(0.0, 0.0, 1.0);
             DPoint3d location = DPoint3d.FromXYZ(0.0, 0.0, 0.0);
             DVector3d direction = DVector3d.FromXYZ(-1.0, 0.0, 0.0);
-            this._ports[0].ID = 1L;
+            this._ports[0].ID = 1;
             this._ports[0].Name = "MAIN_PORT";
             this._ports[0].Location = location;
             this._ports[0].Orientation = normal;
@@ -415,7 +415,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             }
             if (this._ports.Count > 1)
             	this.runPort = (this._ports[1] as RectangularGasPort);
-            this.runPort.ID = 2L;
+            this.runPort.ID = 2;
             this.runPort.Name = "RUN_PORT";
             this.runPort.Location = DPoint3d.FromXYZ(this.length, 0.0, 0.0);
             this.runPort.Orientation = DVector3d.FromXYZ(0.0, 0.0, 1.0);

@@ -7,7 +7,7 @@ using Bentley.ECObjects.Transformation;
 
 namespace Bentley.DGNECPlugin
 {
-    internal sealed class SchemaUpdateHelper
+    internal sealed partial class SchemaUpdateHelper
     {
         private SchemaUpdateHelper()
         {

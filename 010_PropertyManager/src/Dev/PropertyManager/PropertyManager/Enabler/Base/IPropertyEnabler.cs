@@ -12,7 +12,10 @@ public enum PropertyStatus
 {
     Success = 0,
     NoProperties = -1,
-    Disabled = -2
+    Disabled = -2,
+    // the names 003's StrategyAdapterForPropertyEnabler uses
+    SUCCESS = Success,
+    FAIL = -3
 }
 
 internal enum CaseConversion

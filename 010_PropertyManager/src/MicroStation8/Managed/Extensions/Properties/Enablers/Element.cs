@@ -6,6 +6,7 @@ using Bentley.MicroStation.WinForms;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Lightweight;
+using Bentley.ECObjects.UI;
 using static Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECSystem;
 using Bentley.Internal.MicroStation.Elements;

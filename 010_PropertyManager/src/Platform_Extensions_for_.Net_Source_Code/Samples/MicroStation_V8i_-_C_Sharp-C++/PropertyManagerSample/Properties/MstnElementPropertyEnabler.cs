@@ -11,6 +11,7 @@ namespace Bentley.Properties
     using Bentley.Internal.MicroStation.Elements;
     using PropertyCategory = Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory;
     using PropertyExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType;
+    using ECObjectsException = Bentley.ECObjects.ECObjectsException.ECObjectsException;
 
     public partial class MstnElementPropertyEnabler : BaseElementPropertyEnabler
         {

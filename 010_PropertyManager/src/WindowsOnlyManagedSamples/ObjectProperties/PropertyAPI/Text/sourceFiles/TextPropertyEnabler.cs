@@ -15,6 +15,9 @@ using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
 using Bentley.ECObjects.Expressions;
 using static Bentley.ECObjects.UI.ECPropertyPane;
+using Bentley.ECObjects.UI;
+using Bentley.ECObjects.ECObjectsException;
+using PropertyPane = Bentley.ECObjects.UI.ECPropertyPane;
 using Bentley.ECObjects.Lightweight;
 
 namespace Bentley.Properties.TextProperties
@@ -608,7 +611,7 @@ namespace Bentley.Properties.TextProperties
             if (value is TextStyle)
                 {
                 TextStyle newTextStyle = value as TextStyle;
-                DgnFileObject masterFile = DgnFileObject.GetMasterFile();
+                Bentley.Internal.MicroStation.DgnFileObject masterFile = Bentley.Internal.MicroStation.DgnFileObject.GetMasterFile();
                 
                 if (!newTextStyle.IsStylePresentInFile(masterFile.DgnFileIntPtr))
                     {

@@ -393,7 +393,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 				string commonName = GetPropertyAsString("DEVICE_TYPE_CODE", false);
 				if (commonName.Contains("MF") || commonName.Contains("MFI") || commonName.Contains("MFVI"))
 				{
-					PrivozaFemaleFlag = true;
+					LindabFemaleFlag = true;
 					_ports[0].Location = DPoint3d.FromXYZ(-((RoundGasPort)_ports[0]).EndPreparationLength, 0, 0);
 					_ports[1].Location = DPoint3d.FromXYZ(length + ((RoundGasPort)_ports[1]).EndPreparationLength, 0, 0);
 				}
@@ -403,7 +403,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 				string commonName = GetPropertyAsString("DEVICE_TYPE_CODE", false);
 				if (commonName.Contains("FOMF") || commonName.Contains("FOMFI"))
 				{
-					PrivozaFemaleFlag = true;
+					LindabFemaleFlag = true;
 					_ports[0].Location = DPoint3d.FromXYZ(-((OvalGasPort)_ports[0]).EndPreparationLength, 0, 0);
 					_ports[1].Location = DPoint3d.FromXYZ(length + ((OvalGasPort)_ports[1]).EndPreparationLength, 0, 0);
 				}

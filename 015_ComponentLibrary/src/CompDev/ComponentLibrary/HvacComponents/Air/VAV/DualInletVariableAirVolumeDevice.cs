@@ -49,7 +49,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public DualInletVariableAirVolumeDevice() 
         {
-            this._discipline = ComponentDiscipline.AirSide;
+            this._discipline = (ushort)BMdDiscipline.AirSide;
 
             this.mainPort = new RoundGasPort();
             this.mainPort.ID = (int)CheckIOPortIDs.Main;

@@ -26,7 +26,7 @@ namespace Bentley.DGNECPlugin
     using Bentley.ECPlugin.Common;
 
     [ECExtension]
-    public class DgnECRepositoryConnectionProvider : RepositoryConnectionProvider
+    public partial class DgnECRepositoryConnectionProvider : RepositoryConnectionProvider
     {
         private static DgnECRepositoryConnectionProvider s_instance;
         private ECPluginIdentifier m_ecpluginIdentifier;

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Api;
-using Bentley.GeometryNET;
+using Bentley.ECObjects.Instance;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.ComponentLibrary.Common;
 

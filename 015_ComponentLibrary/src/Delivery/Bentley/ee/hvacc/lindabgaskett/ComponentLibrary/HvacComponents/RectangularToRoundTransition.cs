@@ -26,7 +26,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public RectangularToRoundTransition()
         {
-            _discipline = (int)MDiscipline.HVAC;
+            _discipline = (ushort)BMdDiscipline.HVAC;
             mainPort = new RectangularGasPort();
             mainPort.ID = 1;
             mainPort.Name = "MAIN_PORT";

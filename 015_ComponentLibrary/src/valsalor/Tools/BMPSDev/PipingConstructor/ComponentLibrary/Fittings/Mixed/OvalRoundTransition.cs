@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Bentley.GeometryNET;
 using Bentley.Geometry;
 using Bentley.Building.Mechanical.Components;
 using Bentley.Building.Mechanical.Api;
-using Bentley.Building.Api;
 
 namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Mixed
 {

@@ -1,0 +1,11 @@
+using Bentley.Collections;
+
+namespace Bentley.DGNECPlugin
+    {
+    // The member of DgnConnectionCreateContextAccessor its callers use, which the first commit lacks.
+    public partial class DgnConnectionCreateContextAccessor
+        {
+        /// <summary>The extended parameter name under which the connection's creation context is kept.</summary>
+        public static string Value { get { return Key; } }
+        }
+    }

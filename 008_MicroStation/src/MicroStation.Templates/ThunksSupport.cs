@@ -1,0 +1,142 @@
+using System;
+using System.Runtime.InteropServices;
+using Bentley.Ustn;
+using Bentley.Ustn.Element;
+using Bentley.ECObjects.Instance;
+
+namespace Bentley.MicroStation.Templates.Support
+{
+    // The native half of the namespace-level Module1 (the C++/CLI glue of the element-template server): a native
+    // ElementTemplate holds, after its vtable word, the GC handle of the data-tree node it was made from; the model
+    // and file functions are the host's (global Module1); the renderer, font and data-node functions stay native.
+    partial class Module1
+    {
+        internal static unsafe void* @new (uint size)
+        {
+            return global::Module1.@new (size);
+        }
+
+        internal static unsafe void delete (void* memory)
+        {
+            global::Module1.delete (memory);
+        }
+
+        internal static unsafe ElementTemplate* ElementTemplate_initUsingPtr (ElementTemplate* thisPtr, ECXDataTreeNode node)
+        {
+            return global::Module1.InitializeElementTemplate (thisPtr, node);
+        }
+
+        internal static unsafe ECXDataTreeNode Extract_ECXDataTreeNode (el* root)
+        {
+            if (null == root || 0 == root->handle)
+                return null;
+            return GCHandle.FromIntPtr (new IntPtr (root->handle)).Target as ECXDataTreeNode;
+        }
+
+        // The node as the holder of the template's EC instances.
+        internal static unsafe ECXDataTreeNode Extract_IECInstanceXT (el* root)
+        {
+            return Extract_ECXDataTreeNode (root);
+        }
+
+        internal static unsafe int ECOM_mGetName (ElementTemplate* thisPtr, char* nameBuf, int bufChars)
+        {
+            ECXDataTreeNode node = ECOM_nodeP (thisPtr);
+            if (null == node)
+                return (int)BentleyStatus.ERROR;
+            return global::Module1.CopyToBuffer (node.Name, nameBuf, bufChars);
+        }
+
+        internal static unsafe int ECOM_mGetPath (ElementTemplate* thisPtr, char* pathBuf, int bufChars)
+        {
+            ECXDataTreeNode node = ECOM_nodeP (thisPtr);
+            if (null == node)
+                return (int)BentleyStatus.ERROR;
+            return global::Module1.CopyToBuffer (node.FullPath, pathBuf, bufChars);
+        }
+
+        // Applies the template's parameters to the element (and its components); with link matching only to an element
+        // that refers to the template.
+        internal static unsafe int mApplyParams (ElementTemplate* thisPtr, IElementRef* elemRef, DgnModelRef* modelRef, bool doLinkMatching)
+        {
+            ECXDataTreeNode node = ECOM_nodeP (thisPtr);
+            if (null == node)
+                return (int)BentleyStatus.ERROR;
+
+            if (doLinkMatching && TemplateReferenceAttributes.GetTemplateReference ((IntPtr)elemRef) != node.ElementID)
+                return (int)BentleyStatus.ERROR;
+
+            EditElemHandle graphicElemHandle = new EditElemHandle (elemRef, modelRef);
+            if (null == graphicElemHandle.descr)
+                return (int)BentleyStatus.ERROR;
+
+            // all the template's values (no original list), the element's components too
+            TemplateExtensionManager.ProcessApplyElementParamsToHandle (&graphicElemHandle, node, null, doLinkMatching);
+            return (int)BentleyStatus.SUCCESS;
+        }
+
+        internal static unsafe DgnModelRef* mdlModelRef_getActive ()
+        {
+            return global::Module1.mdlModelRef_getActive ();
+        }
+
+        internal static unsafe DgnModelRef* msDgnFile_getFirstModelRef (DgnFile* dgnFile)
+        {
+            return global::Module1.msDgnFile_getFirstModelRef (dgnFile);
+        }
+
+        internal static unsafe DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef)
+        {
+            return global::Module1.mdlModelRef_getCache (modelRef);
+        }
+
+        internal static unsafe bool mdlModelRef_isActive (DgnModelRef* modelRef)
+        {
+            return global::Module1.mdlModelRef_isActive (modelRef);
+        }
+
+        // A model's own attachment: the host has no reference attachments, so every model ref is its own.
+        internal static unsafe DgnModelRef* ActualAttachment (DgnModelRef* modelRef)
+        {
+            return modelRef;
+        }
+
+        internal static unsafe msElementDescr* EditElemHandle_getMSElementDescrCP (ElemHandle* elemHandle, int allowNull)
+        {
+            return null == elemHandle ? null : elemHandle->descr;
+        }
+
+        // The handle's descriptor becomes displayable again: the host draws nothing, the element is read as it is.
+        internal static unsafe void EditElemHandle_newDisplayableDescr (EditElemHandle* elemHandle)
+        {
+        }
+
+        // Renderer, fonts and data-node accessors live in native MicroStation.
+        [DllImport ("ustation.dll", EntryPoint = "render_getSettingsP")]
+        internal static extern unsafe _displayWindowInfo* render_getSettingsP ();
+
+        [DllImport ("ustation.dll", EntryPoint = "render_setMaxVectorPercentage")]
+        internal static extern void render_setMaxVectorPercentage (double maxVectorPct);
+
+        [DllImport ("ustation.dll", EntryPoint = "GetFontNumMap")]
+        internal static extern unsafe FontNumMap* GetFontNumMap (DgnModelRef* modelRef);
+
+        [DllImport ("ustation.dll", EntryPoint = "GetFont")]
+        internal static extern unsafe Bentley.Ustn.Font* GetFont (ushort fontNum, DgnModelRef* modelRef);
+
+        [DllImport ("ustation.dll", EntryPoint = "FlushTemplateRootAttachment")]
+        internal static extern unsafe void FlushTemplateRootAttachment (Managed.dn* dnp);
+
+        [DllImport ("ustation.dll", EntryPoint = "DataNodeAccessor_getElementRef")]
+        internal static extern unsafe IElementRef* DataNodeAccessor_getElementRef (DataNodeAccessor* dna, DgnCache* cache);
+
+        // The template references of the elements copied with a data node (native copy context).
+        [DllImport ("ustation.dll", EntryPoint = "AddTemplateRefRelatedXAttrsToUpdateElements")]
+        internal static extern unsafe int AddTemplateRefRelatedXAttrsToUpdateElements (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
+            [MarshalAs (UnmanagedType.IUnknown)] ECXDataTree dataTree, [MarshalAs (UnmanagedType.LPWStr)] string stablePath);
+
+        [DllImport ("ustation.dll", EntryPoint = "AddTemplateXAttrAndHeaderToSingleElement")]
+        internal static extern unsafe int AddTemplateXAttrAndHeaderToSingleElement (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
+            [MarshalAs (UnmanagedType.IUnknown)] ECXDataTree dataTree, [MarshalAs (UnmanagedType.LPWStr)] string stablePath);
+    }
+}

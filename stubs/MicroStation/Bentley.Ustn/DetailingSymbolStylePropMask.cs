@@ -1,0 +1,8 @@
+// Stand-in for the native class Bentley.Ustn.DetailingSymbolStylePropMask (MicroStation detailing-symbol API): which
+// properties of a detailing-symbol style are set; used only through pointers.
+namespace Bentley.Ustn
+{
+    public struct DetailingSymbolStylePropMask
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the native interface Bentley.Ustn.IPropMask (MicroStation detailing-symbol API): a property mask, used only
+// through pointers.
+namespace Bentley.Ustn
+{
+    public struct IPropMask
+    {
+    }
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Bentley;
+using Bentley.DGNECPlugin;
+using Bentley.EC.Persistence;
+using Bentley.EC.Persistence.Query;
+using Bentley.EC.Plugin;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
+using Bentley.ECObjects.Transformation;
+using Bentley.ECSystem;
+using Bentley.ECSystem.Repository;
+using Bentley.ECSystem.Session;
+using Bentley.Properties;
+using Xunit;
+using Utils = Bentley.DGNECPlugin.Utils;
+
+namespace DgnECPlugin.Tests
+{
+    // The jobs of the DGN EC plugin, driven the way the EC framework (through the host stand-in) calls them; the parts
+    // that go through MicroStation's native functions are left out.
+    public class DgnECPluginJobTests
+    {
+        static readonly Assembly Plugin = typeof(DgnECPersistence).Assembly;
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static object New(string name, params object[] args) =>
+            Activator.CreateInstance(Plugin.GetType("Bentley.DGNECPlugin." + name), All, null, args, null);
+
+        static object Call(object target, string method, params object[] args) =>
+            (target as Type ?? target.GetType()).GetMethods(All).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target is Type ? null : target, args);
+
+        static IECInstance Instance(IECClass ecClass, string id)
+        {
+            var instance = ecClass.CreateInstance();
+            instance.InstanceId = id;
+            return instance;
+        }
+
+        // Job 1: a new DGN repository is made from a seed file; an existing file or a missing one is refused.
+        [Fact]
+        public void CreateCopiesTheSeedAndOpenRefusesAMissingFile()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "h003-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var seed = Path.Combine(dir, "seed.dgn");
+            File.WriteAllText(seed, "seed");
+            var creation = new ECClass("Creation");
+            creation.Add(new ECProperty("Location", Bentley.ECObjects.ECObjects.StringType));
+            creation.Add(new ECProperty("Seed", Bentley.ECObjects.ECObjects.StringType));
+            var properties = creation.CreateInstance();
+            properties["Location"].StringValue = Path.Combine(dir, "new.dgn") + "|";
+            properties["Seed"].StringValue = seed;
+
+            var provider = DgnECRepositoryConnectionProvider.GetInstance();
+            var identifier = provider.Create(new ECSession(), properties, null);
+            Assert.Equal("Bentley.DGNECPlugin", identifier.ECPluginID);
+            Assert.Equal("seed", File.ReadAllText(Path.Combine(dir, "new.dgn")));
+            Assert.Throws<FailedToCreateException>(() => provider.Create(new ECSession(), properties, null));
+            Assert.Throws<FailedToOpenException>(() => provider.Open(new ECSession(), Path.Combine(dir, "missing.dgn") + "|Default", null, null));
+        }
+
+        // Job 2: the persistence provider grants its default policy to DGN repositories only.
+        [Fact]
+        public void RepositoryPolicyAllowsEverythingOnlyOnDgnRepositories()
+        {
+            var provider = DgnECPersistenceProvider.GetInstance();
+            var dgn = new PersistenceServicePolicy();
+            provider.GetRepositoryPolicy(dgn, new RepositoryIdentifier("Bentley.DGNECPlugin", "a.dgn|Default", "a", "", null), null, null);
+            Assert.True(dgn.Insertable.Value && dgn.Updateable.Value && dgn.Deleteable.Value && dgn.Selectable.Value);
+            var other = new PersistenceServicePolicy();
+            provider.GetRepositoryPolicy(other, new RepositoryIdentifier("Other", "x", "x", "", null), null, null);
+            Assert.Null(other.Insertable);
+        }
+
+        // Job 3: the default strategy handles its schemas; ordered relationships are "Ordered" ones whose ordered end is many.
+        [Fact]
+        public void DefaultStrategyHandlesItsSchemasAndOrderedRelationships()
+        {
+            var schema = new ECSchema("Plant", 1, 0, "p");
+            var item = new ECClass("Item");
+            schema.AddClass(item);
+            var parts = new ECRelationshipClass("ItemHasOrderedParts");
+            parts.Source.Add(item);
+            parts.Target.Add(item);
+            parts.Source.UpperLimit = 1;
+            schema.AddClass(parts);
+            var plain = new ECRelationshipClass("ItemHasParts");
+            plain.Source.UpperLimit = 1;
+            schema.AddClass(plain);
+
+            var strategy = new DefaultPersistenceStrategy(new IECSchema[] { schema });
+            Assert.True(strategy.SupportsSchema(schema));
+            Assert.False(strategy.SupportsSchema(new ECSchema("Other", 1, 0, "o")));
+            Assert.True(strategy.IsECRelationshipTargetOrdered(parts));
+            Assert.False(strategy.IsECRelationshipSourceOrdered(parts));
+            Assert.False(strategy.IsECRelationshipTargetOrdered(plain));
+        }
+
+        // Job 4: a relationship set keeps the element paths of its blocks by key, ordered sets also by order id.
+        [Fact]
+        public void RelationshipBlockSetKeepsItsPathsByKeyAndOrder()
+        {
+            var set = New("RelationBlockSetCache", 7u);
+            var block = New("RelationBlockCache", 7u, null, 0u, 0u, 0u, true, set, false, false);
+            Call(set, "AddBlock", block, null);
+            object Pep(string key, uint order) => New("PepDescriptor", key, 0, 0u, 10u, new ECXRelationshipOrderId(order), null, block);
+            var second = Pep("DGNEC::m0-2", 2);
+            Call(set, "AddPep", second);
+            Call(set, "AddPep", Pep("DGNEC::m0-1", 1));
+
+            var byOrder = (System.Collections.IDictionary)set.GetType().GetProperty("PepByOrderId").GetValue(set);
+            Assert.Equal(new uint[] { 1, 2 }, byOrder.Keys.Cast<ECXRelationshipOrderId>().Select(o => o.Value));
+            Call(set, "RemovePep", second);
+            Assert.Equal(new[] { "DGNEC::m0-1" }, ((IEnumerable<string>)Call(set, "GetRelatedInstanceIds")).ToArray());
+            Assert.Single(byOrder.Keys.Cast<object>());
+        }
+
+        // Job 5: the DGN tree supplier's schema is read from the plugin's embedded resource.
+        [Fact]
+        public void TreeSupplierSchemaHoldsTheSavedTreeDefinition()
+        {
+            var schema = (IECSchema)Plugin.GetType("Bentley.DGNECPlugin.DgnTreeSupplierHelper").GetProperty("LocalSchema", All).GetValue(null);
+            Assert.Equal("DgnTreeSupplier.01.00", schema.FullName);
+            var definition = schema.GetClass("DgnTreeDefinition");
+            Assert.NotNull(definition["TreeID"]);
+            Assert.IsType<ECArrayType>(definition["PresentationOptions"].Type);
+        }
+
+        // Job 6: the element locator finds no element for an instance that is not stored in a DGN file.
+        [Fact]
+        public void LocatorFindsNoElementForAnInstanceNotInTheFile()
+        {
+            var located = Instance(new ECClass("Thing"), "not-a-dgn-id");
+            Assert.Null(new DgnElementLocator().GetElement(new RepositoryConnection("c"), located, null));
+        }
+
+        sealed class TestAdapter : StrategyAdapterForPropertyEnabler
+        {
+            protected override string ExtensionName => "ECXAttributes";
+            protected override string EnablerDisplayLabel => "Test Items";
+            protected override void CloseConnectionPreCleanUp() { }
+            protected override void CloseConnectionPostCleanUp() { }
+        }
+
+        // Job 7: a strategy adapter registers itself (once) as an element property enabler named after its class.
+        [Fact]
+        public void StrategyAdapterRegistersOnceWithThePropertyManager()
+        {
+            // the host's property manager has its enabler list (MicroStation registers its own enablers first)
+            var enablers = typeof(PropertyManager).GetField("m_elementPropertyEnablers", All);
+            if (enablers.GetValue(PropertyManager.Instance) == null)
+                enablers.SetValue(PropertyManager.Instance, new List<IPropertyEnabler>());
+            new TestAdapter();
+            var adapter = new TestAdapter();
+            var registered = PropertyManager.Instance.ElementPropertyEnablers.OfType<TestAdapter>().ToList();
+            Assert.Same(adapter, Assert.Single(registered));
+            Assert.Equal("TestAdapter", adapter.Name);
+            Assert.Equal("Test Items", adapter.DisplayLabel);
+        }
+
+        // Job 8: the model header gatherer keeps the instances of the source schema's classes the map transforms.
+        [Fact]
+        public void ModelHeaderGathererKeepsTheInstancesOfTransformedClasses()
+        {
+            var schema = new ECSchema("Plant", 1, 0, "p");
+            var moved = new ECClass("Moved");
+            var kept = new ECClass("Kept");
+            schema.AddClass(moved);
+            schema.AddClass(kept);
+            var map = new SchemaMap { SourceSchemaFullName = schema.FullName, MappingType = MappingType.Update };
+            map.ClassMaps["Moved"] = new ClassMap { SourceClassName = "Moved", RequiresTransform = true };
+            map.ClassMaps["Kept"] = new ClassMap { SourceClassName = "Kept", RequiresTransform = false };
+
+            var gatherer = New("ModelHeaderInstanceGatherer", map, schema);
+            Call(gatherer, "CollectModelHeaderInstancesCallback", Instance(moved, "1"), null);
+            Call(gatherer, "CollectModelHeaderInstancesCallback", Instance(kept, "2"), null);
+            var gathered = (IEnumerable<IECInstance>)gatherer.GetType().GetProperty("Instances").GetValue(gatherer);
+            Assert.Equal(new[] { "1" }, gathered.Select(i => i.InstanceId));
+        }
+
+        // Job 9: the dump sorts collected instances by the properties asked for.
+        [Fact]
+        public void DumpSortsInstancesByTheAskedProperty()
+        {
+            var ecClass = new ECClass("Tag");
+            ecClass.Add(new ECProperty("Number", Bentley.ECObjects.ECObjects.StringType));
+            var b = Instance(ecClass, "b");
+            b["Number"].StringValue = "2";
+            var a = Instance(ecClass, "a");
+            a["Number"].StringValue = "1";
+            var sorted = (IList<IECInstance>)Call(typeof(Dumper), "GetSortedInstances", new[] { "Number" }, new List<IECInstance> { b, a });
+            Assert.Equal(new[] { "a", "b" }, sorted.Select(i => i.InstanceId));
+            Assert.Throws<ArgumentException>(() => Dumper.DumpXml(new RepositoryConnection("not dgn")));
+        }
+
+        // Job 10: the Utils helpers 014 and 016 call on ECInstanceIds.
+        [Fact]
+        public void UtilsRecognizePersistentIdsAndLocalKeys()
+        {
+            Assert.True(Utils.IsPersistentId("DGNEC::m0-1A"));
+            Assert.False(Utils.IsPersistentId("m0-1A"));
+            Assert.False(Utils.IsPersistentId(null));
+            var withKey = Utils.AppendLocalKey("DGNEC::m0-1A", "3");
+            Assert.Equal("DGNEC::m0-1A::3", withKey);
+            Assert.Equal("3", Utils.GetLocalKey(withKey));
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Runtime.InteropServices;
+using Bentley;
+using Bentley.MicroStation.Templates.Support;
+using HostStandIn;
+using Xunit;
+using Session = HostStandIn.Session;
+using TemplateThunks = Bentley.MicroStation.Templates.Support.Module1;
+
+// Job 10: the native template API (the Module1 thunks native MicroStation calls), as "host mdlcustomize load" and
+// "host mdltemplate ..." join it: the file is loaded as the active one; a template made through the API, given its
+// parameters as value descriptors and saved, is loaded by path and applied to an element.
+public class NativeTemplateApiTests
+{
+    static unsafe ElementTemplate* NewTemplate(string text)
+    {
+        Session.ActiveFile = DesignFile.Parse(text);
+        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
+            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+        global::Module1.mdlCustomize_processFileEvents(CustomizationCondition.LOADED_DGN, DgnFile.For(Session.ActiveFile), null);
+        ElementTemplate* created = null;
+        fixed (char* path = "Wall")
+            Assert.Equal(0, TemplateThunks.mdlElementTemplate_create(&created, path));
+        Assert.Equal(0, global::Module1.mdlElementTemplate_save(created));
+        return created;
+    }
+
+    [Fact]
+    public unsafe void TemplateMadeThroughTheApiIsLoadedByPathAndAppliedToAnElement()
+    {
+        var created = NewTemplate("element Line id=7 0,0 1,1");
+        var level = new valuedescr { type = 2 };
+        level.data.pointer = Marshal.StringToHGlobalUni("Walls");
+        var color = new valuedescr { type = 3 };
+        color.data.int4 = 3;
+        int index;
+        Assert.Equal(0, TemplateThunks.mdlElementTemplate_addElementParam(created, &index, ElementParameterType.Levels, &level));
+        Assert.Equal(0, TemplateThunks.mdlElementTemplate_addElementParam(created, &index, ElementParameterType.Colors, &color));
+        Assert.Equal(0, global::Module1.mdlElementTemplate_save(created));
+
+        ElementTemplate* loaded = null;
+        ulong id = 0;
+        fixed (char* path = "Wall")
+        {
+            Assert.Equal(0, TemplateThunks.mdlElementTemplate_loadByPath(&loaded, path));
+            Assert.Equal(0, global::Module1.mdlElementTemplate_getTemplateIDFromPath(&id, path));
+        }
+        Assert.Equal(TemplateThunks.ECOM_nodeP(created).ElementID, id);
+        var readBack = new valuedescr();
+        Assert.Equal(0, TemplateThunks.mdlElementTemplate_getElementParam(loaded, &readBack, ElementParameterType.Colors, 0));
+        Assert.Equal((3, 3), (readBack.type, readBack.data.int4));
+
+        var element = Session.ActiveModel.Find(7);
+        Assert.Equal(0, TemplateThunks.mdlElementTemplate_applyElementParams(loaded, (IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model), 0));
+        Assert.Equal(("Walls", 3), (element.Level, element.Color));
+    }
+
+    // The apply thunk's rules: no template or element, an element of another model, an element that must but does not
+    // refer to the template; and an unknown path.
+    [Fact]
+    public unsafe void ApplyRefusesBadArgumentsOtherModelsAndUnreferencedElements()
+    {
+        var template = NewTemplate("element Line id=7 0,0 1,1\nmodel Sheet\nelement Line id=8 0,0 1,1");
+        var element = Session.ActiveModel.Find(7);
+        var elemRef = (IElementRef*)IElementRef.For(element);
+        var modelRef = Mdl.ModelRefOf(element.Model);
+        Assert.Equal(-126, TemplateThunks.mdlElementTemplate_applyElementParams(null, elemRef, modelRef, 0));
+        Assert.Equal(-126, TemplateThunks.mdlElementTemplate_applyElementParams(template, null, modelRef, 0));
+        var sheet = Session.ActiveFile.Models[1];
+        Assert.Equal(32768, TemplateThunks.mdlElementTemplate_applyElementParams(template, (IElementRef*)IElementRef.For(sheet.Find(8)), Mdl.ModelRefOf(sheet), 0));
+        Assert.Equal(32768, TemplateThunks.mdlElementTemplate_applyElementParams(template, elemRef, modelRef, 1));
+
+        ElementTemplate* unknown = null;
+        fixed (char* path = "Door")
+            Assert.Equal(32768, TemplateThunks.mdlElementTemplate_loadByPath(&unknown, path));
+    }
+}

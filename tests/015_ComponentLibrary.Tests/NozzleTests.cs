@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
+using Bentley.Building.Mechanical.Components;
+using Bentley.Geometry;
+using Xunit;
+
+// Nozzles and lugs on equipment, the nozzle location calculators and NonGraphical (issue 20), with the helpers of PipingTests.cs.
+public partial class ComponentLibraryTests
+{
+    [Fact]
+    public void ANozzlePlacedOnItsCalculatedPointsTakesThePortPointAndDirection()
+    {
+        var nozzle = Piping("NOZZLE_ON_SHELL", "Nozzles.Nozzle", 0, ("LENGTH", 20), ("PARAM_A", 90), ("PARAM_R", 10), ("PARAM_E", 50));
+        var points = new Dictionary<string, DPoint3d>();   // what the host's nozzle manager hands the script
+        new CalculateAxialPoints(points, nozzle, default, default, default);
+        nozzle.ReferenceObject = points;
+
+        PlaceScript(nozzle, out var placed);
+        Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Nozzles.Nozzle>(placed.Component);
+        var transform = placed.Transform3d;
+        Assert.Equal(10, transform.Translation.X, 9);   // the port point: PARAM_R out at PARAM_A, PARAM_E up
+        Assert.Equal(0, transform.Translation.Y, 9);
+        Assert.Equal(50, transform.Translation.Z, 9);
+        Assert.Equal(-1, transform.ColumnX.Z, 9);   // the nozzle's port (local -X) faces up, away from the shell
+    }
+
+    [Fact]
+    public void ARadialNozzleLocationMeasuresItsPortAroundTheDatumAndRefusesAnOffsetPort()
+    {
+        var datum = new OPMCommon.Equipment.DatumStructure { Origin = DPoint3d.Zero, ZAxisPt = DPoint3d.FromXYZ(0, 0, 1), YAxisPt = DPoint3d.FromXYZ(0, 30, 0) };
+        var nozzle = Piping("NOZZLE_RADIAL", "Nozzles.Nozzle", 0, ("PARAM_A", 0), ("PARAM_E", 0), ("PROJECTION", 0));
+        var port = new FluidPort { Location = DPoint3d.FromXYZ(50, 0, 20), Direction = DVector3d.FromXYZ(-1, 0, 0), Orientation = DVector3d.FromXYZ(0, 0, 1) };
+        Assert.True(new RadialNozzleLocation(datum, port, nozzle, 1, false).ComputeNozzleLocationParameters());
+        Assert.Equal(90, nozzle["PARAM_A"].DoubleValue, 9);     // on the datum's X side
+        Assert.Equal(20, nozzle["PARAM_E"].DoubleValue, 9);     // the port's height on the datum Z
+        Assert.Equal(20, nozzle["PROJECTION"].DoubleValue, 9);  // beyond the datum's Y radius (30)
+
+        port.Location = DPoint3d.FromXYZ(50, 5, 20);           // the port's line misses the datum axis
+        Assert.False(new RadialNozzleLocation(datum, port, nozzle, 1, false).ComputeNozzleLocationParameters());
+    }
+
+    [Fact]
+    public void ANonGraphicalComponentGivesOneApplicationElementAndNoEnds()
+    {
+        var component = new Bentley.Building.Mechanical.Components.NonGraphical.NonGraphical();
+        var element = Assert.Single(component.Create3DElements());
+        Assert.Equal("Application", Place(element).Type);
+        Assert.Empty(component.EndDataCollection);
+        Assert.Empty(component.CreateKeyPoints());
+    }
+
+    [Fact]
+    public void LugsAreSetEvenlyAroundTheRadiusTheirPointsGive()
+    {
+        var lugs = Piping("LUGS_ON_SHELL", "Lugs.Lugs", 0, ("LENGTH", 4), ("PARAM_R", 6), ("PARAM_T", 2), ("PARAM_D", 4));
+        // the lug points the host's nozzle manager hands the script: the lugs' base and the centre 40 away from it
+        lugs.ReferenceObject = new Dictionary<string, DPoint3d> { ["itemLocation"] = DPoint3d.Zero, ["itemRadialCenter"] = DPoint3d.FromXYZ(0, 0, 40) };
+        var added = PlaceScript(lugs, out _);
+        Assert.Equal(4, added.Count);   // PARAM_D lugs, a quarter turn apart, from the radius out by their LENGTH
+        var expected = new[] { (0.0, 40.0), (-40.0, 0.0), (0.0, -40.0), (40.0, 0.0) };
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.Equal(expected[i].Item1, added[i].Points[0][0], 9);
+            Assert.Equal(expected[i].Item2, added[i].Points[0][1], 9);
+            Assert.Equal(44, System.Math.Sqrt(added[i].Points[1][0] * added[i].Points[1][0] + added[i].Points[1][1] * added[i].Points[1][1]), 9);
+        }
+    }
+}
