@@ -63,17 +63,36 @@ namespace DgnECPlugin.Tests
             Assert.Throws<FailedToOpenException>(() => provider.Open(new ECSession(), Path.Combine(dir, "missing.dgn") + "|Default", null, null));
         }
 
-        // Job 2: the persistence provider grants its default policy to DGN repositories only.
+        // Job 2: on a connection to the host's active model, a schema is imported, a new instance committed (stored on a
+        // new element) and found again by a query on its class; a where clause it does not meet finds nothing.
         [Fact]
-        public void RepositoryPolicyAllowsEverythingOnlyOnDgnRepositories()
+        public void CommittedInstanceIsFoundByAQueryOnTheActiveModel()
         {
+            HostStandIn.Session.ActiveFile = HostStandIn.DesignFile.Parse("model Default\nelement Line 0,0,0 10,0,0\n", "persist.dgn");
+            var schema = new ECSchema("Persist", 1, 0, "ps");
+            var pump = new ECClass("Pump");
+            pump.Add(new ECProperty("Tag", Bentley.ECObjects.ECObjects.StringType));
+            schema.AddClass(pump);
+
+            var options = new DgnECConnectionOptions { AllowEditing = true };
+            var onlyECXAttributes = Bentley.Collections.ExtendedParameters.Create("ExtensionsFilter", new List<string> { "Bentley.DGNECPlugin.ECXAttributesExtension" });
+            var connection = DgnECRepositoryConnectionProvider.GetInstance().Open(new ECSession(), "", options.ConnectionInfoObject, onlyECXAttributes);
             var provider = DgnECPersistenceProvider.GetInstance();
-            var dgn = new PersistenceServicePolicy();
-            provider.GetRepositoryPolicy(dgn, new RepositoryIdentifier("Bentley.DGNECPlugin", "a.dgn|Default", "a", "", null), null, null);
-            Assert.True(dgn.Insertable.Value && dgn.Updateable.Value && dgn.Deleteable.Value && dgn.Selectable.Value);
-            var other = new PersistenceServicePolicy();
-            provider.GetRepositoryPolicy(other, new RepositoryIdentifier("Other", "x", "x", "", null), null, null);
-            Assert.Null(other.Insertable);
+            provider.ImportSchema(connection, schema, Bentley.Collections.ExtendedParameters.Create());
+
+            var instance = pump.CreateInstance();
+            instance["Tag"].StringValue = "P-1";
+            var changeSet = new ChangeSet();
+            changeSet.Add(instance, ChangeSetElementState.New);
+            provider.CommitChangeSet(connection, changeSet, "", WriteModifiers.None, null, null, new Bentley.ECSystem.Operations.BatchExecutionController<IECInstance>(), Bentley.Collections.ExtendedParameters.Create());
+            Assert.True(Utils.IsPersistentId(instance.InstanceId));
+
+            var found = provider.ExecuteQuery(connection, new ECQuery(pump), -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages.ToList();
+            Assert.Equal("P-1", Assert.Single(found)["Tag"].StringValue);
+            var other = new ECQuery(pump);
+            other.WhereClause.Add(new PropertyExpression(RelationalOperator.EQ, pump["Tag"], "P-2"));
+            Assert.Empty(provider.ExecuteQuery(connection, other, -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages);
+            DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
         }
 
         // Job 3: the default strategy handles its schemas; ordered relationships are "Ordered" ones whose ordered end is many.

@@ -25,6 +25,8 @@ public class MstnElementPropertyEnablerTests
         Assert.Equal(0.01, Properties(line, "MstnLineSegments")["TotalLength"].DoubleValue, 9);
         Properties(line, "MstnGraphHeader")["Weight"].StringValue = "4";
         Assert.Equal(4, line.Weight);
+        // the enabler's schema, as a repository connection (003) asks the manager for it: each class under its own name
+        Assert.Contains(PropertyManager.Instance.SchemaList, s => s.Name == "BaseElementSchema" && null != s.GetClass("MstnComplexString"));
     }
 
     [Fact]
@@ -70,5 +72,29 @@ public class MstnElementPropertyEnablerTests
         Assert.Equal("Grid", view.Properties["flags"]);
         Assert.ThrowsAny<System.ArgumentException>(() => props["Name"].StringValue = "");
         Assert.Equal("Front", props["Name"].StringValue);
+    }
+    [Fact]
+    public void ACurveHidesTheSurfaceValuesAndTheWeightsUnlessRational()
+    {
+        PropertyManagerTests.Load();
+        IECInstance FirstPole(ElementRecord curve) =>
+            ((IECInstance[])((IECInstance)Properties(curve, "MstnBSplineCurve")["ControlPointData"].NativeValue)["ControlPointsWeights"].NativeValue)[0];
+        var plain = FirstPole(Add("BsplineCurve 0,0 1,2 3,2 4,0"));
+        Assert.False(plain["Point"].IsNull);
+        Assert.True(plain["UPoint"].IsNull);
+        Assert.True(plain["Weight"].IsNull);
+        Assert.Equal(2.0, FirstPole(Add("BsplineCurve weights=2;1;1;1 0,0 1,2 3,2 4,0"))["Weight"].DoubleValue);
+    }
+
+    [Fact]
+    public void AClippedViewShowsItsDynamicViewSettingsAndWritesThemBack()
+    {
+        PropertyManagerTests.Load();
+        Assert.Null(Properties(Add("View name=Plain 0,0 10,8"), "DynamicViewSettings"));
+        var view = Add("View name=Section clip=99 dvs.CutDisplay=false 0,0 10,8");
+        var settings = Properties(view, "DynamicViewSettings");
+        Assert.Equal(false, settings["CutDisplay"].NativeValue);
+        settings["ForwardDisplay"].NativeValue = false;
+        Assert.Equal("false", view.Properties["dvs.ForwardDisplay"]);
     }
 }

@@ -3,8 +3,9 @@ using Bentley;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
 
-// The MicroStation native functions on XAttributes, element paths and memory that the plugin's mixed-mode code calls
-// (as Module1.x, or unqualified through "using static Module1"): native entry points, so they run only inside MicroStation.
+// The MicroStation native functions on XAttributes that the plugin's mixed-mode code calls (as Module1.x, or unqualified
+// through "using static Module1"): native entry points, so they run only inside MicroStation. The module's operator
+// new/delete wrap the allocation functions of Module1.Host.cs.
 internal static unsafe partial class Module1
 {
     [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern uint XAttributeHandle_getId (XAttributeHandle* xAttr);
@@ -17,9 +18,6 @@ internal static unsafe partial class Module1
     [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern uint XAttributeIter_getId (ElemHandle.XAttributeIter* iter);
     [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlElement_touchXAttribute (IElementRef* elementRef, uint handlerId, uint xAttrId);
     [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlPersistentElementPath_toString (PersistentElementPath* path, int format, int homeModelId, char* buffer, int bufferSize);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlLocate_setFunction (int callbackType, void* function);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void* operator_new (uint size);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void operator_delete (void* memory);
 
     /// <summary>The C++ operator new of the mixed-mode module.</summary>
     internal static void* @new (uint size) { return operator_new (size); }
@@ -47,27 +45,16 @@ internal static unsafe partial class Module1
     [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern int ECRelationshipBlock_appendPep (IElementRef* elementRef, uint xAttrId, IElementRef* target, DgnModelRef* targetModel, [MarshalAs (UnmanagedType.LPWStr)] string targetLocalKey, uint orderId, [MarshalAs (UnmanagedType.LPWStr)] string name, uint* offset, uint* size);
     [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern int ECRelationshipBlock_removePep (IElementRef* elementRef, uint xAttrId, uint offset, uint size);
     [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern int ECRelationshipBlock_delete (IElementRef* elementRef, uint xAttrId);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlElement_getXAttributeIds (IElementRef* elementRef, uint handlerId, uint* ids, int maxIds);
 }
 
 internal static unsafe partial class Module1
 {
-    [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern IElementRef* mdlECInstanceHost_create (DgnModelRef* modelRef);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern IElementRef* elementRef_getComponent (IElementRef* elementRef, int index);
 }
 
 // Scanning, model iteration, locate and completion bar entry points of the mixed-mode module.
 internal static unsafe partial class Module1
 {
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern scanCriteria* mdlScanCriteria_create ();
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlScanCriteria_setReturnType (scanCriteria* criteria, int returnType, int stopAtEndOfCycle, int nestCells);
-    [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern Bentley.DGNECPlugin.MdlHelpers.ScanParameters* ConstructScanParameters (Bentley.DGNECPlugin.MdlHelpers.ScanParameters* scanParameters, int scanBufSize);
-    [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern int ScanParameters_next (Bentley.DGNECPlugin.MdlHelpers.ScanParameters* scanParameters, scanCriteria* criteria, uint* filePos, IElementRef** elementRef);
-    [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern int ScanParameters_size ();
     [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern void IndexerDgnCacheTracker_attach (Bentley.DgnCache* dgnCache);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void* mdlModelRefIterator_create (DgnModelRef* rootModel, int iterateType, int depth);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern DgnModelRef* mdlModelRefIterator_getNext (void* iterator);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void mdlModelRefIterator_free (void** iterator);
     [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void mdlDialog_completionBarUpdate (guidialog* dialog, sbyte* message, int percentComplete);
 
     /// <summary>The size of the native scan state an ElementRefEnumerator holds.</summary>
@@ -93,14 +80,6 @@ internal static unsafe partial class Module1
 // Selection set, named group and display path entry points.
 internal static unsafe partial class Module1
 {
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlSelect_numSelected ();
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlSelect_getElementRef (int index, IElementRef** elementRef, DgnModelRef** modelRef);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlNamedGroup_createFromElementRef (NamedGroup** group, IElementRef* elementRef, DgnModelRef* modelRef);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlNamedGroup_traverseMembers (NamedGroup* group, void* callback, void* args, int traverseSubGroups);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void mdlNamedGroup_free (NamedGroup** group);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlDisplayPath_getCount (DisplayPath* path);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern DgnModelRef* mdlDisplayPath_getPathRoot (DisplayPath* path);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern IElementRef* mdlDisplayPath_getElem (DisplayPath* path, int index);
 
     /// <summary>
     /// Whether the connection reaches one model twice (the same cache through two attachments): the tree of such a

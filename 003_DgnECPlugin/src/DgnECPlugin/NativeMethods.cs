@@ -6,7 +6,8 @@ using Bentley.Ustn;
 namespace Bentley.DGNECPlugin
     {
     // The plugin's own native glue (DgnECPlugin's mixed-mode layer): the change-track callbacks handed to
-    // MicroStation, the repository of a cache, and the MicroStation functions EventManager calls through it.
+    // MicroStation (kept by the host stand-in), the repository of a cache, and the MicroStation functions EventManager
+    // calls through it.
     internal static unsafe class NativeMethods
         {
         const string Ustation = "ustation.dll";
@@ -33,8 +34,31 @@ namespace Bentley.DGNECPlugin
         internal static IntPtr ChangeTrackMarkPtr { get { return Marshal.GetFunctionPointerForDelegate (s_mark); } }
         internal static IntPtr ChangeTrackUndoRedoFinishedPtr { get { return Marshal.GetFunctionPointerForDelegate (s_undoRedoFinished); } }
 
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern global::mdlDesc* mdlSystem_setCurrMdlDesc (global::mdlDesc* mdlDesc);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlChangeTrack_setFunction (CHANGE_TRACK_Callbacks callbackType, void* function);
+        // the host stand-in keeps the MDL descriptor current and the change-track callbacks MicroStation would call
+        static global::mdlDesc* s_currentMdlDesc;
+        static readonly System.Collections.Generic.Dictionary<CHANGE_TRACK_Callbacks, IntPtr> s_changeTrackFunctions = new System.Collections.Generic.Dictionary<CHANGE_TRACK_Callbacks, IntPtr> ();
+
+        /// <summary>Makes the descriptor the current one; returns the one it replaces.</summary>
+        internal static global::mdlDesc* mdlSystem_setCurrMdlDesc (global::mdlDesc* mdlDesc)
+            {
+            global::mdlDesc* previous = s_currentMdlDesc;
+            s_currentMdlDesc = mdlDesc;
+            return previous;
+            }
+
+        /// <summary>Registers a change-track callback; 0 on success.</summary>
+        internal static int mdlChangeTrack_setFunction (CHANGE_TRACK_Callbacks callbackType, void* function)
+            {
+            s_changeTrackFunctions[callbackType] = (IntPtr)function;
+            return 0;
+            }
+
+        /// <summary>The change-track callback registered for the kind; IntPtr.Zero when none is.</summary>
+        internal static IntPtr GetChangeTrackFunction (CHANGE_TRACK_Callbacks callbackType)
+            {
+            IntPtr function;
+            return s_changeTrackFunctions.TryGetValue (callbackType, out function) ? function : IntPtr.Zero;
+            }
 
         internal static DgnModelRef* mdlModelRef_getActive () { return global::Module1.mdlModelRef_getActive (); }
         internal static Bentley.DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef) { return global::Module1.mdlModelRef_getCache (modelRef); }
@@ -80,16 +104,12 @@ namespace Bentley.DGNECPlugin
                 }
             }
 
-        delegate int LocateCallbackFunc (IElementRef* elementRef, DgnModelRef* modelRef, int action);
-        static readonly LocateCallbackFunc s_locate = LocateElementCallback;
+        delegate int LocateCallbackFunc (SelectionSetAction* action, uint filePos, DgnModelRef* modelRef);
+        static readonly LocateCallbackFunc s_locate = Utils.OnChangeSelectionSetCallback;
 
-        /// <summary>The locate-row callback handed to MicroStation (DgnTreeSupplier syncs the tree with the element located).</summary>
+        /// <summary>The callback handed to MicroStation's locate (DgnTreeSupplier): a change of the selection set is passed
+        /// on to the DGN trees (Utils.OnChangeSelectionSetCallback), which follow the graphical selection.</summary>
         internal static void* LocateCallback { get { return Marshal.GetFunctionPointerForDelegate (s_locate).ToPointer (); } }
-
-        static int LocateElementCallback (IElementRef* elementRef, DgnModelRef* modelRef, int action)
-            {
-            return 0;
-            }
 
         internal static int mdlLocate_setFunction (MDL_LOCATE_Callbacks callbackType, void* function)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
@@ -148,14 +149,22 @@ namespace Bentley.Properties
 				propertyList.Add(DynamicViewSettingsClass.CreateInstance(new DynamicViewSettingsProvider(mstnElement)));
 		}
 
-		/// <summary>Which B-spline values are null: the weights of a non-rational spline, the fit points and tangents of a
-		/// spline not defined by fit points, the boundary and trim values of an untrimmed surface.</summary>
+		/// <summary>Which B-spline values are null: the surface values (U/V, boundaries, trims) of a curve and the curve values
+		/// of a surface; the weights of a non-rational spline; the fit points and tangents of a curve not defined by fit
+		/// points; the boundary values of a surface without boundaries and the trim values of one without precise trims.</summary>
 		LWIsNullReturnValue BSplinePropNullDelegate(object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
 		{
 			PropertyIndex index = (PropertyIndex)propertyData;
+			string name = index.ToString();
+			bool surfaceValue = (name.Length > 8 && (name[7] == 'U' || name[7] == 'V') && Char.IsUpper(name[8]))
+				|| name.StartsWith("BSplineBoundary") || name.StartsWith("BSplineSurface");
+			bool curveValue = !surfaceValue && !name.EndsWith("Data") && s_curveOnlyPrefixes.Any(prefix => name.StartsWith(prefix));
+
 			BSplineCurve curve = instanceData as BSplineCurve;
 			if (null != curve)
 			{
+				if (surfaceValue)
+					return LWIsNullReturnValue.IsNull;
 				switch (index)
 				{
 					case PropertyIndex.BSplineWeight:
@@ -163,7 +172,6 @@ namespace Bentley.Properties
 						return curve.IsRational ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
 					case PropertyIndex.BSplineFitPoints:
 					case PropertyIndex.BSplineFitPointCount:
-					case PropertyIndex.BSplineFitPointData:
 					case PropertyIndex.BSplineStartTangent:
 					case PropertyIndex.BSplineEndTangent:
 					case PropertyIndex.BSplineStartTangentSource:
@@ -177,6 +185,8 @@ namespace Bentley.Properties
 			BSplineSurface surface = instanceData as BSplineSurface;
 			if (null != surface)
 			{
+				if (curveValue)
+					return LWIsNullReturnValue.IsNull;
 				switch (index)
 				{
 					case PropertyIndex.BSplineUWeight:
@@ -184,26 +194,24 @@ namespace Bentley.Properties
 					case PropertyIndex.BSplineUControlPointsWeights:
 					case PropertyIndex.BSplineVControlPointsWeights:
 						return surface.IsRational ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
-					case PropertyIndex.BSplineBoundaryPoints:
-					case PropertyIndex.BSplineBoundaryData:
-					case PropertyIndex.BSplineBoundaryPointCount:
-					case PropertyIndex.BSplineBoundaryClockwiseSense:
-						return 0 < surface.BoundariesCount ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
-					case PropertyIndex.BSplineSurfacePreciseTrimCurve:
-					case PropertyIndex.BSplineSurfacePreciseTrimOrder:
-					case PropertyIndex.BSplineSurfacePreciseTrimClosed:
-					case PropertyIndex.BSplineSurfacePreciseTrimPole:
-					case PropertyIndex.BSplineSurfacePreciseTrimPoleCount:
-					case PropertyIndex.BSplineSurfacePreciseTrimKnot:
-					case PropertyIndex.BSplineSurfacePreciseTrimKnotCount:
-					case PropertyIndex.BSplineSurfacePreciseTrimWeight:
-						return 0 < surface.PreciseTrimCount ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
 				}
+				if (name.StartsWith("BSplineBoundary"))
+					return 0 < surface.BoundariesCount ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
+				if (name.StartsWith("BSplineSurfacePreciseTrim"))
+					return 0 < surface.PreciseTrimCount ? LWIsNullReturnValue.NotNull : LWIsNullReturnValue.IsNull;
 				return LWIsNullReturnValue.NotNull;
 			}
 
 			return LWIsNullReturnValue.IsNull;
 		}
+
+		// The values only a curve has (the surface has them per direction, U and V).
+		static readonly string[] s_curveOnlyPrefixes =
+		{
+			"BSplineControlPoint", "BSplineWeight", "BSplinePoint", "BSplineFitPoint", "BSplineStartTangent", "BSplineEndTangent",
+			"BSplineTangentMethod", "BSplineStartPoint", "BSplineEndPoint", "BSplineKnot", "BSplinePhysicallyClosed", "BSplineDwg",
+			"BSplineLength", "BSplineDegree", "BSplineClosed", "BSplineOrder", "BSplineUniform",
+		};
 
 		/// <summary>The display styles of the active file, as the standard values of a display-style property.</summary>
 		internal class DisplayStyleTypeConverter : ECSimpleStringListTypeConverter

@@ -48,11 +48,13 @@ namespace Bentley.ECObjects.Lightweight
         public IECProperty this[string propertyName] =>
             properties.FirstOrDefault(p => string.Equals(p.Name, propertyName, StringComparison.Ordinal));
 
+        // A property added again under its name replaces the earlier one (the level-mask enabler refills its class
+        // with the current levels each time it is asked for it).
         public void Add(IECProperty property)
         {
-            if (this[property.Name] != null)
-                throw new ArgumentException($"class {Name} already has a property {property.Name}");
-            properties.Add(property);
+            var earlier = this[property.Name];
+            if (earlier != null) properties[properties.IndexOf(earlier)] = property;
+            else properties.Add(property);
             if (property is LightweightProperty lightweight) lightweight.ClassDefinition = this;
         }
 

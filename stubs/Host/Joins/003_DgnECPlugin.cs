@@ -3,13 +3,15 @@
 // framework then calls them. These key-ins make those calls on the active design file:
 //   host dgnec open [LOCATION]       opens a "Bentley.DGNECPlugin" connection (the active model when no location)
 //   host dgnec create FILE SEED      creates a new DGN repository FILE from the SEED file
+//   host dgnec insert SCHEMA CLASS   imports the schema (ECSchemaXML file) into the active file and commits a new
+//                                    instance of the class (stored on a new element of the active model)
 //   host dgnec query CLASS           runs a query for the class on the active model's connection (persistence provider)
 //   host dgnec dump [FILE]           Dumper.DumpXml of the active model's connection
 //   host dgnec locate ID             the elements the element locator finds for an ECInstanceId
 //   host dgnec id ID [LOCALKEY]      whether the id is a DGN EC persistent id (Utils), with the local key appended
 //   host dgnec treeschema            the DGN tree supplier's schema (its saved tree definition class)
-// The repository, query, dumper and locator go through MicroStation's native functions (ustation.dll): outside
-// MicroStation they report that the native library is missing.
+// The plugin reaches the host's design file through its Module1 host functions; the relationship blocks (XAttributes)
+// go through MicroStation's native functions (ustation.dll) and report that the native library is missing here.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -33,8 +35,9 @@ namespace Host.Joins
             catch (Exception e) { e = (e as TargetInvocationException)?.InnerException ?? e; Session.Out.WriteLine($"{e.GetType().Name}: {e.Message}"); }
         }
 
+        /// <summary>A connection that allows editing (the user's choice in MicroStation's connection dialog).</summary>
         static RepositoryConnection Open(string location) =>
-            DgnECRepositoryConnectionProvider.GetInstance().Open(session, location ?? "", null, null);
+            DgnECRepositoryConnectionProvider.GetInstance().Open(session, location ?? "", new DgnECConnectionOptions { AllowEditing = true }.ConnectionInfoObject, null);
 
         [HostKeyin("host dgnec open")]
         public static void OpenConnection(string unparsed) =>
@@ -54,15 +57,33 @@ namespace Host.Joins
             Session.Out.WriteLine("created repository " + identifier.Location);
         });
 
+        [HostKeyin("host dgnec insert")]
+        public static void Insert(string unparsed) => Report(() =>
+        {
+            var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            IECSchema schema;
+            using (var stream = System.IO.File.OpenRead(args[0]))
+                schema = new Bentley.ECObjects.XML.ECSchemaXmlStreamReader(stream).Deserialize();
+            var connection = Open("");
+            var provider = DgnECPersistenceProvider.GetInstance();
+            if (!provider.GetLocalSchemaNames(connection).Contains(schema.FullName))
+                provider.ImportSchema(connection, schema, Bentley.Collections.ExtendedParameters.Create());
+            var instance = schema.GetClass(args[1]).CreateInstance();
+            var changeSet = new ChangeSet();
+            changeSet.Add(instance, ChangeSetElementState.New);
+            provider.CommitChangeSet(connection, changeSet, "host dgnec insert", WriteModifiers.None, null, null, new Bentley.ECSystem.Operations.BatchExecutionController<Bentley.ECObjects.Instance.IECInstance>(), Bentley.Collections.ExtendedParameters.Create());
+            Session.Out.WriteLine("inserted " + instance.InstanceId);
+        });
+
         [HostKeyin("host dgnec query")]
         public static void Query(string unparsed) => Report(() =>
         {
             var connection = Open("");
             var schemaName = DgnECPersistenceProvider.GetInstance().GetLocalSchemaNames(connection)
-                .FirstOrDefault(n => DgnECPersistenceProvider.GetInstance().GetSchema(connection, n).GetClass(unparsed.Trim()) != null);
+                .FirstOrDefault(n => DgnECPersistenceProvider.GetInstance().GetSchema(connection, n)?.GetClass(unparsed.Trim()) != null);
             if (schemaName == null) { Session.Out.WriteLine("no class " + unparsed.Trim()); return; }
             var query = new ECQuery(DgnECPersistenceProvider.GetInstance().GetSchema(connection, schemaName).GetClass(unparsed.Trim()));
-            foreach (var instance in DgnECPersistenceProvider.GetInstance().ExecuteQuery(connection, query, -1, LoadModifiers.None, null).ElementsInAllPages)
+            foreach (var instance in DgnECPersistenceProvider.GetInstance().ExecuteQuery(connection, query, -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages)
                 Session.Out.WriteLine(instance.InstanceId);
         });
 

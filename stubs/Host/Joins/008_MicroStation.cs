@@ -254,3 +254,23 @@ namespace Host.Joins
         }
     }
 }
+
+namespace Host.Joins
+{
+    // MicroStation creates the customize extenders at start-up (by configuration) and hands them to the template
+    // manager, so that what reads their trees (010's property pane: an element's template and detail-symbol style)
+    // finds them before any of the key-ins above.
+    [InstanceOnLoad]
+    public sealed class CustomizeExtendersStart
+    {
+        public CustomizeExtendersStart()
+        {
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
+                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+            if (null == DetailSymbolExtender.Instance)
+                TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
+        }
+    }
+}

@@ -34,7 +34,8 @@ namespace Bentley.Internal.MicroStation.Elements
         public bool HasColors => Record.Properties.ContainsKey("vertexcolors");
         public bool HasNormals => Record.Properties.ContainsKey("normals");
         public bool HasParameters => Record.Properties.ContainsKey("params");
-        public int GetColorIndexInCurrentFace(int index) => int.Parse(List("vertexcolors")[CurrentFace[index]], CultureInfo.InvariantCulture);
+        /// <summary>The colour index of vertex N of the face; -1 when the mesh has no colours.</summary>
+        public int GetColorIndexInCurrentFace(int index) => HasColors ? int.Parse(List("vertexcolors")[CurrentFace[index]], CultureInfo.InvariantCulture) : -1;
         public int GetNormalIndexInCurrentFace(int index) => CurrentFace[index];
         public int GetParameterIndexInCurrentFace(int index) => CurrentFace[index];
         public bool AreFaceColorIndicesConstant => !HasColors || Enumerable.Range(0, CurrentFaceSize).Select(GetColorIndexInCurrentFace).Distinct().Count() <= 1;

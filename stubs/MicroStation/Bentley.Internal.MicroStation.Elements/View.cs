@@ -9,7 +9,7 @@ using HostStandIn;
 
 namespace Bentley.Internal.MicroStation.Elements
 {
-    public class View : Element, ILevelMaskHost
+    public class View : Element, ILevelMaskHost, IDynamicViewSettingsHost
     {
         internal View(ElementRecord record) : base(record) { }
 
@@ -58,6 +58,29 @@ namespace Bentley.Internal.MicroStation.Elements
         /// <summary>The section-clip element the view uses (record property clip=ID), or null.</summary>
         public Element GetClipElement() =>
             Record.Properties.TryGetValue("clip", out var id) && Record.Model != null ? FromRecord(Record.Model.Find(long.Parse(id))) : null;
+
+        // IDynamicViewSettingsHost: a view with a clip element (record property clip=ID) shows by its dynamic view settings,
+        // kept as record properties dvs.<setting> (e.g. dvs.ForwardDisplay=false, dvs.CutDisplayStyle=Hidden).
+        public bool UsesDynamicViewSettings() => Record.Properties.ContainsKey("clip");
+
+        public DynamicViewSettings GetDynamicViewSettings()
+        {
+            var settings = new DynamicViewSettings();
+            foreach (var property in typeof(DynamicViewSettings).GetProperties())
+                if (Record.Properties.TryGetValue("dvs." + property.Name, out var value))
+                    property.SetValue(settings, property.PropertyType == typeof(bool) ? (object)bool.Parse(value) : value);
+            return settings;
+        }
+
+        public void SetDynamicViewSettings(DynamicViewSettings settings)
+        {
+            foreach (var property in typeof(DynamicViewSettings).GetProperties())
+            {
+                var value = property.GetValue(settings);
+                if (value == null) Record.Properties.Remove("dvs." + property.Name);
+                else Record.Properties["dvs." + property.Name] = property.PropertyType == typeof(bool) ? ((bool)value ? "true" : "false") : (string)value;
+            }
+        }
 
         static readonly string[] StandardNames = { "Top", "Bottom", "Left", "Right", "Front", "Back", "Isometric", "Right Isometric" };
 

@@ -3,5 +3,7 @@ namespace Bentley.Ustn.Element
 {
     public struct PersistentElementPath
     {
+        /// <summary>Stand-in host: the id of the element the path names (in its home model).</summary>
+        public ulong elementId;
     }
 }

@@ -92,7 +92,7 @@ namespace Bentley
         public static void ImportSchema(object connection, Bentley.ECObjects.Schema.IECSchema schema, Bentley.Collections.IExtendedParameters extendedParameters)
         {
             var property = connection?.GetType().GetProperty("RootDgnCache");
-            var cache = property == null ? null : (DgnCache*)System.Reflection.Pointer.Unbox(property.GetValue(connection));
+            var cache = property == null ? null : (DgnCache*)System.Reflection.Pointer.Unbox(property.GetGetMethod(true).Invoke(connection, null));
             var model = DgnCache.ModelOf(cache);
             if (model == null) return;
             ImportSchema(connection, global::Mdl.ModelRefOf(model), schema, false);

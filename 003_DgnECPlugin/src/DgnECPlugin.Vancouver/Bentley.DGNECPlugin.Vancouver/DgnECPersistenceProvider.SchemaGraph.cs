@@ -45,3 +45,20 @@ namespace Bentley.DGNECPlugin
         }
     }
 }
+
+namespace Bentley.DGNECPlugin
+{
+    // The constructor of DgnECPersistenceProvider, which the first commit lacks.
+    public partial class DgnECPersistenceProvider
+    {
+        /// <summary>
+        /// The provider (the EC framework creates it as an [ECExtension]; the first one made is the plugin's instance).
+        /// </summary>
+        public DgnECPersistenceProvider ()
+        {
+            Initialize ();
+            if (null == s_instance)
+                s_instance = this;
+        }
+    }
+}

@@ -23,11 +23,11 @@ namespace Bentley.DGNECPlugin
         }
 
         /// <summary>
-        /// The value of a configuration variable, expanded; null when it is not defined.
+        /// The value of a configuration variable, expanded; empty when it is not defined.
         /// </summary>
         internal static string GetConfigVariableValue (string name, int maxDepth)
         {
-            return MdlConfigVar.GetExpandedConfigVar (name);
+            return MdlConfigVar.GetExpandedConfigVar (name) ?? string.Empty;
         }
 
         /// <summary>

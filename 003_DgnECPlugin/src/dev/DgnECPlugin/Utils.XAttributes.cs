@@ -150,7 +150,8 @@ namespace Bentley.DGNECPlugin
     {
         internal static void* New (uint size)
         {
-            return global::Module1.@new (size);
+            // the native objects allocated here (ElemHandle) may be larger than the sizes the callers give
+            return global::Module1.@new (Math.Max (size, (uint)sizeof (ElemHandle)));
         }
 
         internal static void Delete (void* memory)

@@ -424,15 +424,17 @@ namespace Bentley.DGNECPlugin
 			bool sourceIsOrdered = strategy.IsECRelationshipSourceOrdered (relationshipClass);
 			bool targetIsOrdered = strategy.IsECRelationshipTargetOrdered (relationshipClass);
 
+			// the order ids the strategy hands back are written into these (ECXRelationshipOrderId values, not object references)
+			ECXRelationshipOrderId sourceOrderId = default (ECXRelationshipOrderId);
+			ECXRelationshipOrderId targetOrderId = default (ECXRelationshipOrderId);
 			object sourceNextOrderId = default (ECXRelationshipOrderId);
-			object targetNextOrderId = default (ECXRelationshipOrderId);
-			object sourceOrderId = null;
-			object targetOrderId = null;
-			relationship.ExtendedData.TryGetValue (DgnECPersistence.OrderIdKey, out targetNextOrderId);
-			if (null == targetNextOrderId)
+			object targetNextOrderId;
+			if (!relationship.ExtendedData.TryGetValue (DgnECPersistence.OrderIdKey, out targetNextOrderId) || !(targetNextOrderId is ECXRelationshipOrderId))
 				targetNextOrderId = default (ECXRelationshipOrderId);
 
-			AddECRelationshipInstance (connection, sourceKey, sourceIsOrdered, sourceNextOrderId, &sourceOrderId, relationshipClass, targetKey, targetIsOrdered, targetNextOrderId, &targetOrderId, operationsContext.ExtendedParameters, relationship);
+			AddECRelationshipInstance (connection, sourceKey, sourceIsOrdered, sourceNextOrderId, (object*)&sourceOrderId, relationshipClass, targetKey, targetIsOrdered, targetNextOrderId, (object*)&targetOrderId, operationsContext.ExtendedParameters, relationship);
+			if (targetIsOrdered)
+				relationship.ExtendedData[DgnECPersistence.OrderIdKey] = targetOrderId;
 
 			relationship.InstanceId = Utils.GetInstanceIdForRelationshipInstance (relationship.Source.InstanceId, relationship.Target.InstanceId, (IECRelationshipClass)relationship.ClassDefinition, RelatedInstanceDirection.Forward);
 			AddRelationshipChange (relationshipClass, sourceKey, targetKey, ChangeSetElementState.New);

@@ -19,8 +19,8 @@ namespace Bentley.DGNECPlugin
             writer.WriteStartElement ("Element");
             if (null != elementRef)
                 {
-                writer.WriteAttributeString ("ElementID", MdlElementRefInterop.elementRef_getElemID (elementRef).ToString (CultureInfo.InvariantCulture));
-                writer.WriteAttributeString ("ElementType", MdlElementRefInterop.elementRef_getElemType (elementRef).ToString (CultureInfo.InvariantCulture));
+                writer.WriteAttributeString ("ElementID", global::Module1.elementRef_getElemID (elementRef).ToString (CultureInfo.InvariantCulture));
+                writer.WriteAttributeString ("ElementType", global::Module1.elementRef_getElemType (elementRef).ToString (CultureInfo.InvariantCulture));
                 }
             if (Dumper.ElementInfoLevel.All == elementInfoLevel)
                 {

@@ -257,7 +257,7 @@ namespace Bentley.Properties
                     PropertyCategory categoryString = PropertyCategory.PropCategory_BSpline;
                     PropertyExtendedType lengthType = PropertyExtendedType.Distance;
 
-                    m_complexStringClass = new LightweightClass("MstnComplex", ComplexClass);
+                    m_complexStringClass = new LightweightClass("MstnComplexString", ComplexClass);
                     PropertyManager.SetElementReadOnlyDelegate(m_complexStringClass);
                     ECPropertyPane.SetDontShowNullProperties(m_complexStringClass);
                     LightweightDoubleType dblType = new LightweightDoubleType(GetComplexStringTotalLengthDelegate);
