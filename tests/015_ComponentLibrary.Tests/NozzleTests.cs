@@ -14,8 +14,14 @@ public partial class ComponentLibraryTests
         var points = new Dictionary<string, DPoint3d>();   // what the host's nozzle manager hands the script
         new CalculateAxialPoints(points, nozzle, default, default, default);
         nozzle.ReferenceObject = points;
+        var port = Bentley.Building.Mechanical.Api.BMECInstanceManager.Instance.CreateECInstance("FLUID_PORT");
+        port["PORT_SEQUENCE_NUMBER"].IntValue = 1;
+        port["NOMINAL_DIAMETER"].DoubleValue = port["OUTSIDE_DIAMETER"].DoubleValue = 10;
+        var hasPort = (Bentley.ECObjects.Instance.IECRelationshipInstance)new Bentley.ECObjects.Schema.ECRelationshipClass("NOZZLE_HAS_PORT").CreateInstance();
+        hasPort.Source = nozzle;
+        hasPort.Target = port;
 
-        PlaceScript(nozzle, out var placed);
+        Assert.NotEmpty(PlaceScript(nozzle, out var placed));   // its body, from the port it is handed
         Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Nozzles.Nozzle>(placed.Component);
         var transform = placed.Transform3d;
         Assert.Equal(10, transform.Translation.X, 9);   // the port point: PARAM_R out at PARAM_A, PARAM_E up

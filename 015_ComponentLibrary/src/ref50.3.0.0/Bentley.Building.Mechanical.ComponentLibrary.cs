@@ -103,6 +103,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
 
         public override void Setup() {
             try {
+                PopulatePorts();   // the nozzle's port instances (NOZZLE_HAS_PORT), as the other components' Setup does
 
                 double adjustedLength = 0.0;
 
@@ -243,6 +244,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
 
         public override void Setup() {
             try {
+                PopulatePorts();   // the nozzle's port instances (NOZZLE_HAS_PORT), as the other components' Setup does
 
                 double adjustedLength = 0.0;
                 double nominalDiameter;
