@@ -97,7 +97,7 @@ namespace Bentley.DGNECPlugin
 			IDictionary<string, object> localIdsToTargetOrderIdsMap = (IDictionary<string, object>)userValue;
 			if (null != instanceArgs.LocalKey)
 				localIdsToTargetOrderIdsMap.Remove (instanceArgs.LocalKey);
-			return true;
+			return false;	// never abort the traversal
 			}
 		}
 

@@ -87,10 +87,18 @@ namespace DgnECPlugin.Tests
             provider.CommitChangeSet(connection, changeSet, "", WriteModifiers.None, null, null, new Bentley.ECSystem.Operations.BatchExecutionController<IECInstance>(), Bentley.Collections.ExtendedParameters.Create());
             Assert.True(Utils.IsPersistentId(instance.InstanceId));
 
+            // two more on the line the file started with: an element's instances are all walked, not only its first
+            foreach (var tag in new[] { "P-2", "P-3" })
+            {
+                var more = pump.CreateInstance();
+                more["Tag"].StringValue = tag;
+                unsafe { ECXAttributesManager.AppendInstance((IElementRef*)IElementRef.For(HostStandIn.Session.ActiveModel.Elements[0]), more, false); }
+            }
+
             var found = provider.ExecuteQuery(connection, new ECQuery(pump), -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages.ToList();
-            Assert.Equal("P-1", Assert.Single(found)["Tag"].StringValue);
+            Assert.Equal(new[] { "P-1", "P-2", "P-3" }, found.Select(i => i["Tag"].StringValue).OrderBy(t => t));
             var other = new ECQuery(pump);
-            other.WhereClause.Add(new PropertyExpression(RelationalOperator.EQ, pump["Tag"], "P-2"));
+            other.WhereClause.Add(new PropertyExpression(RelationalOperator.EQ, pump["Tag"], "P-4"));
             Assert.Empty(provider.ExecuteQuery(connection, other, -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages);
             DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
         }

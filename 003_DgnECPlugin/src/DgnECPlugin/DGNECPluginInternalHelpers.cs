@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.DGNECPlugin;
+using Bentley.EC.Persistence.Query;
 
 namespace DGNECPlugin.DGNECPluginInternalHelpers
 {
@@ -16,7 +17,7 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 		/// <param name="evaluator">The ECQuery evaluator in which the extended parameters were stored.</param>
 		/// <param name="elementKey">Key to the element being counted.</param>
 		/// <param name="instanceCounts">The list of counts to which the containing instance is to be added.</param>
-		internal static void AddInstancesOnElementKey (Bentley.DGNECPlugin.DgnECQueryEvaluator evaluator, Bentley.DGNECPlugin.ElementKey elementKey, System.Collections.Generic.IDictionary<Bentley.ECObjects.Schema.IECClass,Int32> instanceCounts)
+		internal static unsafe void AddInstancesOnElementKey (Bentley.DGNECPlugin.DgnECQueryEvaluator evaluator, Bentley.DGNECPlugin.ElementKey elementKey, System.Collections.Generic.IDictionary<Bentley.ECObjects.Schema.IECClass,Int32> instanceCounts)
 			{
 			if (instanceCounts == null)
 				{

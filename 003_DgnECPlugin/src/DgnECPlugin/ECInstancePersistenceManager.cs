@@ -66,6 +66,39 @@ namespace Bentley.DGNECPlugin
             return keys;
         }
 
+        /// <summary>
+        /// Counts, by class, the instances the strategy stores on the element (an instance count query).
+        /// </summary>
+        internal static unsafe void GatherInstanceInfo (IDictionary<Bentley.ECObjects.Schema.IECClass, int> instanceCounts, DgnECQueryEvaluator evaluator, PersistenceStrategy strategy, ElementKey elementKey)
+        {
+            DgnRepositoryConnection connection = evaluator.DgnConnection;
+            if (!strategy.IsAcceptableElement (connection, elementKey.ElementModel, elementKey.ElementRef, evaluator.ExtendedParameters))
+                return;
+            ElementArgs elementArgs = new ElementArgs (connection, elementKey.ElementModel, elementKey.ElementRef, elementKey.LocalKey, evaluator.ExtendedParameters);
+            strategy.TraverseECInstances (elementArgs, CountInstance, null, LoadModifiers.None, instanceCounts);
+        }
+
+        /// <summary>
+        /// Indexes the instances the strategy stores on the element (class, element and local key) into the indexer.
+        /// </summary>
+        internal static unsafe void IndexInstancesOnElement (DgnRepositoryConnection connection, PersistenceStrategy strategy, ElementKey elementKey, DgnModelIndexer dgnModelIndexer, IExtendedParameters extendedParameters)
+        {
+            if (!strategy.IsAcceptableElement (connection, elementKey.ElementModel, elementKey.ElementRef, extendedParameters))
+                return;
+            ElementArgs elementArgs = new ElementArgs (connection, elementKey.ElementModel, elementKey.ElementRef, elementKey.LocalKey, extendedParameters);
+            strategy.TraverseECInstances (elementArgs, global::DGNECPlugin.DGNECPluginInternalHelpers.Module1.IndexECInstanceFromElement, null, LoadModifiers.None, dgnModelIndexer);
+        }
+
+        static bool CountInstance (InstanceArgs instanceArgs, LoadModifiers loadModifiers, object userValue)
+        {
+            IDictionary<Bentley.ECObjects.Schema.IECClass, int> instanceCounts = (IDictionary<Bentley.ECObjects.Schema.IECClass, int>)userValue;
+            Bentley.ECObjects.Schema.IECClass ecClass = instanceArgs.ECInstance.ClassDefinition;
+            int count;
+            instanceCounts.TryGetValue (ecClass, out count);
+            instanceCounts[ecClass] = count + 1;
+            return false;   // never abort the traversal
+        }
+
         static unsafe IList<IECInstance> Load (DgnRepositoryConnection connection, IElementRef* elementRef, DgnModelRef* modelRef, string localKey, IECDeserializationFilter filter, LoadModifiers loadModifiers, IExtendedParameters extendedParameters)
         {
             List<IECInstance> instances = new List<IECInstance> ();
@@ -84,7 +117,7 @@ namespace Bentley.DGNECPlugin
             instance.InstanceId = Utils.CreateInstanceId (instanceArgs.DGNConnection, instanceArgs.ElementModel, instanceArgs.ElementRef, instanceArgs.LocalKey);
             NamedValueAccessor<ElementKeyAccessor, ElementKey>.SetIn (instance, new ElementKey (instanceArgs.DGNConnection.RootDgnCache, instanceArgs.ElementRef, instanceArgs.ElementModel, instanceArgs.LocalKey));
             ((List<IECInstance>)userValue).Add (instance);
-            return true;
+            return false;   // never abort the traversal
         }
     }
 }

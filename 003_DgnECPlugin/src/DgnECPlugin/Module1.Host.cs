@@ -149,6 +149,8 @@ internal static unsafe partial class Module1
 
     internal static int dgnCache_getModelID (Bentley.DgnCache* cache) { return mdlModelRef_getModelID (ModelRefOf (Bentley.DgnCache.ModelOf (cache))); }
     internal static int dgnCache_isReadOnly (Bentley.DgnCache* cache) { return Bentley.DgnCache.isReadOnly (cache); }
+    /// <summary>Whether the sections of the cache are loaded: the host's models hold all their elements (1), 0 for no cache.</summary>
+    internal static int dgnCache_isFilled (Bentley.DgnCache* cache, DgnCacheSections sections) { return null == Bentley.DgnCache.ModelOf (cache) ? 0 : 1; }
 
     internal static IElementRef* dgnCache_getElemByID (Bentley.DgnCache* cache, ulong elementId, void* reserved, bool searchDeleted)
     {

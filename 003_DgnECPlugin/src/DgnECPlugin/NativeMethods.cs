@@ -17,15 +17,16 @@ namespace Bentley.DGNECPlugin
         delegate void ElementUndoRedoCallbackFunc (msElementDescr* afterUndoRedo, msElementDescr* beforeUndoRedo, CHANGE_TRACK_Action action, int isUndo, changeTrackInfo* info, CHANGE_TRACK_Source source);
         delegate void XAttributeUndoRedoCallbackFunc (Bentley.Ustn.Element.XAttributeHandle* xAttr, CHANGE_TRACK_Action action, int isUndo, changeTrackInfo* info, CHANGE_TRACK_Source source);
         delegate void ChangeTrackMarkFunc ();
-        delegate void ChangeTrackUndoRedoFinishedFunc ([MarshalAs (UnmanagedType.U1)] bool isUndo);
+        delegate void ChangeTrackUndoRedoFinishedFunc (int isUndo);
 
-        // the delegates stay referenced for as long as MicroStation holds their pointers
-        static readonly ElementChangeCallbackFunc s_elementChange = EventManager.ElementChangeCallback;
-        static readonly XAttributeChangeCallbackFunc s_xAttributeChange = EventManager.XAttributeChangeCallback;
-        static readonly ElementUndoRedoCallbackFunc s_elementUndoRedo = EventManager.ElementUndoRedoCallback;
-        static readonly XAttributeUndoRedoCallbackFunc s_xAttributeUndoRedo = EventManager.XAttributeUndoRedoCallback;
-        static readonly ChangeTrackMarkFunc s_mark = EventManager.ChangeTrackMark;
-        static readonly ChangeTrackUndoRedoFinishedFunc s_undoRedoFinished = EventManager.ChangeTrackUndoRedoFinished;
+        // the delegates stay referenced for as long as MicroStation holds their pointers; they are the plugin's
+        // change-track callbacks (EventCallbacks), which hand the changes to the EventManager
+        static readonly ElementChangeCallbackFunc s_elementChange = EventCallbacks.ChangeTrackBeforeORAfterChangeCallback;
+        static readonly XAttributeChangeCallbackFunc s_xAttributeChange = EventCallbacks.ChangeTrackBeforeORAfterXAttributeChangeCallback;
+        static readonly ElementUndoRedoCallbackFunc s_elementUndoRedo = EventCallbacks.ChangeTrackAfterUndoRedoCallback;
+        static readonly XAttributeUndoRedoCallbackFunc s_xAttributeUndoRedo = EventCallbacks.ChangeTrackAfterXAttributeUndoRedoCallback;
+        static readonly ChangeTrackMarkFunc s_mark = EventCallbacks.ChangeTrackMarkCallback;
+        static readonly ChangeTrackUndoRedoFinishedFunc s_undoRedoFinished = EventCallbacks.ChangeTrackUndoRedoFinishedCallback;
 
         internal static IntPtr ElementChangeCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_elementChange); } }
         internal static IntPtr XAttributeChangeCallbackPtr { get { return Marshal.GetFunctionPointerForDelegate (s_xAttributeChange); } }

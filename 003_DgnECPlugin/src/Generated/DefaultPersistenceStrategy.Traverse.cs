@@ -19,8 +19,8 @@ namespace Bentley.DGNECPlugin
                     continue;
 
                 InstanceArgs instanceArgs = new InstanceArgs (elementArgs.DGNConnection, elementArgs.ElementModel, elementArgs.ElementRef, stored.Key, stored.Value, elementArgs.ExtendedParameters);
-                if (!traverseElementInstances (instanceArgs, loadModifiers, instanceList))
-                    return false;
+                if (traverseElementInstances (instanceArgs, loadModifiers, instanceList))
+                    return false;   // the callback aborts the traversal (it returns false to go on)
                 }
             return true;
             }

@@ -14,14 +14,29 @@ namespace Bentley.ECSystem.Extensibility
         public enum TriggerEventFlags
         {
             None = 0,
+            NONE = None,
+            /// <summary>Stops at the first hook that sets a non-zero return code.</summary>
+            RETURN_TRUE_UPON_FIRST_NON_ZERO_RETURN = 1,
         }
 
-        public static int TriggerEvent(string application, int hookCode, object args, bool stopWhenHandled, TriggerEventFlags flags) =>
-            TriggerEvent(application, hookCode, args, stopWhenHandled);
+        public static int TriggerEvent(string application, int hookCode, object args, bool stopWhenHandled, TriggerEventFlags flags)
+        {
+            if ((flags & TriggerEventFlags.RETURN_TRUE_UPON_FIRST_NON_ZERO_RETURN) == 0)
+                return TriggerEvent(application, hookCode, args, stopWhenHandled);
+            foreach (var hook in hooks.ToList().Where(h => h.ApplicationTypes != null && h.ApplicationTypes.Contains(application)))
+            {
+                var returnCode = 0;
+                var handled = hook.EventCallback(application, hookCode, args, ref returnCode);
+                if (returnCode != 0) return returnCode;
+                if (handled && stopWhenHandled) break;
+            }
+            return 0;
+        }
 
         public static void RegisterEventHook(IEventHookHandler hook)
         {
-            if (!hooks.Contains(hook)) hooks.Add(hook);
+            // a null hook (DgnTreeSupplier registers its instance before it is assigned) is not kept
+            if (hook != null && !hooks.Contains(hook)) hooks.Add(hook);
         }
 
         public static void UnregisterEventHook(IEventHookHandler hook) => hooks.Remove(hook);

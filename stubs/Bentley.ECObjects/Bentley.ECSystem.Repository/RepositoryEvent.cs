@@ -8,5 +8,6 @@ namespace Bentley.ECSystem.Repository
         public const int REFRESH_CONNECTION_POST_EVENT = 2;
         public const int CLOSE_CONNECTION_PRE_EVENT = 3;
         public const int CLOSE_CONNECTION_POST_EVENT = 4;
+        public const int REFRESH_CONNECTION_PRE_EVENT = 5;
     }
 }

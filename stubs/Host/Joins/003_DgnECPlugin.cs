@@ -10,6 +10,9 @@
 //   host dgnec locate ID             the elements the element locator finds for an ECInstanceId
 //   host dgnec id ID [LOCALKEY]      whether the id is a DGN EC persistent id (Utils), with the local key appended
 //   host dgnec treeschema            the DGN tree supplier's schema (its saved tree definition class)
+//   host dgnec changed ID [KIND]     MicroStation's change tracking of the element ID (KIND added, deleted or removed;
+//                                    added when none): calls the change-track callbacks the plugin's AddIn registered
+//                                    (EventCallbacks) on a connection that listens, and prints the instance changed events
 // The plugin reaches the host's design file through its Module1 host functions; the relationship blocks (XAttributes)
 // go through MicroStation's native functions (ustation.dll) and report that the native library is missing here.
 using System;
@@ -109,6 +112,62 @@ namespace Host.Joins
             Session.Out.WriteLine(args[0] + (Utils.IsPersistentId(args[0]) ? " is" : " is not") + " a DGN EC persistent id");
             if (args.Length > 1) Session.Out.WriteLine(Utils.AppendLocalKey(args[0], args[1]));
         }
+
+        /// <summary>The action codes of MicroStation's changeTrackInfo for an element.</summary>
+        static readonly System.Collections.Generic.Dictionary<string, int> changeActions =
+            new System.Collections.Generic.Dictionary<string, int> { { "deleted", 1 }, { "added", 2 }, { "removed", 6 } };
+
+        class InstanceChangedListener : Bentley.ECSystem.Extensibility.IEventHookHandler
+        {
+            public int Count;
+            public string[] ApplicationTypes => new[] { InstanceChangedEvent.ApplicationKey };
+            public bool EventCallback(string application, int hookCode, object args, ref int returnCode)
+            {
+                if (args is InstanceChangedEvent changed)
+                    foreach (var record in changed.Arguments.InstanceChangeRecords)
+                    {
+                        Count++;
+                        Session.Out.WriteLine("instance changed: " + record.InstanceChangeType + " " + record.InstanceIdBeforeChange);
+                    }
+                return false;
+            }
+        }
+
+        [HostKeyin("host dgnec changed")]
+        public static unsafe void ElementChanged(string unparsed) => Report(() =>
+        {
+            var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var element = args.Length == 0 ? null : Session.ActiveModel.Find(long.Parse(args[0]));
+            if (element == null) { Session.Out.WriteLine("no element " + (args.Length == 0 ? "" : args[0])); return; }
+            if (!changeActions.TryGetValue(args.Length > 1 ? args[1].ToLowerInvariant() : "added", out var action)) { Session.Out.WriteLine("no change kind " + args[1]); return; }
+
+            var connection = Open("");
+            InstanceChangeEventOptions.GetInstanceChangeEventOptions(connection).GetInstanceChangeEventOptionsById("host").ListenToInstanceChangeEvents = true;
+            var nativeMethods = typeof(DgnECPersistence).Assembly.GetType("Bentley.DGNECPlugin.NativeMethods");
+            Func<CHANGE_TRACK_Callbacks, IntPtr> registered = kind => (IntPtr)nativeMethods.GetMethod("GetChangeTrackFunction", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { kind });
+            var changedCallback = registered(CHANGE_TRACK_Callbacks.Changed);
+            if (changedCallback == IntPtr.Zero) { Session.Out.WriteLine("no change-track callback registered"); return; }
+
+            var listener = new InstanceChangedListener();
+            Bentley.ECSystem.Extensibility.EventHookManager.RegisterEventHook(listener);
+            try
+            {
+                var descr = new msElementDescr();
+                descr.h.elementRef = (Bentley.IElementRef*)Bentley.IElementRef.For(element);
+                descr.h.redlineModelRefP = Mdl.ModelRefOf(Session.ActiveModel);
+                int cantBeUndone = 0;
+                var before = action == 2 ? null : &descr;
+                ((delegate* unmanaged[Cdecl]<msElementDescr*, msElementDescr*, changeTrackInfo*, int*, void>)changedCallback)(action == 2 ? &descr : null, before, (changeTrackInfo*)&action, &cantBeUndone);
+                var mark = registered(CHANGE_TRACK_Callbacks.Mark);
+                if (mark != IntPtr.Zero) ((delegate* unmanaged[Cdecl]<void>)mark)();
+            }
+            finally
+            {
+                Bentley.ECSystem.Extensibility.EventHookManager.UnregisterEventHook(listener);
+                DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
+            }
+            if (listener.Count == 0) Session.Out.WriteLine("no instance changed");
+        });
 
         [HostKeyin("host dgnec treeschema")]
         public static void TreeSchema(string unparsed) => Report(() =>

@@ -14,9 +14,18 @@ namespace Bentley.ECXAttributes
         /// <summary>The extended parameter key under which a connection reports the external schemas it misses.</summary>
         public const string MISSING_EXTERNAL_SCHEMAS = "MISSING_EXTERNAL_SCHEMAS";
 
+        /// <summary>The extended data key under which a schema read from files keeps the paths it was read from.</summary>
+        public const string SchemaLocationKey = "SchemaLocation";
+
         public static bool Initialized { get; private set; }
 
         public static void Initialize() => Initialized = true;
+
+        /// <summary>Whether the file's schemas were discovered since the flag was last cleared.</summary>
+        public static bool SchemaDiscoveryCalled { get; set; }
+
+        /// <summary>Clears the flag, so the next refresh discovers the files' schemas again.</summary>
+        public static void ClearSchemaDiscoveryCallFlag() => SchemaDiscoveryCalled = false;
 
         /// <summary>Imports the schema into the file (replacing one of the same name when asked).</summary>
         public static int ImportSchema(IntPtr dgnFile, IECSchema schema, bool replace)

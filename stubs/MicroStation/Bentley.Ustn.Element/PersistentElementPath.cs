@@ -5,5 +5,13 @@ namespace Bentley.Ustn.Element
     {
         /// <summary>Stand-in host: the id of the element the path names (in its home model).</summary>
         public ulong elementId;
+
+        /// <summary>How a path is remapped when the element that holds it is copied.</summary>
+        public enum CopyOption
+        {
+            NoTransform = 0,
+            Input = 1,
+            Output = 2,
+        }
     }
 }

@@ -6,5 +6,12 @@ namespace Bentley.Ustn.Element
         Action,
         Undo,
         Redo,
+        // the names the native headers give the same kinds (TRANSACTIONTYPE_*) and the transaction handler's (On*)
+        TRANSACTIONTYPE_Action = Action,
+        TRANSACTIONTYPE_Reverse = Undo,
+        TRANSACTIONTYPE_Reinstate = Redo,
+        OnCommit = Action,
+        OnUndo = Undo,
+        OnRedo = Redo,
     }
 }

@@ -5,5 +5,10 @@ namespace Bentley.Ustn.Element
     {
         /// <summary>The element the XAttribute is on.</summary>
         public Bentley.IElementRef* elRef;
+
+        /// <summary>The native node of the XAttribute in its element's list, used only through pointers.</summary>
+        public struct Node
+        {
+        }
     }
 }

@@ -198,6 +198,25 @@ namespace Bentley.DGNECPlugin
 			}
 
 		/// <summary>
+		/// Writes one related instance of a relationship set: its instance id (the element path string) and where its
+		/// path is stored (offset and size in its block, the block's XAttribute id, the order id).
+		/// </summary>
+		internal static void DumpRelatedECInstanceInfo (DgnModelRef* scannedModelRef, string instanceId, RelationAccessor accessor, XmlTextWriter writer)
+			{
+			writer.WriteStartElement ("RelatedInstance");
+			writer.WriteAttributeString ("instanceId", instanceId);
+			if (null != accessor)
+				{
+				writer.WriteAttributeString ("offset", accessor.OffsetAddress.ToString (System.Globalization.CultureInfo.InvariantCulture));
+				writer.WriteAttributeString ("size", accessor.Size.ToString (System.Globalization.CultureInfo.InvariantCulture));
+				if (null != accessor.OwnerBlock)
+					writer.WriteAttributeString ("blockId", accessor.OwnerBlock.XAttributeId.ToString (System.Globalization.CultureInfo.InvariantCulture));
+				writer.WriteAttributeString ("orderId", accessor.OrderId.Value.ToString (System.Globalization.CultureInfo.InvariantCulture));
+				}
+			writer.WriteEndElement ();
+			}
+
+		/// <summary>
 		/// Writes the relationships stored on the element: one ECXRelationship element per set, one Related per path.
 		/// </summary>
 		internal static void DumpECRelationships (IElementRef* elementRef, DgnModelRef* modelRef, XmlTextWriter writer)

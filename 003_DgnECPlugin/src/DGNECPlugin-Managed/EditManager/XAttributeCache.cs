@@ -44,7 +44,7 @@ namespace Bentley.DGNECPlugin
 	/// Cache the XAttribute and to prevent a rescan of the elements from the DGN attribute stream
 	/// this is key to obtain reasonable performance when traversing trees with a relationship on each.
 	/// </summary>
-	internal class RelationBlockCache
+	internal partial class RelationBlockCache
 		{
 		unsafe Bentley.Ustn.Element.XAttributeHandle* m_handle;
 		unsafe byte* m_startAddress;

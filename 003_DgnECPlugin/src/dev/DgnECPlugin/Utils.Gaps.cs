@@ -23,6 +23,15 @@ namespace Bentley.DGNECPlugin
         }
 
         /// <summary>
+        /// Shows a message (with its details) in the host's message center, at the priority given as its number
+        /// (10 error, 11 warning...).
+        /// </summary>
+        internal static void MessageCenterShow (int priority, string message, string detailedMessage)
+        {
+            mdlOutput_messageCenter (priority, message, detailedMessage, 0);
+        }
+
+        /// <summary>
         /// The value of a configuration variable, expanded; empty when it is not defined.
         /// </summary>
         internal static string GetConfigVariableValue (string name, int maxDepth)

@@ -7,7 +7,7 @@ namespace Bentley.DGNECPlugin
     using Bentley.EC.Persistence.Query;
     using Bentley.Collections;
     using Bentley.Exceptions;
-    using Bentley.MicroStation.AddIn;
+    using static Bentley.MicroStation.AddIn;
 
     internal static class EventCallbacks
         {

@@ -1,3 +1,4 @@
+using static Module1;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

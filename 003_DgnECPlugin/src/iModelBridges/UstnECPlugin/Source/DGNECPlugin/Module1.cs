@@ -14,6 +14,7 @@ using WString = Bentley.WString;
 using ElementRefAppData = Bentley.ElementRefAppData;
 using HeapZone = Bentley.HeapZone;
 using ElemRefChangeReason = Bentley.ElemRefChangeReason;
+using DirectedRelationship = Bentley.DirectedRelationship;
 
 internal partial class Module1
     {
