@@ -13,8 +13,7 @@ internal unsafe partial class Module1
 
     internal static Bentley.DgnCache* mdlModelRef_getCache (Bentley.Ustn.DgnModelRef* modelRef)
     {
-        ModelRecord model = Mdl.ModelOf (modelRef);
-        return null == model ? null : Bentley.DgnCache.For (model);
+        return Mdl.mdlModelRef_getCache (modelRef);
     }
 
     internal static int mdlModelRef_treatAs3D (Bentley.Ustn.DgnModelRef* modelRef)

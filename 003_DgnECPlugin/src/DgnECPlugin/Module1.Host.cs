@@ -36,11 +36,7 @@ internal static unsafe partial class Module1
 
     internal static DgnModelRef* mdlModelRef_getActive () { return Mdl.mdlModelRef_getActive (); }
 
-    internal static Bentley.DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef)
-    {
-        ModelRecord model = ModelOf (modelRef);
-        return null == model ? null : Bentley.DgnCache.For (model);
-    }
+    internal static Bentley.DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef) { return Mdl.mdlModelRef_getCache (modelRef); }
 
     /// <summary>The parent of a reference attachment: the host's models are not attached anywhere.</summary>
     internal static DgnModelRef* mdlModelRef_getParent (DgnModelRef* modelRef) { return null; }

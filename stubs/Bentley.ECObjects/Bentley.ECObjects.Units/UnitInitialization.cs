@@ -9,9 +9,6 @@ namespace Bentley.ECObjects.Units
 
         static readonly System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema> customizations = new System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema>();
 
-        /// <summary>The unit customization schemas loaded into the units system.</summary>
-        public static System.Collections.Generic.IList<Bentley.ECObjects.Schema.IECSchema> LoadedCustomizations => customizations;
-
         /// <summary>Whether the schema name names a unit customization schema (its name holds "UnitCustomization").</summary>
         public static bool IsUnitCustomizationSchemaName(string schemaName) =>
             schemaName != null && schemaName.IndexOf("UnitCustomization", System.StringComparison.OrdinalIgnoreCase) >= 0;

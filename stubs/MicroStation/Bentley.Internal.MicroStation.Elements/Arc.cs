@@ -1,6 +1,5 @@
 // Stand-in for Bentley.Internal.MicroStation.Elements.Arc (MicroStation host API): an arc.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -52,13 +51,13 @@ namespace Bentley.Internal.MicroStation.Elements
         public double StartAngle { get { return Record.GetDouble("start"); } set { Record.SetDouble("start", value); } }
         public double SweepAngle { get { return Record.GetDouble("sweep", FullSweep); } set { Record.SetDouble("sweep", value); } }
         public double EndAngle { get { return StartAngle + SweepAngle; } set { SweepAngle = value - StartAngle; } }
-        protected virtual double FullSweep => 2 * Math.PI;
+        protected virtual double FullSweep => 2 * System.Math.PI;
 
         public DPoint3d PointAtAngle(double angle)
         {
             var c = Center; var u = PrimaryVector; var v = SecondaryVector;
-            return new DPoint3d(c.X + Math.Cos(angle) * u.X + Math.Sin(angle) * v.X, c.Y + Math.Cos(angle) * u.Y + Math.Sin(angle) * v.Y,
-                c.Z + Math.Cos(angle) * u.Z + Math.Sin(angle) * v.Z);
+            return new DPoint3d(c.X + System.Math.Cos(angle) * u.X + System.Math.Sin(angle) * v.X, c.Y + System.Math.Cos(angle) * u.Y + System.Math.Sin(angle) * v.Y,
+                c.Z + System.Math.Cos(angle) * u.Z + System.Math.Sin(angle) * v.Z);
         }
 
         public DPoint3d StartPoint => PointAtAngle(StartAngle);
@@ -70,7 +69,7 @@ namespace Bentley.Internal.MicroStation.Elements
         {
             get
             {
-                if (Primary == Secondary) return Math.Abs(Primary * SweepAngle);
+                if (Primary == Secondary) return System.Math.Abs(Primary * SweepAngle);
                 double length = 0; var previous = StartPoint;
                 for (int i = 1; i <= 360; i++) { var p = PointAtAngle(StartAngle + SweepAngle * i / 360); length += p.Distance(previous); previous = p; }
                 return length;
@@ -78,7 +77,7 @@ namespace Bentley.Internal.MicroStation.Elements
         }
 
         /// <summary>The area of the sector.</summary>
-        public double Area => 0.5 * Math.Abs(Primary * Secondary * SweepAngle);
+        public double Area => 0.5 * System.Math.Abs(Primary * Secondary * SweepAngle);
 
         public void GetNormal(out DPoint3d normal) => normal = Rotation.ColumnZ;
 

@@ -2,7 +2,6 @@
 // weights=w;w;..., closed, fitpoints=x,y,z;..., starttangent/endtangent=x,y,z, besseltangents, polygondisplay, frozen.
 // Knots are uniform and clamped.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -21,7 +20,7 @@ namespace Bentley.Internal.MicroStation.Elements
             .Select(p => p.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).Select(v => new DPoint3d(v[0], v[1], v.Length > 2 ? v[2] : 0)).ToList();
 
         public int PolesCount => Record.Points.Count;
-        public int Order => Record.GetInt("order", Math.Min(4, Math.Max(2, PolesCount)));
+        public int Order => Record.GetInt("order", System.Math.Min(4, System.Math.Max(2, PolesCount)));
         public int Degree => Order - 1;
         public DPoint3d GetPole(int index) => Record.PointAt(index);
         public void SetPole(DPoint3d point, int index) => Record.SetPointAt(index, point);
@@ -44,7 +43,7 @@ namespace Bentley.Internal.MicroStation.Elements
         {
             get
             {
-                int spans = Math.Max(1, PolesCount - Order + 1);
+                int spans = System.Math.Max(1, PolesCount - Order + 1);
                 var knots = new List<double>();
                 for (int i = 0; i < Order; i++) knots.Add(0.0);
                 for (int i = 1; i < spans; i++) knots.Add((double)i / spans);

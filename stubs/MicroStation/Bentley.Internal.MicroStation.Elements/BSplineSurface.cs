@@ -3,7 +3,6 @@
 // boundaries=u,v;u,v|... (trim loops in parameter space); the row, column and boundary the pane looks at are kept in
 // polerow, polecolumn, boundary. Knots are uniform and clamped; a boundary's trim curve is linear through its points.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -24,8 +23,8 @@ namespace Bentley.Internal.MicroStation.Elements
 
         public int UPolesCount => Record.GetInt("upoles", Record.Points.Count);
         public int VPolesCount => UPolesCount == 0 ? 0 : Record.Points.Count / UPolesCount;
-        public int UOrder => Record.GetInt("uorder", Math.Min(4, Math.Max(2, UPolesCount)));
-        public int VOrder => Record.GetInt("vorder", Math.Min(4, Math.Max(2, VPolesCount)));
+        public int UOrder => Record.GetInt("uorder", System.Math.Min(4, System.Math.Max(2, UPolesCount)));
+        public int VOrder => Record.GetInt("vorder", System.Math.Min(4, System.Math.Max(2, VPolesCount)));
         public bool UIsClosed => Record.GetBool("uclosed");
         public bool VIsClosed => Record.GetBool("vclosed");
         public bool IsRational => Record.Properties.ContainsKey("weights");
@@ -61,7 +60,7 @@ namespace Bentley.Internal.MicroStation.Elements
         // Knots
         static List<double> Knots(int poles, int order)
         {
-            int spans = Math.Max(1, poles - order + 1);
+            int spans = System.Math.Max(1, poles - order + 1);
             var knots = new List<double>();
             for (int i = 0; i < order; i++) knots.Add(0.0);
             for (int i = 1; i < spans; i++) knots.Add((double)i / spans);
@@ -105,7 +104,7 @@ namespace Bentley.Internal.MicroStation.Elements
         public int BoundariesCount => Boundaries.Count;
         public int BoundaryIndex { get { return Record.GetInt("boundary"); } set { Record.SetInt("boundary", value); } }
         public bool ClockwiseBoundariesAreHoles { get { return Record.GetBool("clockwiseholes", true); } set { Record.SetBool("clockwiseholes", value); } }
-        List<DPoint2d> CurrentBoundary => Boundaries.Count == 0 ? new List<DPoint2d>() : Boundaries[Math.Min(BoundaryIndex, Boundaries.Count - 1)];
+        List<DPoint2d> CurrentBoundary => Boundaries.Count == 0 ? new List<DPoint2d>() : Boundaries[System.Math.Min(BoundaryIndex, Boundaries.Count - 1)];
         public int CurrentBoundaryPointCount => CurrentBoundary.Count;
         public DPoint2d GetPointInCurrentBoundary(int index) => CurrentBoundary[index];
 

@@ -1,6 +1,5 @@
 // Stand-in for Bentley.Internal.MicroStation.Elements.ComplexShape (MicroStation host API): a complex shape (closed chain of components).
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

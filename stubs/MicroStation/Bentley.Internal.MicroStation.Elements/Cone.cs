@@ -1,6 +1,5 @@
 // Stand-in for Bentley.Internal.MicroStation.Elements.Cone (MicroStation host API): a cone or cylinder: centers points 0 and 1, radii record properties radius1, radius2.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -24,9 +23,9 @@ namespace Bentley.Internal.MicroStation.Elements
         double Height => Center1.Distance(Center2);
 
         // IElementVolume: the frustum's volume and its whole surface (sides and caps).
-        public double Volume => Math.PI * Height * (Radius1 * Radius1 + Radius1 * Radius2 + Radius2 * Radius2) / 3.0;
+        public double Volume => System.Math.PI * Height * (Radius1 * Radius1 + Radius1 * Radius2 + Radius2 * Radius2) / 3.0;
         public double SurfaceArea =>
-            Math.PI * (Radius1 + Radius2) * Math.Sqrt((Radius1 - Radius2) * (Radius1 - Radius2) + Height * Height) + Math.PI * (Radius1 * Radius1 + Radius2 * Radius2);
+            System.Math.PI * (Radius1 + Radius2) * System.Math.Sqrt((Radius1 - Radius2) * (Radius1 - Radius2) + Height * Height) + System.Math.PI * (Radius1 * Radius1 + Radius2 * Radius2);
 
     }
 }

@@ -2,7 +2,6 @@
 // faces=1,2,3;1,3,4 (1-based vertex indices); per-vertex colours vertexcolors=I;I;..., normals normals=x,y,z;...,
 // parameters params=u,v;...; the face and vertex the pane looks at are kept in currentface/currentvertex.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -19,7 +18,7 @@ namespace Bentley.Internal.MicroStation.Elements
             .Select(f => f.Split(',').Select(i => int.Parse(i, CultureInfo.InvariantCulture) - 1).ToArray()).ToList();
         string[] List(string key) => Record.Get(key, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         static double[] Numbers(string text) => text.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-        int[] CurrentFace => Faces.Count == 0 ? new int[0] : Faces[Math.Min(FaceIndex, Faces.Count - 1)];
+        int[] CurrentFace => Faces.Count == 0 ? new int[0] : Faces[System.Math.Min(FaceIndex, Faces.Count - 1)];
 
         public int FaceCount => Faces.Count;
         public int VertexCount => Record.Points.Count;
@@ -88,7 +87,7 @@ namespace Bentley.Internal.MicroStation.Elements
                         var a = Record.PointAt(face[0]); var b = Record.PointAt(face[i]); var c = Record.PointAt(face[i + 1]);
                         volume += (a.X * (b.Y * c.Z - b.Z * c.Y) - a.Y * (b.X * c.Z - b.Z * c.X) + a.Z * (b.X * c.Y - b.Y * c.X)) / 6.0;
                     }
-                return Math.Abs(volume);
+                return System.Math.Abs(volume);
             }
         }
 

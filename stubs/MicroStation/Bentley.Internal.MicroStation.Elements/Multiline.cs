@@ -2,7 +2,6 @@
 // distances d;d;...), per component N (profiles, then start cap, end cap, joints) compcolor_N, complevel_N, compstyle_N,
 // compweight_N, and the caps' shapes.
 using System;
-using Math = System.Math;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -56,11 +55,11 @@ namespace Bentley.Internal.MicroStation.Elements
         public bool StartCapLine { get { return Record.GetBool("startcapline"); } set { Record.SetBool("startcapline", value); } }
         public bool StartCapInnerArcs { get { return Record.GetBool("startcapinnerarcs"); } set { Record.SetBool("startcapinnerarcs", value); } }
         public bool StartCapOuterArc { get { return Record.GetBool("startcapouterarc"); } set { Record.SetBool("startcapouterarc", value); } }
-        public double StartCapAngle { get { return Record.GetDouble("startcapangle", Math.PI / 2); } set { Record.SetDouble("startcapangle", value); } }
+        public double StartCapAngle { get { return Record.GetDouble("startcapangle", System.Math.PI / 2); } set { Record.SetDouble("startcapangle", value); } }
         public bool EndCapLine { get { return Record.GetBool("endcapline"); } set { Record.SetBool("endcapline", value); } }
         public bool EndCapInnerArcs { get { return Record.GetBool("endcapinnerarcs"); } set { Record.SetBool("endcapinnerarcs", value); } }
         public bool EndCapOuterArc { get { return Record.GetBool("endcapouterarc"); } set { Record.SetBool("endcapouterarc", value); } }
-        public double EndCapAngle { get { return Record.GetDouble("endcapangle", Math.PI / 2); } set { Record.SetDouble("endcapangle", value); } }
+        public double EndCapAngle { get { return Record.GetDouble("endcapangle", System.Math.PI / 2); } set { Record.SetDouble("endcapangle", value); } }
         public bool JointsLine { get { return Record.GetBool("jointsline"); } set { Record.SetBool("jointsline", value); } }
 
     }

@@ -14,6 +14,13 @@ public static unsafe class Mdl
     static readonly Dictionary<ModelRecord, IntPtr> modelRefs = new Dictionary<ModelRecord, IntPtr>();
     static readonly HashSet<IntPtr> descriptors = new HashSet<IntPtr>();
 
+    /// <summary>The element cache of the model behind the model ref.</summary>
+    public static Bentley.DgnCache* mdlModelRef_getCache(Bentley.Ustn.DgnModelRef* modelRef)
+    {
+        var model = ModelOf(modelRef);
+        return null == model ? null : Bentley.DgnCache.For(model);
+    }
+
     public static Bentley.Ustn.DgnModelRef* mdlModelRef_getActive()
     {
         var model = Session.ActiveModel;
