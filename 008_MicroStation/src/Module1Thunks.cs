@@ -316,7 +316,7 @@ internal unsafe partial class Module1
 
     internal static bool mdlModelRef_isActive (Bentley.Ustn.DgnModelRef* modelRef)
     {
-        return null != modelRef && Mdl.ModelOf (modelRef) == HostStandIn.Session.ActiveModel;
+        return 0 != Bentley.MicroStation.Mdlmodel.mdlModelRef_isActiveModel (modelRef);
     }
 
     internal static Bentley.DgnFile* mdlModelRef_getDgnFile (Bentley.Ustn.DgnModelRef* modelRef)

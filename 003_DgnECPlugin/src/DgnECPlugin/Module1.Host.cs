@@ -55,8 +55,8 @@ internal static unsafe partial class Module1
     }
 
     internal static int mdlModelRef_isReadOnly (DgnModelRef* modelRef) { return Bentley.DgnCache.isReadOnly (mdlModelRef_getCache (modelRef)); }
-    internal static int mdlModelRef_isReference (DgnModelRef* modelRef) { return 0; }
-    internal static int mdlModelRef_isActiveModel (DgnModelRef* modelRef) { return (null != modelRef && ModelOf (modelRef) == Session.ActiveModel) ? 1 : 0; }
+    internal static int mdlModelRef_isReference (DgnModelRef* modelRef) { return Mdl.mdlModelRef_isReference (modelRef); }
+    internal static int mdlModelRef_isActiveModel (DgnModelRef* modelRef) { return Bentley.MicroStation.Mdlmodel.mdlModelRef_isActiveModel (modelRef); }
     internal static int mdlModelRef_modelsAreSame (DgnModelRef* modelRef1, DgnModelRef* modelRef2) { return (ModelOf (modelRef1) == ModelOf (modelRef2)) ? 1 : 0; }
 
     internal static DgnModelRef* mdlModelRef_findFromCacheInFile (Bentley.DgnCache* cache, DgnFile* dgnFile)

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using Bentley.Building.Mechanical.Components;
 
-namespace Bentley.Building.Mechanical.ComponentLibrary.Grille.Rectangular
+namespace Bentley.Building.Mechanical.ComponentLibrary
 {
     /// <summary>
-    /// The rest of Mesh (its other fragment, Bentley.Building.Mechanical.ComponentLibrary.cs, holds the discipline and
-    /// end data): the members of IBMechComponent as its sibling Grille.Round.SideMesh holds them. It keeps the
-    /// BMECObject it is given, has no ports or placement points and draws nothing.
+    /// The members of IBMechComponent as Grille.Round.SideMesh holds them, for the ref50 components whose other fragment
+    /// (Bentley.Building.Mechanical.ComponentLibrary.cs) holds only the discipline and end data (RoundConnection, Fixture,
+    /// Mesh): it keeps the BMECObject it is given, has no ports or placement points and draws nothing.
     /// </summary>
-    public partial class Mesh
+    public abstract class NonDrawingComponent
     {
         private IBMECObject _bmECObject;
 
@@ -56,5 +56,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Grille.Rectangular
         {
             return null;
         }
+    }
+}
+
+namespace Bentley.Building.Mechanical.ComponentLibrary.Grille.Rectangular
+{
+    /// <summary>The rest of Mesh: the members of IBMechComponent of a component that draws nothing.</summary>
+    public partial class Mesh : NonDrawingComponent
+    {
     }
 }

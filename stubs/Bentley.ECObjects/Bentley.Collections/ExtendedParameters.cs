@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Bentley.Collections
 {
-    public class ExtendedParameters : Dictionary<string, object>, IExtendedParameters, IAddAndSetNamedValues<object>
+    public class ExtendedParameters : Dictionary<string, object>, IExtendedParameters, IAddAndSetNamedValues<object>, IReadAndRemoveNamedValues<object>
     {
         public static IExtendedParameters Create() => new ExtendedParameters();
 

@@ -1,8 +1,6 @@
 // Stand-in for Bentley.EC.AbstractUI.AUICommandManager (EC framework: abstract UI): the registry of the command manager
 // extensions that offer the commands of a display item.
 using System.Collections.Generic;
-using Bentley.Collections;
-using Bentley.ECSystem.Session;
 
 namespace Bentley.EC.AbstractUI
 {
@@ -16,20 +14,6 @@ namespace Bentley.EC.AbstractUI
         public void RegisterExtension(IAUICommandManagerExtension extension)
         {
             if (!extensions.Contains(extension)) extensions.Add(extension);
-        }
-
-        public IList<IAUICommandManagerExtension> Extensions => extensions;
-
-        /// <summary>The commands every registered extension offers for the item.</summary>
-        public AUICommandItemList GetCommandItems(ECSession session, AUIDisplayItem displayItem, IExtendedParameters context)
-        {
-            var items = new AUICommandItemList("CommandManager", "The commands of the registered extensions");
-            foreach (var extension in extensions)
-            {
-                var offered = extension.GetCommandItems(session, displayItem, context);
-                if (offered != null) foreach (var item in offered) items.Add(item);
-            }
-            return items;
         }
     }
 }

@@ -52,15 +52,8 @@ namespace Bentley.EC.Controls
         /// <summary>Whether the tree must be rebuilt before it is shown again.</summary>
         public bool ContentOutOfDate { get; set; }
 
-        /// <summary>Raised with the message of an error of the tree.</summary>
-        public event EventHandler<TreeDefinitionErrorEventArgs> ErrorOccurred;
-
-        /// <summary>Tells the listeners (and the output) of an error of the tree.</summary>
-        public void FireErrorEvent(string message)
-        {
-            Console.Error.WriteLine("tree " + Name + ": " + message);
-            ErrorOccurred?.Invoke(this, new TreeDefinitionErrorEventArgs(message));
-        }
+        /// <summary>Tells the output of an error of the tree.</summary>
+        public void FireErrorEvent(string message) => Console.Error.WriteLine("tree " + Name + ": " + message);
 
         /// <summary>Closes the tree's panel (it is no longer active).</summary>
         public void ClosePanel() => IsActive = false;

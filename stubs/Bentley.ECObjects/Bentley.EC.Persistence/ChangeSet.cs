@@ -60,9 +60,6 @@ namespace Bentley.EC.Persistence
 
         readonly Dictionary<IECInstance, IECInstance> baselines = new Dictionary<IECInstance, IECInstance>();
 
-        /// <summary>Records the state the instance had before it was changed.</summary>
-        public void SetBaseline(IECInstance instance, IECInstance baseline) => baselines[instance] = baseline;
-
         /// <summary>The state the instance had before it was changed; null when none was recorded.</summary>
         public IECInstance GetBaseline(IECInstance instance) => baselines.TryGetValue(instance, out var baseline) ? baseline : null;
 

@@ -21,16 +21,12 @@ namespace Bentley.EC.Persistence
         {
             InstanceChangeRecords.AddRange(instanceChanges);
             foreach (var change in relationshipChanges)
-            {
-                RelationshipChanges.Add(change);
                 if (change is InstanceChangeRecord record) RelationshipChangeRecords.Add(record);
-            }
         }
 
         public RepositoryConnection Connection { get; }
         public ChangeClassification ChangeClassification { get; }
         public List<InstanceChangeRecord> InstanceChangeRecords { get; } = new List<InstanceChangeRecord>();
         public List<InstanceChangeRecord> RelationshipChangeRecords { get; } = new List<InstanceChangeRecord>();
-        public List<object> RelationshipChanges { get; } = new List<object>();
     }
 }

@@ -33,12 +33,10 @@ namespace Bentley.EC.Persistence
         {
         }
 
-        public new int Count => instances.Count;
         public IECInstance this[int index] => instances[index];
         public IECInstance GetElement(int index) => instances[index];
         /// <summary>The query the results answer (set by the persistence service).</summary>
         public Query.ECQuery ContainerQuery { get; set; }
-        public new IEnumerable<IECInstance> ElementsInAllPages => instances;
         public int PageCount => (instances.Count + pageSize - 1) / pageSize;
         public IEnumerable<IECInstance> ElementsInCurrentPage => instances.Skip(page * pageSize).Take(pageSize);
 

@@ -27,7 +27,7 @@ namespace Bentley.ECObjects.Lightweight
         }
 
         public LightweightClass StructClass { get; }
-        public IECLightweightType MemberType { get; }
+        IECLightweightType MemberType { get; }
         public string Name => (StructClass?.Name ?? MemberType.Name) + "[]";
         public Type NativeCLRType => StructClass != null ? typeof(IECInstance[]) : typeof(object[]);
         public IsNullDelegate IsNullDelegate { get; set; }

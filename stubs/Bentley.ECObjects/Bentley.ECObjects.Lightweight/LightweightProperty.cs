@@ -21,8 +21,7 @@ namespace Bentley.ECObjects.Lightweight
 
         // The property-pane settings of the property (kept by Bentley.ECObjects.UI.ECPropertyPane; SetExtendedType: PropertyPaneExtensions).
         public void SetCategory(Bentley.ECObjects.Instance.IECInstance category) => Bentley.ECObjects.UI.ECPropertyPane.SetCategory(this, category);
-        public void SetCategory(Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory category) =>
-            Bentley.ECObjects.UI.ECPropertyPane.SetCategory(this, Bentley.ECObjects.UI.ECPropertyPane.CreateStandardCategoryAttribute(category));
+        public void SetCategory(Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory category) => Bentley.ECObjects.UI.ECPropertyPane.SetCategory(this, category);
         public void SetPriority(int priority) => Bentley.ECObjects.UI.ECPropertyPane.SetPriority(this, priority);
         public void SetDWGPropertyName(string dwgName) => Bentley.ECObjects.UI.ECPropertyPane.SetDWGPropertyName(this, dwgName);
 

@@ -13,7 +13,7 @@ namespace Bentley.ECObjects.Schema
         }
 
         /// <summary>The extended data key of the order id at that end.</summary>
-        public static string OrderIdKey(OrderEnd end) => "ECObjects.OrderId." + end;
+        static string OrderIdKey(OrderEnd end) => "ECObjects.OrderId." + end;
 
         public static void SetRelationshipOrderId(IECRelationshipInstance relationship, object orderId, OrderEnd end) =>
             relationship.ExtendedDataValueSetter[OrderIdKey(end)] = orderId;

@@ -1,5 +1,5 @@
 // Stand-in for the EC framework's property-pane extension calls on a property or class (prop.SetAlwaysExpand(...),
-// prop.HideProperty(), cls.SetDontShowNullProperties(), ...): the same settings ECPropertyPane keeps per property/class.
+// prop.HideProperty(true, false), cls.SetDontShowNullProperties(), ...): the same settings ECPropertyPane keeps per property/class.
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 
@@ -10,10 +10,8 @@ namespace Bentley.ECObjects.UI
         public static void SetExtendedType(this IECProperty property, ECPropertyPane.PropertyExtendedType extendedType) => ECPropertyPane.SetExtendedType(property, extendedType);
         public static void SetExtendedType(this IECProperty property, IECInstance extendedType) => ECPropertyPane.SetExtendedType(property, extendedType);
         public static void SetMemberExtendedType(this IECProperty property, ECPropertyPane.PropertyExtendedType extendedType) => ECPropertyPane.SetMemberExtendedType(property, extendedType);
-        public static void SetMemberExtendedType(this IECProperty property, IECInstance extendedType) => ECPropertyPane.SetMemberExtendedType(property, extendedType);
         public static void SetAlwaysExpand(this IECProperty property, bool expand) => ECPropertyPane.SetAlwaysExpand(property, expand);
         public static void SetRequiresReload(this IECProperty property) => ECPropertyPane.SetRequiresReload(property);
-        public static void HideProperty(this IECProperty property) => ECPropertyPane.HideProperty(property);
         public static void HideProperty(this IECProperty property, bool hide, bool hideMembers) => ECPropertyPane.HideProperty(property, hide, hideMembers);
         public static void SetBooleanDisplayStrings(this IECProperty property, string trueString, string falseString) => ECPropertyPane.SetBooleanDisplayStrings(property, trueString, falseString);
         public static void SetStandardIntValues(this IECProperty property, bool mustBeFromList, string[] displayStrings, int[] values) =>

@@ -10,16 +10,12 @@ namespace Bentley.ECObjects.Units
         static readonly System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema> customizations = new System.Collections.Generic.List<Bentley.ECObjects.Schema.IECSchema>();
 
         /// <summary>Whether the schema name names a unit customization schema (its name holds "UnitCustomization").</summary>
-        public static bool IsUnitCustomizationSchemaName(string schemaName) =>
+        public static bool IsUnitCustomizationSchema(string schemaName) =>
             schemaName != null && schemaName.IndexOf("UnitCustomization", System.StringComparison.OrdinalIgnoreCase) >= 0;
-
-        public static bool IsUnitCustomizationSchema(Bentley.ECObjects.Schema.IECSchema schema) => schema != null && IsUnitCustomizationSchemaName(schema.Name);
-
-        public static bool IsUnitCustomizationSchema(string schemaName) => IsUnitCustomizationSchemaName(schemaName);
 
         /// <summary>The names among those given that name unit customization schemas.</summary>
         public static System.Collections.Generic.List<string> CreateListOfUnitCustomizationSchemaNames(string[] schemaNames) =>
-            new System.Collections.Generic.List<string>(System.Linq.Enumerable.Where(schemaNames, IsUnitCustomizationSchemaName));
+            new System.Collections.Generic.List<string>(System.Linq.Enumerable.Where(schemaNames, IsUnitCustomizationSchema));
 
         /// <summary>Loads the customizations of the schemas into the units system (a schema loaded before is not added twice).</summary>
         public static void LoadUnitsFrameworkCustomizations(Bentley.ECObjects.Schema.IECSchema[] schemas)

@@ -3,7 +3,7 @@
 // ECProperty and ECArrayProperty with propertyName, typeName, displayLabel; ECCustomAttributes of classes and properties, each child an
 // attribute instance of the class of that name declared before (else of
 // string properties, those whose elements hold elements string arrays), its child elements its values; ECRelationshipClass
-// with Source and Target holding Class class="...") into an in-memory schema. Malformed XML throws XmlException.
+// with strength, strengthDirection and Source and Target holding Class class="...") into an in-memory schema. Malformed XML throws XmlException.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,14 @@ namespace Bentley.ECObjects.XML
                 var isRelationship = classElement.Name.LocalName == "ECRelationshipClass";
                 var ecClass = isRelationship ? new ECRelationshipClass((string)classElement.Attribute("typeName"))
                     : new ECClass((string)classElement.Attribute("typeName"), (string)classElement.Attribute("isStruct") == "True");
-                if (isRelationship) relationships.Add(new KeyValuePair<ECRelationshipClass, XElement>((ECRelationshipClass)ecClass, classElement));
+                if (isRelationship)
+                {
+                    var relationship = (ECRelationshipClass)ecClass;
+                    if (Enum.TryParse((string)classElement.Attribute("strength"), true, out StrengthType strength)) relationship.Strength = strength;
+                    if (Enum.TryParse((string)classElement.Attribute("strengthDirection"), true, out Bentley.EC.Persistence.Query.RelatedInstanceDirection direction))
+                        relationship.StrengthDirection = direction;
+                    relationships.Add(new KeyValuePair<ECRelationshipClass, XElement>(relationship, classElement));
+                }
                 ecClass.CustomAttributes.AddRange(CustomAttributes(classElement, schema));
                 ecClass.IsCustomAttribute = (string)classElement.Attribute("isCustomAttributeClass") == "True";
                 ecClass.IsDomainClass = (string)classElement.Attribute("isDomainClass") != "False" && !ecClass.IsStruct && !ecClass.IsCustomAttribute;

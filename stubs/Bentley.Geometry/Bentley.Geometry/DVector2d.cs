@@ -12,8 +12,5 @@ namespace Bentley.Geometry
 
         /// <summary>The vector from the origin to the point.</summary>
         public void Init(ref DPoint2d point) { X = point.X; Y = point.Y; }
-
-        public double x { get { return X; } set { X = value; } }
-        public double y { get { return Y; } set { Y = value; } }
     }
 }

@@ -32,22 +32,16 @@ namespace Host.Joins
     {
         static readonly ECSession session = new ECSession();
 
-        static void Report(Action action)
-        {
-            try { action(); }
-            catch (Exception e) { e = (e as TargetInvocationException)?.InnerException ?? e; Session.Out.WriteLine($"{e.GetType().Name}: {e.Message}"); }
-        }
-
         /// <summary>A connection that allows editing (the user's choice in MicroStation's connection dialog).</summary>
         static RepositoryConnection Open(string location) =>
             DgnECRepositoryConnectionProvider.GetInstance().Open(session, location ?? "", new DgnECConnectionOptions { AllowEditing = true }.ConnectionInfoObject, null);
 
         [HostKeyin("host dgnec open")]
         public static void OpenConnection(string unparsed) =>
-            Report(() => Session.Out.WriteLine("connection " + Open(unparsed.Trim()).DisplayLabel));
+            Session.Out.WriteLine("connection " + Open(unparsed.Trim()).DisplayLabel);
 
         [HostKeyin("host dgnec create")]
-        public static void CreateRepository(string unparsed) => Report(() =>
+        public static void CreateRepository(string unparsed)
         {
             var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var properties = new ECClass("DgnRepositoryCreation");
@@ -58,10 +52,10 @@ namespace Host.Joins
             instance["Seed"].StringValue = args.Length > 1 ? args[1] : "";
             var identifier = DgnECRepositoryConnectionProvider.GetInstance().Create(session, instance, null);
             Session.Out.WriteLine("created repository " + identifier.Location);
-        });
+        }
 
         [HostKeyin("host dgnec insert")]
-        public static void Insert(string unparsed) => Report(() =>
+        public static void Insert(string unparsed)
         {
             var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             IECSchema schema;
@@ -76,10 +70,10 @@ namespace Host.Joins
             changeSet.Add(instance, ChangeSetElementState.New);
             provider.CommitChangeSet(connection, changeSet, "host dgnec insert", WriteModifiers.None, null, null, new Bentley.ECSystem.Operations.BatchExecutionController<Bentley.ECObjects.Instance.IECInstance>(), Bentley.Collections.ExtendedParameters.Create());
             Session.Out.WriteLine("inserted " + instance.InstanceId);
-        });
+        }
 
         [HostKeyin("host dgnec query")]
-        public static void Query(string unparsed) => Report(() =>
+        public static void Query(string unparsed)
         {
             var connection = Open("");
             var schemaName = DgnECPersistenceProvider.GetInstance().GetLocalSchemaNames(connection)
@@ -88,21 +82,21 @@ namespace Host.Joins
             var query = new ECQuery(DgnECPersistenceProvider.GetInstance().GetSchema(connection, schemaName).GetClass(unparsed.Trim()));
             foreach (var instance in DgnECPersistenceProvider.GetInstance().ExecuteQuery(connection, query, -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages)
                 Session.Out.WriteLine(instance.InstanceId);
-        });
+        }
 
         [HostKeyin("host dgnec dump")]
         public static void Dump(string unparsed) =>
-            Report(() => Dumper.DumpXml(Open(""), unparsed.Trim().Length == 0 ? null : unparsed.Trim()));
+            Dumper.DumpXml(Open(""), unparsed.Trim().Length == 0 ? null : unparsed.Trim());
 
         [HostKeyin("host dgnec locate")]
-        public static void Locate(string unparsed) => Report(() =>
+        public static void Locate(string unparsed)
         {
             var connection = Open("");
             var instance = new ECClass("Located").CreateInstance();
             instance.InstanceId = unparsed.Trim();
             var elements = new DgnElementLocator().GetElement(connection, instance, null);
             Session.Out.WriteLine((elements?.Count ?? 0) + " element(s)");
-        });
+        }
 
         [HostKeyin("host dgnec id")]
         public static void InstanceId(string unparsed)
@@ -134,7 +128,7 @@ namespace Host.Joins
         }
 
         [HostKeyin("host dgnec changed")]
-        public static unsafe void ElementChanged(string unparsed) => Report(() =>
+        public static unsafe void ElementChanged(string unparsed)
         {
             var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var element = args.Length == 0 ? null : Session.ActiveModel.Find(long.Parse(args[0]));
@@ -167,16 +161,16 @@ namespace Host.Joins
                 DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
             }
             if (listener.Count == 0) Session.Out.WriteLine("no instance changed");
-        });
+        }
 
         [HostKeyin("host dgnec treeschema")]
-        public static void TreeSchema(string unparsed) => Report(() =>
+        public static void TreeSchema(string unparsed)
         {
             var helper = typeof(DgnECPersistence).Assembly.GetType("Bentley.DGNECPlugin.DgnTreeSupplierHelper");
             var schema = (IECSchema)helper.GetProperty("LocalSchema", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
             Session.Out.WriteLine(schema.FullName);
             foreach (var ecClass in schema.GetClasses())
                 Session.Out.WriteLine("  " + ecClass.Name + ": " + string.Join(", ", ecClass.Select(p => p.Name)));
-        });
+        }
     }
 }

@@ -221,10 +221,7 @@ namespace Host.Joins
         [HostKeyin("host mdlcustomize load")]
         public static unsafe void LoadActiveFile(string unparsed)
         {
-            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
-                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
-            if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
-                TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+            // the customize extenders were handed to the template manager at start (CustomizeExtendersStart below)
             global::Module1.mdlCustomize_processFileEvents(CustomizationCondition.LOADED_DGN, DgnFile.For(Session.ActiveFile), null);
             var entry = TemplateExtensionManager.ElementTemplateDataTree.CurrentFile;
             Session.Out.WriteLine("customize data loaded: " + (null == entry ? 0 : entry.GetNodeCount(false)) + " element templates");

@@ -4,11 +4,6 @@ namespace Bentley.Building.Mechanical.Assemblies
 {
     public enum BMdAttrDataType
     {
-        String = 0,
-        Integer = 1,
-        Double = 2,
-        Distance = 3,
-        Angle = 4,
-        Boolean = 5
+        Distance = 3
     }
 }

@@ -6,9 +6,7 @@ namespace Bentley.Building.Mechanical.Assemblies
     {
         public enum Class
         {
-            Library = 0,
-            Catalog = 1,
-            Custom = 2
+            Library = 0
         }
     }
 }

@@ -57,26 +57,13 @@ namespace Bentley.ECXAttributes
             return schema != null;
         }
 
-        // The EC instances kept on models' header elements (by model), visited by TraverseModelHeaderElement.
-        static readonly Dictionary<HostStandIn.ModelRecord, List<Bentley.ECObjects.Instance.IECInstance>> modelHeaderInstances =
-            new Dictionary<HostStandIn.ModelRecord, List<Bentley.ECObjects.Instance.IECInstance>>();
-
         public delegate bool ProcessInstance(Bentley.ECObjects.Instance.IECInstance instance, object userObject);
         public delegate bool RejectInstance(string xml, Bentley.ECObjects.Instance.IECInstance instance, object userObject);
 
-        /// <summary>Keeps an instance on the model's header element.</summary>
-        public static void AddModelHeaderInstance(Bentley.Internal.MicroStation.ModelReference model, Bentley.ECObjects.Instance.IECInstance instance)
-        {
-            if (!modelHeaderInstances.TryGetValue(model.Model, out var list)) modelHeaderInstances[model.Model] = list = new List<Bentley.ECObjects.Instance.IECInstance>();
-            list.Add(instance);
-        }
-
-        /// <summary>Calls process for each instance on the model's header element until it returns true.</summary>
+        /// <summary>Calls process for each EC instance on the model's header element until it returns true. The host
+        /// stand-in's models have no header element (nothing stores instances there), so it visits none.</summary>
         public static void TraverseModelHeaderElement(ProcessInstance process, RejectInstance reject, Bentley.Internal.MicroStation.ModelReference model, object userObject)
         {
-            if (model?.Model == null || !modelHeaderInstances.TryGetValue(model.Model, out var list)) return;
-            foreach (var instance in list.ToList())
-                if (process(instance, userObject)) return;
         }
     }
 }

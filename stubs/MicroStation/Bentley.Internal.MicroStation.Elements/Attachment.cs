@@ -28,8 +28,6 @@ namespace Bentley.Internal.MicroStation.Elements
         public bool DisplayRasterReferences { get { return Record.GetBool("displayraster", true); } set { Record.SetBool("displayraster", value); } }
         public bool UseLights { get { return Record.GetBool("uselights"); } set { Record.SetBool("uselights", value); } }
         public bool UseAnnotationScale { get { return Record.GetBool("useannotationscale"); } set { Record.SetBool("useannotationscale", value); } }
-        /// <summary>0..1</summary>
-        public new double Transparency { get { return Record.GetDouble("transparency"); } set { Record.SetDouble("transparency", value); } }
         public double DisplayScale => Record.GetDouble("displayscale", 1.0);
         public DPoint3d Offset => Record.PointAt(0);
         /// <summary>Geographic attachment needs geographic coordinate systems on both files (config GCS).</summary>

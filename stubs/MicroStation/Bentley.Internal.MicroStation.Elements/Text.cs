@@ -115,13 +115,7 @@ namespace Bentley.Internal.MicroStation.Elements
         {
             get
             {
-                if (!Record.Properties.ContainsKey("annoscale")) return null;
-                double factor = Record.GetDouble("annoscale", 1.0);
-                string name = factor.ToString(CultureInfo.InvariantCulture);
-                using (var scales = new ScaleEnumerator())
-                    while (scales.MoveNext())
-                        if (scales.Current.ScaleFactor == factor) { name = scales.Current.Name; break; }
-                return new Scale(name, ref factor);
+                return Record.Properties.ContainsKey("annoscale") ? Scale.FindByFactor(Record.GetDouble("annoscale", 1.0)) : null;
             }
             set
             {

@@ -81,18 +81,7 @@ namespace Bentley.Internal.MicroStation
         public double Transparency { get { return Real("TRANSPARENCY", 0.0); } set { Set("TRANSPARENCY", value); } }
 
         /// <summary>The detail scale of the attachment (a named scale), 1:1 when unset.</summary>
-        public Scale DetailScale
-        {
-            get
-            {
-                double factor = Real("DETAILSCALE", 1.0);
-                string name = factor.ToString(CultureInfo.InvariantCulture);
-                using (var scales = new ScaleEnumerator())
-                    while (scales.MoveNext())
-                        if (scales.Current.ScaleFactor == factor) { name = scales.Current.Name; break; }
-                return new Scale(name, ref factor);
-            }
-        }
+        public Scale DetailScale => Scale.FindByFactor(Real("DETAILSCALE", 1.0));
 
         /// <summary>The reference's offset (UORs of the master): "x,y,z".</summary>
         public DPoint3d Offset

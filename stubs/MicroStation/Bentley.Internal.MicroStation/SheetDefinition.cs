@@ -43,12 +43,7 @@ namespace Bentley.Internal.MicroStation
             get
             {
                 double factor = GetDouble("ANNOTATIONSCALE");
-                if (factor == 0.0) factor = 1.0;
-                string name = factor.ToString(CultureInfo.InvariantCulture);
-                using (var scales = new ScaleEnumerator())
-                    while (scales.MoveNext())
-                        if (scales.Current.ScaleFactor == factor) { name = scales.Current.Name; break; }
-                return new Scale(name, ref factor);
+                return Scale.FindByFactor(factor == 0.0 ? 1.0 : factor);
             }
             set { SetDouble("ANNOTATIONSCALE", value.ScaleFactor); }
         }

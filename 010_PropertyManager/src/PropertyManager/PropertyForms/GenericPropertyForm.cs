@@ -42,8 +42,5 @@ namespace Bentley.Properties.PropertyForms
 			AcceptButton = ok;
 			CancelButton = cancel;
 		}
-
-		/// <summary>The pane showing the instances.</summary>
-		public ECPropertyPane Pane { get { return m_pane; } }
 	}
 }

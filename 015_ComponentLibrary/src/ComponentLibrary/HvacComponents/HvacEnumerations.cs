@@ -58,13 +58,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     }
 
     /// <summary>
-    /// The fill mode handed to BMApplication.Create*Element: 0 not filled (as the other callers pass), 1 filled, 2 outlined.
+    /// The fill mode handed to BMApplication.Create*Element: 0 not filled (as the other callers pass).
     /// </summary>
     public static class MsdFillType
     {
         public const int NotFilled = 0;
-        public const int Filled = 1;
-        public const int Outlined = 2;
     }
 
     /// <summary>

@@ -17,11 +17,6 @@ namespace Bentley.DGNECPlugin
                 return new PersistenceStrategy[0];
             return new PersistenceStrategy[] { new DefaultPersistenceStrategy (schemas) };
         }
-
-        public override string FriendlyName
-        {
-            get { return "ECXAttributes"; }
-        }
     }
 
     /// <summary>
@@ -39,11 +34,6 @@ namespace Bentley.DGNECPlugin
             if (0 == schemas.Count)
                 return new PersistenceStrategy[0];
             return new PersistenceStrategy[] { new PropertyEnablerPersistenceStrategies (schemas) };
-        }
-
-        public override string FriendlyName
-        {
-            get { return "PropertyEnablers"; }
         }
     }
 }
