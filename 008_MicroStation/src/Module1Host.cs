@@ -1,9 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using HostStandIn;
 
 // The host functions the mixed-mode code reaches through Module1 (MicroStation's MDL C API), here over the host's
-// design files; the icon export and the detailing-symbol style check stay native.
+// design files, forwarded to the host stand-in.
 internal unsafe partial class Module1
 {
     internal static Bentley.Ustn.DgnModelRef* mdlModelRef_getActive ()
@@ -18,12 +17,12 @@ internal unsafe partial class Module1
 
     internal static int mdlModelRef_treatAs3D (Bentley.Ustn.DgnModelRef* modelRef)
     {
-        return null != modelRef && new Bentley.Internal.MicroStation.ModelReference (Mdl.ModelOf (modelRef)).Is3D ? 1 : 0;
+        return null == modelRef ? 0 : Mdl.mdlModelRef_is3D (modelRef);
     }
 
     internal static double mdlModelRef_getUorPerMaster (Bentley.Ustn.DgnModelRef* modelRef)
     {
-        return new Bentley.Internal.MicroStation.ModelReference (Mdl.ModelOf (modelRef) ?? HostStandIn.Session.ActiveModel).UORsPerMasterUnit;
+        return Mdl.mdlModelRef_getUorPerMaster (modelRef);
     }
 
     internal static Bentley.Ustn.DgnModelRef* msDgnFile_getFirstModelRef (Bentley.DgnFile* dgnFile)
@@ -34,13 +33,13 @@ internal unsafe partial class Module1
     /// <summary>1 when the file on disk changed after it was read.</summary>
     internal static int dgnFileObj_isOutdated (Bentley.DgnFile* dgnFile)
     {
-        DesignFile file = Bentley.DgnFile.FileOf (dgnFile);
-        return null != file && !System.IO.File.Exists (file.Path) && System.IO.Path.IsPathRooted (file.Path) ? 1 : 0;
+        string path = new string (Mdl.dgnFileObj_wGetName (dgnFile));
+        return !System.IO.File.Exists (path) && System.IO.Path.IsPathRooted (path) ? 1 : 0;
     }
 
     internal static char* dgnFileObj_wGetName (Bentley.DgnFile* dgnFile)
     {
-        return (char*)Marshal.StringToHGlobalUni (Bentley.DgnFile.FileOf (dgnFile)?.Path ?? string.Empty);
+        return Mdl.dgnFileObj_wGetName (dgnFile);
     }
 
     internal static int dgnFileObj_getTargetFormat (Bentley.DgnFile* dgnFile)
@@ -79,12 +78,15 @@ internal unsafe partial class Module1
         s_userPrefFileDepth--;
     }
 
-    // Exports the icons of the cache's file to the directory (native).
-    [DllImport ("ustation.dll", EntryPoint = "aob")]
-    internal static extern int aob (Bentley.DgnCache* cache, char* destinationDirectory);
+    // Exports the icons of the cache's file to the directory.
+    internal static int aob (Bentley.DgnCache* cache, char* destinationDirectory)
+    {
+        return Mdl.mdlVectorIcon_exportIcons (cache, destinationDirectory);
+    }
 
     // Lets the detailing-symbol style check its changed values (native detailing-symbol manager).
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "validateStyle")]
-    [return: MarshalAs (UnmanagedType.U1)]
-    internal static extern bool validateStyle ([MarshalAs (UnmanagedType.IUnknown)] object styleNode, [MarshalAs (UnmanagedType.IUnknown)] object originalInstanceList);
+    internal static bool validateStyle (object styleNode, object originalInstanceList)
+    {
+        return Mdl.detailingSymbol_validateStyle (styleNode, originalInstanceList);
+    }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Bentley.ECObjects.Instance;
 using Bentley.MicroStation.Templates.Support;
-using HostStandIn;
 
 // The C++/CLI half of the global Module1 that the customize, NamedTool and detailing-symbol thunks call: native
 // objects (element templates, named tools, tool-data nodes, checker iterators) holding GC handles of managed
@@ -321,8 +320,7 @@ internal unsafe partial class Module1
 
     internal static Bentley.DgnFile* mdlModelRef_getDgnFile (Bentley.Ustn.DgnModelRef* modelRef)
     {
-        ModelRecord model = Mdl.ModelOf (modelRef);
-        return null == model ? null : Bentley.DgnFile.For (model.File);
+        return Mdl.mdlModelRef_getDgnFile (modelRef);
     }
 
     internal static Bentley.DgnFile* GetActiveDgnFilePointer ()
@@ -332,8 +330,7 @@ internal unsafe partial class Module1
 
     internal static Bentley.DgnFile* elementRef_getDgnFileObj (Bentley.IElementRef* elemRef)
     {
-        ElementRecord element = Bentley.IElementRef.Element (elemRef);
-        return null == element ? null : Bentley.DgnFile.For (element.Model.File);
+        return Mdl.elementRef_getDgnFileObj (elemRef);
     }
 
     internal static Bentley.DgnCache* dgnFileObj_getNonModelCache (Bentley.DgnFile* dgnFile)
@@ -343,8 +340,7 @@ internal unsafe partial class Module1
 
     internal static Bentley.IElementRef* dgnCache_findElemByID (Bentley.DgnCache* cache, ulong elementId)
     {
-        ElementRecord element = Bentley.DgnCache.ModelOf (cache)?.Find ((long)elementId);
-        return null == element ? null : (Bentley.IElementRef*)Bentley.IElementRef.For (element);
+        return Mdl.dgnCache_findElemByID (cache, elementId);
     }
 
     // ElemHandle::IsValid, GetElementRef, GetModelRef

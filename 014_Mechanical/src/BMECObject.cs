@@ -62,14 +62,12 @@ namespace Bentley.Building.Mechanical.Api
 
         private static class NativeMethods
         {
-            [DllImport("ustation.dll")]
-            public static extern unsafe Ustn.DgnModelRef* mdlModelRef_getActive();
+            // ustation.dll's functions, forwarded to the host stand-in
+            public static unsafe Ustn.DgnModelRef* mdlModelRef_getActive() => Mdl.mdlModelRef_getActive();
 
-            [DllImport("ustation.dll")]
-            public static extern unsafe double mdlModelRef_getUorPerSub(Ustn.DgnModelRef* modelRef);
+            public static unsafe double mdlModelRef_getUorPerSub(Ustn.DgnModelRef* modelRef) => Mdl.mdlModelRef_getUorPerSub(modelRef);
 
-            [DllImport("ustation.dll")]
-            public static extern unsafe int mdlModelRef_isReadOnly(Ustn.DgnModelRef* modelRef);
+            public static unsafe int mdlModelRef_isReadOnly(Ustn.DgnModelRef* modelRef) => Mdl.mdlModelRef_isReadOnly(modelRef);
         }
 
         /// <summary>

@@ -266,8 +266,8 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Creates the component in the active model: its component's graphics are added to the model and the
-        /// instance is persisted on the first element. Returns 0 when done.
+        /// Creates the component in the active model: its component's graphics (none when it hands none), moved by the
+        /// object's transform, are added to the model and the instance is persisted on the first element. Returns 0 when done.
         /// </summary>
         public unsafe int Create()
         {
@@ -282,8 +282,11 @@ namespace Bentley.Building.Mechanical.Api
             if (null != _component)
             {
                 _component.Setup();
-                foreach (ElementHolder holder in _component.Create3DElements())
+                foreach (ElementHolder holder in _component.Create3DElements() ?? new List<ElementHolder>())
                 {
+                    if (null == holder)
+                        continue;
+                    holder.Transform(_transform, true);
                     long id = Mdl.mdlElmdscr_add(holder.GetElementDescr(true));
                     if (0 == elementId)
                         elementId = id;
@@ -294,9 +297,26 @@ namespace Bentley.Building.Mechanical.Api
             if (0 != elementId)
                 _instance.InstanceId = Bentley.DGNECPlugin.DgnECPersistence.CreatePartialInstanceId(api.Connection, (IntPtr)_modelRef, (ulong)elementId);
 
+            // its ports (and what else it holds) are stored on its element too, then the relationships to them
+            List<IECRelationshipInstance> held = new List<IECRelationshipInstance>();
+            foreach (IECRelationshipInstance relationship in _instance.GetRelationshipInstances())
+                if (relationship.Source == _instance && !DGNECPluginUtils.IsPersistentId(relationship.Target.InstanceId))
+                    held.Add(relationship);
             using (ChangeSet changeSet = new ChangeSet())
             {
                 changeSet.Add(_instance, ChangeSetElementState.Added);
+                foreach (IECRelationshipInstance relationship in held)
+                {
+                    if (0 != elementId)
+                        relationship.Target.InstanceId = _instance.InstanceId;
+                    changeSet.Add(relationship.Target, ChangeSetElementState.Added);
+                }
+                api.BMPersistenceService.CommitChangeSet(api.Connection, changeSet);
+            }
+            using (ChangeSet changeSet = new ChangeSet())
+            {
+                foreach (IECRelationshipInstance relationship in held)
+                    changeSet.Add(relationship, ChangeSetElementState.Added);
                 foreach (IECRelationshipInstance relationship in _relationships)
                     changeSet.Add(relationship, ChangeSetElementState.Added);
                 api.BMPersistenceService.CommitChangeSet(api.Connection, changeSet);

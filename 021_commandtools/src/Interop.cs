@@ -26,6 +26,9 @@ namespace Bentley.Ustn.Events
       *_buttonEvent = *ev;
       _point = new Bentley.Geometry.DPoint3d (ev->point.x, ev->point.y, ev->point.z);
       _screenPoint = new System.Drawing.Point ((int)ev->viewPoint.x, (int)ev->viewPoint.y);
+      _isShiftKey = 0 != (ev->qualifierMask & 1);
+      _isControlKey = 0 != (ev->qualifierMask & 2);
+      _isAltKey = 0 != (ev->qualifierMask & 4);
       }
 
     unsafe private void FreeButtonEvent ()

@@ -1,8 +1,5 @@
-using System.Runtime.InteropServices;
-
-// Native MDL functions the tool helpers call.
+// Native MDL functions the tool helpers call (ustation.dll), forwarded to the host's global Mdl functions.
 internal static class Module1
 {
-	[DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-	public static extern int mdlState_setFunction(int type, int function);
+	public static int mdlState_setFunction(int type, int function) => Mdl.mdlState_setFunction(type, function);
 }

@@ -43,7 +43,11 @@ namespace Host
             return 0;
         }
 
-        // A modal dialog or message box that a key-in opens is printed and closed, so that the start runs unattended.
+        // The answers given by "host answer" for the dialogs of the next key-in, in the order they open.
+        static readonly Queue<string[]> answers = new Queue<string[]>();
+
+        // A modal dialog, message box or form run with Application.Run that a key-in opens is printed and closed with
+        // the next answer given by "host answer" (Cancel when none is left), so that the start runs unattended.
         static void Run(string keyin)
         {
             Console.WriteLine("> " + keyin);
@@ -51,17 +55,103 @@ namespace Host
             var timer = new Timer { Interval = 250 };
             timer.Tick += (sender, e) =>
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && before.Add(f)).ToList())
+                var opened = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !before.Contains(f)).ToList();
+                var dialogs = opened.Where(f => f.Modal).ToList();
+                foreach (var form in dialogs.Count > 0 ? dialogs : opened.Where(RunByApplication).ToList())
                 {
-                    Console.WriteLine($"dialog opened: {form.Text} ({form.GetType().Name}), closed");
-                    form.Close();
+                    before.Add(form);
+                    Answer(form, answers.Count > 0 ? answers.Dequeue() : new[] { "Cancel" });
                 }
             };
             timer.Start();
             Session.RunKeyin(keyin);
             timer.Stop();
+            if (!keyin.Trim().StartsWith("host answer", StringComparison.OrdinalIgnoreCase)) answers.Clear();
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => before.Add(f)).ToList())
                 Console.WriteLine($"window opened: {form.Text} ({form.GetType().Name})");
+        }
+
+        // Mono keeps the context of Application.Run on the form it runs.
+        static bool RunByApplication(Form form) =>
+            typeof(Form).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) != null;
+
+        [HostKeyin("host answer")]
+        public static void GiveAnswer(string unparsed)
+        {
+            var words = System.Text.RegularExpressions.Regex.Matches(unparsed, "[^\\s=\"]+=\"[^\"]*\"|[^\\s\"]+|\"[^\"]*\"")
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value.Replace("\"", "")).ToArray();
+            if (words.Length == 0 || !Enum.TryParse(words[0], true, out DialogResult result))
+            {
+                Session.Out.WriteLine("usage: host answer OK|Yes|No|Cancel|Abort|Retry|Ignore [FIELD=VALUE ...]");
+                return;
+            }
+            answers.Enqueue(words);
+            Session.Out.WriteLine($"the next dialog is answered {result}");
+        }
+
+        // Fills the dialog's fields with the answer's values, then answers it as its button of that result would.
+        static void Answer(Form form, string[] answer)
+        {
+            var result = (DialogResult)Enum.Parse(typeof(DialogResult), answer[0], true);
+            var message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) as string;
+            Console.WriteLine($"dialog opened: {form.Text} ({form.GetType().Name}){(message == null ? "" : ": " + message)}, answered {result}");
+            foreach (var value in answer.Skip(1).Where(w => w.Contains("=")))
+            {
+                var equals = value.IndexOf('=');
+                if (!Fill(form, value.Substring(0, equals), value.Substring(equals + 1)))
+                    Console.WriteLine($"no field {value.Substring(0, equals)} in {form.GetType().Name}");
+            }
+            var buttons = Descendants(form).OfType<Button>().ToList();
+            var button = buttons.FirstOrDefault(b => b.Text.Replace("&", "").Equals(result.ToString(), StringComparison.OrdinalIgnoreCase))
+                ?? buttons.FirstOrDefault(b => b.DialogResult == result)
+                ?? (result == DialogResult.OK ? form.AcceptButton as Button : result == DialogResult.Cancel ? form.CancelButton as Button : null);
+            if (button != null && !button.Enabled)
+            {
+                Console.WriteLine($"the {result} button is disabled; closed with Cancel");
+                result = DialogResult.Cancel;
+                button = null;
+            }
+            button?.PerformClick();
+            if (form.IsDisposed || !form.Visible || form.DialogResult != DialogResult.None) return;
+            if (button != null)
+            {
+                Console.WriteLine($"the dialog stays open after {result}; closed with Cancel");
+                result = DialogResult.Cancel;
+            }
+            form.DialogResult = result;
+            if (!form.Modal) form.Close();
+        }
+
+        static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        // A control of that name (or held in the form's field of that name), a grid row whose first cell is that name,
+        // or a property of the object a property grid shows or of the form itself.
+        static bool Fill(Form form, string field, string value)
+        {
+            var control = Descendants(form).FirstOrDefault(c => string.Equals(c.Name, field, StringComparison.OrdinalIgnoreCase))
+                ?? form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase)?.GetValue(form) as Control;
+            if (control is CheckBox check) check.Checked = bool.Parse(value);
+            else if (control is RadioButton radio) radio.Checked = bool.Parse(value);
+            else if (control is NumericUpDown number) number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+            else if (control is ComboBox combo && combo.DropDownStyle == ComboBoxStyle.DropDownList) combo.SelectedIndex = combo.FindStringExact(value);
+            else if (control != null) control.Text = value;
+            if (control != null) return true;
+            foreach (var grid in Descendants(form).OfType<DataGridView>())
+                foreach (DataGridViewRow row in grid.Rows)
+                    if (row.Cells.Count > 1 && string.Equals(Convert.ToString(row.Cells[0].Value), field, StringComparison.OrdinalIgnoreCase))
+                    {
+                        row.Cells[1].Value = value;
+                        return true;
+                    }
+            foreach (var target in Descendants(form).OfType<PropertyGrid>().Select(g => g.SelectedObject).Where(o => o != null).Concat(new object[] { form }))
+            {
+                var property = System.ComponentModel.TypeDescriptor.GetProperties(target).Find(field, true);
+                if (property == null || property.IsReadOnly) continue;
+                property.SetValue(target, property.Converter.ConvertFromInvariantString(value));
+                return true;
+            }
+            return false;
         }
 
         [HostKeyin("host keyins")]

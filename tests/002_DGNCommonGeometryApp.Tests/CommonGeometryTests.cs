@@ -89,4 +89,13 @@ public unsafe class CommonGeometryTests
         // a geometry the converter has no element for
         Assert.False(GeometryToMicroStation.AddGeometryToCurrentModel(f.CreateGroup(new List<IGeometry>())));
     }
+
+    [Fact]
+    public void GroupGoesIntoAnotherModelsCacheWithEachMembersSymbology()
+    {
+        Open("element Cell id=1 color=8\nelement Line parent=1 color=3 0,0 1,0\nelement Line parent=1 color=5 1,0 1,1\nmodel Second");
+        var second = Session.ActiveFile.Models[1];
+        Assert.True(GeometryToMicroStation.AddGeometryToDgnCache(ToCG(1), Mdl.mdlModelRef_getCache(Mdl.ModelRefOf(second))));
+        Assert.Equal(new[] { 3, 5 }, second.Elements.Select(e => e.Color));
+    }
 }

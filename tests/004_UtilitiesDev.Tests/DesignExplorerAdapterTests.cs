@@ -3,6 +3,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Bentley.Collections;
 using Bentley.DesignExplorer;
+using Bentley.EC.AbstractUI;
+using Bentley.ECObjects.Instance;
 using Bentley.EC.Presentation.Navigation;
 using Bentley.EC.Presentation.View;
 using Bentley.ECObjects.Schema;
@@ -42,6 +44,18 @@ public partial class ECUISupportTests
             Assert.Equal("Length", view.ContentGroups.Single().FieldDisplayInfos.Single().FieldName);
         }
         finally { TreeProviderManager.GetInstance().CollectECGridItemsEvent -= handler; }
+    }
+
+    [Fact]
+    public void ContentProviderAdapterGivesThePropertiesOfTheSelectedNodes()
+    {
+        var group = new ContentGroup { Name = "Properties", DisplayType = "Propertypane_For_ComposedInstances" };
+        var containers = new List<Bentley.EC.Presentation.Content.ContentProviderPageableContainer>();
+        var selected = ExtendedParameters.Create("MultiSelectionSelectedItems", new List<AUIDisplayItem> { Item(1), Item(2) });
+        Assert.Equal(2, new ContentProviderAdapter().GetContents(connection, containers, group, (NavNode)Item(1), 5, selected));
+        Assert.Equal(new[] { "Line", "TableEntry" }, containers.Single().Cast<ECInstanceList>().Select(l => l.Single().ClassDefinition.Name));
+        group.Name = "Other";
+        Assert.Equal(0, new ContentProviderAdapter().GetContents(connection, containers, group, (NavNode)Item(1), 5, null));
     }
 
     [Fact]

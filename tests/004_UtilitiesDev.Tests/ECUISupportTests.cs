@@ -8,6 +8,8 @@ using Bentley.DesignExplorer;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Controls;
 using Bentley.EC.Presentation.Navigation;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
 using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
@@ -21,7 +23,7 @@ using Xunit;
 
 public partial class ECUISupportTests
 {
-    class ModelTree : AbstractTreeProvider, IChildHandler, IDomainObjectHandler
+    class ModelTree : AbstractTreeProvider, IChildHandler, IDomainObjectHandler, IPropertyGenerator
     {
         public override object Application => null;
         public override string Name => "Model";
@@ -30,6 +32,8 @@ public partial class ECUISupportTests
         public List<NavigatorNode> GetChildren(NavigatorNode node, ChildrenType type) =>
             Session.ActiveModel.Elements.Select(e => new NavigatorNode(this, node, e.Id.ToString(), e)).ToList();
         public object GetDomainObject(NavigatorNode node) => node.Tag is ElementRecord e ? Element.FromRecord(e) : null;
+        public ECInstanceList GetPropertyList(NavigatorNode node) => new ECInstanceList { new ECClass(((ElementRecord)node.Tag).Type).CreateInstance() };
+        public bool PassesThruChildrenProperties(NavigatorNode node) => false;
     }
 
     static readonly ModelTree tree = new ModelTree();
@@ -40,7 +44,7 @@ public partial class ECUISupportTests
     static ECUISupportTests()
     {
         Directory.CreateDirectory(settingsDirectory);
-        Session.ActiveFile = DesignFile.Parse("config _USTN_USERPREF = " + settingsDirectory + "\nelement Line id=1 0,0 1,1\nelement TableEntry id=2\n");
+        Session.ActiveFile = DesignFile.Parse("config _USTN_USERPREF = " + settingsDirectory + "\nconfig _USTN_HELPNAMESPACE = ustation.chm\nelement Line id=1 0,0 1,1\nelement TableEntry id=2\n");
         Session.LoadAssembly(typeof(CommandExecutor).Assembly);
         connection = RepositoryConnectionServiceFactory.GetService().Open(new ECSession(), "Bentley.ECUISupport.DEAProvider", "tree", null, ExtendedParameters.Create("tree", tree));
         executor = Shared<IAUICommandExecutorExtension>().OfType<CommandExecutor>().Single();
@@ -59,15 +63,19 @@ public partial class ECUISupportTests
     static AUICommandItem Command(string id) => MSAUICommandManagerExtension.CommandItems.First(i => i.CommandId == id);
 
     [Fact]
-    public void HighlightCommandTogglesAndRunsOnTheElementsOfTheSelectedItems()
+    public void DisplayCommandsShowTheElementsOfTheSelectedItemsInTheView()
     {
         MSAUICommandManagerExtension.Update(new List<AUIDisplayItem> { Item(1) }.GetEnumerator());
+        Session.Messages.Clear();
         Assert.True(executor.ExecuteCommand(connection, "HighlightElement", Command("HighlightElement").CommandArgs));
-        Assert.True(MSAUICommandManagerExtension.Highlight);
         Assert.True(Command("HighlightElement").Checked);
-        Assert.False(Command("TransparentElements").Enabled); // no 3D view without the native component view
+        Assert.True(Command("TransparentElements").Enabled); // a 3D model
+        var onElement = ExtendedParameters.Create("displayItem", Command("HighlightElement").CommandArgs["displayItem"]);
+        onElement.Add("DO_SELECT", "true");
+        Assert.True(executor.ExecuteCommand(connection, "CommandExecuteOnElement", onElement));
+        Assert.Equal(1, Session.SelectionSet.Single().Id);
         Assert.True(executor.ExecuteCommand(connection, "HighlightElement", Command("HighlightElement").CommandArgs));
-        Assert.False(MSAUICommandManagerExtension.Highlight);
+        Assert.Equal(new[] { "view 1: highlighted 1", "selection set: 1", "view 1: all elements displayed" }, Session.Messages.Distinct());
         Assert.False(executor.ExecuteCommand(connection, "NoSuchCommand", null));
     }
 
@@ -90,15 +98,19 @@ public partial class ECUISupportTests
     }
 
     [Fact]
-    public void DisplaySettingsFormSavesTheSettingsAsXmlInTheUserPreferenceDirectory()
+    public void DisplaySettingsFormClosedWithOkSavesTheSettingsAsXmlInTheUserPreferenceDirectory()
     {
-        DisplaySettingsManager.SaveSettings(new DisplaySettingsData(2.5m, false, null, false, 3));
+        DisplaySettingsManager.SaveSettings(new DisplaySettingsData(2.5m, false, null, false, 1));
         Assert.Equal(Path.Combine(settingsDirectory, "ECUISupportDisplaySettings.xml"), DisplaySettingsManager.GetSettingsFile());
         using (var form = new DisplaySettingsForm())
         {
-            Assert.True(form.Apply());
+            form.Show();
             form.Controls.OfType<TextBox>().Single().Text = "none";
-            Assert.False(form.Apply());
+            ((Button)form.AcceptButton).PerformClick();
+            Assert.Equal(DialogResult.None, form.DialogResult); // a bad nesting depth
+            form.Controls.OfType<TextBox>().Single().Text = "3";
+            ((Button)form.AcceptButton).PerformClick();
+            Assert.Equal(DialogResult.OK, form.DialogResult);
         }
         var loaded = DisplaySettingsManager.LoadSettings();
         Assert.Equal(2.5m, loaded.ZoomFactor);
@@ -154,7 +166,9 @@ public partial class ECUISupportTests
     {
         new MultiSelectedEvent(new ECSession(), null, null, connection, new ContentModelObserverGrid(new[] { Item(2) })).Trigger(true, 0);
         Assert.All(MSAUICommandManagerExtension.CommandItems, i => Assert.True(i.CommandArgs.ContainsKey("displayItem")));
+        Session.Messages.Clear();
         using (var control = new Control())
-            Assert.Throws<DllNotFoundException>(() => new HelpRequestedEvent(control, "ECBrowser").Trigger(false, 0));
+            Assert.Equal(1, new HelpRequestedEvent(control, "ECBrowser").Trigger(false, 0));
+        Assert.Equal("help: ustation.chm, key ECBrowser", Session.Messages.Single());
     }
 }

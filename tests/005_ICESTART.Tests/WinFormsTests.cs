@@ -58,19 +58,25 @@ public class WinFormsTests
     public void MessageCenterMessagesReachTheHost()
     {
         Session.Reset();
+        MessageCenter.ShowErrorMessage("bad radius", null, false);
+        MessageCenter.ShowInfoMessage("saved", "saved 3 icons", true);
+        Assert.Equal(new[] { "bad radius", "saved - saved 3 icons" }, Session.Messages);
+    }
+
+    [Fact]
+    public void TraceStringNumbersEachTraceAndNamesItsCaller()
+    {
         var saved = Session.Out;
         var output = new StringWriter();
         Session.Out = output;
+        int number = Utils.TraceNumber;
         try
         {
-            MessageCenter.ShowErrorMessage("bad radius", null, false);
-            MessageCenter.ShowInfoMessage("saved", "saved 3 icons", true);
-            MessageCenter.ShowDebugMessage("same", "same", false);
+            Utils.TraceString(new System.Windows.Forms.Button { Name = "OkButton" }, "pressed");
+            Utils.TraceString(null, "Hiding", "ContextMenu Tools");
         }
         finally { Session.Out = saved; }
-        Assert.Equal(new[] { "Error: bad radius", "Information: saved (saved 3 icons)", "DebugPrint: same" }, Session.Messages);
-        Assert.Contains("alert: saved", output.ToString());
-        Assert.DoesNotContain("alert: bad radius", output.ToString());
+        Assert.Equal($"trace: {number} OkButton pressed\ntrace: {number + 1} Hiding ContextMenu Tools\n", output.ToString());
     }
 
     [Fact]
@@ -83,8 +89,28 @@ public class WinFormsTests
     }
 
     [Fact]
-    public void IconLoadsFilesAndAsksMicroStationForNamedIcons()
+    public void IconLoadsFilesAndAsksTheHostForIconsByNameSizeAndId()
     {
+        var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons");
+        Directory.CreateDirectory(folder);
+        using (var red = new Bitmap(8, 8))
+        {
+            using (var graphics = Graphics.FromImage(red)) graphics.Clear(Color.Red);
+            red.Save(Path.Combine(folder, "Probe.png"), System.Drawing.Imaging.ImageFormat.Png);
+        }
+        using (var icon = new Icon("Probe", IconStyle.Color))
+            Assert.Equal(Color.Red.ToArgb(), icon.GetBitmap().GetPixel(4, 4).ToArgb());
+        var size = new Size(14, 14);
+        using (var icon = new Icon("Probe", IconType.Palette32x32, IconStyle.Standard, ColorIndex.White, ref size))
+            Assert.Equal(size, icon.GetBitmap().Size);
+        size = new Size(24, 24);
+        using (var icon = new Icon(IconType.ElementType, 7, null, IconStyle.Standard, ColorIndex.Black, ColorIndex.White, ref size))
+            Assert.Equal(size, icon.GetIcon().Size);
+        using (var icon = new Icon("NoSuchIcon", IconStyle.Color))
+            Assert.Null(icon.GetBitmap());
+        using (var icon = new Icon("my.dgn", "Probe", ref size, IcoSourceType.DGNIcon))
+            Assert.Equal(size, icon.GetIcon().Size);
+
         var path = Path.Combine(Path.GetTempPath(), "005_icon_test.bmp");
         new Bitmap(20, 10).Save(path);
         using (var icon = new Icon(path))
@@ -93,7 +119,6 @@ public class WinFormsTests
             Assert.Null(icon.GetIcon());
         }
         Assert.Equal(32768, IconHelper.ImportImageAsDgnIcon("none", null, IntPtr.Zero));
-        Assert.Throws<DllNotFoundException>(() => new Icon("Delete", IconStyle.Color));
     }
 
     [Fact]

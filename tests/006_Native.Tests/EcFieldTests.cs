@@ -4,6 +4,7 @@ using Bentley.ECObjects;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
+using Bentley.General;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Internal.MicroStation.Fields;
@@ -71,6 +72,7 @@ public class EcFieldTests
             var enabler = new TestEnabler();
             PropertyManager.Instance.AddElementPropertyEnabler(enabler);
             PropertyManager.Instance.AddObjectPropertyEnabler(enabler);
+            new Bentley.Properties.GenericFileObject.GenericFilePropertyEnabler();
             registered = true;
         }
         var field = ECFieldManager.Instance.CreateField(evaluator, "Test::Element::" + access, null, IntPtr.Zero);
@@ -97,7 +99,7 @@ public class EcFieldTests
     }
 
     [Fact]
-    public void PrintFieldsTakeThePrintingSurrogateElseAnEmptyOne()
+    public void PrintFieldsTakeThePrintingSurrogateElseThePrintDialogsDefinitionElseAnEmptyOne()
     {
         var setField = ElementField("ECPrintSetProp", "Name");
         setField.SetData("Class", "PrintSurrogate");
@@ -111,6 +113,17 @@ public class EcFieldTests
         finally { MicroStationManaged.ActivePrintSetSurrogate = null; }
         Assert.Equal("PrintSet (empty)", setField.GetValueDisplayString(EvaluationReason.Unconditional));
 
+        Session.ActiveFile = DesignFile.Parse("model Plan\nmodel Sheet", "/data/tower.dgn");
+        Bentley.MicroStation.Print.PrintManagerProxy.GetPrintDialogPrintSet();
+        try
+        {
+            var count = ECFieldManager.Instance.CreateField("ECPrintSetProp", "PrintOrganizer::PrintSet::PrintDefCount", null, IntPtr.Zero);
+            Assert.Equal("2", count.GetValueDisplayString(EvaluationReason.Unconditional));
+            var name = ECFieldManager.Instance.CreateField("ECPrintDefProp", "PrintOrganizer::PrintDefinition::Name", null, IntPtr.Zero);
+            Assert.Equal("tower-Plan", name.GetValueDisplayString(EvaluationReason.Unconditional));
+        }
+        finally { MicroStationManaged.ActivePrintDefinition = null; }
+
         var definition = (ECPrintDefinitionPropertiesHandler)ECFieldManager.Instance.GetFieldHandler("ECPrintDefProp");
         Assert.Equal("PrintDefinition", ((PrintSurrogate)definition.GetTarget(setField, EvaluationReason.Unconditional)).Kind);
     }
@@ -121,18 +134,21 @@ public class EcFieldTests
         var first = Path.GetTempFileName();
         var second = Path.GetTempFileName();
         var field = ElementField("LinkProp", "Level", $"element Line id=7 link.a={first}|File|k1 link.b={second}|File|k2", "b");
-        var handler = (LinkPropertiesHandler)ECFieldManager.Instance.GetFieldHandler("LinkProp");
-        Assert.Equal(second, ((MSDocument)handler.GetTarget(field, EvaluationReason.Unconditional)).FileName);
+        field.SetData("Enabler", "GenericFilePropertyEnabler");
+        field.SetData("Class", "GenericFileProperties");
+        field.SetData("Access", "FileName");
+        Assert.Equal(second, field.GetValueDisplayString(EvaluationReason.Unconditional));
 
+        var handler = (LinkPropertiesHandler)ECFieldManager.Instance.GetFieldHandler("LinkProp");
         field.SetData("ViewIndexLinkKey", "k1");
-        Assert.Equal(first, ((MSDocument)handler.GetTarget(field, EvaluationReason.Unconditional)).FileName);
+        Assert.Equal(first, ((FileSummaryInformation)handler.GetTarget(field, EvaluationReason.Unconditional)).FileName);
         field.SetData("ViewIndexLinkKey", "k3");
         Assert.Null(handler.GetTarget(field, EvaluationReason.Unconditional));
 
         var placeholder = ElementField("PlaceHolderLinkProp", "Level", "element Line id=7");
         var link = new Bentley.DesignLinks.FileLink("c", first, "File", null);
         placeholder.SetData("PlaceHolderLinkObject", link);
-        Assert.Equal(first, ((MSDocument)ECFieldManager.Instance.GetFieldEvaluator(placeholder).GetTarget(placeholder, EvaluationReason.Unconditional)).FileName);
+        Assert.Equal(first, ((FileSummaryInformation)ECFieldManager.Instance.GetFieldEvaluator(placeholder).GetTarget(placeholder, EvaluationReason.Unconditional)).FileName);
         Assert.Equal(first, placeholder.GetData("DemoTargetLinkAncestorKey"));
     }
 

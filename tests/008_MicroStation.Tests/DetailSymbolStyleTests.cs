@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Bentley;
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.Templates.Support;
@@ -33,5 +34,9 @@ public class DetailSymbolStyleTests
         Assert.Contains(Session.ActiveModel.Find(5).Properties.Keys, k => k.StartsWith("style:"));
         Assert.DoesNotContain(Session.ActiveModel.Find(6).Properties.Keys, k => k.StartsWith("style:"));
         Assert.Equal(0, DetailSymbolExtender.UpdateElementsAssociatedWithTemplate(style, null));   // nothing changed since
+
+        DetailSymbolExtender.OpenDetailStylesDialog(null);   // the styles dialog lists the file's styles
+        Assert.Contains("Callout", DetailSymbolExtender.Instance.Dialog.m_ImageListBox.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text));
+        DetailSymbolExtender.Instance.Dialog.Close();
     }
 }

@@ -38,16 +38,20 @@ public class ElementTemplateTests
         var handle = new EditElemHandle((IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model));
         Assert.True(TemplateExtensionManager.ApplySymbologyToElement(&handle, template));
         Assert.Equal(("Walls", 3, 2), (element.Level, element.Color, element.Weight));
+        TemplateReferenceAttributes.Set(IElementRef.For(element), template.ElementID);
+        Assert.Equal("Wall", Bentley.Internal.MicroStation.Elements.Element.FromRecord(element).ReferencedTemplate);   // as 010's pane shows it
 
-        // The report's header names the library file through native code: compare without the report text.
+        // The standards report names the template, its file and the values that differ.
         var check = new ElemHandle((IElementRef*)IElementRef.For(element), null);
-        string noReport = null;
+        string report = "";
         bool fixable = false;
-        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, null, ref fixable));
+        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref report, null, ref fixable));
         element.Weight = 5;
-        Assert.True(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, null, ref fixable));
+        Assert.True(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref report, null, ref fixable));
         Assert.True(fixable);
-        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref noReport, "BaseElementParams_Level|", ref fixable));
+        Assert.Contains("<Row name=\"Wall\" source=\"untitled.dgn\" />", report);
+        Assert.Contains("<ActualValue>5</ActualValue><ExpectedValue>2</ExpectedValue>", report);
+        Assert.False(TemplateExtensionManager.Instance.CompareElementData(&check, template, ref report, "BaseElementParams_Level|", ref fixable));
     }
 
     [Fact]

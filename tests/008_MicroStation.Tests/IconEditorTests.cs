@@ -23,9 +23,9 @@ public class IconEditorTests
         Assert.True(VectorIconHelper.ModelExistsInActiveFile("Wall"));
         Assert.Single(Session.ActiveFile.Models.Single(m => m.Name == "Wall").Elements);
 
-        // The editor's list (its own toolbar icons are native MicroStation icons, so the list is filled as it does).
-        var list = new ListView();
-        IconUtils.LoadListViewWithDgnIcons(TemplateExtensionManager.Instance.GetActiveFileName(), list, new ImageList());
+        var editor = new IconEditorControl(null);
+        editor.RefreshListView();
+        var list = (ListView)editor.Controls.Find("IconListView", true)[0];
         Assert.Equal(new[] { "Wall" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Bentley;
 using Bentley.Internal.MicroStation;
 using Bentley.MicroStation.Templates.Support;
@@ -57,5 +58,29 @@ public class ToolActivationTests
 
         Assert.Equal("Ctrl+Shift+S", ToolBoxManager.ConvertAcceleratorToString(0x0800 | 0x1000 | 'S'));
         Assert.Equal("Alt+1", ToolBoxManager.ConvertAcceleratorToString(0x0400 | '1'));
+    }
+
+    // Menus: a menu of the active file is merged into MicroStation's menu bar after the menu it names.
+    [Fact]
+    public unsafe void FileMenuIsMergedIntoTheMenuBarAfterItsRelativeMenu()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
+            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+        var activeFile = DgnFile.For(Session.ActiveFile);
+        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        foreach (var loaded in TemplateExtensionManager.DataTrees.Values)   // the active file's tool boxes say whether its menus count
+            TemplateExtensionManager.LoadDataTree(loaded, activeFile, false, false);
+        var tree = TemplateExtensionManager.MenuDataTree;
+        var menu = new ECXDataTreeNode(tree, "Reports", tree.CurrentFile, -1, true);
+        var instance = TemplateExtensionManager.GetSchemaByClassName(BaseUIExtender.BaseClassName).GetClass(BaseUIExtender.BaseClassName).CreateInstance();
+        instance["UIType"].StringValue = "AppMenu";
+        instance["AppMenu.ModificationData.RelativeItem"].StringValue = "Tools";
+        menu.ECInstanceList.Add(instance);
+
+        TemplateExtensionManager.ConstructMenuDataTree();
+        var bar = tree.GetFileEntryByName("__MicroStation__").Nodes.Cast<ECXDataTreeNode>().Select(n => n.Name).ToList();
+        Assert.Equal(bar.IndexOf("Tools") + 1, bar.IndexOf("Reports"));
+        TemplateExtensionManager.ClearCachedMenuData();
     }
 }

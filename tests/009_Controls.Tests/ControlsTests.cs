@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Bentley.Internal.MicroStation;
+using Bentley.Internal.MicroStation.Elements;
 using Bentley.MicroStation.WinForms;
 using Bentley.MicroStation.WinForms.Controls;
+using Bentley.UI.Controls.WinForms;
+using Bentley.UI.Controls.WinForms.IconPopup;
 using HostStandIn;
 using Xunit;
 using Key = Bentley.UI.Controls.WinForms.GradientKeyColor;
@@ -42,25 +47,104 @@ public class ControlsTests
         }
     }
 
-    // job 2: the pickers show MicroStation's icons, which only the host's native icon loader gives
-    [Fact]
-    public void PickerIconsComeFromTheHostsNativeIconLoader()
+    class ColorUser : IColorControlUser
     {
-        Assert.Throws<DllNotFoundException>(() => new TransparencyPickerPopup());
+        public bool Update;
+        public bool Finished(bool update) => Update = update;
     }
 
-    // job 3: without a native dialog the host reports the error status, and draws no element
+    // what the user's click, key or focus change does on a control
+    static void Raise(Control control, string handler, EventArgs args) =>
+        control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null).Invoke(control, new object[] { args });
+
+    // job 1: ByCell only in a model placed as a cell; a bad index is reported and undone, a good one is taken on OK
     [Fact]
-    public void DialogBoxHostWithoutANativeDialog()
+    public void ColorPickerOffersByCellInACellModelAndTakesTheTypedIndex()
     {
-        using (var host = new ElementPreview())
+        Session.ActiveFile = DesignFile.Parse("config Default.PLACEASCELL = true\nmodel Default");
+        var color = new ElementColor();
+        color.SetIndex(3, ModelReference.Active);
+        var user = new ColorUser();
+        using (var picker = new ColorControl(ModelReference.Active, color, user))
         {
-            Assert.Equal(32768, host.LoadDialog(IntPtr.Zero, null));
-            Assert.Equal(32768, host.DisplayElementDescr(new IntPtr(1), default(Bentley.MicroStation.Interfaces.ViewFlags), Rectangle.Empty, null, default(Bentley.Geometry.DPoint3d), default(Bentley.Geometry.DPoint3d), false));
+            Assert.Single(picker.Controls.Find("ByCellButton", true));
+            var text = picker.Controls.Find("ColorText", true).Single();
+            text.Text = "999";
+            Raise(text, "OnLostFocus", EventArgs.Empty);
+            Assert.Equal("3", text.Text);
+            Assert.Contains(Session.Messages, m => m.StartsWith("Invalid Color Number"));
+            text.Text = "12";
+            Raise(text, "OnLostFocus", EventArgs.Empty);
+            Raise(picker.Controls.Find("OkButton", true).Single(), "OnClick", EventArgs.Empty);
+            Assert.True(user.Update);
+            Assert.Equal(12, picker.SelectedColor.Index);
+        }
+        Session.ActiveFile = DesignFile.Parse("");
+        using (var picker = new ColorControl(ModelReference.Active, color, user))
+            Assert.Empty(picker.Controls.Find("ByCellButton", true));
+    }
+
+    // jobs 1, 2: a picker opens its drop-down; what the user picks there (typed, or a list item clicked with the
+    // pointer over the drop-down) becomes its value
+    [Fact]
+    public void PickersTakeWhatIsPickedInTheirDropDown()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        var transparency = new TransparencyPickerPopup();
+        var weight = new LineWeightPickerPopup();
+        using (var form = new Form())
+        {
+            form.Controls.Add(transparency);
+            form.Controls.Add(weight);
+            form.Show();
+            Assert.NotNull(transparency.ButtonIcon);
+            Raise(transparency, "OnClick", EventArgs.Empty);
+            var text = Application.OpenForms.OfType<DropDownFormBase>().Last().Controls[0].Controls.OfType<TextBox>().Single();
+            text.Text = "140";
+            Raise(text, "OnKeyUp", new KeyEventArgs(Keys.Return));
+            Assert.Equal(0, transparency.SelectedValue);
+            Raise(transparency, "OnClick", EventArgs.Empty);
+            text = Application.OpenForms.OfType<DropDownFormBase>().Last().Controls[0].Controls.OfType<TextBox>().Single();
+            text.Text = "35";
+            Raise(text, "OnKeyUp", new KeyEventArgs(Keys.Return));
+            Assert.Equal(35, transparency.SelectedValue);
+
+            Raise(weight, "OnClick", EventArgs.Empty);
+            var dropDown = Application.OpenForms.OfType<DropDownFormBase>().Last();
+            var list = (ImageListBox)dropDown.Controls[0].Controls[0].Controls[0];
+            Assert.DoesNotContain(list.Items.Cast<object>(), i => i.ToString() == "By Cell");
+            Cursor.Position = dropDown.PointToScreen(new Point(10, 10));
+            list.SelectedIndex = 7;
+            Raise(list, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.Equal(5, weight.SelectedValue);
         }
     }
 
-    // job 4: line weights and styles map to their icon ids; an unknown icon list gives no index
+    // job 3: the host hosts its dialog in the preview, which draws the element of the handle; no dialog, no element:
+    // the error status
+    [Fact]
+    public unsafe void ElementPreviewHostsTheDialogAndDrawsTheElement()
+    {
+        Session.ActiveFile = DesignFile.Parse("element Line id=5 0,0,0 4,3,0");
+        Session.Messages.Clear();
+        using (var preview = new ElementPreview())
+        {
+            Assert.Equal(32768, preview.LoadDialog(IntPtr.Zero, null));
+            Assert.Equal(0, preview.LoadDialog((IntPtr)Mdl.mdlDialog_open("Preview"), null));
+            foreach (long id in new long[] { 5, 6 })
+            {
+                var elementRef = new Bentley.IElementRef { ElementId = id };
+                var handle = new Bentley.Ustn.Element.ElemHandle(&elementRef, Mdl.ModelRefOf(Session.ActiveModel));
+                Assert.Equal(id == 5 ? 0 : 32768, preview.DisplayElemHandle((IntPtr)(&handle), default(Bentley.MicroStation.Interfaces.ViewFlags), new Rectangle(0, 0, 80, 60), null,
+                    default(Bentley.Geometry.DPoint3d), new Bentley.Geometry.DPoint3d(4, 3, 0)));
+            }
+        }
+        Assert.Contains("dialog 'Preview' displays element 5 Line level=Default color=0 weight=0 style=0 0,0,0 4,3,0 in (0,0)-(80,60), top view from 0,0,0 over 4,3,0", Session.Messages);
+        Assert.Equal("dialog 'Preview' closed", Session.Messages.Last());
+    }
+
+    // job 4: line weights and styles map to their icon ids; the cache gives the host's icons by name (an unknown name
+    // none) and by type and id; an unknown icon list gives no index
     [Fact]
     public void WeightAndStyleIconIds()
     {
@@ -69,6 +153,10 @@ public class ControlsTests
         Assert.Equal((IconId)MSWinFormUtilities.LevelFixedIconIds.Weight15, MSWinFormUtilities.GetIconIdByWeight(31));
         Assert.Equal((IconId)MSWinFormUtilities.LevelFixedIconIds.LinestyleByCell, MSWinFormUtilities.GetIconIdByLineStyle((int)LineStyleID.StyleByCell));
         Assert.Equal((IconId)MSWinFormUtilities.LineStyleIconIds.LineStyle2, MSWinFormUtilities.GetIconIdByLineStyle(2));
-        Assert.Equal(-1, new IconCache().GetImageIndexByName("Delete", "none"));
+        var cache = new IconCache();
+        Assert.Equal(-1, cache.GetImageIndexByName("Delete", "none"));
+        cache.AddIconImageList("host", 16, 16);
+        Assert.Equal(new[] { 0, 1, -1, 0 }, new[] { "Delete", "LineStyle", "NoSuch", "Delete" }.Select(n => cache.GetImageIndexByName(n, "host")));
+        Assert.Equal(2, cache.GetImageIndexByIdAndOwner(7, (int)IconType.ElementType, null, "host"));
     }
 }

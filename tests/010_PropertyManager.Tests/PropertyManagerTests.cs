@@ -8,6 +8,7 @@ using Bentley.ECObjects.Expressions;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.ECObjects.UI;
+using Bentley.MicroStation.WinForms.ECPropertyPane;
 using Bentley.Internal.MicroStation;
 using Bentley.Properties;
 using Bentley.Windowing;
@@ -106,6 +107,7 @@ public class PropertyManagerTests
         Session.SelectionSet.Add(Session.ActiveModel.Elements[1]);
         context = Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator.SymbolManager.CreateContext(null, null);
         Assert.Contains("SelectedModel", context.SymbolNames);
+        Assert.Equal("Default/2", NamedExpressionManager.EvaluateExpression("ActiveModel.Name & \"/\" & SelectedElement.ElementID", null, null));
     }
 
     [Fact]
@@ -167,20 +169,22 @@ public class EnablerTests
         var view = (Bentley.Internal.MicroStation.Elements.View)Bentley.Internal.MicroStation.Elements.Element.FromRecord(record);
         var holder = new Bentley.Internal.MicroStation.WinForms.HostAndLMTreeEntryHolder(view, view.GetLevelMask().Entries[0]);
         var mask = PropertyManager.Instance.GetObjectProperties(holder).First(i => i.ClassDefinition.Name == "GeneralLevelMaskProperties");
-        Assert.Equal(true, mask["Levels_1"].NativeValue);
+        Assert.Equal("On", ElementPropertyPane.DisplayText(mask["Levels_1"]));
         mask["Levels_1"].NativeValue = false;
         Assert.Equal("Default", record.Properties["levelsoff"]);
+        Assert.Equal("Off", ElementPropertyPane.DisplayText(mask["Levels_1"]));
         Assert.Null(mask["Display"]);
     }
 
     [Fact]
     public void TextStylePropertiesAreReflectedWithUnitsAndReadOnlyRules()
     {
-        PropertyManagerTests.Load();
-        var style = new TextStyle("Std") { Vertical = true };
+        PropertyManagerTests.Load("config TEXTSTYLES = Std\nconfig TEXTSTYLE_Std = height=3500 font=Arial vertical=true\n");
+        var style = TextStyle.GetAll(false)[0];
         var props = PropertyManager.Instance.GetObjectProperties(style).First(i => i.ClassDefinition.Name == "GeneralTextStyleObjProperties");
+        Assert.Equal(new[] { "3.5", "Arial", "True" }, new[] { "Height", "Font", "Vertical" }.Select(p => ElementPropertyPane.DisplayText(props[p])));
         props["Height"].DoubleValue = 2.0;
-        Assert.Equal(2000.0, style.Height);
+        Assert.Contains("height=2000", Session.ActiveFile.ConfigVariables["TEXTSTYLE_Std"]);
         Assert.True(props["Fractions"].IsReadOnly);
         Assert.False(props["Vertical"].IsReadOnly);
         style.IsLibraryStyle = true;

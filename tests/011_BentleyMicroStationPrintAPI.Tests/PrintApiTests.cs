@@ -30,7 +30,7 @@ public class PrintApiTests
     }
 
     [Fact]
-    public void ClonedSettingsAreIndependentCopies()
+    public void ClonedValuesAreIndependentAndPublishingPrintsAtLeastOneCopy()
     {
         var area = new SettingsAutoArea { Mode = AutoAreaMode.Shape, IsColorsDefined = true };
         area.Colors[3] = true;
@@ -48,5 +48,9 @@ public class PrintApiTests
         Assert.Equal(5, pointCopy.Y.SU);
         var scale = (PrintScale)new PrintScale(100, 1).Clone();
         Assert.Equal(100, scale.MasterUnits);
+
+        var publishing = new PublishingParams { NumCopies = 0, UseSeparateJobs = true };
+        Assert.Equal(1, publishing.NumCopies);
+        Assert.False(publishing.StopOnError);
     }
 }

@@ -10,14 +10,14 @@ using HostStandIn;
 using Xunit;
 
 // BMECApi and BMECInstanceManager are singletons: the tests share one design file that names the shipped schema.
-public class MechanicalTests
+public partial class MechanicalTests
 {
     static MechanicalTests()
     {
         Session.Reset();
         Session.ActiveFile = DesignFile.Parse("config OPM_DIR_SCHEMAS = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas") +
             "\nconfig OPM_DIR_WORKSPACE_SYSTEM = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Workspace") + Path.DirectorySeparatorChar +
-            "\nconfig OPM_PRIMARY_SCHEMA = BuildingMechanical.01.00\nconfig OPM_TRIMMED_ELBOW_ANGLE_TOL = 0.5\n");
+            "\nconfig OPM_PRIMARY_SCHEMA = BuildingMechanical.01.00\nconfig OPM_TRIMMED_ELBOW_ANGLE_TOL = 0.5\n" + JobsDesignFile());
     }
 
     static object CallByName(string typeName, string method, object target, params object[] args) =>

@@ -17,7 +17,7 @@ public partial class ComponentLibraryTests
     static ComponentLibraryTests()
     {
         Directory.CreateDirectory(SchemaDir);
-        var doubles = string.Concat("LOCATION_X LOCATION_Y LOCATION_Z DIRECTION_X DIRECTION_Y DIRECTION_Z ORIENTATION_X ORIENTATION_Y ORIENTATION_Z OUTSIDE_DIAMETER NOMINAL_DIAMETER END_PREPARATION_LENGTH"
+        var doubles = string.Concat("LOCATION_X LOCATION_Y LOCATION_Z DIRECTION_X DIRECTION_Y DIRECTION_Z ORIENTATION_X ORIENTATION_Y ORIENTATION_Z OUTSIDE_DIAMETER NOMINAL_DIAMETER END_PREPARATION_LENGTH OUTSIDE_DIAMETER_OF_FLANGED_END PIPE_FLANGE_THICKNESS"
             .Split(' ').Select(p => $"<ECProperty propertyName=\"{p}\" typeName=\"double\" />"));
         File.WriteAllText(Path.Combine(SchemaDir, "BuildingMechanical.01.00.ecschema.xml"),
             "<?xml version=\"1.0\" encoding=\"utf-8\"?><ECSchema schemaName=\"BuildingMechanical\" nameSpacePrefix=\"bmec\" version=\"01.00\" xmlns=\"http://www.bentley.com/schemas/Bentley.ECXML.2.0\">" +
@@ -27,7 +27,15 @@ public partial class ComponentLibraryTests
             string.Concat("LENGTH_REFERENCE_POINT_TO_TAP_POINT REFERENCE_POINT_X REFERENCE_POINT_Y REFERENCE_POINT_Z INSULATION_THICKNESS".Split(' ').Select(p => $"<ECProperty propertyName=\"{p}\" typeName=\"double\" />")) +
             "<ECProperty propertyName=\"PDX_STATE\" typeName=\"string\" /></ECClass>" +
             "<ECClass typeName=\"FLUID_PORT\" isDomainClass=\"True\"><ECProperty propertyName=\"NAME\" typeName=\"string\" /><ECProperty propertyName=\"END_PREPARATION\" typeName=\"string\" />" +
-            "<ECProperty propertyName=\"PORT_SEQUENCE_NUMBER\" typeName=\"int\" />" + doubles + "</ECClass></ECSchema>");
+            "<ECProperty propertyName=\"PORT_SEQUENCE_NUMBER\" typeName=\"int\" />" + doubles + "</ECClass><ECClass typeName=\"TAP_PORT\"><BaseClass>FLUID_PORT</BaseClass></ECClass>" +
+            // the end preparation FLANGED: its class FLANGED_END takes DIAMETER and LENGTH from the port (a struct array of the map)
+            "<ECClass typeName=\"WELD_VALUE_MAP\"><ECProperty propertyName=\"FLANGED\" typeName=\"string\"><ECCustomAttributes><END_PREPARATION_TYPE_INFORMATION_MAP>" +
+            "<END_PREPARATION_TYPE_CLASS_NAME>FLANGED_END</END_PREPARATION_TYPE_CLASS_NAME><END_PREPARATION_TYPE_PROPERTY_MAP>" +
+            "<E><PORT_PROPERTY>OUTSIDE_DIAMETER_OF_FLANGED_END</PORT_PROPERTY><END_PREPARATION_TYPE_PROPERTY>DIAMETER</END_PREPARATION_TYPE_PROPERTY></E>" +
+            "<E><PORT_PROPERTY>PIPE_FLANGE_THICKNESS</PORT_PROPERTY><END_PREPARATION_TYPE_PROPERTY>LENGTH</END_PREPARATION_TYPE_PROPERTY></E>" +
+            "</END_PREPARATION_TYPE_PROPERTY_MAP></END_PREPARATION_TYPE_INFORMATION_MAP><END_PREPARATION_SCRIPT_INFORMATION><ASSEMBLY_NAME>Bentley.Building.Mechanical.ComponentLibrary</ASSEMBLY_NAME>" +
+            "<NAMESPACE>Bentley.Building.Mechanical.ComponentLibrary.EndPrepScripts</NAMESPACE><CLASS_NAME>FlangeEndPrepScript</CLASS_NAME></END_PREPARATION_SCRIPT_INFORMATION>" +
+            "</ECCustomAttributes></ECProperty></ECClass><ECClass typeName=\"FLANGED_END\"><ECProperty propertyName=\"DIAMETER\" typeName=\"double\" /><ECProperty propertyName=\"LENGTH\" typeName=\"double\" /></ECClass></ECSchema>");
     }
 
     public ComponentLibraryTests()

@@ -30,6 +30,19 @@ public partial class ComponentLibraryTests
         Assert.Equal(8, anchor["BOX_DISTANCE"].DoubleValue);
         Assert.True(HostStandIn.Session.ActiveModel.Elements.Count > before);
     }
+
+    [Fact]
+    public void AnAirCooledChillerPlacesItsFlueOutletOnItsOwnPort()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        var sides = new[] { "FLUE_OUTLET", "CHILLED_WATER_IN", "CHILLED_WATER_OUT", "DRAIN", "ELECTRIC_SUPPLY", "CONTROL" }
+            .Select(n => (n + "_CONNECTION_SIDE", n == "FLUE_OUTLET" ? "TOP" : "LEFT")).ToArray();
+        var added = PlaceScript(Hvac("HVAC_AIRCOOLED_CHILLER", "Equipment.HvacAircooledChiller", new[] { ("WIDTH", 100.0), ("HEIGHT", 80.0),
+            ("LENGTH", 200.0), ("FLUE_OUTLET_DIAMETER", 10.0), ("NUMBER_OF_FANS", 2.0), ("FAN_DIAMETER", 30.0), ("FAN_CYLINDER_HEIGHT", 10.0) }, sides), out var placed);
+        var flue = Assert.IsType<HvacAircooledChiller>(placed.Component).Ports.Single(p => p.Name == "FLUE_OUTLET_PORT");
+        Assert.Equal(5, flue.ID);   // after the chiller's four ports
+        Assert.NotEmpty(added);
+    }
 }
 
 public partial class ComponentLibraryTests

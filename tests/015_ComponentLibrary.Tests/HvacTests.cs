@@ -38,7 +38,9 @@ public partial class ComponentLibraryTests
         Assert.Equal(2, elbow.Ports.Count);
         Assert.Equal(0, ((Bentley.Building.Mechanical.Components.GasPort)elbow.Ports[0]).Direction.DotProduct(((Bentley.Building.Mechanical.Components.GasPort)elbow.Ports[1]).Direction), 9);
         Assert.Equal(15, placed.GetDoubleValue("RADIUS"));
-        Assert.NotEmpty(added);
+        var bend = added.Single(e => e.Type == "Bend");                    // the bend turns in the XZ plane, as its centre line
+        Assert.Equal(new[] { 15.0, 0, 15 }, bend.Points[2].Select(v => System.Math.Round(v, 9)));
+        Assert.Equal(new[] { 15.0, 0, 15 }, added.Single(e => e.Type == "Arc").Points[2].Select(v => System.Math.Round(v, 9)));
     }
 
     // An HVAC script whose class also has text properties (connection type, cell library, ...), placed as Piping places it.

@@ -21,13 +21,33 @@ public partial class ComponentLibraryTests
         hasPort.Source = nozzle;
         hasPort.Target = port;
 
-        Assert.NotEmpty(PlaceScript(nozzle, out var placed));   // its body, from the port it is handed
+        var added = PlaceScript(nozzle, out var placed);   // its body, from the port it is handed, moved onto the points
         Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Nozzles.Nozzle>(placed.Component);
         var transform = placed.Transform3d;
         Assert.Equal(10, transform.Translation.X, 9);   // the port point: PARAM_R out at PARAM_A, PARAM_E up
         Assert.Equal(0, transform.Translation.Y, 9);
         Assert.Equal(50, transform.Translation.Z, 9);
         Assert.Equal(-1, transform.ColumnX.Z, 9);   // the nozzle's port (local -X) faces up, away from the shell
+        Assert.Equal(50, added[0].Points[0][2], 9);  // its body drawn there: from the port point down the shell
+        Assert.Equal(30, added[0].Points[1][2], 9);
+    }
+
+    [Fact]
+    public void ATapPortRelatedToAPipeDrawsItsGraphicsAtThePortAgainstItsDirection()
+    {
+        var pipe = Bentley.Building.Mechanical.Api.BMECInstanceManager.Instance.CreateECInstance("PLANT_BASE_OBJECT");
+        var tap = Bentley.Building.Mechanical.Api.BMECInstanceManager.Instance.CreateECInstance("TAP_PORT");
+        tap["OUTSIDE_DIAMETER"].DoubleValue = 8;
+        tap["LOCATION_X"].DoubleValue = 10;
+        tap["DIRECTION_Z"].DoubleValue = tap["ORIENTATION_X"].DoubleValue = 1;
+        var rel = (Bentley.ECObjects.Instance.IECRelationshipInstance)HasPort.CreateInstance();
+        rel.Source = pipe;
+        rel.Target = tap;
+        var port = Assert.IsType<TapPort>(Assert.Single(new Bentley.Building.Mechanical.Api.BMECObject(pipe).TapPorts));   // as "host place tap" reads it
+        var surface = Place(Assert.Single(port.CreateTapGraphics()));
+        Assert.Equal(new[] { 10.0, 0, 0 }, surface.Points[0]);
+        Assert.Equal(new[] { 10.0, 0, -0.125 }, surface.Points[1]);
+        Assert.Equal("1", surface.Properties["end1Width"]);
     }
 
     [Fact]

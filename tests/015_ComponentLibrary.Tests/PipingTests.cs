@@ -60,6 +60,23 @@ public partial class ComponentLibraryTests
         var valve = Assert.IsType<Bentley.Building.Mechanical.ComponentLibrary.Valve.GateValve>(placed.Component);
         Assert.Equal(100, valve.Ports[1].Location.X, 6);
         Assert.Equal(100, added.SelectMany(e => e.Points).Max(p => p[0]), 6);   // the body runs from port to port
+        var inlet = added.First(e => e.Type == "Surface" && e.Points[0][0] == 0);       // its cones are widest at the ports
+        Assert.Equal(new[] { "10", "0" }, new[] { inlet.Properties["end1Width"], inlet.Properties["end2Width"] });
+    }
+
+    [Fact]
+    public void AFlangedPortTakesItsFlangeSizesThroughTheEndPrepMapOfTheSchema()
+    {
+        var valve = Piping("FLANGED_GATE_VALVE", "Valve.GateValve", 2, ("LENGTH", 100), ("INSULATION_THICKNESS", 0));
+        foreach (var port in valve.GetRelationshipInstances().Select(r => r.Target))
+        {
+            port["END_PREPARATION"].StringValue = "FLANGED";
+            port["OUTSIDE_DIAMETER_OF_FLANGED_END"].DoubleValue = 20;
+            port["PIPE_FLANGE_THICKNESS"].DoubleValue = 3;
+        }
+        var flanges = PlaceScript(valve, out _).Where(e => e.Properties.TryGetValue("end1Width", out var w) && w == "20" && e.Properties["end2Width"] == "20").ToList();
+        Assert.Equal(2, flanges.Count);                                   // one at each port, 20 wide, 3 long
+        Assert.Equal(new[] { 0.0, 3 }, flanges[0].Points.Select(p => p[0]));
     }
 
     [Fact]

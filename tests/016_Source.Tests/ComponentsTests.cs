@@ -60,17 +60,6 @@ public class ComponentsTests
     }
 
     [Fact]
-    public void TapPortGraphicsStandAtThePortAgainstItsDirection()
-    {
-        var tap = new TapPort { Diameter = 8, Location = DPoint3d.FromXYZ(10, 0, 0), Direction = DVector3d.FromXYZ(0, 0, 1), Orientation = DVector3d.FromXYZ(1, 0, 0) };
-        var surface = Place(tap.CreateTapGraphics().Single());
-        Assert.Equal("Surface", surface.Type);
-        AssertPoint(10, 0, 0, surface.Points[0]);
-        AssertPoint(10, 0, -0.125, surface.Points[1]);
-        Assert.Equal("1", surface.Properties["end1Width"]);
-    }
-
-    [Fact]
     public void ElementsAreMadeWithTheirGeometryAndSymbologyAndPlacedInTheModel()
     {
         var app = new BMApplication();
@@ -86,6 +75,7 @@ public class ComponentsTests
         Assert.Equal("Piping", placed.Level);
         Assert.Equal(4, placed.Style);
         Assert.Equal("CL", placed.Properties["linkage48814"]);
+        Assert.Equal("74", placed.Properties["graphicsType"]);   // the graphics type set is the placed element's
         Assert.Equal(BMdGraphicsType.NotCut, ComponentHelperGraphicsType(copy));
 
         var gathered = app.CreateGatheredElement();

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using Bentley.Collections;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Persistence;
@@ -10,6 +12,7 @@ using Bentley.EC.Presentation.Navigation;
 using Bentley.EC.Presentation.View;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
+using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
 using Bentley.Interop.MicroStationDGN;
@@ -19,14 +22,18 @@ using HostStandIn;
 using Xunit;
 using EC = Bentley.ECObjects.ECObjects;
 
-// The plant schema stands in for the one 014 (BMECInstanceManager.GetApplicationSchema, not brought in) hands to
-// SchemaUtilities.Initialize: an area holding units, each class marked VOLUMEDEFCLASS with its child classes.
+// As the start: 003's DGN EC plugin and 017 loaded (their [ECExtension] providers created), the connection opened by
+// 020's DgnUtilities on the active model. The plant schema (an area holding units, each class marked VOLUMEDEFCLASS with
+// its child classes) stands in for the one 014 hands to SchemaUtilities.Initialize. Dialogs are answered as the host's
+// "host answer" does: a WinForms timer fills the open dialog and presses its button.
 public class PlantAreaBrowserTests
 {
     static readonly ECSchema Schema = new ECSchema("OpenPlant_3D", 8, 11, "op");
     static readonly ECRelationshipClass AreaHasUnit = new ECRelationshipClass("AREA_HAS_UNIT");
     static readonly RepositoryConnection Connection;
     static readonly ECSession EcSession = new ECSession();
+    static readonly object Menu;
+    static readonly string AreaFile = System.IO.Path.GetFullPath("areas.dgn");
 
     static ECClass Volume(string name, string icon, params string[] children)
     {
@@ -52,9 +59,13 @@ public class PlantAreaBrowserTests
         Schema.AddClass(new ECClass("PIPE"));
         SchemaUtilities.Initialize(Schema);
         Session.Reset();
-        Session.ActiveFile = HostStandIn.DesignFile.Parse("config OPM_FILE_PLANTAREAS = areas.dgn\nelement shape id=7 0,0 10,0 10,20 0,20\nelement line id=8 0,0 5,5", "areas.dgn");
+        Session.ActiveFile = HostStandIn.DesignFile.Parse("config OPM_FILE_PLANTAREAS = " + AreaFile + "\nconfig OPM_DIR_PROGRAM = " + AppDomain.CurrentDomain.BaseDirectory +
+            "\nelement shape id=7 0,0 10,0 10,20 0,20\nelement line id=8 0,0 5,5\nelement shape id=9 2,2 6,2 6,6 2,6\nelement shape id=10 20,0 40,0 40,10 20,10", AreaFile);
+        Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECRepositoryConnectionProvider).Assembly);
         Session.LoadAssembly(typeof(PlantAreaUtilities).Assembly);
         Connection = DgnUtilities.GetInstance().GetDGNConnection();
+        Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance().ImportSchema(Connection, Schema, ExtendedParameters.Create());
+        Menu = Activator.CreateInstance(typeof(PlantAreaUtilities).Assembly.GetType("Bentley.Plant.PlantAreaBrowser.ContextMenu"), true);
     }
 
     static IECInstance New(string className, string name)
@@ -64,40 +75,85 @@ public class PlantAreaBrowserTests
         return instance;
     }
 
-    static (IECInstance area, IECInstance unit) AreaWithUnit(string area, string unit)
+    static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(d => new[] { d }.Concat(All(d)));
+
+    /// <summary>Until disposed, each modal dialog that opens gets NAME filled (an instance dialog) and is closed by its button
+    /// of the next result (Cancel when none is left).</summary>
+    static IDisposable Answer(string name, params DialogResult[] results)
     {
-        var a = New("AREA_CLASS", area);
-        var u = New("UNIT", unit);
-        var relationship = (IECRelationshipInstance)AreaHasUnit.CreateInstance();
-        relationship.Source = a;
-        relationship.Target = u;
-        DgnUtilities.GetInstance().WriteECInstancesToDgn(new ArrayList { a, u, relationship }, Connection);
-        return (a, u);
+        var answers = new Queue<DialogResult>(results);
+        var answered = new HashSet<Form>();
+        var timer = new Timer { Interval = 50 };
+        timer.Tick += (s, e) =>
+        {
+            var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && answered.Add(f));
+            if (form == null) return;
+            var result = answers.Count > 0 ? answers.Dequeue() : DialogResult.Cancel;
+            foreach (DataGridViewRow row in All(form).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()))
+                if ("NAME".Equals(row.Cells[0].Value)) row.Cells[1].Value = name;
+            var button = All(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == result || b.Text.Replace("&", "") == result.ToString());
+            if (button != null) button.PerformClick(); else form.DialogResult = result;
+        };
+        timer.Start();
+        return timer;
     }
+
+    static bool Run(string command) => ((IAUICommandExecutorExtension)Menu).ExecuteCommand(Connection, command, ExtendedParameters.Create());
+
+    static NavNode Select(IECInstance instance)
+    {
+        var node = NavigationNodeCreationHelper.CreateInstanceNavigationNode(instance, true);
+        Loaded<PlantAreaContentProvider>().GetContents(Connection, new List<ContentProviderPageableContainer>(), new ContentGroup(), node, 10, ExtendedParameters.Create());
+        return node;
+    }
+
+    /// <summary>Answers the instance dialog with the name, runs the add command, picks the element: the new volume.</summary>
+    static IECInstance Add(string command, string name, long elementId)
+    {
+        using (Answer(name, DialogResult.OK))
+            Assert.True(Run(command));
+        new ApplicationClass().CommandState.Pick(new Element(Session.ActiveModel.Find(elementId)), new Point3d());
+        return Volumes().LastOrDefault(i => i["NAME"].StringValue == name);
+    }
+
+    static IECInstance[] Volumes() => new[] { "AREA_CLASS", "UNIT" }.SelectMany(c => DgnUtilities.GetInstance().GetInstancesFromDgn(c, Connection)).ToArray();
 
     static T Loaded<T>() => Session.Loaded.OfType<T>().Single();
 
-    static object Internal(string name, params object[] args) =>
-        Activator.CreateInstance(typeof(PlantAreaUtilities).Assembly.GetType("Bentley.Plant.PlantAreaBrowser." + name),
-            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, args, null);
+    [Fact]
+    public void AddRootVolumeAskedInItsDialogMakesACellOfThePickedShapeAndRefusesALine()
+    {
+        PlantAreaContentProvider.CurrentSelectedNode = null;
+        var count = Session.ActiveModel.Elements.Count;
+        Assert.Null(Add("ADD_ROOT_OBJECT", "North", 8));
+        Assert.Equal(count, Session.ActiveModel.Elements.Count);
+        Assert.Null(new ApplicationClass().CommandState.CurrentLocate);
+
+        var area = Add("ADD_ROOT_OBJECT", "North", 7);
+        var cell = Session.ActiveModel.Elements.Last();
+        Assert.Equal(("cell", "AREA_CLASS", "7,text"), (cell.Type, cell.Properties["name"], cell.Properties["components"]));
+        Assert.Equal(new[] { 5.0, 10.0, 0.0 }, cell.Points.Single());
+        Assert.Equal("DGNEC::m0-" + cell.Id.ToString("X") + "::1", area.InstanceId);
+    }
 
     [Fact]
     public void TheBrowserShowsAreasTheirUnitsAndTheSelectedVolumesProperties()
     {
-        var (area, unit) = AreaWithUnit("Area 1", "Unit 1");
+        var area = New("AREA_CLASS", "Area 1");
+        var unit = New("UNIT", "Unit 1");
+        var relationship = (IECRelationshipInstance)AreaHasUnit.CreateInstance();
+        relationship.Source = area;
+        relationship.Target = unit;
+        DgnUtilities.GetInstance().WriteECInstancesToDgn(new ArrayList { area, unit, relationship }, Connection);
         var navigation = Loaded<PlantAreaNavigationProvider>();
         var root = navigation.GetRootNodes(Connection, ExtendedParameters.Create()).Single(n => n.Label == "Area 1");
-        Assert.True(root.HasChildren);
-        Assert.Equal("ECLiteralImage://Area", root.CollapsedImageID);
+        Assert.Equal((true, "ECLiteralImage://Area"), (root.HasChildren, root.CollapsedImageID));
         var child = navigation.GetChildren(Connection, root, -1, ExtendedParameters.Create()).Single();
-        Assert.Same(unit, child.IECInstance);
-        Assert.False(child.HasChildren);
-        Assert.Equal("ECLiteralImage://Blank", child.ExpandedImageID);
-        Assert.Same(area, navigation.GetParent(Connection, child, ExtendedParameters.Create()).IECInstance);
+        Assert.Equal((unit.InstanceId, false, "ECLiteralImage://Blank"), (child.IECInstance.InstanceId, child.HasChildren, child.ExpandedImageID));
 
         var containers = new List<ContentProviderPageableContainer>();
         Assert.Equal(1, Loaded<PlantAreaContentProvider>().GetContents(Connection, containers, new ContentGroup(), child, 10, ExtendedParameters.Create()));
-        Assert.Same(unit, containers.Single().Single());
+        Assert.Same(child.IECInstance, containers.Single().Single());
         Assert.Same(child, PlantAreaContentProvider.CurrentSelectedNode);
         var view = new ECView();
         Loaded<PlantAreaViewProvider>().GetView(Connection, view, child, null, ExtendedParameters.Create());
@@ -110,45 +166,45 @@ public class PlantAreaBrowserTests
     }
 
     [Fact]
-    public void TheMenuOffersAddAndDeleteAndTheLocateMakesACellForTheNewVolume()
+    public void TheMenuOfASelectedVolumeAndTheToolBarWithItsShippedIcons()
     {
-        var (area, unit) = AreaWithUnit("Area 2", "Unit 2");
-        var menu = (IAUICommandManagerExtension)Internal("ContextMenu");
         string Ids(AUICommandItemList list) => string.Join(" ", list.Select(c => c.CommandId));
+        var menu = (IAUICommandManagerExtension)Menu;
         Assert.Equal("ADD_ROOT_OBJECT", Ids(menu.GetCommandItems(EcSession, null, ExtendedParameters.Create())));
-        var areaNode = NavigationNodeCreationHelper.CreateInstanceNavigationNode(area, true);
-        Assert.Equal("ADD_ROOT_OBJECT  ADD_CHILD_OBJECT;UNIT  DELETE_OBJECT", Ids(menu.GetCommandItems(EcSession, areaNode, ExtendedParameters.Create())));
-        var unitNode = NavigationNodeCreationHelper.CreateInstanceNavigationNode(unit, false);
-        Assert.Equal("ADD_SIBLING_OBJECT  DELETE_OBJECT", Ids(menu.GetCommandItems(EcSession, unitNode, ExtendedParameters.Create())));
-        Assert.Equal("ADD_ROOT_OBJECT DELETE_OBJECT", Ids(((IECToolBarProvider)menu).GetToolBars(EcSession, ExtendedParameters.Create()).Single()));
-
-        var newUnit = New("UNIT", "Unit 3");
-        var app = new ApplicationClass();
-        app.CommandState.StartLocate((ILocateCommandEvents)Internal("PrimitiveLocator", newUnit, area, Connection));
-        app.CommandState.Pick(new Element(Session.ActiveModel.Find(7)), new Point3d());
-        var cell = Session.ActiveModel.Elements.Last();
-        Assert.Equal("cell", cell.Type);
-        Assert.Equal("UNIT", cell.Properties["name"]);
-        Assert.Equal("7,text", cell.Properties["components"]);
-        Assert.Equal(new[] { 5.0, 10.0, 0.0 }, cell.Points.Single());
-        Assert.Equal("DGNEC::1::" + cell.Id.ToString("x"), newUnit.InstanceId);
-        Assert.Null(app.CommandState.CurrentLocate);
-        Assert.Contains(newUnit, DgnUtilities.GetInstance().GetRelatedInstances(area, AreaHasUnit, Schema.GetClass("UNIT"), Connection));
+        Assert.Equal("ADD_ROOT_OBJECT  ADD_CHILD_OBJECT;UNIT  DELETE_OBJECT", Ids(menu.GetCommandItems(EcSession, Select(New("AREA_CLASS", "A")), ExtendedParameters.Create())));
+        Assert.Equal("ADD_SIBLING_OBJECT  DELETE_OBJECT", Ids(menu.GetCommandItems(EcSession, Select(New("UNIT", "U")), ExtendedParameters.Create())));
+        var toolBar = ((IECToolBarProvider)Menu).GetToolBars(EcSession, ExtendedParameters.Create()).Single();
+        Assert.Equal("ADD_ROOT_OBJECT DELETE_OBJECT", Ids(toolBar));
+        Assert.All(toolBar, item => Assert.Equal(16, ((Bitmap)item.CommandArgs[item.ImageId]).Width));
     }
 
-    [Fact]
-    public void TheLocateRefusesLinesTextAndCells()
+    class RefreshCount : IEventHookHandler
     {
-        var app = new ApplicationClass();
-        var count = Session.ActiveModel.Elements.Count;
-        app.CommandState.StartLocate((ILocateCommandEvents)Internal("PrimitiveLocator", New("UNIT", "Unit 4"), null, Connection));
-        app.CommandState.Pick(new Element(Session.ActiveModel.Find(8)), new Point3d());
-        Assert.Equal(count, Session.ActiveModel.Elements.Count);
-        Assert.Null(app.CommandState.CurrentLocate);
+        public int Count;
+        public string[] ApplicationTypes => new[] { TreeRefreshEvent.ApplicationName };
+        public bool EventCallback(string application, int hookCode, object args, ref int returnCode) => ++Count > 0;
     }
 
     [Fact]
-    public void UtilitiesReadTheVolumeHierarchyFromTheSchema()
+    public void DeleteAnsweredYesDeletesTheVolumeWithItsChildrenAndRefreshesTheTree()
+    {
+        PlantAreaContentProvider.CurrentSelectedNode = null;
+        var area = Add("ADD_ROOT_OBJECT", "South", 10);
+        Select(area);
+        var unit = Add("ADD_CHILD_OBJECT;UNIT", "Pumps", 9);
+        Assert.Equal(unit.InstanceId, DgnUtilities.GetInstance().GetRelatedInstances(area, AreaHasUnit, Schema.GetClass("UNIT"), Connection).Single().InstanceId);
+
+        var refreshes = new RefreshCount();
+        EventHookManager.RegisterEventHook(refreshes);
+        using (Answer(null, DialogResult.Yes, DialogResult.OK))
+            Assert.True(Run("DELETE_OBJECT"));
+        EventHookManager.UnregisterEventHook(refreshes);
+        Assert.Empty(Volumes().Where(v => v.InstanceId == area.InstanceId || v.InstanceId == unit.InstanceId));
+        Assert.Equal(1, refreshes.Count);
+    }
+
+    [Fact]
+    public void UtilitiesReadTheHierarchyAndTheAreaFileCheckAttachesOrEdits()
     {
         var utilities = new PlantAreaUtilities();
         Assert.True(utilities.IsPlantArea(Schema.GetClass("UNIT")));
@@ -157,8 +213,14 @@ public class PlantAreaBrowserTests
         Assert.Null(utilities.GetParentClass(Schema.GetClass("AREA_CLASS")));
         Assert.Equal("AREA_CLASS", utilities.GetTopPlantAreaClass().Name);
         Assert.Equal(new[] { "UNIT" }, utilities.GetPlantAreaClassesWithGraphics().Cast<IECClass>().Select(c => c.Name));
-        Assert.Same(AreaHasUnit, utilities.GetRelationshipToChildClass(Schema.GetClass("AREA_CLASS")));
         Assert.Same(AreaHasUnit, utilities.GetRelationshipToParentClass(Schema.GetClass("UNIT")));
+
+        Session.ActiveFile.ConfigVariables["OPM_FILE_PLANTAREAS"] = "other.dgn";
+        using (Answer(null, DialogResult.No))
+            Assert.True(utilities.CheckIfPlantAreaFileLoaded());
+        Assert.False(PlantAreaContentProvider.IsRunningInEditMode);
+        Assert.Equal("other.dgn", new ApplicationClass().ActiveModelReference.Attachments.Cast<Attachment>().Single().DesignFile.FullName);
+        Session.ActiveFile.ConfigVariables["OPM_FILE_PLANTAREAS"] = AreaFile;
         Assert.True(utilities.CheckIfPlantAreaFileLoaded());
         Assert.True(PlantAreaContentProvider.IsRunningInEditMode);
     }

@@ -9,17 +9,7 @@ using Bentley.ECSystem.Extensibility;
 using HostStandIn;
 using Xunit;
 
-namespace Bentley.Building.Mechanical.Api
-{
-    // 014 (Bentley.Building.Mechanical.Api), which SpecReader asks for config variables by reflection, is not brought
-    // in yet: this reads them from the host stand-in's design file the same way.
-    public static class BMECInstanceManager
-    {
-        public static string FindConfigVariableName(string name) =>
-            Session.ActiveFile.ConfigVariables.TryGetValue(name, out var value) ? value : "";
-    }
-}
-
+// SpecReader reads config variables through 014 (BMECInstanceManager.FindConfigVariableName, by name): the design file's.
 public class SpecReaderTests : IEventHookHandler
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "specs" + Guid.NewGuid().ToString("N"));
@@ -27,8 +17,6 @@ public class SpecReaderTests : IEventHookHandler
 
     public SpecReaderTests()
     {
-        AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-            e.Name.Split(',')[0] == "Bentley.Building.Mechanical.Api" ? typeof(Bentley.Building.Mechanical.Api.BMECInstanceManager).Assembly : null;
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "CS150"),
             "# spec CS150\nPIPE NOMINAL_DIAMETER=2 STANDARD=B36.10 SCHEDULE=40\nPIPE NOMINAL_DIAMETER=4 STANDARD=B36.10 SCHEDULE=80\n" +

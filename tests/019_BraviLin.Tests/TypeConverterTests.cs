@@ -12,20 +12,10 @@ using HostStandIn;
 using Xunit;
 using EC = Bentley.ECObjects.ECObjects;
 
-namespace Bentley.Building.Mechanical.Api
-{
-    // 014 (Bentley.Building.Mechanical.Api), which 020 and 018 ask for config variables by reflection, is not brought
-    // in: this reads them from the host stand-in's design file the same way.
-    public static class BMECInstanceManager
-    {
-        public static string FindConfigVariableName(string name) =>
-            Session.ActiveFile.ConfigVariables.TryGetValue(name, out var value) ? value : "";
-    }
-}
-
 // The converters as the property pane uses them (014's SetUpTypeConverters registers them by extended type): the pane
 // asks a converter for the standard values and the display string of a property value, through a context whose
-// descriptor holds the value. The plant schema stands in for the one 014 hands to SchemaUtilities.Initialize.
+// descriptor holds the value. The plant schema stands in for the one 014 hands to SchemaUtilities.Initialize; config
+// variables come through 014, the DGN through 003's provider, loaded as the start loads them.
 public class TypeConverterTests
 {
     static readonly ECSchema Schema = new ECSchema("OpenPlant_3D", 1, 7, "op");
@@ -52,8 +42,8 @@ public class TypeConverterTests
 
     static TypeConverterTests()
     {
-        AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-            e.Name.Split(',')[0] == "Bentley.Building.Mechanical.Api" ? typeof(Bentley.Building.Mechanical.Api.BMECInstanceManager).Assembly : null;
+        Directory.CreateDirectory(Path.Combine(Specs, "pw"));
+        File.WriteAllText(Path.Combine(Specs, "pw", "bin\\pwc.exe"), "");
         Directory.CreateDirectory(Specs);
         File.WriteAllText(Path.Combine(Specs, "CS150"), "PIPE NOMINAL_DIAMETER=10 STANDARD=B36.10\nPIPE NOMINAL_DIAMETER=4 STANDARD=B36.10\n" +
             "CABLETRAY_COMPONENT NOMINAL_DIAMETER=100 DEPTH=75\nCABLETRAY_COMPONENT NOMINAL_DIAMETER=100 DEPTH=50\nhvac ROUND_DUCT MAIN_DIAMETER=400\nhvac ROUND_DUCT MAIN_DIAMETER=300\nhvac RECT_DUCT MAIN_WIDTH=600 MAIN_HEIGHT=250\n");
@@ -72,7 +62,12 @@ public class TypeConverterTests
         ((ECProperty)port["END_PREPARATION"]).CustomAttributes.Add(attribute);
         SchemaUtilities.Initialize(Schema);
         Session.Reset();
-        Session.ActiveFile = DesignFile.Parse($"config OPM_DIR_SPECS = {Specs}\nconfig OPM_SPECPLUGIN_CURRENTSOURCE = OPM");
+        Session.ActiveFile = DesignFile.Parse($"config OPM_DIR_SPECS = {Specs}\nconfig OPM_SPECPLUGIN_CURRENTSOURCE = OPM\nconfig PWDIR = {Specs}/pw/\n" +
+            "config PW_DATASOURCE = pw:Plant\nconfig PW_WORKFLOW_Iso = Draft;Approved\nconfig PROJECTWISE_ISOMETRIC_WORKFLOW_NAME = Iso", Path.Combine(Specs, "plant.dgn"));
+        Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly);
+        Session.LoadAssembly(typeof(Host.Joins.TypeConverterJoin).Assembly);
+        var connection = DgnUtilities.GetInstance().GetDGNConnection();
+        Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance().ImportSchema(connection, Schema, Bentley.Collections.ExtendedParameters.Create());
     }
 
     static IECInstance New(string className, string name, string spec = null)
@@ -89,6 +84,8 @@ public class TypeConverterTests
     [Fact]
     public void ConvertersListTheValuesOfTheirProperty()
     {
+        // a fresh start: the spec reader not made yet
+        typeof(DatabaseUtilities).GetField("m_SpecReader", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         var line = New("PIPING_NETWORK_SYSTEM", "L-2", "CS150");
         Assert.Equal(new[] { "CS150", "SS300" }, Values(new SpecificationTypeConverter(), line["SPECIFICATION"]));
         Assert.Equal(new[] { "4", "10", "100" }, Values(new NominalDiameterTypeConverter(), line["NOMINAL_DIAMETER"]));
@@ -96,9 +93,6 @@ public class TypeConverterTests
         var dgn = DgnUtilities.GetInstance();
         dgn.WriteECInstanceToDgn(line, dgn.GetDGNConnection());
         dgn.WriteECInstanceToDgn(New("PIPING_NETWORK_SYSTEM", "L-1"), dgn.GetDGNConnection());
-        var referenced = New("PIPING_NETWORK_SYSTEM", "L-0");
-        referenced.InstanceId = "DGNEC::0123456789ab::2a::1";
-        dgn.WriteECInstanceToDgn(referenced, dgn.GetDGNConnection());
         Assert.Equal(new[] { "L-1", "L-2" }, Values(new PipeLineTypeConverter(), line["NAME"]));
 
         var tray = New("CABLETRAY", "T-1", "CS150");
@@ -116,18 +110,8 @@ public class TypeConverterTests
     [Fact]
     public void ChangingTheSpecificationResetsTheSizeAndDepth()
     {
-        var line = New("PIPING_NETWORK_SYSTEM", "L-3", "SS300");
-        line["NOMINAL_DIAMETER"].StringValue = "6";
-        Assert.Equal(new[] { "6" }, Values(new NominalDiameterTypeConverter(), line["NOMINAL_DIAMETER"]));
-        line["SPECIFICATION"].StringValue = "CS150";
-        Assert.Equal("4", line["NOMINAL_DIAMETER"].StringValue);
-
-        var tray = New("CABLETRAY", "T-2", "SS300");
-        tray["NOMINAL_DIAMETER"].StringValue = "100";
-        tray["DEPTH"].StringValue = "20";
-        Assert.Empty(Values(new DepthTypeConverter(), tray["DEPTH"]));
-        tray["SPECIFICATION"].StringValue = "CS150";
-        Assert.Equal("50", tray["DEPTH"].StringValue);
+        Assert.Contains("reset: NOMINAL_DIAMETER: 6 -> 4", Session.RunKeyin("host typeconverter NominalDiameterTypeConverter PIPING_NETWORK_SYSTEM NOMINAL_DIAMETER SPECIFICATION=SS300 NOMINAL_DIAMETER=6 SET SPECIFICATION=CS150"));
+        Assert.Contains("reset: DEPTH: 20 -> 50", Session.RunKeyin("host typeconverter DepthTypeConverter CABLETRAY DEPTH SPECIFICATION=SS300 NOMINAL_DIAMETER=100 DEPTH=20 SET SPECIFICATION=CS150"));
     }
 
     [Fact]
@@ -150,7 +134,8 @@ public class TypeConverterTests
         Assert.Equal("", map.ConvertFrom(new Context(end), null, "Socket"));
 
         var states = new PWDesignStateTypeConverter();
-        Assert.Equal("", states.ConvertFromString(line["NAME"], null, 0, null, ""));
-        Assert.Throws<ArgumentException>(() => states.ConvertFromString(line["NAME"], null, 0, null, "Approved"));
+        Assert.Equal(new[] { "Draft", "Approved" }, Values(states, line["NAME"]));
+        Assert.Equal("Approved", states.ConvertFromString(line["NAME"], null, 0, null, "Approved"));
+        Assert.Throws<ArgumentException>(() => states.ConvertFromString(line["NAME"], null, 0, null, "Released"));
     }
 }

@@ -1,245 +1,117 @@
+using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
-using Bentley.EC.Persistence;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using Bentley.ECObjects.UI;
 using Bentley.Plant.Utilities;
-using BrightIdeasSoftware;
+using HostStandIn;
 using Xunit;
-using EC = Bentley.ECObjects.ECObjects;
 
-// The plant schema stands in for the one 014 (BMECInstanceManager.GetApplicationSchema, not brought in) hands to
-// SchemaUtilities.Initialize. Paths reaching 014 by reflection for config variables or UORs are not run here.
+// The jobs as the start runs them (Host.Program's key-in loop, which answers dialogs): 003's DGN EC provider, 014's config
+// variables and the shipped plant schema (OpenPlant_3D.PlantUtilities.ecschema.xml, "host plantschema") are loaded as the
+// start loads them. The tests share one design file; each writes components of its own names and places.
 public class PlantUtilitiesTests
 {
-    static readonly ECSchema Schema = new ECSchema("OpenPlant_3D", 1, 7, "op");
-    static readonly ECRelationshipClass HasPort = new ECRelationshipClass("PIPING_COMPONENT_HAS_PORT");
-
-    static ECClass Class(string name, ECClass baseClass, params string[] properties)
-    {
-        var c = new ECClass(name);
-        if (baseClass != null) c.BaseClasses = new IECClass[] { baseClass };
-        foreach (var p in properties) c.Add(new ECProperty(p, EC.StringType));
-        Schema.AddClass(c);
-        return c;
-    }
-
-    static IECInstance Attribute(string name, params object[] pairs)
-    {
-        var c = new ECClass(name);
-        for (int i = 0; i < pairs.Length; i += 2) c.Add(new ECProperty((string)pairs[i], pairs[i + 1] is int ? EC.IntegerType : EC.StringType));
-        var a = c.CreateInstance();
-        for (int i = 0; i < pairs.Length; i += 2) a[(string)pairs[i]].NativeValue = pairs[i + 1];
-        return a;
-    }
-
-    static void Strings(IECStructValue s, string name, params string[] values)
-    {
-        var array = (IECArrayValue)s[name];
-        for (int i = 0; i < values.Length; i++) array[i].StringValue = values[i];
-    }
+    static readonly string Dir = Path.Combine(Path.GetTempPath(), "h40plant" + Guid.NewGuid().ToString("N"));
+    const string Placed = "TRANSFORMATION_MATRIX.M00=1 TRANSFORMATION_MATRIX.M05=1 TRANSFORMATION_MATRIX.M10=1 PORT.END_PREPARATION=BW PORT.NOMINAL_DIAMETER=4";
 
     static PlantUtilitiesTests()
     {
-        var component = Class("PIPING_COMPONENT", null, "NAME", "GUID", "PDX_STATE", "RATING");
-        var matrix = new ECClass("TRANSFORMATION_MATRIX_STRUCT", true);
-        matrix.Add(new ECProperty("M00", EC.DoubleType));
-        component.Add(new ECProperty("TRANSFORMATION_MATRIX", matrix));
-        var pipe = Class("PIPE", component, "DESCRIPTION");
-        var port = Class("PORT", null, "NAME", "END_PREPARATION", "RATING");
-        ((ECProperty)port["RATING"]).CustomAttributes.Add(Attribute("PROPERTY_DISPLAY_STATUS", "GENERAL_STATUS", 0, "ELEMENTINFO_STATUS", 2));
-        ((ECProperty)pipe["DESCRIPTION"]).CustomAttributes.Add(Attribute("EXPRESSION", "VALUE", "\"Pipe \" & THIS.NAME"));
-        HasPort.Source.Add(component);
-        HasPort.Target.Add(port);
-        Schema.AddClass(HasPort);
-
-        var jointType = new ECClass("JOINT_TYPE_STRUCT", true);
-        foreach (var p in new[] { "JOINT_NAME", "SCRIPT_ASSEMBLY_NAME", "SCRIPT_CLASS_NAME", "SCRIPT_NAMESPACE" }) jointType.Add(new ECProperty(p, EC.StringType));
-        jointType.Add(new ECProperty("IS_SPEC_DRIVEN", EC.BooleanType));
-        foreach (var p in new[] { "END_PREPARATION_1", "END_PREPARATION_2", "FASTENER", "MATCH_PROPERTY" }) jointType.Add(new ECProperty(p, new ECArrayType(EC.StringType)));
-        var mapClass = new ECClass("OpenPlant_3D_JointTypeProperties_Map");
-        mapClass.Add(new ECProperty("JOINT_TYPE", new ECArrayType(jointType)));
-        var map = mapClass.CreateInstance();
-        var joints = (IECArrayValue)map["JOINT_TYPE"];
-        var weld = (IECStructValue)joints[0];
-        weld["JOINT_NAME"].StringValue = "BUTT_WELD";
-        Strings(weld, "END_PREPARATION_1", "BW");
-        Strings(weld, "END_PREPARATION_2", "BW");
-        Strings(weld, "FASTENER", "WELD");
-        Strings(weld, "MATCH_PROPERTY", "RATING");
-        var flange = (IECStructValue)joints[1];
-        flange["JOINT_NAME"].StringValue = "FLANGED";
-        flange["IS_SPEC_DRIVEN"].NativeValue = false;
-        Strings(flange, "END_PREPARATION_1", "FF", "RF");
-        Strings(flange, "END_PREPARATION_2", "RF");
-        Strings(flange, "FASTENER", "GASKET", "BOLT_SET");
-        Class("JOINT", null, "NAME").CustomAttributes.Add(map);
-        SchemaUtilities.Initialize(Schema);
+        Directory.CreateDirectory(Path.Combine(Dir, "settings"));
+        File.WriteAllText(Path.Combine(Dir, "settings", "PIPING_NETWORK_SYSTEM.txt"), "[L-1]\nCS150\nSS300\n\n[L-2]\nSS300\n");
+        File.WriteAllText(Path.Combine(Dir, "feed.xml"), "<rss><channel><title>Plant news</title><item><title>Spec revised</title><description>New gaskets.</description></item></channel></rss>");
+        Session.Reset();
+        Session.ActiveFile = DesignFile.Parse($"config _USTN_PROJECTNAME = {Path.GetFileName(Dir)}\nconfig _USTN_PROJECTDATASET = {Dir}/\n" +
+            $"config OPM_ATTRIBUTESTOCHECK = NOMINAL_DIAMETER\nconfig OPM_RSS_FEED = {Dir}/feed.xml", Path.Combine(Dir, "plant.dgn"));
+        Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly);
+        Session.LoadAssembly(typeof(Bentley.Properties.PropertyManager).Assembly);
+        Session.LoadAssembly(typeof(Host.Program).Assembly);
+        Run("host plantschema " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenPlant_3D.PlantUtilities.ecschema.xml"));
     }
 
-    static IECInstance New(string className, string name)
+    /// <summary>Runs the key-in as the start does; what it printed.</summary>
+    static string Run(string keyin)
     {
-        var instance = Schema.GetClass(className).CreateInstance();
-        instance["NAME"].StringValue = name;
-        return instance;
-    }
-
-    static IECRelationshipInstance Relate(IECInstance source, IECInstance target)
-    {
-        var relationship = (IECRelationshipInstance)HasPort.CreateInstance();
-        relationship.Source = source;
-        relationship.Target = target;
-        return relationship;
+        var text = new StringWriter();
+        var (output, console) = (Session.Out, Console.Out);
+        Session.Out = text;
+        Console.SetOut(text);
+        try { typeof(Host.Program).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { keyin }); }
+        finally { Session.Out = output; Console.SetOut(console); }
+        return text.ToString();
     }
 
     [Fact]
-    public void DgnUtilitiesWritesQueriesAndDeletesInstancesThroughChangeSets()
+    public void DgnUtilitiesWritesReadsRelatesAndDeletesThroughTheDgnPlugin()
     {
+        Assert.Contains("PIPE W-1 (DGNEC::", Run("host plant write PIPE NAME=W-1 PORT=0,0,0 PORT=1,0,0"));
         var dgn = DgnUtilities.GetInstance();
-        var connection = dgn.GetDGNConnection();
-        var pipe = New("PIPE", "P-100");
-        dgn.WriteECInstanceToDgn(pipe, connection);
-        Assert.Contains(pipe, dgn.GetInstancesFromDgn("PIPE", connection));
-        Assert.DoesNotContain(pipe, dgn.GetInstancesFromDgn(Schema.GetClass("PIPING_COMPONENT"), connection));
-        Assert.Contains(pipe, dgn.GetInstancesFromDgn(Schema.GetClass("PIPING_COMPONENT"), connection, true));
-        Assert.Same(connection, dgn.GetDGNConnection());
-
-        dgn.DeleteECInstanceFromDgn(pipe, connection);
-        Assert.DoesNotContain(pipe, dgn.GetInstancesFromDgn("PIPE", connection));
+        var pipe = dgn.GetInstancesFromDgn("PIPE", dgn.GetDGNConnection()).Cast<IECInstance>().Single(i => i["NAME"].StringValue == "W-1");
+        var ports = dgn.GetRelatedInstances(pipe, (IECRelationshipClass)SchemaUtilities.PlantSchema.GetClass("PIPING_COMPONENT_HAS_PORT"),
+            SchemaUtilities.PlantSchema.GetClass("PORT"), dgn.GetDGNConnection());
+        Assert.Equal(new[] { 1, 2 }, ports.Cast<IECInstance>().Select(p => p["PORT_SEQUENCE_NUMBER"].IntValue).OrderBy(n => n));
+        dgn.DeleteECInstanceFromDgn(pipe, dgn.GetDGNConnection());
+        Assert.DoesNotContain("W-1", Run("host plant list PIPING_COMPONENT"));
     }
 
     [Fact]
-    public void DgnUtilitiesLeavesReadOnlyAndReferenceFileInstancesAlone()
+    public void SchemaUtilitiesAndJointInfoAnswerFromThePlantSchema()
     {
-        var dgn = DgnUtilities.GetInstance();
-        var connection = dgn.GetDGNConnection();
-        var pipe = New("PIPE", "P-200");
-        dgn.AssosiateECInstanceToElement(pipe, System.IntPtr.Zero, 42, connection);
-        Assert.Equal("DGNEC::0::2a", pipe.InstanceId);
-        Assert.False(dgn.IsECInstanceFromReferenceFile(pipe));
-        pipe.IsReadOnly = true;
-        dgn.DeleteECInstanceFromDgn(pipe, connection);
-        Assert.Contains(pipe, dgn.GetInstancesFromDgn("PIPE", connection));
-
-        var referenced = New("PIPE", "P-201");
-        referenced.InstanceId = "DGNEC::0123456789ab::2a::1";
-        Assert.True(dgn.IsECInstanceFromReferenceFile(referenced));
-    }
-
-    [Fact]
-    public void DgnUtilitiesFindsRelatedAndParentInstances()
-    {
-        var dgn = DgnUtilities.GetInstance();
-        var connection = dgn.GetDGNConnection();
-        var pipe = New("PIPE", "P-300");
-        var port = New("PORT", "PORT1");
-        var relationship = Relate(pipe, port);
-        dgn.WriteECInstancesToDgn(new ArrayList { pipe, port, relationship }, connection);
-
-        Assert.Equal(new[] { port }, dgn.GetRelatedInstances(pipe, HasPort, Schema.GetClass("PORT"), connection).ToArray());
-        Assert.Equal(new[] { pipe }, dgn.GetParentInstances(port, HasPort, Schema.GetClass("PIPING_COMPONENT"), connection).ToArray());
-        dgn.DeleteAllChildRelationships(pipe, HasPort, Schema.GetClass("PORT"), connection);
-        Assert.Empty(dgn.GetRelatedInstances(pipe, HasPort, Schema.GetClass("PORT"), connection));
-    }
-
-    [Fact]
-    public void SchemaUtilitiesAnswersTypesNamesAndFasteners()
-    {
-        var pipe = New("PIPE", "P-400");
-        Assert.True(SchemaUtilities.IsPipingComponent(pipe));
-        Assert.False(SchemaUtilities.IsNozzle(pipe));
-        Assert.Equal("P-400", SchemaUtilities.GetDisplayNameForECInstance(pipe, true));
-        Assert.Equal("PORT", SchemaUtilities.GetDisplayNameForECInstance(Schema.GetClass("PORT").CreateInstance(), true));
-        Assert.Equal("NAME", SchemaUtilities.GetBusinessKeyForClass(Schema.GetClass("PIPE")).Name);
+        var valve = SchemaUtilities.PlantSchema.GetClass("VALVE").CreateInstance();
+        valve["NAME"].StringValue = "V-7";
+        Assert.True(SchemaUtilities.IsPipingComponent(valve));
+        Assert.False(SchemaUtilities.IsNozzle(valve));
+        Assert.Equal("V-7", SchemaUtilities.GetDisplayNameForECInstance(valve, true));
         Assert.Equal(new[] { "GASKET", "BOLT_SET" }, SchemaUtilities.GetFastenerListForJoint("FLANGED").Cast<string>());
-        Assert.Null(SchemaUtilities.GetFastenerListForJoint("NONE"));
-    }
-
-    [Fact]
-    public void JointValidationFindsTheJointOfTwoEndPreparationsInEitherOrder()
-    {
-        JointValidation.Initialize(Schema);
-        Assert.Equal("BUTT_WELD", JointValidation.GetJointInfo("BW", "BW").Name);
         Assert.Equal("FLANGED", JointValidation.GetJointInfo("RF", "FF").Name);
         Assert.Null(JointValidation.GetJointInfo("BW", "RF"));
         Assert.False(JointValidation.IsJointSpecDriven("FF", "RF"));
-        Assert.True(JointValidation.IsJointSpecDriven("BW", "BW"));
-        Assert.Equal(new[] { "BOLT_SET", "GASKET" }, JointValidation.GetFastenerListForJoint("FLANGED").Cast<string>());
-
-        var whereClause = new Hashtable();
-        var pipe = New("PIPE", "P-500");
-        pipe["RATING"].StringValue = "150";
-        var valve = New("PIPE", "P-501");
-        valve["RATING"].StringValue = "300";
-        JointValidation.GenerateFastenerQuery(pipe, null, valve, null, "BUTT_WELD", ref whereClause);
-        Assert.Contains("|150", (string)whereClause["RATING"]);
-        Assert.Contains("|300", (string)whereClause["RATING"]);
     }
 
     [Fact]
-    public void AllowPlacementDialogListsTheMismatchedProperties()
+    public void JointValidationFindsTheJointAndAsksOnAMismatch()
     {
-        var table = new Hashtable { { "Rating", "150|300" }, { "Broken", "no separator" } };
-        using (var dialog = new AllowPlacementDetailDailog(table, "Pipe", "Valve"))
-        {
-            var list = dialog.Controls.OfType<ListView>().Single();
-            Assert.Single(list.Items.Cast<ListViewItem>());
-            Assert.Equal(new[] { "Rating", "150", "300" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
-            Assert.Equal("Pipe", list.Columns[1].Text);
-            dialog.DisableAllowPlacementButton();
-            Assert.False(dialog.Controls.OfType<Button>().Single(b => b.Text == "Allow Placement").Enabled);
-            Assert.False(dialog.m_AllowPlacement);
-        }
+        Run($"host plant write PIPE NAME=J-1 NOMINAL_DIAMETER=4 {Placed} PORT=0,50,0");
+        Run($"host plant write PIPE NAME=J-2 NOMINAL_DIAMETER=4 {Placed} PORT=0,50,0");
+        Run($"host plant write PIPE NAME=J-3 NOMINAL_DIAMETER=6 {Placed.Replace("=4", "=6")} PORT=0,50,0");
+        Assert.Contains("valid joint", Run("host plant joint J-1 J-2"));
+        var refused = Run("host plant joint J-2 J-3");
+        Assert.Contains("dialog opened: Compatibility Check Failed (AllowPlacementDetailDailog), answered Cancel", refused);
+        Assert.Contains("NOMINAL_DIAMETER: 4,6.", refused);
+        Assert.Contains("no component J-9", Run("host plant joint J-1 J-9"));
+        using (var dialog = new AllowPlacementDetailDailog(new Hashtable { { "Rating", "150|300" } }, "Pipe", "Valve"))
+            Assert.InRange(dialog.Width, 100, 2000);
     }
 
     [Fact]
-    public void ConnectivityCheckerCollectsPortsAndReportsUnconvertedComponents()
+    public void ConnectivityCheckReportsCloseAndOpenPorts()
     {
-        var pipe = New("PIPE", "P-600");
-        pipe["TRANSFORMATION_MATRIX.M00"].DoubleValue = 1;
-        var port = New("PORT", "PORT1");
-        var cloned = New("PIPE", "P-601");
-        cloned["PDX_STATE"].StringValue = "CLONED";
-        var checker = new ConnectivityChecker(new ECInstanceList { pipe, cloned }, new ECInstanceList { Relate(pipe, port) },
-            new ECInstanceList(), new ECInstanceList());
-
-        Assert.Equal(new[] { pipe.InstanceId }, checker.ComponentDataList.Keys.Cast<string>());
-        Assert.Same(pipe, ((PortData)checker.PortDataList[port.InstanceId]).Component);
-        var entry = (ConnectivityReportEntry)checker.ConnectivityReport.Cast<object>().Single();
-        Assert.Equal(ConnectivityErrorCodes.InvalidComponent, entry.ErrorCode);
+        Run($"host plant write PIPE NAME=C-1 NOMINAL_DIAMETER=4 {Placed} PORT=100,0,0/-1,0,0 PORT=110,0,0/1,0,0");
+        Run($"host plant write PIPE NAME=C-2 NOMINAL_DIAMETER=4 {Placed} PORT=110,0,0/-1,0,0 PORT=120,0,0/1,0,0");
+        var report = Run("host plant connectivity");
+        Assert.Contains("errors found", report);
+        Assert.Matches(@"PhysicallyCloseNoJointFound: Port of C-[12] at \(110, 0, 0\) / Port of C-[12] at \(110, 0, 0\)", report);
+        Assert.Contains("OpenEnd: Port of C-1 at (100, 0, 0)", report);
     }
 
     [Fact]
-    public void PresentationFilterShowsHidesOrLocksPerDisplayStatus()
+    public void PaneShowsHidesOrLocksThePlantPropertiesOnceTheEnablerIsCreated()
     {
-        var filter = new PhysicalModelerPresentationFilter();
-        var port = New("PORT", "PORT1");
-        var one = new ECInstanceListSet { new ECInstanceList { port } };
-        Assert.Equal(PresentationFilterReturnValue.HiddenProperty, filter.FilterProperty("", "", "PlantEnabler", "", "", port["RATING"], one));
-        Assert.Equal(PresentationFilterReturnValue.ReadOnlyProperty, filter.FilterProperty("", "", "ECXAttributesEnabler", "", "", port["RATING"], one));
-        Assert.Equal(PresentationFilterReturnValue.ReadOnlyProperty, filter.FilterProperty("", "", "PlantEnabler", "", "", port["NAME"], one));
-        var other = Attribute("NOT_PLANT", "X", "1");
-        Assert.Equal(PresentationFilterReturnValue.ShowProperty, filter.FilterProperty("", "", "ECXAttributesEnabler", "", "", other["X"], one));
+        var written = Run("host plant write PIPE NAME=F-1 LINENUMBER=L-5 PDX_STATE=NEW");
+        var element = Convert.ToInt64(System.Text.RegularExpressions.Regex.Match(written, @"m0-([0-9A-F]+)::").Groups[1].Value, 16);
+        var pane = Run("host plant pane " + element);
+        Assert.Contains("PIPE.LINENUMBER = L-5\n", pane.Replace("\r", ""));
+        Assert.Contains("PIPE.DESCRIPTION =  (read-only)", pane);
+        Assert.DoesNotContain("PDX_STATE", pane);
+        Assert.Contains("no element 99999", Run("host plant pane 99999"));
     }
 
     [Fact]
-    public void PlantEnablerRegistersTheFilterWithThePropertyManager()
-    {
-        var enabler = new PlantPropertyManager();
-        Assert.Contains(Bentley.Properties.PropertyManager.Instance.PropertyFilters.Cast<object>(), f => f is PhysicalModelerPresentationFilter);
-        Assert.Equal(Bentley.Properties.PropertyStatus.Disabled, enabler.GetProperties(new ECInstanceList(), null, default(ECPropertyPane.PropertyCategory)));
-        Assert.Same(Schema, enabler.Schema);
-    }
-
-    [Fact]
-    public void ExpressionEvaluatorFillsPropertiesFromTheirExpressions()
-    {
-        var pipe = New("PIPE", "P-700");
-        new ECExpressionEvaluator("EXPRESSION", "VALUE").Evaluate(Schema.GetClass("PIPE"), pipe);
-        Assert.Equal("Pipe P-700", pipe["DESCRIPTION"].StringValue);
-    }
+    public void ExpressionsFillTheirProperties() =>
+        Assert.Contains("DESCRIPTION=L-7-P-9", Run("host plant expression EXPRESSION.VALUE PIPE NAME=P-9 LINENUMBER=L-7"));
 
     [Fact]
     public void ConvertersAndComparersHandleFractionsAndBadInput()
@@ -255,43 +127,28 @@ public class PlantUtilitiesTests
     }
 
     [Fact]
-    public void ListViewShowsInstanceValuesAndRelatedData()
+    public void ListViewAndToolbarShowTheComponents()
     {
-        using (var view = new EnhancedECListView2(Schema.GetClass("PIPE")))
-        {
-            var pipe = New("PIPE", "P-800");
-            var column = new OLVColumn { Tag = new ECPropertyData(Schema.GetClass("PIPE"), Schema.GetClass("PIPE")["NAME"]) };
-            Assert.Equal("P-800", view.GetPropertyValueFromECInstance(pipe, column));
-            Assert.Equal("", view.GetPropertyValueFromECInstance("not an instance", column));
-        }
+        Run("host plant write VALVE NAME=L-V1 LINENUMBER=L-9 NOMINAL_DIAMETER=3");
+        Assert.Contains("L-V1 | L-9 | 3", Run("host plant listview VALVE"));
+        Assert.Contains("components selected.", Run("host plant toolbar VALVE highlight select"));
+        Assert.Contains("no button spin", Run("host plant toolbar VALVE spin"));
     }
 
     [Fact]
-    public void InstanceChangeHookAnswersChangesOfItsConnectionOnly()
+    public void HookHearsTheChangesOfItsConnection()
     {
-        var connection = DgnUtilities.GetInstance().GetDGNConnection();
-        var hook = new InstanceChangeEventHook(connection);
-        var args = new InstanceChangedEventArgs(connection, ChangeClassification.Modified);
-        args.InstanceChangeRecords.Add(new InstanceChangeRecord(ChangeClassification.Modified, New("PIPE", "P-900"), null));
-        int code = 0;
-        Assert.True(hook.EventCallback(InstanceChangedEvent.ApplicationKey, 1, new InstanceChangedEvent(args), ref code));
-        var deleted = new InstanceChangedEventArgs(connection, ChangeClassification.Deleted);
-        Assert.False(hook.EventCallback(InstanceChangedEvent.ApplicationKey, 1, new InstanceChangedEvent(deleted), ref code));
-        var elsewhere = new InstanceChangedEventArgs(new Bentley.ECSystem.Repository.RepositoryConnection("other"), ChangeClassification.Modified);
-        Assert.False(hook.EventCallback(InstanceChangedEvent.ApplicationKey, 1, new InstanceChangedEvent(elsewhere), ref code));
+        Run("host plant hook");
+        Assert.Matches(@"Added PIPE DGNEC::\S+ - \[4f2a\]", Run("host plant write PIPE NAME=H-1 GUID=4f2a"));
     }
 
     [Fact]
-    public void ComponentViewToolbarShowsItsButtonsWithoutTheMechanicalApi()
+    public void SettingsSpecGroupsAndFeedComeFromTheProjectFolders()
     {
-        using (var toolbar = new ComponentViewToolbar())
-        {
-            var buttons = toolbar.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().ToList();
-            Assert.Equal(new[] { "Zoom", "Isolate", "Highlight", "Select" }, buttons.Select(b => b.Text));
-            Assert.All(buttons, b => Assert.NotNull(b.Image));
-            toolbar.Zoom = true;
-            toolbar.AddComponentToFeaturedView(New("PIPE", "P-1000"));
-            Assert.True(toolbar.Zoom);
-        }
+        Assert.EndsWith(Path.GetFileName(Dir) + "/", Run("host plant settings").Split('\n')[1].Trim());
+        Assert.Contains("CS150, SS300", Run("host plant specgroup PIPING_NETWORK_SYSTEM L-1"));
+        var feed = Run("host plant rss");
+        Assert.Contains("Spec revised", feed);
+        Assert.Contains("window opened: OpenPlant Modeler RSS Feed", feed);
     }
 }

@@ -1,8 +1,12 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Bentley.MicroStation.Tools;
 using Bentley.Ustn;
 using Bentley.Ustn.Events;
+using Host.Joins;
+using HostStandIn;
 using Xunit;
 
 public unsafe class ToolTests
@@ -77,5 +81,65 @@ public unsafe class ToolTests
             GC.KeepAlive(helper.m_delegate);
         }
         finally { System.Runtime.InteropServices.Marshal.FreeHGlobal(memory); }
+    }
+
+    static StringWriter Output()
+    {
+        var output = new StringWriter();
+        Session.Out = output;
+        return output;
+    }
+
+    [Fact]
+    public void HostDragNoMotionStoppedAndDecorateReachTheToolWithTheirViews()
+    {
+        var output = Output();
+        CommandToolsJoin.Place("");
+        CommandToolsJoin.NoMotion("1,2 view=2");
+        CommandToolsJoin.Stopped("3,4,5 30,40");
+        CommandToolsJoin.Drag("0,0 view=3 to 5,6 view=3");
+        CommandToolsJoin.Decorate("4");
+        Assert.Contains("no motion at 1,2,0 screen 0,0 view 2", output.ToString());
+        Assert.Contains("motion stopped at 3,4,5 screen 30,40 view 1", output.ToString());
+        Assert.Contains("start drag at 0,0,0 screen 0,0 view 3", output.ToString());
+        Assert.Contains("end drag at 5,6,0 screen 0,0 view 3", output.ToString());
+        Assert.Contains("decorate view 4", output.ToString());
+    }
+
+    [Fact]
+    public void ButtonEventCarriesQualifierKeys()
+    {
+        var ev = Event(0, 0, 0, 0, 0, IntPtr.Zero);
+        ev.qualifierMask = 5;
+        var args = new ButtonEventArgs(&ev);
+        Assert.True(args.ShiftKey);
+        Assert.False(args.ControlKey);
+        Assert.True(args.AltKey);
+    }
+
+    [Fact]
+    public void LocateDragAndFenceRunTheModifyCycle()
+    {
+        Session.ActiveFile = DesignFile.Parse("element Line 0,0 10,0\nelement Circle radius=1 5,5\n");
+        var output = Output();
+        CommandToolsJoin.Modify("");
+        CommandToolsJoin.Locate("1 9");
+        CommandToolsJoin.Drag("4,4 to 6,6");
+        CommandToolsJoin.Fence("-1,-1 to 11,1");
+        Assert.Contains("no element 9 in model Default", output.ToString());
+        Assert.Contains("OnElementModify element 2 -> 0", output.ToString());
+        // The helper keeps originals: each element modified is added as a copy.
+        Assert.Equal(new[] { "Line", "Circle", "Line", "Circle", "Line", "Line" }, Session.ActiveModel.Elements.Select(e => e.Type));
+    }
+
+    [Fact]
+    public void ExitReleasesThePlacementToolThroughTheHost()
+    {
+        var output = Output();
+        CommandToolsJoin.Place("");
+        CommandToolsJoin.Exit("");
+        CommandToolsJoin.Exit("");
+        Assert.Contains("message: host dropped the state 6 function", output.ToString());
+        Assert.EndsWith("host dropped tool PrimitiveToolHelper" + Environment.NewLine + "no active tool" + Environment.NewLine, output.ToString());
     }
 }

@@ -29,6 +29,16 @@ namespace Bentley.DGNECPlugin
         }
 
         /// <summary>
+        /// The instances stored on the element, with their related instances to that depth.
+        /// </summary>
+        public static unsafe IList<IECInstance> GetAllInstancesOnElement (Bentley.ECSystem.Repository.RepositoryConnection connection, System.IntPtr elementRef, System.IntPtr modelRef,
+            LoadModifiers loadModifiersForInstances, LoadModifiers loadModifiersForRelatedInstances, int relationDepth, Bentley.Collections.IExtendedParameters extendedParameters)
+        {
+            return DgnECRepository.GetAllInstancesOnElement (Utils.GetDgnRepositoryConnection (connection), (IElementRef*)elementRef, (DgnModelRef*)modelRef,
+                loadModifiersForInstances, loadModifiersForRelatedInstances, relationDepth, extendedParameters);
+        }
+
+        /// <summary>
         /// The extended data key of the order id of an ordered relationship instance.
         /// </summary>
         public const string OrderIdKey = "OrderId";

@@ -10,9 +10,9 @@ namespace Bentley.DGNECPlugin
     {
         public const string PluginID = "Bentley.DGNECPlugin";
         public const string ConnectionExtendedParameterKey_DgnModelRefP_as_IntPtr = "DgnModelRefP_as_IntPtr";
-        public const string ConnectionLocation_DgnModelRefP_as_IntPtr = "DgnModelRefP";
+        public const string ConnectionLocation_DgnModelRefP_as_IntPtr = "|" + ConnectionExtendedParameterKey_DgnModelRefP_as_IntPtr;
         public const string ConnectionExtendedParameterKey_DgnCacheP_as_IntPtr = "DgnCacheP_as_IntPtr";
-        public const string ConnectionLocation_DgnCacheP_as_IntPtr = "DgnCacheP";
+        public const string ConnectionLocation_DgnCacheP_as_IntPtr = "|" + ConnectionExtendedParameterKey_DgnCacheP_as_IntPtr;
         public const string InstanceIdPrefix = "DGNEC::";
         public const string LocalKeySeparator = "::";
         public const string InstanceIdSeparatorInRelationshipId = "|";
@@ -28,11 +28,11 @@ namespace Bentley.DGNECPlugin
         public const string ShowWarningIfConnectingToRightsProtectedFile = "ShowWarningIfConnectingToRightsProtectedFile";
 
         /// <summary>
-        /// The instance id of the instance stored on an element of a model: prefix, model, element id (hex).
+        /// The partial instance id of an element of a model (its path, no local key): an instance inserted with it is stored on that element.
         /// </summary>
         public static string CreatePartialInstanceId(RepositoryConnection connection, IntPtr modelRef, UInt64 elementId)
         {
-            return InstanceIdPrefix + modelRef.ToInt64().ToString("x") + LocalKeySeparator + elementId.ToString("x");
+            return Utils.CreatePartialInstanceId(connection, modelRef, elementId);
         }
     }
 }

@@ -123,8 +123,7 @@ namespace Bentley.DGNECPlugin
 
             m_extensions.Add (new ECXAttributesExtension ());
             m_extensions.Add (new ExtensionForPropertyEnablers ());
-
-
+            ECXAttributesPropertyEnabler.Register ();
         }
 
         internal void InitializeFilteredExtensions (System.Collections.Generic.IList<string> extensionsFilter)

@@ -5,12 +5,11 @@ using System.Runtime.InteropServices;
 using Bentley;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
-using HostStandIn;
 
 // The host functions the plugin's mixed-mode code reaches through Module1 (MicroStation's MDL C API for models, caches,
-// elements, element paths, scans and the selection set), here over the host's design files: a model's cache holds its
-// elements; a file has no reference attachments; an element path names an element by its id. Scan criteria are a
-// native block holding the model to scan; a scan's state (ScanParameters) is the index of the next element.
+// elements, element paths, scans and the selection set), forwarded to the host's global Mdl functions: a file has no
+// reference attachments; an element path names an element by its id. Scan criteria are a native block holding the
+// model to scan; a scan's state (ScanParameters) is the file position (index) of the next element.
 internal static unsafe partial class Module1
 {
     //----------------------------------- memory -------------------------------------------------
@@ -31,9 +30,6 @@ internal static unsafe partial class Module1
 
     //----------------------------------- models -------------------------------------------------
 
-    static ModelRecord ModelOf (DgnModelRef* modelRef) { return Mdl.ModelOf (modelRef); }
-    static DgnModelRef* ModelRefOf (ModelRecord model) { return null == model ? null : Mdl.ModelRefOf (model); }
-
     internal static DgnModelRef* mdlModelRef_getActive () { return Mdl.mdlModelRef_getActive (); }
 
     internal static Bentley.DgnCache* mdlModelRef_getCache (DgnModelRef* modelRef) { return Mdl.mdlModelRef_getCache (modelRef); }
@@ -41,29 +37,23 @@ internal static unsafe partial class Module1
     /// <summary>The parent of a reference attachment: the host's models are not attached anywhere.</summary>
     internal static DgnModelRef* mdlModelRef_getParent (DgnModelRef* modelRef) { return null; }
 
-    internal static DgnFile* mdlModelRef_getDgnFile (DgnModelRef* modelRef)
-    {
-        ModelRecord model = ModelOf (modelRef);
-        return null == model ? null : DgnFile.For (model.File);
-    }
+    internal static DgnFile* mdlModelRef_getDgnFile (DgnModelRef* modelRef) { return Mdl.mdlModelRef_getDgnFile (modelRef); }
 
     /// <summary>The model's id: its index in its file.</summary>
-    internal static int mdlModelRef_getModelID (DgnModelRef* modelRef)
+    internal static int mdlModelRef_getModelID (DgnModelRef* modelRef) { return Mdl.mdlModelRef_getModelID (modelRef); }
+
+    /// <summary>The model of that name in the file: the host's models are all loaded.</summary>
+    internal static int mdlModelRef_createWorkingByName (DgnModelRef** modelRef, DgnFile* dgnFile, string modelName, int fillCache, int loadRefs)
     {
-        ModelRecord model = ModelOf (modelRef);
-        return null == model ? -2 : model.File.Models.IndexOf (model);
+        return Mdl.mdlModelRef_createWorkingByName (modelRef, dgnFile, modelName, fillCache, loadRefs);
     }
 
     internal static int mdlModelRef_isReadOnly (DgnModelRef* modelRef) { return Bentley.DgnCache.isReadOnly (mdlModelRef_getCache (modelRef)); }
     internal static int mdlModelRef_isReference (DgnModelRef* modelRef) { return Mdl.mdlModelRef_isReference (modelRef); }
     internal static int mdlModelRef_isActiveModel (DgnModelRef* modelRef) { return Bentley.MicroStation.Mdlmodel.mdlModelRef_isActiveModel (modelRef); }
-    internal static int mdlModelRef_modelsAreSame (DgnModelRef* modelRef1, DgnModelRef* modelRef2) { return (ModelOf (modelRef1) == ModelOf (modelRef2)) ? 1 : 0; }
+    internal static int mdlModelRef_modelsAreSame (DgnModelRef* modelRef1, DgnModelRef* modelRef2) { return (mdlModelRef_getCache (modelRef1) == mdlModelRef_getCache (modelRef2)) ? 1 : 0; }
 
-    internal static DgnModelRef* mdlModelRef_findFromCacheInFile (Bentley.DgnCache* cache, DgnFile* dgnFile)
-    {
-        ModelRecord model = Bentley.DgnCache.ModelOf (cache);
-        return (null == model || (null != dgnFile && DgnFile.FileOf (dgnFile) != model.File)) ? null : ModelRefOf (model);
-    }
+    internal static DgnModelRef* mdlModelRef_findFromCacheInFile (Bentley.DgnCache* cache, DgnFile* dgnFile) { return Mdl.mdlModelRef_findFromCacheInFile (cache, dgnFile); }
 
     internal static referenceFile* mdlRefFile_getInfo (DgnModelRef* modelRef) { return null; }
     internal static referenceFile* mdlRefFile_getParent (referenceFile* refFile) { return null; }
@@ -72,20 +62,11 @@ internal static unsafe partial class Module1
     /// <summary>The models through which a cache is reached: the cache's own model.</summary>
     internal static DgnModelRef* mdlDependency_getRootModelRef (Bentley.DgnCache* cache, int index)
     {
-        return 0 == index ? ModelRefOf (Bentley.DgnCache.ModelOf (cache)) : null;
+        return 0 == index ? mdlModelRef_findFromCacheInFile (cache, null) : null;
     }
 
-    internal static int mdlModelRef_getFileName (DgnModelRef* modelRef, char* fileName, int bufferSize)
-    {
-        ModelRecord model = ModelOf (modelRef);
-        return null == model ? 1 : CopyString (model.File.Path ?? "", fileName, bufferSize);
-    }
-
-    internal static int mdlModelRef_getModelName (DgnModelRef* modelRef, char* modelName)
-    {
-        ModelRecord model = ModelOf (modelRef);
-        return null == model ? 1 : CopyString (model.Name ?? "", modelName, 512);
-    }
+    internal static int mdlModelRef_getFileName (DgnModelRef* modelRef, char* fileName, int bufferSize) { return Mdl.mdlModelRef_getFileName (modelRef, fileName, bufferSize); }
+    internal static int mdlModelRef_getModelName (DgnModelRef* modelRef, char* modelName) { return Mdl.mdlModelRef_getModelName (modelRef, modelName); }
 
     /// <summary>The rights of the host's design files: nothing is protected.</summary>
     internal static int mdlModelRef_checkAllRights (DgnModelRef* modelRef, uint rights, int messageDestination) { return 0; }
@@ -95,16 +76,6 @@ internal static unsafe partial class Module1
     internal static void mdlOutput_messageCenter (int messageType, string message, string detailedMessage, int openAlertBox)
     {
         Mdl.mdlOutput_messageCenter (messageType, message, detailedMessage, openAlertBox);
-    }
-
-    static int CopyString (string value, char* buffer, int bufferSize)
-    {
-        if (value.Length >= bufferSize)
-            return 1;
-        for (int index = 0; index < value.Length; ++index)
-            buffer[index] = value[index];
-        buffer[value.Length] = '\0';
-        return 0;
     }
 
     static readonly Dictionary<IntPtr, List<IntPtr>> s_modelIterators = new Dictionary<IntPtr, List<IntPtr>> ();
@@ -137,74 +108,38 @@ internal static unsafe partial class Module1
 
     //----------------------------------- caches and files ---------------------------------------
 
-    internal static DgnFile* dgnCache_getDgnFile (Bentley.DgnCache* cache)
-    {
-        ModelRecord model = Bentley.DgnCache.ModelOf (cache);
-        return null == model ? null : DgnFile.For (model.File);
-    }
+    internal static DgnFile* dgnCache_getDgnFile (Bentley.DgnCache* cache) { return Mdl.dgnCache_getDgnFile (cache); }
 
-    internal static int dgnCache_getModelID (Bentley.DgnCache* cache) { return mdlModelRef_getModelID (ModelRefOf (Bentley.DgnCache.ModelOf (cache))); }
+    internal static int dgnCache_getModelID (Bentley.DgnCache* cache) { return mdlModelRef_getModelID (mdlModelRef_findFromCacheInFile (cache, null)); }
     internal static int dgnCache_isReadOnly (Bentley.DgnCache* cache) { return Bentley.DgnCache.isReadOnly (cache); }
     /// <summary>Whether the sections of the cache are loaded: the host's models hold all their elements (1), 0 for no cache.</summary>
-    internal static int dgnCache_isFilled (Bentley.DgnCache* cache, DgnCacheSections sections) { return null == Bentley.DgnCache.ModelOf (cache) ? 0 : 1; }
+    internal static int dgnCache_isFilled (Bentley.DgnCache* cache, DgnCacheSections sections) { return null == mdlModelRef_findFromCacheInFile (cache, null) ? 0 : 1; }
 
-    internal static IElementRef* dgnCache_getElemByID (Bentley.DgnCache* cache, ulong elementId, void* reserved, bool searchDeleted)
-    {
-        ModelRecord model = Bentley.DgnCache.ModelOf (cache);
-        ElementRecord element = null == model ? null : model.Find ((long)elementId);
-        return null == element ? null : (IElementRef*)IElementRef.For (element);
-    }
+    internal static IElementRef* dgnCache_getElemByID (Bentley.DgnCache* cache, ulong elementId, void* reserved, bool searchDeleted) { return Mdl.dgnCache_getElemByID (cache, elementId, reserved, searchDeleted); }
 
     /// <summary>The cache of the file's elements that belong to no model (the host keeps them with its first model).</summary>
     internal static Bentley.DgnCache* dgnFileObj_getNonModelCache (DgnFile* dgnFile) { return DgnFile.GetNonModelCache (dgnFile); }
 
-    internal static Bentley.DgnCache* dgnFileObj_getModelCache (DgnFile* dgnFile, int modelId, int fill)
-    {
-        DesignFile file = DgnFile.FileOf (dgnFile);
-        return (null == file || modelId < 0 || modelId >= file.Models.Count) ? null : Bentley.DgnCache.For (file.Models[modelId]);
-    }
+    internal static Bentley.DgnCache* dgnFileObj_getModelCache (DgnFile* dgnFile, int modelId, int fill) { return Mdl.dgnFileObj_getModelCache (dgnFile, modelId, fill); }
 
     /// <summary>The MicroStation file object of a file: the host's file object is the file itself.</summary>
     internal static MSDgnFile* dgnFile_getMSDgnFile (DgnFile* dgnFile) { return (MSDgnFile*)dgnFile; }
 
     //----------------------------------- elements -----------------------------------------------
 
-    static ElementRecord ElementOf (IElementRef* elementRef) { return IElementRef.Element (elementRef); }
-
-    internal static Bentley.DgnCache* elementRef_getCache (IElementRef* elementRef)
-    {
-        ElementRecord element = ElementOf (elementRef);
-        return null == element ? null : Bentley.DgnCache.For (element.Model);
-    }
+    internal static Bentley.DgnCache* elementRef_getCache (IElementRef* elementRef) { return Mdl.elementRef_getCache (elementRef); }
 
     internal static ulong elementRef_getElemID (IElementRef* elementRef) { return Mdl.elementRef_getElemID (elementRef); }
 
-    /// <summary>The MicroStation element type of the element (the host's type names map onto the type numbers).</summary>
-    internal static int elementRef_getElemType (IElementRef* elementRef)
-    {
-        ElementRecord element = ElementOf (elementRef);
-        return null == element ? 0 : global::NativeMethods.ElementType (element.Type);
-    }
+    /// <summary>The MicroStation element type of the element.</summary>
+    internal static int elementRef_getElemType (IElementRef* elementRef) { return Mdl.elementRef_getElemType (elementRef); }
 
     /// <summary>1 when the element is no longer in its model.</summary>
-    internal static int elementRef_isElementDeleted (IElementRef* elementRef) { return (null == elementRef || null == ElementOf (elementRef)) ? 1 : 0; }
+    internal static int elementRef_isElementDeleted (IElementRef* elementRef) { return (null == elementRef || null == elementRef_getCache (elementRef)) ? 1 : 0; }
 
-    static List<ElementRecord> ComponentsOf (IElementRef* elementRef)
-    {
-        ElementRecord element = ElementOf (elementRef);
-        if (null == element)
-            return new List<ElementRecord> ();
-        string id = element.Id.ToString (System.Globalization.CultureInfo.InvariantCulture);
-        return element.Model.Elements.Where (e => { string parent; return e.Properties.TryGetValue ("parent", out parent) && parent == id; }).ToList ();
-    }
+    internal static int elementRef_getComponentCount (IElementRef* elementRef) { return Mdl.elementRef_getComponentCount (elementRef); }
 
-    internal static int elementRef_getComponentCount (IElementRef* elementRef) { return ComponentsOf (elementRef).Count; }
-
-    internal static IElementRef* elementRef_getComponent (IElementRef* elementRef, int index)
-    {
-        List<ElementRecord> components = ComponentsOf (elementRef);
-        return (index < 0 || index >= components.Count) ? null : (IElementRef*)IElementRef.For (components[index]);
-    }
+    internal static IElementRef* elementRef_getComponent (IElementRef* elementRef, int index) { return Mdl.elementRef_getComponent (elementRef, index); }
 
     internal static void elemHandle_constructor (ElemHandle* elemHandle, IElementRef* elementRef, DgnModelRef* modelRef)
     {
@@ -212,18 +147,10 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>A new element of the model to hold ECInstances (a non-graphic element); its ref.</summary>
-    internal static IElementRef* mdlECInstanceHost_create (DgnModelRef* modelRef)
-    {
-        ModelRecord model = ModelOf (modelRef);
-        if (null == model)
-            return null;
-        ElementRecord element = model.Add (new ElementRecord { Type = "ECInstanceHost" });
-        return (IElementRef*)IElementRef.For (element);
-    }
+    internal static IElementRef* mdlECInstanceHost_create (DgnModelRef* modelRef) { return Mdl.mdlECInstanceHost_create (modelRef); }
 
-    /// <summary>The ids of the element's XAttributes of the handler: the host's elements hold no XAttributes (the
-    /// instances on them are kept by the EC-on-DGN stand-in), so none.</summary>
-    internal static int mdlElement_getXAttributeIds (IElementRef* elementRef, uint handlerId, uint* ids, int maxIds) { return 0; }
+    /// <summary>The ids of the element's XAttributes of the handler.</summary>
+    internal static int mdlElement_getXAttributeIds (IElementRef* elementRef, uint handlerId, uint* ids, int maxIds) { return Mdl.mdlElement_getXAttributeIds (elementRef, handlerId, ids, maxIds); }
 
     //----------------------------------- element paths ------------------------------------------
 
@@ -283,9 +210,9 @@ internal static unsafe partial class Module1
     /// <summary>0 when the element is one the criteria accept (an element of its model), 1 when not.</summary>
     internal static int mdlScanCriteria_checkElement (scanCriteria* criteria, IElementRef* elementRef, int checkRange, int checkAttributes, int checkType)
     {
-        ElementRecord element = ElementOf (elementRef);
+        Bentley.DgnCache* cache = elementRef_getCache (elementRef);
         DgnModelRef* model = mdlScanCriteria_getModel (criteria);
-        return (null != element && (null == model || ModelOf (model) == element.Model)) ? 0 : 1;
+        return (null != cache && (null == model || mdlModelRef_getCache (model) == cache)) ? 0 : 1;
     }
 
     internal static int ScanParameters_size () { return sizeof (int); }
@@ -299,85 +226,26 @@ internal static unsafe partial class Module1
     /// one, 10 (END_OF_DGN) at the end.</summary>
     internal static int ScanParameters_next (Bentley.DGNECPlugin.MdlHelpers.ScanParameters* scanParameters, scanCriteria* criteria, uint* filePos, IElementRef** elementRef)
     {
-        ModelRecord model = ModelOf (mdlScanCriteria_getModel (criteria));
-        *elementRef = null;
-        if (null == model || *filePos >= (uint)model.Elements.Count)
+        *elementRef = Mdl.dgnCache_getElemByFilePos (mdlModelRef_getCache (mdlScanCriteria_getModel (criteria)), *filePos);
+        if (null == *elementRef)
             return 10;
-        *elementRef = (IElementRef*)IElementRef.For (model.Elements[(int)*filePos]);
         ++*filePos;
         return 0;
     }
 
-    //----------------------------------- named groups -------------------------------------------
+    //----------------------------------- named groups, selection and locate ---------------------
 
-    static readonly Dictionary<IntPtr, long> s_namedGroups = new Dictionary<IntPtr, long> ();
-
-    /// <summary>The named group an element is (a host element of type NamedGroup, whose members name it as their
-    /// parent); 1 when the element is no named group.</summary>
-    internal static int mdlNamedGroup_createFromElementRef (NamedGroup** group, IElementRef* elementRef, DgnModelRef* modelRef)
-    {
-        *group = null;
-        ElementRecord element = ElementOf (elementRef);
-        if (null == element || !"NamedGroup".Equals (element.Type, StringComparison.OrdinalIgnoreCase))
-            return 1;
-        *group = (NamedGroup*)operator_new ((uint)IntPtr.Size);
-        s_namedGroups[(IntPtr)(*group)] = element.Id;
-        return 0;
-    }
-
-    delegate int NamedGroupMemberFunc (DisplayPath* path, NamedGroup* group, int index, void* args);
-
-    /// <summary>Calls the callback with a display path (the member's model and element) for each member.</summary>
-    internal static int mdlNamedGroup_traverseMembers (NamedGroup* group, void* callback, void* args, int traverseSubGroups)
-    {
-        long id;
-        if (null == group || !s_namedGroups.TryGetValue ((IntPtr)group, out id))
-            return 1;
-        NamedGroupMemberFunc function = Marshal.GetDelegateForFunctionPointer<NamedGroupMemberFunc> ((IntPtr)callback);
-        ElementRecord groupElement = Session.ActiveFile.Models.Select (m => m.Find (id)).FirstOrDefault (e => null != e);
-        if (null == groupElement)
-            return 1;
-        int index = 0;
-        foreach (ElementRecord member in ComponentsOf ((IElementRef*)IElementRef.For (groupElement)))
-        {
-            DisplayPath* path = (DisplayPath*)operator_new ((uint)(2 * IntPtr.Size));
-            ((IntPtr*)path)[0] = (IntPtr)ModelRefOf (member.Model);
-            ((IntPtr*)path)[1] = IElementRef.For (member);
-            int status = function (path, group, index++, args);
-            operator_delete (path);
-            if (0 != status)
-                break;
-        }
-        return 0;
-    }
-
-    internal static void mdlNamedGroup_free (NamedGroup** group)
-    {
-        if (null == group || null == *group)
-            return;
-        s_namedGroups.Remove ((IntPtr)(*group));
-        operator_delete (*group);
-        *group = null;
-    }
+    internal static int mdlNamedGroup_createFromElementRef (NamedGroup** group, IElementRef* elementRef, DgnModelRef* modelRef) { return Mdl.mdlNamedGroup_createFromElementRef (group, elementRef, modelRef); }
+    internal static int mdlNamedGroup_traverseMembers (NamedGroup* group, void* callback, void* args, int traverseSubGroups) { return Mdl.mdlNamedGroup_traverseMembers (group, callback, args, traverseSubGroups); }
+    internal static void mdlNamedGroup_free (NamedGroup** group) { Mdl.mdlNamedGroup_free (group); }
 
     /// <summary>A display path of a named group member: its model and one element.</summary>
     internal static int mdlDisplayPath_getCount (DisplayPath* path) { return null == path ? 0 : 1; }
-    internal static DgnModelRef* mdlDisplayPath_getPathRoot (DisplayPath* path) { return null == path ? null : (DgnModelRef*)((IntPtr*)path)[0]; }
-    internal static IElementRef* mdlDisplayPath_getElem (DisplayPath* path, int index) { return (null == path || 0 != index) ? null : (IElementRef*)((IntPtr*)path)[1]; }
+    internal static DgnModelRef* mdlDisplayPath_getPathRoot (DisplayPath* path) { return Mdl.mdlDisplayPath_getPathRoot (path); }
+    internal static IElementRef* mdlDisplayPath_getElem (DisplayPath* path, int index) { return Mdl.mdlDisplayPath_getElem (path, index); }
 
-    //----------------------------------- selection and locate -----------------------------------
-
-    internal static int mdlSelect_numSelected () { return Session.SelectionSet.Count; }
-
-    internal static int mdlSelect_getElementRef (int index, IElementRef** elementRef, DgnModelRef** modelRef)
-    {
-        if (index < 0 || index >= Session.SelectionSet.Count)
-            return 1;
-        ElementRecord element = Session.SelectionSet[index];
-        *elementRef = (IElementRef*)IElementRef.For (element);
-        *modelRef = ModelRefOf (element.Model);
-        return 0;
-    }
+    internal static int mdlSelect_numSelected () { return Mdl.mdlSelect_numSelected (); }
+    internal static int mdlSelect_getElementRef (int index, IElementRef** elementRef, DgnModelRef** modelRef) { return Mdl.mdlSelect_getElementRef (index, elementRef, modelRef); }
 
     static readonly Dictionary<int, IntPtr> s_locateFunctions = new Dictionary<int, IntPtr> ();
 

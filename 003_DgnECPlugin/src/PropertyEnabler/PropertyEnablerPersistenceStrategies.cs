@@ -100,10 +100,33 @@ namespace Bentley.DGNECPlugin
         }
         /// <inheritdoc />
         /// <remarks>
-        /// The property enablers hold no ECInstances on the element: nothing to walk.
+        /// Walks the instances that the PropertyManager's element enablers of the schemas handled here give for the element,
+        /// each under the local key PROPERTYENABLER_LOCALKEY and its class name (only the one of the element's local key
+        /// when it has one, and those the filter accepts). The strategy adapters' enablers give instances of other strategies, so they are left out.
         /// </remarks>
-        public override bool TraverseECInstances (ElementArgs elementArgs, TraverseECInstancesDelegate traverseElementInstances, Bentley.ECObjects.XML.IECDeserializationFilter filter, LoadModifiers loadModifiers, object instanceList)
+        public override unsafe bool TraverseECInstances (ElementArgs elementArgs, TraverseECInstancesDelegate traverseElementInstances, Bentley.ECObjects.XML.IECDeserializationFilter filter, LoadModifiers loadModifiers, object instanceList)
         {
+            Bentley.Internal.MicroStation.Elements.Element element = Bentley.Internal.MicroStation.Elements.Element.ElementFactory ((IntPtr)elementArgs.ElementRef, (IntPtr)elementArgs.ElementModel);
+            if (null == element || null == Bentley.Properties.PropertyManager.Instance.ElementPropertyEnablers)
+                return true;
+            foreach (Bentley.Properties.IPropertyEnabler enabler in Bentley.Properties.PropertyManager.Instance.ElementPropertyEnablers.ToArray ())
+            {
+                Bentley.Properties.IElementPropertyEnabler elementEnabler = enabler as Bentley.Properties.IElementPropertyEnabler;
+                if (null == elementEnabler || enabler is StrategyAdapterForPropertyEnabler || !SupportsSchema (enabler.Schema))
+                    continue;
+                ECInstanceList instances = new ECInstanceList ();
+                elementEnabler.GetProperties (instances, element, Bentley.ECObjects.UI.ECPropertyPane.PropertyCategory.All);
+                foreach (IECInstance instance in instances)
+                {
+                    string localKey = PROPERTYENABLER_LOCALKEY + instance.ClassDefinition.Name;
+                    if ((!string.IsNullOrEmpty (elementArgs.LocalKey) && elementArgs.LocalKey != localKey)
+                        || (null != filter && !(filter.AcceptableSchema (enabler.Schema) && filter.AcceptableClass (enabler.Schema, instance.ClassDefinition.Name))))
+                        continue;
+                    InstanceArgs instanceArgs = new InstanceArgs (elementArgs.DGNConnection, elementArgs.ElementModel, elementArgs.ElementRef, localKey, instance, elementArgs.ExtendedParameters);
+                    if (traverseElementInstances (instanceArgs, loadModifiers, instanceList))
+                        return false;   // the callback aborts the traversal (it returns false to go on)
+                }
+            }
             return true;
         }
         /// <inheritdoc />

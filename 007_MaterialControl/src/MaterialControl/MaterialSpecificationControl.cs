@@ -20,8 +20,8 @@ namespace Bentley.MicroStation.MaterialControl
     {
         #region WIN32 API DECLARATIONS
         
-        [System.Runtime.InteropServices.DllImport("user32.dll", SetLastError=true)]
-        static extern int GetSystemMetrics (int nIndex);
+        // user32's GetSystemMetrics, forwarded to the host
+        static int GetSystemMetrics (int nIndex) { return Mdl.GetSystemMetrics (nIndex); }
 
         const int SM_CXVSCROLL  = 2;	// width of vertical scroll bar
         const int SM_CXICONSPACING = 38;	// spacing for icons

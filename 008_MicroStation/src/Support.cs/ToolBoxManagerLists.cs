@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
 
 namespace Bentley.MicroStation.Templates.Support
@@ -66,18 +67,26 @@ namespace Bentley.MicroStation.Templates.Support
         {
             if (null == toolBoxNode)
                 return;
-            HostStandIn.Session.Message ("Tool box " + toolBoxNode.FullPath + " opened in view " + viewNumber);
+            Mdl.mdlOutput_messageCenter (0, "Tool box " + toolBoxNode.FullPath + " opened in view " + viewNumber, null, 0);
         }
 
-        /// <summary>The MDL applications' menus go into the menu tree as the virtual library "__MicroStation__"; the
-        /// host loads no MDL applications, so it starts empty.</summary>
+        /// <summary>The MDL applications' menus go into the menu tree as the virtual library "__MicroStation__": the
+        /// host loads no MDL application but MicroStation itself, so its menu bar, one menu a node.</summary>
         public static unsafe void LoadMdlApplicationMenusIntoVirtualDgnLib ()
         {
             ECXDataTree tree = TemplateExtensionManager.MenuDataTree;
             if (null != tree.GetFileEntryByName ("__MicroStation__"))
                 return;
-            HostStandIn.DesignFile virtualFile = HostStandIn.DesignFile.Parse ("", "__MicroStation__");
-            tree.FileList.Add (new DgnFileEntry (Bentley.DgnFile.For (virtualFile), true, true, false, tree));
+            DgnFileEntry baseline = new DgnFileEntry (Mdl.mdlDgnFileObj_createVirtual ("__MicroStation__"), true, true, false, tree);
+            tree.FileList.Add (baseline);
+            IECClass menuClass = TemplateExtensionManager.GetSchemaByClassName (BaseUIExtender.BaseClassName).GetClass (BaseUIExtender.BaseClassName);
+            int sortValue = 0;
+            foreach (string menuName in Mdl.mdlMenuBar_getMenuNames ())
+            {
+                IECInstance menu = menuClass.CreateInstance ();
+                menu["UIType"].StringValue = "RscMenu";
+                new ECXDataTreeNode (tree, menuName, baseline, ++sortValue, true).ECInstanceList.Add (menu);
+            }
         }
 
         /// <summary>Redraws the MicroStation menu bar from the menu tree (the host shows its top-level menus).</summary>
@@ -90,7 +99,7 @@ namespace Bentley.MicroStation.Templates.Support
             foreach (IECXDataTreeNodeCollectionOwner owner in baseline.Nodes)
                 if (owner is ECXDataTreeNode menu)
                     menus.Add (menu.Name);
-            HostStandIn.Session.Message ("Menu bar: " + string.Join (", ", menus));
+            Mdl.mdlOutput_messageCenter (0, "Menu bar: " + string.Join (", ", menus), null, 0);
         }
 
         /// <summary>Adds the tool container and the containers below it to the tree model.</summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using HostStandIn;
+using System.Collections.Generic;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -9,24 +9,21 @@ namespace Bentley.MicroStation.Templates.Support
     {
         unsafe private int GenerateListOfNodesFromCacheIterator (Bentley.DgnFile* dgnFileP, ArrayList dataNodeList, UInt16 handlerIdMajor, UInt16 handlerIdMinor)
             {
-            DesignFile file = Bentley.DgnFile.FileOf (dgnFileP);
-            if (null == file)
-                return 0;
             int count = 0;
-            foreach (ModelRecord model in file.Models)
-                foreach (ElementRecord element in model.Elements)
-                    {
-                    string name = null;
-                    if (0 != FragmentAttributes.Extract (ref name, 0, 0, 0, handlerIdMajor, handlerIdMinor, Bentley.IElementRef.For (element)))
-                        continue;
-                    element.Properties.TryGetValue ("ecx:sort", out string sort);
-                    element.Properties.TryGetValue ("ecx:parent", out string parent);
-                    element.Properties.TryGetValue ("ecx:allowChildren", out string allowChildren);
-                    dataNodeList.Add (new ScanDataTreeNode (this, name, (ulong)element.Id, dgnFileP,
-                        int.TryParse (sort, out int sortValue) ? sortValue : 0, "true" == allowChildren,
-                        ulong.TryParse (parent, out ulong parentId) ? parentId : 0));
-                    count++;
-                    }
+            foreach (IntPtr elemRef in Mdl.dgnFileObj_getElementRefs (dgnFileP))
+                {
+                string name = null;
+                if (0 != FragmentAttributes.Extract (ref name, 0, 0, 0, handlerIdMajor, handlerIdMinor, elemRef))
+                    continue;
+                IDictionary<string, string> values = Mdl.elementRef_getProperties ((Bentley.IElementRef*)elemRef);
+                values.TryGetValue ("ecx:sort", out string sort);
+                values.TryGetValue ("ecx:parent", out string parent);
+                values.TryGetValue ("ecx:allowChildren", out string allowChildren);
+                dataNodeList.Add (new ScanDataTreeNode (this, name, (ulong)((Bentley.IElementRef*)elemRef)->ElementId, dgnFileP,
+                    int.TryParse (sort, out int sortValue) ? sortValue : 0, "true" == allowChildren,
+                    ulong.TryParse (parent, out ulong parentId) ? parentId : 0));
+                count++;
+                }
             return count;
             }
     }

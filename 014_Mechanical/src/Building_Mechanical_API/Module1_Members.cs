@@ -167,10 +167,11 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Highlights the datum points with a transient marker: the host stand-in displays no transients.
+        /// Highlights the datum points with transient markers.
         /// </summary>
         internal static void HiliteDatumPoints(List<DPoint3d> datumPts)
         {
+            Mdl.mdlTransient_hilitePoints(datumPts);
         }
 
         /// <summary>

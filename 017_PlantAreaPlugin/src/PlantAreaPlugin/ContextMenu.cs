@@ -42,7 +42,7 @@ namespace Bentley.Plant.PlantAreaBrowser
             bool retVal = false;
             string imageDir = m_Utils.GetMicroStationEnvVariable("OPM_DIR_PROGRAM");
 
-            string fullImageFilename = imageDir + "\\icons\\" + imageName;
+            string fullImageFilename = System.IO.Path.Combine(imageDir, "icons", imageName);
             if (System.IO.File.Exists(fullImageFilename))
             {
                 RetImage = new Bitmap(fullImageFilename);
@@ -215,6 +215,15 @@ namespace Bentley.Plant.PlantAreaBrowser
                     // select that area to define endpoints
                     SelectArea(newVolumeInstance, null, connection);
                     RefreshTree(connection);
+                    return true;
+                }
+
+                // a child volume of the selected one: its class follows the command id ("ADD_CHILD_OBJECT;UNIT")
+                if (selectedInstance != null && commandID.StartsWith(CMD_ADD_CHILD_OBJECT + ";"))
+                {
+                    IECInstance newVolumeInstance = m_dgn_utils.ShowECInstanceToDgnDialog(commandID.Substring(CMD_ADD_CHILD_OBJECT.Length + 1));
+                    if (newVolumeInstance != null)
+                        SelectArea(newVolumeInstance, selectedInstance, connection);
                     return true;
                 }
 

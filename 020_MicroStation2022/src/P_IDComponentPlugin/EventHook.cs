@@ -43,7 +43,7 @@ namespace Bentley.Plant.Utilities
       m_instanceChangeEventOptionsValues = ChangeEventOptions.GetInstanceChangeEventOptionsById("AAEVENTTEST");
       m_instanceChangeEventOptionsValues.ListenToInstanceChangeEvents = true;
       m_instanceChangeEventOptionsValues.ListenToUndoRedoEvents = false;
-      m_instanceChangeEventOptionsValues.IncludeInstanceInEvents = false;
+      m_instanceChangeEventOptionsValues.IncludeInstanceInEvents = true; // the callback reads the instance of each change
       m_instanceChangeEventOptionsValues.ListenToResourceChangeEvents = false;
       m_instanceChangeEventOptionsValues.ListenToDependencyEvents = false;
 
@@ -86,6 +86,7 @@ namespace Bentley.Plant.Utilities
           MessageAll += rec.ToString() + "\n";
         }
 
+        System.Diagnostics.Trace.Write(MessageAll);
         return true;
       }
       return false;

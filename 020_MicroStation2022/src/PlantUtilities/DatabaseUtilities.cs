@@ -74,7 +74,7 @@ namespace Bentley.Plant.Utilities
         // Method to get the list of applicable specs
         static public ArrayList GetSpecs(IECInstance ecInst, Hashtable ConfigVars)
         {
-            ArrayList SpecList = m_SpecReader.GetSpecs(null);
+            ArrayList SpecList = SpecReader.GetSpecs(null);
 
             if (ecInst == null)
             {

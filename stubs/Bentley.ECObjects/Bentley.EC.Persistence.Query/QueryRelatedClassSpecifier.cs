@@ -9,7 +9,12 @@ namespace Bentley.EC.Persistence.Query
         public QueryRelatedClassSpecifier(IECSchema schema, string relationshipSchemaName, string relationshipClassName, RelatedInstanceDirection direction, string relatedClassName)
             : base(schema.GetClass(relationshipClassName) as IECRelationshipClass, direction)
         {
-            RelatedClass = schema.GetClass(relatedClassName);
+            RelatedClass = relatedClassName == null ? null : schema.GetClass(relatedClassName);
+            // no related class named: the class at the relationship's other end, and its subclasses
+            if (RelatedClass != null || RelationshipClass == null) return;
+            RelatedClass = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Select(
+                (direction == RelatedInstanceDirection.Forward ? RelationshipClass.Target : RelationshipClass.Source).GetClasses(), c => c.Class));
+            IsRelatedPolyMorphic = true;
         }
 
         public QueryRelatedClassSpecifier(IECRelationshipClass relationshipClass, RelatedInstanceDirection direction, IECClass relatedClass)

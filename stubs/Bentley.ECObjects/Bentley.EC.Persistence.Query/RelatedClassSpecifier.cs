@@ -16,5 +16,7 @@ namespace Bentley.EC.Persistence.Query
         /// <summary>The direction the relationship is followed in (the same as Direction).</summary>
         public RelatedInstanceDirection RelatedDirection => Direction;
         public bool IsRelationshipPolyMorphic { get; set; }
+        /// <summary>"Schema.xx.yy:Class" and the direction (">" forward, "<" backward), as DirectedRelationship writes it.</summary>
+        public override string ToString() => (RelationshipClass == null ? "" : RelationshipClass.Schema?.FullName + ":" + RelationshipClass.Name) + (Direction == RelatedInstanceDirection.Forward ? ">" : "<");
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Bentley.EC.Persistence.PersistenceService (EC framework): commits change sets to a repository
+// Stand-in for Bentley.EC.Persistence.PersistenceService (EC framework): hands queries, commits and schema names to
+// the persistence provider of the connection's EC plugin (one added, or registered as an extension), else works on the
 // connection's in-memory store.
 using System.Linq;
 using Bentley.ECObjects.Instance;
@@ -21,12 +22,31 @@ namespace Bentley.EC.Persistence
             if (!providers.Contains(provider)) providers.Add(provider);
         }
 
+        /// <summary>The added persistence providers, then those registered as extensions (ExtensionDirectory).</summary>
+        System.Collections.Generic.IEnumerable<Bentley.EC.Plugin.PersistenceProvider> Providers =>
+            providers.Concat((Bentley.EC.Plugin.PersistenceProvider[])Bentley.ECSystem.Extensibility.ExtensionDirectory.GetSharedImplementationsOf(typeof(Bentley.EC.Plugin.PersistenceProvider))).Distinct();
+
+        /// <summary>The provider of the connection's EC plugin; null when none is known.</summary>
+        Bentley.EC.Plugin.PersistenceProvider ProviderOf(RepositoryConnection connection) =>
+            connection.ECPluginId == null ? null : Providers.FirstOrDefault(p => p.GetECPluginIdentifier(connection.Session)?.ECPluginID == connection.ECPluginId);
+
         /// <summary>Writes each instance of the change set into the connection's store (replacing the one with the
         /// same InstanceId). A closed connection terminates the batch.</summary>
-        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet)
+        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet) =>
+            CommitChangeSet(connection, changeSet, Bentley.Collections.ExtendedParameters.Create());
+
+        /// <summary>Commits the change set with the extended parameters (the provider's, e.g. whether a new instance owns
+        /// its element).</summary>
+        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet, Bentley.Collections.IExtendedParameters extendedParameters)
         {
             if (!connection.IsOpen)
                 throw new BatchExecutionTerminatedException("connection " + connection.DisplayLabel + " is closed");
+            var provider = ProviderOf(connection);
+            if (provider != null)
+            {
+                provider.CommitChangeSet(connection, changeSet, "", WriteModifiers.None, null, null, new BatchExecutionController<IECInstance>(), extendedParameters ?? Bentley.Collections.ExtendedParameters.Create());
+                return;
+            }
             foreach (var instance in changeSet)
             {
                 connection.Instances.RemoveAll(i => i.InstanceId == instance.InstanceId);
@@ -53,7 +73,7 @@ namespace Bentley.EC.Persistence
                     : matchType == SchemaMatchType.LatestWriteCompatible ? major == versionMajor && minor >= versionMinor
                     : true;
                 if (!accepted) continue;
-                var provider = providers.FirstOrDefault(p => p.GetECPluginIdentifier(connection.Session)?.ECPluginID == ecPluginId);
+                var provider = Providers.FirstOrDefault(p => p.GetECPluginIdentifier(connection.Session)?.ECPluginID == ecPluginId);
                 return provider != null ? provider.GetSchema(connection, fullName) : Bentley.ECObjects.ECObjects.LocateSchema(fullName);
             }
             return null;
@@ -63,14 +83,12 @@ namespace Bentley.EC.Persistence
         /// of the classes of the instances in its store.</summary>
         public string[] GetSchemaFullNames(RepositoryConnection connection)
         {
-            var provider = providers.FirstOrDefault(p => connection.ECPluginId != null && p.GetECPluginIdentifier(connection.Session)?.ECPluginID == connection.ECPluginId);
+            var provider = ProviderOf(connection);
             if (provider != null)
                 return provider.GetLocalSchemaNames(connection);
             return connection.Instances.Select(i => i.ClassDefinition.Schema.FullName).Distinct().ToArray();
         }
 
-        public virtual void CommitChangeSet(RepositoryConnection connection, ChangeSet changeSet, Bentley.Collections.IExtendedParameters extendedParameters) =>
-            CommitChangeSet(connection, changeSet);
 
         public QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize) =>
             ExecuteQuery(connection, query, pageSize, LoadModifiers.Default, null);
@@ -82,6 +100,9 @@ namespace Bentley.EC.Persistence
         /// page when pageSize is 0 or less).</summary>
         public virtual QueryResults ExecuteQuery(RepositoryConnection connection, Query.ECQuery query, int pageSize, LoadModifiers loadModifiers, Bentley.Collections.IExtendedParameters extendedParameters)
         {
+            var provider = ProviderOf(connection);
+            if (provider != null)
+                return provider.ExecuteQuery(connection, query, pageSize, loadModifiers, extendedParameters ?? Bentley.Collections.ExtendedParameters.Create());
             bool all = query.ExtendedDataValueSetter.TryGetValue("SelectAllFromDatabase", out var selectAll) && "yes".Equals(selectAll);
             var found = new System.Collections.Generic.List<Bentley.ECObjects.Instance.IECInstance>();
             foreach (var instance in connection.Instances)

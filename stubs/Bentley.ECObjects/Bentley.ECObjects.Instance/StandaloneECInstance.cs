@@ -55,12 +55,15 @@ namespace Bentley.ECObjects.Instance
         internal void OnPropertyValueChanged(ECPropertyValue value) =>
             ECPropertyValueChanged?.Invoke(this, new ECPropertyValueChangedEventArgs(value));
 
-        /// <summary>A copy with the same id and values and no event handlers.</summary>
+        /// <summary>A copy with the same id and values (those of struct members too) and no event handlers.</summary>
         public object Clone()
         {
             var copy = new StandaloneECInstance(ClassDefinition) { InstanceId = InstanceId };
             foreach (var value in values.Values.Where(v => !v.IsNull))
                 copy.GetPropertyValue(value.AccessString).NativeValue = value.NativeValue;
+            foreach (var value in values.Values.OfType<ECStructValue>())
+                foreach (var member in value.Where(m => !m.IsNull && !(m is IECStructValue)))
+                    copy.GetPropertyValue(value.AccessString + "." + member.Property.Name).NativeValue = member.NativeValue;
             copy.IsReadOnly = IsReadOnly;
             return copy;
         }

@@ -48,6 +48,7 @@ namespace Bentley.ECObjects.Schema
                 throw new ArgumentException($"schema {Name} already has a class {ecClass.Name}");
             classes.Add(ecClass);
             if (ecClass is ECClass inMemory) inMemory.Schema = this;
+            else if (ecClass is Lightweight.LightweightClass lightweight) lightweight.Schema = this;
         }
 
         /// <summary>The schemas this one references.</summary>

@@ -73,6 +73,7 @@ namespace Bentley.ECObjects.UI
             { "ELEMENT_MATERIAL", "Material" }, { "ELEMENT_TEMPLATES", "Templates" }, { "ELEMENT_POPUPARRAY", "PopupArray" },
             { "COLOR_LEVEL", "Level" }, { "COLOR_RGB", "Color" }, { "COLOR_WEIGHT", "Weight" }, { "COLOR_LINESTYLE", "LineStyle" },
             { "COLOR_TRANSPARENCY", "Transparency" }, { "COLOR_DISPLAYPRIORITY", "DisplayPriority" }, { "DETAIL_SYMBOLREF", "DetailSymbolRef" },
+            { "Template", "Templates" }, { "SymbolTemplate", "DetailSymbolRef" },   // the element header's template references
         };
 
         static IECClass s_extendedTypeClass, s_categoryClass, s_booleanStringsClass;

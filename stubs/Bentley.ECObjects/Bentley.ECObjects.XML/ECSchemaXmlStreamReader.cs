@@ -1,8 +1,10 @@
 // Stand-in for Bentley.ECObjects.XML.ECSchemaXmlStreamReader (EC framework): reads an ECSchema XML document (ECSchema
 // with schemaName, version "MM.mm", nameSpacePrefix; ECClass with typeName, displayLabel, isStruct, BaseClass children;
-// ECProperty and ECArrayProperty with propertyName, typeName, displayLabel; ECCustomAttributes of classes and properties, each child an
+// ECProperty and ECArrayProperty with propertyName, typeName, displayLabel, extendedTypeName (the property pane's extended type); ECCustomAttributes of classes and properties, each child an
 // attribute instance of the class of that name declared before (else of
-// string properties, those whose elements hold elements string arrays), its child elements its values; ECRelationshipClass
+// string properties, those whose elements hold elements string arrays, struct arrays where these hold elements), its child
+// elements its values (a struct item's child elements its members, string arrays where declared so); a property whose typeName is a struct class declared
+// before has that struct type; ECRelationshipClass
 // with strength, strengthDirection and Source and Target holding Class class="...") into an in-memory schema. Malformed XML throws XmlException.
 using System;
 using System.Collections.Generic;
@@ -52,12 +54,15 @@ namespace Bentley.ECObjects.XML
                 if (label != null) ecClass.DisplayLabel = label;
                 foreach (var propertyElement in classElement.Elements().Where(e => e.Name.LocalName == "ECProperty" || e.Name.LocalName == "ECArrayProperty"))
                 {
-                    var type = TypeOf((string)propertyElement.Attribute("typeName"));
+                    var type = schema.GetClass((string)propertyElement.Attribute("typeName")) is IECClass structClass && structClass.IsStruct
+                        ? structClass : TypeOf((string)propertyElement.Attribute("typeName"));
                     var property = new ECProperty((string)propertyElement.Attribute("propertyName"), propertyElement.Name.LocalName == "ECArrayProperty" ? new ECArrayType(type) : type);
                     property.IsReadOnly = (string)propertyElement.Attribute("readOnly") == "True";
                     label = (string)propertyElement.Attribute("displayLabel");
                     if (label != null) property.DisplayLabel = label;
                     property.CustomAttributes.AddRange(CustomAttributes(propertyElement, schema));
+                    var extendedType = (string)propertyElement.Attribute("extendedTypeName");
+                    if (extendedType != null) UI.ECPropertyPane.SetExtendedType(property, UI.ECPropertyPane.CreateExtendedType(extendedType));
                     ecClass.Add(property);
                 }
                 bases.Add(new KeyValuePair<ECClass, string[]>(ecClass, classElement.Elements().Where(e => e.Name.LocalName == "BaseClass").Select(e => e.Value.Trim()).ToArray()));
@@ -98,7 +103,8 @@ namespace Bentley.ECObjects.XML
                 {
                     attributeClass = new ECClass(attributeElement.Name.LocalName);
                     foreach (var valueElement in attributeElement.Elements())
-                        attributeClass.Add(new ECProperty(valueElement.Name.LocalName, valueElement.HasElements ? (IECType)new ECArrayType(ECObjects.StringType) : ECObjects.StringType));
+                        attributeClass.Add(new ECProperty(valueElement.Name.LocalName, !valueElement.HasElements ? ECObjects.StringType
+                            : new ECArrayType(valueElement.Elements().Any(item => item.HasElements) ? StructOf(valueElement) : ECObjects.StringType)));
                 }
                 var attribute = attributeClass.CreateInstance();
                 foreach (var valueElement in attributeElement.Elements())
@@ -106,11 +112,30 @@ namespace Bentley.ECObjects.XML
                     if (!(attribute[valueElement.Name.LocalName] is Instance.IECArrayValue)) { attribute[valueElement.Name.LocalName].StringValue = valueElement.Value; continue; }
                     var array = (Instance.IECArrayValue)attribute[valueElement.Name.LocalName];
                     var i = 0;
-                    foreach (var item in valueElement.Elements()) array[i++].StringValue = item.Value;
+                    foreach (var item in valueElement.Elements())
+                    {
+                        if (!(array[i++] is Instance.IECStructValue member)) { array[i - 1].StringValue = item.Value; continue; }
+                        foreach (var memberElement in item.Elements())
+                            if (member[memberElement.Name.LocalName] is Instance.IECArrayValue strings)
+                            {
+                                var j = 0;
+                                foreach (var text in memberElement.Elements()) strings[j++].StringValue = text.Value;
+                            }
+                            else member[memberElement.Name.LocalName].StringValue = memberElement.Value;
+                    }
                 }
                 attributes.Add(attribute);
             }
             return attributes;
+        }
+
+        /// <summary>A struct class of string members, one for each member element of the array's items.</summary>
+        static ECClass StructOf(XElement arrayElement)
+        {
+            var structClass = new ECClass(arrayElement.Elements().First(item => item.HasElements).Name.LocalName, true);
+            foreach (var name in arrayElement.Elements().SelectMany(item => item.Elements()).Select(e => e.Name.LocalName).Distinct())
+                structClass.Add(new ECProperty(name, ECObjects.StringType));
+            return structClass;
         }
 
         static IECType TypeOf(string typeName)

@@ -1,7 +1,8 @@
 // Stand-in for Bentley.ECSystem.Extensibility.ExtensionDirectory (EC framework): the registry of extension classes.
 // Implementations are registered by type (AddInterfaceImplementation) or as the objects the host created for its
 // [ECExtension] classes (HostStandIn.Session.ExtensionCreated, joined here by name since this library does not see
-// the host); a shared implementation is one object per class, created on first request.
+// the host); a shared implementation is one object per class, created on first request. The EC framework's own
+// configurable navigation provider is registered from the start.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ namespace Bentley.ECSystem.Extensibility
 
         static ExtensionDirectory()
         {
+            AddInterfaceImplementation(typeof(Bentley.EC.Plugin.NavigationProvider), typeof(Bentley.ConfigurableECPlugin.ConfigurableNavigationProvider));
             var session = Type.GetType("HostStandIn.Session, MicroStation.StandIn");
             if (session == null) return;
             session.GetEvent("ExtensionCreated").AddEventHandler(null, new Action<object>(AddSharedImplementation));

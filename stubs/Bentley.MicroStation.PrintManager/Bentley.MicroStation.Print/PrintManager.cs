@@ -1,7 +1,7 @@
 // Stand-in for the host's Bentley.MicroStation.PrintManager assembly (MicroStation print manager): the print manager
 // that 011's PrintManagerProxy reaches by name through the static Singleton property. The file checks and the
 // configured folders are real (the folders from the host stand-in's configuration variables); printers, print styles
-// and preferences are not in the stand-in.
+// and preferences are not in the stand-in. On load it registers the print organizer's property enabler.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +15,8 @@ namespace Bentley.MicroStation.Print
         static readonly PrintManager singleton = new PrintManager();
 
         public static IPrintManager Singleton => singleton;
+
+        static PrintManager() => Bentley.Properties.PropertyManager.Instance.AddObjectPropertyEnabler(new PrintSetItemPropertyEnabler());
 
         static Exception NotInStandIn(string what) => new NotSupportedException(what + " is not in the print manager stand-in");
 

@@ -1,25 +1,21 @@
 // Stand-in for the print manager's print set (MicroStation print manager): a named print set holding its items,
-// custom properties and property values in memory. Reading/writing .pset files, print definitions, publishing and
-// preview are not in the stand-in.
+// custom properties and property values in memory, and the print definitions of a design file's models. Reading and
+// writing .pset files, publishing and preview are not in the stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.Geometry;
 using Bentley.Print;
+using HostStandIn;
 
 namespace Bentley.MicroStation.Print
 {
-    public class PrintSet : IPrintSet
+    public class PrintSet : PrintSetItem, IPrintSet
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        static Exception NotInStandIn(string what) => new NotSupportedException(what + " is not in the print set stand-in");
-
         public event UserMessageDelegate OnUserMessage;
         public event PreInitializePrintDefinitionDelegate OnPreInitializePrintDefinition;
         public event OperationStatusDelegate OnStatus;
         public event SelectFileDelegate OnSelectPltcfgFile;
-        public event PropertyValueChangedDelegate OnPropertyValueChanged;
 
         public bool EnableUserMessageEvent { get; set; }
         public bool UseWorkerMicroStation { get; set; }
@@ -40,7 +36,14 @@ namespace Bentley.MicroStation.Print
         public bool ReadPrintSetFile(FileSpec psetFspec) => throw NotInStandIn("ReadPrintSetFile");
         public bool ReadBatchPrintJobFile(FileSpec jobFspec) => throw NotInStandIn("ReadBatchPrintJobFile");
         public bool WritePrintSetFile(FileSpec psetFspec, bool incremental) => throw NotInStandIn("WritePrintSetFile");
-        public IPrintDefinition[] CreatePrintDefinitions(FileSpec sourceFspec, IPrintStyle printStyle) => throw NotInStandIn("CreatePrintDefinitions");
+
+        /// <summary>A print definition for each model of the design file (the active one, else the file read).</summary>
+        public IPrintDefinition[] CreatePrintDefinitions(FileSpec sourceFspec, IPrintStyle printStyle)
+        {
+            var file = sourceFspec.FullPath == Session.ActiveFile.Path ? Session.ActiveFile : DesignFile.Open(sourceFspec.FullPath);
+            return file.Models.Select((model, i) => (IPrintDefinition)new PrintDefinition(this, sourceFspec, model.Name, i + 1)).ToArray();
+        }
+
         public IList<IPrintDefinition> CreateCadDefinitionsFromQueryDefinition(IQueryPrintDefinition queryDefinition, IList<IPrintStyle> printStyles) => throw NotInStandIn("CreateCadDefinitionsFromQueryDefinition");
         public IPrintDefinition CreatePrintDefinition(IPrintDefinition sourcePrintDefinition) => throw NotInStandIn("CreatePrintDefinition");
         public IFolder CreateFolder(string folderName) => throw NotInStandIn("CreateFolder");
@@ -53,11 +56,6 @@ namespace Bentley.MicroStation.Print
         public IPrintDefinitionFactory[] PrintDefinitionFactories => throw NotInStandIn("PrintDefinitionFactories");
         public FileSpec GetCurrentWorkerDesignFile() => throw NotInStandIn("GetCurrentWorkerDesignFile");
         public void TerminateWorkerMicroStation() => throw NotInStandIn("TerminateWorkerMicroStation");
-        public int ArrayPropertyCount(string accessString) => throw NotInStandIn("ArrayPropertyCount");
-        public int ArrayPropertyIsFixedSize(string accessString) => throw NotInStandIn("ArrayPropertyIsFixedSize");
-        public bool ArrayPropertyRemoveAt(string accessString, int arrayIndex) => throw NotInStandIn("ArrayPropertyRemoveAt");
-        public bool ArrayPropertyClear(string accessString) => throw NotInStandIn("ArrayPropertyClear");
-        public IPrintSetItem Copy(bool generateUniqueKey) => throw NotInStandIn("Copy");
 
         public void Clear()
         {
@@ -97,38 +95,10 @@ namespace Bentley.MicroStation.Print
         }
 
         // IPrintSetItem
-        public string Name
-        {
-            get { return (string)GetPropertyValue(PrintSetItemPropertyName.Name); }
-            set { SetPropertyValue(PrintSetItemPropertyName.Name, value); }
-        }
-
-        public Guid Key { get; } = Guid.NewGuid();
         public PrintSetItemType ItemType => PrintSetItemType.PrintSet;
-        public bool IsModified { get; set; }
         public IFolder ParentFolder => null;
         IPrintSet IPrintSetItem.PrintSet => this;
-        public IDictionary<string, string> CustomProperties { get; } = new Dictionary<string, string>();
-        public bool EnablePropertyChangedEvent { get; set; } = true;
-        public IDictionary<string, FileSpec> AssociatedFileSpecs { get; } = new Dictionary<string, FileSpec>();
-
-        public void SetCustomPropertiesModified() => IsModified = true;
 
         public string GetFullName(string separator) => Name;
-
-        public object GetPropertyValue(string accessString)
-        {
-            if (accessString == PrintSetItemPropertyName.Key) return Key;
-            return values.TryGetValue(accessString, out var value) ? value : null;
-        }
-
-        public bool SetPropertyValue(string accessString, object propertyValue)
-        {
-            if (accessString == PrintSetItemPropertyName.Key) return false;
-            values[accessString] = propertyValue;
-            IsModified = true;
-            if (EnablePropertyChangedEvent) OnPropertyValueChanged?.Invoke(this, accessString);
-            return true;
-        }
     }
 }

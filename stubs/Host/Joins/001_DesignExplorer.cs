@@ -1,7 +1,9 @@
 // Joins 001_DesignExplorer to the host: MicroStation's Explorer shows a navigator tree for each provider it holds, and
 // its quick property panel asks its parent to resize. The host stand-in holds one provider over the active design file
-// (file > models > elements). "host explorer" prints its tree, "host explorer select PATH" selects a node (path as
-// printed), "host explorer resize W H" hands a resize request through a QuickPropertyParentPanel to its parent.
+// (file > models > elements) and prints what its tree hands to it as selection handler. "host explorer" prints its tree
+// (the selection kept), "host explorer select|deselect PATH" selects or deselects a node (path as printed), "host
+// explorer clear" clears the selection, "host explorer resize W H" hands a resize request through a
+// QuickPropertyParentPanel to its parent.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -12,8 +14,15 @@ using HostStandIn;
 
 namespace Host.Joins
 {
-    public class DesignFileTreeProvider : AbstractTreeProvider, IChildHandler, IDomainObjectHandler, IDisplayNameHandler
+    public class DesignFileTreeProvider : AbstractTreeProvider, IChildHandler, IDomainObjectHandler, IDisplayNameHandler, ISelectionHandler
     {
+        static void Handed(string what, List<NavigatorNode> nodes) =>
+            Session.Out.WriteLine($"provider handed {what}: " + string.Join(", ", nodes.Select(n => n.PathName + n.Name)));
+
+        public void AddToSelection(NavigatorTree treeIn, List<NavigatorNode> navigatorNodesIn) => Handed("add", navigatorNodesIn);
+        public void RemoveFromSelection(NavigatorTree treeIn, List<NavigatorNode> navigatorNodesIn) => Handed("remove", navigatorNodesIn);
+        public void ClearSelection(NavigatorTree treeIn, List<NavigatorNode> navigatorNodesIn) => Handed("clear", navigatorNodesIn);
+
         public override object Application => null;
         public override string Name => "DesignFile";
         public override NavigatorNode CreateRoot() => new NavigatorNode(this, null, System.IO.Path.GetFileName(Session.ActiveFile.Path), Session.ActiveFile);
@@ -57,9 +66,10 @@ namespace Host.Joins
         [HostKeyin("host explorer")]
         public static void Show(string unparsed)
         {
-            Tree.Reload();
+            var selected = Tree.GetSelectedNavigatorNodes().Select(n => n.PathName + n.Name).ToList();
             foreach (var node in Walk(Tree.Root))
-                Session.Out.WriteLine(new string(' ', 2 * node.PathName.Count(c => c == '\\')) + node.DisplayName + "   [" + node.PathName + node.Name + "]");
+                Session.Out.WriteLine(new string(' ', 2 * node.PathName.Count(c => c == '\\')) + node.DisplayName + "   [" + node.PathName + node.Name + "]"
+                    + (selected.Contains(node.PathName + node.Name) ? " selected" : ""));
         }
 
         [HostKeyin("host explorer select")]
@@ -69,6 +79,17 @@ namespace Host.Joins
             if (node == null) Session.Out.WriteLine("no node " + unparsed);
             else Tree.AddToSelection(new List<NavigatorNode> { node });
         }
+
+        [HostKeyin("host explorer deselect")]
+        public static void Deselect(string unparsed)
+        {
+            var node = Walk(Tree.Root).FirstOrDefault(n => n.PathName + n.Name == unparsed.Trim());
+            if (node == null) Session.Out.WriteLine("no node " + unparsed);
+            else Tree.RemoveFromSelection(new List<NavigatorNode> { node });
+        }
+
+        [HostKeyin("host explorer clear")]
+        public static void Clear(string unparsed) => Tree.ClearSelection();
 
         class HostPanel : IResizableParent
         {

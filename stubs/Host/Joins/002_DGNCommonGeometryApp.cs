@@ -2,6 +2,7 @@
 // key-ins do it for an element of the active model:
 //   host cg ID                   converts the element to common geometry (Out.ElemHandleToCG) and prints it
 //   host cg copy ID [dx,dy,dz]   converts it and adds the geometry back, moved by dx,dy,dz (AddGeometryToCurrentModel)
+//   host cg cache ID MODEL       converts it and adds the geometry to the cache of model MODEL (AddGeometryToDgnCache)
 using System;
 using System.Collections;
 using System.Globalization;
@@ -52,6 +53,17 @@ namespace Host.Joins
             transform.Translation = new DVector3d(move[0], move[1], move[2]);
             var g = ToCG(words[0]);
             if (g == null || !GeometryToMicroStation.AddGeometryToCurrentModel(g, &transform, null))
+                Session.Out.WriteLine("element " + words[0] + " has no common geometry");
+        }
+
+        [HostKeyin("host cg cache")]
+        public static unsafe void AddToCache(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var model = Session.ActiveFile.Models.FirstOrDefault(m => words.Length > 1 && m.Name == words[1]);
+            if (model == null) { Session.Out.WriteLine("no model " + (words.Length > 1 ? words[1] : "")); return; }
+            var g = ToCG(words[0]);
+            if (g == null || !GeometryToMicroStation.AddGeometryToDgnCache(g, Mdl.mdlModelRef_getCache(Mdl.ModelRefOf(model))))
                 Session.Out.WriteLine("element " + words[0] + " has no common geometry");
         }
     }

@@ -2,12 +2,17 @@
 // tool bars, commands and events to the extensions the plug-ins register. The host's Design Explorer provider of the
 // active model (its element nodes carry Element domain objects) is added to 004's TreeProviderManager; the stand-in
 // browser opens the Design Explorer adapter connection on it and shows it through the adapter's DEATreeDefinition; an
-// element's item is the adapter's navigation node.
+// element's item is the adapter's navigation node; the provider gives an element node's properties (its type as class:
+// Id, Level, Color and the element's own properties).
 //   host ecbrowser toolbars          the tool bars every IECToolBarProvider gives the browser
 //   host ecbrowser select ID ...     selects those elements' nodes in the Design Explorer tree (the adapter raises the
 //                                    browser's KeyMultiSelectedEvent)
-//   host ecbrowser command CMD       clicks a command (with the arguments of its tool bar item, if shown)
+//   host ecbrowser command CMD [KEY=VALUE ...]
+//                                    clicks a command with the arguments of its tool bar item, for a command of no tool
+//                                    bar those of the selected items; KEY=VALUE added (e.g. DO_ZOOM=true); prints the
+//                                    display settings file if the command wrote it
 //   host ecbrowser view ID           the view (content groups) the view providers lay out for that element's item
+//   host ecbrowser contents ID ...   the content the content providers give for that view (the items selected together)
 //   host ecbrowser commands ID ...   the browser's own commands for the items of those elements (Delete, ...)
 //   host ecbrowser details           asks for the details pane (ShowECBDetailsEvent)
 //   host ecbrowser help TAG          F1 in the browser (HelpRequestedEvent)
@@ -20,6 +25,8 @@ using Bentley.DesignExplorer;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Controls;
 using Bentley.EC.Presentation.Navigation;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.Schema;
 using Bentley.ECSystem;
 using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Repository;
@@ -29,7 +36,7 @@ using HostStandIn;
 
 namespace Host.Joins
 {
-    public class ModelElementTreeProvider : AbstractTreeProvider, IChildHandler, IDomainObjectHandler
+    public class ModelElementTreeProvider : AbstractTreeProvider, IChildHandler, IDomainObjectHandler, IPropertyGenerator
     {
         public override object Application => null;
         public override string Name => "Model";
@@ -38,6 +45,19 @@ namespace Host.Joins
         public List<NavigatorNode> GetChildren(NavigatorNode nodeIn, ChildrenType typeIn) =>
             Session.ActiveModel.Elements.Select(e => new NavigatorNode(this, nodeIn, e.Id.ToString(), e)).ToList();
         public object GetDomainObject(NavigatorNode nodeIn) => nodeIn.Tag is ElementRecord e ? Element.FromRecord(e) : null;
+        public bool PassesThruChildrenProperties(NavigatorNode nodeIn) => nodeIn.Tag is ModelRecord;
+
+        public ECInstanceList GetPropertyList(NavigatorNode nodeIn)
+        {
+            if (!(nodeIn.Tag is ElementRecord e)) return null;
+            var values = new Dictionary<string, string> { { "Id", e.Id.ToString() }, { "Level", e.Level }, { "Color", e.Color.ToString() } };
+            foreach (var p in e.Properties) values[p.Key] = p.Value;
+            var ecClass = new ECClass(e.Type);
+            foreach (var name in values.Keys) ecClass.Add(new ECProperty(name, Bentley.ECObjects.ECObjects.StringType));
+            var instance = ecClass.CreateInstance();
+            foreach (var value in values) instance[value.Key].StringValue = value.Value;
+            return new ECInstanceList { instance };
+        }
     }
 
     /// <summary>The browser's tree: the items selected in it.</summary>
@@ -126,9 +146,22 @@ namespace Host.Joins
         [HostKeyin("host ecbrowser command")]
         public static void Command(string unparsed)
         {
-            var id = unparsed.Trim();
-            var item = ToolBars().SelectMany(b => b).FirstOrDefault(i => i.CommandId == id);
-            var handled = Extensions<IAUICommandExecutorExtension>().Any(e => e.ExecuteCommand(Connection, id, item?.CommandArgs ?? ExtendedParameters.Create()));
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var id = words.FirstOrDefault() ?? "";
+            var items = ToolBars().SelectMany(b => b).ToList();
+            var args = items.FirstOrDefault(i => i.CommandId == id)?.CommandArgs;
+            if (args == null || words.Length > 1)
+            {
+                var selected = items.Select(i => i.CommandArgs).FirstOrDefault(a => a.ContainsKey("displayItem"));
+                args = selected == null ? ExtendedParameters.Create() : ExtendedParameters.Create("displayItem", selected["displayItem"]);
+                foreach (var word in words.Skip(1).Select(w => w.Split('=')))
+                    args[word[0]] = word.Length > 1 ? word[1] : "true";
+            }
+            var settings = Bentley.ECUISupport.DisplaySettingsManager.GetSettingsFile();
+            var written = System.IO.File.GetLastWriteTimeUtc(settings);
+            var handled = Extensions<IAUICommandExecutorExtension>().Any(e => e.ExecuteCommand(Connection, id, args));
+            if (System.IO.File.GetLastWriteTimeUtc(settings) != written)
+                Session.Out.WriteLine($"file written: {settings}\n" + System.IO.File.ReadAllText(settings));
             Session.Out.WriteLine($"command {id}: " + (handled ? "handled" : "not handled"));
             PrintForms();
         }
@@ -150,6 +183,28 @@ namespace Host.Joins
                 viewProvider.GetView(Connection, view, (NavNode)Items(unparsed).Single(), null, ExtendedParameters.Create());
                 foreach (var group in view.ContentGroups ?? new List<Bentley.EC.Presentation.View.ContentGroup>())
                     Session.Out.WriteLine($"{viewProvider.GetType().Name}: {group.Name} ({group.DisplayType})");
+            }
+        }
+
+        [HostKeyin("host ecbrowser contents")]
+        public static void Contents(string unparsed)
+        {
+            var items = Items(unparsed);
+            var parameters = items.Count > 1 ? ExtendedParameters.Create("MultiSelectionSelectedItems", items) : ExtendedParameters.Create();
+            foreach (var viewProvider in Extensions<Bentley.EC.Plugin.ViewProvider>())
+            {
+                var view = new Bentley.EC.Presentation.View.ECView();
+                viewProvider.GetView(Connection, view, (NavNode)items[0], null, parameters);
+                foreach (var group in view.ContentGroups ?? new List<Bentley.EC.Presentation.View.ContentGroup>())
+                    foreach (var contentProvider in Extensions<Bentley.EC.Plugin.ContentProvider>())
+                    {
+                        var containers = new List<Bentley.EC.Presentation.Content.ContentProviderPageableContainer>();
+                        var count = contentProvider.GetContents(Connection, containers, group, (NavNode)items[0], 5, parameters);
+                        Session.Out.WriteLine($"{viewProvider.GetType().Name} > {contentProvider.GetType().Name}: {group.Name} ({group.DisplayType}), {count} items");
+                        foreach (var content in containers.SelectMany(c => c))
+                            foreach (var instance in content as ECInstanceList ?? new ECInstanceList { (IECInstance)content })
+                                Session.Out.WriteLine($"  {instance.ClassDefinition.Name}: " + string.Join(", ", instance.Select(v => v.AccessString + "=" + v.StringValue)));
+                    }
             }
         }
 

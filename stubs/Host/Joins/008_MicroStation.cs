@@ -40,7 +40,7 @@ namespace Host.Joins
     // the template manager, then loads the element templates of the active file (the native customize start-up and
     // file events do this in MicroStation). "host templates" lists the templates; "host template new PATH" makes one
     // from the active settings; "host template apply ID PATH" applies it to element ID (and refers the element to it);
-    // "host template check ID PATH" says whether the element differs from it.
+    // "host template check ID PATH" says whether the element differs from it and prints the standards report.
     public static class ElementTemplateJoin
     {
         static ECXDataTree Start()
@@ -113,10 +113,11 @@ namespace Host.Joins
         {
             var (element, template) = Arguments(unparsed);
             var handle = new Bentley.Ustn.Element.ElemHandle((IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model));
-            string noReport = null;   // the report's header names the library file through native code
+            string report = string.Empty;   // asks for the standards report
             bool fixable = false;
-            bool differs = TemplateExtensionManager.Instance.CompareElementData(&handle, template, ref noReport, null, ref fixable);
-            Session.Out.WriteLine("element " + element.Id + (differs ? " differs from" : " matches") + " template " + template.FullPath);
+            bool differs = TemplateExtensionManager.Instance.CompareElementData(&handle, template, ref report, null, ref fixable);
+            Session.Out.WriteLine("element " + element.Id + (differs ? " differs from" : " matches") + " template " + template.FullPath + (fixable ? " (fixable)" : ""));
+            if (differs) Session.Out.WriteLine(report);
         }
     }
 }
@@ -269,5 +270,254 @@ namespace Host.Joins
             if (null == DetailSymbolExtender.Instance)
                 TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
         }
+    }
+}
+
+namespace Host.Joins
+{
+    // MicroStation's "active color|weight|style N" and "active level NAME" key-ins: they set the active settings that
+    // new elements and element templates ("host template new") take. A value out of MicroStation's range (colour
+    // 0-255, weight 0-31, style 0-7) or a level the file does not have is refused.
+    public static class ActiveSettingsJoin
+    {
+        static int Value(string unparsed, string what, int max)
+        {
+            if (!int.TryParse(unparsed, out var value) || value < 0 || value > max)
+                throw new ArgumentException($"invalid {what} '{unparsed}' (0-{max})");
+            Session.Out.WriteLine($"active {what} {value}");
+            return value;
+        }
+
+        [HostKeyin("active color")]
+        public static void Color(string unparsed) => Bentley.Internal.MicroStation.Settings.ActiveColor = Value(unparsed, "color", 255);
+
+        [HostKeyin("active weight")]
+        public static void Weight(string unparsed) => Bentley.Internal.MicroStation.Settings.LineWeight = Value(unparsed, "weight", 31);
+
+        [HostKeyin("active style")]
+        public static void Style(string unparsed) => Bentley.Internal.MicroStation.Settings.LineStyleName = Value(unparsed, "style", 7).ToString();
+
+        [HostKeyin("active level")]
+        public static void Level(string unparsed)
+        {
+            if (0 == Bentley.Internal.MicroStation.Settings.GetLevelIdFromName(unparsed)) throw new ArgumentException($"level '{unparsed}' not found");
+            Bentley.Internal.MicroStation.Settings.LevelName = unparsed;
+            Session.Out.WriteLine("active level " + unparsed);
+        }
+    }
+}
+
+namespace Host.Joins
+{
+    using System.Linq;
+    using System.Windows.Forms;
+    using Bentley.ECObjects.Instance;
+    using Bentley.MicroStation.WinForms.ECPropertyPane;
+
+    // Joins the jobs of 008 that MicroStation runs from its Customize dialog, menus and native code; each key-in first
+    // loads the active file into every customize tree (as the native customize events do).
+    public static class CustomizeJoin
+    {
+        static unsafe void LoadActiveFile()
+        {
+            var activeFile = DgnFile.For(Session.ActiveFile);
+            TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+            foreach (var tree in TemplateExtensionManager.DataTrees.Values)
+                TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+        }
+
+        static int Count(IECXDataTreeNodeCollectionOwner owner) =>
+            owner.GetNodeCount(false) == 0 ? 0 : owner.Nodes.Cast<IECXDataTreeNodeCollectionOwner>().Sum(n => 1 + Count(n));
+
+        // "host customize export|import": the XmlProcessingDialog offers one data type per customize tree; answered OK
+        // with its file ("host answer OK FileName=PATH"), the picked trees of the active file are written to the XML
+        // file (ExportDataToXml), or the file's are read into the active file (ImportDataFromXmlNode).
+        static void Xml(bool importing)
+        {
+            LoadActiveFile();
+            using (var dialog = new XmlProcessingDialog { IsImporting = importing, CheckFileExists = importing, Title = importing ? "Import Customize Data" : "Export Customize Data" })
+            {
+                dialog.DataListToProcess = TemplateExtensionManager.DataTrees.Values.Select(t => new XmlProcessingData(t.TreeName, t.TreeName, true)).ToList();
+                // the dialog's OK stays disabled for a file to import that does not exist
+                if (DialogResult.OK != dialog.ShowDialog() || (importing && !System.IO.File.Exists(dialog.FileName)))
+                {
+                    Session.Out.WriteLine("nothing " + (importing ? "imported" : "exported"));
+                    return;
+                }
+                var trees = dialog.DataListToProcess.Select(d => TemplateExtensionManager.DataTrees.Values.First(t => t.TreeName == d.Name)).ToList();
+                var xml = new System.Xml.XmlDocument();
+                if (importing) xml.Load(dialog.FileName);
+                using (var writer = importing ? null : new System.Xml.XmlTextWriter(dialog.FileName, System.Text.Encoding.UTF8) { Formatting = System.Xml.Formatting.Indented })
+                {
+                    writer?.WriteStartElement("CustomizeData");
+                    foreach (var tree in trees)
+                    {
+                        int before = Count(tree.CurrentFile);
+                        if (importing) ECXDataTree.ImportDataFromXmlNode(xml.DocumentElement, tree.TreeName, tree, tree.CurrentFile);
+                        else tree.ExportDataToXml(writer, false);
+                        Session.Out.WriteLine($"{tree.TreeName}: {(importing ? Count(tree.CurrentFile) - before + " imported" : before + " exported")}");
+                    }
+                    writer?.WriteEndElement();
+                }
+            }
+        }
+
+        [HostKeyin("host customize export")]
+        public static void Export(string unparsed) => Xml(false);
+
+        [HostKeyin("host customize import")]
+        public static void Import(string unparsed) => Xml(true);
+
+        // "host customize state [PROPERTY=VALUE ...]": the Customize dialog's state (CustomizeState, kept by ApplicationState
+        // as Customize.xml in the user's application data folder): the values given are set and saved, then the state is
+        // read back and printed.
+        [HostKeyin("host customize state")]
+        public static void State(string unparsed)
+        {
+            System.IO.Directory.CreateDirectory(Bentley.General.Switchboard.StandardFileLocations.LocalUserApplicationDataPath);
+            var state = new CustomizeState();
+            foreach (var pair in unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => w.Split(new[] { '=' }, 2)))
+            {
+                var property = System.ComponentModel.TypeDescriptor.GetProperties(state).Find(pair[0], true);
+                if (property == null || property.IsReadOnly || pair.Length < 2) throw new ArgumentException("no state property " + pair[0]);
+                property.SetValue(state, property.Converter.ConvertFromInvariantString(pair[1]));
+            }
+            state.Save();
+            var read = new CustomizeState();
+            foreach (System.ComponentModel.PropertyDescriptor property in System.ComponentModel.TypeDescriptor.GetProperties(read))
+                if (!property.IsReadOnly) Session.Out.WriteLine($"{property.Name} = {property.GetValue(read)}");
+        }
+
+        // "host toolbox open PATH [VIEW]": MicroStation opens a tool box (or task) by the hash of its path
+        // (ToolBoxManager.LoadToolBoxTreeModelByPathHash); the host computes the hash as the nodes do.
+        [HostKeyin("host toolbox open")]
+        public static void OpenToolBox(string unparsed)
+        {
+            LoadActiveFile();
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int view = words.Length > 1 ? int.Parse(words[1]) : 1;
+            if (0 != ToolBoxManager.LoadToolBoxTreeModelByPathHash(words[0].ToUpperInvariant().GetHashCode(), view, false))
+                Session.Out.WriteLine("no tool box " + words[0]);
+        }
+
+        // "host menu new NAME [AFTER]": a menu of the active file added to MicroStation's menu bar (after the menu AFTER,
+        // else at its end); "host menus": the menu bar merged from MicroStation's menus and the file's
+        // (TemplateExtensionManager.ConstructMenuDataTree, MenuBarHelper), then redrawn (RefreshMicroStationMenu).
+        [HostKeyin("host menu new")]
+        public static void NewMenu(string unparsed)
+        {
+            LoadActiveFile();
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var tree = TemplateExtensionManager.MenuDataTree;
+            var menu = new ECXDataTreeNode(tree, words[0], tree.CurrentFile, -1, true);
+            var instance = TemplateExtensionManager.GetSchemaByClassName(BaseUIExtender.BaseClassName).GetClass(BaseUIExtender.BaseClassName).CreateInstance();
+            instance["UIType"].StringValue = "AppMenu";
+            instance["AppMenu.ModificationData.RelativeItem"].StringValue = words.Length > 1 ? words[1] : "";
+            menu.ECInstanceList.Add(instance);
+            if (0 != menu.WriteToDesignFile(false)) throw new InvalidOperationException("menu " + words[0] + " not written");
+            Session.Out.WriteLine("menu " + menu.FullPath + " element " + menu.ElementID);
+        }
+
+        [HostKeyin("host menus")]
+        public static void Menus(string unparsed)
+        {
+            LoadActiveFile();
+            TemplateExtensionManager.ConstructMenuDataTree();
+            var menuBar = TemplateExtensionManager.MenuDataTree.GetFileEntryByName("__MicroStation__");
+            Session.Out.WriteLine("menu bar: " + string.Join(", ", menuBar.Nodes.Cast<ECXDataTreeNode>().Select(n => n.Name)));
+            TemplateExtensionManager.RefreshMicroStationMenu();
+        }
+
+        // "host symbolstyle dialog": the detailing-symbol styles dialog (DetailSymbolExtender.OpenDetailStylesDialog), which
+        // lists the styles of the active file and its libraries.
+        [HostKeyin("host symbolstyle dialog")]
+        public static void SymbolStyleDialog(string unparsed)
+        {
+            LoadActiveFile();
+            DetailSymbolExtender.OpenDetailStylesDialog(null);
+            foreach (ListViewItem item in DetailSymbolExtender.Instance.Dialog.m_ImageListBox.Items)
+                Session.Out.WriteLine("style " + item.Text);
+        }
+
+        static ECXDataTreeNode Tool(string path)
+        {
+            LoadActiveFile();
+            return TemplateExtensionManager.ToolBoxDataTree.FindNodeByPath(path, null) ?? throw new ArgumentException("no tool " + path);
+        }
+
+        // "host namedtool show PATH": the tool's properties as the Customize dialog's property pane shows them (through the
+        // type converters the UI extender registers); "host namedtool edit PATH PROPERTY": the pane's editor of the
+        // property (e.g. TemplateRefEditor, its drop-down answered by "host answer OK Value=..."), the tool written back.
+        [HostKeyin("host namedtool show")]
+        public static void ShowTool(string unparsed)
+        {
+            foreach (IECPropertyValue value in Values(Tool(unparsed.Trim()).GetECInstanceByClassName(BaseUIExtender.BaseClassName)).Where(v => !v.IsNull))
+                Session.Out.WriteLine($"{value.AccessString} = {ElementPropertyPane.DisplayText(value)}");
+        }
+
+        static System.Collections.Generic.IEnumerable<IECPropertyValue> Values(IECValueContainer container) =>
+            container.Cast<IECPropertyValue>().SelectMany(v => v is IECStructValue s ? Values(s) : v is IECArrayValue ? Enumerable.Empty<IECPropertyValue>() : new[] { v });
+
+        [HostKeyin("host namedtool edit")]
+        public static void EditTool(string unparsed)
+        {
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var tool = Tool(words[0]);
+            var value = tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)[words[1]];
+            if (!ElementPropertyPane.EditValue(value)) { Session.Out.WriteLine("no editor for " + words[1]); return; }
+            tool.WriteToDesignFile(false);
+            Session.Out.WriteLine($"{words[1]} = {ElementPropertyPane.DisplayText(value)}");
+        }
+
+        // "host icon editor": the icon editor (IconEditorControl) lists the active file's icons; "host icon new": its
+        // "create vector icon" menu item (the name asked by CreateIconModelForm: "host answer OK iconNameTextBox=NAME");
+        // "host icon export [FOLDER]": the icons drawn into PNG files (ToolBoxManager.ExportIconsFromCurrentFile).
+        static IconEditorControl IconEditor()
+        {
+            LoadActiveFile();
+            var editor = new IconEditorControl(null);
+            editor.RefreshListView();
+            return editor;
+        }
+
+        static void PrintIcons(IconEditorControl editor)
+        {
+            var icons = ((ListView)editor.Controls.Find("IconListView", true)[0]).Items;
+            Session.Out.WriteLine(icons.Count + " icons: " + string.Join(", ", icons.Cast<ListViewItem>().Select(i => i.Text)));
+        }
+
+        [HostKeyin("host icon editor")]
+        public static void ListIcons(string unparsed) => PrintIcons(IconEditor());
+
+        [HostKeyin("host icon new")]
+        public static void NewIcon(string unparsed)
+        {
+            var editor = IconEditor();
+            editor.Controls.Find("IconToolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownItem>())
+                .SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).First(i => i.Name == "CreateVectorIconToolStripMenuItem").PerformClick();
+            PrintIcons(editor);
+        }
+
+        [HostKeyin("host icon export")]
+        public static void ExportIcons(string unparsed)
+        {
+            LoadActiveFile();
+            Session.Out.WriteLine(ToolBoxManager.ExportIconsFromCurrentFile(unparsed.Trim()) + " icons exported");
+        }
+
+        // "host setmgr import FILE": the Settings Manager import (SetmgrImporter): the settings file's groups become tool
+        // boxes and template groups of the active file, their components element templates and tools.
+        [HostKeyin("host setmgr import")]
+        public static void ImportSettings(string unparsed)
+        {
+            LoadActiveFile();
+            Session.Out.WriteLine("import " + new SetmgrImporter().ImportSettingsFromFile(unparsed.Trim()));
+            foreach (var tree in new[] { TemplateExtensionManager.ElementTemplateDataTree, TemplateExtensionManager.ToolBoxDataTree })
+                Session.Out.WriteLine(tree.TreeName + ": " + string.Join(", ", Paths(tree.CurrentFile)));
+        }
+
+        static System.Collections.Generic.IEnumerable<string> Paths(IECXDataTreeNodeCollectionOwner owner) =>
+            owner.GetNodeCount(false) == 0 ? Enumerable.Empty<string>()
+                : owner.Nodes.Cast<IECXDataTreeNodeCollectionOwner>().SelectMany(n => new[] { ((ECXDataTreeNode)n).FullPath }.Concat(Paths(n)));
     }
 }

@@ -1,27 +1,48 @@
-// Joins 016_Source to the host: placing a component. MicroStation (through Building Mechanical's native code) sets up a
-// component script (an IBMechComponent of 015/023), asks it for its 3D elements and writes the element descriptors of
-// the ElementHolders it hands back into the active model. "host place component CLASS" does that for the component
-// class of that name (full or short) found in the loaded part assemblies.
+// Joins 016_Source to the host: a tap port placed on a pipe. OpenPlant (native, not in the repository) relates a
+// TAP_PORT instance to the pipe a tap is placed on and draws the tap port's graphics (016's TapPort.CreateTapGraphics)
+// with the pipe. "host place tap CLASS [PROPERTY=VALUE ...] AT=x,y,z [AT=x,y,z ...] [TAP.PROPERTY=VALUE ...]" creates
+// the pipe, an instance of CLASS, relates a TAP_PORT at each AT (its LOCATION_X/Y/Z; TAP.PROPERTY=VALUE sets a value of
+// each, e.g. TAP.OUTSIDE_DIAMETER=8 TAP.DIRECTION_Z=1 TAP.ORIENTATION_X=1) by PIPING_COMPONENT_HAS_PORT, lets 014's
+// BMECObject read the pipe's tap ports and writes the graphics of each into the active model.
 using System;
+using System.Globalization;
 using System.Linq;
+using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
+using Bentley.ECObjects.Instance;
 using HostStandIn;
 
 namespace Host.Joins
 {
-    public static class ComponentPlacementJoin
+    public static class TapPortJoin
     {
-        [HostKeyin("host place component")]
-        public static unsafe void PlaceComponent(string unparsed)
+        [HostKeyin("host place tap")]
+        public static unsafe void PlaceTap(string unparsed)
         {
-            var name = unparsed.Trim();
-            var type = Session.Assemblies.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .FirstOrDefault(t => typeof(IBMechComponent).IsAssignableFrom(t) && !t.IsAbstract && (t.FullName == name || t.Name == name));
-            if (type == null) { Session.Out.WriteLine($"no component class {name}"); return; }
-            var component = (IBMechComponent)Activator.CreateInstance(type, true);
-            component.Setup();
-            foreach (var holder in component.Create3DElements().Where(h => h != null))
-                Mdl.mdlElmdscr_add(holder.GetElementDescr(false));
+            var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var pipe = words.Length == 0 ? null : BMECInstanceManager.Instance.CreateECInstance(words[0]);
+            if (null == pipe) { Session.Out.WriteLine("no class " + words.FirstOrDefault()); return; }
+            var pairs = words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2).ToList();
+            foreach (var pair in pairs.Where(p => !p[0].StartsWith("TAP.")))
+            {
+                if (pair[0] != "AT") { pipe[pair[0]].StringValue = pair[1]; continue; }
+                var tap = BMECInstanceManager.Instance.CreateECInstance("TAP_PORT");
+                if (null == tap) { Session.Out.WriteLine("no class TAP_PORT"); return; }
+                var xyz = pair[1].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).Concat(new[] { 0.0, 0.0 }).ToArray();
+                tap["LOCATION_X"].DoubleValue = xyz[0];
+                tap["LOCATION_Y"].DoubleValue = xyz[1];
+                tap["LOCATION_Z"].DoubleValue = xyz[2];
+                foreach (var value in pairs.Where(p => p[0].StartsWith("TAP."))) tap[value[0].Substring(4)].StringValue = value[1];
+                var relationship = (IECRelationshipInstance)new Bentley.ECObjects.Schema.ECRelationshipClass("PIPING_COMPONENT_HAS_PORT").CreateInstance();
+                relationship.Source = pipe;
+                relationship.Target = tap;
+            }
+            foreach (TapPort port in new BMECObject(pipe).TapPorts)
+            {
+                Session.Out.WriteLine("tap port at " + port.Location + ", diameter " + port.Diameter);
+                foreach (var holder in port.CreateTapGraphics())
+                    Mdl.mdlElmdscr_add(holder.GetElementDescr(false));
+            }
         }
     }
 }

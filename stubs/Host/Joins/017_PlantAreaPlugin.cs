@@ -2,16 +2,20 @@
 // load ([ECExtension]); the window asks the tree supplier for its tree, the navigation provider for the nodes, the view
 // and content providers for the selected node's property pane, the context menu for commands; adding a volume ends in
 // a locate, where the user picks an element. These key-ins do what the window and the user do:
-//   host plantschema [FILE]       the plant schema that 014's BMECInstanceManager hands to SchemaUtilities (014 is not
-//                                 in yet); default OpenPlant_3D.PlantAreas.ecschema.xml beside the program
+//   host plantschema [FILE]       the plant schema that 014's BMECInstanceManager hands to SchemaUtilities, from a file
+//                                 (default OpenPlant_3D.PlantAreas.ecschema.xml beside the program); imported into the
+//                                 active DGN on first use, as the application does
 //   host plantarea tree           the supplier's default tree and its nodes
 //   host plantarea select LABEL   selects the node: its view and property-pane content
 //   host plantarea menu           the context menu of the selected node (of the tree when none) and the tool bar
-//   host plantarea command ID     runs a command of the menu (ADD_ROOT_OBJECT opens the instance dialog, then a locate;
-//                                 DELETE_OBJECT asks before deleting the volume and its children)
+//   host plantarea command ID     runs a command of the menu (ADD_ROOT_OBJECT, ADD_CHILD_OBJECT;CLASS open the instance
+//                                 dialog, then a locate; DELETE_OBJECT asks before deleting the volume and its children);
+//                                 the window shows the tree again when the browser asks it to refresh (TreeRefreshEvent)
+//   host plantarea file           the browser's check of the plant-area file (CheckIfPlantAreaFileLoaded) on the active file
 //   host locate ELEMENT-ID        the user picks that element of the active model for the current locate command
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,6 +26,7 @@ using Bentley.EC.Presentation.Navigation;
 using Bentley.EC.Presentation.View;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.XML;
+using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
 using Bentley.Interop.MicroStationDGN;
@@ -36,9 +41,36 @@ namespace Host.Joins
         static readonly ECSession ecSession = new ECSession();
         static object menu;
 
+        // The browser window: shows the tree again when the EC framework asks the trees to refresh.
+        class RefreshHook : IEventHookHandler
+        {
+            public string[] ApplicationTypes => new[] { TreeRefreshEvent.ApplicationName };
+
+            public bool EventCallback(string application, int hookCode, object args, ref int returnCode)
+            {
+                if (!(args is TreeRefreshEvent)) return false;
+                Session.Out.WriteLine("tree refreshed:");
+                PrintNodes();
+                return true;
+            }
+        }
+
+        static PlantAreaJoin() => EventHookManager.RegisterEventHook(new RefreshHook());
+
         static T Provider<T>() where T : new() => Session.Loaded.OfType<T>().FirstOrDefault() ?? new T();
 
-        static RepositoryConnection Connection => DgnUtilities.GetInstance().GetDGNConnection();
+        /// <summary>The DGN connection, its file holding the plant schema (the application imports it into each DGN).</summary>
+        static RepositoryConnection Connection
+        {
+            get
+            {
+                var connection = DgnUtilities.GetInstance().GetDGNConnection();
+                var provider = Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance();
+                if (!provider.GetLocalSchemaNames(connection).Contains(SchemaUtilities.PlantSchema.FullName))
+                    provider.ImportSchema(connection, SchemaUtilities.PlantSchema, ExtendedParameters.Create());
+                return connection;
+            }
+        }
 
         /// <summary>The browser's context menu and tool bar (internal to 017; the EC browser creates it as an extension).</summary>
         static object Menu => menu ?? (menu = Activator.CreateInstance(typeof(PlantAreaUtilities).Assembly.GetType("Bentley.Plant.PlantAreaBrowser.ContextMenu"), true));
@@ -70,6 +102,11 @@ namespace Host.Joins
         {
             var tree = new PlantAreaTypeSupplier().GetDefaultTrees(ecSession).FirstOrDefault();
             Session.Out.WriteLine("tree: " + tree?.TreeName);
+            PrintNodes();
+        }
+
+        static void PrintNodes()
+        {
             foreach (var (node, depth) in Nodes())
                 Session.Out.WriteLine(new string(' ', 2 * depth) + node.Label + " (" + node.IECInstance.ClassDefinition.Name + ", " + node.CollapsedImageID + ")");
         }
@@ -97,7 +134,8 @@ namespace Host.Joins
         static void Print(AUICommandItemList list)
         {
             foreach (var item in list ?? new AUICommandItemList("", ""))
-                Session.Out.WriteLine(item.CommandId == "" ? "  ----" : $"  {item.CommandId}: {item.Label}{(item.Enabled ? "" : " (disabled)")}");
+                Session.Out.WriteLine(item.CommandId == "" ? "  ----" : $"  {item.CommandId}: {item.Label}{(item.Enabled ? "" : " (disabled)")}" +
+                    (item.ImageId != null && item.CommandArgs.TryGetValue(item.ImageId, out var image) && image is Bitmap icon ? $" [icon {icon.Width}x{icon.Height}]" : ""));
         }
 
         [HostKeyin("host plantarea menu")]
@@ -115,6 +153,13 @@ namespace Host.Joins
         [HostKeyin("host plantarea command")]
         public static void Command(string unparsed) =>
             Session.Out.WriteLine(((IAUICommandExecutorExtension)Menu).ExecuteCommand(Connection, unparsed.Trim(), ExtendedParameters.Create()) ? "done" : "failed");
+
+        [HostKeyin("host plantarea file")]
+        public static void PlantAreaFile(string unparsed)
+        {
+            var loaded = new PlantAreaUtilities().CheckIfPlantAreaFileLoaded();
+            Session.Out.WriteLine($"plant-area file {(loaded ? "loaded" : "not loaded")}, edit mode {PlantAreaContentProvider.IsRunningInEditMode}, active file {Session.ActiveFile.Path}");
+        }
 
         [HostKeyin("host locate")]
         public static void Locate(string unparsed)

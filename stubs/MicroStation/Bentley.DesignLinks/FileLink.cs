@@ -1,5 +1,6 @@
-// Stand-in for a MicroStation design link to a file: its target object is the linked document (an MSDocument); its
-// EC instance holds Name and Path; user data sub-ID 0x01020304 holds the link's public key.
+// Stand-in for a MicroStation design link to a file: its target object is the host's summary information of the
+// linked file (what the property manager's generic file enabler shows); its EC instance holds Name and Path; user data
+// sub-ID 0x01020304 holds the link's public key.
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation;
@@ -23,10 +24,10 @@ namespace Bentley.DesignLinks
         public string Path { get; }
 
         public bool IsTargetValid() => System.IO.File.Exists(Path);
-        public object GetTargetObject() => new MSDocument(Path);
-        public object GetTargetObject(string ancestorKey) => new MSDocument(ancestorKey);
-        public void ReleaseTargetObject(object target) => (target as MSDocument)?.Dispose();
-        public void ReleaseTargetObject(object target, string ancestorKey) => (target as MSDocument)?.Dispose();
+        public object GetTargetObject() => new Bentley.General.FileSummaryInformation(Path);
+        public object GetTargetObject(string ancestorKey) => new Bentley.General.FileSummaryInformation(ancestorKey);
+        public void ReleaseTargetObject(object target) { }
+        public void ReleaseTargetObject(object target, string ancestorKey) { }
         public ILinkTargetSpec GetTargetSpec() => this;
         public string GetAncestryKey() => Path;
         public string GetHandlerKey() => handlerKey;

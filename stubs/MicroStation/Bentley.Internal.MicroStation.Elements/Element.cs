@@ -3,6 +3,7 @@
 // follows the type (a Cell record's property kind=brep|hatch|note|ole picks Brep, HatchRegion, Note or OleElement).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.Internal.MicroStation;
 using HostStandIn;
 
@@ -105,6 +106,10 @@ namespace Bentley.Internal.MicroStation.Elements
 
         public ElementRecord Record { get; }
 
+        /// <summary>The element an element ref (IElementRef*) names, or null; the model ref (DgnModelRef*) is the model it
+        /// is read through.</summary>
+        public static unsafe Element ElementFactory(IntPtr elementRef, IntPtr modelRef) => FromRecord(Bentley.IElementRef.Element((Bentley.IElementRef*)elementRef));
+
         /// <summary>The element reference (IElementRef*) and model reference (DgnModelRef*) as pointers.</summary>
         public IntPtr ElementRef => Bentley.IElementRef.For(Record);
         public unsafe IntPtr ModelRef => (IntPtr)DgnModelRefP;
@@ -187,7 +192,24 @@ namespace Bentley.Internal.MicroStation.Elements
         public double Transparency { get { return Record.GetDouble("transparency"); } set { Record.SetDouble("transparency", value); } }
         public double Thickness { get { return Record.GetDouble("thickness"); } set { Record.SetDouble("thickness", value); } }
         public string Description => Record.Get("description", Type.ToString());
-        public string ReferencedTemplate => Record.Get("template", string.Empty);
+        /// <summary>The path of the element template the element refers to ("" for none): its template-reference
+        /// XAttribute (handler 22832:1) holds the id of the template's data-node element, whose path is its name
+        /// ("ecx:name") under its parents' ("ecx:parent"), separated by a backslash.</summary>
+        public string ReferencedTemplate
+        {
+            get
+            {
+                var path = string.Empty;
+                var id = Record.Properties.TryGetValue("xattr:22832:1:0", out var data) ? BitConverter.ToInt64(Convert.FromBase64String(data), 0) : 0;
+                ElementRecord node;
+                while (id != 0 && (node = Record.Model?.File.Models.Select(m => m.Find(id)).FirstOrDefault(e => e != null)) != null)
+                {
+                    path = node.Get("ecx:name", string.Empty) + (path.Length == 0 ? "" : "\\" + path);
+                    id = node.GetInt("ecx:parent");
+                }
+                return path;
+            }
+        }
         /// <summary>The display style the element (or view) is shown with (record property displaystyle), "" for none.</summary>
         public string DisplayStyle { get { return Record.Get("displaystyle", string.Empty); } set { Record.Set("displaystyle", value); } }
         /// <summary>The element's size in bytes: a header of 36 words plus 12 words a point.</summary>

@@ -10,7 +10,7 @@ using HostStandIn;
 
 namespace Bentley.Internal.MicroStation.Elements
 {
-    public class Multiline : Element
+    public class Multiline : PointStringBase
     {
         internal Multiline(ElementRecord record) : base(record) { }
 

@@ -1,7 +1,7 @@
 // Stand-in for Bentley.Internal.MicroStation.Elements.NamedGroup (MicroStation host API): a named group of elements.
 // In the design-file stand-in a group is an element "NamedGroup name=N description=D members=ID:F:B:G,..." where F, B,
-// G are the member's forward, backward and group propagation; the group is reached by its element id (ElementRef) and
-// its model's index (DgnModelRef).
+// G are the member's forward, backward and group propagation; the group is reached by its element reference
+// (ElementRef, an IElementRef*) and its model's index (DgnModelRef).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,10 +24,9 @@ namespace Bentley.Internal.MicroStation.Elements
 
         readonly ElementRecord record;
 
-        public NamedGroup(IntPtr elementRef, IntPtr modelRef)
+        public unsafe NamedGroup(IntPtr elementRef, IntPtr modelRef)
         {
-            var model = HostStandIn.Session.ActiveFile.Models[(int)modelRef];
-            record = model.Find((long)elementRef) ?? throw new ArgumentException("no named group " + elementRef);
+            record = Bentley.IElementRef.Element((Bentley.IElementRef*)elementRef) ?? throw new ArgumentException("no named group " + elementRef);
         }
 
         NamedGroup(ElementRecord record) { this.record = record; }
@@ -68,7 +67,7 @@ namespace Bentley.Internal.MicroStation.Elements
 
         public void SetDefaultPropagationFlags(Propagation forward, Propagation backward, Propagation group) =>
             record.Properties["defaultprop"] = (int)forward + ":" + (int)backward + ":" + (int)group;
-        public IntPtr ElementRef => new IntPtr(record.Id);
+        public IntPtr ElementRef => Bentley.IElementRef.For(record);
         public IntPtr DgnModelRef => new IntPtr(record.Model.File.Models.IndexOf(record.Model));
 
         Dictionary<long, int[]> Members()

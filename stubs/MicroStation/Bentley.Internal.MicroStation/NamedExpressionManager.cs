@@ -1,5 +1,6 @@
 // Stand-in for Bentley.Internal.MicroStation.NamedExpressionManager (MicroStation host API): the session's named
-// expressions (the host adds them) and their evaluation with the EC expression evaluator the host has loaded.
+// expressions (the host adds them; those the active design file declares with "namedexpression NAME = EXPR" are
+// found too) and their evaluation with the EC expression evaluator the host has loaded.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -28,7 +29,8 @@ namespace Bentley.Internal.MicroStation
         }
 
         public static NamedExpression GetExpressionByName(string name) =>
-            expressions.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+            expressions.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase))
+            ?? (HostStandIn.Session.ActiveFile.NamedExpressions.TryGetValue(name ?? "", out var text) ? new NamedExpression { Name = name, Expression = text } : null);
 
         public static NamedExpression GetExpressionByNameAndFilePtr(string name, IntPtr dgnFile, bool searchLibraries) => GetExpressionByName(name);
 

@@ -1,7 +1,11 @@
 // Stand-in for Bentley.Internal.MicroStation.TextStyle (MicroStation host API): a text style of the active file; the
-// styles are named by the design file's config variable TEXTSTYLES (';'-separated).
+// styles are named by the design file's config variable TEXTSTYLES (';'-separated), the values of style N are kept in
+// TEXTSTYLE_N ("height=2000 font=Arial bigfont=B italics=true colorflag= vertical= fractions= underline= overline=
+// underlinestyleflag= overlinestyleflag= backgroundstyleflag= library= linespacingtype=Exact linespacing=500").
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace Bentley.Internal.MicroStation
 {
@@ -14,37 +18,65 @@ namespace Bentley.Internal.MicroStation
         /// <summary>The model the style's distances are measured in: the active model.</summary>
         public ModelReference AssociatedModelReference => ModelReference.Active;
 
-        // The style's properties the property pane shows (ECPaneProperty) and reads to decide which are read-only.
+        // The style's properties the property pane shows (ECPaneProperty) and reads to decide which are read-only; kept in
+        // the design file's variable TEXTSTYLE_<name> ("height=2000 font=Arial italics=true linespacingtype=Exact ...").
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 100, ExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType.Double)]
-        public double Height { get; set; } = 1.0;
+        public double Height { get { return double.Parse(Get("height", "1"), CultureInfo.InvariantCulture); } set { Set("height", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 99)]
-        public MstnFont Font { get; set; }
+        public MstnFont Font { get { return MstnFonts.GetFontFromName(Get("font", ""), IntPtr.Zero); } set { Set("font", value?.Name); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 98)]
-        public MstnFont ShxBigFont { get; set; }
+        public MstnFont ShxBigFont
+        {
+            get { var fonts = new List<MstnFont>(); MstnFonts.GetBigFontList(fonts, IntPtr.Zero); return fonts.Find(f => f.Name == Get("bigfont", "")); }
+            set { Set("bigfont", value?.Name); }
+        }
         /// <summary>A style of an attached library, not of the file: read-only.</summary>
-        public bool IsLibraryStyle { get; set; }
+        public bool IsLibraryStyle { get { return Flag("library"); } set { Set("library", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 97)]
-        public bool Italics { get; set; }
+        public bool Italics { get { return Flag("italics"); } set { Set("italics", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 96)]
-        public bool ColorFlag { get; set; }
+        public bool ColorFlag { get { return Flag("colorflag"); } set { Set("colorflag", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 95)]
-        public bool Vertical { get; set; }
+        public bool Vertical { get { return Flag("vertical"); } set { Set("vertical", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 94)]
-        public bool Fractions { get; set; }
+        public bool Fractions { get { return Flag("fractions"); } set { Set("fractions", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 93)]
-        public bool Underline { get; set; }
+        public bool Underline { get { return Flag("underline"); } set { Set("underline", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 92)]
-        public bool Underlinestyleflag { get; set; }
+        public bool Underlinestyleflag { get { return Flag("underlinestyleflag"); } set { Set("underlinestyleflag", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 91)]
-        public bool Overline { get; set; }
+        public bool Overline { get { return Flag("overline"); } set { Set("overline", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 90)]
-        public bool Overlinestyleflag { get; set; }
+        public bool Overlinestyleflag { get { return Flag("overlinestyleflag"); } set { Set("overlinestyleflag", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 89)]
-        public bool Backgroundstyleflag { get; set; }
-        public Bentley.MicroStation.Text.LineSpacingType LineSpacingType { get; set; }
+        public bool Backgroundstyleflag { get { return Flag("backgroundstyleflag"); } set { Set("backgroundstyleflag", value); } }
+        public Bentley.MicroStation.Text.LineSpacingType LineSpacingType
+        {
+            get { return (Bentley.MicroStation.Text.LineSpacingType)Enum.Parse(typeof(Bentley.MicroStation.Text.LineSpacingType), Get("linespacingtype", "Exact"), true); }
+            set { Set("linespacingtype", value); }
+        }
 
         /// <summary>A distance (UORs), or for Automatic spacing a factor of the height.</summary>
-        public double LineSpacing { get; set; }
+        public double LineSpacing { get { return double.Parse(Get("linespacing", "0"), CultureInfo.InvariantCulture); } set { Set("linespacing", value); } }
+
+        Dictionary<string, string> Values()
+        {
+            var values = new Dictionary<string, string>();
+            if (HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue("TEXTSTYLE_" + Name, out var text))
+                foreach (var pair in text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                    if (pair.IndexOf('=') > 0) values[pair.Substring(0, pair.IndexOf('=')).ToLowerInvariant()] = pair.Substring(pair.IndexOf('=') + 1);
+            return values;
+        }
+
+        string Get(string key, string defaultValue) => Values().TryGetValue(key, out var value) ? value : defaultValue;
+        bool Flag(string key) => bool.Parse(Get(key, "false"));
+
+        void Set(string key, object value)
+        {
+            var values = Values();
+            values[key] = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
+            HostStandIn.Session.ActiveFile.ConfigVariables["TEXTSTYLE_" + Name] = string.Join(" ", values.Select(v => v.Key + "=" + v.Value));
+        }
 
         /// <summary>The style's line spacing measured as the line spacing type typeValue asks (a factor of the height
         /// for Automatic, else a distance).</summary>

@@ -27,7 +27,7 @@ namespace Bentley.Interop.MicroStationDGN
         }
 
         /// <summary>The user picks the element at a point for the current locate: its filter is asked, then it is
-        /// accepted, or the locate fails. False when no locate is current.</summary>
+        /// accepted, or the locate fails (the host says so). False when no locate is current.</summary>
         public bool Pick(Element element, Point3d point)
         {
             var locate = CurrentLocate;
@@ -35,7 +35,11 @@ namespace Bentley.Interop.MicroStationDGN
             bool accepted = true;
             locate.LocateFilter(element, ref point, ref accepted);
             if (accepted) locate.Accept(element, ref point, null);
-            else locate.LocateFailed();
+            else
+            {
+                HostStandIn.Session.Message("element " + element.ID + " not accepted");
+                locate.LocateFailed();
+            }
             return true;
         }
     }

@@ -18,7 +18,7 @@ namespace Bentley.Interop.MicroStationDGN
         /// <summary>Adds the element (a new one) to the model.</summary>
         public void AddElement(Element element) => Model.Add(element.Record);
 
-        /// <summary>The model's native pointer; the stand-in numbers the models of its file from 1.</summary>
-        public int MdlModelRefP() => Model.File.Models.IndexOf(Model) + 1;
+        /// <summary>The model's native pointer (the host's model ref of the model), 64 bits wide as on a 64-bit host.</summary>
+        public unsafe long MdlModelRefP() => (long)global::Mdl.ModelRefOf(Model);
     }
 }

@@ -45,9 +45,14 @@ namespace Bentley.MicroStation
         }
 
         /// <summary>Loads one of the host's add-in libraries by name: the stand-in knows "bentley.expressionevaluator",
-        /// whose evaluator lives in the EC stand-in.</summary>
+        /// whose evaluator lives in the EC stand-in, and "frame2d", the component view (Mdl.componentView_*).</summary>
         public static bool LoadLibraryAddIn(string libraryName, string taskId, string domainName, string commandLine)
         {
+            if (string.Equals(libraryName, "frame2d", System.StringComparison.OrdinalIgnoreCase))
+            {
+                Mdl.LoadMdlApplication(taskId);
+                return true;
+            }
             if (string.Equals(libraryName, "bentley.expressionevaluator", System.StringComparison.OrdinalIgnoreCase))
             {
                 if (Bentley.Internal.MicroStation.NamedExpressionManager.ExpressionEvaluator == null)

@@ -1,6 +1,6 @@
 // Stand-in for MicroStation's managed host class Bentley.MicroStation.MicroStationManaged (reached by reflection):
-// what is being printed. The host sets these while a print runs and clears them after; the console stand-in does
-// not print, so they are set only by whoever stands for a print in progress.
+// what is being printed. The host sets these while a print runs and clears them after; in the console stand-in the
+// Print dialog (stubs/plotdlg) sets the print definition of its print set.
 namespace Bentley.MicroStation
 {
     public static class MicroStationManaged

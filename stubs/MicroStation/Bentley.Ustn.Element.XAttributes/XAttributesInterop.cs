@@ -1,6 +1,6 @@
 // Stand-in for Bentley.Ustn.Element.XAttributes.XAttributesInterop (MicroStation's native XAttribute interop, reached from
-// mixed-mode code through pointers): the size of an XAttribute and the relationships a relationship-block partition holds.
-// They are the native entry points, so they run only inside MicroStation.
+// mixed-mode code through pointers): the size of an XAttribute (the host's, Mdl.XAttributeHandle_getSize) and the
+// relationships a relationship-block partition holds (a native entry point, so it runs only inside MicroStation).
 using System.Runtime.InteropServices;
 
 namespace Bentley.Ustn.Element.XAttributes
@@ -9,8 +9,7 @@ namespace Bentley.Ustn.Element.XAttributes
     {
         const string Ustation = "ustation.dll";
 
-        [DllImport(Ustation, EntryPoint = "XAttributeHandle_getSize", CallingConvention = CallingConvention.Cdecl)]
-        public static extern uint SizeOf(XAttributeHandle* xAttr);
+        public static uint SizeOf(XAttributeHandle* xAttr) => global::Mdl.XAttributeHandle_getSize(xAttr);
 
         [DllImport(Ustation, EntryPoint = "ECRelationshipBlock_getRelationshipsPerPartition", CallingConvention = CallingConvention.Cdecl)]
         public static extern uint GetRelationshipsPerPartition(XAttributeHandle* xAttr);

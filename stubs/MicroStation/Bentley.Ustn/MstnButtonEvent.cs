@@ -1,5 +1,6 @@
 // Stand-in for the native struct Bentley.Ustn.MstnButtonEvent (MicroStation native API): a button event of the host's
-// tool loop, its design point, its view point (screen pixels) and the view it happened in.
+// tool loop, its design point, its view point (screen pixels), the view it happened in and the qualifier keys held
+// (qualifierMask: 1 Shift, 2 Ctrl, 4 Alt).
 using System;
 
 namespace Bentley.Ustn
@@ -9,5 +10,6 @@ namespace Bentley.Ustn
         public _dPoint3d point;
         public _dPoint3d viewPoint;
         public IntPtr viewport;
+        public uint qualifierMask;
     }
 }

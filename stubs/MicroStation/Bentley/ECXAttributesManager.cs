@@ -1,6 +1,6 @@
 // Stand-in for Bentley.ECXAttributesManager (native EC-on-DGN library (ECXAttributes), reached from mixed-mode code in
 // namespace Bentley): reads and writes EC instances stored as XAttributes on elements. Here the XAttributes of an
-// element are held in memory, by element id, each under its local key (the XAttribute id, a number).
+// element are held in memory, by element (of the active file; else by id), each under its local key (the XAttribute id, a number).
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.ECObjects.Instance;
@@ -10,19 +10,24 @@ namespace Bentley
 {
     public static unsafe class ECXAttributesManager
     {
-        static readonly Dictionary<long, SortedDictionary<uint, IECInstance>> stored = new Dictionary<long, SortedDictionary<uint, IECInstance>>();
-        static readonly HashSet<long> owned = new HashSet<long>();
+        static readonly Dictionary<object, SortedDictionary<uint, IECInstance>> stored = new Dictionary<object, SortedDictionary<uint, IECInstance>>();
+        static readonly HashSet<object> owned = new HashSet<object>();
+
+        /// <summary>The element of the active file the ref names (by id when the active file has none of that id).</summary>
+        static object KeyOf(IElementRef* elementRef) => (object)IElementRef.Element(elementRef) ?? elementRef->ElementId;
 
         static SortedDictionary<uint, IECInstance> On(IElementRef* elementRef)
         {
-            if (!stored.TryGetValue(elementRef->ElementId, out var instances)) stored[elementRef->ElementId] = instances = new SortedDictionary<uint, IECInstance>();
+            if (!stored.TryGetValue(KeyOf(elementRef), out var instances)) stored[KeyOf(elementRef)] = instances = new SortedDictionary<uint, IECInstance>();
             return instances;
         }
 
         /// <summary>The instances stored on the element, by local key, that the filter (when given) accepts.</summary>
         public static IEnumerable<KeyValuePair<string, IECInstance>> ReadInstances(IElementRef* elementRef, IECDeserializationFilter filter) =>
             elementRef == null ? Enumerable.Empty<KeyValuePair<string, IECInstance>>()
-                : On(elementRef).Select(p => new KeyValuePair<string, IECInstance>(BuildLocalKey(p.Key), p.Value)).ToList();
+                : On(elementRef).Where(p => filter == null || (p.Value.ClassDefinition.Schema != null && filter.AcceptableSchema(p.Value.ClassDefinition.Schema)
+                    && filter.AcceptableClass(p.Value.ClassDefinition.Schema, p.Value.ClassDefinition.Name)))
+                  .Select(p => new KeyValuePair<string, IECInstance>(BuildLocalKey(p.Key), p.Value)).ToList();
 
         /// <summary>Stores the instance on the element under a new local key, which it returns.</summary>
         public static string AppendInstance(IElementRef* elementRef, IECInstance instance, bool elementIsOwned)
@@ -30,7 +35,7 @@ namespace Bentley
             var instances = On(elementRef);
             var id = instances.Count == 0 ? 1u : instances.Keys.Max() + 1;
             instances[id] = instance;
-            if (elementIsOwned) owned.Add(elementRef->ElementId);
+            if (elementIsOwned) owned.Add(KeyOf(elementRef));
             return BuildLocalKey(id);
         }
 
@@ -119,7 +124,7 @@ namespace Bentley
 
         /// <summary>Whether the element is owned by the instance stored under the local key.</summary>
         public static bool IsElementOwnedByECInstance(IElementRef* elementRef, string localKey) =>
-            elementRef != null && owned.Contains(elementRef->ElementId) && On(elementRef).ContainsKey(ParseLocalKey(localKey));
+            elementRef != null && owned.Contains(KeyOf(elementRef)) && On(elementRef).ContainsKey(ParseLocalKey(localKey));
 
         /// <summary>Stores the instance on the element in place of the one under the local key.</summary>
         public static void ReplaceInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = instance;
@@ -132,11 +137,11 @@ namespace Bentley
         {
             var instances = On(elementRef);
             instances.Remove(ParseLocalKey(localKey));
-            if (instances.Count == 0) owned.Remove(elementRef->ElementId);
+            if (instances.Count == 0) owned.Remove(KeyOf(elementRef));
         }
 
         /// <summary>Removes every instance stored on the element.</summary>
-        public static void Clear(IElementRef* elementRef) => stored.Remove(elementRef->ElementId);
+        public static void Clear(IElementRef* elementRef) => stored.Remove(KeyOf(elementRef));
 
         public static string BuildLocalKey(uint xAttributeId) => xAttributeId.ToString(System.Globalization.CultureInfo.InvariantCulture);
 

@@ -5,6 +5,8 @@
 //   element TYPE [key=value ...] [x,y,z ...]
 //                                   an element of the current model; keys level, color, weight, style, id
 //                                   and any other property; each x,y[,z] token is a point
+//   namedexpression NAME = EXPR     a named expression of the file (EC expression, e.g. "BY_LEVEL:Pipe_" & OPITEM.SPECIFICATION)
+//   level NAME [color=N weight=N style=N]   a level; an element whose symbology is BY_LEVEL takes its colour, weight, style
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +47,8 @@ namespace HostStandIn
             if (element.Id == 0) element.Id = ++File.LastId;
             File.LastId = Math.Max(File.LastId, element.Id);
             element.Model = this;
+            if (element.Properties.TryGetValue("symbology", out var by) && by == "BY_LEVEL" && File.Levels.TryGetValue(element.Level, out var level))
+                (element.Color, element.Weight, element.Style) = (level.Color, level.Weight, level.Style);
             Elements.Add(element);
             return element;
         }
@@ -58,6 +62,8 @@ namespace HostStandIn
         public long LastId;
         public List<ModelRecord> Models = new List<ModelRecord>();
         public Dictionary<string, string> ConfigVariables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public Dictionary<string, string> NamedExpressions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public Dictionary<string, ElementRecord> Levels = new Dictionary<string, ElementRecord>(StringComparer.OrdinalIgnoreCase);
 
         public ModelRecord ActiveModel => Models[0];
 
@@ -87,9 +93,16 @@ namespace HostStandIn
                         model = file.AddModel(words.Length > 1 ? string.Join(" ", words.Skip(1)) : "Default");
                         break;
                     case "config":
+                    case "namedexpression":
                         var eq = line.IndexOf('=');
-                        if (eq < 0) throw new FormatException($"{path}:{lineNumber}: config needs NAME = VALUE");
-                        file.ConfigVariables[line.Substring(6, eq - 6).Trim()] = line.Substring(eq + 1).Trim();
+                        if (eq < 0) throw new FormatException($"{path}:{lineNumber}: {words[0]} needs NAME = VALUE");
+                        (words[0].ToLowerInvariant() == "config" ? file.ConfigVariables : file.NamedExpressions)
+                            [line.Substring(words[0].Length, eq - words[0].Length).Trim()] = line.Substring(eq + 1).Trim();
+                        break;
+                    case "level":
+                        if (words.Length < 2) throw new FormatException($"{path}:{lineNumber}: level needs a name");
+                        var levelRecord = ParseElement(words);
+                        file.Levels[levelRecord.Level = words[1]] = levelRecord;
                         break;
                     case "element":
                         if (words.Length < 2) throw new FormatException($"{path}:{lineNumber}: element needs a type");

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using HostStandIn;
 
-public static unsafe class Mdl
+public static unsafe partial class Mdl
 {
     static readonly Dictionary<ModelRecord, IntPtr> modelRefs = new Dictionary<ModelRecord, IntPtr>();
     static readonly HashSet<IntPtr> descriptors = new HashSet<IntPtr>();
@@ -171,9 +171,13 @@ public static unsafe class Mdl
     /// <summary>Writes a config variable to the user's config file: the stand-in keeps its variables in the design file, so it only defines it.</summary>
     public static int mdlSystem_rewriteCfgVarFile(int option, sbyte* name, sbyte* value) => mdlSystem_defineCfgVar(name, value, 0);
 
-    /// <summary>Shows a message in the message center: the stand-in prints the brief and the detailed message.</summary>
-    public static void mdlOutput_messageCenter(int priority, string briefMessage, string detailedMessage, int openAlertBox) =>
+    /// <summary>Shows a message in the message center: the stand-in prints the brief and the detailed message, and the
+    /// alert box it opens.</summary>
+    public static void mdlOutput_messageCenter(int priority, string briefMessage, string detailedMessage, int openAlertBox)
+    {
         Session.Message(string.IsNullOrEmpty(detailedMessage) ? briefMessage : briefMessage + " - " + detailedMessage);
+        if (openAlertBox != 0) Session.Out.WriteLine("alert: " + briefMessage);
+    }
 
     /// <summary>Queues a key-in: the stand-in host runs it at once.</summary>
     public static int mdlInput_sendKeyin(string keyin, int literal, int position, string taskId)

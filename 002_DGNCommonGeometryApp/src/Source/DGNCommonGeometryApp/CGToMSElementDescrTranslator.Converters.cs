@@ -54,8 +54,10 @@ partial class CGToMSElementDescrTranslator
         else if (g is IAdjacentSurfacePatches)
             eD = CGAdjacentSurfacePatchesToMSElementDescr ((IAdjacentSurfacePatches)g);
 
+        // a group's symbology goes on its header; a group without one (a chain) keeps each member's own
+        bool isGroup = g is IGroup || g is IPointGroup || g is ICurveGroup || g is ISurfaceGroup || g is ISolidGroup || g is IAdjacentSurfacePatches;
         int color, weight, style;
-        if (null != eD && DerefInt (g, DGNToCG.COLOR_KEY, out color) && DerefInt (g, DGNToCG.WEIGHT_KEY, out weight) && DerefInt (g, DGNToCG.STYLE_KEY, out style))
+        if (null != eD && (!isGroup || null != eD->firstElem) && DerefInt (g, DGNToCG.COLOR_KEY, out color) && DerefInt (g, DGNToCG.WEIGHT_KEY, out weight) && DerefInt (g, DGNToCG.STYLE_KEY, out style))
             mdlElmdscr_setSymbology (eD, (uint)color, (uint)weight, style);
         return eD;
         }

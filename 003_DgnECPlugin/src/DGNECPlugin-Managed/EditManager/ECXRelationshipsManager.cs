@@ -54,17 +54,20 @@ namespace Bentley.DGNECPlugin
 			}
 
 		/// <summary>
-		/// The relationship class of a full name ("Schema.xx.yy:Class") among the registered schemas; null when none has it.
+		/// The relationship class of a full name ("Schema.xx.yy:Class") in the latest registered schema of that name and major
+		/// version (the schema may have been updated since the block was written); null when none has it.
 		/// </summary>
 		internal static IECRelationshipClass FindRelationshipClass (string fullName)
 			{
 			int separator = fullName.LastIndexOf (':');
 			if (separator < 0)
 				return null;
-			IECSchema schema;
-			if (!s_schemas.TryGetValue (fullName.Substring (0, separator), out schema))
-				return null;
-			return schema.GetClass (fullName.Substring (separator + 1)) as IECRelationshipClass;
+			IECSchema schema = null;
+			string[] parts = fullName.Substring (0, separator).Split ('.');
+			foreach (IECSchema registered in s_schemas.Values)
+				if (parts.Length == 3 && registered.Name == parts[0] && registered.VersionMajor.ToString ("00") == parts[1] && (null == schema || registered.VersionMinor > schema.VersionMinor))
+					schema = registered;
+			return null == schema ? null : schema.GetClass (fullName.Substring (separator + 1)) as IECRelationshipClass;
 			}
 
 		/// <summary>

@@ -52,11 +52,13 @@ namespace Bentley.DGNECPlugin
     public partial class DgnECPersistenceProvider
     {
         /// <summary>
-        /// The provider (the EC framework creates it as an [ECExtension]; the first one made is the plugin's instance).
+        /// The provider (the EC framework creates it as an [ECExtension]; the first one made is the plugin's instance), of
+        /// the plugin's id.
         /// </summary>
         public DgnECPersistenceProvider ()
         {
             Initialize ();
+            m_ecpluginIdentifier = new Bentley.ECSystem.ECPluginIdentifier (DgnECPersistence.PluginID, "DGN EC Repository");
             if (null == s_instance)
                 s_instance = this;
         }

@@ -11,28 +11,16 @@ namespace Bentley.ECUISupport
     {
         private const int MAX_VIEWS = 8;
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setView(int iView, [MarshalAs(UnmanagedType.U1)]bool selectView, ComponentViewContext* context);
-
-        [DllImport("MDL Runtime"), System.Security.SuppressUnmanagedCodeSecurity]
-        private static extern int mdlModelRef_is3D(IntPtr modelRef);
-
-        [DllImport("MDL Runtime"), System.Security.SuppressUnmanagedCodeSecurity]
-        private static extern int mdlWindow_getSelectedViewIndex();
-
-        [DllImport("MDL Runtime"), System.Security.SuppressUnmanagedCodeSecurity]
-        private static extern int mdlView_isActive(int viewIndex);
-
         // ---------------------------------------------------------------------------------------
         /// <summary>
         /// To check if the active model is a 3D model (transparency needs a 3D view).
         /// </summary>
         /// ---------------------------------------------------------------------------------------
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool IsView3D()
+        internal unsafe static bool IsView3D()
         {
             if (IsCommandsExecutionAllowed())
-                return (0 != mdlModelRef_is3D(mdlModelRef_getActive()));
+                return (0 != Mdl.mdlModelRef_is3D(Mdl.mdlModelRef_getActive()));
             return false;
         }
 
@@ -45,12 +33,12 @@ namespace Bentley.ECUISupport
         {
             if (IsCommandsExecutionAllowed())
             {
-                int selectedView = mdlWindow_getSelectedViewIndex();
+                int selectedView = Mdl.mdlWindow_getSelectedViewIndex();
                 for (int iView = 0; iView < MAX_VIEWS; iView++)
                 {
-                    if (0 == mdlView_isActive(iView))
+                    if (0 == Mdl.mdlView_isActive(iView))
                         continue;
-                    componentView_setView(iView, !applyOnlyToSelectedView || iView == selectedView, (ComponentViewContext*)s_context.ToPointer());
+                    Mdl.componentView_setView(iView, !applyOnlyToSelectedView || iView == selectedView, (ComponentViewContext*)s_context.ToPointer());
                 }
             }
         }

@@ -33,103 +33,78 @@ namespace Bentley.ECUISupport
     {
         #region private fields
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private static extern void componentView_suspendViewUpdates([MarshalAs(UnmanagedType.U1)]bool suspendUpdates, IntPtr context);
+        private static void componentView_suspendViewUpdates([MarshalAs(UnmanagedType.U1)]bool suspendUpdates, IntPtr context) => Mdl.componentView_suspendViewUpdates(suspendUpdates, context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_clearFeatured(ComponentViewContext* context);
+        private unsafe static void componentView_clearFeatured(ComponentViewContext* context) => Mdl.componentView_clearFeatured(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_activateContext(ComponentViewContext* context);
+        private unsafe static void componentView_activateContext(ComponentViewContext* context) => Mdl.componentView_activateContext(context);
 
         [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         private unsafe static extern void componentView_deselect(ComponentViewContext* context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_undoSelect(ComponentViewContext* context);
+        private unsafe static void componentView_undoSelect(ComponentViewContext* context) => Mdl.componentView_undoSelect(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setSelectOff(ComponentViewContext* context);
+        private unsafe static void componentView_setSelectOff(ComponentViewContext* context) => Mdl.componentView_setSelectOff(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setSelectOn(ComponentViewContext* context);
+        private unsafe static void componentView_setSelectOn(ComponentViewContext* context) => Mdl.componentView_setSelectOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe static extern bool componentView_isSelectOn(ComponentViewContext* context);
+        private unsafe static bool componentView_isSelectOn(ComponentViewContext* context) => Mdl.componentView_isSelectOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setModelTransparencyOff(ComponentViewContext* context);
+        private unsafe static void componentView_setModelTransparencyOff(ComponentViewContext* context) => Mdl.componentView_setModelTransparencyOff(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setModelTransparencyOn(ComponentViewContext* context);
+        private unsafe static void componentView_setModelTransparencyOn(ComponentViewContext* context) => Mdl.componentView_setModelTransparencyOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe static extern bool componentView_isModelTransparencyOn(ComponentViewContext* context);
+        private unsafe static bool componentView_isModelTransparencyOn(ComponentViewContext* context) => Mdl.componentView_isModelTransparencyOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe static extern bool componentView_isZoomOn(ComponentViewContext* context);
+        private unsafe static bool componentView_isZoomOn(ComponentViewContext* context) => Mdl.componentView_isZoomOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setZoomOff(ComponentViewContext* context);
+        private unsafe static void componentView_setZoomOff(ComponentViewContext* context) => Mdl.componentView_setZoomOff(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setZoomOn(ComponentViewContext* context);
+        private unsafe static void componentView_setZoomOn(ComponentViewContext* context) => Mdl.componentView_setZoomOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe static extern bool componentView_isIsolateOn(ComponentViewContext* context);
+        private unsafe static bool componentView_isIsolateOn(ComponentViewContext* context) => Mdl.componentView_isIsolateOn(context);
 
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setIsolateOff(ComponentViewContext* context);
+        private unsafe static void componentView_setIsolateOff(ComponentViewContext* context) => Mdl.componentView_setIsolateOff(context);
 
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setIsolateOn(ComponentViewContext* context);
+        private unsafe static void componentView_setIsolateOn(ComponentViewContext* context) => Mdl.componentView_setIsolateOn(context);
 
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe static extern bool componentView_isHiliteOn(ComponentViewContext* context);
+        private unsafe static bool componentView_isHiliteOn(ComponentViewContext* context) => Mdl.componentView_isHiliteOn(context);
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setHiliteOff(ComponentViewContext* context);
-
-
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setHiliteOn(ComponentViewContext* context);
-
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setFeaturedPath(MdlDisplayPath* path, int levelFeatureIndex, int levelEmphasisIndex, ComponentViewContext* context);
+        private unsafe static void componentView_setHiliteOff(ComponentViewContext* context) => Mdl.componentView_setHiliteOff(context);
 
 
-        [DllImport("mdlruntime"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern MdlDisplayPath* mdlDisplayPath_new(IElementRef* elementRef, DgnModelRef* modelRef);
+        private unsafe static void componentView_setHiliteOn(ComponentViewContext* context) => Mdl.componentView_setHiliteOn(context);
+
+        private unsafe static void componentView_setFeaturedPath(MdlDisplayPath* path, int levelFeatureIndex, int levelEmphasisIndex, ComponentViewContext* context) => Mdl.componentView_setFeaturedPath(path, levelFeatureIndex, levelEmphasisIndex, context);
 
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern ComponentViewContext* componentView_createContext();
+        private unsafe static MdlDisplayPath* mdlDisplayPath_new(IElementRef* elementRef, DgnModelRef* modelRef) => Mdl.mdlDisplayPath_new(elementRef, modelRef);
+
+
+        private unsafe static ComponentViewContext* componentView_createContext() => Mdl.componentView_createContext();
 
 
         [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
         private unsafe static extern void componentView_releaseContext(ComponentViewContext* context);
 
 
-        [DllImport("frame2d"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern void componentView_setZoomFactor(double zoomFactor, ComponentViewContext* context);
+        private unsafe static void componentView_setZoomFactor(double zoomFactor, ComponentViewContext* context) => Mdl.componentView_setZoomFactor(zoomFactor, context);
 
 
         [DllImport("MA Utilities"), System.Security.SuppressUnmanagedCodeSecurity]
         private unsafe static extern void mdbAppLogging_debugLog(sbyte* logMessage);
 
-        [DllImport("MDL Runtime"), System.Security.SuppressUnmanagedCodeSecurity]
-        private unsafe static extern IntPtr mdlModelRef_getActive();
+        private unsafe static IntPtr mdlModelRef_getActive() => (IntPtr)Mdl.mdlModelRef_getActive();
 
-        [DllImport("MDL Runtime")]
-        private unsafe static extern mdlDesc* mdlSystem_findMdlDesc(sbyte* sMdlId);
+        private unsafe static mdlDesc* mdlSystem_findMdlDesc(sbyte* sMdlId) => Mdl.mdlSystem_findMdlDesc(sMdlId);
 
         private unsafe static sbyte* COMPONENTVIEW_ID = (sbyte*)((IntPtr)(Marshal.StringToHGlobalAnsi("frame2d")));  // this is the unique ID for the dependency library.
 

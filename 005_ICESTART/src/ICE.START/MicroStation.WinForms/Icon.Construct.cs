@@ -8,15 +8,21 @@ namespace Bentley.MicroStation.WinForms
     public partial class Icon
     {
         // MicroStation's icon loaders: each returns an icon handle (HICON) that mdlWindow_destroyIcon frees, or null
-        // when MicroStation has no such icon. A width/height of 0 asks for the icon's own size.
-        [DllImport ("ustation.dll", EntryPoint = "mdlWindow_iconCreateById", CallingConvention = CallingConvention.Cdecl)]
-        private static extern unsafe void* mdlWindow_iconCreateById (int iconType, int iconId, sbyte* taskId, int iconStyle, int fgColorIndex, int bgColorIndex, int width, int height);
+        // when MicroStation has no such icon. A width/height of 0 asks for the icon's own size. They forward to the host.
+        private static unsafe void* mdlWindow_iconCreateById (int iconType, int iconId, sbyte* taskId, int iconStyle, int fgColorIndex, int bgColorIndex, int width, int height)
+        {
+            return Mdl.mdlWindow_iconCreateById (iconType, iconId, taskId, iconStyle, fgColorIndex, bgColorIndex, width, height);
+        }
 
-        [DllImport ("ustation.dll", EntryPoint = "mdlWindow_iconCreateByName", CallingConvention = CallingConvention.Cdecl)]
-        private static extern unsafe void* mdlWindow_iconCreateByName (sbyte* iconName, int iconType, int iconStyle, int bgColorIndex, int width, int height);
+        private static unsafe void* mdlWindow_iconCreateByName (sbyte* iconName, int iconType, int iconStyle, int bgColorIndex, int width, int height)
+        {
+            return Mdl.mdlWindow_iconCreateByName (iconName, iconType, iconStyle, bgColorIndex, width, height);
+        }
 
-        [DllImport ("ustation.dll", EntryPoint = "mdlWindow_iconCreateFromDgnFile", CallingConvention = CallingConvention.Cdecl)]
-        private static extern unsafe void* mdlWindow_iconCreateFromDgnFile (sbyte* fileName, sbyte* iconName, int iconIndex, int sourceType, int width, int height);
+        private static unsafe void* mdlWindow_iconCreateFromDgnFile (sbyte* fileName, sbyte* iconName, int iconIndex, int sourceType, int width, int height)
+        {
+            return Mdl.mdlWindow_iconCreateFromDgnFile (fileName, iconName, iconIndex, sourceType, width, height);
+        }
 
         /// <summary>
         /// Constructor that loads a Windows .ico file in the icon size nearest the desired size.
@@ -66,13 +72,14 @@ namespace Bentley.MicroStation.WinForms
             m_pIcon = System.Drawing.Icon.FromHandle(hIcon);
         }
 
-        // keeps the handle for FreeResources and copies the icon's image as the bitmap
+        // keeps the handle for FreeResources, wraps it as the icon and copies the icon's image as the bitmap
         private void SetBitmapHandle(IntPtr hIcon)
         {
             if (IntPtr.Zero == hIcon)
                 return;
             m_hIcon = hIcon;
-            m_pBitmap = System.Drawing.Icon.FromHandle(hIcon).ToBitmap();
+            m_pIcon = System.Drawing.Icon.FromHandle(hIcon);
+            m_pBitmap = m_pIcon.ToBitmap();
         }
 
         private unsafe void ConstructWithTypeAndId(IconType iconType, int iconId, string taskId, IconStyle iconStyle, ColorIndex fgColorIndex, ColorIndex bgColorIndex)

@@ -14,8 +14,10 @@ namespace Bentley.MicroStation.WinForms
     public class Utils
     {
         // Debug method for formatted strings.
-        [DllImport ("toolsubs.dll", EntryPoint = "toolSubsystem_printf", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        static extern int toolSubsystem_printf ([In] string Format);
+        static int toolSubsystem_printf ([In] string Format)
+        {
+            return Mdl.toolSubsystem_printf (Format);
+        }
 
         // counter used for tracing
         private static int s_traceNumber;
@@ -330,8 +332,10 @@ namespace Bentley.MicroStation.WinForms
         private System.IntPtr m_hIcon;
         private bool m_disposed;
 
-        [DllImport ("ustation.dll", EntryPoint = "mdlWindow_destroyIcon", CallingConvention = CallingConvention.Cdecl)]
-        private static extern unsafe void mdlWindow_destroyIcon (void* iconHandle);
+        private static unsafe void mdlWindow_destroyIcon (void* iconHandle)
+        {
+            Mdl.mdlWindow_destroyIcon (iconHandle);
+        }
 
         private void ConstructWithTypeIdAndSize(IconType iconType, int iconId, string taskId, IconStyle iconStyle, ColorIndex fgColorIndex, ColorIndex bgColorIndex, ref System.Drawing.Size size)
         {
@@ -368,7 +372,7 @@ namespace Bentley.MicroStation.WinForms
                     System.Drawing.Bitmap bitmap = this.m_pBitmap;
                     if (null != bitmap) { bitmap.Dispose(); }
                 }
-                if (0 != this.m_hIcon.ToInt32()) 
+                if (0 != this.m_hIcon.ToInt64()) 
                 { 
                     unsafe
                     {
@@ -607,8 +611,10 @@ namespace Bentley.MicroStation.WinForms
             public int fIndexOnFail;
         }
 
-        [DllImport("hhctrl.ocx", EntryPoint = "HtmlHelpA", CharSet = CharSet.Ansi)]
-        private static extern int HtmlHelp(int hwndCaller, string pszFile, uint uCommand, ref HH_AKLINK link);
+        private static int HtmlHelp(int hwndCaller, string pszFile, uint uCommand, ref HH_AKLINK link)
+        {
+            return Mdl.HtmlHelp(hwndCaller, pszFile, uCommand, link.pszKeywords);
+        }
 
         /// <summary>
         /// Opens the CHM file at the topic whose ALink names the help tag (the index when no topic has it).

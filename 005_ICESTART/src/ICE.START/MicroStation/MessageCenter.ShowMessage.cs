@@ -13,16 +13,13 @@ namespace Bentley.MicroStation.Application
     public partial class MessageCenter
     {
         /// <summary>
-        /// Show a message in MicroStation's MessageCenter; openAlertBox also shows the brief message in an alert box.
+        /// Show a message in MicroStation's MessageCenter, at the priority of its kind; openAlertBox also shows it in an alert box.
         /// </summary>
         public static void ShowMessage(MessageType messageType, string briefMessage, string detailedMessage, bool openAlertBox)
         {
-            string text = messageType + ": " + briefMessage;
-            if (!string.IsNullOrEmpty(detailedMessage) && detailedMessage != briefMessage)
-                text += " (" + detailedMessage + ")";
-            HostStandIn.Session.Message(text);
-            if (openAlertBox)
-                HostStandIn.Session.Out.WriteLine("alert: " + briefMessage);
+            Bentley.Windowing.MessageCenterMessageType priority = MessageType.Error == messageType ? Bentley.Windowing.MessageCenterMessageType.Error
+                : MessageType.Information == messageType ? Bentley.Windowing.MessageCenterMessageType.Info : Bentley.Windowing.MessageCenterMessageType.Debug;
+            Mdl.mdlOutput_messageCenter((int)priority, briefMessage, detailedMessage, openAlertBox ? 1 : 0);
         }
     }
 }

@@ -5,7 +5,6 @@ using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation;
 using Bentley.Internal.MicroStation.Elements;
 using Bentley.Ustn.Element;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -88,42 +87,42 @@ namespace Bentley.MicroStation.Templates.Support
                 return ECXDataTreeNode.GetStoredSchemas (dataTreeNode.DgnFileP);
             if (string.IsNullOrEmpty (fileName) || !System.IO.File.Exists (fileName))
                 return new List<IECSchema> ();
-            IList<IECSchema> libraries = ECXDataTreeNode.GetStoredSchemas (Bentley.DgnFile.For (DesignFile.Open (fileName)));
+            IList<IECSchema> libraries = ECXDataTreeNode.GetStoredSchemas (Mdl.mdlDgnFileObj_open (fileName));
             if (importIntoNodeFile && null != dataTreeNode)
                 foreach (IECSchema library in libraries)
                     ECXDataTreeNode.CheckAndImportSchema (dataTreeNode.DgnFileP, library);
             return libraries;
             }
 
-        private static unsafe ElementRecord RecordOf (EditElemHandle* elemHandle)
+        private static unsafe msElementDescr* DescrOf (EditElemHandle* elemHandle)
             {
-            return (null == elemHandle || null == elemHandle->descr) ? null : Mdl.ElementOf (elemHandle->descr);
+            return (null == elemHandle) ? null : elemHandle->descr;
             }
 
         /// <summary>Writes the template's values into the element (those changed from the original list only, when
         /// given); when the element must refer to the template, others are left alone. True when the element changed.</summary>
         private unsafe bool ProcessApplyElementParamsToSingleHandle (EditElemHandle* elemHandle, ECXDataTreeNode templateToApply, ECInstanceList originalECInstanceList, bool mustReferenceMatchingTemplate)
             {
-            ElementRecord element = RecordOf (elemHandle);
+            msElementDescr* element = DescrOf (elemHandle);
             IECInstance instance = null == templateToApply ? null : templateToApply.GetECInstanceByClassName (ClassName);
             if (null == element || null == instance)
                 return false;
             if (mustReferenceMatchingTemplate &&
-                TemplateReferenceAttributes.GetTemplateReference (Bentley.IElementRef.For (element)) != templateToApply.ElementID)
+                TemplateReferenceAttributes.GetTemplateReference ((IntPtr)elemHandle->ElementRef) != templateToApply.ElementID)
                 return false;
 
             IECInstance original = null == originalECInstanceList ? null : originalECInstanceList.GetInstanceByClassName (ClassName);
-            bool changed = false;
-            string value;
-            if (null != (value = ChangedValue (instance, original, "Levels")) && element.Level != value)
-                { element.Level = value; changed = true; }
-            if (int.TryParse (ChangedValue (instance, original, "Colors"), out int color) && element.Color != color)
-                { element.Color = color; changed = true; }
-            if (int.TryParse (ChangedValue (instance, original, "Weights"), out int weight) && element.Weight != weight)
-                { element.Weight = weight; changed = true; }
-            if (int.TryParse (ChangedValue (instance, original, "LineStyles"), out int style) && element.Style != style)
-                { element.Style = style; changed = true; }
-            return changed;
+            Mdl.mdlElmdscr_getSymbology (element, out string level, out int color, out int weight, out int style);
+            string before = string.Join ("|", level, color, weight, style);
+            level = ChangedValue (instance, original, "Levels") ?? level;
+            if (int.TryParse (ChangedValue (instance, original, "Colors"), out int value))
+                color = value;
+            if (int.TryParse (ChangedValue (instance, original, "Weights"), out value))
+                weight = value;
+            if (int.TryParse (ChangedValue (instance, original, "LineStyles"), out value))
+                style = value;
+            Mdl.mdlElmdscr_setSymbology (element, level, color, weight, style);
+            return before != string.Join ("|", level, color, weight, style);
             }
 
         private static string ChangedValue (IECInstance instance, IECInstance original, string arrayName)
@@ -135,15 +134,15 @@ namespace Bentley.MicroStation.Templates.Support
         /// <summary>Applies the template to the components of the element (record property parent=ID).</summary>
         private unsafe bool ApplyElementParamsToChildren (EditElemHandle* elemHandle, ECXDataTreeNode templateToApply, ECInstanceList originalECInstanceList, bool mustReferenceMatchingTemplate)
             {
-            ElementRecord element = RecordOf (elemHandle);
+            Bentley.IElementRef* element = (null == elemHandle) ? null : elemHandle->ElementRef;
             if (null == element)
                 return false;
             bool changed = false;
-            foreach (ElementRecord child in element.Model.Elements.ToArray ())
+            foreach (IntPtr child in Mdl.dgnFileObj_getElementRefs (Mdl.elementRef_getDgnFileObj (element)))
                 {
-                if (!child.Properties.TryGetValue ("parent", out string parentId) || parentId != element.Id.ToString ())
+                if (!Mdl.elementRef_getProperties ((Bentley.IElementRef*)child).TryGetValue ("parent", out string parentId) || parentId != element->ElementId.ToString ())
                     continue;
-                EditElemHandle childHandle = new EditElemHandle ((Bentley.IElementRef*)Bentley.IElementRef.For (child), null);
+                EditElemHandle childHandle = new EditElemHandle ((Bentley.IElementRef*)child, null);
                 if (ProcessApplyElementParamsToSingleHandle (&childHandle, templateToApply, originalECInstanceList, false))
                     changed = true;
                 }
@@ -153,12 +152,12 @@ namespace Bentley.MicroStation.Templates.Support
         /// <summary>Links the template's material to the element (record property material=NAME[|PALETTE]).</summary>
         public static unsafe bool AttachMaterialLinkages (EditElemHandle* elemHandle, ECXDataTreeNode templateDataNode)
             {
-            ElementRecord element = RecordOf (elemHandle);
+            msElementDescr* element = DescrOf (elemHandle);
             IECInstance instance = (null == templateDataNode) ? null : templateDataNode.GetECInstanceByClassName (BaseClassName);
             string material = null, palette = null;
             if (null == element || null == instance || SUCCESS != GetMaterialNameAndPaletteFromTemplateInstance (ref material, ref palette, instance))
                 return false;
-            element.Properties["material"] = string.IsNullOrEmpty (palette) ? material : material + "|" + palette;
+            Mdl.mdlElmdscr_getProperties (element)["material"] = string.IsNullOrEmpty (palette) ? material : material + "|" + palette;
             return true;
             }
 
@@ -177,16 +176,17 @@ namespace Bentley.MicroStation.Templates.Support
         public virtual unsafe bool CompareElementData (ElemHandle* graphicElement, ECXDataTreeNode templateNode, ref string differenceXmlText, string checkTypes, out bool fixableError)
             {
             fixableError = false;
-            ElementRecord element = (null == graphicElement) ? null : Bentley.IElementRef.Element (graphicElement->elemRef);
+            IDictionary<string, string> element = (null == graphicElement) ? null : Mdl.elementRef_getProperties (graphicElement->elemRef);
             IECInstance instance = (null == templateNode) ? null : templateNode.GetECInstanceByClassName (s_className);
             if (null == element || null == instance)
                 return false;
 
+            Mdl.elementRef_getSymbology (graphicElement->elemRef, out string level, out int color, out int weight, out int style);
             bool differenceFound = false;
-            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Level", "SCPROPERTY_Level", element.Level, FirstArrayString (instance, "Levels"));
-            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Color", "SCPROPERTY_Color", element.Color.ToString (), FirstArrayString (instance, "Colors"));
-            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Weight", "SCPROPERTY_Weight", element.Weight.ToString (), FirstArrayString (instance, "Weights"));
-            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_LineStyle", "SCPROPERTY_LineStyle", element.Style.ToString (), FirstArrayString (instance, "LineStyles"));
+            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Level", "SCPROPERTY_Level", level, FirstArrayString (instance, "Levels"));
+            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Color", "SCPROPERTY_Color", color.ToString (), FirstArrayString (instance, "Colors"));
+            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_Weight", "SCPROPERTY_Weight", weight.ToString (), FirstArrayString (instance, "Weights"));
+            CompareElementValue (ref differenceXmlText, ref differenceFound, checkTypes, "BaseElementParams_LineStyle", "SCPROPERTY_LineStyle", style.ToString (), FirstArrayString (instance, "LineStyles"));
             fixableError = differenceFound;
             return differenceFound;
             }

@@ -1,5 +1,5 @@
 using System;
-using HostStandIn;
+using System.Collections.Generic;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -17,12 +17,12 @@ namespace Bentley.MicroStation.Templates.Support
         /// <summary>0 when the element holds the handler's fragment (its text in result), else 1.</summary>
         public static unsafe int Extract(ref string result, int fragmentId, int offset, int length, ushort handlerIdMajor, ushort handlerIdMinor, IntPtr elemRefPtr)
         {
-            ElementRecord element = Bentley.IElementRef.Element((Bentley.IElementRef*)elemRefPtr.ToPointer());
-            if (null == element ||
-                !element.Properties.TryGetValue("ecx:major", out string major) || major != handlerIdMajor.ToString() ||
-                !element.Properties.TryGetValue("ecx:minor", out string minor) || minor != handlerIdMinor.ToString())
+            IDictionary<string, string> values = Mdl.elementRef_getProperties((Bentley.IElementRef*)elemRefPtr.ToPointer());
+            if (null == values ||
+                !values.TryGetValue("ecx:major", out string major) || major != handlerIdMajor.ToString() ||
+                !values.TryGetValue("ecx:minor", out string minor) || minor != handlerIdMinor.ToString())
                 return 1;
-            element.Properties.TryGetValue("ecx:name", out result);
+            values.TryGetValue("ecx:name", out result);
             return 0;
         }
     }

@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using Bentley.Internal.MicroStation.Elements;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -10,17 +10,17 @@ namespace Bentley.MicroStation.Templates.Support
     public partial class FragmentAttributes
     {
         /// <summary>0 when the element holds the fragment (name, sort order and group flag returned), else 1.</summary>
-        public static int ExtractFromHandle(ref string name, ref int sortOrder, ref bool isGroup, ushort appinfoTag, ushort extractTag, Element element)
+        public static unsafe int ExtractFromHandle(ref string name, ref int sortOrder, ref bool isGroup, ushort appinfoTag, ushort extractTag, Element element)
         {
-            ElementRecord record = null == element ? null : element.Record;
-            if (null == record ||
-                !record.Properties.TryGetValue("ecx:major", out string major) || major != appinfoTag.ToString() ||
-                !record.Properties.TryGetValue("ecx:minor", out string minor) || minor != extractTag.ToString())
+            IDictionary<string, string> values = null == element ? null : Mdl.elementRef_getProperties(element.ElemRef);
+            if (null == values ||
+                !values.TryGetValue("ecx:major", out string major) || major != appinfoTag.ToString() ||
+                !values.TryGetValue("ecx:minor", out string minor) || minor != extractTag.ToString())
                 return 1;
-            record.Properties.TryGetValue("ecx:name", out name);
+            values.TryGetValue("ecx:name", out name);
             name = name ?? String.Empty;
-            sortOrder = record.Properties.TryGetValue("ecx:sort", out string sort) ? int.Parse(sort) : 0;
-            isGroup = record.Properties.TryGetValue("ecx:group", out string group) && bool.Parse(group);
+            sortOrder = values.TryGetValue("ecx:sort", out string sort) ? int.Parse(sort) : 0;
+            isGroup = values.TryGetValue("ecx:group", out string group) && bool.Parse(group);
             return 0;
         }
     }

@@ -14,10 +14,10 @@ namespace Bentley.MicroStation.Templates.Support
             m_locating = true;
             try
             {
-                HostStandIn.ModelRecord model = Mdl.ModelOf (m_modelRef);
-                if (null == model)
+                Bentley.DgnFile* dgnFile = Mdl.mdlModelRef_getDgnFile (m_modelRef);
+                if (null == dgnFile)
                     return null;
-                foreach (IECSchema schema in ECXDataTreeNode.GetStoredSchemas (Bentley.DgnFile.For (model.File)))
+                foreach (IECSchema schema in ECXDataTreeNode.GetStoredSchemas (dgnFile))
                     if (schema.Name == schemaName)
                         return schema;
                 return null;

@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Bentley.MicroStation.Templates.Support
@@ -9,24 +9,25 @@ namespace Bentley.MicroStation.Templates.Support
     // resource files (.rsc, .ma) are read by MicroStation's native resource manager.
     public partial class IconUtils
     {
-        [DllImport ("ustation.dll", EntryPoint = "mdlResource_loadIconsIntoList", CharSet = CharSet.Unicode)]
-        private static extern int mdlResource_loadIconsIntoList (string fileName, IntPtr listViewHandle, IntPtr imageListHandle, int mdlApplication);
+        private static int mdlResource_loadIconsIntoList (string fileName, IntPtr listViewHandle, IntPtr imageListHandle, int mdlApplication)
+        {
+            return Mdl.mdlResource_loadIconsIntoList (fileName, listViewHandle, imageListHandle, mdlApplication);
+        }
 
-        public static void LoadListViewWithDgnIcons (string fileName, ListView listView, ImageList imageList)
+        public static unsafe void LoadListViewWithDgnIcons (string fileName, ListView listView, ImageList imageList)
         {
             if (string.IsNullOrEmpty (fileName) || !File.Exists (fileName))
                 return;
-            HostStandIn.DesignFile file = string.Equals (fileName, HostStandIn.Session.ActiveFile.Path, StringComparison.OrdinalIgnoreCase)
-                ? HostStandIn.Session.ActiveFile : HostStandIn.DesignFile.Open (fileName);
-            foreach (HostStandIn.ModelRecord model in file.Models)
+            List<string> models = Mdl.dgnFileObj_getModelNames (Mdl.mdlDgnFileObj_open (fileName));
+            foreach (string model in models)
             {
-                if (file.Models[0] == model)
+                if (models[0] == model)
                     continue;   // the default model holds the design, not an icon
                 IconListEntryData data = new IconListEntryData ();
-                data.name = model.Name;
+                data.name = model;
                 data.file = fileName;
                 data.hasMatchingModel = true;
-                ListViewItem item = new ListViewItem (model.Name);
+                ListViewItem item = new ListViewItem (model);
                 item.Tag = data;
                 listView.Items.Add (item);
             }

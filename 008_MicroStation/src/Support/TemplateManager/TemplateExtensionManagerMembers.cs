@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Bentley.ECObjects.Instance;
 using Bentley.MicroStation.WinForms.ECPropertyPane;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -22,10 +21,9 @@ namespace Bentley.MicroStation.Templates.Support
             {
             if (null == node || 0 == node.ElementID)
                 return false;
-            foreach (ModelRecord model in HostStandIn.Session.ActiveFile.Models)
-                foreach (ElementRecord element in model.Elements)
-                    if (node.ElementID == TemplateReferenceAttributes.GetTemplateReference (Bentley.IElementRef.For (element)))
-                        return true;
+            foreach (IntPtr element in Mdl.dgnFileObj_getElementRefs (Mdl.mdlModelRef_getDgnFile (Mdl.mdlModelRef_getActive ())))
+                if (node.ElementID == TemplateReferenceAttributes.GetTemplateReference (element))
+                    return true;
             return false;
             }
 
@@ -119,10 +117,9 @@ namespace Bentley.MicroStation.Templates.Support
         /// <summary>Loads the customize data of the library file into the tree.</summary>
         private static unsafe void ProcessLoadDgnLib (ECXDataTree dataTree, string fileName, bool isApplicationData, bool readOnly)
             {
-            if (!File.Exists (fileName))
-                return;
-            DesignFile designFile = DesignFile.Open (fileName);
-            LoadCustomizeDataFromForeignFile (Bentley.DgnFile.For (designFile), dataTree);
+            Bentley.DgnFile* dgnFile = Mdl.mdlDgnFileObj_open (fileName);
+            if (null != dgnFile)
+                LoadCustomizeDataFromForeignFile (dgnFile, dataTree);
             }
 
         /// <summary>Puts the reference to the template on the element.</summary>
@@ -146,13 +143,13 @@ namespace Bentley.MicroStation.Templates.Support
             string name = null;
             if (0 != FragmentAttributes.Extract (ref name, 0, 0, 0, handlerIdMajor, handlerIdMinor, elemRefPtr))
                 return null;
-            HostStandIn.ElementRecord element = Bentley.IElementRef.Element ((Bentley.IElementRef*)elemRefPtr.ToPointer ());
+            Bentley.IElementRef* element = (Bentley.IElementRef*)elemRefPtr.ToPointer ();
             string fullPath = string.IsNullOrEmpty (path) ? name : name + pathSeparator + path;
-            if (element.Properties.TryGetValue ("ecx:parent", out string parentId) && "0" != parentId)
+            if (Mdl.elementRef_getProperties (element).TryGetValue ("ecx:parent", out string parentId) && "0" != parentId)
                 {
-                HostStandIn.ElementRecord parent = element.Model.Find (long.Parse (parentId));
+                Bentley.IElementRef* parent = Mdl.dgnFileObj_findElemByID (Mdl.elementRef_getDgnFileObj (element), ulong.Parse (parentId));
                 if (null != parent)
-                    return CompilePathNameForElementRef (fullPath, pathSeparator, Bentley.IElementRef.For (parent), handlerIdMajor, handlerIdMinor) ?? fullPath;
+                    return CompilePathNameForElementRef (fullPath, pathSeparator, (IntPtr)parent, handlerIdMajor, handlerIdMinor) ?? fullPath;
                 }
             return fullPath;
             }
@@ -187,16 +184,14 @@ namespace Bentley.MicroStation.Templates.Support
             int updated = 0;
             if (null == templateNode || 0 == templateNode.ElementID)
                 return updated;
-            foreach (HostStandIn.ModelRecord model in HostStandIn.Session.ActiveFile.Models)
-                foreach (HostStandIn.ElementRecord element in model.Elements.ToArray ())
-                    {
-                    IntPtr elemRef = Bentley.IElementRef.For (element);
-                    if (templateNode.ElementID != TemplateReferenceAttributes.GetTemplateReference (elemRef))
-                        continue;
-                    Bentley.Ustn.Element.EditElemHandle handle = new Bentley.Ustn.Element.EditElemHandle ((Bentley.IElementRef*)elemRef, Mdl.ModelRefOf (model));
-                    if (ApplyElementParams (&handle, templateNode, originalInstanceList, true, true))
-                        updated++;
-                    }
+            foreach (IntPtr elemRef in Mdl.dgnFileObj_getElementRefs (Mdl.mdlModelRef_getDgnFile (Mdl.mdlModelRef_getActive ())))
+                {
+                if (templateNode.ElementID != TemplateReferenceAttributes.GetTemplateReference (elemRef))
+                    continue;
+                Bentley.Ustn.Element.EditElemHandle handle = new Bentley.Ustn.Element.EditElemHandle ((Bentley.IElementRef*)elemRef, Mdl.elementRef_getModelRef ((Bentley.IElementRef*)elemRef));
+                if (ApplyElementParams (&handle, templateNode, originalInstanceList, true, true))
+                    updated++;
+                }
             return updated;
             }
 

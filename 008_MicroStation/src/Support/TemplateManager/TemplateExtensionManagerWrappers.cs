@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -11,7 +10,6 @@ namespace Bentley.MicroStation.Templates.Support
         private static unsafe Bentley.Ustn.IECXDataTreeNodeType66Handler* s_type66Handler;
         private static int s_templateAssociation;
         private static string s_activeTemplatePath;
-        private static readonly System.Collections.Generic.Dictionary<IntPtr, IntPtr> s_fileNames = new System.Collections.Generic.Dictionary<IntPtr, IntPtr>();
 
         private static void wrapper_initializeNativeSupport () { }
 
@@ -37,7 +35,7 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe char* wrapper_mdlDialog_getActiveElementTemplate () { return (char*)Marshal.StringToHGlobalUni (s_activeTemplatePath ?? string.Empty); }
 
-        private static void wrapper_mdlNamedExpression_edit () { HostStandIn.Session.RunKeyin ("NAMEDEXPRESSION EDIT"); }
+        private static void wrapper_mdlNamedExpression_edit () { Mdl.mdlInput_sendKeyin ("NAMEDEXPRESSION EDIT", 0, 0, null); }
 
         private static int wrapper_mdlWindow_microStationHasFocus () { return 0; }
 
@@ -47,7 +45,7 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static void wrapper_mdlState_startDefaultCommand () { }
 
-        private static void wrapper_mdlOutput_errorNum (int messageNumber) { HostStandIn.Session.Message ("error " + messageNumber); }
+        private static void wrapper_mdlOutput_errorNum (int messageNumber) { Mdl.mdlOutput_messageCenter (0, "error " + messageNumber, null, 0); }
 
         private static int wrapper_mdlCapability_isEnabled (int capability) { return Bentley.Internal.MicroStation.Session.Instance.IsCapabilityEnabled (capability) ? 1 : 0; }
 
@@ -57,17 +55,15 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe int wrapper_dgnFileObj_isWriteable (Bentley.DgnFile* dgnFile)
             {
-            DesignFile file = Bentley.DgnFile.FileOf (dgnFile);
-            return null != file && !(System.IO.File.Exists (file.Path) && new System.IO.FileInfo (file.Path).IsReadOnly) ? 1 : 0;
+            string path = new string (Mdl.dgnFileObj_wGetName (dgnFile));
+            return null != dgnFile && !(System.IO.File.Exists (path) && new System.IO.FileInfo (path).IsReadOnly) ? 1 : 0;
             }
 
         private static unsafe int wrapper_mdlDgnFileObj_checkRights (Bentley.DgnFile* dgnFile, int rights, MessageDestination destination) { return null == dgnFile ? 1 : 0; }
 
         private static unsafe char* wrapper_dgnFileObj_wGetName (Bentley.DgnFile* dgnFile)
             {
-            if (!s_fileNames.TryGetValue ((IntPtr)dgnFile, out IntPtr name))
-                s_fileNames[(IntPtr)dgnFile] = name = Marshal.StringToHGlobalUni (Bentley.DgnFile.FileOf (dgnFile)?.Path ?? string.Empty);
-            return (char*)name;
+            return Mdl.dgnFileObj_wGetName (dgnFile);
             }
 
         private static unsafe bool wrapper_eh_isValid (Bentley.Ustn.Element.ElemHandle* eh) { return null != eh && (null != eh->descr || null != eh->elemRef); }
@@ -84,49 +80,40 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe Bentley.DgnCache* wrapper_mdlModelRef_getCache (Bentley.Ustn.DgnModelRef* modelRef)
             {
-            ModelRecord model = Mdl.ModelOf (modelRef);
-            return null == model ? null : Bentley.DgnCache.For (model);
+            return Mdl.mdlModelRef_getCache (modelRef);
             }
 
         private static unsafe Bentley.DgnFile* wrapper_mdlModelRef_getDgnFile (Bentley.Ustn.DgnModelRef* modelRef)
             {
-            ModelRecord model = Mdl.ModelOf (modelRef);
-            return null == model ? null : Bentley.DgnFile.For (model.File);
+            return Mdl.mdlModelRef_getDgnFile (modelRef);
             }
 
         private static unsafe Bentley.IElementRef* wrapper_dgnCache_findElemByID (Bentley.DgnCache* cache, ulong elementId)
             {
-            ElementRecord element = Bentley.DgnCache.ModelOf (cache)?.Find ((long)elementId);
-            return null == element ? null : (Bentley.IElementRef*)Bentley.IElementRef.For (element);
+            return Mdl.dgnCache_findElemByID (cache, elementId);
             }
 
         private static unsafe Bentley.DgnFile* wrapper_elementRef_getDgnFileObj (Bentley.IElementRef* elemRef)
             {
-            ElementRecord element = Bentley.IElementRef.Element (elemRef);
-            return null == element ? null : Bentley.DgnFile.For (element.Model.File);
+            return Mdl.elementRef_getDgnFileObj (elemRef);
             }
 
         private static unsafe int wrapper_elementRef_getElemType (Bentley.IElementRef* elemRef)
             {
-            ElementRecord element = Bentley.IElementRef.Element (elemRef);
-            return null == element ? 0 : global::NativeMethods.ElementType (element.Type);
+            return Mdl.elementRef_getElemType (elemRef);
             }
 
         // A component's parent is kept in its "parent" property (the id of its header).
         private static unsafe Bentley.IElementRef* wrapper_elementRef_getParent (Bentley.IElementRef* elemRef)
             {
-            ElementRecord element = Bentley.IElementRef.Element (elemRef);
-            if (null == element || !element.Properties.TryGetValue ("parent", out string parentId))
-                return null;
-            ElementRecord parent = element.Model.Find (long.Parse (parentId));
-            return null == parent ? null : (Bentley.IElementRef*)Bentley.IElementRef.For (parent);
+            return Mdl.elementRef_getParent (elemRef);
             }
 
         // A locked element says "locked=true"; checkChildren takes its components along.
         private static unsafe int wrapper_mdlElementRef_isLocked (Bentley.Ustn.DgnModelRef* modelRef, Bentley.IElementRef* elemRef, int checkChildren)
             {
-            ElementRecord element = Bentley.IElementRef.Element (elemRef);
-            return null != element && element.Properties.TryGetValue ("locked", out string locked) && "true" == locked ? 1 : 0;
+            System.Collections.Generic.IDictionary<string, string> element = Mdl.elementRef_getProperties (elemRef);
+            return null != element && element.TryGetValue ("locked", out string locked) && "true" == locked ? 1 : 0;
             }
 
         private static unsafe int wrapper_mdlElementRef_isEffectivelyLocked (Bentley.Ustn.DgnModelRef* modelRef, Bentley.IElementRef* elemRef, int checkChildren)

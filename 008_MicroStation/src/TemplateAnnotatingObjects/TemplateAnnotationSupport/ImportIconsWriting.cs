@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Windows.Forms;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -9,18 +7,16 @@ namespace Bentley.MicroStation.Templates.Support
     public partial class ImportIcon
     {
         // Copies the picked icon models of the DGN file into the active file; true when any was copied.
-        public bool WriteDgnIconsToFile ()
+        public unsafe bool WriteDgnIconsToFile ()
         {
-            DesignFile source = DesignFile.Open (m_FileName);
+            Bentley.DgnFile* source = Mdl.mdlDgnFileObj_open (m_FileName);
             bool written = false;
             foreach (ListViewItem item in IconListView.SelectedItems)
             {
-                ModelRecord icon = source.Models.FirstOrDefault (m => m.Name == item.Text);
-                if (null == icon || VectorIconHelper.ModelExistsInActiveFile (icon.Name))
+                Bentley.Ustn.DgnModelRef* icon = Mdl.dgnFileObj_findModelByName (source, item.Text);
+                if (null == icon || VectorIconHelper.ModelExistsInActiveFile (item.Text))
                     continue;
-                ModelRecord copy = Session.ActiveFile.AddModel (icon.Name);
-                foreach (ElementRecord element in icon.Elements)
-                    copy.Add (new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight, Style = element.Style, Points = element.Points.ToList () });
+                Mdl.mdlModel_create (Mdl.mdlModelRef_getDgnFile (Mdl.mdlModelRef_getActive ()), Mdl.mdlModelRef_getModelName (icon), icon);
                 written = true;
             }
             return written;

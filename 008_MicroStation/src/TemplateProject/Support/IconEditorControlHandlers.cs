@@ -4,29 +4,28 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Bentley.Internal.MicroStation;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
     // The icon editor's handlers: icons are the active file's icon models (see VectorIconHelper).
     public partial class IconEditorControl
     {
-        private static ModelRecord IconModel (string iconName)
+        private static unsafe Bentley.Ustn.DgnModelRef* IconModel (string iconName)
         {
-            return HostStandIn.Session.ActiveFile.Models.FirstOrDefault (m => m.Name == iconName);
+            return Mdl.dgnFileObj_findModelByName (Mdl.mdlModelRef_getDgnFile (Mdl.mdlModelRef_getActive ()), iconName);
         }
 
         // Renames the icon's model; a taken or empty name is refused.
-        private void IconListViewAfterLabelEdit (object sender, LabelEditEventArgs e)
+        private unsafe void IconListViewAfterLabelEdit (object sender, LabelEditEventArgs e)
         {
             IconListEntryData entry = IconListView.Items[e.Item].Tag as IconListEntryData;
-            ModelRecord model = (null == entry) ? null : IconModel (entry.name);
+            Bentley.Ustn.DgnModelRef* model = (null == entry) ? null : IconModel (entry.name);
             if (null == model || string.IsNullOrEmpty (e.Label) || VectorIconHelper.ModelExistsInActiveFile (e.Label))
             {
                 e.CancelEdit = true;
                 return;
             }
-            model.Name = e.Label;
+            Mdl.mdlModel_setName (model, e.Label);
             entry.name = e.Label;
         }
 
@@ -52,16 +51,16 @@ namespace Bentley.MicroStation.Templates.Support
         }
 
         // Deletes the selected icons' models from the active file.
-        private void HandleDeleteToolStripButtonClick (object sender, EventArgs e)
+        private unsafe void HandleDeleteToolStripButtonClick (object sender, EventArgs e)
         {
             if (SessionSymbols.IsActiveModelReadOnly ())
                 return;
             foreach (ListViewItem item in IconListView.SelectedItems)
             {
                 IconListEntryData entry = item.Tag as IconListEntryData;
-                ModelRecord model = (null == entry) ? null : IconModel (entry.name);
+                Bentley.Ustn.DgnModelRef* model = (null == entry) ? null : IconModel (entry.name);
                 if (null != model)
-                    HostStandIn.Session.ActiveFile.Models.Remove (model);
+                    Mdl.mdlModel_delete (model);
             }
             RefreshListView ();
         }

@@ -249,8 +249,7 @@ namespace Bentley.Properties
         /// </summary>
         /// <param name="keyinStringIn">Keyin string to send</param>
         /// 
-        [DllImport("ustation.dll", CharSet = CharSet.Ansi)]
-        static private extern void mdlInput_sendKeyinExtended
+        static private void mdlInput_sendKeyinExtended
         (
             [MarshalAs(UnmanagedType.LPStr)] string keyinStringIn,
             int literal,// Usually 0, else 1 for literal
@@ -259,7 +258,7 @@ namespace Bentley.Properties
             int from, // Source: 400:command, 401: Journal, 402: Test script
             int saveKeyin,  // Usually 0, else 1 for save keyin
             int joutnalKeyin// Usually 0, else 1 for journal keyin
-            );
+            ) => global::Mdl.mdlInput_sendKeyinExtended(keyinStringIn, literal, position, taskId, from, saveKeyin, joutnalKeyin); // the host stand-in's
 
         public static void SendKeyin(string keyinStringIn)
         {

@@ -22,11 +22,10 @@ namespace Bentley.Building.Mechanical.Api
         private bool _originalPointSaved;
         private double _misalignmentAllowance;
 
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void dlmSystem_mdlFree(void* memory);
+        // ustation.dll's functions, forwarded to the host stand-in
+        private static void dlmSystem_mdlFree(void* memory) => Mdl.dlmSystem_mdlFree(memory);
 
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int mdlVec_pointEqualUOR(_dPoint3d* point1, _dPoint3d* point2);
+        private static int mdlVec_pointEqualUOR(_dPoint3d* point1, _dPoint3d* point2) => Mdl.mdlVec_pointEqualUOR(point1, point2);
 
         ~AutoFittingInfo()
         {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using Bentley.Geometry;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -28,7 +26,7 @@ namespace Bentley.Building.Mechanical.Components
             {
             if (IsectMethod.IsectMethodProjected != method)
                 return PathIntersect(ref intersection, element1, element2, 0);
-            List<double[]> path1 = element1.Element.Points, path2 = element2.Element.Points;
+            List<double[]> path1 = element1.Points, path2 = element2.Points;
             for (int i = 0; i + 1 < path1.Count; i++)
                 for (int j = 0; j + 1 < path2.Count; j++)
                     {
@@ -63,15 +61,15 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public unsafe ElementHolder DisplayCellByView(string cellLibrary, string cellName, double width, double height, double length, int view, DMatrix3d rotation, DPoint3d origin, double scale)
             {
-            ModelRecord cell = FindCell(cellLibrary, cellName);
-            if (null == cell || 0 == cell.Elements.Count)
+            msElementDescr* pCell = Mdl.mdlCell_getElmDscr(cellName, cellLibrary);
+            if (null == pCell)
                 {
-                Session.Message("Cell " + cellName + " not found in cell library " + cellLibrary);
+                Mdl.mdlOutput_messageCenter(1, "Cell " + cellName + " not found in cell library " + cellLibrary, null, 0);
                 return null;
                 }
             double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
-            foreach (ElementRecord element in cell.Elements)
-                foreach (double[] point in element.Points)
+            foreach (IntPtr d in Mdl.Chain(pCell))
+                foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                     {
                     minX = Math.Min(minX, point[0]); maxX = Math.Max(maxX, point[0]);
                     minY = Math.Min(minY, point[1]); maxY = Math.Max(maxY, point[1]);
@@ -92,47 +90,24 @@ namespace Bentley.Building.Mechanical.Components
             double cellWidth = maxX - minX, cellHeight = maxY - minY;
             double scaleX = (cellWidth > 0.0) ? faceWidth * scale / cellWidth : scale;
             double scaleY = (cellHeight > 0.0) ? faceHeight * scale / cellHeight : scale;
-            msElementDescr* pCell = null;
-            foreach (ElementRecord element in cell.Elements)
+            foreach (IntPtr d in Mdl.Chain(pCell))
                 {
-                ElementRecord copy = new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight, Style = element.Style };
-                foreach (KeyValuePair<string, string> property in element.Properties)
-                    copy.Properties[property.Key] = property.Value;
-                copy.Properties["cell"] = cellName;
-                copy.Properties["view"] = view.ToString(CultureInfo.InvariantCulture);
-                foreach (double[] point in element.Points)
+                IDictionary<string, string> properties = Mdl.mdlElmdscr_getProperties((msElementDescr*)d);
+                properties["cell"] = cellName;
+                properties["view"] = view.ToString(CultureInfo.InvariantCulture);
+                foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                     {
                     DVector3d onFace = across * ((point[0] - (minX + maxX) / 2.0) * scaleX) + up * ((point[1] - (minY + maxY) / 2.0) * scaleY);
                     DVector3d placed = DVector3d.FromXYZ(center.X, center.Y, center.Z) + onFace;
                     rotation.MultiplyInPlace(ref placed);
-                    copy.Points.Add(new double[] { origin.X + placed.X, origin.Y + placed.Y, origin.Z + placed.Z });
+                    point[0] = origin.X + placed.X;
+                    point[1] = origin.Y + placed.Y;
+                    point[2] = origin.Z + placed.Z;
                     }
-                Mdl.mdlElmdscr_initOrAddToChain(&pCell, Mdl.CreateElmdscr(copy));
                 }
             return new ElementHolder(pCell);
             }
         #endregion
 
-        #region Private Functions
-        private static ModelRecord FindCell(string cellLibrary, string cellName)
-            {
-            if (string.IsNullOrEmpty(cellLibrary) || string.IsNullOrEmpty(cellName))
-                return null;
-            List<string> candidates = new List<string> { cellLibrary };
-            string folders;
-            if (null != Session.ActiveFile && Session.ActiveFile.ConfigVariables.TryGetValue("MS_CELL", out folders))
-                foreach (string folder in folders.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                    candidates.Add(Path.Combine(folder.Trim(), cellLibrary));
-            foreach (string candidate in candidates)
-                {
-                if (!File.Exists(candidate))
-                    continue;
-                foreach (ModelRecord model in DesignFile.Open(candidate).Models)
-                    if (string.Equals(model.Name, cellName.Trim(), StringComparison.OrdinalIgnoreCase))
-                        return model;
-                }
-            return null;
-            }
-        #endregion
         }
     }

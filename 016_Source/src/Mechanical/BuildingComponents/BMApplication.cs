@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Bentley.Geometry;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -19,13 +18,13 @@ namespace Bentley.Building.Mechanical.Components
         /// <summary>
         /// Rotates each element about the origin and then moves it to the location.
         /// </summary>
-        public List<ElementHolder> TranslateElement(List<ElementHolder> elements, DMatrix3d rotation, DPoint3d location)
+        public unsafe List<ElementHolder> TranslateElement(List<ElementHolder> elements, DMatrix3d rotation, DPoint3d location)
             {
             List<ElementHolder> element_vector = new List<ElementHolder>();
             foreach (ElementHolder element in elements)
                 {
-                foreach (ElementRecord record in element.Elements)
-                foreach (double[] point in record.Points)
+                foreach (IntPtr d in element.Chain)
+                foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                     {
                     DVector3d vector = DVector3d.FromXYZ(point[0], point[1], point[2]);
                     rotation.MultiplyInPlace(ref vector);
@@ -57,12 +56,16 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public ElementHolder CreateShapeElement(DPoint3d[] points, int fillMode)
             {
+            return CreateShapeElement("Shape", points, fillMode);
+            }
+        private ElementHolder CreateShapeElement(string type, DPoint3d[] points, int fillMode)
+            {
             List<DPoint3d> closed = new List<DPoint3d>(points);
             if (0 < closed.Count && closed[0] != closed[closed.Count - 1])
                 closed.Add(closed[0]);
-            ElementHolder shape = CreateElement("Shape", closed.ToArray());
+            ElementHolder shape = CreateElement(type, closed.ToArray());
             if (-1 != fillMode)
-                shape.Element.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
+                shape.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
             return shape;
             }
         public ElementHolder CreateShapeElement(DPoint3d[] points)
@@ -83,7 +86,7 @@ namespace Bentley.Building.Mechanical.Components
         public ElementHolder CreateArcElement(DPoint3d center, double primaryRadius, double secondaryRadius, DMatrix3d rotation, double startAngle, double sweepAngle)
             {
             ElementHolder arc = CreateElement("Arc", EllipsePoint(center, primaryRadius, secondaryRadius, rotation, startAngle), center, EllipsePoint(center, primaryRadius, secondaryRadius, rotation, startAngle + sweepAngle));
-            arc.Element.Properties["radii"] = primaryRadius.ToString("0.###", CultureInfo.InvariantCulture) + "," + secondaryRadius.ToString("0.###", CultureInfo.InvariantCulture);
+            arc.Properties["radii"] = primaryRadius.ToString("0.###", CultureInfo.InvariantCulture) + "," + secondaryRadius.ToString("0.###", CultureInfo.InvariantCulture);
             return arc;
             }
         /// <summary>
@@ -104,9 +107,13 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public ElementHolder CreateEllipseElement(DPoint3d center, double primaryRadius, double secondaryRadius, DMatrix3d rotation, int fillMode)
             {
-            ElementHolder ellipse = CreateElement("Ellipse", center, EllipsePoint(center, primaryRadius, secondaryRadius, rotation, 0.0), EllipsePoint(center, primaryRadius, secondaryRadius, rotation, Math.PI / 2));
+            return CreateEllipseElement("Ellipse", center, primaryRadius, secondaryRadius, rotation, fillMode);
+            }
+        private ElementHolder CreateEllipseElement(string type, DPoint3d center, double primaryRadius, double secondaryRadius, DMatrix3d rotation, int fillMode)
+            {
+            ElementHolder ellipse = CreateElement(type, center, EllipsePoint(center, primaryRadius, secondaryRadius, rotation, 0.0), EllipsePoint(center, primaryRadius, secondaryRadius, rotation, Math.PI / 2));
             if (-1 != fillMode)
-                ellipse.Element.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
+                ellipse.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
             return ellipse;
             }
         public ElementHolder CreateEllipseElement(DPoint3d center, double primaryRadius, double secondaryRadius, DMatrix3d rotation)
@@ -120,7 +127,7 @@ namespace Bentley.Building.Mechanical.Components
             {
             ElementHolder arc = CreateArcElement(center, primaryRadius, secondaryRadius, rotation, 0.0, sweepAngle);
             if (-1 != fillMode)
-                arc.Element.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
+                arc.Properties["fill"] = fillMode.ToString(CultureInfo.InvariantCulture);
             return arc;
             }
         /// <summary>
@@ -136,16 +143,16 @@ namespace Bentley.Building.Mechanical.Components
         public ElementHolder CreateRevolvedSurface(DPoint3d sweepCenter, DPoint3d crossSection, double length, double radius, double thickness, double sweepAngle)
             {
             ElementHolder surface = CreateElement("RevolvedSurface", sweepCenter, crossSection);
-            surface.Element.Properties["length"] = length.ToString("0.###", CultureInfo.InvariantCulture);
-            surface.Element.Properties["radius"] = radius.ToString("0.###", CultureInfo.InvariantCulture);
-            surface.Element.Properties["thickness"] = thickness.ToString("0.###", CultureInfo.InvariantCulture);
-            surface.Element.Properties["sweepAngle"] = sweepAngle.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Properties["length"] = length.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Properties["radius"] = radius.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Properties["thickness"] = thickness.ToString("0.###", CultureInfo.InvariantCulture);
+            surface.Properties["sweepAngle"] = sweepAngle.ToString("0.###", CultureInfo.InvariantCulture);
             return surface;
             }
         public ElementHolder CreateSphereElement(DPoint3d center, double radius)
             {
             ElementHolder sphere = CreateElement("Sphere", center);
-            sphere.Element.Properties["radius"] = radius.ToString("0.###", CultureInfo.InvariantCulture);
+            sphere.Properties["radius"] = radius.ToString("0.###", CultureInfo.InvariantCulture);
             return sphere;
             }
         /// <summary>
@@ -155,11 +162,10 @@ namespace Bentley.Building.Mechanical.Components
             {
             List<DPoint3d> points = new List<DPoint3d>();
             foreach (ElementHolder element in elements)
-                foreach (double[] point in element.Element.Points)
+                foreach (double[] point in element.Points)
                     points.Add(DPoint3d.FromXYZ(point[0], point[1], point[2]));
-            ElementHolder shape = CreateShapeElement(points.ToArray(), fillMode);
-            shape.Element.Type = "ComplexShape";
-            shape.Element.Properties["members"] = elements.Length.ToString(CultureInfo.InvariantCulture);
+            ElementHolder shape = CreateShapeElement("ComplexShape", points.ToArray(), fillMode);
+            shape.Properties["members"] = elements.Length.ToString(CultureInfo.InvariantCulture);
             return shape;
             }
         public ElementHolder CreateComplexShapeElement(ElementHolder[] elements)
@@ -176,7 +182,7 @@ namespace Bentley.Building.Mechanical.Components
                 {
                 msElementDescr* pHole = hole.GetElementDescr(true);
                 foreach (IntPtr d in Mdl.Chain(pHole))
-                    Mdl.ElementOf((msElementDescr*)d).Properties["hole"] = "true";
+                    Mdl.mdlElmdscr_getProperties((msElementDescr*)d)["hole"] = "true";
                 Mdl.mdlElmdscr_initOrAddToChain(&pEd, pHole);
                 }
             return new ElementHolder(pEd);
@@ -186,9 +192,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public ElementHolder CreateFlatOvalElement(DPoint3d center, double width, double depth, DMatrix3d rotation, int fillMode)
             {
-            ElementHolder oval = CreateEllipseElement(center, width / 2.0, depth / 2.0, rotation, fillMode);
-            oval.Element.Type = "FlatOval";
-            return oval;
+            return CreateEllipseElement("FlatOval", center, width / 2.0, depth / 2.0, rotation, fillMode);
             }
         /// <summary>
         /// A cell of copies of the elements, turned by rotationAngle (radians) about rotationAxis through origin.
@@ -204,9 +208,8 @@ namespace Bentley.Building.Mechanical.Components
                 msElementDescr* pCopy = element.GetElementDescr(true);
                 foreach (IntPtr d in Mdl.Chain(pCopy))
                     {
-                    ElementRecord record = Mdl.ElementOf((msElementDescr*)d);
-                    record.Properties["cellOrigin"] = origin.ToString();
-                    foreach (double[] point in record.Points)
+                    Mdl.mdlElmdscr_getProperties((msElementDescr*)d)["cellOrigin"] = origin.ToString();
+                    foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                         {
                         DVector3d offset = ToPoint(point) - origin;
                         rotation.MultiplyInPlace(ref offset);
@@ -224,7 +227,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public double getPathLength(ElementHolder pathElement)
             {
-            List<double[]> path = pathElement.Element.Points;
+            List<double[]> path = pathElement.Points;
             double length = 0.0;
             for (int i = 0; i + 1 < path.Count; i++)
                 length += ToPoint(path[i]).Distance(ToPoint(path[i + 1]));
@@ -235,7 +238,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public void GetBSplineEndOrientations(ref DPoint3d startPoint, ref DVector3d startDirection, ref DPoint3d endPoint, ref DVector3d endDirection, ElementHolder pathElement)
             {
-            List<double[]> path = pathElement.Element.Points;
+            List<double[]> path = pathElement.Points;
             if (path.Count < 2)
                 return;
             startPoint = ToPoint(path[0]);
@@ -263,7 +266,7 @@ namespace Bentley.Building.Mechanical.Components
             {
             const int pointsPerTurn = 8;
             List<DPoint3d> helix = new List<DPoint3d>();
-            List<double[]> path = pathElement.Element.Points;
+            List<double[]> path = pathElement.Points;
             double angle = 0.0;
             for (int i = 0; i + 1 < path.Count; i++)
                 {
@@ -287,7 +290,7 @@ namespace Bentley.Building.Mechanical.Components
         public ElementHolder CreateApplicationElement(int applicationType)
             {
             ElementHolder application = CreateElement("Application");
-            application.Element.Properties["applicationType"] = applicationType.ToString(CultureInfo.InvariantCulture);
+            application.Properties["applicationType"] = applicationType.ToString(CultureInfo.InvariantCulture);
             return application;
             }
         /// <summary>
@@ -296,7 +299,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public int ProjectPerpendicular(ref DPoint3d footPoint, ref DPoint3d intersection, ref DPoint3d tangent, ElementHolder element, ref DPoint3d point, int method)
             {
-            List<double[]> path = element.Element.Points;
+            List<double[]> path = element.Points;
             for (int i = 0; i + 1 < path.Count; i++)
                 {
                 DPoint3d start = ToPoint(path[i]), end = ToPoint(path[i + 1]);
@@ -328,9 +331,8 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public bool GetHvacAddCenterLineValue()
             {
-            string value;
-            return null != HostStandIn.Session.ActiveFile && HostStandIn.Session.ActiveFile.ConfigVariables.TryGetValue("BMECH_HVAC_ADD_CENTERLINE", out value)
-                && ("1" == value || "true".Equals(value, StringComparison.OrdinalIgnoreCase));
+            string value = Bentley.Internal.MicroStation.Interop.MdlConfigVar.GetExpandedConfigVar("BMECH_HVAC_ADD_CENTERLINE");
+            return "1" == value || "true".Equals(value, StringComparison.OrdinalIgnoreCase);
             }
         /// <summary>
         /// A surface area in square UORs as square master units of the active model.
@@ -360,7 +362,7 @@ namespace Bentley.Building.Mechanical.Components
         public List<DPoint3d> PathIntersect(int maxCount, ElementHolder element1, ElementHolder element2, int tolerance)
             {
             List<DPoint3d> points = new List<DPoint3d>();
-            List<double[]> path2 = element2.Element.Points;
+            List<double[]> path2 = element2.Points;
             for (int j = 0; j + 1 < path2.Count && points.Count < maxCount; j++)
                 {
                 DPoint3d intersection = DPoint3d.Zero;
@@ -371,7 +373,7 @@ namespace Bentley.Building.Mechanical.Components
             }
         public int PathIntersect(ref DPoint3d intersection, ElementHolder element1, ElementHolder element2, int tolerance)
             {
-            List<double[]> path1 = element1.Element.Points, path2 = element2.Element.Points;
+            List<double[]> path1 = element1.Points, path2 = element2.Points;
             for (int i = 0; i + 1 < path1.Count; i++)
                 for (int j = 0; j + 1 < path2.Count; j++)
                     {
@@ -421,14 +423,14 @@ namespace Bentley.Building.Mechanical.Components
             rotation.MultiplyInPlace(ref local);
             return center + local;
             }
-        private static ElementHolder CreateElement(string type, params DPoint3d[] points)
+        private static unsafe ElementHolder CreateElement(string type, params DPoint3d[] points)
             {
-            ElementRecord element = new ElementRecord { Type = type };
+            List<double[]> xyz = new List<double[]>();
             foreach (DPoint3d point in points)
                 {
-                element.Points.Add(new double[] { point.X, point.Y, point.Z });
+                xyz.Add(new double[] { point.X, point.Y, point.Z });
                 }
-            return ElementHolder.FromElement(element);
+            return new ElementHolder(Mdl.mdlElmdscr_new(type, xyz));
             }
         #endregion
         }

@@ -1,6 +1,5 @@
 using System;
 using Bentley.Geometry;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -14,7 +13,7 @@ namespace Bentley.Building.Mechanical.Components
             {
             foreach (IntPtr d in Mdl.Chain(pEd))
                 {
-                foreach (double[] point in Mdl.ElementOf((msElementDescr*)d).Points)
+                foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                     {
                     DPoint3d world = TransformPoint(DPoint3d.FromXYZ(point[0], point[1], point[2]));
                     point[0] = world.X;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Bentley.Geometry;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -45,13 +44,22 @@ namespace Bentley.Building.Mechanical.Components
                 _componentBodyLists = null;
                 }
             }
-        private unsafe int AddElement(ElementRecord element, BMdGraphicsType graphicsType, BMdComponentType componentType)
+        /// <summary>The type, points and named values of an element being gathered.</summary>
+        private class GatheredShape
+            {
+            public string Type;
+            public List<double[]> Points = new List<double[]>();
+            public Dictionary<string, string> Properties = new Dictionary<string, string>();
+            }
+        private unsafe int AddElement(GatheredShape element, BMdGraphicsType graphicsType, BMdComponentType componentType)
             {
             element.Properties["graphicsType"] = ((int)graphicsType).ToString(CultureInfo.InvariantCulture);
             element.Properties["componentType"] = ((int)componentType).ToString(CultureInfo.InvariantCulture);
             if (0 < _nIsoLines)
                 element.Properties["isoLines"] = _nIsoLines.ToString(CultureInfo.InvariantCulture);
-            msElementDescr* pEd = Mdl.CreateElmdscr(element);
+            msElementDescr* pEd = Mdl.mdlElmdscr_new(element.Type, element.Points);
+            foreach (KeyValuePair<string, string> property in element.Properties)
+                Mdl.mdlElmdscr_getProperties(pEd)[property.Key] = property.Value;
             pEd->userData = (int)graphicsType;
             return addToComponentDescrLists(pEd, componentType);
             }
@@ -59,11 +67,11 @@ namespace Bentley.Building.Mechanical.Components
             {
             return DPoint3d.FromXYZ(vector.X, vector.Y, vector.Z);
             }
-        private static void AddPoint(ElementRecord element, double x, double y, double z)
+        private static void AddPoint(GatheredShape element, double x, double y, double z)
             {
             element.Points.Add(new double[] { x, y, z });
             }
-        private static void SetEnd(ElementRecord element, string name, BMechEndData endData)
+        private static void SetEnd(GatheredShape element, string name, BMechEndData endData)
             {
             element.Properties[name + "Shape"] = ((int)endData.Shape).ToString(CultureInfo.InvariantCulture);
             element.Properties[name + "Width"] = endData.Width.ToString("0.###", CultureInfo.InvariantCulture);
@@ -104,12 +112,12 @@ namespace Bentley.Building.Mechanical.Components
                 {
                 foreach (IntPtr d in Mdl.Chain(_componentDescrList->first))
                     {
-                    ElementRecord element = Mdl.ElementOf((msElementDescr*)d);
-                    if (element.Properties.ContainsKey("bodySet") || element.Properties.ContainsKey("cuttingToolSet"))
+                    IDictionary<string, string> properties = Mdl.mdlElmdscr_getProperties((msElementDescr*)d);
+                    if (properties.ContainsKey("bodySet") || properties.ContainsKey("cuttingToolSet"))
                         continue;
-                    element.Properties[kind] = number.ToString(CultureInfo.InvariantCulture);
+                    properties[kind] = number.ToString(CultureInfo.InvariantCulture);
                     DPoint3d keep = Cursor.TransformPoint(keepPoint);
-                    element.Properties[kind + "KeepPoint"] = keep.ToString();
+                    properties[kind + "KeepPoint"] = keep.ToString();
                     }
                 }
             }
@@ -137,7 +145,7 @@ namespace Bentley.Building.Mechanical.Components
                 double lateral = offsetVec.Y * offsetVec.Y + offsetVec.Z * offsetVec.Z;
                 along = Math.Sqrt(Math.Max(0.0, length * length - lateral));
                 }
-            ElementRecord element = new ElementRecord { Type = capEnds ? "Solid" : "Surface" };
+            GatheredShape element = new GatheredShape { Type = capEnds ? "Solid" : "Surface" };
             AddPoint(element, 0.0, 0.0, 0.0);
             AddPoint(element, along + offsetVec.X, offsetVec.Y, offsetVec.Z);
             SetEnd(element, "end1", end1Data);
@@ -179,7 +187,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public int AddSurface(DPoint3d[] profile1, DPoint3d[] profile2, BMdGraphicsType graphicsType, BMdComponentType componentType)
             {
-            ElementRecord element = new ElementRecord { Type = "RuledSurface" };
+            GatheredShape element = new GatheredShape { Type = "RuledSurface" };
             foreach (DPoint3d point in profile1)
                 AddPoint(element, point.X, point.Y, point.Z);
             foreach (DPoint3d point in profile2)
@@ -199,8 +207,8 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public int createFlex(ElementHolder pathElement, DPoint3d start, double diameter)
             {
-            ElementRecord element = new ElementRecord { Type = "Sweep" };
-            List<double[]> path = pathElement.Element.Points;
+            GatheredShape element = new GatheredShape { Type = "Sweep" };
+            List<double[]> path = pathElement.Points;
             if (0 == path.Count || DPoint3d.FromXYZ(path[0][0], path[0][1], path[0][2]) != start)
                 AddPoint(element, start.X, start.Y, start.Z);
             double length = 0.0;
@@ -218,14 +226,14 @@ namespace Bentley.Building.Mechanical.Components
             return AddElement(element, BMdGraphicsType.bmdGraphicsTypeEdge, BMdComponentType.bmdComponentTypeBody);
             }
         /// <summary>
-        /// Adds a cone of that length from location along direction (closed when solid).
+        /// Adds a cone of that length from location along direction: the top diameter at location (closed when solid).
         /// </summary>
         public int AddCone(double baseDiameter, double topDiameter, double length, DPoint3d location, DVector3d direction, [MarshalAs(UnmanagedType.U1)] bool solid, BMdGraphicsType graphicsType, BMdComponentType componentType)
             {
             return AddEccentricCone(baseDiameter, topDiameter, location, location + direction.Normalize() * length, direction, solid, graphicsType, componentType);
             }
         /// <summary>
-        /// Adds a cone from the base diameter at location to the top diameter at end (closed when solid).
+        /// Adds a cone from the top diameter at location to the base diameter at end (closed when solid).
         /// </summary>
         public int AddEccentricCone(double baseDiameter, double topDiameter, DPoint3d location, DPoint3d end, DVector3d direction, [MarshalAs(UnmanagedType.U1)] bool solid, BMdGraphicsType graphicsType, BMdComponentType componentType)
             {
@@ -233,11 +241,11 @@ namespace Bentley.Building.Mechanical.Components
             baseEnd.Shape = topEnd.Shape = BMdEndShape.bmdRound;
             baseEnd.Width = baseEnd.Depth = baseDiameter;
             topEnd.Width = topEnd.Depth = topDiameter;
-            ElementRecord element = new ElementRecord { Type = solid ? "Solid" : "Surface" };
+            GatheredShape element = new GatheredShape { Type = solid ? "Solid" : "Surface" };
             AddPoint(element, location.X, location.Y, location.Z);
             AddPoint(element, end.X, end.Y, end.Z);
-            SetEnd(element, "end1", baseEnd);
-            SetEnd(element, "end2", topEnd);
+            SetEnd(element, "end1", topEnd);
+            SetEnd(element, "end2", baseEnd);
             SurfaceArea += location.Distance(end) * (Perimeter(baseEnd) + Perimeter(topEnd)) / 2.0 + (solid ? Area(baseEnd) + Area(topEnd) : 0.0);
             return AddElement(element, graphicsType, componentType);
             }
@@ -286,7 +294,7 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public int AddDifference(BMechEndData outerData, BMechEndData innerData, DPoint3d offsetVec, BMdComponentType componentType, BMdGraphicsType graphicsType)
             {
-            ElementRecord element = new ElementRecord { Type = "Face" };
+            GatheredShape element = new GatheredShape { Type = "Face" };
             AddPoint(element, 0.0, 0.0, 0.0);
             AddPoint(element, offsetVec.X, offsetVec.Y, offsetVec.Z);
             SetEnd(element, "outer", outerData);
@@ -295,16 +303,17 @@ namespace Bentley.Building.Mechanical.Components
             return AddElement(element, graphicsType, componentType);
             }
         /// <summary>
-        /// Adds the end profile swept through angleDegrees about a bend centre at radius towards centerDirection.
+        /// Adds the end profile swept from the cursor along the primary (X) direction through angleDegrees about the bend
+        /// axis (turning right-handed about it), the bend centre at radius on the side axis x X.
         /// </summary>
-        public int AddRadiusBend(BMechEndData endData, double radius, double angleDegrees, DPoint3d centerDirection, BMdComponentType componentType, BMdGraphicsType graphicsType)
+        public int AddRadiusBend(BMechEndData endData, double radius, double angleDegrees, DPoint3d bendAxis, BMdComponentType componentType, BMdGraphicsType graphicsType)
             {
-            DVector3d toCenter = DVector3d.FromXYZ(centerDirection.X, centerDirection.Y, centerDirection.Z).Normalize();
-            DVector3d axis = DVector3d.UnitX.CrossProduct(toCenter);
+            DVector3d axis = DVector3d.FromXYZ(bendAxis.X, bendAxis.Y, bendAxis.Z).Normalize();
+            DVector3d toCenter = axis.CrossProduct(DVector3d.UnitX).Normalize();
             DMatrix3d rotation = new DMatrix3d();
             rotation.InitRotation(ref axis, Angle.FromDegrees(angleDegrees));
             DVector3d fromCenter = rotation.Multiply(toCenter * -radius);
-            ElementRecord element = new ElementRecord { Type = "Bend" };
+            GatheredShape element = new GatheredShape { Type = "Bend" };
             AddPoint(element, 0.0, 0.0, 0.0);
             AddPoint(element, toCenter.X * radius, toCenter.Y * radius, toCenter.Z * radius);
             AddPoint(element, toCenter.X * radius + fromCenter.X, toCenter.Y * radius + fromCenter.Y, toCenter.Z * radius + fromCenter.Z);
@@ -317,12 +326,12 @@ namespace Bentley.Building.Mechanical.Components
         /// </summary>
         public int AddLoftingSurface(ElementHolder profile1, ElementHolder profile2, BMdGraphicsType graphicsType)
             {
-            ElementRecord element = new ElementRecord { Type = "LoftedSurface" };
-            foreach (double[] point in profile1.Element.Points)
+            GatheredShape element = new GatheredShape { Type = "LoftedSurface" };
+            foreach (double[] point in profile1.Points)
                 AddPoint(element, point[0], point[1], point[2]);
-            foreach (double[] point in profile2.Element.Points)
+            foreach (double[] point in profile2.Points)
                 AddPoint(element, point[0], point[1], point[2]);
-            element.Properties["profilePoints"] = profile1.Element.Points.Count.ToString(CultureInfo.InvariantCulture);
+            element.Properties["profilePoints"] = profile1.Points.Count.ToString(CultureInfo.InvariantCulture);
             return AddElement(element, graphicsType, BMdComponentType.bmdComponentTypeBody);
             }
         /// <summary>
@@ -331,8 +340,8 @@ namespace Bentley.Building.Mechanical.Components
         public int AddProjectedSurfaceWithFaceRemoval(ElementHolder profile, DPoint3d[] faceRemovalPoints, BMdGraphicsType graphicsType, BMdComponentType componentType, double distance, DPoint3d direction)
             {
             DVector3d step = DVector3d.FromXYZ(direction.X, direction.Y, direction.Z).Normalize() * distance;
-            ElementRecord element = new ElementRecord { Type = "ProjectedSurface" };
-            List<double[]> points = profile.Element.Points;
+            GatheredShape element = new GatheredShape { Type = "ProjectedSurface" };
+            List<double[]> points = profile.Points;
             foreach (double[] point in points)
                 AddPoint(element, point[0], point[1], point[2]);
             foreach (double[] point in points)
@@ -373,9 +382,9 @@ namespace Bentley.Building.Mechanical.Components
                 {
                 foreach (IntPtr d in Mdl.Chain(_componentDescrList->first))
                     {
-                    ElementRecord element = Mdl.ElementOf((msElementDescr*)d);
-                    if (element.Properties.ContainsKey("cuttingToolSet"))
-                        element.Properties["cuttingToolSubsetKeepPoint"] = Cursor.TransformPoint(keepPoint).ToString();
+                    IDictionary<string, string> properties = Mdl.mdlElmdscr_getProperties((msElementDescr*)d);
+                    if (properties.ContainsKey("cuttingToolSet"))
+                        properties["cuttingToolSubsetKeepPoint"] = Cursor.TransformPoint(keepPoint).ToString();
                     }
                 }
             return 0;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Bentley.Geometry;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -38,31 +37,29 @@ namespace Bentley.Building.Mechanical.Components
             }
         unsafe public void SetSymbologyFromTemplate(msElementDescr** ppEd, char* templateGroup, char* templateName, char* category)
             {
-            ElementRecord element = Mdl.ElementOf(*ppEd);
-            element.Properties["template"] = new String(templateGroup) + "\\" + new String(templateName) + "\\" + new String(category);
+            Mdl.mdlElmdscr_getProperties(*ppEd)["template"] = new String(templateGroup) + "\\" + new String(templateName) + "\\" + new String(category);
             }
         unsafe public void SetSymbologyByLevel(msElementDescr** ppEd, char* level, [MarshalAs(UnmanagedType.U1)] bool symbologyByLevel)
             {
-            ElementRecord element = Mdl.ElementOf(*ppEd);
-            element.Level = new String(level);
+            Mdl.mdlElmdscr_setSymbology(*ppEd, new String(level), -1, -1, -1);
             if (symbologyByLevel)
                 {
-                element.Properties["symbology"] = "BY_LEVEL";
+                Mdl.mdlElmdscr_getProperties(*ppEd)["symbology"] = "BY_LEVEL";
                 }
             }
         unsafe public void SetSymbologyByPartCenterLine(msElementDescr** ppEd, char* partNumber, char* masterFile)
             {
-            SetSymbologyByPart(Mdl.ElementOf(*ppEd), new String(partNumber), new String(masterFile), "CENTERLINE");
+            SetSymbologyByPart(Mdl.mdlElmdscr_getProperties(*ppEd), new String(partNumber), new String(masterFile), "CENTERLINE");
             }
         unsafe public void SetSymbologyByPartModel(msElementDescr** ppEd, char* partNumber, char* masterFile)
             {
-            SetSymbologyByPart(Mdl.ElementOf(*ppEd), new String(partNumber), new String(masterFile), "MODEL");
+            SetSymbologyByPart(Mdl.mdlElmdscr_getProperties(*ppEd), new String(partNumber), new String(masterFile), "MODEL");
             }
-        private void SetSymbologyByPart(ElementRecord element, string partNumber, string masterFile, string partSymbology)
+        private void SetSymbologyByPart(System.Collections.Generic.IDictionary<string, string> properties, string partNumber, string masterFile, string partSymbology)
             {
-            element.Properties["part"] = partNumber;
-            element.Properties["partFile"] = masterFile;
-            element.Properties["symbology"] = "BY_PART_" + partSymbology;
+            properties["part"] = partNumber;
+            properties["partFile"] = masterFile;
+            properties["symbology"] = "BY_PART_" + partSymbology;
             }
         #endregion
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using HostStandIn;
 
 namespace Bentley.Building.Mechanical.Components
     {
@@ -59,56 +58,67 @@ namespace Bentley.Building.Mechanical.Components
             Mdl.mdlElmdscr_duplicate(&pCopy, pEd);
             return pCopy;
             }
-        /// <summary>
-        /// Wraps a new element of the host's element API in a holder.
-        /// </summary>
-        internal static unsafe ElementHolder FromElement(ElementRecord element)
+        /// <summary>The descriptor held (the first of its chain).</summary>
+        internal unsafe msElementDescr* Descr
             {
-            return new ElementHolder(Mdl.CreateElmdscr(element));
+            get { return GetElemHandleDescr((Bentley.Ustn.Element.ElemHandle*)_elemHandle); }
             }
-        /// <summary>The (first) element held.</summary>
-        internal unsafe ElementRecord Element
+        /// <summary>The points of the (first) element held.</summary>
+        internal unsafe List<double[]> Points
             {
-            get { return Mdl.ElementOf(GetElemHandleDescr((Bentley.Ustn.Element.ElemHandle*)_elemHandle)); }
+            get { return Mdl.mdlElmdscr_getPoints(Descr); }
             }
-        /// <summary>Every element held (a gathered element holds a chain).</summary>
-        internal unsafe List<ElementRecord> Elements
+        /// <summary>The named values of the (first) element held.</summary>
+        internal unsafe IDictionary<string, string> Properties
             {
-            get
-                {
-                List<ElementRecord> elements = new List<ElementRecord>();
-                foreach (IntPtr d in Mdl.Chain(GetElemHandleDescr((Bentley.Ustn.Element.ElemHandle*)_elemHandle)))
-                    elements.Add(Mdl.ElementOf((msElementDescr*)d));
-                return elements;
-                }
+            get { return Mdl.mdlElmdscr_getProperties(Descr); }
+            }
+        /// <summary>Every descriptor of the chain held (a gathered element holds a chain).</summary>
+        internal unsafe IEnumerable<IntPtr> Chain
+            {
+            get { return Mdl.Chain(Descr); }
+            }
+        private unsafe int Symbology(int which)
+            {
+            string level;
+            int[] values = new int[3];
+            Mdl.mdlElmdscr_getSymbology(Descr, out level, out values[0], out values[1], out values[2]);
+            return values[which];
+            }
+        private unsafe void SetSymbology(int color, int weight, int style)
+            {
+            foreach (IntPtr d in Chain)
+                Mdl.mdlElmdscr_setSymbology((msElementDescr*)d, null, color, weight, style);
             }
 
         #region Symbology
         public int Color
             {
-            get { return Element.Color; }
-            set { foreach (ElementRecord element in Elements) element.Color = value; }
+            get { return Symbology(0); }
+            set { SetSymbology(value, -1, -1); }
             }
         public int LineWeight
             {
-            get { return Element.Weight; }
-            set { foreach (ElementRecord element in Elements) element.Weight = value; }
+            get { return Symbology(1); }
+            set { SetSymbology(-1, value, -1); }
             }
         public int LineStyle
             {
-            get { return Element.Style; }
-            set { foreach (ElementRecord element in Elements) element.Style = value; }
+            get { return Symbology(2); }
+            set { SetSymbology(-1, -1, value); }
             }
         /// <summary>
-        /// Sets the graphics type of the element (also kept on its descriptor) and whether it is construction geometry.
+        /// Sets the graphics type of the element (also kept on its descriptor and in the element) and whether it is construction geometry.
         /// </summary>
         public unsafe void SetGraphicsType(BMdGraphicsType graphicsType, [MarshalAs(UnmanagedType.U1)] bool construction)
             {
             _graphicType = graphicsType;
             _construction = construction;
-            msElementDescr* pEd = GetElemHandleDescr((Bentley.Ustn.Element.ElemHandle*)_elemHandle);
-            foreach (IntPtr d in Mdl.Chain(pEd))
+            foreach (IntPtr d in Chain)
+                {
                 ((msElementDescr*)d)->userData = (int)graphicsType;
+                Mdl.mdlElmdscr_getProperties((msElementDescr*)d)["graphicsType"] = ((int)graphicsType).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                }
             }
         public void SetGraphicsType(BMdGraphicsType graphicsType)
             {
@@ -119,11 +129,11 @@ namespace Bentley.Building.Mechanical.Components
         /// <summary>
         /// Moves the elements by the transform (its matrix, then its translation).
         /// </summary>
-        public void Transform(Bentley.Geometry.DTransform3d transform, [MarshalAs(UnmanagedType.U1)] bool includeChildren)
+        public unsafe void Transform(Bentley.Geometry.DTransform3d transform, [MarshalAs(UnmanagedType.U1)] bool includeChildren)
             {
-            foreach (ElementRecord element in Elements)
+            foreach (IntPtr d in Chain)
                 {
-                foreach (double[] point in element.Points)
+                foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))
                     {
                     Bentley.Geometry.DPoint3d moved = transform.Multiply(Bentley.Geometry.DPoint3d.FromXYZ(point[0], point[1], point[2]));
                     point[0] = moved.X;

@@ -628,7 +628,7 @@ namespace Bentley.Plant.PlantAreaBrowser
                 Bentley.Plant.Utilities.DgnUtilities dgnutils = Bentley.Plant.Utilities.DgnUtilities.GetInstance();
                 PlantAreaUtilities utils = new PlantAreaUtilities();
                 Bentley.Interop.MicroStationDGN.ModelReference refModel = app.ActiveModelReference;
-                int modelP = refModel.MdlModelRefP();
+                long modelP = refModel.MdlModelRefP();
 
                 Bentley.Interop.MicroStationDGN.Point3d basePoint = new Bentley.Interop.MicroStationDGN.Point3d();
                 basePoint.X = (element.Range.High.X + element.Range.Low.X) / 2;

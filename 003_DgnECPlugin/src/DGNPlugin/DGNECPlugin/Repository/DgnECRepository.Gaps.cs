@@ -239,7 +239,8 @@ namespace Bentley.DGNECPlugin
 		}
 
 		/// <summary>
-		/// Joins the related instance to the instance with a relationship instance of the class, in the direction given.
+		/// Joins the related instance to the instance with a relationship instance of the class, in the direction given (in
+		/// place of a junction of the same id it holds from an earlier load).
 		/// </summary>
 		private static void CreateRelationJunction (IECInstance instance, IECRelationshipInstanceCollection relationshipInstances, IECInstance relatedInstance, RelatedElementKey relatedElementKey, IECRelationshipClass relationshipClass, RelatedInstanceDirection direction)
 		{
@@ -255,6 +256,9 @@ namespace Bentley.DGNECPlugin
 				relationship.Target = instance;
 			}
 			relationship.InstanceId = Utils.GetInstanceIdForRelationshipInstance (relationship.Source.InstanceId, relationship.Target.InstanceId, (IECRelationshipClass)relationship.ClassDefinition, RelatedInstanceDirection.Forward);
+			foreach (IECRelationshipInstance joined in new List<IECRelationshipInstance> (relationshipInstances))
+				if (joined != relationship && joined.InstanceId == relationship.InstanceId)
+					relationshipInstances.Remove (joined);   // the instance was joined so before (an earlier load)
 
 			if (null != relatedElementKey.OrderId)
 				relationship.ExtendedData[DgnECPersistence.OrderIdKey] = relatedElementKey.OrderId;

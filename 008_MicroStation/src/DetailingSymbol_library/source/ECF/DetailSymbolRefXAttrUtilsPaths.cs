@@ -19,11 +19,10 @@ namespace Bentley.MicroStation.Templates.Support
             ECXDataTree dataTree = DetailSymbolExtender.DataTree;
             if (0 == styleId || null == dataTree)
                 return null;
-            HostStandIn.ElementRecord element = Bentley.IElementRef.Element((Bentley.IElementRef*)elemRefPtr.ToPointer());
-            HostStandIn.ElementRecord style = element?.Model.File.Models.ConvertAll(m => m.Find((long)styleId)).Find(e => null != e);
+            Bentley.IElementRef* style = Mdl.dgnFileObj_findElemByID(Mdl.elementRef_getDgnFileObj((Bentley.IElementRef*)elemRefPtr.ToPointer()), styleId);
             if (null == style)
                 return null;
-            return TemplateExtensionManager.GetPathUsingElementRef(Bentley.IElementRef.For(style), dataTree.PathSeparator, dataTree.HandlerIdMajor, dataTree.HandlerIdMinor);
+            return TemplateExtensionManager.GetPathUsingElementRef((IntPtr)style, dataTree.PathSeparator, dataTree.HandlerIdMajor, dataTree.HandlerIdMinor);
         }
     }
 }

@@ -8,11 +8,10 @@ namespace Bentley.MicroStation.Templates.Support
     {
     internal static unsafe class NativeMethods
         {
-        [DllImport ("ustation.dll")]
-        internal static extern char* dgnFileObj_wGetName (Bentley.DgnFile* dgnFileP);
+        // ustation.dll's functions, forwarded to the host stand-in
+        internal static char* dgnFileObj_wGetName (Bentley.DgnFile* dgnFileP) { return Mdl.dgnFileObj_wGetName (dgnFileP); }
 
-        [DllImport ("ustation.dll")]
-        internal static extern void msDgnFile_release (Bentley.DgnFile* dgnFileP);
+        internal static void msDgnFile_release (Bentley.DgnFile* dgnFileP) { Mdl.msDgnFile_release (dgnFileP); }
         }
 
     public unsafe partial class DgnFileEntry :  IECXDataTreeNodeCollectionOwner

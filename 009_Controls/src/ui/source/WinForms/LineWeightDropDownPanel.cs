@@ -17,8 +17,8 @@ namespace Bentley.MicroStation.WinForms.Controls
     /// </summary>
     public sealed class LineWeightDropDownPanel : PopupPanel
     {
-        [DllImport("ustation.dll", EntryPoint = "mdlLevelList_allowByCell", CallingConvention = CallingConvention.Cdecl)]
-        private static extern bool mdlLevelList_allowByCell();
+        // ustation.dll, forwarded to the host
+        private static bool mdlLevelList_allowByCell() { return Mdl.mdlLevelList_allowByCell(); }
 
         private static  System.Windows.Forms.ImageList s_weightsImageList = null;
 

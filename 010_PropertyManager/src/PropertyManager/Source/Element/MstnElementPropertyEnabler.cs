@@ -522,8 +522,7 @@ namespace Bentley.Properties
         private class TextStringEditor : ECPropertyUITypeEditor
             {
             // Makes the given element the current located path.
-            [DllImport("ustation.dll", EntryPoint = "mdlLocate_changeCurrPathByElemRef")]
-            unsafe static extern int mdlLocate_changeCurrPathByElemRef(void* elemRef, void* modelRef);
+            unsafe static int mdlLocate_changeCurrPathByElemRef(void* elemRef, void* modelRef) => global::Mdl.mdlLocate_changeCurrPathByElemRef(elemRef, modelRef); // the host stand-in's
 
             public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
                 {

@@ -44,12 +44,10 @@ namespace Bentley.Building.Mechanical.Api
     using Bentley.Units;
 #pragma warning disable 0067, 1591, 0419, 1570
     unsafe partial class Module1 {
-        [DllImport(@"ustation.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="?mdlView_promote@@YAHPAUDynamicViewSettings@@@Z")]
-        internal  static extern int mdlView_promote(DynamicViewSettings* dvs);
-        [DllImport(@"ustation.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="?mdlView_demote@@YAHPAUDynamicViewSettings@@@Z")]
-        internal  static extern int mdlView_demote(DynamicViewSettings* dvs);
-        [DllImport(@"ustation.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="?mdlView_getShowCenterlines@@YAHPBUDynamicViewSettings@@PAH@Z")]
-        internal  static extern int mdlView_getShowCenterlines(DynamicViewSettings* dvs, int* showCenterlines);
+        // ustation.dll's mdlView_* functions, forwarded to the host stand-in
+        internal  static int mdlView_promote(DynamicViewSettings* dvs) => Mdl.mdlView_promote(dvs);
+        internal  static int mdlView_demote(DynamicViewSettings* dvs) => Mdl.mdlView_demote(dvs);
+        internal  static int mdlView_getShowCenterlines(DynamicViewSettings* dvs, int* showCenterlines) => Mdl.mdlView_getShowCenterlines(dvs, showCenterlines);
         }
 #pragma warning restore 0067, 1591, 0419, 1570
     }

@@ -24,11 +24,10 @@ namespace Bentley.Building.Mechanical.Api
     {
     public partial class BMECApi : IDisposable
         {
-        [DllImport("stdmdlbltin.dll")]
-        private static extern unsafe double mdlModelRef_getSubPerMaster(DgnModelRef* modelRef);
+        // stdmdlbltin.dll's functions, forwarded to the host stand-in
+        private static unsafe double mdlModelRef_getSubPerMaster(DgnModelRef* modelRef) => Mdl.mdlModelRef_getSubPerMaster(modelRef);
 
-        [DllImport("stdmdlbltin.dll")]
-        private static extern unsafe double mdlModelRef_getUorPerSub(DgnModelRef* modelRef);
+        private static unsafe double mdlModelRef_getUorPerSub(DgnModelRef* modelRef) => Mdl.mdlModelRef_getUorPerSub(modelRef);
 
         /// <summary>
         /// BMECApi function that checks if the given instance is defined as a specified class

@@ -115,12 +115,13 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Opens the connection to the active design file.
+        /// Opens the connection to the active design file, for editing (the api commits its components' instances through it).
         /// </summary>
         private void CreateConnection()
         {
             _connection = _repositoryConnectionService.Open(Session, Bentley.DGNECPlugin.DgnECPersistence.PluginID,
-                Bentley.Internal.MicroStation.Interop.MdlConfigVar.ExpandConfigVar("$(_DGNFILE)"), null, extendedParameters);
+                Bentley.Internal.MicroStation.Interop.MdlConfigVar.ExpandConfigVar("$(_DGNFILE)"),
+                new Bentley.DGNECPlugin.DgnECConnectionOptions { AllowEditing = true }.ConnectionInfoObject, extendedParameters);
         }
 
         /// <summary>
@@ -176,13 +177,12 @@ namespace Bentley.Building.Mechanical.Api
                 || !Int64.TryParse(parts[1], System.Globalization.NumberStyles.HexNumber, null, out elementId))
                 return false;
 
-            HostStandIn.ModelRecord model = Mdl.ModelOf((DgnModelRef*)modelPtr);
-            HostStandIn.ElementRecord element = (null == model) ? null : model.Find(elementId);
-            if (null == element)
+            IElementRef* found = Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache((DgnModelRef*)modelPtr), (ulong)elementId);
+            if (null == found)
                 return false;
 
             modelRef = (DgnModelRef*)modelPtr;
-            elementRef = (IElementRef*)IElementRef.For(element);
+            elementRef = found;
             if (parts.Length > 2)
                 localKey = String.Join(Bentley.DGNECPlugin.DgnECPersistence.LocalKeySeparator, parts, 2, parts.Length - 2);
             return true;
@@ -217,22 +217,19 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Returns the instance of the connection persisted on the element, or null.
+        /// Returns the (first) instance of the api's schema persisted on the element, with its related instances, or null.
         /// </summary>
         public unsafe IECInstance FindInstance(IElementRef* elementRef, DgnModelRef* modelRef, RepositoryConnection connection)
         {
             if (null == elementRef || null == connection)
                 return null;
 
-            foreach (IECInstance instance in connection.Instances)
-            {
-                DgnModelRef* instanceModelRef;
-                IElementRef* instanceElementRef;
-                string localKey;
-                if (null == instance as IECRelationshipInstance && GetElementRefInfo(out instanceModelRef, out instanceElementRef, out localKey, instance.InstanceId)
-                    && null == localKey && instanceElementRef->ElementId == elementRef->ElementId)
-                    return instance;
-            }
+            IList<IECInstance> instances = DGNECPluginUtils.GetAllInstancesOnElement(connection, (IntPtr)elementRef, (IntPtr)modelRef,
+                LoadModifiers.None, LoadModifiers.None, 1, Bentley.Collections.ExtendedParameters.Create());
+            if (null != instances)
+                foreach (IECInstance instance in instances)
+                    if (null != BMECInstanceManager.Instance.Schema && instance.ClassDefinition.Schema.Name == BMECInstanceManager.Instance.Schema.Name)
+                        return instance;
             return null;
         }
 
@@ -466,22 +463,14 @@ namespace Bentley.Building.Mechanical.Api
         public unsafe List<BMECObject> ScanObjectsAtPoint(IElementRef* knownElementRef, DgnModelRef* modelRef, _dPoint3d* pPoint, List<BMdElementType> elementTypesToSkip)
         {
             List<BMECObject> objects = new List<BMECObject>();
-            HostStandIn.ModelRecord model = Mdl.ModelOf(modelRef);
             double tolerance = 1.0 / Mdl.mdlModelRef_getUorPerSub(modelRef);
 
-            foreach (HostStandIn.ElementRecord element in model.Elements)
+            foreach (IntPtr elementRef in Mdl.mdlScan_elementsAtPoint(modelRef, pPoint, tolerance))
             {
-                if (null != knownElementRef && knownElementRef->ElementId == element.Id)
+                if (null != knownElementRef && knownElementRef->ElementId == ((IElementRef*)elementRef)->ElementId)
                     continue;
 
-                bool atPoint = false;
-                foreach (double[] point in element.Points)
-                    if (Math.Abs(point[0] - pPoint->x) <= tolerance && Math.Abs(point[1] - pPoint->y) <= tolerance && Math.Abs((point.Length > 2 ? point[2] : 0) - pPoint->z) <= tolerance)
-                        atPoint = true;
-                if (!atPoint)
-                    continue;
-
-                IECInstance instance = FindInstance((IElementRef*)IElementRef.For(element), modelRef);
+                IECInstance instance = FindInstance((IElementRef*)elementRef, modelRef);
                 if (null == instance)
                     continue;
 

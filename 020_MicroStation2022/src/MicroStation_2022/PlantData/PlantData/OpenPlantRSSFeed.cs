@@ -77,7 +77,10 @@ namespace Bentley.Plant.Utilities
             string settingsFolder = WorkspaceUtilities.GetSettingFolder();
 
             // Load the stylesheet and perform the transformation
-            string rssFeed = "http://feeds.rapidfeeds.com/75387/";
+            // the feed file or address the setting OPM_RSS_FEED names, else OpenPlant's
+            string rssFeed = WorkspaceUtilities.GetConfigVar("OPM_RSS_FEED");
+            if (rssFeed == "")
+                rssFeed = "http://feeds.rapidfeeds.com/75387/";
 
             System.Xml.XmlReader rssReader = System.Xml.XmlReader.Create(rssFeed);
 
@@ -112,7 +115,7 @@ namespace Bentley.Plant.Utilities
         /// <param name="resourceName">Stylesheet resource name</param>
         private void ExtractResourceStyleSheet(string resourceName)
         {
-            string filePath = WorkspaceUtilities.GetSettingFolder() + "\\" + resourceName;
+            string filePath = WorkspaceUtilities.GetSettingFolder() + resourceName;
             if (System.IO.File.Exists(filePath)) return;
             System.Reflection.Assembly thisExe;
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();
@@ -132,7 +135,7 @@ namespace Bentley.Plant.Utilities
         /// <param name="resourceName">Bitmap resource name</param>
         private void ExtractBitmap(string resourceName)
         {
-            string filePath = WorkspaceUtilities.GetSettingFolder() + "\\" + resourceName;
+            string filePath = WorkspaceUtilities.GetSettingFolder() + resourceName;
             if (System.IO.File.Exists(filePath)) return;
             System.Reflection.Assembly thisExe;
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();

@@ -16,7 +16,8 @@ namespace Bentley.Plant.Utilities
             InitializeComponent();
             SetLocalizableStrings();
             #region Dialog Formatting
-            this.Scale(WorkspaceUtilities.UpdateDialogForDPI(this));
+            System.Drawing.SizeF dpiSize = WorkspaceUtilities.UpdateDialogForDPI(this);
+            this.Scale(new System.Drawing.SizeF(dpiSize.Width / this.Width, dpiSize.Height / this.Height));
             #endregion
             label1.Text = string.Format(LocalizableStrings.IncompatibleComps, newComponent, exisitingComponent);
             lst_Attributes.Columns[1].Text = exisitingComponent;

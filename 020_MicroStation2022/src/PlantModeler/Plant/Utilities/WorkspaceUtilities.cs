@@ -103,7 +103,7 @@ namespace Bentley.Plant.Utilities
       string folder = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
       folder = folder + "\\Bentley\\OpenPlantModeler\\8.11\\";
       string projectName = WorkspaceUtilities.GetConfigVar("_USTN_PROJECTNAME");
-      folder = folder + projectName + "\\";
+      folder = (folder + projectName + "\\").Replace('\\', Path.DirectorySeparatorChar);
       if (!System.IO.Directory.Exists(folder))
       {
         System.IO.Directory.CreateDirectory(folder);
@@ -196,7 +196,7 @@ namespace Bentley.Plant.Utilities
       }
       try
       {
-        string filePath = GetConfigVar("_USTN_PROJECTDATASET") + "settings\\" + ecClassName + ".txt";
+        string filePath = (GetConfigVar("_USTN_PROJECTDATASET") + "settings\\" + ecClassName + ".txt").Replace('\\', Path.DirectorySeparatorChar);
         if (!File.Exists(filePath))
         {
           return specGroups;

@@ -388,7 +388,7 @@ namespace Bentley.MicroStation.Templates.Support
             IECInstance toolData
             )
             {
-        sbyte* mlineStyleP = (sbyte*)&mlineSetP->mlstyleName;
+        sbyte* mlineStyleP = (sbyte*)mlineSetP->mlstyleName;
         if (0 != *mlineStyleP)
            SetSettingsValue (@params, "MlineStyles", new String(mlineStyleP), null);
 
@@ -403,7 +403,7 @@ namespace Bentley.MicroStation.Templates.Support
             )
             {
 
-        sbyte* dimStyleP = (sbyte*)&dimSetP->name;
+        sbyte* dimStyleP = (sbyte*)dimSetP->name;
         if (0 != *dimStyleP)
            SetSettingsValue (@params, "DimensionStyles", new String(dimStyleP), null);
 
@@ -431,7 +431,7 @@ namespace Bentley.MicroStation.Templates.Support
 
             if (0 != (cellSetP->validMask & (uint)CELLSTYLE_VALID.LIBRARY))
                 {
-                sbyte* libraryP = (sbyte*)&cellSetP->library;
+                sbyte* libraryP = (sbyte*)cellSetP->library;
                 if (0 != *libraryP)
                    SetToolSettingsValue (toolData, "CellLibrary", new String(libraryP));
                 }
@@ -544,7 +544,7 @@ namespace Bentley.MicroStation.Templates.Support
 
             if (0 != (setHdrP->validMask & (uint)GENERAL_VALID.STYLE))
                 {
-                sbyte* styleP = (sbyte*)&setHdrP->styleName;
+                sbyte* styleP = (sbyte*)setHdrP->styleName;
                 string lineStyleName = new string (styleP);
                 SetSettingsValue (@params, "LineStyles", lineStyleName, null);
                 }
@@ -664,7 +664,7 @@ namespace Bentley.MicroStation.Templates.Support
 
             if (0 != (setHdrP->validMask & (uint)GENERAL_VALID.TOOL_COMMAND))
                {
-               sbyte* commandP = (sbyte*)&setHdrP->toolCommand;
+               sbyte* commandP = (sbyte*)setHdrP->toolCommand;
                if ('\0' != *commandP)
                   toolSettingsStruct["ProcessingData.CmdString"].StringValue = new String(commandP);
                }

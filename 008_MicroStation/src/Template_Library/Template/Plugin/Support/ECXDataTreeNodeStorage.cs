@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -85,30 +84,28 @@ namespace Bentley.MicroStation.Templates.Support
 		public unsafe int WriteElementToFile (DgnFileEntry destinationFileEntry)
 		{
 			Bentley.DgnFile* dgnFileP = null != destinationFileEntry ? destinationFileEntry.DgnFileP : DgnFileP;
-			DesignFile file = Bentley.DgnFile.FileOf (dgnFileP);
-			if (null == file || 0 == Bentley.DgnFile.IsWriteable (dgnFileP))
+			if (null == dgnFileP || 0 == Bentley.DgnFile.IsWriteable (dgnFileP))
 				return StatusError;
 
-			ModelRecord model = file.ActiveModel;
-			ElementRecord element = (null == destinationFileEntry && 0 != m_ElementID) ? model.Find ((long)m_ElementID) : null;
-			if (null == element)
-				element = model.Add (new ElementRecord { Type = "ECXDataNode" });
+			Bentley.IElementRef* elementRef = (null == destinationFileEntry && 0 != m_ElementID) ? Mdl.dgnFileObj_findElemByID (dgnFileP, m_ElementID) : null;
+			if (null == elementRef)
+				elementRef = Mdl.mdlModel_addElement (Bentley.DgnFile.GetFirstModelRef (dgnFileP), "ECXDataNode", new double[0][]);
 
-			element.Properties["ecx:major"] = ParentTree?.HandlerIdMajor.ToString () ?? "0";
-			element.Properties["ecx:minor"] = ParentTree?.HandlerIdMinor.ToString () ?? "0";
-			element.Properties["ecx:name"] = m_Name;
-			element.Properties["ecx:sort"] = m_SortValue.ToString ();
-			element.Properties["ecx:allowChildren"] = m_AllowChildren ? "true" : "false";
+			IDictionary<string, string> values = Mdl.elementRef_getProperties (elementRef);
+			values["ecx:major"] = ParentTree?.HandlerIdMajor.ToString () ?? "0";
+			values["ecx:minor"] = ParentTree?.HandlerIdMinor.ToString () ?? "0";
+			values["ecx:name"] = m_Name;
+			values["ecx:sort"] = m_SortValue.ToString ();
+			values["ecx:allowChildren"] = m_AllowChildren ? "true" : "false";
 			ECXDataTreeNode parentNode = m_Parent as ECXDataTreeNode;
-			element.Properties["ecx:parent"] = null != parentNode ? parentNode.ElementID.ToString () : "0";
+			values["ecx:parent"] = null != parentNode ? parentNode.ElementID.ToString () : "0";
 
-			Bentley.IElementRef* elementRef = (Bentley.IElementRef*)Bentley.IElementRef.For (element);
 			Bentley.ECXAttributesManager.Clear (elementRef);
 			foreach (IECInstance instance in m_ECInstanceList)
 				Bentley.ECXAttributesManager.AppendInstance (elementRef, instance, true);
 
 			if (null == destinationFileEntry)
-				m_ElementID = (ulong)element.Id;
+				m_ElementID = (ulong)elementRef->ElementId;
 			return 0;
 		}
 	}

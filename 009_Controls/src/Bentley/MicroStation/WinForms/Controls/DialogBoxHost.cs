@@ -71,8 +71,11 @@ namespace Bentley.MicroStation.WinForms.Controls
 		private bool m_bParented;
 		private bool m_sizeDialogToFit;
 
-		[DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto)]
-		unsafe static extern int mdlDialog_reparentManaged(void* dbP, void* parentHandle, void* managedHookMD, DialogBoxHostProc lpfn, bool reshow, int x, int y);
+		// ustation.dll, forwarded to the host with the hook as a native function pointer
+		unsafe static int mdlDialog_reparentManaged(void* dbP, void* parentHandle, void* managedHookMD, DialogBoxHostProc lpfn, bool reshow, int x, int y)
+		{
+			return Mdl.mdlDialog_reparentManaged(dbP, parentHandle, managedHookMD, Marshal.GetFunctionPointerForDelegate(lpfn), reshow ? 1 : 0, x, y);
+		}
 
 		/// <summary>
 		/// Constructs a DialogBoxHost.

@@ -72,11 +72,10 @@ public class ColorControl : UserControl
     private CheckBox            m_noFillGradientTabCheckbox;
     private bool m_processingCheckboxChange;
 
-    [System.Runtime.InteropServices.DllImport("ustation.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    static extern bool mdlLevelList_allowByCell ();
+    // ustation.dll, forwarded to the host
+    static bool mdlLevelList_allowByCell () { return Mdl.mdlLevelList_allowByCell (); }
 
-    [System.Runtime.InteropServices.DllImport("ustation.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    static extern bool mdlLevelList_allowByLevel ();
+    static bool mdlLevelList_allowByLevel () { return Mdl.mdlLevelList_allowByLevel (); }
 
 public ColorControl(ModelReference modelRef, ElementColor currentColor, IColorControlUser controlUser)
     {

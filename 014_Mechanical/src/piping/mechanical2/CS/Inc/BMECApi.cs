@@ -24,17 +24,14 @@ namespace Bentley.Building.Mechanical.Api
 {
     internal static unsafe class ModelRefNativeMethods
     {
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern DgnModelRef* mdlModelRef_getActive();
+        // ustation.dll's functions, forwarded to the host stand-in
+        internal static DgnModelRef* mdlModelRef_getActive() => Mdl.mdlModelRef_getActive();
 
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern double mdlModelRef_getUorPerSub(DgnModelRef* modelRef);
+        internal static double mdlModelRef_getUorPerSub(DgnModelRef* modelRef) => Mdl.mdlModelRef_getUorPerSub(modelRef);
 
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int mdlModelRef_isReference(DgnModelRef* modelRef);
+        internal static int mdlModelRef_isReference(DgnModelRef* modelRef) => Mdl.mdlModelRef_isReference(modelRef);
 
-        [DllImport("ustation.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern IElementRef* elementRef_getParent(IElementRef* elementRef);
+        internal static IElementRef* elementRef_getParent(IElementRef* elementRef) => Mdl.elementRef_getParent(elementRef);
     }
 
     public partial class BMECApi

@@ -24,7 +24,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             chillerType = "AIRCOOLED";
             fluePortId = _fluidPorts.Count;
             fluePort = new RoundGasPort();
-            fluePort.ID = fluePortId++;
+            fluePort.ID = ++fluePortId;
             fluePort.Name = "FLUE_OUTLET_PORT";
             fluePort.EndPreparation = "HVAC_PLAIN_END";
             fluePort.EndPreparationLength = 0.0;

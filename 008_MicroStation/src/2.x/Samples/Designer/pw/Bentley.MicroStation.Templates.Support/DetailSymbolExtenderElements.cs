@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bentley.ECObjects.Instance;
 using Bentley.Ustn.Element;
-using HostStandIn;
 
 namespace Bentley.MicroStation.Templates.Support
 {
@@ -27,13 +26,12 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe SymbolType GetSymbolType (ElemHandle* ehandle)
             {
-            ElementRecord element = (null == ehandle) ? null : Bentley.IElementRef.Element (ehandle->ElementRef);
-            return GetSymbolType (element);
+            return GetSymbolType ((null == ehandle) ? null : Mdl.elementRef_getProperties (ehandle->ElementRef));
             }
 
-        private static SymbolType GetSymbolType (ElementRecord element)
+        private static SymbolType GetSymbolType (IDictionary<string, string> element)
             {
-            if (null != element && element.Properties.TryGetValue ("symbolType", out string value) && int.TryParse (value, out int symbolType))
+            if (null != element && element.TryGetValue ("symbolType", out string value) && int.TryParse (value, out int symbolType))
                 return (SymbolType)symbolType;
             return SymbolType.detailSymbol;
             }
@@ -53,11 +51,10 @@ namespace Bentley.MicroStation.Templates.Support
         // Writes the style's values into the detailing symbol.
         private unsafe bool ApplyInstancePropertiesToHandle (EditElemHandle* ehandle, IECInstance detailInstance)
             {
-            ElementRecord element = (null == ehandle) ? null : Bentley.IElementRef.Element (ehandle->ElementRef);
-            return ApplyInstanceProperties (element, detailInstance);
+            return ApplyInstanceProperties ((null == ehandle) ? null : Mdl.elementRef_getProperties (ehandle->ElementRef), detailInstance);
             }
 
-        private static bool ApplyInstanceProperties (ElementRecord element, IECInstance detailInstance)
+        private static bool ApplyInstanceProperties (IDictionary<string, string> element, IECInstance detailInstance)
             {
             if (null == element || null == detailInstance)
                 return false;
@@ -67,30 +64,29 @@ namespace Bentley.MicroStation.Templates.Support
             foreach (IECPropertyValue value in values)
                 {
                 string key = "style:" + value.AccessString;
-                if (element.Properties.TryGetValue (key, out string old) && old == value.StringValue)
+                if (element.TryGetValue (key, out string old) && old == value.StringValue)
                     continue;
-                element.Properties[key] = value.StringValue;
+                element[key] = value.StringValue;
                 changed = true;
                 }
             return changed;
             }
 
-        private static IEnumerable<ElementRecord> ElementsReferring (ECXDataTreeNode styleNode)
+        private static unsafe IEnumerable<IDictionary<string, string>> ElementsReferring (ECXDataTreeNode styleNode)
             {
-            List<ElementRecord> elements = new List<ElementRecord> ();
+            List<IDictionary<string, string>> elements = new List<IDictionary<string, string>> ();
             if (null == styleNode || 0 == styleNode.ElementID)
                 return elements;
-            foreach (ModelRecord model in HostStandIn.Session.ActiveFile.Models)
-                foreach (ElementRecord element in model.Elements)
-                    if (styleNode.ElementID == DetailSymbolRefXAttrUtils.GetTemplateReference (Bentley.IElementRef.For (element)))
-                        elements.Add (element);
+            foreach (IntPtr element in Mdl.dgnFileObj_getElementRefs (Mdl.mdlModelRef_getDgnFile (Mdl.mdlModelRef_getActive ())))
+                if (styleNode.ElementID == DetailSymbolRefXAttrUtils.GetTemplateReference (element))
+                    elements.Add (Mdl.elementRef_getProperties ((Bentley.IElementRef*)element));
             return elements;
             }
 
         /// <summary>Whether a detailing symbol of the active file refers to the style.</summary>
         public static bool IsStyleTemplateInUse (ECXDataTreeNode styleNode)
             {
-            foreach (ElementRecord element in ElementsReferring (styleNode))
+            foreach (IDictionary<string, string> element in ElementsReferring (styleNode))
                 return true;
             return false;
             }
@@ -99,7 +95,7 @@ namespace Bentley.MicroStation.Templates.Support
         public static int UpdateElementsAssociatedWithTemplate (ECXDataTreeNode styleNode, ECInstanceList originalInstanceList)
             {
             int updated = 0;
-            foreach (ElementRecord element in ElementsReferring (styleNode))
+            foreach (IDictionary<string, string> element in ElementsReferring (styleNode))
                 {
                 IECInstance styleInstance = styleNode.GetECInstanceByClassName (s_className);
                 if (ApplyInstanceProperties (element, styleInstance))

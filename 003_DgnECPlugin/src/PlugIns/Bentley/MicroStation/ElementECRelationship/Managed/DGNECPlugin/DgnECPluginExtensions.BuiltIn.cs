@@ -21,15 +21,20 @@ namespace Bentley.DGNECPlugin
 
     /// <summary>
     /// The plugin's own extension for the properties of the host's property enablers: a
-    /// PropertyEnablerPersistenceStrategies for the schemas of the enablers the PropertyManager holds.
+    /// PropertyEnablerPersistenceStrategies for the schemas of the enablers the PropertyManager holds (but the strategy
+    /// adapters', whose schemas their own strategies handle).
     /// </summary>
     internal sealed class ExtensionForPropertyEnablers : DgnECPluginExtension
     {
         protected internal override IEnumerable<PersistenceStrategy> GetPersistenceStrategies (DgnRepositoryConnection repositoryConnection)
         {
             List<IECSchema> schemas = new List<IECSchema> ();
+            List<IECSchema> adapted = new List<IECSchema> ();
+            foreach (IPropertyEnabler enabler in PropertyManager.Instance.ElementPropertyEnablers ?? new List<IPropertyEnabler> ())
+                if (enabler is StrategyAdapterForPropertyEnabler)
+                    adapted.Add (enabler.Schema);
             foreach (IECSchema schema in PropertyManager.Instance.SchemaList)
-                if (null != schema && !schemas.Contains (schema))
+                if (null != schema && !schemas.Contains (schema) && !adapted.Contains (schema))
                     schemas.Add (schema);
             if (0 == schemas.Count)
                 return new PersistenceStrategy[0];

@@ -11,8 +11,8 @@ namespace Bentley.DGNECPlugin
     public partial class DgnECRepositoryConnectionProvider
     {
         /// <summary>
-        /// Splits a location ("file|model"; empty, "ActiveModel" or "::" for the active model; a model of "DgnCacheP"
-        /// or "DgnModelRefP" for a cache or model handed in the extended parameters) into its file and model, and
+        /// Splits a location ("file|model"; empty, "|", "ActiveModel" or "::" for the active model; a model of
+        /// "DgnCacheP_as_IntPtr" or "DgnModelRefP_as_IntPtr" for a cache or model handed in the extended parameters) into its file and model, and
         /// checks that a file it names exists.
         /// </summary>
         private static void ParseAndPartiallyValidateLocation (string location, out string filePath, out string modelName)
@@ -23,8 +23,6 @@ namespace Bentley.DGNECPlugin
                 return;
 
             ECRepositoryConnectionHelper.ParseLocation (location, out filePath, out modelName);
-            if (string.IsNullOrEmpty (filePath) && string.IsNullOrEmpty (modelName))
-                throw ThrowingPolicy.Apply (new FailedToOpenException (CreateRepositoryIdentifier (location), Resources.GetLocalizedString (LocalizedStrings.ExceptionLocationShouldNotBeEmpty)));
             if (!string.IsNullOrEmpty (filePath) && !File.Exists (filePath))
                 throw ThrowingPolicy.Apply (new FailedToOpenException (CreateRepositoryIdentifier (location), Resources.GetLocalizedString (LocalizedStrings.CannotOpenDesignFile) + " " + filePath));
         }

@@ -1,6 +1,6 @@
 // Stand-in for Bentley.Internal.MicroStation.Session (MicroStation host API): the running session; a capability is
-// enabled unless the design file says "config CAPABILITY_<number> = false". Internal to this part: a public type of that
-// name would make "Session" ambiguous (or hide HostStandIn.Session) in code that imports both namespaces.
+// enabled unless the design file says "config CAPABILITY_<number> = false". Built into 010's assembly, internal to it: a
+// public type of that name would make "Session" ambiguous (or hide HostStandIn.Session) in code that imports both namespaces.
 namespace Bentley.Internal.MicroStation
 {
     internal class Session

@@ -1,6 +1,6 @@
 // Stand-in for Bentley.MicroStation.WinForms.ECPropertyPane.SelectionSetElementProvider (MicroStation property pane):
-// offers the elements of the selection set to a property pane. It implements this part's IElementListProvider, so it
-// is built with the part (the host stand-in's assembly can't see the part's interface).
+// offers the elements of the selection set to a property pane. It implements 010's IElementListProvider, so it is
+// built into 010's assembly (see 010_PropertyManager.csproj; the host stand-in's assembly can't see the part's interface).
 using System;
 using System.Collections;
 using System.Collections.Generic;

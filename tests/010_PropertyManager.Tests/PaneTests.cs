@@ -1,0 +1,89 @@
+using System.Linq;
+using System.Windows.Forms;
+using PropertyManager = Bentley.Properties.PropertyManager;
+using Bentley.ECObjects.Instance;
+using Bentley.ECObjects.UI;
+using Bentley.Internal.MicroStation;
+using Bentley.Internal.MicroStation.Elements;
+using Bentley.MicroStation.WinForms.ECPropertyPane;
+using Bentley.Properties;
+using HostStandIn;
+using Xunit;
+
+// The pane's jobs as the start runs them: the modal pane, values shown through the registered converters and
+// formatters, values typed into an object's row, an editor answered, links of a named group, a multiline's length.
+[Collection("host")]
+public class PaneTests
+{
+    static ElementRecord Add(string line) => Session.ActiveModel.Add(DesignFile.Parse("element " + line).Models[0].Elements[0]);
+
+    static IECInstance Properties(object source, string className) =>
+        (source is ElementRecord record ? PropertyManager.Instance.GetElementProperties(Element.FromRecord(record), ECPropertyPane.PropertyCategory.All, true)
+            : PropertyManager.Instance.GetObjectProperties(source)).First(i => i.ClassDefinition.Name == className);
+
+    // What the host does with a dialog the user answers: after the dialog opens, fills a field and presses OK.
+    static void Answer(string title, string field, string value)
+    {
+        var timer = new Timer { Interval = 200 };
+        timer.Tick += (sender, e) =>
+        {
+            var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text.StartsWith(title));
+            if (form == null) return;
+            timer.Stop();
+            if (field != null) form.Controls.Find(field, true)[0].Text = value;
+            (form.AcceptButton as Button)?.PerformClick();
+            form.Close();
+        };
+        timer.Start();
+    }
+
+    [Fact]
+    public void TheModalPaneListsTheSelectionAndCloses()
+    {
+        PropertyManagerTests.Load();
+        Session.SelectionSet.Add(Session.ActiveModel.Elements[0]);
+        Answer("MicroStation", null, null);
+        var output = Session.RunKeyin("PMGR FROMSELECTIONMODAL");
+        Assert.Contains("MstnLineSegments.TotalLength = 0.01", output);
+    }
+
+    [Fact]
+    public void ValuesShowThroughTheirConvertersAndFormatters()
+    {
+        PropertyManagerTests.Load();
+        var arc = Properties(Add("Arc radius=1000 sweep=6.2831853 5,5,0"), "MstnArc");
+        Assert.Equal("3.1416 Sq m", ElementPropertyPane.DisplayText(arc["Area"]));
+        Assert.Equal("360°", ElementPropertyPane.DisplayText(arc["SweepAngle"]));
+        Assert.Equal(4.0, Properties(Add("Multiline profiles=-500;500 0,0,0 4000,0,0"), "MstnLineSegments")["TotalLength"].DoubleValue, 9);
+    }
+
+    [Fact]
+    public void ObjectValuesTypedIntoThePaneAreWrittenToTheFile()
+    {
+        PropertyManagerTests.Load("config TEXTSTYLES = Std\n");
+        ElementPropertyPane.SetText(Properties(TextStyle.GetAll(false)[0], "GeneralTextStyleObjProperties")["Height"], "2.5");
+        Assert.Equal("height=2500", Session.ActiveFile.ConfigVariables["TEXTSTYLE_Std"]);
+        ElementPropertyPane.SetText(Properties(new ReferenceAttachment(Session.ActiveModel, "site"), "AttachmentModelProperties")["Display"], "Off");
+        Assert.Equal("Off", ElementPropertyPane.DisplayText(Properties(new ReferenceAttachment(Session.ActiveModel, "site"), "AttachmentModelProperties")["Display"]));
+    }
+
+    [Fact]
+    public void TheViewTypeEditorWritesTheTypeChosenInItsDropDown()
+    {
+        PropertyManagerTests.Load();
+        var view = Add("View name=Front 0,0,0 10,10,0");
+        Answer("drop-down", "Value", "Drawing");
+        Assert.True(ElementPropertyPane.EditValue(Properties(view, "MstnView")["Type"]));
+        Assert.Equal("Drawing", Properties(view, "MstnView")["Type"].StringValue);
+    }
+
+    [Fact]
+    public void ANamedGroupShowsTheNamesOfItsLinks()
+    {
+        PropertyManagerTests.Load();
+        var group = Add("NamedGroup id=50 name=Beams link.spec=/tmp/spec.txt");
+        var links = Properties(new Bentley.Internal.MicroStation.Elements.NamedGroup(Bentley.IElementRef.For(group), System.IntPtr.Zero), "NGDesignLinksProperties")["Links"];
+        Assert.Equal("1", ElementPropertyPane.DisplayText(links));
+        Assert.Equal(new object[] { "spec" }, links.NativeValue);
+    }
+}

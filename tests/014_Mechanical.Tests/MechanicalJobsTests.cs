@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Bentley.Building.Mechanical.Api;
+using Bentley.Building.Mechanical.Components;
+using Bentley.Geometry;
+using Host.Joins;
+using HostStandIn;
+using Xunit;
+
+// The jobs OpenPlant's commands and the pane reach, as the host joins them (stubs/Host/Joins/014_Mechanical.cs, 019's).
+public partial class MechanicalTests
+{
+    static string JobsDesignFile()
+    {
+        var specs = Path.Combine(Path.GetTempPath(), "014specs" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(specs);
+        File.WriteAllText(Path.Combine(specs, "CS150"), "PIPE NOMINAL_DIAMETER=4 LENGTH=6000\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=3\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=1.5\n");
+        return "config OPM_DIR_SPECS = " + specs + Path.DirectorySeparatorChar + "\nconfig OPM_SPECPLUGIN_CURRENTSOURCE = OPM\nconfig OPM_ACTIVE_SPEC = CS150\n" +
+            "config OPM_PREF_DESIGN_STATE = Proposed\nnamedexpression OP_SYMBOLOGY_PIPING = \"BY_LEVEL:Pipe_\" & OPITEM.SPECIFICATION\nlevel Pipe_CS150 color=3\n";
+    }
+
+    static string Output(Action keyin)
+    {
+        var saved = Session.Out;
+        Session.Out = new StringWriter();
+        try { keyin(); return Session.Out.ToString(); }
+        finally { Session.Out = saved; }
+    }
+
+    [Fact]
+    public unsafe void PlacedGraphicsTakeTheLevelAndColourOfTheirNamedExpression()
+    {
+        Bentley.MicroStation.AddIn.LoadLibraryAddIn("bentley.expressionevaluator", "EVALUATOR", "");
+        var pipe = BMECInstanceManager.Instance.CreateECInstance("PIPE");
+        pipe["SPECIFICATION"].StringValue = "CS150";
+        var line = new BMApplication().CreateLineElement(DPoint3d.FromXYZ(0, 0, 0), DPoint3d.FromXYZ(5, 0, 0));
+        BMECApi.SetElementListSymbology(new List<ElementHolder> { line }, 0, -1, SymbologyTypeLookup.GetModelSymbology(BMSymbolBasisType.PipingSymbology), new BMECObject(pipe));
+        var placed = Session.ActiveModel.Find(Mdl.mdlElmdscr_add(line.GetElementDescr(false)));
+        Assert.Equal("Pipe_CS150", placed.Level);
+        Assert.Equal(3, placed.Color);
+    }
+
+    [Fact]
+    public void ThePaneFindsTheBendRadiusConverterByExtendedTypeAndListsTheSpecRadii()
+    {
+        var shown = Output(() => TypeConverterJoin.Show("PIPE_BEND BEND_POINT_RADIUS SPECIFICATION=CS150 NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=3"));
+        Assert.Contains("extended type BEND_POINT_RADIUS_LIST: BendRadiusTypeConverter", shown);
+        Assert.Contains("values: 1.5, 3", shown);
+        Assert.Equal(3.0, new BendRadiusTypeConverter().ConvertFrom("3R"));
+    }
+
+    [Fact]
+    public void SpecQueriesGiveTheActiveSpecRowsFilledWithThePreferences()
+    {
+        var pipe = BMECInstanceManager.Instance.Schema.GetClass("PIPE");
+        var rows = MechanicalJobsJoin.Api.RunSpecQuery(pipe, 4.0, "", true, null);
+        Assert.Equal("6000", Assert.Single(rows)["LENGTH"].StringValue);
+        Assert.Equal("CS150", rows[0]["SPECIFICATION"].StringValue);
+        Assert.Equal("Proposed", rows[0]["DESIGN_STATE"].StringValue);
+        Assert.Empty(MechanicalJobsJoin.Api.RunSpecQuery(pipe, 3.0, "", true, null));
+    }
+
+    [Fact]
+    public void RecentlyUsedValuesComeBackOnTheNextInstanceOfTheClass()
+    {
+        var shown = Output(() => MechanicalJobsJoin.Mru("PIPE LINENUMBER=L-7 LENGTH=12"));
+        Assert.Contains("recently used values:", shown);
+        Assert.Contains("LINENUMBER=L-7, LENGTH=12", shown);
+    }
+
+    [Fact]
+    public unsafe void TheViewsClipVolumeIsPromotedAndDemoted()
+    {
+        var view = new Bentley.Ustn.DynamicViewSettings();
+        Assert.Equal(0, BMECApi.Instance.PromoteView(&view));
+        Assert.True(BMECApi.Instance.IsPromotedView(&view));
+        Assert.Equal(0, BMECApi.Instance.DemoteView(&view));
+        Assert.False(BMECApi.Instance.IsPromotedView(&view));
+        Assert.Equal(-1, BMECApi.Instance.PromoteView(null));
+    }
+}
