@@ -297,7 +297,7 @@ namespace Bentley.Building.Mechanical.Api
             if (0 != elementId)
                 _instance.InstanceId = Bentley.DGNECPlugin.DgnECPersistence.CreatePartialInstanceId(api.Connection, (IntPtr)_modelRef, (ulong)elementId);
 
-            // its ports (and what else it holds) are stored on its element too, then the relationships to them
+            // its ports (and what else it holds, each on an element of its own), then the relationships to them
             List<IECRelationshipInstance> held = new List<IECRelationshipInstance>();
             foreach (IECRelationshipInstance relationship in _instance.GetRelationshipInstances())
                 if (relationship.Source == _instance && !DGNECPluginUtils.IsPersistentId(relationship.Target.InstanceId))
@@ -306,11 +306,7 @@ namespace Bentley.Building.Mechanical.Api
             {
                 changeSet.Add(_instance, ChangeSetElementState.Added);
                 foreach (IECRelationshipInstance relationship in held)
-                {
-                    if (0 != elementId)
-                        relationship.Target.InstanceId = _instance.InstanceId;
                     changeSet.Add(relationship.Target, ChangeSetElementState.Added);
-                }
                 api.BMPersistenceService.CommitChangeSet(api.Connection, changeSet);
             }
             using (ChangeSet changeSet = new ChangeSet())

@@ -3,7 +3,8 @@
 // is a component record, '#' starts a comment:
 //   CLASS KEY=VALUE ...          a piping component of that EC class (NOMINAL_DIAMETER, STANDARD, any property)
 //   hvac CLASS KEY=VALUE ...     an HVAC component
-// A property may be named CLASS.PROPERTY; a query is "[KEY] = VALUE" conditions joined by AND.
+// A property may be named CLASS.PROPERTY; a query is "[KEY] = VALUE" conditions joined by AND (VALUE may list
+// alternatives, a|b, as OpenPlant's fastener queries hand them).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +55,7 @@ namespace Bentley.Catalog.OpenPlantPhysical
                 if (eq < 0) throw new FormatException("query condition needs [KEY] = VALUE: " + condition);
                 var key = condition.Substring(0, eq).Trim().Trim('[', ']');
                 var value = condition.Substring(eq + 1).Trim().Trim('\'');
-                if (!record.Values.TryGetValue(key, out var actual) || actual != value) return false;
+                if (!record.Values.TryGetValue(key, out var actual) || !value.Split('|').Contains(actual)) return false;
             }
             return true;
         }

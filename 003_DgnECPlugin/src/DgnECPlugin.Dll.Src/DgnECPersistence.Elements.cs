@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.EC.Persistence;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
@@ -29,13 +30,15 @@ namespace Bentley.DGNECPlugin
         }
 
         /// <summary>
-        /// The instances stored on the element, with their related instances to that depth.
+        /// The instances stored on the element (not the element's own property-enabler instances), with their related
+        /// instances to that depth.
         /// </summary>
         public static unsafe IList<IECInstance> GetAllInstancesOnElement (Bentley.ECSystem.Repository.RepositoryConnection connection, System.IntPtr elementRef, System.IntPtr modelRef,
             LoadModifiers loadModifiersForInstances, LoadModifiers loadModifiersForRelatedInstances, int relationDepth, Bentley.Collections.IExtendedParameters extendedParameters)
         {
-            return DgnECRepository.GetAllInstancesOnElement (Utils.GetDgnRepositoryConnection (connection), (IElementRef*)elementRef, (DgnModelRef*)modelRef,
-                loadModifiersForInstances, loadModifiersForRelatedInstances, relationDepth, extendedParameters);
+            DgnRepositoryConnection dgnConnection = Utils.GetDgnRepositoryConnection (connection);
+            return DgnECRepository.GetAllInstancesOnElement (dgnConnection, (IElementRef*)elementRef, (DgnModelRef*)modelRef, loadModifiersForInstances, loadModifiersForRelatedInstances,
+                relationDepth, extendedParameters).Where (i => !(dgnConnection.GetStrategy (i.ClassDefinition.Schema) is PropertyEnablerPersistenceStrategies)).ToList ();
         }
 
         /// <summary>

@@ -60,7 +60,8 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec place")]
-        public static void Place(string unparsed)
+        public static void Place(string unparsed) { try { PlaceX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
+        public static void PlaceX(string unparsed)
         {
             var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var instance = words.Length == 0 ? null : Create(words[0]);
@@ -248,16 +249,13 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec connect")]
-        public static void Connect(string unparsed)
+        public static void Connect(string unparsed) { try { ConnectX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
+        public static void ConnectX(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);
             if (b == null) return;
             var pairs = Mating(a, b);
-            foreach (var i in Bentley.DGNECPlugin.DgnECPersistence.GetAllInstancesOnElement(Api.Connection, (IntPtr)Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache(Mdl.mdlModelRef_getActive()), 1), (IntPtr)Mdl.mdlModelRef_getActive(), Bentley.EC.Persistence.LoadModifiers.None, Bentley.EC.Persistence.LoadModifiers.None, 0, Bentley.Collections.ExtendedParameters.Create()))
-                Session.Out.WriteLine("DEBUG2 " + i.InstanceId + " " + i.GetRelationshipInstances().Count);
-            foreach (var st in Bentley.DGNECPlugin.Utils.GetDgnRepositoryConnection(Api.Connection).RegisteredStrategies) Session.Out.WriteLine("DEBUG3 " + st.GetType().Name + " " + st.SupportsSchema(a.Instance.ClassDefinition.Schema));
-            Session.Out.WriteLine("DEBUG " + a.Instance.GetRelationshipInstances().Count + " " + a.Ports.Count + " " + string.Join(";", a.Ports.Select(p => p.Location.ToString())));
             if (pairs.Count == 0) Session.Out.WriteLine("no ports at the same location");
             foreach (var pair in pairs)
             {
@@ -270,13 +268,17 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec fasteners")]
-        public static void Fasteners(string unparsed)
+        public static void Fasteners(string unparsed) { try { FastenersX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
+        public static void FastenersX(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);
             if (b == null) return;
             foreach (var pair in Mating(a, b))
             {
+                Session.Out.WriteLine("PROBE port " + pair.Item1.Instance.InstanceId + " all: " + string.Join(",", Api.GetAllRelatedInstance(pair.Item1.Instance).Cast<IECInstance>().Select(i => i.ClassDefinition.Name + " " + i.InstanceId)));
+                var full = Api.FindAllInformationOnInstance(pair.Item1.Instance);
+                Session.Out.WriteLine("PROBE full " + full.InstanceId + " rels " + string.Join(",", full.GetRelationshipInstances().Select(r => r.ClassDefinition.Name + ":" + r.Source.InstanceId + "->" + r.Target.InstanceId)));
                 var utility = new FastenerPlacementUtility();
                 utility.Init(a, b, pair.Item1, pair.Item2);
                 utility.QueryFromSpec(a, b, pair.Item1, pair.Item2);
@@ -308,7 +310,8 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec autofit")]
-        public static void AutoFit(string unparsed)
+        public static void AutoFit(string unparsed) { try { AutoFitX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
+        public static void AutoFitX(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);

@@ -199,10 +199,11 @@ namespace Host.Joins
         [HostKeyin("host plant rss")]
         public static void Rss(string unparsed)
         {
-            var feed = new OpenPlantRSSFeed();
-            feed.Show();
             var page = WorkspaceUtilities.GetSettingFolder() + "rss.html";
-            if (System.IO.File.Exists(page)) Session.Out.WriteLine(page + ":\n" + System.IO.File.ReadAllText(page));
+            var before = System.IO.File.Exists(page) ? System.IO.File.GetLastWriteTimeUtc(page) : DateTime.MinValue;
+            new OpenPlantRSSFeed().Show();
+            if (System.IO.File.Exists(page) && System.IO.File.GetLastWriteTimeUtc(page) > before)
+                Session.Out.WriteLine(page + ":\n" + System.IO.File.ReadAllText(page));
         }
 
         static PlantPropertyManager enabler;

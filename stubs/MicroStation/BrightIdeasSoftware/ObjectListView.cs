@@ -38,7 +38,9 @@ namespace BrightIdeasSoftware
         public SortOrder PrimarySortOrder { get; set; }
         public OLVColumn AlwaysGroupByColumn { get; set; }
         public BaseRenderer DefaultRenderer { get; set; }
-        public IModelFilter ModelFilter { get; set; }
+        IModelFilter modelFilter;
+        /// <summary>Shows only the objects it accepts: setting it rebuilds the list.</summary>
+        public IModelFilter ModelFilter { get => modelFilter; set { modelFilter = value; BuildList(); } }
         public string MenuLabelSortAscending { get; set; }
         public string MenuLabelSortDescending { get; set; }
         public string MenuLabelGroupBy { get; set; }

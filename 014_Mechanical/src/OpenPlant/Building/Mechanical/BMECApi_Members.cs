@@ -159,33 +159,15 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Returns the model, element and local key an instance id names ("DGNEC::model::element[::local key]").
+        /// Returns the model, element and local key an instance id of the DGN connection names (003 reads it).
         /// </summary>
         public unsafe bool GetElementRefInfo(out DgnModelRef* modelRef, out IElementRef* elementRef, out string localKey, string instanceId)
         {
             modelRef = null;
             elementRef = null;
             localKey = null;
-
-            string prefix = Bentley.DGNECPlugin.DgnECPersistence.InstanceIdPrefix;
-            if (String.IsNullOrEmpty(instanceId) || !instanceId.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
-                return false;
-
-            string[] parts = instanceId.Substring(prefix.Length).Split(new string[] { Bentley.DGNECPlugin.DgnECPersistence.LocalKeySeparator }, StringSplitOptions.None);
-            long modelPtr, elementId;
-            if (parts.Length < 2 || !Int64.TryParse(parts[0], System.Globalization.NumberStyles.HexNumber, null, out modelPtr)
-                || !Int64.TryParse(parts[1], System.Globalization.NumberStyles.HexNumber, null, out elementId))
-                return false;
-
-            IElementRef* found = Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache((DgnModelRef*)modelPtr), (ulong)elementId);
-            if (null == found)
-                return false;
-
-            modelRef = (DgnModelRef*)modelPtr;
-            elementRef = found;
-            if (parts.Length > 2)
-                localKey = String.Join(Bentley.DGNECPlugin.DgnECPersistence.LocalKeySeparator, parts, 2, parts.Length - 2);
-            return true;
+            return !String.IsNullOrEmpty(instanceId) && Bentley.DGNECPlugin.Utils.TryGetElementInfo(
+                Bentley.DGNECPlugin.Utils.GetDgnRepositoryConnection(Connection), instanceId, out modelRef, out elementRef, out localKey);
         }
 
         /// <summary>
