@@ -266,8 +266,9 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
-        /// Creates the component in the active model: its component's graphics (none when it hands none), moved by the
-        /// object's transform, are added to the model and the instance is persisted on the first element. Returns 0 when done.
+        /// Creates the component in the active model: its component's graphics and ports, moved by the object's transform,
+        /// are added to the model and the instance is persisted on the first element (a non-graphic one when it hands no
+        /// graphics). Returns 0 when done.
         /// </summary>
         public unsafe int Create()
         {
@@ -291,13 +292,19 @@ namespace Bentley.Building.Mechanical.Api
                     if (0 == elementId)
                         elementId = id;
                 }
+                foreach (Port port in _ports)
+                {
+                    port.Location = _transform.Multiply(port.Location);
+                    port.Direction = _transform.Matrix.Multiply(port.Direction);
+                }
             }
 
             _modelRef = Mdl.mdlModelRef_getActive();
-            if (0 != elementId)
-                _instance.InstanceId = Bentley.DGNECPlugin.DgnECPersistence.CreatePartialInstanceId(api.Connection, (IntPtr)_modelRef, (ulong)elementId);
+            if (0 == elementId)     // no graphics: a non-graphic element holds it
+                elementId = (long)Mdl.elementRef_getElemID(Mdl.mdlECInstanceHost_create(_modelRef));
+            _instance.InstanceId = Bentley.DGNECPlugin.DgnECPersistence.CreatePartialInstanceId(api.Connection, (IntPtr)_modelRef, (ulong)elementId);
 
-            // its ports (and what else it holds, each on an element of its own), then the relationships to them
+            // its ports (and what else it holds), each on a component element of its first element, then the relationships
             List<IECRelationshipInstance> held = new List<IECRelationshipInstance>();
             foreach (IECRelationshipInstance relationship in _instance.GetRelationshipInstances())
                 if (relationship.Source == _instance && !DGNECPluginUtils.IsPersistentId(relationship.Target.InstanceId))
@@ -306,7 +313,11 @@ namespace Bentley.Building.Mechanical.Api
             {
                 changeSet.Add(_instance, ChangeSetElementState.Added);
                 foreach (IECRelationshipInstance relationship in held)
+                {
+                    relationship.Target.InstanceId = Bentley.DGNECPlugin.DgnECPersistence.CreatePartialInstanceId(api.Connection, (IntPtr)_modelRef,
+                        Mdl.elementRef_getElemID(Mdl.mdlECInstanceHost_createComponent(Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache(_modelRef), (ulong)elementId))));
                     changeSet.Add(relationship.Target, ChangeSetElementState.Added);
+                }
                 api.BMPersistenceService.CommitChangeSet(api.Connection, changeSet);
             }
             using (ChangeSet changeSet = new ChangeSet())

@@ -15,7 +15,8 @@ public partial class MechanicalTests
     {
         var specs = Path.Combine(Path.GetTempPath(), "014specs" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(specs);
-        File.WriteAllText(Path.Combine(specs, "CS150"), "PIPE NOMINAL_DIAMETER=4 LENGTH=6000\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=3\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=1.5\n");
+        File.WriteAllText(Path.Combine(specs, "CS150"), "PIPE NOMINAL_DIAMETER=4 LENGTH=6000\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=3\nPIPE_BEND NOMINAL_DIAMETER=4 BEND_POINT_RADIUS=1.5\n" +
+            "GASKET NOMINAL_DIAMETER=4 THICKNESS=3\nPIPE_ELBOW_90_DEGREE_LONG_RADIUS NOMINAL_DIAMETER=4 DESIGN_LENGTH_CENTER_TO_OUTLET_END=15 PORTS=2\n");
         return "config OPM_DIR_SPECS = " + specs + Path.DirectorySeparatorChar + "\nconfig OPM_SPECPLUGIN_CURRENTSOURCE = OPM\nconfig OPM_ACTIVE_SPEC = CS150\n" +
             "config OPM_PREF_DESIGN_STATE = Proposed\nnamedexpression OP_SYMBOLOGY_PIPING = \"BY_LEVEL:Pipe_\" & OPITEM.SPECIFICATION\nlevel Pipe_CS150 color=3\n";
     }
@@ -59,6 +60,32 @@ public partial class MechanicalTests
         Assert.Equal("CS150", rows[0]["SPECIFICATION"].StringValue);
         Assert.Equal("Proposed", rows[0]["DESIGN_STATE"].StringValue);
         Assert.Empty(MechanicalJobsJoin.Api.RunSpecQuery(pipe, 3.0, "", true, null));
+    }
+
+    /// <summary>Places a pipe with one port at the origin facing that way; the id of its element.</summary>
+    static string PlacePipe(string endPreparation, string direction) =>
+        Output(() => MechanicalJoin.Place("PIPE SPECIFICATION=CS150 NOMINAL_DIAMETER=4 PORTS=1 PORT.NOMINAL_DIAMETER=4 PORT.END_PREPARATION=" + endPreparation + " PORT." + direction))
+            .Split('\n')[0].Replace("placed on element ", "").Trim();
+
+    [Fact]
+    public void PortsOfMatchingEndsAreJoinedAndTheSpecGivesTheJointsGasket()
+    {
+        string a = PlacePipe("FLANGED", "DIRECTION_Z=1"), b = PlacePipe("FLANGED", "DIRECTION_X=-1"), c = PlacePipe("BUTT_WELD", "DIRECTION_X=1");
+        Assert.Contains("no joint", Output(() => MechanicalJobsJoin.Fasteners(a + " " + b)));
+        var connected = Output(() => MechanicalJobsJoin.Connect(a + " " + b));
+        Assert.Contains("connected\nJOINT", connected.Replace("\r", ""));
+        Assert.Contains("TYPE=FLANGED_JOINT", connected);
+        Assert.Contains("THICKNESS=3", Output(() => MechanicalJobsJoin.Fasteners(a + " " + b)));
+        Assert.StartsWith("not connected", Output(() => MechanicalJobsJoin.Connect(b + " " + c)));   // no joint type for FLANGED to BUTT_WELD
+    }
+
+    [Fact]
+    public void AutoFittingPlacesTheElbowTheRulesGiveForTheAngle()
+    {
+        string a = PlacePipe("FLANGED", "DIRECTION_Z=1"), b = PlacePipe("FLANGED", "DIRECTION_X=-1");
+        Assert.StartsWith("no fitting", Output(() => MechanicalJobsJoin.AutoFit(a + " " + b + " Hvac")));
+        Assert.StartsWith("fitting created", Output(() => MechanicalJobsJoin.AutoFit(a + " " + b + " Piping LONG")));
+        Assert.StartsWith("DGNEC::", Output(() => DgnECPluginJoin.Query("PIPE_ELBOW_90_DEGREE_LONG_RADIUS")));   // the elbow, in the DGN
     }
 
     [Fact]

@@ -15,9 +15,12 @@ public partial class MechanicalTests
     static MechanicalTests()
     {
         Session.Reset();
-        Session.ActiveFile = DesignFile.Parse("config OPM_DIR_SCHEMAS = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas") +
+        Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly);   // the DGN EC plugin, as the host loads it
+        var designFile = Path.Combine(Path.GetTempPath(), "014tests" + Guid.NewGuid().ToString("N") + ".dgn.txt");   // a file the DGN connection names
+        File.WriteAllText(designFile, "config OPM_DIR_SCHEMAS = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas") +
             "\nconfig OPM_DIR_WORKSPACE_SYSTEM = " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Workspace") + Path.DirectorySeparatorChar +
-            "\nconfig OPM_PRIMARY_SCHEMA = BuildingMechanical.01.00\nconfig OPM_TRIMMED_ELBOW_ANGLE_TOL = 0.5\n" + JobsDesignFile());
+            "\nconfig OPM_PRIMARY_SCHEMA = BuildingMechanical.01.00\nconfig OPM_SUPPLEMENTAL_SCHEMA = JointTypeMap.01.00\nconfig OPM_TRIMMED_ELBOW_ANGLE_TOL = 0.5\n" + JobsDesignFile());
+        Session.OpenDesignFile(designFile);
     }
 
     static object CallByName(string typeName, string method, object target, params object[] args) =>
@@ -60,7 +63,7 @@ public partial class MechanicalTests
     }
 
     [Fact]
-    public void CreatingAnObjectPersistsItsInstanceAndRaisesTheEvent()
+    public unsafe void CreatingAnObjectPersistsItsInstanceAndRaisesTheEvent()
     {
         var api = BMECApi.Instance;
         IECInstance persisted = null;
@@ -69,10 +72,11 @@ public partial class MechanicalTests
         Assert.NotNull(BMECInstanceManager.Instance.Schema);
         var pipe = BMECInstanceManager.Instance.CreateECInstance("PIPE");
         pipe["SPECIFICATION"].StringValue = "CS150";
+        Host.Joins.MechanicalJoin.ImportSchema();
         Assert.Equal(0, new BMECObject(pipe).Create());
         Assert.Same(pipe, persisted);
         Assert.Equal(InstancePersistedReason.Created, reason);
-        Assert.Contains(pipe, api.Connection.Instances);
+        Assert.Equal("CS150", api.FindInstance(api.GetElementRef(pipe), Mdl.mdlModelRef_getActive())["SPECIFICATION"].StringValue);   // read back from the DGN
     }
 
     [Fact]

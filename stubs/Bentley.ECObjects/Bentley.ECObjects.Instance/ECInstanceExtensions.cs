@@ -56,12 +56,10 @@ namespace Bentley.ECObjects.Instance
         }
 
         /// <summary>Adds a new relationship of that class between the owner and the related instance (the owner is the
-        /// source going forward, the target going backward); the one it holds already when it has that id.</summary>
+        /// source going forward, the target going backward).</summary>
         public static IECRelationshipInstance Add(this IECRelationshipInstanceCollection collection, Bentley.ECObjects.Schema.IECRelationshipClass relationshipClass,
             Bentley.EC.Persistence.Query.RelatedInstanceDirection direction, IECInstance related, string instanceId)
         {
-            foreach (var held in collection)
-                if (instanceId != null && held.InstanceId == instanceId && held.ClassDefinition.Name == relationshipClass.Name) return held;
             var relationship = (IECRelationshipInstance)relationshipClass.CreateInstance();
             var owner = collection.Owner;
             bool forward = direction == Bentley.EC.Persistence.Query.RelatedInstanceDirection.Forward;

@@ -55,7 +55,7 @@ namespace Bentley.ECObjects.Instance
         internal void OnPropertyValueChanged(ECPropertyValue value) =>
             ECPropertyValueChanged?.Invoke(this, new ECPropertyValueChangedEventArgs(value));
 
-        /// <summary>A copy with the same id and values (those of struct members too) and no event handlers.</summary>
+        /// <summary>A copy with the same id and values (those of struct members and arrays too) and no event handlers.</summary>
         public object Clone()
         {
             var copy = new StandaloneECInstance(ClassDefinition) { InstanceId = InstanceId };
@@ -64,6 +64,15 @@ namespace Bentley.ECObjects.Instance
             foreach (var value in values.Values.OfType<ECStructValue>())
                 foreach (var member in value.Where(m => !m.IsNull && !(m is IECStructValue)))
                     copy.GetPropertyValue(value.AccessString + "." + member.Property.Name).NativeValue = member.NativeValue;
+            foreach (var array in values.Values.OfType<ECArrayValue>())
+                for (int index = 0; index < array.Count; index++)
+                {
+                    var target = ((ECArrayValue)copy.GetPropertyValue(array.AccessString))[index];
+                    if (array[index] is IECStructValue element)
+                        foreach (var member in element.Where(m => !m.IsNull && !(m is IECStructValue)))
+                            ((IECStructValue)target).GetPropertyValue(member.Property.Name).NativeValue = member.NativeValue;
+                    else if (!array[index].IsNull) target.NativeValue = array[index].NativeValue;
+                }
             copy.IsReadOnly = IsReadOnly;
             return copy;
         }

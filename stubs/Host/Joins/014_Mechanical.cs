@@ -3,12 +3,12 @@
 // BMECObject.Create (graphics of the component script, instance persisted in the model); the other parts reach
 // 014 by name (FindConfigVariableName, CreateECInstance, Show*Message, MarkFeature). These key-ins call the same entries:
 //   host bmec config NAME | host bmec instance CLASS
-//   host bmec place CLASS [PORTS=n [PORT.PROPERTY=VALUE ...]] [ON=CLASS [ON.PROPERTY=VALUE ...]] [PROPERTY=VALUE ...]
+//   host bmec place CLASS [PORTS=n [PORT.PROPERTY=VALUE ...]] [ON=CLASS [ON.PROPERTY=VALUE ...]] [AT=X,Y,Z] [PROPERTY=VALUE ...]
 // PORTS=n relates n FLUID_PORT instances (PORT_SEQUENCE_NUMBER 1..n) as the catalog hands a piping component
 // (PIPING_COMPONENT_HAS_PORT, or the relationship HAS_PORT=NAME names, e.g. NOZZLE_HAS_PORT); PORT.PROPERTY=VALUE sets a property of each of them (the catalog's size, e.g.
 // PORT.NOMINAL_DIAMETER=10 PORT.OUTSIDE_DIAMETER=10). ON=CLASS hands an instance of CLASS (with its ON.PROPERTY values)
 // as BMECObject.RelatedInstance: the pipe a support sits on, or the equipment a NOZZLE or LUGS is placed on (TO=x,y,z:dx,dy,dz
-// the port the nozzle is to reach; see 015_ComponentLibrary.cs).
+// the port the nozzle is to reach; see 015_ComponentLibrary.cs). AT=X,Y,Z places it at that point (its graphics and ports moved).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,9 +59,26 @@ namespace Host.Joins
             if (null != instance) Print(instance);
         }
 
+        /// <summary>Relates n FLUID_PORT instances (PORT_SEQUENCE_NUMBER 1..n, with the PORT. values) to the component, as the
+        /// catalog hands them; false when the schema has no FLUID_PORT.</summary>
+        public static bool AddPorts(IECInstance instance, int count, string hasPort, IEnumerable<string[]> portValues)
+        {
+            for (int i = 1; i <= count; i++)
+            {
+                var port = Create("FLUID_PORT");
+                if (null == port) return false;
+                port["PORT_SEQUENCE_NUMBER"].IntValue = i;
+                foreach (var value in portValues) port[value[0].Substring(5)].StringValue = value[1];
+                var relationship = (IECRelationshipInstance)((BMECInstanceManager.Instance.Schema.GetClass(hasPort) as IECRelationshipClass)
+                    ?? new ECRelationshipClass(hasPort)).CreateInstance();
+                relationship.Source = instance;
+                relationship.Target = port;
+            }
+            return true;
+        }
+
         [HostKeyin("host bmec place")]
-        public static void Place(string unparsed) { try { PlaceX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
-        public static void PlaceX(string unparsed)
+        public static unsafe void Place(string unparsed)
         {
             var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var instance = words.Length == 0 ? null : Create(words[0]);
@@ -79,26 +96,18 @@ namespace Host.Joins
                     foreach (var value in onValues) on[value[0].Substring(3)].StringValue = value[1];
                     continue;
                 }
-                if (pair[0] == "HAS_PORT" || pair[0] == "TO") continue;
+                if (pair[0] == "HAS_PORT" || pair[0] == "TO" || pair[0] == "AT") continue;
                 if (pair[0] != "PORTS") { instance[pair[0]].StringValue = pair[1]; continue; }
-                for (int i = 1; i <= int.Parse(pair[1]); i++)
-                {
-                    var port = Create("FLUID_PORT");
-                    if (null == port) return;
-                    port["PORT_SEQUENCE_NUMBER"].IntValue = i;
-                    foreach (var value in portValues) port[value[0].Substring(5)].StringValue = value[1];
-                    var relationship = (IECRelationshipInstance)((BMECInstanceManager.Instance.Schema.GetClass(hasPort) as IECRelationshipClass)
-                        ?? new ECRelationshipClass(hasPort)).CreateInstance();
-                    relationship.Source = instance;
-                    relationship.Target = port;
-                }
+                if (!AddPorts(instance, int.Parse(pair[1]), hasPort, portValues)) return;
             }
             var placed = new BMECObject(instance) { RelatedInstance = on };
+            foreach (var at in pairs.Where(p => p[0] == "AT").Select(p => p[1].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()))
+                placed.Transform3d = new Bentley.Geometry.DTransform3d(1, 0, 0, at[0], 0, 1, 0, at[1], 0, 0, 1, at[2]);
             // a nozzle or lugs ON equipment: the host's nozzle manager hands them their points (NozzleManagerJoin, 015)
             if (null != on && !NozzleManagerJoin.PlaceOnEquipment(placed, on, pairs.Where(p => p[0] == "TO").Select(p => p[1]).FirstOrDefault())) return;
             ImportSchema();
             var status = placed.Create();
-            Session.Out.WriteLine(status == 0 ? "placed" : "not placed: " + status);
+            Session.Out.WriteLine(status == 0 ? "placed on element " + Mdl.elementRef_getElemID(BMECApi.Instance.GetElementRef(instance)) : "not placed: " + status);
             Print(instance);
         }
     }
@@ -113,7 +122,7 @@ namespace Host.Joins
     //   host bmec connect ID1 ID2             ConnectPorts of the ports at the same location, the joints made
     //   host bmec fasteners ID1 ID2           FastenerPlacementUtility: the fasteners the spec gives for the joint
     //   host bmec replace ID CLASS [P=V ...]  ReplaceComponentEx by a new component of CLASS
-    //   host bmec autofit ID1 ID2             AutoFittingManager: the fitting for the two components at their ports
+    //   host bmec autofit ID1 ID2 DISCIPLINE [ELBOW_RADIUS]   AutoFittingManager: the fitting the rules give at their ports
     //   host bmec mru CLASS P=V ...           MRULookups: values set on one instance come back on the next of the class
     //   host bmec match ID1 ID2 DISCIPLINE    BMECInstanceMatchTool: ID2 takes ID1's match properties
     //   host bmec locate X,Y,Z                LocateObjectAtPoint / ScanObjectsAtPoint
@@ -148,7 +157,11 @@ namespace Host.Joins
                         var row = BMECInstanceManager.Instance.CreateECInstance(ecClass.Name) ?? ecClass.CreateInstance();
                         Set(row, "SPECIFICATION", spec);
                         Set(row, "NOMINAL_DIAMETER", size.ToString());
-                        if (DatabaseUtilities.SpecReader.UpdateInstanceFromSpec(row) != null) rows.Add(row);
+                        if (DatabaseUtilities.SpecReader.UpdateInstanceFromSpec(row) == null) continue;
+                        // a record's PORTS=n: the catalog hands the component with n ports of its size
+                        foreach (var ports in DatabaseUtilities.SpecReader.GetValuesByStringQuery(spec, ecClass.Name + ".PORTS", "[NOMINAL_DIAMETER] = " + size))
+                            MechanicalJoin.AddPorts(row, int.Parse(ports.ToString()), "PIPING_COMPONENT_HAS_PORT", new[] { new[] { "PORT.NOMINAL_DIAMETER", size.ToString() } });
+                        rows.Add(row);
                         if (!displayDialog && rows.Count > 0) return rows;
                     }
                 return rows;
@@ -249,8 +262,7 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec connect")]
-        public static void Connect(string unparsed) { try { ConnectX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
-        public static void ConnectX(string unparsed)
+        public static void Connect(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);
@@ -268,19 +280,17 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec fasteners")]
-        public static void Fasteners(string unparsed) { try { FastenersX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
-        public static void FastenersX(string unparsed)
+        public static void Fasteners(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);
             if (b == null) return;
             foreach (var pair in Mating(a, b))
             {
-                Session.Out.WriteLine("PROBE port " + pair.Item1.Instance.InstanceId + " all: " + string.Join(",", Api.GetAllRelatedInstance(pair.Item1.Instance).Cast<IECInstance>().Select(i => i.ClassDefinition.Name + " " + i.InstanceId)));
-                var full = Api.FindAllInformationOnInstance(pair.Item1.Instance);
-                Session.Out.WriteLine("PROBE full " + full.InstanceId + " rels " + string.Join(",", full.GetRelationshipInstances().Select(r => r.ClassDefinition.Name + ":" + r.Source.InstanceId + "->" + r.Target.InstanceId)));
                 var utility = new FastenerPlacementUtility();
                 utility.Init(a, b, pair.Item1, pair.Item2);
+                // OpenPlant places fasteners on the joint of connected ports
+                if (utility.GetJoint(pair.Item1) == null && utility.GetJoint(pair.Item2) == null) { Session.Out.WriteLine("no joint: connect them first"); continue; }
                 utility.QueryFromSpec(a, b, pair.Item1, pair.Item2);
                 var gasket = utility.GetGasketInstance();
                 Session.Out.WriteLine(gasket == null ? "no gasket" : "gasket:");
@@ -310,8 +320,7 @@ namespace Host.Joins
         }
 
         [HostKeyin("host bmec autofit")]
-        public static void AutoFit(string unparsed) { try { AutoFitX(unparsed); } catch (Exception e) { Session.Out.WriteLine("TRACE " + e); } }
-        public static void AutoFitX(string unparsed)
+        public static void AutoFit(string unparsed)
         {
             var words = Words(unparsed);
             BMECObject a = words.Length > 1 ? Component(words[0]) : null, b = a == null ? null : Component(words[1]);
@@ -322,8 +331,10 @@ namespace Host.Joins
             var point = new _dPoint3d { x = location.X, y = location.Y, z = location.Z };
             var components = new List<BMECObject> { a, b };
             Api.FittingManager.Initialize();
-            Session.Out.WriteLine(Api.FittingManager.ValidateResult(components, &point, 0) ? "fitting valid" : "no valid fitting");
-            Session.Out.WriteLine("create fitting: " + Api.FittingManager.CreateFitting(components, &point));
+            // the auto-fit tool's discipline and elbow radius setting
+            Api.FittingManager.CurrentDiscipline = words.Length > 2 ? words[2] : "";
+            Api.ToolStateInstanceContainer.Add("AUTOFIT_ELBOW_RADIUS", new BMToolStateInstance("AUTOFIT_ELBOW_RADIUS", "Elbow radius", words.Length > 3 ? words[3] : ""));
+            Session.Out.WriteLine(0 == Api.FittingManager.CreateFitting(components, &point) ? "fitting created" : "no fitting");
         }
 
         [HostKeyin("host bmec mru")]

@@ -27,14 +27,17 @@ namespace Bentley
             elementRef == null ? Enumerable.Empty<KeyValuePair<string, IECInstance>>()
                 : On(elementRef).Where(p => filter == null || (p.Value.ClassDefinition.Schema != null && filter.AcceptableSchema(p.Value.ClassDefinition.Schema)
                     && filter.AcceptableClass(p.Value.ClassDefinition.Schema, p.Value.ClassDefinition.Name)))
-                  .Select(p => new KeyValuePair<string, IECInstance>(BuildLocalKey(p.Key), p.Value)).ToList();
+                  .Select(p => new KeyValuePair<string, IECInstance>(BuildLocalKey(p.Key), Copy(p.Value))).ToList();
+
+        /// <summary>An XAttribute holds the instance's values, not the instance: what is stored or read is a copy (no relationships).</summary>
+        static IECInstance Copy(IECInstance instance) => instance is System.ICloneable cloneable ? (IECInstance)cloneable.Clone() : instance;
 
         /// <summary>Stores the instance on the element under a new local key, which it returns.</summary>
         public static string AppendInstance(IElementRef* elementRef, IECInstance instance, bool elementIsOwned)
         {
             var instances = On(elementRef);
             var id = instances.Count == 0 ? 1u : instances.Keys.Max() + 1;
-            instances[id] = instance;
+            instances[id] = Copy(instance);
             if (elementIsOwned) owned.Add(KeyOf(elementRef));
             return BuildLocalKey(id);
         }
@@ -127,10 +130,10 @@ namespace Bentley
             elementRef != null && owned.Contains(KeyOf(elementRef)) && On(elementRef).ContainsKey(ParseLocalKey(localKey));
 
         /// <summary>Stores the instance on the element in place of the one under the local key.</summary>
-        public static void ReplaceInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = instance;
+        public static void ReplaceInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = Copy(instance);
 
         /// <summary>Writes the instance's values over the one stored under the local key.</summary>
-        public static void UpdateInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = instance;
+        public static void UpdateInstance(IElementRef* elementRef, string localKey, IECInstance instance) => On(elementRef)[ParseLocalKey(localKey)] = Copy(instance);
 
         /// <summary>Removes the instance stored under the local key.</summary>
         public static void RemoveInstance(IElementRef* elementRef, string localKey, IECInstance instance)

@@ -1,5 +1,5 @@
 // Stand-in for the native functions of MicroStation (ustation.dll) that Building Mechanical's API (014) reaches: an
-// element of a model by its id, the elements at a point (a scan by range), model units, the views' clip-volume
+// element of a model by its id, a non-graphic component element holding EC data, the elements at a point (a scan by range), model units, the views' clip-volume
 // promotion and centre lines (kept on the DynamicViewSettings block) and transient hilite markers (printed).
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,17 @@ public static unsafe partial class Mdl
     {
         var element = Bentley.DgnCache.ModelOf(cache)?.Find((long)elemID);
         return element == null ? null : (Bentley.IElementRef*)Bentley.IElementRef.For(element);
+    }
+
+    /// <summary>A new non-graphic element to hold ECInstances, a component of the parent element (as the port elements of
+    /// a Building Mechanical component are); its ref, or null when the parent is none.</summary>
+    public static Bentley.IElementRef* mdlECInstanceHost_createComponent(Bentley.IElementRef* parent)
+    {
+        var element = Bentley.IElementRef.Element(parent);
+        if (element == null) return null;
+        var component = element.Model.Add(new ElementRecord { Type = "ECInstanceHost" });
+        component.Properties["parent"] = element.Id.ToString(CultureInfo.InvariantCulture);
+        return (Bentley.IElementRef*)Bentley.IElementRef.For(component);
     }
 
     /// <summary>The elements of the model that have a point within the tolerance of the point (each an IElementRef*).</summary>

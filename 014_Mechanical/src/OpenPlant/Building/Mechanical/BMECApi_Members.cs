@@ -62,6 +62,7 @@ namespace Bentley.Building.Mechanical.Api
             _collBMECObject = new List<BMECObject>();
             _repositoryConnectionService = RepositoryConnectionServiceFactory.GetService();
             _fittingManager = new AutoFittingManager();
+            NetworkSysInfo = new NetworkSystemInfo(_currentDiscipline);
             _lookups = new MRULookups();
             _legacyGraphics = new LegacyGraphics();
             _fastenerPlacementUtil = new FastenerPlacementUtility();

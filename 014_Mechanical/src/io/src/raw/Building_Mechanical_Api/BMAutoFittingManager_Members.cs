@@ -71,17 +71,34 @@ namespace Bentley.Building.Mechanical.Api
 
         BMECObject CreateBend(AutoFittingContext context)
         {
-            return CreateFittingObject(context.DefaultInstance, context.FittingInfoList);
+            return CreateFittingObject(FittingInstance(context), context.FittingInfoList);
         }
 
         BMECObject CreateBranch(AutoFittingContext context)
         {
-            return CreateFittingObject(context.DefaultInstance, context.FittingInfoList);
+            return CreateFittingObject(FittingInstance(context), context.FittingInfoList);
         }
 
         BMECObject CreateTransition(AutoFittingContext context)
         {
-            return CreateFittingObject(context.DefaultInstance, context.FittingInfoList);
+            return CreateFittingObject(FittingInstance(context), context.FittingInfoList);
+        }
+
+        /// <summary>
+        /// The fitting's instance: when the context queries the spec, the spec's row of its class for the size and spec of
+        /// the first component (with the fitting's angle), else the default instance.
+        /// </summary>
+        IECInstance FittingInstance(AutoFittingContext context)
+        {
+            if (!context.QuerySpec || null == context.DefaultInstance || 0 == context.FittingInfoList.Count)
+                return context.DefaultInstance;
+
+            IECInstance first = context.FittingInfoList[0].Object.Instance;
+            ECInstanceList rows = QuerySpec(context.DefaultInstance.ClassDefinition, NativeHelpers.GetDoubleValue(first, "NOMINAL_DIAMETER"), NativeHelpers.GetStringValue(first, "SPECIFICATION"));
+            if (null == rows || 0 == rows.Count)
+                return context.DefaultInstance;
+            Module1.CopyPropertyValue(rows[0], context.DefaultInstance, "ANGLE");
+            return rows[0];
         }
 
         /// <summary>
