@@ -126,11 +126,14 @@ namespace Host
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         // A control of that name (or held in the form's field of that name), a grid row whose first cell is that name,
-        // or a property of the object a property grid shows or of the form itself.
+        // a value a property pane lists by that access string, or a property of the object a property grid shows or of the form itself.
         static bool Fill(Form form, string field, string value)
         {
             var control = Descendants(form).FirstOrDefault(c => string.Equals(c.Name, field, StringComparison.OrdinalIgnoreCase))
                 ?? form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase)?.GetValue(form) as Control;
+            var tree = control as TreeView ?? (control is UserControl ? Descendants(control).OfType<TreeView>().FirstOrDefault() : null);
+            if (tree != null && !Pick(tree, tree.Nodes, value)) Console.WriteLine($"no item {value} in the tree");
+            if (tree != null) return true;
             if (control is CheckBox check) check.Checked = bool.Parse(value);
             else if (control is RadioButton radio) radio.Checked = bool.Parse(value);
             else if (control is NumericUpDown number) number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
@@ -144,12 +147,35 @@ namespace Host
                         row.Cells[1].Value = value;
                         return true;
                     }
+            foreach (var shown in Descendants(form).OfType<Bentley.ECObjects.UI.ECPropertyPane>().SelectMany(p => p.ShownProperties))
+                if (string.Equals(shown.AccessString, field, StringComparison.OrdinalIgnoreCase))
+                {
+                    shown.StringValue = value;
+                    return true;
+                }
             foreach (var target in Descendants(form).OfType<PropertyGrid>().Select(g => g.SelectedObject).Where(o => o != null).Concat(new object[] { form }))
             {
                 var property = System.ComponentModel.TypeDescriptor.GetProperties(target).Find(field, true);
                 if (property == null || property.IsReadOnly) continue;
                 property.SetValue(target, property.Converter.ConvertFromInvariantString(value));
                 return true;
+            }
+            return false;
+        }
+
+        // A tree's node of that path or text is selected and clicked, as the user picks it.
+        static bool Pick(TreeView tree, TreeNodeCollection nodes, string value)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                if (string.Equals(node.FullPath, value, StringComparison.OrdinalIgnoreCase) || string.Equals(node.Text, value, StringComparison.OrdinalIgnoreCase))
+                {
+                    tree.SelectedNode = node;
+                    typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0) });
+                    return true;
+                }
+                if (Pick(tree, node.Nodes, value)) return true;
             }
             return false;
         }

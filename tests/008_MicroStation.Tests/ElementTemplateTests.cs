@@ -97,4 +97,38 @@ public class ElementTemplateTests
         var levels = (Bentley.ECObjects.Instance.IECArrayValue)imported.GetECInstanceByClassName(BaseElementParamsExtender.BaseClassName)["Levels"];
         Assert.Equal("Stairs", ((Bentley.ECObjects.Instance.IECStructValue)levels[0])["Value"].StringValue);
     }
+
+    // Job 10: the template reference editor's drop-down lists the file's templates; the one clicked is the value.
+    [Fact]
+    public void TemplateRefEditorGivesTheTemplatePickedInItsTree()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        NewTemplate("Wall");
+        NewTemplate("Door");
+        var tool = new Bentley.ECObjects.Schema.ECClass("Tool");
+        tool.Add(new Bentley.ECObjects.Schema.ECProperty("TemplatePath", Bentley.ECObjects.ECObjects.StringType));
+        var value = tool.CreateInstance()["TemplatePath"];
+        var picker = new TreePicker { Pick = "Door" };
+        Assert.Equal("Door", new TemplateRefEditor().EditValue(null, picker, "Wall", value, null));
+        Assert.Equal(new[] { "Wall", "Door" }, picker.Listed);
+    }
+
+    // The user's click on the node named Pick in the drop-down's tree.
+    class TreePicker : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+    {
+        public string Pick;
+        public string[] Listed;
+        public object GetService(Type serviceType) => this;
+        public void CloseDropDown() { }
+        public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) => System.Windows.Forms.DialogResult.Cancel;
+        public void DropDownControl(System.Windows.Forms.Control control)
+        {
+            var tree = (System.Windows.Forms.TreeView)control.Controls.Find("m_tvTreeView", true)[0];
+            var nodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(tree.Nodes));
+            Listed = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(nodes, n => n.Text));
+            var node = System.Array.Find(nodes, n => n.Text == Pick);
+            typeof(System.Windows.Forms.TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tree, new object[] { new System.Windows.Forms.TreeNodeMouseClickEventArgs(node, System.Windows.Forms.MouseButtons.Left, 1, 0, 0) });
+        }
+    }
 }

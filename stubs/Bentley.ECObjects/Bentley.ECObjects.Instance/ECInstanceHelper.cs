@@ -42,12 +42,12 @@ namespace Bentley.ECObjects.Instance
             return value == null || value.IsNull ? defaultValue : System.Convert.ToBoolean(value.NativeValue);
         }
 
-        /// <summary>Whether the instance holds a non-null primitive value at the access string.</summary>
-        public static bool ContainsPrimitiveValue(IECInstance instance, string accessString)
-        {
-            var value = instance?.GetPropertyValue(accessString);
-            return value != null && value.IsPrimitive && !value.IsNull;
-        }
+        /// <summary>Whether the instance holds a non-null primitive value at the access string (a struct or array: in a member).</summary>
+        public static bool ContainsPrimitiveValue(IECInstance instance, string accessString) =>
+            ContainsPrimitiveValue(instance?.GetPropertyValue(accessString));
+
+        static bool ContainsPrimitiveValue(IECPropertyValue value) =>
+            value != null && !value.IsNull && (value.IsPrimitive || value is IECValueContainer container && System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<IECPropertyValue>(container), ContainsPrimitiveValue));
 
         /// <summary>Adds the instance's non-null primitive values, members of structs and arrays included, to the list.</summary>
         public static void GetPrimitiveValues(IECValueContainer container, System.Collections.Generic.List<IECPropertyValue> values)
