@@ -6,9 +6,8 @@ using Bentley.MicroStation.Templates.Support;
 
 // The C++/CLI half of the global Module1 that the customize, NamedTool and detailing-symbol thunks call: native
 // objects (element templates, named tools, tool-data nodes, checker iterators) holding GC handles of managed
-// data-tree nodes, list models of rows of strings, C string functions, and the host's element and file handles.
-// What only native MicroStation can do (detailing-symbol style handlers and property masks, style externalizing)
-// stays native.
+// data-tree nodes, list models of rows of strings, C string functions, and the host's element and file handles;
+// and the detailing-symbol manager's own native half (style externalizing, property masks, style handlers).
 internal unsafe partial class Module1
 {
     internal const int SUCCESS = 0;
@@ -396,28 +395,69 @@ internal unsafe partial class Module1
 
     //--------------------------------- native detailing-symbol manager ---------------------------------
 
-    // Writes the style element to the externalizer (native data externalizer).
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aqw")]
-    internal static extern BentleyStatus aqw (ExpandingDataExternalizer* sink, Bentley.IElementRef* styleRef);
+    // The style's persisted data: its element as the design file holds it, then each of its EC instances as XML.
+    static byte[] StyleData (Bentley.IElementRef* styleRef)
+    {
+        string element = Mdl.elementRef_getText (styleRef);
+        if (null == element)
+            return null;
+        var data = new System.Text.StringBuilder (element).Append ('\n');
+        foreach (KeyValuePair<string, IECInstance> stored in Bentley.ECXAttributesManager.ReadInstances (styleRef, null))
+        {
+            var text = new System.IO.StringWriter ();
+            using (var xml = System.Xml.XmlWriter.Create (text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                new Bentley.ECObjects.XML.ECInstanceXmlWriter ().Serialize (xml, stored.Value);
+            data.Append (text).Append ('\n');
+        }
+        return System.Text.Encoding.UTF8.GetBytes (data.ToString ());
+    }
 
-    // Reads the style's element-template data-list file (native).
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aqx")]
-    internal static extern BentleyStatus aqx (Bentley.WString* styleName, void* data, int size, Bentley.DgnFile* dgnFileP);
+    // Writes the style element to the externalizer.
+    internal static BentleyStatus aqw (ExpandingDataExternalizer* sink, Bentley.IElementRef* styleRef)
+    {
+        byte[] data = StyleData (styleRef);
+        if (null == data)
+            return BentleyStatus.ERROR;
+        Mdl.ExpandingDataExternalizer_put (sink, data);
+        return BentleyStatus.SUCCESS;
+    }
 
-    // DetailingSymbolStylePropMask constructor; IPropMask::SetAll; DetailingSymbolStylePropMask::Clear.
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aqu")]
-    internal static extern Bentley.Ustn.DetailingSymbolStylePropMask* aqu (Bentley.Ustn.DetailingSymbolStylePropMask* mask);
+    // Copies the persisted data of the file's style of that name into the buffer (ERROR: no such style, or it does
+    // not fit).
+    internal static BentleyStatus aqx (Bentley.WString* styleName, void* data, int size, Bentley.DgnFile* dgnFileP)
+    {
+        DgnFileEntry entry = DetailSymbolExtender.DataTree.GetFileEntryByDgnFileP (new IntPtr (dgnFileP));
+        ECXDataTreeNode style = (null == styleName || null == entry) ? null : DetailSymbolExtender.DataTree.FindNodeByPath (new string (styleName->chars), entry);
+        byte[] bytes = null == style ? null : StyleData (dgnCache_findElemByID (dgnFileObj_getNonModelCache (dgnFileP), style.ElementID));
+        if (null == bytes || bytes.Length > size)
+            return BentleyStatus.ERROR;
+        Marshal.Copy (bytes, 0, new IntPtr (data), bytes.Length);
+        return BentleyStatus.SUCCESS;
+    }
 
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aqs")]
-    internal static extern void aqs (Bentley.Ustn.IPropMask* mask);
+    // DetailingSymbolStylePropMask constructor (no property); IPropMask::SetAll; DetailingSymbolStylePropMask::Clear.
+    internal static Bentley.Ustn.DetailingSymbolStylePropMask* aqu (Bentley.Ustn.DetailingSymbolStylePropMask* mask)
+    {
+        mask->bits = 0;
+        return mask;
+    }
 
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aal")]
-    internal static extern void aal (Bentley.Ustn.DetailingSymbolStylePropMask* mask);
+    internal static void aqs (Bentley.Ustn.IPropMask* mask) { mask->bits = ulong.MaxValue; }
 
-    // The style handler of the detailing-symbol type, and its combined property mask for the style.
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "aaw")]
-    internal static extern Bentley.Ustn.IDetailingSymbolStyleHandler* aaw (DetailSymbolStyleTypes styleType);
+    internal static void aal (Bentley.Ustn.DetailingSymbolStylePropMask* mask) { mask->bits = 0; }
 
-    [DllImport ("detailingsymbolmanager.dll", EntryPoint = "apx")]
-    internal static extern int apx (Bentley.Ustn.IDetailingSymbolStyleHandler* handler, Bentley.Ustn.DetailingSymbolStylePropMask* maskOut, Bentley.Ustn.DetailingSymbolStylePropMask* mask, ElementTemplate* style);
+    // The host's style handler of the detailing-symbol type, and its combined property mask for the style (the
+    // handler adds the mask's properties to the one given out).
+    internal static Bentley.Ustn.IDetailingSymbolStyleHandler* aaw (DetailSymbolStyleTypes styleType)
+    {
+        return Mdl.detailingSymbol_getStyleHandler ((int)styleType);
+    }
+
+    internal static int apx (Bentley.Ustn.IDetailingSymbolStyleHandler* handler, Bentley.Ustn.DetailingSymbolStylePropMask* maskOut, Bentley.Ustn.DetailingSymbolStylePropMask* mask, ElementTemplate* style)
+    {
+        if (null == handler || null == maskOut || null == mask)
+            return 0;
+        maskOut->bits |= mask->bits;
+        return 1;
+    }
 }

@@ -266,6 +266,24 @@ namespace Bentley.Building.Mechanical.Api
         }
 
         /// <summary>
+        /// A script that writes its place only into the instance's TRANSFORMATION_MATRIX (Lugs; M00..M11 row by row, the
+        /// translation in M03, M07, M11) is placed by it.
+        /// </summary>
+        private void TransformFromInstance()
+        {
+            IECStructValue matrix = _instance.FindPropertyValue("TRANSFORMATION_MATRIX", true, true, true) as IECStructValue;
+            double[] m = new double[12];
+            for (int i = 0; i < 12; i++)
+            {
+                IECPropertyValue value = null == matrix ? null : matrix[String.Format("M{0:00}", i)];
+                if (null == value || value.IsNull)
+                    return;
+                m[i] = value.DoubleValue;
+            }
+            _transform = new DTransform3d(m[0], m[1], m[2], m[3], m[4], m[5], m[6], m[7], m[8], m[9], m[10], m[11]);
+        }
+
+        /// <summary>
         /// Creates the component in the active model: its component's graphics and ports, moved by the object's transform,
         /// are added to the model and the instance is persisted on the first element (a non-graphic one when it hands no
         /// graphics). Returns 0 when done.
@@ -283,11 +301,13 @@ namespace Bentley.Building.Mechanical.Api
             if (null != _component)
             {
                 _component.Setup();
-                foreach (ElementHolder holder in _component.Create3DElements() ?? new List<ElementHolder>())
+                List<ElementHolder> holders = _component.Create3DElements() ?? new List<ElementHolder>();
+                TransformFromInstance();
+                foreach (ElementHolder holder in holders)
                 {
                     if (null == holder)
                         continue;
-                    holder.Transform(_transform, true);
+                    holder.Transform(_transform, false);
                     long id = Mdl.mdlElmdscr_add(holder.GetElementDescr(true));
                     if (0 == elementId)
                         elementId = id;

@@ -77,6 +77,17 @@ namespace DgnECPlugin.Tests
             Assert.Throws<ArgumentException>(() => Open("|Third"));
         }
 
+        // host dgnec open OTHERFILE|Second: another file's model opens as a work file; a model it lacks is refused
+        [Fact]
+        public void AnotherFilesModelOpensAsAWorkFile()
+        {
+            OpenFile("model Main\n");
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "work.dgn.txt");
+            System.IO.File.WriteAllText(path, "model Default\nmodel Second\n");
+            Assert.Equal("work.dgn.txt, Second", Open(path + "|Second").DisplayLabel);
+            Assert.Throws<System.IO.IOException>(() => Open(path + "|Third"));
+        }
+
         // host dgnec query MstnGraphHeader: the property enablers' instances of each element
         [Fact]
         public void PropertyEnablerClassIsFoundOnEachElement()

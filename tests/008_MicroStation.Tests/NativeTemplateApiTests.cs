@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.InteropServices;
 using Bentley;
 using Bentley.MicroStation.Templates.Support;
@@ -72,5 +73,60 @@ public class NativeTemplateApiTests
         ElementTemplate* unknown = null;
         fixed (char* path = "Door")
             Assert.Equal(32768, TemplateThunks.mdlElementTemplate_loadByPath(&unknown, path));
+    }
+
+    // "host mdltemplate copyfrom/copyto": a data node copied with the elements that refer to it
+    // (AddTemplateXAttrsToElementsInModel): into the active model the copied references are re-pointed to the node's
+    // copy; into another file's model the node is copied once (found by its path the second time); no tree, no copy.
+    [Fact]
+    public unsafe void DataNodeIsCopiedWithTheElementsThatReferToIt()
+    {
+        var source = DesignFile.Parse("element ECXDataNode id=7 ecx:major=22832 ecx:minor=1 ecx:name=Door ecx:sort=1 ecx:parent=0", "src.dgn");
+        Session.ActiveFile = DesignFile.Parse("element Line id=1 0,0 1,1\nelement Line xattr:22832:1:0=BwAAAAAAAAA= 0,0 1,1");
+        var (dna, handlerId) = (new DataNodeAccessor { elementId = 7 }, new XAttributeHandlerId { majorId = 22832, minorId = 1 });
+        Assert.Equal(0, TemplateThunks.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source.Models[0]), Mdl.ModelRefOf(Session.ActiveModel)));
+        var copy = Session.ActiveModel.Elements.Single(e => e.Type == "ECXDataNode");
+        Assert.Equal((ulong)copy.Id, TemplateReferenceAttributes.GetTemplateReference(IElementRef.For(Session.ActiveModel.Elements[1])));
+
+        var other = DesignFile.Parse("", "other.dgn");
+        for (int i = 0; i < 2; i++)
+            Assert.Equal(0, TemplateThunks.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source.Models[0]), Mdl.ModelRefOf(other.Models[0])));
+        Assert.Equal("Door", other.Models[0].Elements.Single().Properties["ecx:name"]);
+        handlerId.minorId = 2;
+        Assert.Equal(32768, TemplateThunks.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source.Models[0]), Mdl.ModelRefOf(other.Models[0])));
+    }
+
+    // "host mdltemplate persist": a detailing-symbol style externalized (mdlDetailSymbolTemplate_persistToFile) holds its
+    // element and EC instances, and is read back as its ETDL data; an unknown style or a too small buffer is refused.
+    [Fact]
+    public unsafe void StyleIsExternalizedAndReadBackAsEtdlData()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        if (null == DetailSymbolExtender.Instance)
+            TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
+        var activeFile = DgnFile.For(Session.ActiveFile);
+        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        TemplateExtensionManager.LoadDataTree(DetailSymbolExtender.DataTree, activeFile, false, false);
+        var style = new ECXDataTreeNode(DetailSymbolExtender.DataTree, "Callout", DetailSymbolExtender.DataTree.CurrentFile, -1, false);
+        foreach (var instance in DetailSymbolExtender.Instance.CreateNewStyleInstanceList())
+            style.ECInstanceList.Add(instance);
+        Assert.Equal(0, style.WriteToDesignFile(false));
+
+        var sink = (ExpandingDataExternalizer*)Marshal.AllocHGlobal(1);
+        fixed (char* name = "Callout")
+            Assert.Equal(BentleyStatus.SUCCESS, global::Module1.mdlDetailSymbolTemplate_persistToFile(sink, name, activeFile));
+        var text = System.Text.Encoding.UTF8.GetString(Mdl.ExpandingDataExternalizer_getData(sink));
+        Assert.Contains("ecx:name=Callout", text);
+        Assert.Contains("<DetailSymbolExtender", text);
+        byte* data = stackalloc byte[4096];
+        fixed (char* chars = "Callout")
+        {
+            var name = new WString { chars = chars };
+            Assert.Equal(BentleyStatus.SUCCESS, global::Module1.mdlDetailSymbolTemplate_getETDLFile(&name, data, 4096, activeFile));
+            Assert.Equal(text, new string((sbyte*)data, 0, text.Length));
+            Assert.Equal(BentleyStatus.ERROR, global::Module1.mdlDetailSymbolTemplate_getETDLFile(&name, data, 10, activeFile));
+        }
+        fixed (char* name = "Unknown")
+            Assert.Equal(BentleyStatus.ERROR, global::Module1.mdlDetailSymbolTemplate_persistToFile(sink, name, activeFile));
     }
 }

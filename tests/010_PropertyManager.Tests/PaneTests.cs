@@ -11,7 +11,8 @@ using HostStandIn;
 using Xunit;
 
 // The pane's jobs as the start runs them: the modal pane, values shown through the registered converters and
-// formatters, values typed into an object's row, an editor answered, links of a named group, a multiline's length.
+// formatters, values typed into an object's row, editors answered, a named group's links and the groups of its member
+// (a struct array), a multiline's length.
 [Collection("host")]
 public class PaneTests
 {
@@ -30,7 +31,10 @@ public class PaneTests
             var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text.StartsWith(title));
             if (form == null) return;
             timer.Stop();
-            if (field != null) form.Controls.Find(field, true)[0].Text = value;
+            var control = field == null ? null : form.Controls.Find(field, true).FirstOrDefault();
+            if (control != null) control.Text = value;
+            else if (field != null) // a row of the form's property pane
+                form.Controls.OfType<ECPropertyPane>().SelectMany(p => p.ShownProperties).First(v => v.AccessString == field).StringValue = value;
             (form.AcceptButton as Button)?.PerformClick();
             form.Close();
         };
@@ -78,12 +82,42 @@ public class PaneTests
     }
 
     [Fact]
-    public void ANamedGroupShowsTheNamesOfItsLinks()
+    public void ANamedGroupShowsItsLinksAndItsMembersTheirGroups()
     {
         PropertyManagerTests.Load();
-        var group = Add("NamedGroup id=50 name=Beams link.spec=/tmp/spec.txt");
+        var member = Add("Line id=51 0,0,0 1000,0,0");
+        var group = Add($"NamedGroup id=50 name=Beams description=steel members={member.Id}:0:0:0 link.spec=/tmp/spec.txt");
         var links = Properties(new Bentley.Internal.MicroStation.Elements.NamedGroup(Bentley.IElementRef.For(group), System.IntPtr.Zero), "NGDesignLinksProperties")["Links"];
         Assert.Equal("1", ElementPropertyPane.DisplayText(links));
         Assert.Equal(new object[] { "spec" }, links.NativeValue);
+        var groups = (IECArrayValue)Properties(member, "NamedGroupInfo")["Groups"];
+        Assert.Equal("Member of 1 group", ElementPropertyPane.DisplayText(groups));
+        Assert.Equal("Beams", ElementPropertyPane.DisplayText(groups[0]));
+        Assert.Equal("steel", ((IECStructValue)groups[0])["Description"].StringValue);
+    }
+
+    // The host's design-link enabler (its stand-in is in the host's join): a link's Name and Path.
+    sealed class LinkEnabler : BaseObjectPropertyEnabler
+    {
+        internal static readonly LinkEnabler Added = new LinkEnabler();
+        LinkEnabler() : base("TestLinks", "Design Link") { PropertyManager.Instance.AddObjectPropertyEnabler(this); }
+        public override Bentley.ECObjects.Schema.IECSchema Schema => null;
+        public override PropertyStatus GetProperties(ECInstanceList list, object source)
+        {
+            if (!((source as MstnElementPropertyEnabler.LinkElementWrapper)?.LinkNode is Bentley.DesignLinks.FileLink link)) return PropertyStatus.NoProperties;
+            list.Add(link.ToECInstance());
+            return PropertyStatus.Success;
+        }
+    }
+
+    [Fact]
+    public void TheLinkEditorWritesTheEditedLinkBack()
+    {
+        PropertyManagerTests.Load();
+        Assert.NotNull(LinkEnabler.Added);
+        var line = Add("Line id=60 0,0,0 1000,0,0 link.Doc=/tmp/a.txt");
+        Answer("Doc", "Path", "/tmp/b.txt");
+        Assert.True(ElementPropertyPane.EditValue(((IECArrayValue)Properties(line, "MstnGraphHeader")["Links"])[0]));
+        Assert.Equal("/tmp/b.txt|File", line.Properties["link.Doc"]);
     }
 }

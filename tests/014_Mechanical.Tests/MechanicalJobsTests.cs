@@ -71,6 +71,8 @@ public partial class MechanicalTests
     public void PortsOfMatchingEndsAreJoinedAndTheSpecGivesTheJointsGasket()
     {
         string a = PlacePipe("FLANGED", "DIRECTION_Z=1"), b = PlacePipe("FLANGED", "DIRECTION_X=-1"), c = PlacePipe("BUTT_WELD", "DIRECTION_X=1");
+        var port = "DGNEC::m0-" + (long.Parse(a) + 1).ToString("X") + "::1";   // on a component element of a's element: found once
+        Assert.Single(Output(() => DgnECPluginJoin.Query("FLUID_PORT")).Split('\n'), l => l.Trim() == port);
         Assert.Contains("no joint", Output(() => MechanicalJobsJoin.Fasteners(a + " " + b)));
         var connected = Output(() => MechanicalJobsJoin.Connect(a + " " + b));
         Assert.Contains("connected\nJOINT", connected.Replace("\r", ""));

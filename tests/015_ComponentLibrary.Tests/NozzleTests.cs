@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.Building.Mechanical.ComponentLibrary.Equipment;
 using Bentley.Building.Mechanical.Components;
+using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
 using Xunit;
 
@@ -76,19 +78,26 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
-    public void LugsAreSetEvenlyAroundTheRadiusTheirPointsGive()
+    public void LugsAreSetEvenlyAroundTheRadiusAtThePlaceTheirPointsGive()
     {
-        var lugs = Piping("LUGS_ON_SHELL", "Lugs.Lugs", 0, ("LENGTH", 4), ("PARAM_R", 6), ("PARAM_T", 2), ("PARAM_D", 4));
-        // the lug points the host's nozzle manager hands the script: the lugs' base and the centre 40 away from it
-        lugs.ReferenceObject = new Dictionary<string, DPoint3d> { ["itemLocation"] = DPoint3d.Zero, ["itemRadialCenter"] = DPoint3d.FromXYZ(0, 0, 40) };
+        var lugs = Piping("LUGS_ON_SHELL", "Lugs.Lugs", 0, ("LENGTH", 4), ("PARAM_R", 6), ("PARAM_T", 2), ("PARAM_D", 4), ("PARAM_A", 90), ("PARAM_E", 10));
+        var lugClass = (ECClass)lugs.ClassDefinition;   // where the script writes its place
+        if (null == lugClass["TRANSFORMATION_MATRIX"])
+        {
+            var matrix = new ECClass("TRANSFORMATION_MATRIX_STRUCT", true);
+            for (int i = 0; i < 12; i++) matrix.Add(new ECProperty("M" + i.ToString("00"), Bentley.ECObjects.ECObjects.DoubleType));
+            lugClass.Add(new ECProperty("TRANSFORMATION_MATRIX", matrix));
+        }
+        var points = new Dictionary<string, DPoint3d>();   // what the host's nozzle manager hands the script
+        new Bentley.Building.Mechanical.ComponentLibrary.Lugs.CalculateLugsPoints(points, lugs, DPoint3d.Zero, DPoint3d.FromXYZ(0, 0, 1), DPoint3d.FromXYZ(0, 40, 0));
+        lugs.ReferenceObject = points;
         var added = PlaceScript(lugs, out _);
-        Assert.Equal(4, added.Count);   // PARAM_D lugs, a quarter turn apart, from the radius out by their LENGTH
-        var expected = new[] { (0.0, 40.0), (-40.0, 0.0), (0.0, -40.0), (40.0, 0.0) };
+        Assert.Equal(4, added.Count);   // PARAM_D lugs, a quarter turn apart from PARAM_A, PARAM_E + PARAM_R / 2 up, out by LENGTH
+        var expected = new[] { (40.0, 0.0), (0.0, 40.0), (-40.0, 0.0), (0.0, -40.0) };
         for (int i = 0; i < 4; i++)
         {
-            Assert.Equal(expected[i].Item1, added[i].Points[0][0], 9);
-            Assert.Equal(expected[i].Item2, added[i].Points[0][1], 9);
-            Assert.Equal(44, System.Math.Sqrt(added[i].Points[1][0] * added[i].Points[1][0] + added[i].Points[1][1] * added[i].Points[1][1]), 9);
+            Assert.Equal(new[] { expected[i].Item1, expected[i].Item2, 13 }, added[i].Points[0].Select(v => System.Math.Round(v, 9)));
+            Assert.Equal(new[] { expected[i].Item1 / 40 * 44, expected[i].Item2 / 40 * 44, 13 }, added[i].Points[1].Select(v => System.Math.Round(v, 9)));
         }
     }
 }

@@ -98,4 +98,21 @@ public partial class ComponentLibraryTests
         Assert.InRange(bend["ANGLE"].DoubleValue, 1, 350);
         Assert.Contains(Session.Messages, m => m.Contains("°"));
     }
+
+    [Fact]
+    public void AFlexibleHoseHandedAPathIsDrawnAlongItWithItsPortsAtItsEnds()
+    {
+        var hose = Piping("FLEXIBLE_HOSE", "Fittings.Round.FlexibleHose", 2, ("LENGTH", 0));
+        var placed = new BMECObject(hose);
+        placed.Component.Setup();   // as the route tool hands it the path drawn, once set up
+        using (var app = new Bentley.Building.Mechanical.Components.BMApplication())
+            ((Bentley.Building.Mechanical.Components.IFlexible)placed.Component).PathElement = app.CreateLineStringElement(new[] {
+                Bentley.Geometry.DPoint3d.FromXYZ(10, 0, 0), Bentley.Geometry.DPoint3d.FromXYZ(60, 0, 0), Bentley.Geometry.DPoint3d.FromXYZ(60, 40, 0) });
+        var before = Session.ActiveModel.Elements.Count;
+        Assert.Equal(0, placed.Create());
+        Assert.Equal(90, hose["LENGTH"].DoubleValue, 9);   // the path's length written back
+        var sweep = Session.ActiveModel.Elements.Skip(before).Single(e => e.Type == "Sweep");   // drawn along the path where it was drawn
+        Assert.Equal(new[] { 10.0, 0, 0, 60, 0, 0, 60, 40, 0 }, sweep.Points.SelectMany(p => p).Select(v => System.Math.Round(v, 9) + 0.0));
+        Assert.Equal(new[] { 60.0, 40, 0 }, new[] { placed.Ports[1].Location.X, placed.Ports[1].Location.Y, placed.Ports[1].Location.Z }.Select(v => System.Math.Round(v, 9) + 0.0));
+    }
 }

@@ -11,8 +11,9 @@ using HostStandIn;
 using Xunit;
 
 // The jobs as the start runs them (Host.Program's key-in loop, which answers dialogs): 003's DGN EC provider, 014's config
-// variables and the shipped plant schema (OpenPlant_3D.PlantUtilities.ecschema.xml, "host plantschema") are loaded as the
-// start loads them. The tests share one design file; each writes components of its own names and places.
+// variables and the shipped plant schema (OpenPlant_3D.PlantUtilities.ecschema.xml, handed over by 014 from
+// OPM_DIR_SCHEMAS as the application does) are loaded as the start loads them. The tests share one design file; each
+// writes components of its own names and places.
 public class PlantUtilitiesTests
 {
     static readonly string Dir = Path.Combine(Path.GetTempPath(), "h40plant" + Guid.NewGuid().ToString("N"));
@@ -21,15 +22,15 @@ public class PlantUtilitiesTests
     static PlantUtilitiesTests()
     {
         Directory.CreateDirectory(Path.Combine(Dir, "settings"));
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenPlant_3D.PlantUtilities.ecschema.xml"), Path.Combine(Dir, "OpenPlant_3D.08.11.ecschema.xml"));
         File.WriteAllText(Path.Combine(Dir, "settings", "PIPING_NETWORK_SYSTEM.txt"), "[L-1]\nCS150\nSS300\n\n[L-2]\nSS300\n");
         File.WriteAllText(Path.Combine(Dir, "feed.xml"), "<rss><channel><title>Plant news</title><item><title>Spec revised</title><description>New gaskets.</description></item></channel></rss>");
         Session.Reset();
         Session.ActiveFile = DesignFile.Parse($"config _USTN_PROJECTNAME = {Path.GetFileName(Dir)}\nconfig _USTN_PROJECTDATASET = {Dir}/\n" +
-            $"config OPM_ATTRIBUTESTOCHECK = NOMINAL_DIAMETER\nconfig OPM_RSS_FEED = {Dir}/feed.xml", Path.Combine(Dir, "plant.dgn"));
+            $"config OPM_ATTRIBUTESTOCHECK = NOMINAL_DIAMETER\nconfig OPM_RSS_FEED = {Dir}/feed.xml\nconfig OPM_DIR_SCHEMAS = {Dir}\nconfig OPM_PRIMARY_SCHEMA = OpenPlant_3D.08.11", Path.Combine(Dir, "plant.dgn"));
         Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly);
         Session.LoadAssembly(typeof(Bentley.Properties.PropertyManager).Assembly);
         Session.LoadAssembly(typeof(Host.Program).Assembly);
-        Run("host plantschema " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenPlant_3D.PlantUtilities.ecschema.xml"));
     }
 
     /// <summary>Runs the key-in as the start does; what it printed.</summary>
@@ -90,10 +91,10 @@ public class PlantUtilitiesTests
     public void ConnectivityCheckReportsCloseAndOpenPorts()
     {
         Run($"host plant write PIPE NAME=C-1 NOMINAL_DIAMETER=4 {Placed} PORT=100,0,0/-1,0,0 PORT=110,0,0/1,0,0");
-        Run($"host plant write PIPE NAME=C-2 NOMINAL_DIAMETER=4 {Placed} PORT=110,0,0/-1,0,0 PORT=120,0,0/1,0,0");
+        Run($"host bmec place PIPE NAME=C-2 NOMINAL_DIAMETER=4 {Placed} PORTS=1 PORT.LOCATION_X=110 PORT.DIRECTION_X=-1");   // 014's: port on a component element
         var report = Run("host plant connectivity");
         Assert.Contains("errors found", report);
-        Assert.Matches(@"PhysicallyCloseNoJointFound: Port of C-[12] at \(110, 0, 0\) / Port of C-[12] at \(110, 0, 0\)", report);
+        Assert.Matches(@"PhysicallyCloseNoJointFound: (Fluid )?Port of C-[12] at \(110, 0, 0\) / (Fluid )?Port of C-[12] at \(110, 0, 0\)", report);
         Assert.Contains("OpenEnd: Port of C-1 at (100, 0, 0)", report);
     }
 
@@ -131,7 +132,7 @@ public class PlantUtilitiesTests
     {
         Run("host plant write VALVE NAME=L-V1 LINENUMBER=L-9 NOMINAL_DIAMETER=3");
         Assert.Contains("L-V1 | L-9 | 3", Run("host plant listview VALVE"));
-        Assert.Contains("components selected.", Run("host plant toolbar VALVE highlight select"));
+        Assert.Matches(@"1 components selected\.[\s\S]*selected: \d+", Run("host plant toolbar VALVE highlight select"));
         Assert.Contains("no button spin", Run("host plant toolbar VALVE spin"));
     }
 

@@ -25,7 +25,8 @@ namespace Bentley.DGNECPlugin
         {
             List<ECInstanceKey> keys = new List<ECInstanceKey> ();
             foreach (IECInstance instance in ECInstancePersistenceManager.LoadAllECInstances (connection, elementRef, modelRef, LoadModifiers.None, null))
-                keys.Add (new ECInstanceKey (instance.ClassDefinition, instance.InstanceId));
+                if (!(connection.GetStrategy (instance.ClassDefinition.Schema) is PropertyEnablerPersistenceStrategies))
+                    keys.Add (new ECInstanceKey (instance.ClassDefinition, instance.InstanceId));
             return keys;
         }
 

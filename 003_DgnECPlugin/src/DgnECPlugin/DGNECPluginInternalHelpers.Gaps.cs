@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using Bentley.DGNECPlugin;
 using Bentley.EC.Persistence;
 using Bentley.ECObjects.Instance;
@@ -13,8 +12,6 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
     // functions of the cache's heap zone.
     internal static unsafe partial class Module1
     {
-        const string Ustation = "ustation.dll";
-
         internal static scanCriteria* mdlScanCriteria_create () { return global::Module1.mdlScanCriteria_create (); }
         internal static int mdlScanCriteria_free (scanCriteria* criteria) { return global::Module1.mdlScanCriteria_free (criteria); }
 
@@ -75,16 +72,16 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
             return false;
         }
 
-        // MicroStation's functions and its heap zone's memory (the pools of small blocks, boost pools for larger ones):
-        // native entry points, so they run only inside MicroStation.
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlSystem_isGraphicsInitialized ();
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void* SmallSize_alloc (boost.h* pool);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void* memutil_malloc (uint size, int tag);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void memutil_free (void* memory);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void* boost_allocate (boost.h* pool, uint chunks);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void boost_free (boost.h* pool, void* memory, uint chunks);
-        [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyXAttributeHandleNode (Bentley.Ustn.Element.XAttributeHandle.Node* node);
-        [DllImport ("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)] internal static extern void free (void* memory);
+        // MicroStation's functions and its heap zone's memory (the pools of small blocks, boost pools for larger ones),
+        // forwarded to the host's global Mdl functions; free is the C runtime's, of the host's native memory.
+        internal static int mdlSystem_isGraphicsInitialized () { return Mdl.mdlSystem_isGraphicsInitialized (); }
+        internal static void* SmallSize_alloc (boost.h* pool) { return Mdl.SmallSize_alloc (pool); }
+        internal static void* memutil_malloc (uint size, int tag) { return Mdl.memutil_malloc (size, tag); }
+        internal static void memutil_free (void* memory) { Mdl.memutil_free (memory); }
+        internal static void* boost_allocate (boost.h* pool, uint chunks) { return Mdl.boost_allocate (pool, chunks); }
+        internal static void boost_free (boost.h* pool, void* memory, uint chunks) { Mdl.boost_free (pool, memory, chunks); }
+        internal static void DestroyXAttributeHandleNode (Bentley.Ustn.Element.XAttributeHandle.Node* node) { Mdl.DestroyXAttributeHandleNode (node); }
+        internal static void free (void* memory) { Mdl.memutil_free (memory); }
     }
 }
 

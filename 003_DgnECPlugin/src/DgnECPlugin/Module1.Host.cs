@@ -223,14 +223,14 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>The element of the criteria's model at the file position (an index), moving past it; 0 while there is
-    /// one, 10 (END_OF_DGN) at the end.</summary>
+    /// one, 10 (END_OF_DGN) at the end. As MicroStation's, it skips the components of complex elements (they are part
+    /// of their element: the scan's caller walks them there).</summary>
     internal static int ScanParameters_next (Bentley.DGNECPlugin.MdlHelpers.ScanParameters* scanParameters, scanCriteria* criteria, uint* filePos, IElementRef** elementRef)
     {
-        *elementRef = Mdl.dgnCache_getElemByFilePos (mdlModelRef_getCache (mdlScanCriteria_getModel (criteria)), *filePos);
-        if (null == *elementRef)
-            return 10;
-        ++*filePos;
-        return 0;
+        do
+            *elementRef = Mdl.dgnCache_getElemByFilePos (mdlModelRef_getCache (mdlScanCriteria_getModel (criteria)), (*filePos)++);
+        while (null != *elementRef && 0 != (*elementRef)->IsComplexComponent ());
+        return null == *elementRef ? 10 : 0;
     }
 
     //----------------------------------- named groups, selection and locate ---------------------

@@ -15,9 +15,9 @@ internal static unsafe partial class Module1
     internal static uint XAttributeHandle_getSize (XAttributeHandle* xAttr) { return Mdl.XAttributeHandle_getSize (xAttr); }
     internal static XAttributeHandle* XAttributeHandle_create (IElementRef* elementRef, uint handlerId, uint xAttrId) { return Mdl.XAttributeHandle_create (elementRef, handlerId, xAttrId); }
     internal static void XAttributeHandle_free (XAttributeHandle* xAttr) { Mdl.XAttributeHandle_free (xAttr); }
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern uint XAttributeIter_getId (ElemHandle.XAttributeIter* iter);
+    internal static uint XAttributeIter_getId (ElemHandle.XAttributeIter* iter) { return Mdl.ux (iter); }
     internal static int mdlElement_touchXAttribute (IElementRef* elementRef, uint handlerId, uint xAttrId) { return Mdl.mdlElement_touchXAttribute (elementRef, handlerId, xAttrId); }
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlPersistentElementPath_toString (PersistentElementPath* path, int format, int homeModelId, char* buffer, int bufferSize);
+    internal static int mdlPersistentElementPath_toString (PersistentElementPath* path, int format, int homeModelId, char* buffer, int bufferSize) { return Mdl.mdlPersistentElementPath_toString (path, format, homeModelId, buffer, bufferSize); }
 
     /// <summary>The C++ operator new of the mixed-mode module.</summary>
     internal static void* @new (uint size) { return operator_new (size); }
@@ -190,10 +190,14 @@ internal static unsafe partial class Module1
 // Scanning, model iteration, locate and completion bar entry points of the mixed-mode module.
 internal static unsafe partial class Module1
 {
-    const string DgnECPluginNative = "DgnECPlugin.native.dll";
+    /// <summary>
+    /// The plugin's native IndexerDgnCacheTracker, app data on a cache whose cleanup drops the cache's index when the host
+    /// empties the cache (IndexerDgnCacheTracker_Free_Impl; the host's caches have no heap zone to free its 4 bytes to).
+    /// </summary>
+    static readonly System.Action<System.IntPtr> s_indexerDgnCacheTracker = Bentley.DGNECPlugin.Utils.ResetIndexForDgnCache;
 
-    [DllImport (DgnECPluginNative, CallingConvention = CallingConvention.Cdecl)] internal static extern void IndexerDgnCacheTracker_attach (Bentley.DgnCache* dgnCache);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void mdlDialog_completionBarUpdate (guidialog* dialog, sbyte* message, int percentComplete);
+    internal static void IndexerDgnCacheTracker_attach (Bentley.DgnCache* dgnCache) { Mdl.dgnCache_addAppData (dgnCache, s_indexerDgnCacheTracker); }
+    internal static void mdlDialog_completionBarUpdate (guidialog* dialog, sbyte* message, int percentComplete) { Mdl.mdlDialog_completionBarUpdate (dialog, null == message ? null : new string (message), percentComplete); }
 
     /// <summary>The size of the native scan state an ElementRefEnumerator holds.</summary>
     internal static int ScanParametersSize { get { return ScanParameters_size (); } }
@@ -210,7 +214,7 @@ internal static unsafe partial class Module1
 // Model opening entry points.
 internal static unsafe partial class Module1
 {
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)] internal static extern int mdlWorkDgn_openFile (DgnModelRef** modelRef, string fileName, string modelName, int readOnly);
+    internal static int mdlWorkDgn_openFile (DgnModelRef** modelRef, string fileName, string modelName, int readOnly) { return Mdl.mdlWorkDgn_openFile (modelRef, fileName, modelName, readOnly); }
     internal static IElementRef* dgnCache_getModelHeaderElementRef (Bentley.DgnCache* dgnCache) { return Mdl.dgnCache_getModelHeaderElementRef (dgnCache); }
 }
 

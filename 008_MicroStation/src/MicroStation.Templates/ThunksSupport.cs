@@ -8,7 +8,7 @@ namespace Bentley.MicroStation.Templates.Support
 {
     // The native half of the namespace-level Module1 (the C++/CLI glue of the element-template server): a native
     // ElementTemplate holds, after its vtable word, the GC handle of the data-tree node it was made from; the model
-    // and file functions are the host's (global Module1); the renderer, font and data-node functions stay native.
+    // and file functions are the host's (global Module1); the renderer, font and data-node functions are the host's Mdl ones.
     partial class Module1
     {
         internal static unsafe void* @new (uint size)
@@ -111,32 +111,31 @@ namespace Bentley.MicroStation.Templates.Support
         {
         }
 
-        // Renderer, fonts and data-node accessors live in native MicroStation.
-        [DllImport ("ustation.dll", EntryPoint = "render_getSettingsP")]
-        internal static extern unsafe _displayWindowInfo* render_getSettingsP ();
+        // Renderer, fonts and data-node accessors of native MicroStation: the host's.
+        internal static unsafe _displayWindowInfo* render_getSettingsP () { return Mdl.render_getSettingsP (); }
 
-        [DllImport ("ustation.dll", EntryPoint = "render_setMaxVectorPercentage")]
-        internal static extern void render_setMaxVectorPercentage (double maxVectorPct);
+        internal static void render_setMaxVectorPercentage (double maxVectorPct) { Mdl.render_setMaxVectorPercentage (maxVectorPct); }
 
-        [DllImport ("ustation.dll", EntryPoint = "GetFontNumMap")]
-        internal static extern unsafe FontNumMap* GetFontNumMap (DgnModelRef* modelRef);
+        internal static unsafe FontNumMap* GetFontNumMap (DgnModelRef* modelRef) { return Mdl.GetFontNumMap (modelRef); }
 
-        [DllImport ("ustation.dll", EntryPoint = "GetFont")]
-        internal static extern unsafe Bentley.Ustn.Font* GetFont (ushort fontNum, DgnModelRef* modelRef);
+        internal static unsafe Bentley.Ustn.Font* GetFont (ushort fontNum, DgnModelRef* modelRef) { return Mdl.GetFont (fontNum, modelRef); }
 
-        [DllImport ("ustation.dll", EntryPoint = "FlushTemplateRootAttachment")]
-        internal static extern unsafe void FlushTemplateRootAttachment (Managed.dn* dnp);
+        internal static unsafe void FlushTemplateRootAttachment (Managed.dn* dnp) { Mdl.FlushTemplateRootAttachment (dnp); }
 
-        [DllImport ("ustation.dll", EntryPoint = "DataNodeAccessor_getElementRef")]
-        internal static extern unsafe IElementRef* DataNodeAccessor_getElementRef (DataNodeAccessor* dna, DgnCache* cache);
+        internal static unsafe IElementRef* DataNodeAccessor_getElementRef (DataNodeAccessor* dna, DgnCache* cache) { return Mdl.DataNodeAccessor_getElementRef (dna, cache); }
 
-        // The template references of the elements copied with a data node (native copy context).
-        [DllImport ("ustation.dll", EntryPoint = "AddTemplateRefRelatedXAttrsToUpdateElements")]
-        internal static extern unsafe int AddTemplateRefRelatedXAttrsToUpdateElements (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
-            [MarshalAs (UnmanagedType.IUnknown)] ECXDataTree dataTree, [MarshalAs (UnmanagedType.LPWStr)] string stablePath);
+        // The template references of the elements copied with a data node (native copy context): the node is copied
+        // into the destination, found there by its path.
+        internal static unsafe int AddTemplateRefRelatedXAttrsToUpdateElements (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
+            ECXDataTree dataTree, string stablePath)
+        {
+            return Mdl.AddTemplateRefRelatedXAttrsToUpdateElements (dna, sourceModelRef, destinationModelRef);
+        }
 
-        [DllImport ("ustation.dll", EntryPoint = "AddTemplateXAttrAndHeaderToSingleElement")]
-        internal static extern unsafe int AddTemplateXAttrAndHeaderToSingleElement (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
-            [MarshalAs (UnmanagedType.IUnknown)] ECXDataTree dataTree, [MarshalAs (UnmanagedType.LPWStr)] string stablePath);
+        internal static unsafe int AddTemplateXAttrAndHeaderToSingleElement (DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef,
+            ECXDataTree dataTree, string stablePath)
+        {
+            return Mdl.AddTemplateXAttrAndHeaderToSingleElement (dna, sourceModelRef, destinationModelRef);
+        }
     }
 }

@@ -1,5 +1,3 @@
-using System.Runtime.InteropServices;
-
 namespace Bentley.Plant.Utilities
 {
     /// <summary>
@@ -10,14 +8,12 @@ namespace Bentley.Plant.Utilities
     }
 
     /// <summary>
-    /// MicroStation mdl functions on model references, called natively.
+    /// MicroStation mdl functions on model references (the host's).
     /// </summary>
     public static unsafe class PlantMicroStationUtilities
     {
-        [DllImport("stdmdlbltin.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern MODELINFO* mdlModelRef_getActive();
+        public static MODELINFO* mdlModelRef_getActive() => (MODELINFO*)Mdl.mdlModelRef_getActive();
 
-        [DllImport("stdmdlbltin.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern double mdlModelRef_getUorPerSub(MODELINFO* modelRef);
+        public static double mdlModelRef_getUorPerSub(MODELINFO* modelRef) => Mdl.mdlModelRef_getUorPerSub((Bentley.Ustn.DgnModelRef*)modelRef);
     }
 }

@@ -40,6 +40,8 @@ namespace Bentley.EC.Persistence
         public IECInstance InstanceAfterChange { get; }
         public IECInstance DeletedInstance { get; }
 
-        public override string ToString() => ChangeClassification + " " + (InstanceAfterChange ?? DeletedInstance);
+        public override string ToString() => InstanceAfterChange != null || DeletedInstance != null
+            ? ChangeClassification + " " + (InstanceAfterChange ?? DeletedInstance)
+            : InstanceChangeType + " " + ECClass?.Name + " " + InstanceIdBeforeChange;
     }
 }

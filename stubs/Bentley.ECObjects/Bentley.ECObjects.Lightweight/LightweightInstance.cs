@@ -25,6 +25,8 @@ namespace Bentley.ECObjects.Lightweight
         public object InstanceData { get; }
         /// <summary>For a member of a struct array, its index (the values are read with it); else -1.</summary>
         public int ArrayIndex { get; set; } = -1;
+        /// <summary>For a member of a struct array, the array value holding it (null when not known).</summary>
+        public IECArrayValue ArrayValue { get; set; }
         public string InstanceId { get; set; }
         public string GetAsString(string accessString) => GetPropertyValue(accessString)?.StringValue;
         public bool IsReadOnly { get; set; }
@@ -44,7 +46,8 @@ namespace Bentley.ECObjects.Lightweight
         public IECPropertyValue GetPropertyValue(string accessString)
         {
             var property = LightweightClass[accessString] as LightweightProperty;
-            return property == null ? null : new LightweightPropertyValue(this, property, ArrayIndex);
+            return property == null ? null : property.LightweightType is LightweightArrayType ? new LightweightArrayValue(this, property, ArrayIndex)
+                : new LightweightPropertyValue(this, property, ArrayIndex);
         }
 
         internal void OnPropertyValueChanged(IECPropertyValue value) =>

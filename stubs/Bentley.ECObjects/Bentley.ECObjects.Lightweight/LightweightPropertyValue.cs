@@ -26,8 +26,10 @@ namespace Bentley.ECObjects.Lightweight
         public IECInstance Instance => instance;
         public string AccessString => property.Name;
         public int ArrayIndex => arrayIndex;
-        /// <summary>The instance; for a member of a struct array, the member's value (its ArrayIndex is the member's index).</summary>
-        public IECValueContainer Container => instance.ArrayIndex >= 0 ? new LightweightStructMemberValue(instance) : (IECValueContainer)instance;
+        /// <summary>For a member of an array, the array value; else the instance, or for a member of a struct array the
+        /// member's value (its ArrayIndex is the member's index).</summary>
+        public virtual IECValueContainer Container => LwType is LightweightArrayType ? new LightweightArrayValue(instance, property, instance.ArrayIndex) : Owner;
+        protected IECValueContainer Owner => instance.ArrayIndex >= 0 ? new LightweightStructMemberValue(instance) : (IECValueContainer)instance;
         public bool IsAlwaysNull => false;
 
         IECLightweightType LwType => property.LightweightType;
@@ -115,10 +117,10 @@ namespace Bentley.ECObjects.Lightweight
             }
         }
 
-        public bool IsArray => false;
+        public virtual bool IsArray => false;
         public bool IsStruct => false;
-        public bool IsPrimitive => true;
-        public IECNamedValueContainer ContainedValues => null;
+        public bool IsPrimitive => !IsArray;
+        public virtual IECNamedValueContainer ContainedValues => null;
         public void SetToNull() => NativeValue = null;
 
         /// <summary>Throws when the value is not of the property's native type.</summary>
@@ -129,5 +131,41 @@ namespace Bentley.ECObjects.Lightweight
         }
 
         public override string ToString() => AccessString + "=" + StringValue;
+    }
+
+    /// <summary>The value of an array property (what the pane's converters take as an IECArrayValue): member N is read
+    /// with array index N (its Container is this value); a member of an array of structs is a struct value
+    /// (IECStructValue) of its members.</summary>
+    public class LightweightArrayValue : LightweightPropertyValue, IECArrayValue, IECValueContainer, IECNamedValueContainer
+    {
+        public LightweightArrayValue(LightweightInstance instance, LightweightProperty property, int arrayIndex) : base(instance, property, arrayIndex) { }
+
+        public int Count => IntValue;
+        public override bool IsArray => true;
+        public override IECNamedValueContainer ContainedValues => this;
+        public override IECValueContainer Container => Owner;
+        public IECClass ClassDefinition => Instance.ClassDefinition;
+
+        public IECPropertyValue this[int index]
+        {
+            get
+            {
+                var structClass = ((LightweightArrayType)Type).StructClass;
+                var instance = (LightweightInstance)Instance;
+                return structClass == null ? new LightweightPropertyValue(instance, (LightweightProperty)Property, index)
+                    : (IECPropertyValue)new LightweightStructMemberValue(new LightweightInstance(structClass, instance.InstanceData) { ArrayIndex = index, ArrayValue = this });
+            }
+        }
+
+        /// <summary>The member written "[index]".</summary>
+        public IECPropertyValue this[string accessString] => GetPropertyValue(accessString);
+        public IECPropertyValue GetPropertyValue(string accessString) =>
+            int.TryParse(accessString.Trim('[', ']'), out var index) && index >= 0 && index < Count ? this[index] : null;
+
+        public void RemoveAt(int index) => throw new ECObjectsException.ReadOnly(this);
+
+        public System.Collections.Generic.IEnumerator<IECPropertyValue> GetEnumerator() => Enumerable.Range(0, Count).Select(i => this[i]).GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        public System.Collections.IEnumerator GetEnumerator(bool includeNulls) => this.Where(v => includeNulls || !v.IsNull).GetEnumerator();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Bentley.Logging.LoggerManager (logging library): named loggers writing "name level: message" to the
-// console's error stream.
+// console's error stream, at the host's log level: warnings and errors.
 using System;
 
 namespace Bentley.Logging
@@ -10,15 +10,19 @@ namespace Bentley.Logging
 
         class ConsoleLogger : ILogger
         {
+            static readonly string[] Levels = { "trace", "debug", "info", "warning", "error" };
             readonly string name;
             public ConsoleLogger(string name) { this.name = name; }
-            void Write(string level, string message) => Console.Error.WriteLine($"{name} {level}: {message}");
-            public void trace(string message) => Write("trace", message);
-            public void debug(string message) => Write("debug", message);
-            public void info(string message) => Write("info", message);
-            public void warning(string message) => Write("warning", message);
-            public void error(string message) => Write("error", message);
-            public bool isSeverityEnabled(SEVERITY severity) => true;
+            void Write(SEVERITY severity, string message)
+            {
+                if (isSeverityEnabled(severity)) Console.Error.WriteLine($"{name} {Levels[(int)severity]}: {message}");
+            }
+            public void trace(string message) => Write(SEVERITY.TRACE, message);
+            public void debug(string message) => Write(SEVERITY.DEBUG, message);
+            public void info(string message) => Write(SEVERITY.INFO, message);
+            public void warning(string message) => Write(SEVERITY.WARNING, message);
+            public void error(string message) => Write(SEVERITY.ERROR, message);
+            public bool isSeverityEnabled(SEVERITY severity) => severity >= SEVERITY.WARNING;
         }
     }
 }

@@ -3,6 +3,7 @@
 // DetailSymbolRefXAttrUtils. "host templateref ID" prints element ID's template reference, "host templateref ID
 // TEMPLATEID" sets it, "host templateref ID remove" removes it; "host styleref ..." does the same for the style.
 using System;
+using System.Linq;
 using Bentley;
 using Bentley.MicroStation.Templates.Support;
 using HostStandIn;
@@ -130,7 +131,7 @@ namespace Host.Joins
     // refers a symbol to it) and prints how many changed.
     public static class DetailSymbolStyleJoin
     {
-        static ECXDataTree Start()
+        internal static ECXDataTree Start()
         {
             if (null == DetailSymbolExtender.Instance)
                 TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
@@ -214,9 +215,7 @@ namespace Host.Joins
     // (mdlCustomize_processFileEvents LOADED_DGN: every tree loads the file and its libraries); "host mdltemplate
     // apply ID PATH" loads the template by path and applies it to element ID (mdlElementTemplate_loadByPath,
     // _applyElementParams, _getPath); "host mdltemplate purge" deletes the templates no element refers to
-    // (mdlCustomize_deleteUnusedElementTemplates). The thunks that go through native code (renderer, fonts, detailing-
-    // symbol style handlers, and NEW_ACTIVE_DGN, whose template-selector refresh reads library file names through
-    // ustation.dll) are not reached here.
+    // (mdlCustomize_deleteUnusedElementTemplates); the data-node copy, flush and style externalizing below.
     public static class NativeTemplateApiJoin
     {
         [HostKeyin("host mdlcustomize load")]
@@ -249,6 +248,72 @@ namespace Host.Joins
             int deleted = 0;
             int status = global::Module1.mdlCustomize_deleteUnusedElementTemplates(&deleted, DgnFile.For(Session.ActiveFile), 0);
             Session.Out.WriteLine(deleted + " unused element templates deleted (status " + status + ")");
+        }
+
+        // The data node of the element template PATH of the design file, named by an accessor.
+        static unsafe DataNodeAccessor TemplateNode(DesignFile file, string path)
+        {
+            var tree = TemplateExtensionManager.ElementTemplateDataTree;
+            var node = file.Models.SelectMany(m => m.Elements).FirstOrDefault(e => e.Type == "ECXDataNode" && path == TemplateExtensionManager.GetPathUsingElementRef(
+                (IntPtr)Mdl.dgnFileObj_findElemByID(DgnFile.For(file), (ulong)e.Id), tree.PathSeparator, tree.HandlerIdMajor, tree.HandlerIdMinor));
+            return new DataNodeAccessor { elementId = (ulong)(node ?? throw new ArgumentException("no element template " + path)).Id };
+        }
+
+        // "host mdltemplate copyfrom FILE PATH": the elements of FILE that refer to its template PATH are copied into the
+        // active model, and the template with them (AddTemplateXAttrsToElementsInModel, as MicroStation's copy does);
+        // "host mdltemplate copyto FILE PATH" copies the active file's template PATH into FILE's first model.
+        [HostKeyin("host mdltemplate copyfrom")]
+        public static unsafe void CopyFrom(string unparsed) => Copy(unparsed, true);
+
+        [HostKeyin("host mdltemplate copyto")]
+        public static unsafe void CopyTo(string unparsed) => Copy(unparsed, false);
+
+        static unsafe void Copy(string unparsed, bool intoActive)
+        {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var other = DgnFile.FileOf(Mdl.mdlDgnFileObj_open(words[0])) ?? throw new ArgumentException("no design file " + words[0]);
+            var (source, destination) = intoActive ? (other.Models[0], Session.ActiveModel) : (Session.ActiveModel, other.Models[0]);
+            var dna = TemplateNode(source.File, words[1].Trim());
+            var handlerId = new XAttributeHandlerId { majorId = TemplateExtensionManager.ElementTemplateDataTree.HandlerIdMajor, minorId = TemplateExtensionManager.ElementTemplateDataTree.HandlerIdMinor };
+            var reference = Convert.ToBase64String(BitConverter.GetBytes(dna.elementId));
+            if (intoActive)
+                foreach (var element in source.Elements.Where(e => e.Properties.TryGetValue("xattr:22832:1:0", out var id) && id == reference).ToList())
+                    destination.Add(new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight, Style = element.Style,
+                        Points = element.Points.ToList(), Properties = new System.Collections.Generic.Dictionary<string, string>(element.Properties, StringComparer.OrdinalIgnoreCase) });
+            int before = destination.Elements.Count;
+            int status = Bentley.MicroStation.Templates.Support.Module1.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source), Mdl.ModelRefOf(destination));
+            Session.Out.WriteLine("template " + words[1].Trim() + " copied to " + destination.File.Path + " (status " + status + ")");
+            if (!intoActive)
+                foreach (var element in destination.Elements.Skip(before)) Session.Out.WriteLine("added " + element);
+        }
+
+        // "host mdltemplate flush PATH": the host flushes the active file's template root PATH (FlushTemplateRoot).
+        [HostKeyin("host mdltemplate flush")]
+        public static unsafe void Flush(string unparsed)
+        {
+            var root = new Managed.dn { elementId = TemplateNode(Session.ActiveFile, unparsed.Trim()).elementId };
+            Bentley.MicroStation.Templates.Support.Module1.FlushTemplateRoot(&root);
+        }
+
+        // "host mdltemplate persist STYLE": the detailing-symbol style is externalized (mdlDetailSymbolTemplate_persistToFile)
+        // and read back as its ETDL data (_getETDLFile); prints the data.
+        [HostKeyin("host mdltemplate persist")]
+        public static unsafe void Persist(string unparsed)
+        {
+            DetailSymbolStyleJoin.Start();
+            var activeFile = DgnFile.For(Session.ActiveFile);
+            var sink = (ExpandingDataExternalizer*)System.Runtime.InteropServices.Marshal.AllocHGlobal(1);
+            BentleyStatus status;
+            fixed (char* name = unparsed.Trim())
+                status = global::Module1.mdlDetailSymbolTemplate_persistToFile(sink, name, activeFile);
+            Session.Out.WriteLine("style " + unparsed.Trim() + " persisted (" + status + "): " + System.Text.Encoding.UTF8.GetString(Mdl.ExpandingDataExternalizer_getData(sink)));
+            byte* data = stackalloc byte[4096];
+            fixed (char* chars = unparsed.Trim())
+            {
+                var styleName = new WString { chars = chars };
+                status = global::Module1.mdlDetailSymbolTemplate_getETDLFile(&styleName, data, 4096, activeFile);
+            }
+            Session.Out.WriteLine("ETDL data of " + unparsed.Trim() + " (" + status + "): " + (status == BentleyStatus.SUCCESS ? new string((sbyte*)data).Split('\n')[0] : ""));
         }
     }
 }

@@ -39,23 +39,30 @@ namespace Host.Joins
             foreach (IECInstance instance in instances)
                 if (className == null || instance.ClassDefinition.Name == className)
                     foreach (IECPropertyValue value in instance)
-                    {
-                        Session.Out.WriteLine($"{instance.ClassDefinition.Name}.{value.AccessString} = {ElementPropertyPane.DisplayText(value)}");
-                        // an array of values shows its members below it, as the pane's expanded row does
-                        for (int i = 0; i < Count(value); i++)
-                            Session.Out.WriteLine($"{instance.ClassDefinition.Name}.{value.AccessString}[{i}] = {ElementPropertyPane.DisplayText(Member(instance, value, i))}");
-                    }
+                        Print(instance.ClassDefinition.Name + "." + value.AccessString, value);
         }
 
-        // The members of an array of values with a member type (the pane expands those), else none.
+        // A row, then, as the pane's expanded row shows them, an array's members and a struct member's shown values.
+        static void Print(string name, IECPropertyValue value)
+        {
+            Session.Out.WriteLine($"{name} = {ElementPropertyPane.DisplayText(value)}");
+            for (int i = 0; i < Count(value); i++)
+            {
+                var member = Member(value, i);
+                Print($"{name}[{i}]", member);
+                foreach (var field in member as IECStructValue ?? Enumerable.Empty<IECPropertyValue>())
+                    if (!ECPropertyPane.GetSettings(field.Property).Hidden) Print($"{name}[{i}].{field.AccessString}", field);
+            }
+        }
+
+        // The members of an array of structs or of values with a member type (the pane expands those), else none.
         static int Count(IECPropertyValue value)
         {
-            try { return ECPropertyPane.GetSettings(value.Property).MemberExtendedType == null ? 0 : (value.NativeValue as object[])?.Length ?? 0; }
+            try { return value is IECArrayValue array && (value.Type is LightweightArrayType { StructClass: not null } || ECPropertyPane.GetSettings(value.Property).MemberExtendedType != null) ? array.Count : 0; }
             catch (Exception) { return 0; }
         }
 
-        static IECPropertyValue Member(IECInstance instance, IECPropertyValue array, int index) =>
-            new LightweightPropertyValue((LightweightInstance)instance, (LightweightProperty)array.Property, index);
+        static IECPropertyValue Member(IECPropertyValue array, int index) => (array as IECArrayValue)?[index];
 
         static string[] Words(string text) => text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -75,7 +82,7 @@ namespace Host.Joins
             var instance = instances.Cast<IECInstance>().FirstOrDefault(i => dot > 0 && i.ClassDefinition.Name == name.Substring(0, dot) && i[access] != null);
             var value = instance?[access];
             if (value != null && bracket > 0)
-                value = Member(instance, value, int.Parse(name.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture));
+                value = Member(value, int.Parse(name.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture));
             if (value == null) Session.Out.WriteLine("no property " + name);
             return value;
         }

@@ -9,6 +9,7 @@
 // PORT.NOMINAL_DIAMETER=10 PORT.OUTSIDE_DIAMETER=10). ON=CLASS hands an instance of CLASS (with its ON.PROPERTY values)
 // as BMECObject.RelatedInstance: the pipe a support sits on, or the equipment a NOZZLE or LUGS is placed on (TO=x,y,z:dx,dy,dz
 // the port the nozzle is to reach; see 015_ComponentLibrary.cs). AT=X,Y,Z places it at that point (its graphics and ports moved).
+// PATH=x,y,z;x,y,z;... hands a flexible component (FlexibleHose, HvacFlexibleDuct) its route path (015_ComponentLibrary.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -96,7 +97,7 @@ namespace Host.Joins
                     foreach (var value in onValues) on[value[0].Substring(3)].StringValue = value[1];
                     continue;
                 }
-                if (pair[0] == "HAS_PORT" || pair[0] == "TO" || pair[0] == "AT") continue;
+                if (pair[0] == "HAS_PORT" || pair[0] == "TO" || pair[0] == "AT" || pair[0] == "PATH") continue;
                 if (pair[0] != "PORTS") { instance[pair[0]].StringValue = pair[1]; continue; }
                 if (!AddPorts(instance, int.Parse(pair[1]), hasPort, portValues)) return;
             }
@@ -105,6 +106,8 @@ namespace Host.Joins
                 placed.Transform3d = new Bentley.Geometry.DTransform3d(1, 0, 0, at[0], 0, 1, 0, at[1], 0, 0, 1, at[2]);
             // a nozzle or lugs ON equipment: the host's nozzle manager hands them their points (NozzleManagerJoin, 015)
             if (null != on && !NozzleManagerJoin.PlaceOnEquipment(placed, on, pairs.Where(p => p[0] == "TO").Select(p => p[1]).FirstOrDefault())) return;
+            // a flexible component along a PATH=x,y,z;x,y,z;...: the host's route tool hands it (RouteToolJoin, 015)
+            if (pairs.Any(p => p[0] == "PATH") && !RouteToolJoin.HandPath(placed, pairs.First(p => p[0] == "PATH")[1])) return;
             ImportSchema();
             var status = placed.Create();
             Session.Out.WriteLine(status == 0 ? "placed on element " + Mdl.elementRef_getElemID(BMECApi.Instance.GetElementRef(instance)) : "not placed: " + status);

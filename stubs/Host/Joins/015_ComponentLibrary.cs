@@ -52,7 +52,7 @@ namespace Host.Joins
 
         static DPoint3d Point(double[] xyz) => DPoint3d.FromXYZ(xyz[0], xyz[1], xyz[2]);
 
-        static DPoint3d Point(string xyz)
+        internal static DPoint3d Point(string xyz)
         {
             var v = xyz.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).Concat(new[] { 0.0, 0.0 }).ToArray();
             return DPoint3d.FromXYZ(v[0], v[1], v[2]);
@@ -106,6 +106,22 @@ namespace Host.Joins
                 Session.Out.WriteLine($"{key} {points[key]}");
             }
             nozzle.ReferenceObject = points;
+            return true;
+        }
+    }
+
+    // OpenPlant's route tool (not in the repository) hands a flexible component (IFlexible: FlexibleHose, HvacFlexibleDuct)
+    // the path drawn for it, a line string through its points, once the component is set up (its ports made); the script
+    // takes its place and LENGTH from it. 014's join calls it for "host bmec place CLASS PATH=x,y,z;x,y,z;... [PROPERTY=VALUE ...]".
+    public static class RouteToolJoin
+    {
+        public static bool HandPath(BMECObject placed, string path)
+        {
+            if (!(placed.Component is IFlexible flexible)) { Session.Out.WriteLine(placed.Instance.ClassDefinition.Name + " takes no path"); return false; }
+            var points = path.Split(';').Select(NozzleManagerJoin.Point).ToArray();
+            placed.Component.Setup();
+            using (var app = new BMApplication()) flexible.PathElement = app.CreateLineStringElement(points);
+            Session.Out.WriteLine("path " + string.Join(" ", points));
             return true;
         }
     }

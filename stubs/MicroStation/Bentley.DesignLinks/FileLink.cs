@@ -1,6 +1,7 @@
 // Stand-in for a MicroStation design link to a file: its target object is the host's summary information of the
-// linked file (what the property manager's generic file enabler shows); its EC instance holds Name and Path; user data
-// sub-ID 0x01020304 holds the link's public key.
+// linked file (what the property manager's generic file enabler shows); its EC instance holds Name and Path (an edit
+// of them renames or retargets the link, written to the element with its tree); user data sub-ID 0x01020304 holds the
+// link's public key.
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.Schema;
 using Bentley.Internal.MicroStation;
@@ -20,8 +21,8 @@ namespace Bentley.DesignLinks
             this.userKey = userKey;
         }
 
-        public string Name { get; }
-        public string Path { get; }
+        public string Name { get; private set; }
+        public string Path { get; private set; }
 
         public bool IsTargetValid() => System.IO.File.Exists(Path);
         public object GetTargetObject() => new Bentley.General.FileSummaryInformation(Path);
@@ -62,6 +63,7 @@ namespace Bentley.DesignLinks
             var instance = s_class.CreateInstance();
             instance["Name"].StringValue = Name;
             instance["Path"].StringValue = Path;
+            instance.ECPropertyValueChanged += (sender, args) => { Name = instance["Name"].StringValue; Path = instance["Path"].StringValue; };
             return instance;
         }
     }

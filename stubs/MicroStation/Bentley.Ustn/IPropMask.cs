@@ -1,8 +1,9 @@
 // Stand-in for the native interface Bentley.Ustn.IPropMask (MicroStation detailing-symbol API): a property mask, used only
-// through pointers.
+// through pointers (its bits, as DetailingSymbolStylePropMask holds them).
 namespace Bentley.Ustn
 {
     public struct IPropMask
     {
+        public ulong bits;
     }
 }

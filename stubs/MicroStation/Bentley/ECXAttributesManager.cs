@@ -1,6 +1,6 @@
 // Stand-in for Bentley.ECXAttributesManager (native EC-on-DGN library (ECXAttributes), reached from mixed-mode code in
 // namespace Bentley): reads and writes EC instances stored as XAttributes on elements. Here the XAttributes of an
-// element are held in memory, by element (of the active file; else by id), each under its local key (the XAttribute id, a number).
+// element are held in memory, by element (the one a ref the host handed names; else of the active file; else by id), each under its local key (the XAttribute id, a number).
 using System.Collections.Generic;
 using System.Linq;
 using Bentley.ECObjects.Instance;
@@ -14,7 +14,7 @@ namespace Bentley
         static readonly HashSet<object> owned = new HashSet<object>();
 
         /// <summary>The element of the active file the ref names (by id when the active file has none of that id).</summary>
-        static object KeyOf(IElementRef* elementRef) => (object)IElementRef.Element(elementRef) ?? elementRef->ElementId;
+        static object KeyOf(IElementRef* elementRef) => (object)global::Mdl.RecordOf(elementRef) ?? elementRef->ElementId;
 
         static SortedDictionary<uint, IECInstance> On(IElementRef* elementRef)
         {

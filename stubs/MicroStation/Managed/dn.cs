@@ -1,8 +1,9 @@
 // Stand-in for the native struct Managed::dn (MicroStation native API): a customize data node, used only through
-// pointers.
+// pointers (here naming the node's element by id).
 namespace Managed
 {
     public struct dn
     {
+        public ulong elementId;
     }
 }

@@ -1,4 +1,7 @@
-// Stand-in for the native MDL struct FontNumMap (MicroStation native API): a font-number map, used only through pointers.
-public struct FontNumMap
+// Stand-in for the native MDL struct FontNumMap (MicroStation native API): a font-number map (the file's fonts), used
+// only through pointers.
+public unsafe struct FontNumMap
 {
+    public int count;
+    public Bentley.Ustn.Font* fonts;
 }

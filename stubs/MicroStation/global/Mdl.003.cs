@@ -4,6 +4,9 @@
 // group is an element of type NamedGroup whose members name it as their parent. An element's XAttributes are kept as
 // Bentley.Internal.MicroStation.XAttributes.XAttributeHandle keeps them (the element's "xattr:MAJOR:MINOR:ID" values); an
 // XAttributeHandle* holds the element ref, and the handle's id, handler and a native copy of its data are kept here.
+// Also the functions of the plugin's XAttribute handler and internal helpers: XAttribute iteration, element paths, the
+// native memory of heap zones, wide strings and whether the graphics are up; and work files, app data on a cache and
+// the completion bar.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -129,10 +132,15 @@ public static unsafe partial class Mdl
         if (data == null) return null;
         var handle = (Bentley.Ustn.Element.XAttributeHandle*)Marshal.AllocHGlobal(sizeof(Bentley.Ustn.Element.XAttributeHandle));
         handle->elRef = elementRef;
+        Keep(handle, handlerId, xAttrId, data);
+        return handle;
+    }
+
+    static void Keep(Bentley.Ustn.Element.XAttributeHandle* handle, uint handlerId, uint xAttrId, byte[] data)
+    {
         var copy = Marshal.AllocHGlobal(Math.Max(data.Length, 1));
         Marshal.Copy(data, 0, copy, data.Length);
         xAttributes[(IntPtr)handle] = (handlerId, xAttrId, copy, (uint)data.Length);
-        return handle;
     }
 
     public static void XAttributeHandle_free(Bentley.Ustn.Element.XAttributeHandle* xAttr)
@@ -220,6 +228,189 @@ public static unsafe partial class Mdl
         if (index < 0 || index >= Session.SelectionSet.Count) return 1;
         *elementRef = (IElementRef*)IElementRef.For(Session.SelectionSet[index]);
         *modelRef = ModelRefOrNull(Session.SelectionSet[index].Model);
+        return 0;
+    }
+
+    //----------------------------------- XAttribute iteration -----------------------------------
+    // An iterator is an XAttributeHandle the caller holds, kept here as a created handle is; it stands on the element's
+    // XAttributes of one handler by id order (of one id unless the id is 0xFFFFFFFF, any) and is at its end on none.
+
+    static void Release(Bentley.Ustn.Element.XAttributeHandle* xAttr)
+    {
+        if (xAttributes.TryGetValue((IntPtr)xAttr, out var x)) Marshal.FreeHGlobal(x.data);
+        xAttributes.Remove((IntPtr)xAttr);
+    }
+
+    static void MoveTo(Bentley.Ustn.Element.XAttributeHandle* xAttr, uint handlerId, uint fromId, bool anyId)
+    {
+        Release(xAttr);
+        var ids = new uint[1024];
+        int count;
+        fixed (uint* first = ids) count = mdlElement_getXAttributeIds(xAttr->elRef, handlerId, first, ids.Length);
+        var next = ids.Take(count).Where(id => anyId ? id >= fromId : id == fromId).DefaultIfEmpty(uint.MaxValue).Min();
+        if (next != uint.MaxValue) Keep(xAttr, handlerId, next, Stored(xAttr->elRef, handlerId, next).Data);
+    }
+
+    public static void XAttributeHandle_construct(Bentley.Ustn.Element.XAttributeHandle* xAttr, IElementRef* elementRef, uint handlerId, uint id)
+    {
+        xAttr->elRef = elementRef;
+        MoveTo(xAttr, handlerId, id == uint.MaxValue ? 0 : id, id == uint.MaxValue);
+    }
+
+    public static void XAttributeHandle_next(Bentley.Ustn.Element.XAttributeHandle* xAttr)
+    {
+        if (xAttributes.TryGetValue((IntPtr)xAttr, out var x)) MoveTo(xAttr, x.handlerId, x.id + 1, true);
+    }
+
+    public static bool XAttributeHandle_isValid(Bentley.Ustn.Element.XAttributeHandle* xAttr) => xAttributes.ContainsKey((IntPtr)xAttr);
+
+    /// <summary>Whether the iterator stands on an XAttribute of the handler (of the id unless any).</summary>
+    public static bool XAttributeHandle_isOn(Bentley.Ustn.Element.XAttributeHandle* xAttr, uint handlerId, uint id) =>
+        xAttributes.TryGetValue((IntPtr)xAttr, out var x) && x.handlerId == handlerId && (id == uint.MaxValue || id == x.id);
+
+    /// <summary>Destroys the handle whose node it is (the node lies 4 bytes into its handle, as the plugin passes it).</summary>
+    public static void DestroyXAttributeHandleNode(Bentley.Ustn.Element.XAttributeHandle.Node* node) => Release((Bentley.Ustn.Element.XAttributeHandle*)((byte*)node - 4));
+
+    //----------------------------------- element paths ------------------------------------------
+    // A persistent element path names its element by id. The host's files have no reference attachments and a copy or a
+    // merge keeps the ids, so a path is never remapped and needs no attachment.
+
+    public static void PersistentElementPath_Initialize(Bentley.Ustn.Element.PersistentElementPath* path, IElementRef* elementRef) =>
+        path->elementId = (ulong)(IElementRef.Element(elementRef)?.Id ?? 0);
+
+    /// <summary>Whether the path's element is in a model of the active file.</summary>
+    public static bool PersistentElementPath_IsLoaded(Bentley.Ustn.Element.PersistentElementPath* path)
+    {
+        long id = (long)path->elementId;
+        return Session.ActiveFile.Models.Any(m => m.Find(id) != null);
+    }
+
+    /// <summary>Remaps the path of a copied (or merged) element: it stays; 0.</summary>
+    public static int PersistentElementPath_OnCopy(Bentley.Ustn.Element.PersistentElementPath* path, Bentley.Ustn.Element.ElemHandle* eh) => 0;
+
+    /// <summary>Adds the attachments that reach the path's element to the list: there are none.</summary>
+    public static void PersistentElementPath_OnQuery(Bentley.Ustn.Element.PersistentElementPath* path, std.AttachmentList* refs, DgnModelRef* homeModel) { }
+
+    /// <summary>The path as a string, in either format its element's id (there are no attachments to name); 0 when it fits.</summary>
+    public static int mdlPersistentElementPath_toString(Bentley.Ustn.Element.PersistentElementPath* path, int format, int homeModelId, char* buffer, int bufferSize) =>
+        CopyString(path->elementId.ToString(CultureInfo.InvariantCulture), buffer, bufferSize);
+
+    //----------------------------------- work files, cache app data, completion bar ------------
+    // A work file is a design file read beside the active one (read-only when asked). Closing it empties its models'
+    // caches: each cleanup an application attached to one of them is called once, with the cache.
+
+    static readonly HashSet<DesignFile> workFiles = new HashSet<DesignFile>();
+    static readonly Dictionary<IntPtr, HashSet<Action<IntPtr>>> cacheAppData = new Dictionary<IntPtr, HashSet<Action<IntPtr>>>();
+
+    /// <summary>Opens the file as a work file; its model of that name in modelRef. 0 when opened, 1 for no such file or model.</summary>
+    public static int mdlWorkDgn_openFile(DgnModelRef** modelRef, string fileName, string modelName, int readOnly)
+    {
+        *modelRef = null;
+        var model = System.IO.File.Exists(fileName) ? DesignFile.Open(fileName).Models.FirstOrDefault(m => m.Name == modelName) : null;
+        if (model == null) return 1;
+        workFiles.Add(model.File);
+        DgnCache.setReadOnly(DgnCache.For(model), readOnly);
+        *modelRef = ModelRefOf(model);
+        return 0;
+    }
+
+    /// <summary>Closes the work file of the model and empties its caches; 1 when it is no open work file.</summary>
+    public static int mdlWorkDgn_closeFile(DgnModelRef* modelRef)
+    {
+        var file = ModelOf(modelRef)?.File;
+        if (file == null || !workFiles.Remove(file)) return 1;
+        foreach (var cache in cacheAppData.Keys.Where(c => DgnCache.ModelOf((DgnCache*)c).File == file).ToList())
+        {
+            var cleanups = cacheAppData[cache];
+            cacheAppData.Remove(cache);
+            foreach (var cleanup in cleanups) cleanup(cache);
+        }
+        return 0;
+    }
+
+    /// <summary>Attaches application data to the cache: its cleanup is called when the host empties the cache.</summary>
+    public static void dgnCache_addAppData(DgnCache* cache, Action<IntPtr> cleanup)
+    {
+        if (!cacheAppData.TryGetValue((IntPtr)cache, out var cleanups)) cacheAppData[(IntPtr)cache] = cleanups = new HashSet<Action<IntPtr>>();
+        cleanups.Add(cleanup);
+    }
+
+    /// <summary>Advances a completion bar, with a new message unless null: the message and the percentage are printed.</summary>
+    public static void mdlDialog_completionBarUpdate(guidialog* dialog, string message, int percent)
+    {
+        if (message != null) Session.Message(message);
+        mdlDialog_completionBarUpdate((IntPtr)dialog, 0, percent);
+    }
+
+    //----------------------------------- memory, strings, system --------------------------------
+    // The host's native memory (memutil, the C runtime's free, a heap zone's pools) is Marshal.AllocHGlobal's; a
+    // Bentley::WString (std.basic_string) holds its zero-ended characters in it.
+
+    public static int mdlSystem_isGraphicsInitialized() => Bentley.Internal.MicroStation.Session.Instance.IsGraphicsInitialized ? 1 : 0;
+
+    public static void* memutil_malloc(uint size, int tag) => (void*)Marshal.AllocHGlobal((int)Math.Max(size, 1u));
+
+    public static void memutil_free(void* memory)
+    {
+        if (memory != null) Marshal.FreeHGlobal((IntPtr)memory);
+    }
+
+    /// <summary>A block of a heap zone's pool of small blocks (up to 6 units of 8 bytes): the head of its free list, else a new one.</summary>
+    public static void* SmallSize_alloc(boost.h* pool)
+    {
+        var freeList = (Bentley.FixedSizePool1*)pool;
+        if (freeList->freeList == null) return memutil_malloc(48, 0);
+        void* block = freeList->freeList;
+        freeList->freeList = *(void**)block;
+        return block;
+    }
+
+    /// <summary>Chunks of 32 bytes of a heap zone's boost pool.</summary>
+    public static void* boost_allocate(boost.h* pool, uint chunks) => memutil_malloc(chunks * 32, 0);
+    public static void boost_free(boost.h* pool, void* memory, uint chunks) => memutil_free(memory);
+    public static void HeapZone_Free(Bentley.HeapZone* zone, void* memory, uint size) => memutil_free(memory);
+
+    public static void WString_construct(std.basic_string* str, char* chars)
+    {
+        str->chars = null;
+        WString_assign(str, chars, 0, uint.MaxValue);
+    }
+
+    /// <summary>Assigns count characters (at most) of the zero-ended characters from offset.</summary>
+    public static void WString_assign(std.basic_string* str, char* chars, uint offset, uint count)
+    {
+        var value = chars == null ? "" : new string(chars);
+        value = value.Substring((int)Math.Min(offset, (uint)value.Length));
+        value = value.Substring(0, (int)Math.Min(count, (uint)value.Length));
+        WString_free(str);
+        str->chars = (char*)Marshal.StringToHGlobalUni(value);
+    }
+
+    public static void WString_free(std.basic_string* str)
+    {
+        memutil_free(str->chars);
+        str->chars = null;
+    }
+
+    public static char* WString_c_str(std.basic_string* str) => str->chars;
+
+    /// <summary>The characters in the host's multibyte encoding, at most maxOutBytes with the ending zero; the buffer.</summary>
+    public static sbyte* MSWCharToChar(sbyte* buffer, char* chars, uint maxOutBytes)
+    {
+        if (maxOutBytes == 0) return buffer;
+        var bytes = System.Text.Encoding.Default.GetBytes(chars == null ? "" : new string(chars));
+        int length = (int)Math.Min((uint)bytes.Length, maxOutBytes - 1);
+        Marshal.Copy(bytes, 0, (IntPtr)buffer, length);
+        buffer[length] = 0;
+        return buffer;
+    }
+
+    /// <summary>The file name of the active file's model of that id; 1 for no such model.</summary>
+    public static int mdlModelRef_getFileNameByNumber(int modelId, sbyte* fileName, int bufferSize)
+    {
+        var models = Session.ActiveFile.Models;
+        if (modelId < 0 || modelId >= models.Count) return 1;
+        fixed (char* path = models[modelId].File.Path ?? "") MSWCharToChar(fileName, path, (uint)bufferSize);
         return 0;
     }
 }

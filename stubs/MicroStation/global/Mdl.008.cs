@@ -2,7 +2,10 @@
 // reaches: design files (opened by name as libraries, their names, models and elements), an element's named values
 // and symbology, models made, renamed and deleted (a DGN file's icons are its models named after them; exported, each
 // is drawn into NAME.png), the settings manager's import of a settings file, MicroStation's own menu bar. An element
-// ref handed out for an element of a file other than the active one keeps naming that element.
+// ref handed out for an element of a file other than the active one keeps naming that element. Also the renderer
+// settings the host keeps, a file's font map, data nodes copied between models (their header values, XAttributes and
+// EC instances) with the template references re-pointed, a template root flushed, data externalizers (kept by pointer)
+// and the input manager's key strokes.
 // A settings file (.stg) stand-in is a text file: "group NAME" starts a group of components, "component NAME
 // [level=L] [color=N] [weight=N] [style=S] [scale=X] [command=KEY-IN]" is one (a value with blanks in "quotes").
 using System;
@@ -21,7 +24,7 @@ public static unsafe partial class Mdl
     static readonly Dictionary<string, DesignFile> openedFiles = new Dictionary<string, DesignFile>(StringComparer.OrdinalIgnoreCase);
     static readonly Dictionary<IntPtr, ElementRecord> handedElements = new Dictionary<IntPtr, ElementRecord>();
 
-    static ElementRecord RecordOf(IElementRef* elemRef) =>
+    internal static ElementRecord RecordOf(IElementRef* elemRef) =>
         elemRef != null && handedElements.TryGetValue((IntPtr)elemRef, out var element) ? element : IElementRef.Element(elemRef);
 
     static IElementRef* RefOf(ElementRecord element)
@@ -264,4 +267,142 @@ public static unsafe partial class Mdl
     /// <summary>Lets the detailing-symbol style handlers check a changed style (the native detailing-symbol manager):
     /// the host registers no style handler, so none refuses it.</summary>
     public static bool detailingSymbol_validateStyle(object styleNode, object originalInstanceList) => true;
+
+    static _displayWindowInfo* renderSettings;
+
+    /// <summary>The renderer's display-window settings, kept by the host (zeroed at first).</summary>
+    public static _displayWindowInfo* render_getSettingsP()
+    {
+        if (renderSettings == null) { renderSettings = (_displayWindowInfo*)Marshal.AllocHGlobal(sizeof(_displayWindowInfo)); *renderSettings = new _displayWindowInfo(); }
+        return renderSettings;
+    }
+
+    /// <summary>The renderer's maximum vector percentage, as last set.</summary>
+    public static double RenderMaxVectorPercentage { get; private set; }
+
+    public static void render_setMaxVectorPercentage(double maxVectorPct) => RenderMaxVectorPercentage = maxVectorPct;
+
+    static readonly Dictionary<IntPtr, IntPtr> fontMaps = new Dictionary<IntPtr, IntPtr>();
+
+    /// <summary>The font-number map of the model's file: the host's font table, made once per file; null without a model.</summary>
+    public static FontNumMap* GetFontNumMap(DgnModelRef* modelRef)
+    {
+        var file = ModelOf(modelRef)?.File;
+        if (file == null) return null;
+        var dgnFile = (IntPtr)DgnFile.For(file);
+        if (!fontMaps.TryGetValue(dgnFile, out var map))
+        {
+            var fonts = new List<Bentley.Internal.MicroStation.MstnFont>();
+            Bentley.Internal.MicroStation.MstnFonts.GetFontList(fonts, dgnFile);
+            var fontMap = (FontNumMap*)Marshal.AllocHGlobal(sizeof(FontNumMap));
+            fontMap->count = fonts.Count;
+            fontMap->fonts = (Font*)Marshal.AllocHGlobal(Math.Max(1, fonts.Count) * sizeof(Font));
+            for (int i = 0; i < fonts.Count; i++) fontMap->fonts[i].number = fonts[i].Number;
+            fontMaps[dgnFile] = map = (IntPtr)fontMap;
+        }
+        return (FontNumMap*)map;
+    }
+
+    /// <summary>The font of that number in the model's font map, or null.</summary>
+    public static Font* GetFont(ushort fontNum, DgnModelRef* modelRef)
+    {
+        var map = GetFontNumMap(modelRef);
+        for (int i = 0; map != null && i < map->count; i++)
+            if (map->fonts[i].number == fontNum) return &map->fonts[i];
+        return null;
+    }
+
+    /// <summary>The data node's element (the accessor names it by id) in the cache's file, or null.</summary>
+    public static IElementRef* DataNodeAccessor_getElementRef(DataNodeAccessor* dna, DgnCache* cache) =>
+        dna == null || DgnCache.ModelOf(cache) == null ? null : dgnFileObj_findElemByID(DgnFile.For(DgnCache.ModelOf(cache).File), dna->elementId);
+
+    static bool IsDataNode(ElementRecord e) =>
+        e != null && e.Properties.ContainsKey("ecx:name") && e.Properties.ContainsKey("ecx:major") && e.Properties.ContainsKey("ecx:minor");
+
+    static string NodePath(ElementRecord node) =>
+        node.Properties.TryGetValue("ecx:parent", out var parent) && parent != "0" && node.Model.File.Models.Select(m => m.Find(long.Parse(parent))).FirstOrDefault(e => e != null) is ElementRecord p && IsDataNode(p)
+            ? NodePath(p) + "\\" + node.Properties["ecx:name"] : node.Properties["ecx:name"];
+
+    /// <summary>The data node of the destination's file with the node's tree and path, else a copy of it (and of its
+    /// parents) in the destination model: its header values, XAttributes and EC instances.</summary>
+    static ElementRecord CopyDataNode(ElementRecord node, ModelRecord destination)
+    {
+        var same = destination.File.Models.SelectMany(m => m.Elements).FirstOrDefault(e => IsDataNode(e)
+            && e.Properties["ecx:major"] == node.Properties["ecx:major"] && e.Properties["ecx:minor"] == node.Properties["ecx:minor"] && NodePath(e) == NodePath(node));
+        if (same != null) return same;
+        var copy = new ElementRecord { Type = node.Type, Level = node.Level, Properties = new Dictionary<string, string>(node.Properties, StringComparer.OrdinalIgnoreCase) };
+        if (node.Properties.TryGetValue("ecx:parent", out var parent) && parent != "0")
+        {
+            var parentNode = node.Model.File.Models.Select(m => m.Find(long.Parse(parent))).FirstOrDefault(e => e != null);
+            copy.Properties["ecx:parent"] = !IsDataNode(parentNode) ? "0" : CopyDataNode(parentNode, destination).Id.ToString();
+        }
+        destination.Add(copy);
+        foreach (var instance in ECXAttributesManager.ReadInstances(RefOf(node), null))
+            ECXAttributesManager.AppendInstance(RefOf(copy), instance.Value, true);
+        return copy;
+    }
+
+    /// <summary>Copies the accessor's data node from the source model's file into the destination model (one element,
+    /// the node found there by its path is kept); 0 when done, 1 without the node or a destination.</summary>
+    public static int AddTemplateXAttrAndHeaderToSingleElement(DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef)
+    {
+        var node = RecordOf(DataNodeAccessor_getElementRef(dna, mdlModelRef_getCache(sourceModelRef)));
+        if (!IsDataNode(node) || ModelOf(destinationModelRef) == null) return 1;
+        CopyDataNode(node, ModelOf(destinationModelRef));
+        return 0;
+    }
+
+    const string TemplateReferenceKey = "xattr:22832:1:0";   // MicroStation's template reference (handler 22832:1, id 0)
+
+    /// <summary>Copies the data node into the destination model (as AddTemplateXAttrAndHeaderToSingleElement) and
+    /// re-points to the copy the template references of the destination's elements that name the source node by an id
+    /// that is no data node of their own file (references copied with their elements); 0 when done.</summary>
+    public static int AddTemplateRefRelatedXAttrsToUpdateElements(DataNodeAccessor* dna, DgnModelRef* sourceModelRef, DgnModelRef* destinationModelRef)
+    {
+        var node = RecordOf(DataNodeAccessor_getElementRef(dna, mdlModelRef_getCache(sourceModelRef)));
+        var destination = ModelOf(destinationModelRef);
+        if (!IsDataNode(node) || destination == null) return 1;
+        var copy = CopyDataNode(node, destination);
+        var oldId = Convert.ToBase64String(BitConverter.GetBytes((ulong)node.Id));
+        foreach (var element in destination.Elements)
+            if (element.Properties.TryGetValue(TemplateReferenceKey, out var id) && id == oldId
+                && !destination.File.Models.Any(m => IsDataNode(m.Find(node.Id))))
+                element.Properties[TemplateReferenceKey] = Convert.ToBase64String(BitConverter.GetBytes((ulong)copy.Id));
+        return 0;
+    }
+
+    /// <summary>Flushes the data nodes under the template root (the node the dn names in the active file) to the
+    /// file: the host keeps its files in memory, so it says how many it flushed.</summary>
+    public static void FlushTemplateRootAttachment(Managed.dn* dnp)
+    {
+        var root = dnp == null ? null : Session.ActiveFile.Models.Select(m => m.Find((long)dnp->elementId)).FirstOrDefault(e => e != null);
+        if (!IsDataNode(root)) return;
+        var nodes = Session.ActiveFile.Models.SelectMany(m => m.Elements).Count(e => IsDataNode(e) && (NodePath(e) + "\\").StartsWith(NodePath(root) + "\\"));
+        Session.Message($"template root {NodePath(root)}: {nodes} data nodes flushed to {Session.ActiveFile.Path}");
+    }
+
+    static readonly Dictionary<IntPtr, List<byte>> externalized = new Dictionary<IntPtr, List<byte>>();
+
+    /// <summary>Appends the bytes to the externalizer (the host keeps its buffer by the externalizer).</summary>
+    public static void ExpandingDataExternalizer_put(ExpandingDataExternalizer* sink, byte[] data)
+    {
+        if (!externalized.TryGetValue((IntPtr)sink, out var buffer)) externalized[(IntPtr)sink] = buffer = new List<byte>();
+        buffer.AddRange(data);
+    }
+
+    /// <summary>What was written to the externalizer (nothing for a new one).</summary>
+    public static byte[] ExpandingDataExternalizer_getData(ExpandingDataExternalizer* sink) =>
+        externalized.TryGetValue((IntPtr)sink, out var buffer) ? buffer.ToArray() : new byte[0];
+
+    /// <summary>The element's text as its design file holds it ("element TYPE ..."), or null.</summary>
+    public static string elementRef_getText(IElementRef* elemRef) => RecordOf(elemRef)?.ToString();
+
+    /// <summary>The detailing-symbol style handler of the type: the host registers none (null).</summary>
+    public static Bentley.Ustn.IDetailingSymbolStyleHandler* detailingSymbol_getStyleHandler(int styleType) => null;
+
+    /// <summary>The key strokes waiting in the host's input queue (none unless something queues them).</summary>
+    public static readonly List<char> InputKeyStrokes = new List<char>();
+
+    /// <summary>The key stroke at the index of the input queue, 0 when there is none.</summary>
+    public static ushort mdlInputManager_getKeyStroke(int index) => index >= 0 && index < InputKeyStrokes.Count ? InputKeyStrokes[index] : (ushort)0;
 }

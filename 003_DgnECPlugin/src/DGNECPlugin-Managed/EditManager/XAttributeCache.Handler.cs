@@ -4,7 +4,7 @@ using Bentley.Ustn.Element;
 
 namespace Bentley.DGNECPlugin
 	{
-	// The member of RelationBlockCache the XAttribute handler's callbacks read a changed block with.
+	// The members of RelationBlockCache that read the paths of a block (the XAttribute handler's callbacks a changed one).
 	internal partial class RelationBlockCache
 		{
 		/// <summary>
@@ -13,16 +13,29 @@ namespace Bentley.DGNECPlugin
 		/// </summary>
 		public unsafe List<PepDescriptor> GetAllPepStrings (XAttributeHandle* xAttr, bool reassignAccessors)
 			{
-			List<PepDescriptor> descriptors = new List<PepDescriptor> ();
 			uint blockSetId, pepStartOffset, pepCount;
 			int flags;
 			if (0 != global::Module1.ECRelationshipBlock_readHeader (xAttr, &blockSetId, &pepStartOffset, &pepCount, &flags))
-				return descriptors;
+				return new List<PepDescriptor> ();
 
-			ECRelationshipBlockXAttributeInstance* block = (ECRelationshipBlockXAttributeInstance*)global::Module1.XAttributeHandle_getData (xAttr);
+			List<string> known = new List<string> (m_blockSetCache.GetRelatedInstanceIds ());
+			List<PepDescriptor> descriptors = ReadPeps ((ECRelationshipBlockXAttributeInstance*)global::Module1.XAttributeHandle_getData (xAttr), pepCount);
+			foreach (PepDescriptor descriptor in descriptors)
+				{
+				if (reassignAccessors && known.Contains (descriptor.m_pepString))
+					m_blockSetCache.SetPepOffset (descriptor.m_pepString, descriptor.m_pepOffset);
+				}
+			return descriptors;
+			}
+
+		/// <summary>
+		/// The element paths (at most pepCount) the block's data holds, owned by this block.
+		/// </summary>
+		internal unsafe List<PepDescriptor> ReadPeps (ECRelationshipBlockXAttributeInstance* block, uint pepCount)
+			{
+			List<PepDescriptor> descriptors = new List<PepDescriptor> ();
 			char* pepString = stackalloc char[1024];
 			char* name = stackalloc char[512];
-			List<string> known = new List<string> (m_blockSetCache.GetRelatedInstanceIds ());
 			for (uint index = 0; index < pepCount; ++index)
 				{
 				uint offset, size, orderId;
@@ -31,10 +44,7 @@ namespace Bentley.DGNECPlugin
 				name[0] = '\0';
 				if (0 != global::Module1.ECRelationshipBlock_readPep (block, index, &offset, &size, &orderId, &modelId, pepString, 1024, name, 512))
 					break;
-				PepDescriptor descriptor = new PepDescriptor (new string (pepString), modelId, offset, size, (ECXRelationshipOrderId)orderId, (IsNamed () && '\0' != name[0]) ? new string (name) : null, this);
-				descriptors.Add (descriptor);
-				if (reassignAccessors && known.Contains (descriptor.m_pepString))
-					m_blockSetCache.SetPepOffset (descriptor.m_pepString, offset);
+				descriptors.Add (new PepDescriptor (new string (pepString), modelId, offset, size, (ECXRelationshipOrderId)orderId, (IsNamed () && '\0' != name[0]) ? new string (name) : null, this));
 				}
 			return descriptors;
 			}

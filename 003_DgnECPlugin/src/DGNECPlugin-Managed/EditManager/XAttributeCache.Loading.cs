@@ -43,19 +43,8 @@ namespace Bentley.DGNECPlugin
 			if (null == block)
 				return;
 
-			char* pepString = stackalloc char[1024];
-			char* name = stackalloc char[512];
-			for (uint index = 0; index < blockCache.PepCount; ++index)
-				{
-				uint offset, size, orderId;
-				int modelId;
-				pepString[0] = '\0';
-				name[0] = '\0';
-				if (0 != global::Module1.ECRelationshipBlock_readPep (block, index, &offset, &size, &orderId, &modelId, pepString, 1024, name, 512))
-					break;
-				string pepName = (blockCache.IsNamed () && '\0' != name[0]) ? new string (name) : null;
-				AddPep (new PepDescriptor (new string (pepString), modelId, offset, size, (ECXRelationshipOrderId)orderId, pepName, blockCache));
-				}
+			foreach (PepDescriptor descriptor in blockCache.ReadPeps (block, blockCache.PepCount))
+				AddPep (descriptor);
 			}
 
 		/// <summary>

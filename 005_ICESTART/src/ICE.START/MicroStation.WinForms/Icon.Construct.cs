@@ -172,8 +172,10 @@ namespace Bentley.MicroStation.WinForms
     {
         // Stores RGBA images (each width x height x 4 bytes, one after the other) as one DGN icon of the file;
         // returns the icon's index, or 32768 when the import fails.
-        [DllImport ("ustation.dll", EntryPoint = "mdlWindow_iconImportToDgnFile", CallingConvention = CallingConvention.Cdecl)]
-        private static extern unsafe int mdlWindow_iconImportToDgnFile (void* dgnFilePtr, sbyte* name, byte* rgbaImages, int* sizes, int imageCount);
+        private static unsafe int mdlWindow_iconImportToDgnFile (void* dgnFilePtr, sbyte* name, byte* rgbaImages, int* sizes, int imageCount)
+        {
+            return Mdl.mdlWindow_iconImportToDgnFile (dgnFilePtr, name, rgbaImages, sizes, imageCount);
+        }
 
         /// <summary>
         /// Imports derived bitmap images (one per size) as one MicroStation DGN Icon.

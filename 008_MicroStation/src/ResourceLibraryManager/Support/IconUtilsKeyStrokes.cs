@@ -1,13 +1,14 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace Bentley.MicroStation.Templates.Support
 {
-    // The input manager's key strokes (native): the character the user presses for the entry at the index.
+    // The input manager's key strokes (the host's): the character the user presses for the entry at the index.
     public partial class IconUtils
     {
-        [DllImport ("ustation.dll", EntryPoint = "mdlInputManager_getKeyStroke")]
-        private static extern ushort mdlInputManager_getKeyStroke (int index);
+        private static ushort mdlInputManager_getKeyStroke (int index)
+        {
+            return Mdl.mdlInputManager_getKeyStroke (index);
+        }
 
         private static Nullable<char> GetInputManagerKeyStroke (int index)
         {

@@ -1335,7 +1335,10 @@ namespace Bentley.MicroStation.Templates.Support
                 case (ushort)CustomizeDataValues.ContextMenuMinorId:
                 case (ushort)CustomizeDataValues.MainTaskMinorId:
                 case 256:
-                    return TemplateExtensionManager.DataTrees[minorId];
+                    foreach (ECXDataTree dataTree in TemplateExtensionManager.DataTrees.Values)   // kept by tree type, not minor id
+                        if (dataTree.HandlerIdMinor == minorId)
+                            return dataTree;
+                    return null;
 
                 default:
                     return null;

@@ -127,10 +127,16 @@ namespace Bentley.Building.Mechanical.Components
         #endregion
 
         /// <summary>
-        /// Moves the elements by the transform (its matrix, then its translation).
+        /// Moves the elements by the transform (its matrix, then its translation); inverse: into the transform's frame (a
+        /// rotation), as the flexible components take their path into the frame they set on their object.
         /// </summary>
-        public unsafe void Transform(Bentley.Geometry.DTransform3d transform, [MarshalAs(UnmanagedType.U1)] bool includeChildren)
+        public unsafe void Transform(Bentley.Geometry.DTransform3d transform, [MarshalAs(UnmanagedType.U1)] bool inverse)
             {
+            if (inverse)
+                {
+                transform.Matrix.TransposeInPlace();
+                transform.Translation = -transform.Matrix.Multiply(transform.Translation);
+                }
             foreach (IntPtr d in Chain)
                 {
                 foreach (double[] point in Mdl.mdlElmdscr_getPoints((msElementDescr*)d))

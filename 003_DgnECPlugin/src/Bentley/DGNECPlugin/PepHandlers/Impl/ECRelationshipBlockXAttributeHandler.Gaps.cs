@@ -64,15 +64,11 @@ namespace Bentley.DGNECPlugin
             }
 
         //---------------------------------------------------------------------------------------
-        // An undo took the path out of the block: the set forgets it.
+        // An undo took the path out of the block: the set forgets it (as the global Module1's handler helpers do).
         //---------------------------------------------------------------------------------------
         internal static void RegisterExplicitRemovedDescriptor (ECRelationshipBlockXAttributeHandler* context, XAttributeHandle* xAttr, RelationBlockCache relationBlockCache, PepDescriptor descriptor)
             {
-            if (null == relationBlockCache || null == descriptor.m_pepString)
-                return;
-            descriptor.m_ownerBlock = relationBlockCache;
-            relationBlockCache.RelationBlockSet.LoadBlocksIfNotLoaded ();
-            relationBlockCache.RelationBlockSet.RemovePep (descriptor);
+            global::Module1.RemoveSingleAdd (context, xAttr, relationBlockCache, descriptor);
             }
 
         //---------------------------------------------------------------------------------------
@@ -88,11 +84,7 @@ namespace Bentley.DGNECPlugin
         //---------------------------------------------------------------------------------------
         internal static void RegisterAddedDescriptor (ECRelationshipBlockXAttributeHandler* context, XAttributeHandle* xAttr, RelationBlockCache relationBlockCache, PepDescriptor descriptor)
             {
-            if (null == relationBlockCache || null == descriptor.m_pepString)
-                return;
-            descriptor.m_ownerBlock = relationBlockCache;
-            relationBlockCache.RelationBlockSet.LoadBlocksIfNotLoaded ();
-            relationBlockCache.RelationBlockSet.AddPep (descriptor);
+            global::Module1.AddSingleAdd (context, xAttr, relationBlockCache, descriptor);
             }
         }
     }

@@ -1,4 +1,4 @@
-using System.Runtime.InteropServices;
+using System;
 using Bentley.DGNECPlugin;
 using Bentley.Ustn;
 using Bentley.Ustn.Element;
@@ -7,40 +7,56 @@ using IElementRef = Bentley.IElementRef;
 using HeapZone = Bentley.HeapZone;
 
 // The MicroStation native functions the relationship-block XAttribute handler's callbacks (Module1.cs beside) call:
-// XAttribute iteration, element paths, the cache's heap zone and the C++ runtime's wide strings. They are the native
-// entry points, so they run only inside MicroStation.
+// XAttribute iteration, element paths, the cache's heap zone and the C++ runtime's wide strings, forwarded to the host's
+// global Mdl functions; and the native relationship-block layer's extraction of a block, over the host's XAttributes.
 internal static unsafe partial class Module1
 {
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void XAttributeHandle_Construct (XAttributeHandle* xAttr, IElementRef* elRef, XAttributeHandlerId handler, uint id);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void operator_valid (XAttributeIter* iter);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs (UnmanagedType.U1)] internal static extern bool operator_not_equal (XAttributeIter* iter, XAttributeHandlerId handler, uint id);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void post_increment (XAttributeHandle* xAttr);
+    static uint HandlerId (XAttributeHandlerId handler) { return (uint)handler.majorId << 16 | handler.minorId; }
 
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void PersistentElementPath_Initialize (PersistentElementPath* path, IElementRef* elRef, referenceFile* refFile, [MarshalAs (UnmanagedType.U1)] bool useFarReference, [MarshalAs (UnmanagedType.U1)] bool wantFullPath);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern int PersistentElementPath_OnCopy (PersistentElementPath* path, ElemHandle* eh, copyContext* cc, PersistentElementPath.CopyOption option);
-    [DllImport (Ustation, EntryPoint = "PersistentElementPath_OnCopyWithinFile", CallingConvention = CallingConvention.Cdecl)] internal static extern int PersistentElementPath_OnCopy (PersistentElementPath* path, ElemHandle* eh, [MarshalAs (UnmanagedType.U1)] bool toOtherFile, [MarshalAs (UnmanagedType.U1)] bool remapIds, PersistentElementPath.CopyOption option);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs (UnmanagedType.U1)] internal static extern bool PersistentElementPath_IsLoaded (PersistentElementPath* path);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void PersistentElementPath_OnTransform (PersistentElementPath* path, Bentley.DgnHistory.ElementAndModelIdRemapping* remapTable, ElemHandle* eh);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void PersistentElementPath_OnQuery (PersistentElementPath* path, std.AttachmentList* refs, DgnModelRef* homeModel);
+    internal static void XAttributeHandle_Construct (XAttributeHandle* xAttr, IElementRef* elRef, XAttributeHandlerId handler, uint id) { Mdl.XAttributeHandle_construct (xAttr, elRef, HandlerId (handler), id); }
+    internal static void operator_valid (XAttributeIter* iter) { Mdl.XAttributeHandle_isValid (&iter->handle); }
+    internal static bool operator_not_equal (XAttributeIter* iter, XAttributeHandlerId handler, uint id) { return Mdl.XAttributeHandle_isOn (&iter->handle, HandlerId (handler), id); }
+    internal static void post_increment (XAttributeHandle* xAttr) { Mdl.XAttributeHandle_next (xAttr); }
 
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void HeapZone_Free (HeapZone* zone, void* memory, uint size);
-    [DllImport (Ustation, EntryPoint = "mdlModelRef_getFileNameByNumber", CallingConvention = CallingConvention.Cdecl)] internal static extern int mdlModelRef_getFileName (int modelRef, sbyte* fileName, int bufferSize);
+    internal static void PersistentElementPath_Initialize (PersistentElementPath* path, IElementRef* elRef, referenceFile* refFile, bool useFarReference, bool wantFullPath) { Mdl.PersistentElementPath_Initialize (path, elRef); }
+    internal static int PersistentElementPath_OnCopy (PersistentElementPath* path, ElemHandle* eh, copyContext* cc, PersistentElementPath.CopyOption option) { return Mdl.PersistentElementPath_OnCopy (path, eh); }
+    internal static int PersistentElementPath_OnCopy (PersistentElementPath* path, ElemHandle* eh, bool toOtherFile, bool remapIds, PersistentElementPath.CopyOption option) { return Mdl.PersistentElementPath_OnCopy (path, eh); }
+    internal static bool PersistentElementPath_IsLoaded (PersistentElementPath* path) { return Mdl.PersistentElementPath_IsLoaded (path); }
+    internal static void PersistentElementPath_OnTransform (PersistentElementPath* path, Bentley.DgnHistory.ElementAndModelIdRemapping* remapTable, ElemHandle* eh) { Mdl.PersistentElementPath_OnCopy (path, eh); }
+    internal static void PersistentElementPath_OnQuery (PersistentElementPath* path, std.AttachmentList* refs, DgnModelRef* homeModel) { Mdl.PersistentElementPath_OnQuery (path, refs, homeModel); }
 
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void basic_string_construct (std.basic_string* str);
-    [DllImport (Ustation, EntryPoint = "basic_string_constructFrom", CallingConvention = CallingConvention.Cdecl)] internal static extern void basic_string_construct (std.basic_string* str, char* chars);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void basic_string_tidy (std.basic_string* str, [MarshalAs (UnmanagedType.U1)] bool built, uint newSize);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern char* c_str (std.basic_string* str);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern void WString_assign (std.basic_string* str, char* chars);
-    [DllImport (Ustation, EntryPoint = "WString_assignSubstring", CallingConvention = CallingConvention.Cdecl)] internal static extern void WString_assign (std.basic_string* str, std.basic_string* other, uint offset, uint count);
-    [DllImport (Ustation, CallingConvention = CallingConvention.Cdecl)] internal static extern sbyte* MSWCharToChar (sbyte* buffer, char* chars, uint maxOutBytes);
+    internal static void HeapZone_Free (HeapZone* zone, void* memory, uint size) { Mdl.HeapZone_Free (zone, memory, size); }
+    internal static int mdlModelRef_getFileName (int modelRef, sbyte* fileName, int bufferSize) { return Mdl.mdlModelRef_getFileNameByNumber (modelRef, fileName, bufferSize); }
+
+    internal static void basic_string_construct (std.basic_string* str) { Mdl.WString_construct (str, null); }
+    internal static void basic_string_construct (std.basic_string* str, char* chars) { Mdl.WString_construct (str, chars); }
+    internal static void basic_string_tidy (std.basic_string* str, bool built, uint newSize) { Mdl.WString_free (str); }
+    internal static char* c_str (std.basic_string* str) { return Mdl.WString_c_str (str); }
+    internal static void WString_assign (std.basic_string* str, char* chars) { Mdl.WString_assign (str, chars, 0, uint.MaxValue); }
+    internal static void WString_assign (std.basic_string* str, std.basic_string* other, uint offset, uint count) { Mdl.WString_assign (str, other->chars, offset, count); }
+    internal static sbyte* MSWCharToChar (sbyte* buffer, char* chars, uint maxOutBytes) { return Mdl.MSWCharToChar (buffer, chars, maxOutBytes); }
 
     /// <summary>
-    /// Parses a relationship block XAttribute (its header, and its element paths unless onlyHeader) from the data into
-    /// the block instance; skipSchemaLoading leaves the relationship's schema unread. An entry point of the plugin's
-    /// native relationship-block layer; 0 on success.
+    /// Reads the relationship block XAttribute of that id into the block instance: the instance is the block's data (as
+    /// ECRelationshipBlock_readPep reads it), at most size bytes, only the header when onlyHeader. The block is read from
+    /// the element, not from the source; the relationship's schema is not loaded here. ECRelationshipBlock_extractSource
+    /// of the plugin's native relationship-block layer; 0 on success, 1 when the element has no such block.
     /// </summary>
-    [DllImport (DgnECPluginNative, EntryPoint = "ECRelationshipBlock_extractSource", CallingConvention = CallingConvention.Cdecl)]
-    internal static extern int OnXAttributeExtractSource (ECRelationshipBlockXAttributeInstance* c, IElementRef* elRef, AbstractDataInternalizer* source, uint id, uint size, [MarshalAs (UnmanagedType.U1)] bool onlyHeader, [MarshalAs (UnmanagedType.U1)] bool skipSchemaLoading);
+    internal static int OnXAttributeExtractSource (ECRelationshipBlockXAttributeInstance* c, IElementRef* elRef, AbstractDataInternalizer* source, uint id, uint size, bool onlyHeader, bool skipSchemaLoading)
+    {
+        XAttributeHandle* xAttr = XAttributeHandle_create (elRef, ECRelationshipBlockHandlerId, id);
+        uint blockSetId, pepStartOffset, pepCount;
+        int flags;
+        if (null == xAttr || 0 != ECRelationshipBlock_readHeader (xAttr, &blockSetId, &pepStartOffset, &pepCount, &flags))
+        {
+            XAttributeHandle_free (xAttr);
+            return 1;
+        }
+        uint length = Math.Min (Math.Min (size, XAttributeHandle_getSize (xAttr)), onlyHeader ? pepStartOffset : uint.MaxValue);
+        Buffer.MemoryCopy (XAttributeHandle_getData (xAttr), c, length, length);
+        XAttributeHandle_free (xAttr);
+        return 0;
+    }
 
     internal static uint XAttributeHandle_GetId (XAttributeHandle* xAttr) { return XAttributeHandle_getId (xAttr); }
     internal static uint XAttributeHandle_GetSize (XAttributeHandle* xAttr) { return XAttributeHandle_getSize (xAttr); }

@@ -15,7 +15,7 @@ namespace Bentley.DGNECPlugin
             IList<IECSchema> schemas = ECXAttributesManager.GetStoredSchemas (repositoryConnection.RootDgnCache);
             if (0 == schemas.Count)
                 return new PersistenceStrategy[0];
-            return new PersistenceStrategy[] { new DefaultPersistenceStrategy (schemas) };
+            return new PersistenceStrategy[] { new ComplexElementDefaultPersistenceStrategy (schemas) };
         }
     }
 
