@@ -59,6 +59,11 @@ public class PaneTests
         Assert.Equal("3.1416 Sq m", ElementPropertyPane.DisplayText(arc["Area"]));
         Assert.Equal("360°", ElementPropertyPane.DisplayText(arc["SweepAngle"]));
         Assert.Equal(4.0, Properties(Add("Multiline profiles=-500;500 0,0,0 4000,0,0"), "MstnLineSegments")["TotalLength"].DoubleValue, 9);
+        var shape = Add("Shape fill=3 0,0,0 2000,0,0 2000,1000,0 0,0,0");
+        Assert.Equal("3", ElementPropertyPane.DisplayText(Properties(shape, "MstnClosedBoundary")["Fill"])); // an ElementColor typed "Boolean"
+        var segment = (IECStructValue)((IECArrayValue)Properties(shape, "MstnLineSegments")["Segments"])[0];
+        Assert.Equal("2.0000m, 0.0000m, 0.0000m", ElementPropertyPane.DisplayText(segment["End"])); // a point: the coordinates' formatter
+        Assert.Equal("1.0000m, 2.0000m, 0.0000m", ElementPropertyPane.DisplayText(Properties(Add("Cell name=Door 1000,2000,0"), "MstnCellProperties")["Origin"]));
     }
 
     [Fact]
@@ -94,6 +99,7 @@ public class PaneTests
         Assert.Equal("Member of 1 group", ElementPropertyPane.DisplayText(groups));
         Assert.Equal("Beams", ElementPropertyPane.DisplayText(groups[0]));
         Assert.Equal("steel", ((IECStructValue)groups[0])["Description"].StringValue);
+        Assert.Equal("Group Lock", ElementPropertyPane.DisplayText(((IECStructValue)groups[0])["ForwardProp"])); // standard value 0
     }
 
     // The host's design-link enabler (its stand-in is in the host's join): a link's Name and Path.

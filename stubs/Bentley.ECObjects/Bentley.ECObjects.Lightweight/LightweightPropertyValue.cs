@@ -153,7 +153,7 @@ namespace Bentley.ECObjects.Lightweight
                 var structClass = ((LightweightArrayType)Type).StructClass;
                 var instance = (LightweightInstance)Instance;
                 return structClass == null ? new LightweightPropertyValue(instance, (LightweightProperty)Property, index)
-                    : (IECPropertyValue)new LightweightStructMemberValue(new LightweightInstance(structClass, instance.InstanceData) { ArrayIndex = index, ArrayValue = this });
+                    : (IECPropertyValue)new LightweightStructMemberValue(new LightweightInstance(structClass, instance.InstanceData) { ArrayIndex = index, ArrayValue = this, ReferenceObject = instance.ReferenceObject });
             }
         }
 

@@ -81,8 +81,9 @@ namespace Host.Joins
             var access = dot < 0 ? name : name.Substring(dot + 1, (bracket < 0 ? name.Length : bracket) - dot - 1);
             var instance = instances.Cast<IECInstance>().FirstOrDefault(i => dot > 0 && i.ClassDefinition.Name == name.Substring(0, dot) && i[access] != null);
             var value = instance?[access];
-            if (value != null && bracket > 0)
-                value = Member(value, int.Parse(name.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture));
+            if (value != null && bracket > 0) // a member past the array's end is no row either
+                value = int.TryParse(name.Substring(bracket + 1).TrimEnd(']'), NumberStyles.Integer, CultureInfo.InvariantCulture, out var index)
+                    && index >= 0 && index < ((value as IECArrayValue)?.Count ?? 0) ? Member(value, index) : null;
             if (value == null) Session.Out.WriteLine("no property " + name);
             return value;
         }

@@ -62,8 +62,9 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
         }
 
         /// <summary>A value as a row of the pane shows it: empty when null, through the type converter registered for
-        /// the property (for a member of an array, for its members), else its On/Off strings, else its value formatter,
-        /// else its string; a getter or converter that fails shows its error.</summary>
+        /// the property (for a member of an array, for its members) unless it has no text for the value (a coordinate
+        /// converter takes single numbers, not points), else its On/Off strings, else the name of its standard value,
+        /// else its value formatter, else its string; a getter or converter that fails shows its error.</summary>
         public static string DisplayText(IECPropertyValue value)
         {
             try
@@ -73,11 +74,13 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
                 var member = native is object[] members && value.ArrayIndex >= 0;
                 if (member) native = ((object[])native)[value.ArrayIndex];
                 var converter = TypeInfo(value)?.TypeConverter;
-                if (converter != null)
-                    return ((System.ComponentModel.TypeConverter)Activator.CreateInstance(converter, true))
-                        .ConvertToString(new PaneContext(value), CultureInfo.CurrentCulture, native);
+                var text = converter == null ? null : ((System.ComponentModel.TypeConverter)Activator.CreateInstance(converter, true))
+                    .ConvertToString(new PaneContext(value), CultureInfo.CurrentCulture, native);
+                if (text != null) return text;
                 var settings = Bentley.ECObjects.UI.ECPropertyPane.GetSettings(value.Property);
                 if (native is bool flag && settings.TrueString != null) return flag ? settings.TrueString : settings.FalseString;
+                var choice = native is int number && settings.StandardValues != null ? Array.IndexOf(settings.StandardValues, number) : -1;
+                if (choice >= 0) return settings.StandardNames[choice];
                 var formatter = Bentley.ECObjects.UI.ECPropertyPane.GetPropertyValueFormatter(value.Property);
                 if (formatter != null && !member) return formatter.GetFormattedString(value, formatter.GetFormatControl(0, true));
                 return member ? Convert.ToString(native, CultureInfo.CurrentCulture) : value.StringValue;

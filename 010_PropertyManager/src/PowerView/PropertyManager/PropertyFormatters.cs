@@ -77,7 +77,7 @@ namespace Bentley.Properties
 
 namespace Bentley.Properties
 {
-    /// <summary>Formats boolean values (True/False, Yes/No, On/Off words).</summary>
+    /// <summary>Formats boolean values (True/False, Yes/No, On/Off words); other values as their string.</summary>
     public class BooleanPropertyFormatter : BasePropertyFormatter
     {
         public static void Initialize() { Register(ECObjects.ECObjects.BooleanType.Name, new BooleanPropertyFormatter()); }
@@ -91,7 +91,10 @@ namespace Bentley.Properties
         {
             if (propVal.IsNull)
                 return string.Empty;
-            return BooleanFormatProvider.GetFormattedString((bool)propVal.NativeValue, formatControl, null);
+            // a property of another value type shown as "Boolean" (a closed element's Fill is an ElementColor): its string
+            if (!(propVal.NativeValue is bool flag))
+                return propVal.StringValue;
+            return BooleanFormatProvider.GetFormattedString(flag, formatControl, null);
         }
     }
 

@@ -407,7 +407,7 @@ namespace Bentley.Properties
                     LightweightScaleType cellScaleType = new LightweightScaleType(cellScaleValueDelegate, cellScaleSetDelegate);
                     cellScaleType.IsNullDelegate = new IsNullDelegate(CellScaleNullDelegate);
 
-                    AddProperty(m_cellClass, "Origin", angleExtendedType, SortPriority.ElementDescr, symbologyCategory,
+                    AddProperty(m_cellClass, "Origin", PropertyExtendedType.Coordinates, SortPriority.ElementDescr, symbologyCategory,
                                                              PropertyIndex.Origin, false, cellPointType, "InsertPoint");
 
                     AddProperty(m_cellClass, "CellName", PropertyExtendedType.None, SortPriority.Style,
