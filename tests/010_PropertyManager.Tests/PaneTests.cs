@@ -64,6 +64,7 @@ public class PaneTests
         var segment = (IECStructValue)((IECArrayValue)Properties(shape, "MstnLineSegments")["Segments"])[0];
         Assert.Equal("2.0000m, 0.0000m, 0.0000m", ElementPropertyPane.DisplayText(segment["End"])); // a point: the coordinates' formatter
         Assert.Equal("1.0000m, 2.0000m, 0.0000m", ElementPropertyPane.DisplayText(Properties(Add("Cell name=Door 1000,2000,0"), "MstnCellProperties")["Origin"]));
+        Assert.Equal("Walls", ElementPropertyPane.DisplayText(Properties(Add("Line level=Walls 0,0,0 1,0,0"), "MstnGraphHeader")["Level"]));
     }
 
     [Fact]

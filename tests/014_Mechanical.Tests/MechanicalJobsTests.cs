@@ -35,6 +35,7 @@ public partial class MechanicalTests
         Bentley.MicroStation.AddIn.LoadLibraryAddIn("bentley.expressionevaluator", "EVALUATOR", "");
         var pipe = BMECInstanceManager.Instance.CreateECInstance("PIPE");
         pipe["SPECIFICATION"].StringValue = "CS150";
+        pipe["LINENUMBER"].StringValue = "L-1";   // its pipeline is looked up in the standard preferences (a stand-in)
         var line = new BMApplication().CreateLineElement(DPoint3d.FromXYZ(0, 0, 0), DPoint3d.FromXYZ(5, 0, 0));
         BMECApi.SetElementListSymbology(new List<ElementHolder> { line }, 0, -1, SymbologyTypeLookup.GetModelSymbology(BMSymbolBasisType.PipingSymbology), new BMECObject(pipe));
         var placed = Session.ActiveModel.Find(Mdl.mdlElmdscr_add(line.GetElementDescr(false)));

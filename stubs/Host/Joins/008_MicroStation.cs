@@ -528,7 +528,7 @@ namespace Host.Joins
         {
             var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var tool = Tool(words[0]);
-            var value = tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)[words[1]];
+            var value = tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)[words[1]] ?? throw new ArgumentException("no property " + words[1]);
             if (!ElementPropertyPane.EditValue(value)) { Session.Out.WriteLine("no editor for " + words[1]); return; }
             tool.WriteToDesignFile(false);
             Session.Out.WriteLine($"{words[1]} = {ElementPropertyPane.DisplayText(value)}");

@@ -131,8 +131,8 @@ namespace Host.Joins
         public static void Select(string unparsed)
         {
             Session.SelectionSet.Clear();
-            foreach (var id in Words(unparsed))
-                Session.SelectionSet.Add(Session.ActiveModel.Find(long.Parse(id, CultureInfo.InvariantCulture)));
+            foreach (var record in Words(unparsed).Select(Record).Where(r => r != null))
+                Session.SelectionSet.Add(record);
             Session.Out.WriteLine($"{Session.SelectionSet.Count} selected");
         }
 
@@ -172,8 +172,11 @@ namespace Host.Joins
             var found = Object(words[0], names);
             var value = found == null ? null : Value(PropertyManager.Instance.GetObjectProperties(found), words.Last());
             if (value == null) return;
-            ElementPropertyPane.SetText(value, unparsed.Substring(eq + 1).Trim());
-            Print(PropertyManager.Instance.GetObjectProperties(Object(words[0], names)), value.Instance.ClassDefinition.Name);
+            var text = unparsed.Substring(eq + 1).Trim();
+            ElementPropertyPane.SetText(value, text);
+            // a renamed level is read anew by its new name
+            var again = Object(words[0], words[0].ToLowerInvariant() == "level" && value.AccessString == "Name" ? new[] { text } : names);
+            if (again != null) Print(PropertyManager.Instance.GetObjectProperties(again), value.Instance.ClassDefinition.Name);
         }
 
         // The level-mask dialog's entry for a view (by id or name): one On/Off row per level (named by its label);

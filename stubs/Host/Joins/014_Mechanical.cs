@@ -47,7 +47,7 @@ namespace Host.Joins
         /// <summary>OpenPlant imports its schema into each design file it places components in: the API's connection.</summary>
         public static void ImportSchema()
         {
-            var connection = BMECApi.Instance.Connection;
+            var connection = MechanicalJobsJoin.Api.Connection;   // the API as OpenPlant hands it out: spec processor, active spec
             var provider = Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance();
             if (!provider.GetLocalSchemaNames(connection).Contains(BMECInstanceManager.Instance.Schema.FullName))
                 provider.ImportSchema(connection, BMECInstanceManager.Instance.Schema, Bentley.Collections.ExtendedParameters.Create());
@@ -98,6 +98,7 @@ namespace Host.Joins
                     continue;
                 }
                 if (pair[0] == "HAS_PORT" || pair[0] == "TO" || pair[0] == "AT" || pair[0] == "PATH") continue;
+                if (pair[0] != "PORTS" && instance[pair[0]] == null) { Session.Out.WriteLine("no property " + pair[0]); return; }
                 if (pair[0] != "PORTS") { instance[pair[0]].StringValue = pair[1]; continue; }
                 if (!AddPorts(instance, int.Parse(pair[1]), hasPort, portValues)) return;
             }

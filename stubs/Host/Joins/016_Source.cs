@@ -20,7 +20,8 @@ namespace Host.Joins
         public static unsafe void PlaceTap(string unparsed)
         {
             var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            var pipe = words.Length == 0 ? null : BMECInstanceManager.Instance.CreateECInstance(words[0]);
+            // Schema reads the schema OPM_PRIMARY_SCHEMA names on first use
+            var pipe = words.Length == 0 || null == BMECInstanceManager.Instance.Schema ? null : BMECInstanceManager.Instance.CreateECInstance(words[0]);
             if (null == pipe) { Session.Out.WriteLine("no class " + words.FirstOrDefault()); return; }
             var pairs = words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2).ToList();
             foreach (var pair in pairs.Where(p => !p[0].StartsWith("TAP.")))

@@ -98,7 +98,7 @@ namespace Host.Joins
             var converter = (TypeConverter)Activator.CreateInstance(info.TypeConverter);
             if (converter.GetStandardValuesSupported(context))
                 Session.Out.WriteLine("values: " + string.Join(", ", converter.GetStandardValues(context).Cast<object>()));
-            Session.Out.WriteLine("shown: " + converter.ConvertTo(context, null, value.IsNull ? null : value.NativeValue, typeof(string)));
+            Session.Out.WriteLine("shown: " + (value.IsNull ? "" : converter.ConvertTo(context, null, value.NativeValue, typeof(string))));   // an empty cell
         }
     }
 }

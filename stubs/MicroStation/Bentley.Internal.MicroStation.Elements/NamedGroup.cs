@@ -1,7 +1,7 @@
 // Stand-in for Bentley.Internal.MicroStation.Elements.NamedGroup (MicroStation host API): a named group of elements.
 // In the design-file stand-in a group is an element "NamedGroup name=N description=D members=ID:F:B:G,..." where F, B,
-// G are the member's forward, backward and group propagation; the group is reached by its element reference
-// (ElementRef, an IElementRef*) and its model's index (DgnModelRef).
+// G are the member's forward, backward and group propagation (0 group lock, 1 never, 2 always); the group is reached
+// by its element reference (ElementRef, an IElementRef*) and its model's index (DgnModelRef).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,11 +12,11 @@ namespace Bentley.Internal.MicroStation.Elements
 {
     public class NamedGroup : IDisposable
     {
-        public enum Propagation
+        public enum Propagation // as the host's: 0 follows the group lock (the pane lists Group Lock, Never, Always as 0, 1, 2)
         {
-            Never = 0,
-            Always = 1,
-            IfGroupLock = 2,
+            IfGroupLock = 0,
+            Never = 1,
+            Always = 2,
             None = Never,
             Both = Always,
             GroupLock = IfGroupLock,

@@ -101,7 +101,7 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
         }
 
         /// <summary>A value typed into a row: read by the type converter registered for the property, else as its On/Off
-        /// strings, else by the standard converter of its value's type, else set as text.</summary>
+        /// strings or the name of a standard value, else by the standard converter of its value's type, else set as text.</summary>
         public static void SetText(IECPropertyValue value, string text)
         {
             var registered = TypeInfo(value)?.TypeConverter;
@@ -111,6 +111,8 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
             var settings = Bentley.ECObjects.UI.ECPropertyPane.GetSettings(value.Property);
             if (native is bool && registered == null && settings.TrueString != null && (text == settings.TrueString || text == settings.FalseString))
                 value.NativeValue = text == settings.TrueString;
+            else if (registered == null && settings.StandardValues != null && Array.IndexOf(settings.StandardNames, text) >= 0)
+                value.NativeValue = settings.StandardValues[Array.IndexOf(settings.StandardNames, text)];
             else if (converter == null) value.StringValue = text;
             else value.NativeValue = converter.ConvertFrom(new PaneContext(value), CultureInfo.CurrentCulture, text);
         }

@@ -167,7 +167,7 @@ namespace Bentley.Building.Mechanical.Components
 			get
 			{
 				string str = "";
-				Type utils = Type.GetType("Bentley.DGNECPlugin.Utils, Bentley.DGNECPlugin"); // 003, reached by name: its Utils.cs is not built
+				Type utils = Type.GetType("Bentley.DGNECPlugin.Utils, Bentley.DGNECPlugin"); // 003, reached by name
 				if (null != utils && (bool)utils.GetMethod("IsPersistentId").Invoke(null, new object[] { _instance.InstanceId }))
 				{
 					if (null == _findConnectedPort)
