@@ -69,13 +69,20 @@ namespace Host.Joins
                 var port = Create("FLUID_PORT");
                 if (null == port) return false;
                 port["PORT_SEQUENCE_NUMBER"].IntValue = i;
-                foreach (var value in portValues) port[value[0].Substring(5)].StringValue = value[1];
+                foreach (var value in portValues) if (!Set(port, value[0].Substring(5), value[1])) return false;
                 var relationship = (IECRelationshipInstance)((BMECInstanceManager.Instance.Schema.GetClass(hasPort) as IECRelationshipClass)
                     ?? new ECRelationshipClass(hasPort)).CreateInstance();
                 relationship.Source = instance;
                 relationship.Target = port;
             }
             return true;
+        }
+
+        static bool Set(IECInstance instance, string property, string value)
+        {
+            if (instance[property] == null) Session.Out.WriteLine("no property " + property);
+            else instance[property].StringValue = value;
+            return instance[property] != null;
         }
 
         [HostKeyin("host bmec place")]
@@ -94,12 +101,11 @@ namespace Host.Joins
                 if (pair[0] == "ON")
                 {
                     if (null == (on = Create(pair[1]))) return;
-                    foreach (var value in onValues) on[value[0].Substring(3)].StringValue = value[1];
+                    foreach (var value in onValues) if (!Set(on, value[0].Substring(3), value[1])) return;
                     continue;
                 }
                 if (pair[0] == "HAS_PORT" || pair[0] == "TO" || pair[0] == "AT" || pair[0] == "PATH") continue;
-                if (pair[0] != "PORTS" && instance[pair[0]] == null) { Session.Out.WriteLine("no property " + pair[0]); return; }
-                if (pair[0] != "PORTS") { instance[pair[0]].StringValue = pair[1]; continue; }
+                if (pair[0] != "PORTS") { if (!Set(instance, pair[0], pair[1])) return; continue; }
                 if (!AddPorts(instance, int.Parse(pair[1]), hasPort, portValues)) return;
             }
             var placed = new BMECObject(instance) { RelatedInstance = on };
