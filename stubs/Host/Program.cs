@@ -98,8 +98,12 @@ namespace Host
             foreach (var value in answer.Skip(1).Where(w => w.Contains("=")))
             {
                 var equals = value.IndexOf('=');
-                if (!Fill(form, value.Substring(0, equals), value.Substring(equals + 1)))
-                    Console.WriteLine($"no field {value.Substring(0, equals)} in {form.GetType().Name}");
+                try
+                {
+                    if (!Fill(form, value.Substring(0, equals), value.Substring(equals + 1)))
+                        Console.WriteLine($"no field {value.Substring(0, equals)} in {form.GetType().Name}");
+                }
+                catch (Exception e) { Console.WriteLine($"{value.Substring(0, equals)} not filled: {e.GetBaseException().Message}"); }
             }
             var buttons = Descendants(form).OfType<Button>().ToList();
             var button = buttons.FirstOrDefault(b => b.Text.Replace("&", "").Equals(result.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -126,7 +130,7 @@ namespace Host
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         // A control of that name (or held in the form's field of that name), a grid row whose first cell is that name,
-        // a value a property pane lists by that access string, or a property of the object a property grid shows or of the form itself.
+        // a value a property pane (not one picking a property) lists by that access string, or a property of the object a property grid shows or of the form itself.
         static bool Fill(Form form, string field, string value)
         {
             var control = Descendants(form).FirstOrDefault(c => string.Equals(c.Name, field, StringComparison.OrdinalIgnoreCase))
@@ -147,7 +151,7 @@ namespace Host
                         row.Cells[1].Value = value;
                         return true;
                     }
-            foreach (var shown in Descendants(form).OfType<Bentley.ECObjects.UI.ECPropertyPane>().SelectMany(p => p.ShownProperties))
+            foreach (var shown in Descendants(form).OfType<Bentley.ECObjects.UI.ECPropertyPane>().Where(p => !p.SelectionMode).SelectMany(p => p.ShownProperties))
                 if (string.Equals(shown.AccessString, field, StringComparison.OrdinalIgnoreCase))
                 {
                     shown.StringValue = value;

@@ -53,6 +53,14 @@ public partial class MechanicalTests
     }
 
     [Fact]
+    public void TheServiceListOfThePaneHoldsTheServicesOfTheDgnAskedBeforeAndAfterPlacing()
+    {
+        Assert.Contains("values: \n", Output(() => TypeConverterJoin.Show("VESSEL SERVICE")).Replace("\r", ""));
+        Output(() => MechanicalJoin.Place("SERVICE NAME=Steam"));
+        Assert.Contains("values: , Steam\n", Output(() => TypeConverterJoin.Show("VESSEL SERVICE")).Replace("\r", ""));
+    }
+
+    [Fact]
     public void SpecQueriesGiveTheActiveSpecRowsFilledWithThePreferences()
     {
         var pipe = BMECInstanceManager.Instance.Schema.GetClass("PIPE");

@@ -75,7 +75,10 @@ namespace Host.Joins
             public IPropertyContainer PropertyContainer { get => shown; set { shown = value; Session.Out.WriteLine("view: shows container " + (value as ECPropertyContainer)?.ClassName); } }
             public IToolStateInstanceContainer ToolStateInstanceContainer { get => states; set { states = value; Session.Out.WriteLine("view: shows tool states"); } }
             public void Show() => Session.Out.WriteLine("view: shown");
-            public void Close() => Session.Out.WriteLine("view: closed");
+            public void Close()
+            {
+                if (!Environment.HasShutdownStarted) Session.Out.WriteLine("view: closed");   // the manager's finalizer closes it too, after the console is gone
+            }
         }
 
         class ToolStates : IToolStateInstanceContainer

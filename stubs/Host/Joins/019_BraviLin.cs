@@ -80,6 +80,7 @@ namespace Host.Joins
         /// registers the converters): the converter or editor of the property's extended type.</summary>
         static void ShowByExtendedType(string[] words)
         {
+            MechanicalJoin.ImportSchema();   // as OpenPlant on opening the design file: lists of its instances (SERVICE_LIST) read it
             var instance = BMECInstanceManager.Instance.CreateECInstance(words[0]);
             var value = instance[words[1]];
             if (value == null) { Session.Out.WriteLine("no property " + words[1]); return; }

@@ -195,14 +195,15 @@ public static unsafe partial class Mdl
         if (group == null || !namedGroups.TryGetValue((IntPtr)group, out var id)) return 1;
         var groupElement = Session.ActiveFile.Models.Select(m => m.Find(id)).FirstOrDefault(e => e != null);
         if (groupElement == null) return 1;
-        var function = Marshal.GetDelegateForFunctionPointer<NamedGroupMemberFunc>((IntPtr)callback);
+        // Mono hands back the caller's own delegate (of the caller's delegate type) for a pointer made from it
+        var function = Marshal.GetDelegateForFunctionPointer((IntPtr)callback, typeof(NamedGroupMemberFunc));
         int index = 0;
         foreach (var member in ComponentsOf((IElementRef*)IElementRef.For(groupElement)))
         {
             var path = (IntPtr*)Marshal.AllocHGlobal(2 * IntPtr.Size);
             path[0] = (IntPtr)ModelRefOrNull(member.Model);
             path[1] = IElementRef.For(member);
-            int status = function((DisplayPath*)path, group, index++, args);
+            int status = (int)function.DynamicInvoke((IntPtr)path, (IntPtr)group, index++, (IntPtr)args);
             Marshal.FreeHGlobal((IntPtr)path);
             if (status != 0) break;
         }
