@@ -339,7 +339,7 @@ internal unsafe partial class Module1
 
     internal static Bentley.IElementRef* dgnCache_findElemByID (Bentley.DgnCache* cache, ulong elementId)
     {
-        return Mdl.dgnCache_findElemByID (cache, elementId);
+        return Mdl.dgnCache_getElemByID (cache, elementId, null, false);
     }
 
     // ElemHandle::IsValid, GetElementRef, GetModelRef

@@ -52,6 +52,18 @@ namespace Host
         {
             Console.WriteLine("> " + keyin);
             var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            using (Answering(before))
+                Session.RunKeyin(keyin);
+            if (!keyin.Trim().StartsWith("host answer", StringComparison.OrdinalIgnoreCase)) answers.Clear();
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => before.Add(f)).ToList())
+                Console.WriteLine($"window opened: {form.Text} ({form.GetType().Name})");
+        }
+
+        // Until disposed, each such form that opens (not in BEFORE, the forms open now when none is given; taken into it)
+        // is answered with the next answer given by "host answer".
+        public static IDisposable Answering(HashSet<Form> before = null)
+        {
+            before = before ?? new HashSet<Form>(Application.OpenForms.Cast<Form>());
             var timer = new Timer { Interval = 250 };
             timer.Tick += (sender, e) =>
             {
@@ -64,11 +76,7 @@ namespace Host
                 }
             };
             timer.Start();
-            Session.RunKeyin(keyin);
-            timer.Stop();
-            if (!keyin.Trim().StartsWith("host answer", StringComparison.OrdinalIgnoreCase)) answers.Clear();
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => before.Add(f)).ToList())
-                Console.WriteLine($"window opened: {form.Text} ({form.GetType().Name})");
+            return timer;
         }
 
         // Mono keeps the context of Application.Run on the form it runs.
@@ -126,7 +134,7 @@ namespace Host
             if (!form.Modal) form.Close();
         }
 
-        static IEnumerable<Control> Descendants(Control control) =>
+        internal static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         // A control of that name (or held in the form's field of that name), a grid row whose first cell is that name,
@@ -183,6 +191,10 @@ namespace Host
             }
             return false;
         }
+
+        // A copy of the element, for another model or the same one.
+        internal static ElementRecord Copy(ElementRecord e) => new ElementRecord { Type = e.Type, Level = e.Level, Color = e.Color, Weight = e.Weight, Style = e.Style,
+            Points = e.Points.Select(p => (double[])p.Clone()).ToList(), Properties = new Dictionary<string, string>(e.Properties, StringComparer.OrdinalIgnoreCase) };
 
         [HostKeyin("host keyins")]
         public static void ListKeyins(string unparsed)

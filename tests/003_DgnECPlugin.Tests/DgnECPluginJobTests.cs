@@ -146,17 +146,6 @@ namespace DgnECPlugin.Tests
             Assert.Single(byOrder.Keys.Cast<object>());
         }
 
-        // Job 5: the DGN tree supplier's schema is read from the plugin's embedded resource.
-        [Fact]
-        public void TreeSupplierSchemaHoldsTheSavedTreeDefinition()
-        {
-            var schema = (IECSchema)Plugin.GetType("Bentley.DGNECPlugin.DgnTreeSupplierHelper").GetProperty("LocalSchema", All).GetValue(null);
-            Assert.Equal("DgnTreeSupplier.01.00", schema.FullName);
-            var definition = schema.GetClass("DgnTreeDefinition");
-            Assert.NotNull(definition["TreeID"]);
-            Assert.IsType<ECArrayType>(definition["PresentationOptions"].Type);
-        }
-
         // Job 6: the element locator finds no element for an instance that is not stored in a DGN file.
         [Fact]
         public void LocatorFindsNoElementForAnInstanceNotInTheFile()

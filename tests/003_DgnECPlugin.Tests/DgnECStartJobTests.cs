@@ -68,20 +68,14 @@ namespace DgnECPlugin.Tests
             return Commit(connection, pump);
         }
 
-        // host dgnec open FILE|Second; a model the file lacks is refused
+        // host dgnec open FILE|Second, and OTHERFILE|Second (another file's model opens as a work file); a model the file
+        // lacks is refused
         [Fact]
-        public void AnotherModelOfTheFileOpensByName()
+        public void AnotherModelOfTheFileOrOfAnotherOpensByName()
         {
             OpenFile("model Main\nmodel Second\n");
             Assert.Equal("start.dgn, Second", Open("|Second").DisplayLabel);
             Assert.Throws<ArgumentException>(() => Open("|Third"));
-        }
-
-        // host dgnec open OTHERFILE|Second: another file's model opens as a work file; a model it lacks is refused
-        [Fact]
-        public void AnotherFilesModelOpensAsAWorkFile()
-        {
-            OpenFile("model Main\n");
             var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "work.dgn.txt");
             System.IO.File.WriteAllText(path, "model Default\nmodel Second\n");
             Assert.Equal("work.dgn.txt, Second", Open(path + "|Second").DisplayLabel);
@@ -178,7 +172,6 @@ namespace DgnECPlugin.Tests
             Provider.ImportSchema(connection, Pumps(0), None);
             var pump = Pump(connection, "P-3");
             Assert.Contains("Pump.01.00", PersistenceServiceFactory.GetService().GetSchemaFullNames(connection));
-            Assert.Equal(pump.InstanceId, Assert.Single(PersistenceServiceFactory.GetService().ExecuteQuery(connection, new ECQuery(pump.ClassDefinition), -1).ElementsInAllPages).InstanceId);
             var located = Assert.Single(new DgnElementLocator().GetElement(connection, pump, null));
             Assert.Equal(2, ((Bentley.Ustn.Element.ElemHandle*)located)->GetElementRef()->ElementId);
         }

@@ -14,13 +14,8 @@ public class DetailSymbolStyleTests
     [Fact]
     public unsafe void ChangedStyleIsWrittenIntoTheSymbolsThatReferToIt()
     {
-        Session.ActiveFile = DesignFile.Parse("element Shape id=5 symbolType=2 0,0 1,0 1,1\nelement Shape id=6 symbolType=2 0,0 1,0 1,1");
-        if (null == DetailSymbolExtender.Instance)
-            TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
-        var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        NativeTemplateApiTests.LoadFile("element Shape id=5 symbolType=2 0,0 1,0 1,1\nelement Shape id=6 symbolType=2 0,0 1,0 1,1");
         var tree = DetailSymbolExtender.DataTree;
-        TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
 
         var style = new ECXDataTreeNode(tree, "Callout", tree.CurrentFile, -1, false);
         foreach (var instance in DetailSymbolExtender.Instance.CreateNewStyleInstanceList())

@@ -12,12 +12,23 @@ using TemplateThunks = Bentley.MicroStation.Templates.Support.Module1;
 // parameters as value descriptors and saved, is loaded by path and applied to an element.
 public class NativeTemplateApiTests
 {
-    static unsafe ElementTemplate* NewTemplate(string text)
+    // As the start: the host's customize extenders handed to the template manager, then the design file loaded as the
+    // active one into every tree ("host mdlcustomize load").
+    internal static unsafe void LoadFile(string text)
     {
         Session.ActiveFile = DesignFile.Parse(text);
         if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
             TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
+        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
+            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
+        if (null == DetailSymbolExtender.Instance)
+            TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
         global::Module1.mdlCustomize_processFileEvents(CustomizationCondition.LOADED_DGN, DgnFile.For(Session.ActiveFile), null);
+    }
+
+    static unsafe ElementTemplate* NewTemplate(string text)
+    {
+        LoadFile(text);
         ElementTemplate* created = null;
         fixed (char* path = "Wall")
             Assert.Equal(0, TemplateThunks.mdlElementTemplate_create(&created, path));
@@ -101,12 +112,8 @@ public class NativeTemplateApiTests
     [Fact]
     public unsafe void StyleIsExternalizedAndReadBackAsEtdlData()
     {
-        Session.ActiveFile = DesignFile.Parse("");
-        if (null == DetailSymbolExtender.Instance)
-            TemplateExtensionManager.Instance.AddStyleTemplateExtender(new DetailSymbolExtender());
+        LoadFile("");
         var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
-        TemplateExtensionManager.LoadDataTree(DetailSymbolExtender.DataTree, activeFile, false, false);
         var style = new ECXDataTreeNode(DetailSymbolExtender.DataTree, "Callout", DetailSymbolExtender.DataTree.CurrentFile, -1, false);
         foreach (var instance in DetailSymbolExtender.Instance.CreateNewStyleInstanceList())
             style.ECInstanceList.Add(instance);

@@ -15,16 +15,7 @@ public class SettingsImportTests
     {
         var path = Path.Combine(Path.GetTempPath(), "h34-walls.stg");
         File.WriteAllText(path, "group Walls\ncomponent Exterior level=Walls color=3 command=\"PLACE SMARTLINE\"\n");
-        Session.ActiveFile = DesignFile.Parse("");
-        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
-            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
-        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
-            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
-        var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
-        foreach (var tree in TemplateExtensionManager.DataTrees.Values)
-            TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
-
+        NativeTemplateApiTests.LoadFile("");
         Assert.Equal(ReturnStatus.Success, new SetmgrImporter().ImportSettingsFromFile(path));
         var template = TemplateExtensionManager.ElementTemplateDataTree.FindNodeByPath("Walls\\Exterior", null);
         var levels = (IECArrayValue)template.GetECInstanceByClassName(BaseElementParamsExtender.BaseClassName)["Levels"];

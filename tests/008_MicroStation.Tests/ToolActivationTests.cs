@@ -14,13 +14,8 @@ public class ToolActivationTests
     [Fact]
     public unsafe void ActivatedToolAppliesItsSettingsAndLocksAndStartsItsCommand()
     {
-        Session.ActiveFile = DesignFile.Parse("");
-        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
-            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
-        var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        NativeTemplateApiTests.LoadFile("");
         var tree = TemplateExtensionManager.ToolBoxDataTree;
-        TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
         var tool = new ECXDataTreeNode(tree, "Place Wall", tree.CurrentFile, -1, false);
         TemplateExtensionManager.CreateDefaultToolData(tool);
         var instance = tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName);
@@ -43,11 +38,8 @@ public class ToolActivationTests
     [Fact]
     public unsafe void ToolBoxIsOpenedByItsPathHashAndAcceleratorsReadAsText()
     {
-        Session.ActiveFile = DesignFile.Parse("");
-        var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
+        NativeTemplateApiTests.LoadFile("");
         var tree = TemplateExtensionManager.ToolBoxDataTree;
-        TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
         var toolBox = new ECXDataTreeNode(tree, "Walls", tree.CurrentFile, -1, true);
 
         var output = new StringWriter();
@@ -64,13 +56,7 @@ public class ToolActivationTests
     [Fact]
     public unsafe void FileMenuIsMergedIntoTheMenuBarAfterItsRelativeMenu()
     {
-        Session.ActiveFile = DesignFile.Parse("");
-        if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
-            TemplateExtensionManager.Instance.AddTemplateExtender(new BaseUIExtender());
-        var activeFile = DgnFile.For(Session.ActiveFile);
-        TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
-        foreach (var loaded in TemplateExtensionManager.DataTrees.Values)   // the active file's tool boxes say whether its menus count
-            TemplateExtensionManager.LoadDataTree(loaded, activeFile, false, false);
+        NativeTemplateApiTests.LoadFile("");   // the active file's tool boxes say whether its menus count
         var tree = TemplateExtensionManager.MenuDataTree;
         var menu = new ECXDataTreeNode(tree, "Reports", tree.CurrentFile, -1, true);
         var instance = TemplateExtensionManager.GetSchemaByClassName(BaseUIExtender.BaseClassName).GetClass(BaseUIExtender.BaseClassName).CreateInstance();

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Windows.Forms;
 using PropertyManager = Bentley.Properties.PropertyManager;
 using Bentley.ECObjects.Instance;
 using Bentley.ECObjects.UI;
@@ -22,32 +21,14 @@ public class PaneTests
         (source is ElementRecord record ? PropertyManager.Instance.GetElementProperties(Element.FromRecord(record), ECPropertyPane.PropertyCategory.All, true)
             : PropertyManager.Instance.GetObjectProperties(source)).First(i => i.ClassDefinition.Name == className);
 
-    // What the host does with a dialog the user answers: after the dialog opens, fills a field and presses OK.
-    static void Answer(string title, string field, string value)
-    {
-        var timer = new Timer { Interval = 200 };
-        timer.Tick += (sender, e) =>
-        {
-            var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text.StartsWith(title));
-            if (form == null) return;
-            timer.Stop();
-            var control = field == null ? null : form.Controls.Find(field, true).FirstOrDefault();
-            if (control != null) control.Text = value;
-            else if (field != null) // a row of the form's property pane
-                form.Controls.OfType<ECPropertyPane>().SelectMany(p => p.ShownProperties).First(v => v.AccessString == field).StringValue = value;
-            (form.AcceptButton as Button)?.PerformClick();
-            form.Close();
-        };
-        timer.Start();
-    }
-
     [Fact]
     public void TheModalPaneListsTheSelectionAndCloses()
     {
         PropertyManagerTests.Load();
         Session.SelectionSet.Add(Session.ActiveModel.Elements[0]);
-        Answer("MicroStation", null, null);
-        var output = Session.RunKeyin("PMGR FROMSELECTIONMODAL");
+        string output;
+        using (Host.Program.Answering())   // closed with Cancel, as the start answers it
+            output = Session.RunKeyin("PMGR FROMSELECTIONMODAL");
         Assert.Contains("MstnLineSegments.TotalLength = 0.01", output);
     }
 
@@ -82,8 +63,9 @@ public class PaneTests
     {
         PropertyManagerTests.Load();
         var view = Add("View name=Front 0,0,0 10,10,0");
-        Answer("drop-down", "Value", "Drawing");
-        Assert.True(ElementPropertyPane.EditValue(Properties(view, "MstnView")["Type"]));
+        Host.Program.GiveAnswer("OK Value=Drawing");
+        using (Host.Program.Answering())
+            Assert.True(ElementPropertyPane.EditValue(Properties(view, "MstnView")["Type"]));
         Assert.Equal("Drawing", Properties(view, "MstnView")["Type"].StringValue);
     }
 
@@ -103,28 +85,16 @@ public class PaneTests
         Assert.Equal("Group Lock", ElementPropertyPane.DisplayText(((IECStructValue)groups[0])["ForwardProp"])); // standard value 0
     }
 
-    // The host's design-link enabler (its stand-in is in the host's join): a link's Name and Path.
-    sealed class LinkEnabler : BaseObjectPropertyEnabler
-    {
-        internal static readonly LinkEnabler Added = new LinkEnabler();
-        LinkEnabler() : base("TestLinks", "Design Link") { PropertyManager.Instance.AddObjectPropertyEnabler(this); }
-        public override Bentley.ECObjects.Schema.IECSchema Schema => null;
-        public override PropertyStatus GetProperties(ECInstanceList list, object source)
-        {
-            if (!((source as MstnElementPropertyEnabler.LinkElementWrapper)?.LinkNode is Bentley.DesignLinks.FileLink link)) return PropertyStatus.NoProperties;
-            list.Add(link.ToECInstance());
-            return PropertyStatus.Success;
-        }
-    }
-
     [Fact]
     public void TheLinkEditorWritesTheEditedLinkBack()
     {
         PropertyManagerTests.Load();
-        Assert.NotNull(LinkEnabler.Added);
+        if (!(PropertyManager.Instance.ObjectPropertyEnablers?.OfType<Host.Joins.DesignLinkPropertyEnabler>().Any() ?? false))
+            new Host.Joins.DesignLinkPropertyEnabler();   // the host's design-link enabler, as the start creates it
         var line = Add("Line id=60 0,0,0 1000,0,0 link.Doc=/tmp/a.txt");
-        Answer("Doc", "Path", "/tmp/b.txt");
-        Assert.True(ElementPropertyPane.EditValue(((IECArrayValue)Properties(line, "MstnGraphHeader")["Links"])[0]));
+        Host.Program.GiveAnswer("OK Path=/tmp/b.txt");
+        using (Host.Program.Answering())
+            Assert.True(ElementPropertyPane.EditValue(((IECArrayValue)Properties(line, "MstnGraphHeader")["Links"])[0]));
         Assert.Equal("/tmp/b.txt|File", line.Properties["link.Doc"]);
     }
 }

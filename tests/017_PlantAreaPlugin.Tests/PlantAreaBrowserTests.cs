@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 using Bentley.Collections;
 using Bentley.EC.AbstractUI;
 using Bentley.EC.Persistence;
@@ -24,8 +23,8 @@ using EC = Bentley.ECObjects.ECObjects;
 
 // As the start: 003's DGN EC plugin and 017 loaded (their [ECExtension] providers created), the connection opened by
 // 020's DgnUtilities on the active model. The plant schema (an area holding units, each class marked VOLUMEDEFCLASS with
-// its child classes) stands in for the one 014 hands to SchemaUtilities.Initialize. Dialogs are answered as the host's
-// "host answer" does: a WinForms timer fills the open dialog and presses its button.
+// its child classes) stands in for the one 014 hands to SchemaUtilities.Initialize. Dialogs are answered by the start's
+// "host answer".
 public class PlantAreaBrowserTests
 {
     static readonly ECSchema Schema = new ECSchema("OpenPlant_3D", 8, 11, "op");
@@ -75,29 +74,6 @@ public class PlantAreaBrowserTests
         return instance;
     }
 
-    static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(d => new[] { d }.Concat(All(d)));
-
-    /// <summary>Until disposed, each modal dialog that opens gets NAME filled (an instance dialog) and is closed by its button
-    /// of the next result (Cancel when none is left).</summary>
-    static IDisposable Answer(string name, params DialogResult[] results)
-    {
-        var answers = new Queue<DialogResult>(results);
-        var answered = new HashSet<Form>();
-        var timer = new Timer { Interval = 50 };
-        timer.Tick += (s, e) =>
-        {
-            var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && answered.Add(f));
-            if (form == null) return;
-            var result = answers.Count > 0 ? answers.Dequeue() : DialogResult.Cancel;
-            foreach (DataGridViewRow row in All(form).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()))
-                if ("NAME".Equals(row.Cells[0].Value)) row.Cells[1].Value = name;
-            var button = All(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == result || b.Text.Replace("&", "") == result.ToString());
-            if (button != null) button.PerformClick(); else form.DialogResult = result;
-        };
-        timer.Start();
-        return timer;
-    }
-
     static bool Run(string command) => ((IAUICommandExecutorExtension)Menu).ExecuteCommand(Connection, command, ExtendedParameters.Create());
 
     static NavNode Select(IECInstance instance)
@@ -110,7 +86,8 @@ public class PlantAreaBrowserTests
     /// <summary>Answers the instance dialog with the name, runs the add command, picks the element: the new volume.</summary>
     static IECInstance Add(string command, string name, long elementId)
     {
-        using (Answer(name, DialogResult.OK))
+        Host.Program.GiveAnswer("OK NAME=" + name);
+        using (Host.Program.Answering())
             Assert.True(Run(command));
         new ApplicationClass().CommandState.Pick(new Element(Session.ActiveModel.Find(elementId)), new Point3d());
         return Volumes().LastOrDefault(i => i["NAME"].StringValue == name);
@@ -196,7 +173,9 @@ public class PlantAreaBrowserTests
 
         var refreshes = new RefreshCount();
         EventHookManager.RegisterEventHook(refreshes);
-        using (Answer(null, DialogResult.Yes, DialogResult.OK))
+        Host.Program.GiveAnswer("Yes");
+        Host.Program.GiveAnswer("OK");
+        using (Host.Program.Answering())
             Assert.True(Run("DELETE_OBJECT"));
         EventHookManager.UnregisterEventHook(refreshes);
         Assert.Empty(Volumes().Where(v => v.InstanceId == area.InstanceId || v.InstanceId == unit.InstanceId));
@@ -216,7 +195,8 @@ public class PlantAreaBrowserTests
         Assert.Same(AreaHasUnit, utilities.GetRelationshipToParentClass(Schema.GetClass("UNIT")));
 
         Session.ActiveFile.ConfigVariables["OPM_FILE_PLANTAREAS"] = "other.dgn";
-        using (Answer(null, DialogResult.No))
+        Host.Program.GiveAnswer("No");
+        using (Host.Program.Answering())
             Assert.True(utilities.CheckIfPlantAreaFileLoaded());
         Assert.False(PlantAreaContentProvider.IsRunningInEditMode);
         Assert.Equal("other.dgn", new ApplicationClass().ActiveModelReference.Attachments.Cast<Attachment>().Single().DesignFile.FullName);

@@ -107,14 +107,12 @@ public unsafe class ToolTests
     }
 
     [Fact]
-    public void ButtonEventCarriesQualifierKeys()
+    public void HostButtonEventsCarryQualifierKeys()
     {
-        var ev = Event(0, 0, 0, 0, 0, IntPtr.Zero);
-        ev.qualifierMask = 5;
-        var args = new ButtonEventArgs(&ev);
-        Assert.True(args.ShiftKey);
-        Assert.False(args.ControlKey);
-        Assert.True(args.AltKey);
+        var output = Output();
+        CommandToolsJoin.Place("");
+        CommandToolsJoin.Data("1,2 shift alt");
+        Assert.Contains("data button at 1,2,0 screen 0,0 view 1 shift alt" + Environment.NewLine, output.ToString());
     }
 
     [Fact]

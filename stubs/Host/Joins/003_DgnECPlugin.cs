@@ -110,7 +110,7 @@ namespace Host.Joins
             return instance;
         }
 
-        static IECSchema ReadSchema(string path)
+        internal static IECSchema ReadSchema(string path)
         {
             using (var stream = System.IO.File.OpenRead(path))
                 return new Bentley.ECObjects.XML.ECSchemaXmlStreamReader(stream).Deserialize();

@@ -70,7 +70,7 @@ namespace Host.Joins
                     Session.Out.WriteLine("template " + path);
         }
 
-        static System.Collections.Generic.IEnumerable<string> Paths(ECXDataTreeNodeCollection nodes)
+        internal static System.Collections.Generic.IEnumerable<string> Paths(ECXDataTreeNodeCollection nodes)
         {
             if (null == nodes) yield break;
             foreach (IECXDataTreeNodeCollectionOwner owner in nodes)
@@ -278,8 +278,7 @@ namespace Host.Joins
             var reference = Convert.ToBase64String(BitConverter.GetBytes(dna.elementId));
             if (intoActive)
                 foreach (var element in source.Elements.Where(e => e.Properties.TryGetValue("xattr:22832:1:0", out var id) && id == reference).ToList())
-                    destination.Add(new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight, Style = element.Style,
-                        Points = element.Points.ToList(), Properties = new System.Collections.Generic.Dictionary<string, string>(element.Properties, StringComparer.OrdinalIgnoreCase) });
+                    destination.Add(Program.Copy(element));
             int before = destination.Elements.Count;
             int status = Bentley.MicroStation.Templates.Support.Module1.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source), Mdl.ModelRefOf(destination));
             Session.Out.WriteLine("template " + words[1].Trim() + " copied to " + destination.File.Path + " (status " + status + ")");
@@ -387,12 +386,10 @@ namespace Host.Joins
         {
             var activeFile = DgnFile.For(Session.ActiveFile);
             TemplateExtensionManager.Instance.SetActiveDgnFile(activeFile);
-            foreach (var tree in TemplateExtensionManager.DataTrees.Values)
-                TemplateExtensionManager.LoadDataTree(tree, activeFile, false, false);
+            TemplateExtensionManager.LoadFileBasedCaches(activeFile, false, false);
         }
 
-        static int Count(IECXDataTreeNodeCollectionOwner owner) =>
-            owner.GetNodeCount(false) == 0 ? 0 : owner.Nodes.Cast<IECXDataTreeNodeCollectionOwner>().Sum(n => 1 + Count(n));
+        static int Count(IECXDataTreeNodeCollectionOwner owner) => ElementTemplateJoin.Paths(owner.Nodes).Count();
 
         // "host customize export|import": the XmlProcessingDialog offers one data type per customize tree; answered OK
         // with its file ("host answer OK FileName=PATH"), the picked trees of the active file are written to the XML
@@ -578,11 +575,7 @@ namespace Host.Joins
             LoadActiveFile();
             Session.Out.WriteLine("import " + new SetmgrImporter().ImportSettingsFromFile(unparsed.Trim()));
             foreach (var tree in new[] { TemplateExtensionManager.ElementTemplateDataTree, TemplateExtensionManager.ToolBoxDataTree })
-                Session.Out.WriteLine(tree.TreeName + ": " + string.Join(", ", Paths(tree.CurrentFile)));
+                Session.Out.WriteLine(tree.TreeName + ": " + string.Join(", ", ElementTemplateJoin.Paths(tree.CurrentFile.Nodes)));
         }
-
-        static System.Collections.Generic.IEnumerable<string> Paths(IECXDataTreeNodeCollectionOwner owner) =>
-            owner.GetNodeCount(false) == 0 ? Enumerable.Empty<string>()
-                : owner.Nodes.Cast<IECXDataTreeNodeCollectionOwner>().SelectMany(n => new[] { ((ECXDataTreeNode)n).FullPath }.Concat(Paths(n)));
     }
 }

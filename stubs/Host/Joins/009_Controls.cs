@@ -61,7 +61,7 @@ namespace Host.Joins
             {
                 var tabs = picker.Controls.OfType<TabControl>().Single();
                 Session.Out.WriteLine("color picker tabs: " + string.Join(", ", tabs.TabPages.Cast<TabPage>().Select(t => t.Name)) +
-                    "; buttons: " + string.Join(", ", Descendants(picker).OfType<Button>().Select(b => b.Name)));
+                    "; buttons: " + string.Join(", ", Program.Descendants(picker).OfType<Button>().Select(b => b.Name)));
                 if (words.Length < 2) return;
                 var text = picker.Controls.Find("ColorText", true).Single();
                 text.Text = words[1];
@@ -76,7 +76,7 @@ namespace Host.Joins
         static void PickInDropDown(string value)
         {
             var dropDown = Application.OpenForms.OfType<DropDownFormBase>().Last();
-            var all = Descendants(dropDown).ToList();
+            var all = Program.Descendants(dropDown).ToList();
             Cursor.Position = dropDown.PointToScreen(new Point(dropDown.Width / 2, dropDown.Height / 2));
             var text = all.OfType<TextBox>().FirstOrDefault();
             if (text != null)
@@ -100,9 +100,6 @@ namespace Host.Joins
             list.SelectedItem = item;
             Raise(list, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, list.GetItemRectangle(list.Items.IndexOf(item)).Top + 2, 0));
         }
-
-        static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) =>
-            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         // the dialog that holds the picker shows it on the element's value and writes each new value to the element
         static void Pick(MSIconPopup picker, string[] words, Func<ElementRecord, int> read, Action<ElementRecord, int> write)

@@ -37,9 +37,7 @@ namespace Host.Joins
         public static void Container(string unparsed)
         {
             var words = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            IECSchema schema;
-            using (var stream = System.IO.File.OpenRead(words[0]))
-                schema = new Bentley.ECObjects.XML.ECSchemaXmlStreamReader(stream).Deserialize();
+            var schema = DgnECPluginJoin.ReadSchema(words[0]);
             var made = new ECPropertyContainer(words[1]);
             made.ECSchemaChanged += (s, e) => Session.Out.WriteLine($"container: {e.GetType().Name} ({((ECPropertyContainer)s).ECSchema.FullName})");
             made.ECInstanceChanged += (s, e) => Session.Out.WriteLine($"container: {e.GetType().Name}");

@@ -109,8 +109,8 @@ namespace Host.Joins
                 if (!AddPorts(instance, int.Parse(pair[1]), hasPort, portValues)) return;
             }
             var placed = new BMECObject(instance) { RelatedInstance = on };
-            foreach (var at in pairs.Where(p => p[0] == "AT").Select(p => p[1].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()))
-                placed.Transform3d = new Bentley.Geometry.DTransform3d(1, 0, 0, at[0], 0, 1, 0, at[1], 0, 0, 1, at[2]);
+            foreach (var at in pairs.Where(p => p[0] == "AT").Select(p => NozzleManagerJoin.Point(p[1])))
+                placed.Transform3d = new Bentley.Geometry.DTransform3d(1, 0, 0, at.X, 0, 1, 0, at.Y, 0, 0, 1, at.Z);
             // a nozzle or lugs ON equipment: the host's nozzle manager hands them their points (NozzleManagerJoin, 015)
             if (null != on && !NozzleManagerJoin.PlaceOnEquipment(placed, on, pairs.Where(p => p[0] == "TO").Select(p => p[1]).FirstOrDefault())) return;
             // a flexible component along a PATH=x,y,z;x,y,z;...: the host's route tool hands it (RouteToolJoin, 015)
@@ -250,8 +250,8 @@ namespace Host.Joins
 
         static _dPoint3d Point(string xyz)
         {
-            var v = xyz.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).Concat(new[] { 0.0, 0.0 }).ToArray();
-            return new _dPoint3d { x = v[0], y = v[1], z = v[2] };
+            var p = NozzleManagerJoin.Point(xyz);
+            return new _dPoint3d { x = p.X, y = p.Y, z = p.Z };
         }
 
         /// <summary>The port pairs of the two components at the same location.</summary>
@@ -322,8 +322,7 @@ namespace Host.Joins
                 relationship.Source = instance;
                 relationship.Target = has.Target;
             }
-            foreach (var pair in words.Skip(2).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
-                instance[pair[0]].StringValue = pair[1];
+            PlantUtilitiesJoin.Set(instance, words.Skip(2));
             var replaced = Api.ReplaceComponentEx(new BMECObject(instance), old, 1, false);
             Session.Out.WriteLine(replaced == null ? "not replaced" : "replaced by:");
             if (replaced != null) Print(replaced.Instance);
@@ -351,11 +350,10 @@ namespace Host.Joins
         public static void Mru(string unparsed)
         {
             var words = Words(unparsed);
-            var first = words.Length == 0 ? null : BMECInstanceManager.Instance.CreateECInstance(words[0]);
+            var first = words.Length == 0 || null == BMECInstanceManager.Instance.Schema ? null : BMECInstanceManager.Instance.CreateECInstance(words[0]);   // Schema read on first use
             if (first == null) { Session.Out.WriteLine("host bmec mru CLASS PROPERTY=VALUE ..."); return; }
             Api.Lookups.Watch(first);
-            foreach (var pair in words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
-                first[pair[0]].StringValue = pair[1];
+            PlantUtilitiesJoin.Set(first, words.Skip(1));
             Api.Lookups.Clear(first);
             var next = BMECInstanceManager.Instance.CreateECInstance(words[0]);
             Api.Lookups.LookupValues(next);
@@ -419,8 +417,7 @@ namespace Host.Joins
             agendaManager.OnPreModifyAgenda(&agenda, AgendaOperation.Modify, modify, false);
             var element = Bentley.IElementRef.Element(elementRef);
             if (modify == AgendaModify.Copy)
-                element = Session.ActiveModel.Add(new ElementRecord { Type = element.Type, Level = element.Level, Color = element.Color, Weight = element.Weight,
-                    Style = element.Style, Points = element.Points.Select(p => (double[])p.Clone()).ToList(), Properties = new Dictionary<string, string>(element.Properties, System.StringComparer.OrdinalIgnoreCase) });
+                element = Session.ActiveModel.Add(Program.Copy(element));
             foreach (var p in element.Points) { p[0] += offset.x; p[1] += offset.y; p[2] += offset.z; }
             if (modify == AgendaModify.Original) Session.Out.WriteLine("moved " + element);
         }

@@ -5,7 +5,6 @@
 // each, e.g. TAP.OUTSIDE_DIAMETER=8 TAP.DIRECTION_Z=1 TAP.ORIENTATION_X=1) by PIPING_COMPONENT_HAS_PORT, lets 014's
 // BMECObject read the pipe's tap ports and writes the graphics of each into the active model.
 using System;
-using System.Globalization;
 using System.Linq;
 using Bentley.Building.Mechanical.Api;
 using Bentley.Building.Mechanical.Components;
@@ -29,10 +28,10 @@ namespace Host.Joins
                 if (pair[0] != "AT") { pipe[pair[0]].StringValue = pair[1]; continue; }
                 var tap = BMECInstanceManager.Instance.CreateECInstance("TAP_PORT");
                 if (null == tap) { Session.Out.WriteLine("no class TAP_PORT"); return; }
-                var xyz = pair[1].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).Concat(new[] { 0.0, 0.0 }).ToArray();
-                tap["LOCATION_X"].DoubleValue = xyz[0];
-                tap["LOCATION_Y"].DoubleValue = xyz[1];
-                tap["LOCATION_Z"].DoubleValue = xyz[2];
+                var at = NozzleManagerJoin.Point(pair[1]);
+                tap["LOCATION_X"].DoubleValue = at.X;
+                tap["LOCATION_Y"].DoubleValue = at.Y;
+                tap["LOCATION_Z"].DoubleValue = at.Z;
                 foreach (var value in pairs.Where(p => p[0].StartsWith("TAP."))) tap[value[0].Substring(4)].StringValue = value[1];
                 var relationship = (IECRelationshipInstance)new Bentley.ECObjects.Schema.ECRelationshipClass("PIPING_COMPONENT_HAS_PORT").CreateInstance();
                 relationship.Source = pipe;

@@ -25,7 +25,6 @@ using Bentley.EC.Presentation.Content;
 using Bentley.EC.Presentation.Navigation;
 using Bentley.EC.Presentation.View;
 using Bentley.ECObjects.Instance;
-using Bentley.ECObjects.XML;
 using Bentley.ECSystem.Extensibility;
 using Bentley.ECSystem.Repository;
 using Bentley.ECSystem.Session;
@@ -79,8 +78,7 @@ namespace Host.Joins
         public static void LoadSchema(string unparsed)
         {
             var path = unparsed.Trim().Length > 0 ? unparsed.Trim() : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenPlant_3D.PlantAreas.ecschema.xml");
-            using (var stream = File.OpenRead(path))
-                SchemaUtilities.Initialize(new ECSchemaXmlStreamReader(stream).Deserialize());
+            SchemaUtilities.Initialize(DgnECPluginJoin.ReadSchema(path));
             Session.Out.WriteLine($"plant schema {SchemaUtilities.PlantSchema.FullName}: {SchemaUtilities.PlantSchema.GetClasses().Length} classes");
         }
 

@@ -45,12 +45,7 @@ namespace Host.Joins
             if (type == null || ecClass == null) { Session.Out.WriteLine("no converter " + words[0] + " or class " + words[1]); return; }
             var instance = ecClass.CreateInstance();
             var set = Array.IndexOf(words, "SET");
-            void Set(System.Collections.Generic.IEnumerable<string> pairs)
-            {
-                foreach (var pair in pairs.Where(w => w.Contains('=')))
-                    instance[pair.Substring(0, pair.IndexOf('='))].StringValue = pair.Substring(pair.IndexOf('=') + 1);
-            }
-            Set(words.Skip(3).Take(set < 0 ? words.Length : set - 3));
+            PlantUtilitiesJoin.Set(instance, words.Skip(3).Take(set < 0 ? words.Length : set - 3));
             var converter = (TypeConverter)Activator.CreateInstance(type);
             var value = instance[words[2]];
             var context = new Context(value);
@@ -60,7 +55,7 @@ namespace Host.Joins
             if (set < 0) return;
             // the user changes values in the pane after the list is filled: the converter resets those that depend on them
             var before = instance.Where(v => v.IsPrimitive).ToDictionary(v => v.AccessString, v => v.IsNull ? "" : v.StringValue);
-            Set(words.Skip(set + 1));
+            PlantUtilitiesJoin.Set(instance, words.Skip(set + 1));
             var reset = instance.Where(v => v.IsPrimitive && !words.Skip(set + 1).Any(w => w.StartsWith(v.AccessString + "="))
                 && before[v.AccessString] != (v.IsNull ? "" : v.StringValue)).Select(v => v.AccessString + ": " + before[v.AccessString] + " -> " + v.StringValue);
             Session.Out.WriteLine("reset: " + (reset.Any() ? string.Join(", ", reset) : "none"));
@@ -84,8 +79,7 @@ namespace Host.Joins
             var instance = BMECInstanceManager.Instance.CreateECInstance(words[0]);
             var value = instance[words[1]];
             if (value == null) { Session.Out.WriteLine("no property " + words[1]); return; }
-            foreach (var pair in words.Skip(2).Where(w => w.Contains('=')))
-                instance[pair.Substring(0, pair.IndexOf('='))].StringValue = pair.Substring(pair.IndexOf('=') + 1);
+            PlantUtilitiesJoin.Set(instance, words.Skip(2));
             var extendedType = ECPropertyPane.GetExtendedTypeName(value.Property);
             var info = ECPropertyPane.GetExtendedTypeInfo(extendedType);
             Session.Out.WriteLine("extended type " + (extendedType ?? "none") + ": " + (info?.TypeConverter ?? info?.UIEditor)?.Name);

@@ -51,7 +51,7 @@ namespace Host.Joins
             }
         }
 
-        static void Set(IECInstance instance, System.Collections.Generic.IEnumerable<string> pairs)
+        internal static void Set(IECInstance instance, System.Collections.Generic.IEnumerable<string> pairs)
         {
             foreach (var pair in pairs.Where(w => w.Contains('=')))
                 instance[pair.Substring(0, pair.IndexOf('='))].StringValue = pair.Substring(pair.IndexOf('=') + 1);

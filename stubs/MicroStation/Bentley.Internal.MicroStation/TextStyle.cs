@@ -1,7 +1,8 @@
 // Stand-in for Bentley.Internal.MicroStation.TextStyle (MicroStation host API): a text style of the active file; the
 // styles are named by the design file's config variable TEXTSTYLES (';'-separated), the values of style N are kept in
-// TEXTSTYLE_N ("height=2000 font=Arial bigfont=B italics=true colorflag= vertical= fractions= underline= overline=
-// underlinestyleflag= overlinestyleflag= backgroundstyleflag= library= linespacingtype=Exact linespacing=500").
+// TEXTSTYLE_N as KEY=VALUE words: height, font, bigfont, linespacingtype, linespacing, and the flags (true|false)
+// italics, colorflag, vertical, fractions, underline, overline, underlinestyleflag, overlinestyleflag,
+// backgroundstyleflag, library.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,8 +19,7 @@ namespace Bentley.Internal.MicroStation
         /// <summary>The model the style's distances are measured in: the active model.</summary>
         public ModelReference AssociatedModelReference => ModelReference.Active;
 
-        // The style's properties the property pane shows (ECPaneProperty) and reads to decide which are read-only; kept in
-        // the design file's variable TEXTSTYLE_<name> ("height=2000 font=Arial italics=true linespacingtype=Exact ...").
+        // The style's properties the property pane shows (ECPaneProperty) and reads to decide which are read-only.
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 100, ExtendedType = Bentley.ECObjects.UI.ECPropertyPane.PropertyExtendedType.Double)]
         public double Height { get { return double.Parse(Get("height", "1"), CultureInfo.InvariantCulture); } set { Set("height", value); } }
         [Bentley.ECObjects.UI.ECPaneProperty(SortPriority = 99)]

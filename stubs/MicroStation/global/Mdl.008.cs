@@ -110,17 +110,6 @@ public static unsafe partial class Mdl
         level = element?.Level; color = element?.Color ?? 0; weight = element?.Weight ?? 0; style = element?.Style ?? 0;
     }
 
-    /// <summary>Sets the element's level, colour, weight and style; a null level or a negative value leaves that one.</summary>
-    public static void elementRef_setSymbology(IElementRef* elemRef, string level, int color, int weight, int style)
-    {
-        var element = RecordOf(elemRef);
-        if (element == null) return;
-        if (level != null) element.Level = level;
-        if (color >= 0) element.Color = color;
-        if (weight >= 0) element.Weight = weight;
-        if (style >= 0) element.Style = style;
-    }
-
     /// <summary>Units of resolution per master unit of the model (the active one when none is given).</summary>
     public static double mdlModelRef_getUorPerMaster(DgnModelRef* modelRef) =>
         new Bentley.Internal.MicroStation.ModelReference(ModelOf(modelRef) ?? Session.ActiveModel).UORsPerMasterUnit;
@@ -277,10 +266,8 @@ public static unsafe partial class Mdl
         return renderSettings;
     }
 
-    /// <summary>The renderer's maximum vector percentage, as last set.</summary>
-    public static double RenderMaxVectorPercentage { get; private set; }
-
-    public static void render_setMaxVectorPercentage(double maxVectorPct) => RenderMaxVectorPercentage = maxVectorPct;
+    /// <summary>Sets the renderer's maximum vector percentage: the stand-in renders nothing, so it keeps none.</summary>
+    public static void render_setMaxVectorPercentage(double maxVectorPct) { }
 
     static readonly Dictionary<IntPtr, IntPtr> fontMaps = new Dictionary<IntPtr, IntPtr>();
 
@@ -400,9 +387,6 @@ public static unsafe partial class Mdl
     /// <summary>The detailing-symbol style handler of the type: the host registers none (null).</summary>
     public static Bentley.Ustn.IDetailingSymbolStyleHandler* detailingSymbol_getStyleHandler(int styleType) => null;
 
-    /// <summary>The key strokes waiting in the host's input queue (none unless something queues them).</summary>
-    public static readonly List<char> InputKeyStrokes = new List<char>();
-
-    /// <summary>The key stroke at the index of the input queue, 0 when there is none.</summary>
-    public static ushort mdlInputManager_getKeyStroke(int index) => index >= 0 && index < InputKeyStrokes.Count ? InputKeyStrokes[index] : (ushort)0;
+    /// <summary>The key stroke at the index of the input queue: the console host queues none, so 0.</summary>
+    public static ushort mdlInputManager_getKeyStroke(int index) => 0;
 }

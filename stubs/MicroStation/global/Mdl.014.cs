@@ -9,11 +9,7 @@ using HostStandIn;
 public static unsafe partial class Mdl
 {
     /// <summary>The element of the cache's model with that id, or null.</summary>
-    public static Bentley.IElementRef* dgnCache_findElemByID(Bentley.DgnCache* cache, ulong elemID)
-    {
-        var element = Bentley.DgnCache.ModelOf(cache)?.Find((long)elemID);
-        return element == null ? null : (Bentley.IElementRef*)Bentley.IElementRef.For(element);
-    }
+    public static Bentley.IElementRef* dgnCache_findElemByID(Bentley.DgnCache* cache, ulong elemID) => dgnCache_getElemByID(cache, elemID, null, false);
 
     /// <summary>A new non-graphic element to hold ECInstances, a component of the parent element (as the port elements of
     /// a Building Mechanical component are); its ref, or null when the parent is none.</summary>
@@ -58,10 +54,7 @@ public static unsafe partial class Mdl
     public static int mdlVec_pointEqualUOR(_dPoint3d* point1, _dPoint3d* point2) =>
         Math.Round(point1->x) == Math.Round(point2->x) && Math.Round(point1->y) == Math.Round(point2->y) && Math.Round(point1->z) == Math.Round(point2->z) ? 1 : 0;
 
-    public static void dlmSystem_mdlFree(void* memory)
-    {
-        if (memory != null) System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)memory);
-    }
+    public static void dlmSystem_mdlFree(void* memory) => memutil_free(memory);
 
     /// <summary>Promotes the clip volume of the view's dynamic view settings (shows the clipped view); 0 when done.</summary>
     public static int mdlView_promote(Bentley.Ustn.DynamicViewSettings* dvs) => SetPromoted(dvs, 1);

@@ -18,8 +18,6 @@ public static unsafe partial class Mdl
         return CreateElmdscr(element);
     }
 
-    public static string mdlElmdscr_getType(msElementDescr* pEd) => ElementOf(pEd).Type;
-
     /// <summary>The points of the descriptor's element as it holds them: changing them moves the element.</summary>
     public static List<double[]> mdlElmdscr_getPoints(msElementDescr* pEd) => ElementOf(pEd).Points;
 

@@ -3,15 +3,12 @@
 // TYPE_ID.png) at the size asked for; else, for a name that icons/names.txt lists and for every type and id, a blank
 // placeholder; a name the host does not know gives none (null). The handle is a real icon handle (HICON).
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 
 public static unsafe partial class Mdl
 {
-    static readonly HashSet<IntPtr> iconHandles = new HashSet<IntPtr>();
-
     static string IconFolder => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons");
 
     static bool IsKnownIconName(string name)
@@ -33,9 +30,7 @@ public static unsafe partial class Mdl
             {
                 using (var graphics = Graphics.FromImage(bitmap))
                     if (picture != null) graphics.DrawImage(picture, 0, 0, size.Width, size.Height);
-                var handle = bitmap.GetHicon();
-                iconHandles.Add(handle);
-                return handle.ToPointer();
+                return bitmap.GetHicon().ToPointer();
             }
         }
     }
@@ -58,5 +53,6 @@ public static unsafe partial class Mdl
     public static void* mdlWindow_iconCreateFromDgnFile(sbyte* fileName, sbyte* iconName, int iconIndex, int sourceType, int width, int height) =>
         mdlWindow_iconCreateByName(iconName, 0, 0, 0, width, height);
 
-    public static void mdlWindow_destroyIcon(void* iconHandle) => iconHandles.Remove((IntPtr)iconHandle);
+    /// <summary>Destroys an icon: the stand-in's handles live as long as the host.</summary>
+    public static void mdlWindow_destroyIcon(void* iconHandle) { }
 }

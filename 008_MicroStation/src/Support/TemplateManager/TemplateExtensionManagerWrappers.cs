@@ -90,7 +90,7 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe Bentley.IElementRef* wrapper_dgnCache_findElemByID (Bentley.DgnCache* cache, ulong elementId)
             {
-            return Mdl.dgnCache_findElemByID (cache, elementId);
+            return Mdl.dgnCache_getElemByID (cache, elementId, null, false);
             }
 
         private static unsafe Bentley.DgnFile* wrapper_elementRef_getDgnFileObj (Bentley.IElementRef* elemRef)

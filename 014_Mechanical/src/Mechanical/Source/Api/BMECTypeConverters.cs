@@ -19,12 +19,6 @@ namespace Bentley.Building.Mechanical.Api
     /// </summary>
     public class BendRadiusTypeConverter : TypeConverter
     {
-        static string ValueOf(IECInstance instance, string propName)
-        {
-            IECPropertyValue value = instance.GetPropertyValue(propName);
-            return (null == value || value.IsNull) ? string.Empty : value.StringValue;
-        }
-
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
             return true;
@@ -33,8 +27,8 @@ namespace Bentley.Building.Mechanical.Api
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             IECPropertyValue propVal = ECMultiInstancePropertyAdapter.GetPropertyValueFromContext(context);
-            string size = ValueOf(propVal.Instance, "NOMINAL_DIAMETER");
-            ArrayList values = DatabaseUtilities.SpecReader.GetValuesByStringQuery(ValueOf(propVal.Instance, "SPECIFICATION"),
+            string size = BMECApi.GetStringProperty(propVal.Instance, "NOMINAL_DIAMETER");
+            ArrayList values = DatabaseUtilities.SpecReader.GetValuesByStringQuery(BMECApi.GetStringProperty(propVal.Instance, "SPECIFICATION"),
                 propVal.Instance.ClassDefinition.Name + "." + propVal.AccessString, size.Length == 0 ? "" : "[NOMINAL_DIAMETER] = " + size);
             values.Sort(new DoubleComparer());
             return new StandardValuesCollection(values);

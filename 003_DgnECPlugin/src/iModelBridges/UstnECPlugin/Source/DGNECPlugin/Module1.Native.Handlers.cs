@@ -44,17 +44,12 @@ internal static unsafe partial class Module1
     /// </summary>
     internal static int OnXAttributeExtractSource (ECRelationshipBlockXAttributeInstance* c, IElementRef* elRef, AbstractDataInternalizer* source, uint id, uint size, bool onlyHeader, bool skipSchemaLoading)
     {
-        XAttributeHandle* xAttr = XAttributeHandle_create (elRef, ECRelationshipBlockHandlerId, id);
-        uint blockSetId, pepStartOffset, pepCount;
-        int flags;
-        if (null == xAttr || 0 != ECRelationshipBlock_readHeader (xAttr, &blockSetId, &pepStartOffset, &pepCount, &flags))
-        {
-            XAttributeHandle_free (xAttr);
+        byte[] data = ReadBlock (elRef, id);
+        if (null == data || data.Length < 20)
             return 1;
-        }
-        uint length = Math.Min (Math.Min (size, XAttributeHandle_getSize (xAttr)), onlyHeader ? pepStartOffset : uint.MaxValue);
-        Buffer.MemoryCopy (XAttributeHandle_getData (xAttr), c, length, length);
-        XAttributeHandle_free (xAttr);
+        uint length = Math.Min (Math.Min (size, (uint)data.Length), onlyHeader ? BitConverter.ToUInt32 (data, 4) : uint.MaxValue);
+        fixed (byte* bytes = data)
+            Buffer.MemoryCopy (bytes, c, length, length);
         return 0;
     }
 
