@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -12,7 +11,6 @@ using Bentley.UI.Controls.WinForms;
 using Bentley.UI.Controls.WinForms.IconPopup;
 using HostStandIn;
 using Xunit;
-using Key = Bentley.UI.Controls.WinForms.GradientKeyColor;
 using Color = System.Drawing.Color;
 
 public class ControlsTests
@@ -32,19 +30,17 @@ public class ControlsTests
         }
     }
 
-    // job 1: the gradient map keeps its keys in location order, its ends follow the first and last key
+    // job 1: the fill colour picker lists an element's gradient keys; a key double-clicked is edited in the key editor
+    // (answered OK with a new colour) and OK writes the gradient to the element
     [Fact]
-    public void GradientMapOrdersKeysAndFollowsItsEnds()
+    public void FillColorPickerEditsAGradientKey()
     {
-        var keys = new List<Key> { new Key(Color.Black, 1.0, 0), new Key(Color.Red, 0.5, 1), new Key(Color.White, 0.0, 2) };
-        using (var map = new GradientMap(keys, 8, Orientation.Horizontal) { Size = new Size(50, 20) })
-        {
-            Assert.Equal(new[] { Color.White, Color.Red, Color.Black }, map.GradientKeyColors.ConvertAll(k => k.KeyColor));
-            Assert.Equal(2, map.GradientKeyColors[2].KeyIndex);
-            map.UpdateKeyColorAtIndex(2, Color.Blue);
-            Assert.Equal(Color.Blue, map.EndColor);
-            Assert.Equal(Color.White, map.StartColor);
-        }
+        Session.ActiveFile = DesignFile.Parse("element Shape id=7 gradient=0:255/0/0;1:0/0/255 gradientmode=Curved 0,0 6,0 6,6 0,0");
+        Host.Program.GiveAnswer("OK Red=0 Green=200 Blue=50");
+        using (Host.Program.Answering())
+            Host.Joins.ControlsJoin.Fill("7 key 1");
+        Assert.Equal("0:255/0/0;1:0/200/50", Session.ActiveModel.Find(7).Properties["gradient"]);
+        Assert.Equal("Curved", Session.ActiveModel.Find(7).Properties["gradientmode"]);
     }
 
     class ColorUser : IColorControlUser
@@ -120,27 +116,15 @@ public class ControlsTests
         }
     }
 
-    // job 3: the host hosts its dialog in the preview, which draws the element of the handle; no dialog, no element:
-    // the error status
+    // job 3: the host hosts its dialog in the preview, which draws the element over its range (a circle's: its curve's)
     [Fact]
-    public unsafe void ElementPreviewHostsTheDialogAndDrawsTheElement()
+    public void ElementPreviewHostsTheDialogAndDrawsTheElement()
     {
-        Session.ActiveFile = DesignFile.Parse("element Line id=5 0,0,0 4,3,0");
+        Session.ActiveFile = DesignFile.Parse("element Circle id=5 radius=2.5 5,5");
         Session.Messages.Clear();
-        using (var preview = new ElementPreview())
-        {
-            Assert.Equal(32768, preview.LoadDialog(IntPtr.Zero, null));
-            Assert.Equal(0, preview.LoadDialog((IntPtr)Mdl.mdlDialog_open("Preview"), null));
-            foreach (long id in new long[] { 5, 6 })
-            {
-                var elementRef = new Bentley.IElementRef { ElementId = id };
-                var handle = new Bentley.Ustn.Element.ElemHandle(&elementRef, Mdl.ModelRefOf(Session.ActiveModel));
-                Assert.Equal(id == 5 ? 0 : 32768, preview.DisplayElemHandle((IntPtr)(&handle), default(Bentley.MicroStation.Interfaces.ViewFlags), new Rectangle(0, 0, 80, 60), null,
-                    default(Bentley.Geometry.DPoint3d), new Bentley.Geometry.DPoint3d(4, 3, 0)));
-            }
-        }
-        Assert.Contains("dialog 'Preview' displays element 5 Line level=Default color=0 weight=0 style=0 0,0,0 4,3,0 in (0,0)-(80,60), top view from 0,0,0 over 4,3,0", Session.Messages);
-        Assert.Equal("dialog 'Preview' closed", Session.Messages.Last());
+        Host.Joins.ControlsJoin.Dialog("5");
+        Assert.Contains("dialog 'Element Preview' displays element 5 Circle level=Default color=0 weight=0 style=0 radius=2.5 5,5,0 in (0,0)-(240,180), top view from 2.5,2.5,0 over 5,5,0", Session.Messages);
+        Assert.Equal("dialog 'Element Preview' closed", Session.Messages.Last());
     }
 
     // job 4: line weights and styles map to their icon ids; the cache gives the host's icons by name (an unknown name

@@ -101,7 +101,7 @@ public class PropertyContainerTests
         Assert.Equal(1, instanceChanges);
         Assert.Same(other, container.Instance);
 
-        container.ECSchema = null;
+        container.Dispose();   // a container done with no longer locates its schema
         Assert.Null(EC.LocateSchema("Located", 1, 0, SchemaMatchType.Exact, null, null));
     }
 

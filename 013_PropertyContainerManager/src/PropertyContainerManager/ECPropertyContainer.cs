@@ -139,7 +139,7 @@ namespace Bentley.ApplicationFramework
             }
         }
 
-        public virtual void Dispose() { }
+        public virtual void Dispose() { ECSchema = null; }   // no longer the schema's locater
 
         public virtual string ClassName
         {

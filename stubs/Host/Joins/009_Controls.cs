@@ -1,6 +1,9 @@
 // Joins 009_Controls to the host: MicroStation's dialogs open these controls on an element and write what the user
 // picks to it. "host controls color ID [INDEX]" opens the element colour picker (ColorControl) on element ID's colour;
 // with INDEX it types the index and presses OK, and the picker's Finished sets the element's colour.
+// "host controls fill ID [INDEX | key N]" opens it on element ID's fill colour (with its gradient tab) and types INDEX,
+// or double-clicks gradient key N (the key editor that opens is answered by "host answer OK Red=.. Green=.. Blue=..");
+// OK writes the fill colour to the element.
 // "host controls transparency|lineweight|linestyle|priority ID VALUE" clicks the picker (for display priority, which
 // has no picker, opens its drop-down) set to element ID's value, and picks VALUE in the drop-down with the pointer over
 // it: types it into the drop-down's text box and presses Enter, else clicks the list item of that text; each value
@@ -30,10 +33,12 @@ namespace Host.Joins
         {
             public ElementRecord Element;
             public ColorControl Control;
+            public bool Fill;
             public bool Finished(bool update)
             {
                 ElementColor color = Control.SelectedColor;
-                if (update && color.Type == ColorType.Indexed) Element.Color = color.GetRawColorIndex(ModelReference.Active);
+                if (update && Fill) Bentley.Internal.MicroStation.Elements.Element.FromRecord(Element).FillColor = (ElementFillColor)color;
+                else if (update && color.Type == ColorType.Indexed) Element.Color = color.GetRawColorIndex(ModelReference.Active);
                 Session.Out.WriteLine($"color picker finished ({(update ? "ok" : "cancel")}): {color}");
                 return true;
             }
@@ -50,22 +55,44 @@ namespace Host.Joins
             Session.ActiveModel.Find(long.Parse(id, CultureInfo.InvariantCulture)) ?? throw new ArgumentException("no element " + id);
 
         [HostKeyin("host controls color")]
-        public static void Color(string unparsed)
+        public static void Color(string unparsed) => OpenColorPicker(Words(unparsed), false);
+
+        [HostKeyin("host controls fill")]
+        public static void Fill(string unparsed) => OpenColorPicker(Words(unparsed), true);
+
+        // the element's colour (or fill colour) in the picker; the user types an index on the index tab, or double-clicks
+        // a key of the gradient tab's map (editing it in the dialog that opens), then presses OK
+        static void OpenColorPicker(string[] words, bool fill)
         {
-            var words = Words(unparsed);
             var element = Element(words[0]);
-            var color = new ElementColor();
-            color.SetIndex(element.Color, ModelReference.Active);
-            var user = new ColorUser { Element = element };
+            var color = fill ? Bentley.Internal.MicroStation.Elements.Element.FromRecord(element).FillColor : new ElementColor();
+            if (!fill) color.SetIndex(element.Color, ModelReference.Active);
+            var user = new ColorUser { Element = element, Fill = fill };
             using (var picker = user.Control = new ColorControl(ModelReference.Active, color, user))
             {
                 var tabs = picker.Controls.OfType<TabControl>().Single();
                 Session.Out.WriteLine("color picker tabs: " + string.Join(", ", tabs.TabPages.Cast<TabPage>().Select(t => t.Name)) +
-                    "; buttons: " + string.Join(", ", Program.Descendants(picker).OfType<Button>().Select(b => b.Name)));
+                    "; buttons: " + string.Join(", ", Program.Descendants(picker).OfType<Button>().Select(b => b.Name)) + "; shows " + tabs.SelectedTab.Name + (color.Type == ColorType.None ? ", No Fill checked" : ""));
+                var map = Program.Descendants(picker).OfType<GradientMap>().SingleOrDefault();
+                string Keys() => string.Join(", ", map.GradientKeyColors.Select(k => FormattableString.Invariant($"{k.KeyIndex} at {k.KeyLocation:0.###} {k.KeyColor.R}/{k.KeyColor.G}/{k.KeyColor.B}{(k.ReadOnly ? " (read-only)" : "")}")));
+                if (map != null) Session.Out.WriteLine("gradient keys: " + Keys());
                 if (words.Length < 2) return;
-                var text = picker.Controls.Find("ColorText", true).Single();
-                text.Text = words[1];
-                Raise(text, "OnLostFocus");
+                if (words[1] == "key" && map != null)
+                {
+                    tabs.SelectedTab = (TabPage)map.Parent;
+                    var key = map.GradientKeyColors.ElementAtOrDefault(int.Parse(words[2], CultureInfo.InvariantCulture));
+                    if (key == null) { Session.Out.WriteLine("no gradient key " + words[2]); return; }
+                    Raise(map, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 1 + (int)(key.KeyLocation * (map.ClientSize.Width - 3)), map.Height / 2, 0));
+                    Session.Out.WriteLine("gradient keys: " + Keys());
+                }
+                else
+                {
+                    var text = picker.Controls.Find("ColorText", true).Single();
+                    tabs.SelectedTab = (TabPage)text.Parent;
+                    if (!text.Enabled) ((CheckBox)text.Parent.Controls["NoFill"]).Checked = false;   // not filled: the user unchecks No Fill first
+                    text.Text = words[1];
+                    Raise(text, "OnLostFocus");
+                }
                 Raise(picker.Controls.Find("OkButton", true).Single(), "OnClick");
                 Session.Out.WriteLine(element);
             }

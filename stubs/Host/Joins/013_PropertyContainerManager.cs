@@ -3,10 +3,13 @@
 // event the manager and its container raise is printed.
 //   host pcm container SCHEMA-FILE CLASS   an ECPropertyContainer of that class of the schema (its instance made lazily)
 //   host pcm set PROP VALUE                sets a value of the container's instance; the manager forwards the change
+//   host pcm instance [PROP=VALUE ...]     hands the container an instance of its class with these values (as 014's
+//                                          BMECPropertyContainer hands its object's); the container raises ECInstanceChanged
 //   host pcm catalog NAME                  a PropertyCatalogIdentifier named NAME
 //   host pcm view                          hands the manager a view and tool states, shows and closes it
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.ApplicationFramework;
 using Bentley.ApplicationFramework.Interfaces;
 using Bentley.ECObjects.Schema;
@@ -42,6 +45,7 @@ namespace Host.Joins
             made.ECSchemaChanged += (s, e) => Session.Out.WriteLine($"container: {e.GetType().Name} ({((ECPropertyContainer)s).ECSchema.FullName})");
             made.ECInstanceChanged += (s, e) => Session.Out.WriteLine($"container: {e.GetType().Name}");
             made.ECSchema = schema;
+            container?.Dispose();   // the application is done with the container it replaces
             container = made;
             Manager.PropertyContainer = made;
             var located = Bentley.ECObjects.ECObjects.LocateSchema(schema.Name, schema.VersionMajor, schema.VersionMinor, SchemaMatchType.Exact, null, null);
@@ -54,7 +58,21 @@ namespace Host.Joins
         {
             var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             if (container == null) { Session.Out.WriteLine("no property container: host pcm container SCHEMA-FILE CLASS"); return; }
+            if (container.Instance[words[0]] == null) { Session.Out.WriteLine($"no property {words[0]} in {container.ClassName}"); return; }
             container.Instance[words[0]].StringValue = words.Length > 1 ? words[1] : "";
+        }
+
+        [HostKeyin("host pcm instance")]
+        public static void Instance(string unparsed)
+        {
+            if (container == null) { Session.Out.WriteLine("no property container: host pcm container SCHEMA-FILE CLASS"); return; }
+            var instance = container.ECSchema[container.ClassName].CreateInstance();
+            var pairs = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(a => a.Split(new[] { '=' }, 2)).ToList();
+            foreach (var pair in pairs)
+                if (instance[pair[0]] == null) { Session.Out.WriteLine($"no property {pair[0]} in {container.ClassName}"); return; }
+                else instance[pair[0]].StringValue = pair.Length > 1 ? pair[1] : "";
+            container.Instance = instance;
+            Session.Out.WriteLine("container's instance: " + string.Join(", ", pairs.Select(p => p[0] + " = " + container.Instance[p[0]].StringValue)));
         }
 
         [HostKeyin("host pcm catalog")]

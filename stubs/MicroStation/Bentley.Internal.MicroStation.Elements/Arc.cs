@@ -19,7 +19,7 @@ namespace Bentley.Internal.MicroStation.Elements
         // The conic: center point 0, radii primary/secondary (record properties; primary also "radius"), the plane's
         // rotation (IElementRotation), start and sweep angles in radians (record properties start, sweep).
         public DPoint3d Center { get { return Record.PointAt(0); } set { Record.SetPointAt(0, value); } }
-        public double Primary { get { return Record.GetDouble("primary", Record.GetDouble("radius")); } set { Record.SetDouble("primary", value); } }
+        public double Primary { get { return Record.GetDouble("primary", Record.GetDouble("radius")); } set { Record.SetDouble("secondary", Secondary); Record.SetDouble("primary", value); } }   // the secondary stays as it was
         public double Secondary { get { return Record.GetDouble("secondary", Primary); } set { Record.SetDouble("secondary", value); } }
         DMatrix3d Rotation { get { var m = DMatrix3d.Identity; GetRotation(ref m); return m; } }
 
@@ -80,6 +80,22 @@ namespace Bentley.Internal.MicroStation.Elements
         public double Area => 0.5 * System.Math.Abs(Primary * Secondary * SweepAngle);
 
         public void GetNormal(out DPoint3d normal) => normal = Rotation.ColumnZ;
+
+        /// <summary>The curve's box: its ends and, within the sweep, the extremes of each coordinate (at atan2(v, u) + k pi).</summary>
+        public override DRange3d Range
+        {
+            get
+            {
+                var range = DRange3d.NullRange;
+                range.Extend(StartPoint);
+                range.Extend(PointAtAngle(EndAngle));
+                var u = PrimaryVector; var v = SecondaryVector;
+                double lo = System.Math.Min(StartAngle, EndAngle), hi = System.Math.Max(StartAngle, EndAngle);
+                foreach (var t0 in new[] { System.Math.Atan2(v.X, u.X), System.Math.Atan2(v.Y, u.Y), System.Math.Atan2(v.Z, u.Z) })
+                    for (var t = t0 + System.Math.Ceiling((lo - t0) / System.Math.PI) * System.Math.PI; t <= hi; t += System.Math.PI) range.Extend(PointAtAngle(t));
+                return range;
+            }
+        }
 
     }
 }

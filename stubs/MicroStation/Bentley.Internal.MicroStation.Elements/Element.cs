@@ -234,17 +234,41 @@ namespace Bentley.Internal.MicroStation.Elements
             set { Record.Color = value.Source == ColorSource.ByLevel ? -1 : value.Source == ColorSource.ByCell ? -2 : value.Index; }
         }
 
-        /// <summary>The fill colour (record property fill=INDEX); of type None when the element is not filled.</summary>
+        /// <summary>The fill colour: record property fill=INDEX, or a gradient: gradient=LOCATION:R/G/B;... (its keys) with
+        /// gradientmode (Linear, Curved, ...), gradientangle (radians), gradientshift, gradienttint, gradientflags; of type
+        /// None when the element is not filled.</summary>
         public ElementFillColor FillColor
         {
             get
             {
-                if (!Record.Properties.ContainsKey("fill")) return new ElementFillColor { Type = ColorType.None };
                 var color = new ElementFillColor();
-                color.SetIndex(Record.GetInt("fill"), GetModelReference());
+                if (Record.Properties.TryGetValue("gradient", out var gradient))
+                {
+                    var keys = gradient.Split(';').Select(k => k.Split(':', '/').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray())
+                        .Select(k => new GradientKeyColor(k[0], (byte)k[1], (byte)k[2], (byte)k[3])).ToArray();
+                    color.SetGradientKeyColors(keys.Length, keys);
+                    color.Type = ColorType.FillColor;
+                    color.GradientMode = (GradientMode)Enum.Parse(typeof(GradientMode), Record.Get("gradientmode", "Linear"), true);
+                    (color.GradientAngle, color.GradientShift, color.GradientTint) = (Record.GetDouble("gradientangle"), Record.GetDouble("gradientshift"), Record.GetDouble("gradienttint"));
+                    color.GradientFlags = (GradientFlags)Record.GetInt("gradientflags");
+                }
+                else if (Record.Properties.ContainsKey("fill")) color.SetIndex(Record.GetInt("fill"), GetModelReference());
+                else color.Type = ColorType.None;
                 return color;
             }
-            set { Record.SetInt("fill", value.Index); }
+            set
+            {
+                foreach (var key in new[] { "fill", "gradient", "gradientmode", "gradientangle", "gradientshift", "gradienttint", "gradientflags" }) Record.Properties.Remove(key);
+                if (value.Type == ColorType.None) return;
+                if (value.Type != ColorType.FillColor) { Record.SetInt("fill", value.Index); return; }
+                Record.Set("gradient", string.Join(";", Enumerable.Range(0, value.NumGradientKeys).Select(value.GetGradientKeyColor)
+                    .Select(k => FormattableString.Invariant($"{k.Location:0.###}:{k.Red}/{k.Green}/{k.Blue}"))));
+                Record.Set("gradientmode", value.GradientMode.ToString());
+                Record.SetDouble("gradientangle", value.GradientAngle);
+                Record.SetDouble("gradientshift", value.GradientShift);
+                Record.SetDouble("gradienttint", value.GradientTint);
+                Record.SetInt("gradientflags", (int)value.GradientFlags);
+            }
         }
 
         /// <summary>The line-style modifiers (record properties lsmodifiers, lsscale, ...).</summary>
@@ -267,8 +291,8 @@ namespace Bentley.Internal.MicroStation.Elements
             }
         }
 
-        /// <summary>The element's range: its points' box (and its components').</summary>
-        public Bentley.Geometry.DRange3d Range
+        /// <summary>The element's range: its points' box (and its components'); an arc's is its curve's (Arc).</summary>
+        public virtual Bentley.Geometry.DRange3d Range
         {
             get
             {

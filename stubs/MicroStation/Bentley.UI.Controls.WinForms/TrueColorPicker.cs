@@ -1,5 +1,5 @@
 // Stand-in for Bentley.UI.Controls.WinForms.TrueColorPicker (Bentley UI controls library): picks an RGB colour with
-// three numeric fields; ValueChanged is raised when the user changes one.
+// three numeric fields (Red, Green, Blue); ValueChanged is raised when the user changes one.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -8,7 +8,7 @@ namespace Bentley.UI.Controls.WinForms
 {
     public class TrueColorPicker : UserControl
     {
-        readonly NumericUpDown red = new NumericUpDown(), green = new NumericUpDown(), blue = new NumericUpDown();
+        readonly NumericUpDown red = new NumericUpDown { Name = "Red" }, green = new NumericUpDown { Name = "Green" }, blue = new NumericUpDown { Name = "Blue" };
         bool setting;
 
         public event EventHandler ValueChanged;
