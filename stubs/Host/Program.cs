@@ -137,7 +137,7 @@ namespace Host
         internal static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
-        // A control of that name (or held in the form's field of that name), a grid row whose first cell is that name,
+        // A control of that name (or held in the form's field of that name; a list view: its item of that text), a grid row whose first cell is that name,
         // a value a property pane (not one picking a property) lists by that access string, or a property of the object a property grid shows or of the form itself.
         static bool Fill(Form form, string field, string value)
         {
@@ -150,6 +150,11 @@ namespace Host
             else if (control is RadioButton radio) radio.Checked = bool.Parse(value);
             else if (control is NumericUpDown number) number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             else if (control is ComboBox combo && combo.DropDownStyle == ComboBoxStyle.DropDownList) combo.SelectedIndex = combo.FindStringExact(value);
+            else if (control is ListView list) // the item of that text is selected, as the user clicks it
+            {
+                foreach (ListViewItem item in list.Items) item.Selected = item.Text == value;
+                if (list.SelectedItems.Count == 0) Console.WriteLine($"no item {value} in the list");
+            }
             else if (control != null) control.Text = value;
             if (control != null) return true;
             foreach (var grid in Descendants(form).OfType<DataGridView>())

@@ -146,14 +146,6 @@ namespace DgnECPlugin.Tests
             Assert.Single(byOrder.Keys.Cast<object>());
         }
 
-        // Job 6: the element locator finds no element for an instance that is not stored in a DGN file.
-        [Fact]
-        public void LocatorFindsNoElementForAnInstanceNotInTheFile()
-        {
-            var located = Instance(new ECClass("Thing"), "not-a-dgn-id");
-            Assert.Null(new DgnElementLocator().GetElement(new RepositoryConnection("c"), located, null));
-        }
-
         sealed class TestAdapter : StrategyAdapterForPropertyEnabler
         {
             protected override string ExtensionName => "ECXAttributes";

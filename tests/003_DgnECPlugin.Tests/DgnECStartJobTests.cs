@@ -44,7 +44,7 @@ namespace DgnECPlugin.Tests
             pump.Add(new ECProperty("TAG", Bentley.ECObjects.ECObjects.StringType));
             if (minor > 0) pump.Add(new ECProperty("HEAD", Bentley.ECObjects.ECObjects.DoubleType));
             var motor = new ECClass("MOTOR");
-            var hasMotor = new ECRelationshipClass("PUMP_HAS_MOTOR");
+            var hasMotor = new ECRelationshipClass("PUMP_HAS_MOTOR") { Strength = StrengthType.Embedding };
             hasMotor.Source.Add(pump);
             hasMotor.Target.Add(motor);
             schema.AddClass(pump);
@@ -164,16 +164,41 @@ namespace DgnECPlugin.Tests
             Assert.Throws<Bentley.Exceptions.EnvironmentalException>(() => Provider.UpdateSchema(updated, SchemaGraphFactory.Create(new[] { Pumps(1) }), null, false, None));
         }
 
-        // host dgnec dump and host dgnec locate: the EC framework's service asks the plugin's provider
+        internal static string Output(Action keyin)
+        {
+            var saved = HostStandIn.Session.Out;
+            HostStandIn.Session.Out = new System.IO.StringWriter();
+            try { keyin(); return HostStandIn.Session.Out.ToString().Trim(); }
+            finally { HostStandIn.Session.Out = saved; }
+        }
+
+        // host dgnec dump and host dgnec locate ID | CLASS | CLASS ID related: the EC framework's service asks the plugin's
+        // provider; the browser's class item gives its instances' elements, an instance item also its related motor's
         [Fact]
-        public unsafe void ServiceAndLocatorReachTheFile()
+        public void ServiceAndLocatorReachTheFile()
         {
             var connection = OpenFile("model Main\nelement Line 0,0,0 1,1,0\n");
             Provider.ImportSchema(connection, Pumps(0), None);
             var pump = Pump(connection, "P-3");
+            Pump(connection, "P-4");
+            Commit(connection, Provider.GetSchema(connection, "Pump.01.00").GetClass("MOTOR").CreateInstance());
+            Output(() => Host.Joins.DgnECPluginJoin.Relate("2 4 PUMP_HAS_MOTOR"));
             Assert.Contains("Pump.01.00", PersistenceServiceFactory.GetService().GetSchemaFullNames(connection));
-            var located = Assert.Single(new DgnElementLocator().GetElement(connection, pump, null));
-            Assert.Equal(2, ((Bentley.Ustn.Element.ElemHandle*)located)->GetElementRef()->ElementId);
+            Assert.Equal("1 element(s) 2", Output(() => Host.Joins.DgnECPluginJoin.Locate(pump.InstanceId)));
+            Assert.Equal("2 element(s) 2 3", Output(() => Host.Joins.DgnECPluginJoin.Locate("PUMP")));
+            Assert.Equal("2 element(s) 2 4", Output(() => Host.Joins.DgnECPluginJoin.Locate("PUMP " + pump.InstanceId + " related")));
+        }
+
+        // host copy 1 5,0,0 of the element holding a pump: the copy holds the pump under its own id
+        [Fact]
+        public void ACopiedElementKeepsItsInstance()
+        {
+            var connection = OpenFile("model Main\n");
+            Provider.ImportSchema(connection, Pumps(0), None);
+            Pump(connection, "P-9");
+            Output(() => Host.Joins.MechanicalJobsJoin.Copy("1 5,0,0"));
+            var found = Provider.ExecuteQuery(connection, new ECQuery(Provider.GetSchema(connection, "Pump.01.00").GetClass("PUMP")), -1, LoadModifiers.None, None).ElementsInAllPages;
+            Assert.Equal(new[] { "DGNEC::m0-1::1 P-9", "DGNEC::m0-2::1 P-9" }, found.Select(i => i.InstanceId + " " + i["TAG"].StringValue));
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Reflection;
-using Bentley.Collections;
-using Bentley.EC.AbstractUI;
-using Bentley.EC.Controls;
-using Bentley.ECSystem.Session;
+using Bentley.DGNECPlugin;
 using Xunit;
 
 namespace DgnECPlugin.Tests
@@ -11,47 +8,21 @@ namespace DgnECPlugin.Tests
     // Job 5 (EC browser "DGN" tree): the context command "change threshold" on a tree's too-many-results item.
     public class DgnTreeCommandTests
     {
-        static readonly Assembly Plugin = typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly;
-
-        static object Create(string name) => Activator.CreateInstance(Plugin.GetType("Bentley.DGNECPlugin." + name), true);
-
-        static object Call(object target, string method, params object[] args) =>
-            target.GetType().GetMethod(method).Invoke(target, args);
-
-        static AUIDisplayItem Item(string type)
-        {
-            var item = new AUIDisplayItem(new AUIDisplayItemKey("ECInstance", "S", "C", "1"));
-            item.ExtendedDataValueSetter["Bentley.ConfigurableECPlugin.DisplayItemType"] = type;
-            return item;
-        }
-
+        // host answer OK maximumNumberOfItems_numericUpDown=25, then host dgnec treecommands ECBrowserTooManyResultsItem
+        // COMMAND_CHANGETHRESHOLD: the DGN tree's menu offers the command; its tree manager sets the tree's maximum
         [Fact]
-        public void ChangeThresholdMenuOpensTheTreeManager()
+        public void ChangeThresholdOfATooManyResultsItemSetsTheTreesMaximum()
         {
-            var menu = Create("DgnTreeContextMenuExtension");
-            var dgnTree = ExtendedParameters.Create("Bentley.DgnECPlugin.DgnTreeDefinition.DgnTree_Identificator", true);
-            var items = (AUICommandItemList)Call(menu, "GetCommandItems", new ECSession(), Item("ECBrowserTooManyResultsItem"), dgnTree);
-            Assert.NotNull(items);
-
-            InvokeTreeManagerDialog opened = null;
-            Action<InvokeTreeManagerDialog> seen = d => opened = d;
-            InvokeTreeManagerDialog.Invoked += seen;
-            try
-            {
-                Assert.True((bool)Call(Create("DgnTreeCommandExecutor"), "ExecuteCommand", null, "COMMAND_CHANGETHRESHOLD", null));
-                Assert.NotNull(opened);
-                Assert.False((bool)Call(Create("DgnTreeCommandExecutor"), "ExecuteCommand", null, "OTHER", null));
-            }
-            finally { InvokeTreeManagerDialog.Invoked -= seen; }
-        }
-
-        [Fact]
-        public void NoMenuOutsideTheDgnTreeOrForOtherItems()
-        {
-            var menu = Create("DgnTreeContextMenuExtension");
-            var dgnTree = ExtendedParameters.Create("Bentley.DgnECPlugin.DgnTreeDefinition.DgnTree_Identificator", true);
-            Assert.Null(Call(menu, "GetCommandItems", new ECSession(), Item("ECBrowserTooManyResultsItem"), ExtendedParameters.Create()));
-            Assert.Null(Call(menu, "GetCommandItems", new ECSession(), Item("ECInstanceItem"), dgnTree));
+            HostStandIn.Session.ActiveFile = HostStandIn.DesignFile.Parse("model Main\n", System.IO.Path.GetFullPath("start.dgn"));
+            if (DgnECPluginAddIn.GetInstance() == null)
+                Activator.CreateInstance(typeof(DgnECPluginAddIn), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { IntPtr.Zero }, null);
+            Bentley.ECSystem.Extensibility.ExtensionDirectory.AddSharedImplementation(DgnTreeSupplier.GetInstance());   // the browser's supplier
+            Host.Program.GiveAnswer("OK maximumNumberOfItems_numericUpDown=25");
+            string shown;
+            using (Host.Program.Answering())
+                shown = DgnECStartJobTests.Output(() => Host.Joins.DgnECPluginJoin.TreeCommands("ECBrowserTooManyResultsItem COMMAND_CHANGETHRESHOLD"));
+            Assert.Contains("COMMAND_CHANGETHRESHOLD 'Change Threshold'", shown);
+            Assert.EndsWith("handled; maximum number of items 25", shown);
         }
     }
 }

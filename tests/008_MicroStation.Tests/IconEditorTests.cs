@@ -28,4 +28,22 @@ public class IconEditorTests
         var list = (ListView)editor.Controls.Find("IconListView", true)[0];
         Assert.Equal(new[] { "Wall" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
     }
+
+    // Job 13: a tool's Icon row ("host namedtool edit PATH NamedTool.Icon"): the pane hands IconSpecificationEditor the
+    // struct value; the icon picked in its dialog's list of the file's icons is written to the tool.
+    [Fact]
+    public void IconPickedInTheSpecificationEditorIsWrittenToTheTool()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "h48-icons.dgn.txt");
+        File.WriteAllText(path, "model Default\nmodel Hinge\n");
+        NativeTemplateApiTests.LoadFile(File.ReadAllText(path), path);
+        var tree = TemplateExtensionManager.ToolBoxDataTree;
+        var tool = new ECXDataTreeNode(tree, "Door", tree.CurrentFile, -1, false);
+        TemplateExtensionManager.CreateDefaultToolData(tool);
+        var icon = (Bentley.ECObjects.Instance.IECStructValue)tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)["NamedTool.Icon"];
+        Host.Program.GiveAnswer("OK IconListView=Hinge");
+        using (Host.Program.Answering())
+            Assert.True(Bentley.MicroStation.WinForms.ECPropertyPane.ElementPropertyPane.EditValue(icon));
+        Assert.Equal("Hinge", icon["BitMapIcon.BitMapName"].StringValue);
+    }
 }

@@ -14,9 +14,9 @@ public class NativeTemplateApiTests
 {
     // As the start: the host's customize extenders handed to the template manager, then the design file loaded as the
     // active one into every tree ("host mdlcustomize load").
-    internal static unsafe void LoadFile(string text)
+    internal static unsafe void LoadFile(string text, string path = "untitled.dgn")
     {
-        Session.ActiveFile = DesignFile.Parse(text);
+        Session.ActiveFile = DesignFile.Parse(text, path);
         if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseElementParamsExtender.BaseClassName))
             TemplateExtensionManager.Instance.AddTemplateExtender(new BaseElementParamsExtender());
         if (null == TemplateExtensionManager.GetCustomizeExtenderByClassName(BaseUIExtender.BaseClassName))
@@ -88,16 +88,19 @@ public class NativeTemplateApiTests
 
     // "host mdltemplate copyfrom/copyto": a data node copied with the elements that refer to it
     // (AddTemplateXAttrsToElementsInModel): into the active model the copied references are re-pointed to the node's
-    // copy; into another file's model the node is copied once (found by its path the second time); no tree, no copy.
+    // copy, which the active file's templates hold once the caches are reloaded (UpdateTemplateRefPropertiesInECInstance);
+    // into another file's model the node is copied once (found by its path the second time); no tree, no copy.
     [Fact]
     public unsafe void DataNodeIsCopiedWithTheElementsThatReferToIt()
     {
         var source = DesignFile.Parse("element ECXDataNode id=7 ecx:major=22832 ecx:minor=1 ecx:name=Door ecx:sort=1 ecx:parent=0", "src.dgn");
-        Session.ActiveFile = DesignFile.Parse("element Line id=1 0,0 1,1\nelement Line xattr:22832:1:0=BwAAAAAAAAA= 0,0 1,1");
+        LoadFile("element Line id=1 0,0 1,1\nelement Line xattr:22832:1:0=BwAAAAAAAAA= 0,0 1,1");
         var (dna, handlerId) = (new DataNodeAccessor { elementId = 7 }, new XAttributeHandlerId { majorId = 22832, minorId = 1 });
         Assert.Equal(0, TemplateThunks.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source.Models[0]), Mdl.ModelRefOf(Session.ActiveModel)));
         var copy = Session.ActiveModel.Elements.Single(e => e.Type == "ECXDataNode");
         Assert.Equal((ulong)copy.Id, TemplateReferenceAttributes.GetTemplateReference(IElementRef.For(Session.ActiveModel.Elements[1])));
+        TemplateThunks.UpdateTemplateRefPropertiesInECInstance(1);
+        Assert.Equal(copy.Id, (long)TemplateExtensionManager.ElementTemplateDataTree.FindNodeByPath("Door", null).ElementID);
 
         var other = DesignFile.Parse("", "other.dgn");
         for (int i = 0; i < 2; i++)

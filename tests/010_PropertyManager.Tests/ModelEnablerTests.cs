@@ -21,6 +21,17 @@ public class ModelEnablerTests
         Assert.Equal(7, list.First(i => i.ClassDefinition.Name == "SheetModelProperties")["SheetNumber"].IntValue);
     }
 
+    // A model as an item of the Models dialog ("host pmgr modelitem NAME").
+    [Fact]
+    public void AModelItemShowsItsModel()
+    {
+        PropertyManagerTests.Load("config Default.TYPE = Sheet\nconfig Default.DESCRIPTION = Plan\n");
+        var item = PropertyManager.Instance.GetObjectProperties(new ModelItem(Session.ActiveModel)).First(i => i.ClassDefinition.Name == "GeneralModelItemProperties");
+        Assert.Equal("Default", item["Name"].StringValue);
+        Assert.Equal("Sheet", Bentley.MicroStation.WinForms.ECPropertyPane.ElementPropertyPane.DisplayText(item["Type"]));
+        Assert.Equal("Plan", item["Description"].StringValue);
+    }
+
     [Fact]
     public void ReferenceAttachmentSettingsAreWrittenUnlessTheMasterIsReadOnly()
     {

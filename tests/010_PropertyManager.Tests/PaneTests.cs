@@ -58,6 +58,26 @@ public class PaneTests
         Assert.Equal("Off", ElementPropertyPane.DisplayText(Properties(new ReferenceAttachment(Session.ActiveModel, "site"), "AttachmentModelProperties")["Display"]));
     }
 
+    // Colours typed into a row ("host pmgr setelement/setobject") and picked in the colour editor's drop-down ("host pmgr
+    // edit") are written: an element's colour, a level's by-level colour; an angle is typed in degrees.
+    [Fact]
+    public void ColoursTypedAndPickedAndAnglesTypedAreWritten()
+    {
+        PropertyManagerTests.Load("config LEVEL_Walls = color=2\n");
+        var line = Add("Line id=70 level=Walls color=9 0,0,0 1000,0,0");
+        Host.Joins.PropertyManagerJoin.SetElementProperty($"{line.Id} MstnGraphHeader.Color = 5");
+        Assert.Equal(5, line.Color);
+        Host.Program.GiveAnswer("OK Value=12");
+        using (Host.Program.Answering())
+            Host.Joins.PropertyManagerJoin.Edit($"{line.Id} MstnGraphHeader.Color");
+        Assert.Equal(12, line.Color);
+        Host.Joins.PropertyManagerJoin.SetObjectProperty("level Walls GeneralLevelProperties.ByLevelColor = 6");
+        Assert.StartsWith("color=6 ", Session.ActiveFile.ConfigVariables["LEVEL_Walls"]);
+        var arc = Add("Arc id=71 radius=1000 sweep=1 0,0,0");
+        Host.Joins.PropertyManagerJoin.SetElementProperty($"{arc.Id} MstnArc.SweepAngle = 45");
+        Assert.Equal(System.Math.PI / 4, double.Parse(arc.Properties["sweep"], System.Globalization.CultureInfo.InvariantCulture), 9);
+    }
+
     [Fact]
     public void TheViewTypeEditorWritesTheTypeChosenInItsDropDown()
     {

@@ -99,6 +99,17 @@ public partial class MechanicalTests
         Assert.StartsWith("DGNEC::", Output(() => DgnECPluginJoin.Query("PIPE_ELBOW_90_DEGREE_LONG_RADIUS")));   // the elbow, in the DGN
     }
 
+    // host copy of a pipe's element and of the component element holding its port: the agenda manager's pre-modify hook
+    // collects the pipe and its port
+    [Fact]
+    public void CopyingAComponentsElementsShowsWhatTheAgendaHookCollected()
+    {
+        string a = PlacePipe("FLANGED", "DIRECTION_Z=1");
+        var shown = Output(() => MechanicalJobsJoin.Copy(a + " " + (long.Parse(a) + 1) + " 0,0,10"));
+        Assert.Contains("collected: PIPE DGNEC::m0-" + long.Parse(a).ToString("X") + "::1", shown);
+        Assert.Contains("collected: FLUID_PORT DGNEC::m0-" + (long.Parse(a) + 1).ToString("X") + "::1", shown);
+    }
+
     [Fact]
     public void RecentlyUsedValuesComeBackOnTheNextInstanceOfTheClass()
     {

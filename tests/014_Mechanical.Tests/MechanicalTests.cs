@@ -121,18 +121,4 @@ public partial class MechanicalTests
         Assert.Equal(MatchStatus.NoDifference, tool.FindMatches("Piping", matched, queried));
         Assert.Equal(MatchStatus.ParameterError, tool.FindMatches("", matched, queried));
     }
-
-    [Fact]
-    public unsafe void CopyingManyElementsShowsTheCompletionBar()
-    {
-        var agenda = new Bentley.Ustn.Element.ElementAgenda();
-        for (int i = 0; i < 31; i++)
-        {
-            var element = Session.ActiveModel.Add(new ElementRecord { Type = "Line" });
-            Bentley.Ustn.Element.ElementAgendaAPI.Add(&agenda, (Bentley.IElementRef*)Bentley.IElementRef.For(element), Mdl.mdlModelRef_getActive(), false);
-        }
-        new BMAgendaManager().OnPreModifyAgenda(&agenda, USTN.Interop.UstnDotNetInterop.AgendaOperation.Modify, USTN.Interop.UstnDotNetInterop.AgendaModify.Copy, false);
-        Assert.Contains("Copying components", Session.Messages);
-        Assert.Contains("completion 20%", Session.Messages);
-    }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Bentley.EC.AbstractUI.AUICommandExecutor (EC framework: abstract UI): the registry of the command
 // executor extensions.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Bentley.EC.AbstractUI
 {
@@ -15,5 +16,9 @@ namespace Bentley.EC.AbstractUI
         {
             if (!extensions.Contains(extension)) extensions.Add(extension);
         }
+
+        /// <summary>Runs the command through the first extension that handles it; whether one did.</summary>
+        public bool ExecuteCommand(Bentley.ECSystem.Repository.RepositoryConnection connection, string commandID, Bentley.Collections.IExtendedParameters parameters) =>
+            extensions.Any(e => e.ExecuteCommand(connection, commandID, parameters));
     }
 }

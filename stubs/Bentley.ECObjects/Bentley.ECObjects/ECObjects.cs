@@ -29,9 +29,12 @@ namespace Bentley.ECObjects
             lock (locaters) locaters.Remove(locater);
         }
 
-        /// <summary>Asks the registered locaters, highest priority first; null when none has the schema.</summary>
+        /// <summary>The schema the context's connection holds, else asks the registered locaters, highest priority first; null when none has it.</summary>
         public static IECSchema LocateSchema(string schemaName, int versionMajor, int versionMinor, SchemaMatchType matchType, IECSchema parentSchema, object context)
         {
+            var connection = context as Bentley.ECSystem.Repository.RepositoryConnection;
+            var held = connection == null ? null : Bentley.EC.Persistence.PersistenceServiceFactory.GetService().SupportsSchema(connection, connection.ECPluginId, schemaName, versionMajor, versionMinor, matchType);
+            if (held != null) return held;
             IECSchemaLocater[] ordered;
             lock (locaters) ordered = locaters.OrderByDescending(l => l.GetPriority(context)).ToArray();
             foreach (var locater in ordered)

@@ -14,10 +14,15 @@
 //                                    a relationship class, of its source class selecting the instances related through it
 //   host dgnec dump [FILE]           Dumper.DumpXml of the active model's connection
 //   host dgnec locate ID             the ids of the elements the element locator finds for an ECInstanceId
+//   host dgnec locate CLASS [ID] [related]   ... for the EC browser's item of the class (its instances), or of the instance
+//                                    ID of the class; "related": with the elements of their related instances
 //   host dgnec id ID [LOCALKEY]      whether the id is a DGN EC persistent id (Utils), with the local key appended
 //   host dgnec treeschema            the DGN tree supplier's schema (its saved tree definition class)
 //   host dgnec tree [NAME]           the DGN tree supplier's default trees; with NAME, loads the saved tree definition
 //                                    of that name on the active file and opens its options control
+//   host dgnec treecommands ITEMTYPE [COMMAND]   the commands the browser's extensions offer for an item of that kind
+//                                    (e.g. ECBrowserTooManyResultsItem) of the default DGN tree; runs COMMAND, whose
+//                                    dialog "host answer" answers, and prints the tree's maximum number of items
 //   host dgnec changed ID [KIND]     MicroStation's change tracking of the element ID (KIND added, deleted or removed;
 //                                    added when none): calls the change-track callbacks the plugin's AddIn registered
 //                                    (EventCallbacks) on a connection that listens, and prints the instance changed events
@@ -171,10 +176,21 @@ namespace Host.Joins
         [HostKeyin("host dgnec locate")]
         public static unsafe void Locate(string unparsed)
         {
+            var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var connection = Open("");
+            var ecClass = args.Length == 0 || Utils.IsPersistentId(args[0]) ? null : FindClass(connection, args[0]);
             var instance = new ECClass("Located").CreateInstance();
             instance.InstanceId = unparsed.Trim();
-            var elements = new DgnElementLocator().GetElement(connection, instance, null);
+            var elements = ecClass == null ? new DgnElementLocator().GetElement(connection, instance, null) : null;
+            if (ecClass != null)
+            {
+                // the browser's class item, or instance item, with the display settings of the key-in
+                var id = args.Skip(1).FirstOrDefault(a => a != "related");
+                var item = new Bentley.EC.AbstractUI.AUIDisplayItem(new Bentley.EC.AbstractUI.AUIDisplayItemKey(id == null ? "ECClass" : "ECInstance", ecClass.Schema.Name, ecClass.Name, id ?? ""));
+                Bentley.Collections.NamedValueAccessor<Bentley.ConfigurableECPlugin.StandardDisplayItemType, string>.SetIn((object)item.ExtendedData, id == null ? "ECClass_Item" : "ECInstance_Item");
+                var settings = new Bentley.ECUISupport.DisplaySettingsData { AddClassChildElements = true, AddRelatedChildElements = args.Contains("related") };
+                elements = new DgnElementLocator().GetElement(connection, item, Bentley.Collections.ExtendedParameters.Create(Bentley.ECUISupport.DisplaySettingsData.ExtendedParametersKey, settings));
+            }
             Session.Out.WriteLine((elements?.Count ?? 0) + " element(s)" + string.Concat((elements ?? new IntPtr[0]).Select(e => " " + ((Bentley.Ustn.Element.ElemHandle*)e)->GetElementRef()->ElementId)));
         }
 
@@ -261,6 +277,27 @@ namespace Host.Joins
             var loaded = supplier.LoadTreeDefinition(session, saved);
             Session.Out.WriteLine("loaded tree " + loaded.TreeName + " (" + loaded.RepositoryIdentifier.Location + ")");
             PrintControl(loaded.GetOptionsControl(null), "  ");
+        }
+
+        // What the EC browser does on a right click in its DGN tree: asks the command manager's extensions for the commands
+        // of an item of that kind in the tree's context (the default tree of the DGN tree supplier the browser found, connected
+        // to the active model); with COMMAND, the command executor's extensions run it on the tree's connection.
+        [HostKeyin("host dgnec treecommands")]
+        public static void TreeCommands(string unparsed)
+        {
+            var args = unparsed.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 0) { Session.Out.WriteLine("host dgnec treecommands ITEMTYPE [COMMAND]"); return; }
+            var browserSupplier = ((Bentley.EC.Controls.TreeSupplier[])Bentley.ECSystem.Extensibility.ExtensionDirectory.GetSharedImplementationsOf(typeof(Bentley.EC.Controls.TreeSupplier))).OfType<DgnTreeSupplier>().First();
+            var tree = browserSupplier.GetDefaultTrees(session)[0];
+            if (tree.IsConnectionNullOrClosed) tree.Activate(session);
+            var item = new Bentley.EC.AbstractUI.AUIDisplayItem(new Bentley.EC.AbstractUI.AUIDisplayItemKey(args[0], "", "", ""));
+            item.ExtendedDataValueSetter[Bentley.ConfigurableECPlugin.DisplayItemType.Key] = args[0];
+            var lists = Bentley.EC.AbstractUI.AUICommandManager.GetInstance().GetCommandItems(session, item, tree.ExtendedParameters);
+            foreach (var list in lists) Session.Out.WriteLine(list.Name + ": " + string.Join(", ", list.Select(i => i.CommandId + " '" + i.Label + "'")));
+            if (lists.Count == 0) Session.Out.WriteLine("no commands for " + args[0]);
+            if (args.Length < 2) return;
+            var handled = Bentley.EC.AbstractUI.AUICommandExecutor.GetInstance().ExecuteCommand(tree.Connection, args[1], tree.ExtendedParameters);
+            Session.Out.WriteLine("command " + args[1] + ": " + (handled ? "handled" : "not handled") + "; maximum number of items " + tree.PresentationOptions[0]["MaximumNumberOfItems"].StringValue);
         }
 
         static void PrintControl(System.Windows.Forms.Control control, string indent)

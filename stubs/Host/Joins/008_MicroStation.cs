@@ -260,7 +260,8 @@ namespace Host.Joins
         }
 
         // "host mdltemplate copyfrom FILE PATH": the elements of FILE that refer to its template PATH are copied into the
-        // active model, and the template with them (AddTemplateXAttrsToElementsInModel, as MicroStation's copy does);
+        // active model, and the template with them (AddTemplateXAttrsToElementsInModel, then UpdateTemplateRefPropertiesInECInstance,
+        // as MicroStation's copy does);
         // "host mdltemplate copyto FILE PATH" copies the active file's template PATH into FILE's first model.
         [HostKeyin("host mdltemplate copyfrom")]
         public static unsafe void CopyFrom(string unparsed) => Copy(unparsed, true);
@@ -282,6 +283,8 @@ namespace Host.Joins
             int before = destination.Elements.Count;
             int status = Bentley.MicroStation.Templates.Support.Module1.AddTemplateXAttrsToElementsInModel(&dna, handlerId, Mdl.ModelRefOf(source), Mdl.ModelRefOf(destination));
             Session.Out.WriteLine("template " + words[1].Trim() + " copied to " + destination.File.Path + " (status " + status + ")");
+            if (intoActive && status == 0) // as MicroStation after the copy: the active file's caches of that tree reloaded
+                Bentley.MicroStation.Templates.Support.Module1.UpdateTemplateRefPropertiesInECInstance(handlerId.minorId);
             if (!intoActive)
                 foreach (var element in destination.Elements.Skip(before)) Session.Out.WriteLine("added " + element);
         }
@@ -528,11 +531,13 @@ namespace Host.Joins
             var value = tool.GetECInstanceByClassName(BaseUIExtender.BaseClassName)[words[1]] ?? throw new ArgumentException("no property " + words[1]);
             if (!ElementPropertyPane.EditValue(value)) { Session.Out.WriteLine("no editor for " + words[1]); return; }
             tool.WriteToDesignFile(false);
-            Session.Out.WriteLine($"{words[1]} = {ElementPropertyPane.DisplayText(value)}");
+            foreach (var shown in value is IECStructValue members ? Values(members).Where(v => !v.IsNull) : new[] { value }) // a struct: its members
+                Session.Out.WriteLine($"{(shown == value ? words[1] : shown.AccessString)} = {ElementPropertyPane.DisplayText(shown)}");
         }
 
-        // "host icon editor": the icon editor (IconEditorControl) lists the active file's icons; "host icon new": its
-        // "create vector icon" menu item (the name asked by CreateIconModelForm: "host answer OK iconNameTextBox=NAME");
+        // "host icon editor": the icon editor (IconEditorControl) lists the active file's icons; "host icon new [ITEM [FILE]]":
+        // its menu item ITEM, "create vector icon" by default (the name asked by CreateIconModelForm: "host answer OK
+        // iconNameTextBox=NAME"; FromBitMapsToolStripMenuItem: ImportBMP, FromDGNFileToolStripMenuItem FILE: ImportIcon);
         // "host icon export [FOLDER]": the icons drawn into PNG files (ToolBoxManager.ExportIconsFromCurrentFile).
         static IconEditorControl IconEditor()
         {
@@ -554,9 +559,13 @@ namespace Host.Joins
         [HostKeyin("host icon new")]
         public static void NewIcon(string unparsed)
         {
+            var words = unparsed.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            Bentley.Internal.MicroStation.MSDocumentManager.NextDialogFile = words.Length > 1 ? words[1] : null; // the file the item's file dialog picks
             var editor = IconEditor();
-            editor.Controls.Find("IconToolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownItem>())
-                .SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).First(i => i.Name == "CreateVectorIconToolStripMenuItem").PerformClick();
+            var item = editor.Controls.Find("IconToolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownItem>())
+                .SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == (words.Length > 0 ? words[0] : "CreateVectorIconToolStripMenuItem"));
+            if (item == null) { Session.Out.WriteLine("no menu item " + words[0]); return; }
+            item.PerformClick();
             PrintIcons(editor);
         }
 

@@ -3,6 +3,7 @@
 // shows them); "host pmgr element ID" prints the properties the element enablers give for an element; the object
 // enablers' properties of an object: "host pmgr file PATH" (a non-DGN file), "host pmgr dgnfile" (the active design
 // file), "host pmgr level NAME", "host pmgr textstyle NAME" (config TEXTSTYLES), "host pmgr model [NAME]",
+// "host pmgr modelitem NAME" (a model as the Models dialog lists it),
 // "host pmgr reference MODEL NAME", "host pmgr namedgroup ID", "host pmgr levelmask VIEW [LEVEL=on|off ...]" (the
 // level-mask dialog's entry of a view). "host pmgr setelement ID Class.Property = value" and "host pmgr setobject KIND
 // NAME Class.Property = value" type a value into the pane; "host pmgr edit ID Class.Property" runs the property's
@@ -91,8 +92,8 @@ namespace Host.Joins
         static ECInstanceList ElementProperties(ElementRecord record) =>
             PropertyManager.Instance.GetElementProperties(Element.FromRecord(record), ECPropertyPane.PropertyCategory.All, true);
 
-        // The object KIND NAME names: dgnfile, file PATH, level NAME, textstyle NAME, model [NAME], reference MODEL NAME,
-        // namedgroup ID; null (said) when there is none.
+        // The object KIND NAME names: dgnfile, file PATH, level NAME, textstyle NAME, model [NAME], modelitem NAME,
+        // reference MODEL NAME, namedgroup ID; null (said) when there is none.
         static object Object(string kind, string[] names)
         {
             object found = null;
@@ -106,6 +107,10 @@ namespace Host.Joins
                 case "model":
                     var model = name.Length == 0 ? Session.ActiveModel : Session.ActiveFile.Models.FirstOrDefault(m => m.Name == name);
                     found = model == null ? null : new ModelReference(model);
+                    break;
+                case "modelitem": // an entry of the Models dialog's list
+                    var item = Session.ActiveFile.Models.FirstOrDefault(m => m.Name == name);
+                    found = item == null ? null : new ModelItem(item);
                     break;
                 case "reference":
                     var master = names.Length == 2 ? Session.ActiveFile.Models.FirstOrDefault(m => m.Name == names[0]) : null;
@@ -144,8 +149,8 @@ namespace Host.Joins
         }
 
         // What the user does typing a value into the property pane for one element: "host pmgr setelement ID
-        // Class.Property = value" sets the value the element enablers give (MstnElementPropertyEnabler's setters write it
-        // back to the element), then prints the element as the design file now holds it.
+        // Class.Property = value" types it into the row (read by the row's converter, as setobject does; the element
+        // enablers' setters write it back to the element), then prints the element as the design file now holds it.
         [HostKeyin("host pmgr setelement")]
         public static void SetElementProperty(string unparsed)
         {
@@ -155,8 +160,8 @@ namespace Host.Joins
             var record = Record(words[0]);
             var value = record == null ? null : Value(ElementProperties(record), words[1]);
             if (value == null) return;
-            value.StringValue = unparsed.Substring(eq + 1).Trim();
-            Session.Out.WriteLine($"{words[1]} = {value.StringValue}");
+            ElementPropertyPane.SetText(value, unparsed.Substring(eq + 1).Trim());
+            Session.Out.WriteLine($"{words[1]} = {ElementPropertyPane.DisplayText(value)}");
             Session.Out.WriteLine(record.ToString());
         }
 
@@ -253,6 +258,10 @@ namespace Host.Joins
         // A model of the active file (the active model when no name is given): its properties as the model dialog shows them.
         [HostKeyin("host pmgr model")]
         public static void ModelProperties(string unparsed) => PrintObject("model", unparsed);
+
+        // A model of the active file as an item of the Models dialog's list: the properties its pane shows.
+        [HostKeyin("host pmgr modelitem")]
+        public static void ModelItemProperties(string unparsed) => PrintObject("modelitem", unparsed);
 
         // "host pmgr reference MODEL NAME": a reference attachment NAME of the active model showing model MODEL.
         [HostKeyin("host pmgr reference")]

@@ -138,8 +138,9 @@ namespace Host.Joins
     //   host bmec locate X,Y,Z                LocateObjectAtPoint / ScanObjectsAtPoint
     //   host bmec view promote|demote         PromoteView / DemoteView of the view's clip volume; IsViewPromoted
     //   host bmec hilite ID                   ViewComponent (select, zoom) and HiliteDatum at its ports
-    //   host copy ID DX,DY,DZ | host move ID DX,DY,DZ   the host copies/moves the element and raises the pre-modify
-    //                                         agenda event to BMAgendaManager.OnPreModifyAgenda
+    //   host copy ID [ID ...] DX,DY,DZ | host move ID [ID ...] DX,DY,DZ   the host raises the pre-modify agenda event to
+    //                                         BMAgendaManager.OnPreModifyAgenda (what it collects is printed), then
+    //                                         copies (with the instances stored on them) or moves the elements
     public static unsafe class MechanicalJobsJoin
     {
         /// <summary>The spec processor OpenPlant hands in: the active spec's rows through 018's SpecReader.</summary>
@@ -403,23 +404,46 @@ namespace Host.Joins
             Session.Out.WriteLine(Session.SelectionSet.Count + " element(s) selected");
         }
 
-        static readonly BMAgendaManager agendaManager = new BMAgendaManager();
-
+        // MicroStation's copy/move of the elements selected together (a component's elements among them): OpenPlant's agenda
+        // manager hears of the agenda first and collects its components (printed); each element is then copied with its
+        // XAttributes and the instances stored on it (a copied component element names its parent's copy), or moved.
         static void Modify(string unparsed, AgendaModify modify)
         {
             var words = Words(unparsed);
             var modelRef = Mdl.mdlModelRef_getActive();
-            var elementRef = words.Length > 1 && ulong.TryParse(words[0], out var id) ? Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache(modelRef), id) : null;
-            if (elementRef == null) { Session.Out.WriteLine("host copy|move ID DX,DY,DZ: no element " + (words.Length > 0 ? words[0] : "")); return; }
-            var offset = Point(words[1]);
             var agenda = new ElementAgenda();
-            ElementAgendaAPI.Add(&agenda, elementRef, modelRef, false);
-            agendaManager.OnPreModifyAgenda(&agenda, AgendaOperation.Modify, modify, false);
-            var element = Bentley.IElementRef.Element(elementRef);
-            if (modify == AgendaModify.Copy)
-                element = Session.ActiveModel.Add(Program.Copy(element));
-            foreach (var p in element.Points) { p[0] += offset.x; p[1] += offset.y; p[2] += offset.z; }
-            if (modify == AgendaModify.Original) Session.Out.WriteLine("moved " + element);
+            foreach (var word in words.Take(words.Length - 1))
+            {
+                var elementRef = ulong.TryParse(word, out var id) ? Mdl.dgnCache_findElemByID(Mdl.mdlModelRef_getCache(modelRef), id) : null;
+                if (elementRef == null) { Session.Out.WriteLine("host copy|move ID [ID ...] DX,DY,DZ: no element " + word); return; }
+                ElementAgendaAPI.Add(&agenda, elementRef, modelRef, false);
+            }
+            if (agenda.elemCount == 0) { Session.Out.WriteLine("host copy|move ID [ID ...] DX,DY,DZ"); return; }
+            var offset = Point(words[words.Length - 1]);
+            using (var agendaManager = new BMAgendaManager())
+            {
+                agendaManager.OnPreModifyAgenda(&agenda, AgendaOperation.Modify, modify, false);
+                foreach (var entry in (IEnumerable)typeof(BMAgendaManager).GetField("_preModifyList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(agendaManager))
+                {
+                    var instance = (IECInstance)entry.GetType().GetProperty("Instance").GetValue(entry);
+                    Session.Out.WriteLine("collected: " + instance.ClassDefinition.Name + " " + instance.InstanceId);
+                }
+            }
+            var copies = new Dictionary<string, ElementRecord>();
+            for (var eeh = (EditElemHandle*)agenda.p_first; eeh < (EditElemHandle*)agenda.p_first + agenda.elemCount; eeh++)
+            {
+                var element = Bentley.IElementRef.Element(ElementRefAPI.mdlElement_getRef(eeh));
+                if (modify == AgendaModify.Copy)
+                {
+                    var copy = copies[element.Id.ToString()] = Session.ActiveModel.Add(Program.Copy(element));
+                    Bentley.ECXAttributesManager.CopyInstances(ElementRefAPI.mdlElement_getRef(eeh), (Bentley.IElementRef*)Bentley.IElementRef.For(copy));
+                    element = copy;
+                }
+                foreach (var p in element.Points) { p[0] += offset.x; p[1] += offset.y; p[2] += offset.z; }
+                if (modify == AgendaModify.Original) Session.Out.WriteLine("moved " + element);
+            }
+            foreach (var copy in copies.Values)
+                if (copy.Properties.TryGetValue("parent", out var parent) && copies.ContainsKey(parent)) copy.Properties["parent"] = copies[parent].Id.ToString();
         }
 
         [HostKeyin("host copy")]

@@ -33,13 +33,16 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
         /// <summary>Turns the number chosen into the property's value.</summary>
         protected virtual object ToValue(int number) => number;
 
+        /// <summary>The number the property's value stands for.</summary>
+        protected virtual int ToNumber(IECPropertyValue value) => value.IntValue;
+
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value, IECPropertyValue propertyValue, ECEnumerablePropertyDescriptor propertyDescriptor)
         {
             var service = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
             if (service == null) return value;
             var target = Target(propertyValue);
             var upDown = new NumericUpDown { Minimum = Min, Maximum = Max, Increment = increment };
-            upDown.Value = Math.Max(Min, Math.Min(Max, target == null || target.IsNull ? 0 : target.IntValue));
+            upDown.Value = Math.Max(Min, Math.Min(Max, target == null || target.IsNull ? 0 : ToNumber(target)));
             service.DropDownControl(upDown);
             var result = ToValue((int)upDown.Value);
             if (propertyDescriptor == null) return result;

@@ -22,6 +22,8 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
             return color;
         }
 
+        protected override int ToNumber(IECPropertyValue value) => value.NativeValue is ElementColor color ? color.Index : base.ToNumber(value);
+
         public override bool GetPaintValueSupported(ITypeDescriptorContext context, IECPropertyValue propertyValue, ECEnumerablePropertyDescriptor propertyDescriptor) =>
             propertyValue != null && !propertyValue.IsNull;
 

@@ -143,6 +143,13 @@ namespace Bentley
             if (instances.Count == 0) owned.Remove(KeyOf(elementRef));
         }
 
+        /// <summary>An element copied with its XAttributes: the instances stored on it go with it to the copy, under the same local keys.</summary>
+        public static void CopyInstances(IElementRef* source, IElementRef* copy)
+        {
+            foreach (var p in On(source).ToList()) On(copy)[p.Key] = Copy(p.Value);
+            if (owned.Contains(KeyOf(source))) owned.Add(KeyOf(copy));
+        }
+
         /// <summary>Removes every instance stored on the element.</summary>
         public static void Clear(IElementRef* elementRef) => stored.Remove(KeyOf(elementRef));
 

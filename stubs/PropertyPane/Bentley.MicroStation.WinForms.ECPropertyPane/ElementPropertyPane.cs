@@ -118,18 +118,18 @@ namespace Bentley.MicroStation.WinForms.ECPropertyPane
         }
 
         /// <summary>What the pane's "..." or drop-down button of a row does: runs the UI editor registered for the
-        /// property and sets the value it returns. False when the property has no editor.</summary>
+        /// property and sets the value it returns (a struct row's editor writes the members). False when the property has no editor.</summary>
         public static bool EditValue(IECPropertyValue value)
         {
             var editor = TypeInfo(value)?.UIEditor;
             if (editor == null) return false;
             var context = new PaneContext(value);
-            var before = value.IsNull ? null : value.NativeValue;
+            var before = value.IsNull ? null : value.NativeValue ?? value as IECStructValue; // a struct row: its struct value
             System.Drawing.Design.UITypeEditor created;
             try { created = (System.Drawing.Design.UITypeEditor)Activator.CreateInstance(editor, true); }
             catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
             var after = created.EditValue(context, context, before);
-            if (!Equals(before, after)) value.NativeValue = after;
+            if (!Equals(before, after) && !(value is IECStructValue)) value.NativeValue = after; // a struct's editor writes its members
             return true;
         }
     }

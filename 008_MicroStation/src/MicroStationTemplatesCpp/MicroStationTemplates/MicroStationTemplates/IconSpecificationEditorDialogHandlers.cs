@@ -47,9 +47,12 @@ namespace Bentley.MicroStation.Templates.Support
             }
         }
 
-        // Adds the icons of an .ico or bitmap file to the list (named by the file); other sources are native resources.
+        // Adds the icons of an .ico or bitmap file to the list (named by the file), or the icons of the current file (its
+        // icon models, as the icon editor and its imports write them); other sources are native resources.
         void LoadImageListFromFile (string fileName, IconSourceType sourceType, ImageList imageList)
         {
+            if (IconSourceType.ICONSOURCE_CurrentFile == sourceType)
+                IconUtils.LoadListViewWithDgnIcons (fileName, IconListView, imageList);
             if (!File.Exists (fileName))
                 return;
             Image image;
