@@ -29,7 +29,7 @@ public class PlantAreaBrowserTests
 {
     static readonly ECSchema Schema = new ECSchema("OpenPlant_3D", 8, 11, "op");
     static readonly ECRelationshipClass AreaHasUnit = new ECRelationshipClass("AREA_HAS_UNIT");
-    static readonly RepositoryConnection Connection;
+    static RepositoryConnection Connection => DgnUtilities.GetInstance().GetDGNConnection();
     static readonly ECSession EcSession = new ECSession();
     static readonly object Menu;
     static readonly string AreaFile = System.IO.Path.GetFullPath("areas.dgn");
@@ -62,7 +62,7 @@ public class PlantAreaBrowserTests
             "\nelement shape id=7 0,0 10,0 10,20 0,20\nelement line id=8 0,0 5,5\nelement shape id=9 2,2 6,2 6,6 2,6\nelement shape id=10 20,0 40,0 40,10 20,10", AreaFile);
         Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECRepositoryConnectionProvider).Assembly);
         Session.LoadAssembly(typeof(PlantAreaUtilities).Assembly);
-        Connection = DgnUtilities.GetInstance().GetDGNConnection();
+        Session.LoadAssembly(typeof(Host.Program).Assembly);   // the start's key-ins and OpenPlant's file-open handler
         Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance().ImportSchema(Connection, Schema, ExtendedParameters.Create());
         Menu = Activator.CreateInstance(typeof(PlantAreaUtilities).Assembly.GetType("Bentley.Plant.PlantAreaBrowser.ContextMenu"), true);
     }
@@ -203,5 +203,31 @@ public class PlantAreaBrowserTests
         Session.ActiveFile.ConfigVariables["OPM_FILE_PLANTAREAS"] = AreaFile;
         Assert.True(utilities.CheckIfPlantAreaFileLoaded());
         Assert.True(PlantAreaContentProvider.IsRunningInEditMode);
+    }
+
+    [Fact]
+    public void AnAreaAddedInTheAreaFileThatYesOpensLandsInThatFilesTree()
+    {
+        var before = Session.ActiveFile;
+        var other = System.IO.Path.GetFullPath("areas2.dgn.txt");
+        System.IO.File.WriteAllText(other, "config OPM_FILE_PLANTAREAS = " + other + "\nelement shape id=7 0,0 10,0 10,20 0,20");
+        before.ConfigVariables["OPM_FILE_PLANTAREAS"] = other;
+        try
+        {
+            PlantAreaContentProvider.CurrentSelectedNode = null;
+            Host.Program.GiveAnswer("Yes");
+            Host.Program.GiveAnswer("OK NAME=East");
+            using (Host.Program.Answering())
+                Assert.Contains("edit mode True, active file " + other, Session.RunKeyin("host plantarea file") + Session.RunKeyin("host plantarea command ADD_ROOT_OBJECT"));
+            Session.RunKeyin("host locate 7");
+            Assert.Contains("East (AREA_CLASS, ECLiteralImage://Area)", Session.RunKeyin("host plantarea tree"));
+            Assert.Contains("NAME = East", Session.RunKeyin("host plantarea select East"));
+        }
+        finally
+        {
+            before.ConfigVariables["OPM_FILE_PLANTAREAS"] = AreaFile;
+            Session.ActiveFile = before;   // back to the tests' file, with a connection to it
+            DgnUtilities.GetInstance().SetDGNConnection(null);
+        }
     }
 }

@@ -66,8 +66,6 @@ public class TypeConverterTests
             "config PW_DATASOURCE = pw:Plant\nconfig PW_WORKFLOW_Iso = Draft;Approved\nconfig PROJECTWISE_ISOMETRIC_WORKFLOW_NAME = Iso", Path.Combine(Specs, "plant.dgn"));
         Session.LoadAssembly(typeof(Bentley.DGNECPlugin.DgnECPersistence).Assembly);
         Session.LoadAssembly(typeof(Host.Joins.TypeConverterJoin).Assembly);
-        var connection = DgnUtilities.GetInstance().GetDGNConnection();
-        Bentley.DGNECPlugin.DgnECPersistenceProvider.GetInstance().ImportSchema(connection, Schema, Bentley.Collections.ExtendedParameters.Create());
     }
 
     static IECInstance New(string className, string name, string spec = null)
@@ -90,11 +88,6 @@ public class TypeConverterTests
         Assert.Equal(new[] { "CS150", "SS300" }, Values(new SpecificationTypeConverter(), line["SPECIFICATION"]));
         Assert.Equal(new[] { "4", "10", "100" }, Values(new NominalDiameterTypeConverter(), line["NOMINAL_DIAMETER"]));
 
-        var dgn = DgnUtilities.GetInstance();
-        dgn.WriteECInstanceToDgn(line, dgn.GetDGNConnection());
-        dgn.WriteECInstanceToDgn(New("PIPING_NETWORK_SYSTEM", "L-1"), dgn.GetDGNConnection());
-        Assert.Equal(new[] { "L-1", "L-2" }, Values(new PipeLineTypeConverter(), line["NAME"]));
-
         var tray = New("CABLETRAY", "T-1", "CS150");
         tray["NOMINAL_DIAMETER"].StringValue = "100";
         Assert.Equal(new[] { "50", "75" }, Values(new DepthTypeConverter(), tray["DEPTH"]));
@@ -105,6 +98,15 @@ public class TypeConverterTests
         var end = Schema.GetClass("PORT").CreateInstance()["END_PREPARATION"];
         Assert.Equal(new[] { "BW", "FF" }, Values(new ValueMapLookupTypeConverter(), end));
         Assert.Equal(new[] { "Butt weld", "Flat face" }, Values(new ValueMapLookupTypeConverterUseDL(), end));
+    }
+
+    [Fact]
+    public void PipelinesOfTheDesignFileAreListedOnceWrittenThoughAskedBeforeTheSchemaWasInIt()
+    {
+        Assert.Contains("values: " + Environment.NewLine, Session.RunKeyin("host typeconverter PipeLineTypeConverter PIPING_NETWORK_SYSTEM NAME"));
+        Session.RunKeyin("host plant write PIPING_NETWORK_SYSTEM NAME=L-2");
+        Session.RunKeyin("host plant write PIPING_NETWORK_SYSTEM NAME=L-1");
+        Assert.Contains("values: L-1, L-2", Session.RunKeyin("host typeconverter PipeLineTypeConverter PIPING_NETWORK_SYSTEM NAME"));
     }
 
     [Fact]

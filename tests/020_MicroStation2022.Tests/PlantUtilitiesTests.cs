@@ -48,7 +48,9 @@ public class PlantUtilitiesTests
     [Fact]
     public void DgnUtilitiesWritesReadsRelatesAndDeletesThroughTheDgnPlugin()
     {
+        Assert.DoesNotContain("failed", Run("host plant list PIPE"));   // a list before the plant schema is in the file
         Assert.Contains("PIPE W-1 (DGNEC::", Run("host plant write PIPE NAME=W-1 PORT=0,0,0 PORT=1,0,0"));
+        Assert.Contains("PIPE W-1 (DGNEC::", Run("host plant list PIPING_COMPONENT"));
         var dgn = DgnUtilities.GetInstance();
         var pipe = dgn.GetInstancesFromDgn("PIPE", dgn.GetDGNConnection()).Cast<IECInstance>().Single(i => i["NAME"].StringValue == "W-1");
         var ports = dgn.GetRelatedInstances(pipe, (IECRelationshipClass)SchemaUtilities.PlantSchema.GetClass("PIPING_COMPONENT_HAS_PORT"),

@@ -43,6 +43,7 @@ namespace Host.Joins
             if (words.Length < 3) { Session.Out.WriteLine("host typeconverter [CONVERTER] CLASS PROPERTY [NAME=VALUE ...]"); return; }
             var ecClass = SchemaUtilities.PlantSchema.GetClass(words[1]);
             if (type == null || ecClass == null) { Session.Out.WriteLine("no converter " + words[0] + " or class " + words[1]); return; }
+            _ = PlantUtilitiesJoin.Connection;   // the plant schema in the file before the converter asks, as OpenPlant has it
             var instance = ecClass.CreateInstance();
             var set = Array.IndexOf(words, "SET");
             PlantUtilitiesJoin.Set(instance, words.Skip(3).Take(set < 0 ? words.Length : set - 3));

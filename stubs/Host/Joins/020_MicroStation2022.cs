@@ -38,8 +38,21 @@ namespace Host.Joins
 
         static DgnUtilities Dgn => DgnUtilities.GetInstance();
 
+        /// <summary>OpenPlant's application: when the host opens another design file, its file-open handler drops 020's
+        /// connection to the old one (SetDGNConnection), so that the next use opens one on the file that is open.</summary>
+        class OpenPlantAddIn : Bentley.MicroStation.AddIn
+        {
+            OpenPlantAddIn() : base(IntPtr.Zero) { }
+
+            public override int Run(string[] commandLine)
+            {
+                NewDesignFileEvent += (sender, e) => { if (e.WhenCode == NewDesignFileEventArgs.When.Before) Dgn.SetDGNConnection(null); };
+                return 0;
+            }
+        }
+
         /// <summary>The DGN connection, its file holding the plant schema (the application imports it into each DGN).</summary>
-        static Bentley.ECSystem.Repository.RepositoryConnection Connection
+        internal static Bentley.ECSystem.Repository.RepositoryConnection Connection
         {
             get
             {
@@ -110,6 +123,7 @@ namespace Host.Joins
         public static void List(string unparsed)
         {
             if (Class(unparsed.Trim()) == null) return;
+            _ = Connection;   // the plant schema in the file before the list asks, as the other joins have it
             foreach (IECInstance instance in Dgn.GetAllInstancesFromDgn(unparsed.Trim(), true))
                 Print(instance);
         }

@@ -41,7 +41,14 @@ namespace HostStandIn
             Assemblies.Clear();
         }
 
-        public static void OpenDesignFile(string path) => ActiveFile = DesignFile.Open(path);
+        /// <summary>Opens the design file as the active file; the add-ins hear it (NewDesignFileEvent) before and after.</summary>
+        public static void OpenDesignFile(string path)
+        {
+            var addIns = Loaded.OfType<Bentley.MicroStation.AddIn>().ToList();
+            foreach (var addIn in addIns) addIn.RaiseNewDesignFile(new Bentley.MicroStation.AddIn.NewDesignFileEventArgs(Bentley.MicroStation.AddIn.NewDesignFileEventArgs.When.Before, ActiveFile.Path));
+            ActiveFile = DesignFile.Open(path);
+            foreach (var addIn in addIns) addIn.RaiseNewDesignFile(new Bentley.MicroStation.AddIn.NewDesignFileEventArgs(Bentley.MicroStation.AddIn.NewDesignFileEventArgs.When.AfterDesignFileOpen, path));
+        }
 
         public static void Message(string text)
         {

@@ -727,6 +727,11 @@ namespace Bentley.DGNECPlugin
 
                     SupplementedSchemasManager.ProcessSchema (schema, dgnConnection);
                     DgnECPersistenceProvider.RegisterDefaultStrategiesForSchema (dgnConnection, schema, replaceExistingSchema);
+
+                    // the schema stored in the file: the other connections to its repository take up its schemas again
+                    foreach (RepositoryConnection conn in m_openConnectionsList)
+                        if (!isExternalSchema && conn != m_connectionToSkipOnSchemaPersistenceChangedEventHandling && GetDgnRepositoryConnection (conn).DgnECRepository == dgnConnection.DgnECRepository)
+                            GetDgnRepositoryConnection (conn).RefreshAllSchemas ();
                 }
 
                 if (UnitInitialization.IsUnitCustomizationSchema (schema.Name))
