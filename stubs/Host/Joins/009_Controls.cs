@@ -80,6 +80,7 @@ namespace Host.Joins
                 if (words[1] == "key" && map != null)
                 {
                     tabs.SelectedTab = (TabPage)map.Parent;
+                    if (!map.Enabled) ((CheckBox)map.Parent.Controls["NoFill"]).Checked = false;   // not filled: No Fill unchecked first
                     var key = map.GradientKeyColors.ElementAtOrDefault(int.Parse(words[2], CultureInfo.InvariantCulture));
                     if (key == null) { Session.Out.WriteLine("no gradient key " + words[2]); return; }
                     Raise(map, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 1 + (int)(key.KeyLocation * (map.ClientSize.Width - 3)), map.Height / 2, 0));
