@@ -285,7 +285,7 @@ namespace Bentley.DGNECPlugin {
       m_defaultRepositoryId = repositoryIdentifier;
 
       // Register event
-      EventHookManager.RegisterEventHook(s_instance);
+      EventHookManager.RegisterEventHook(this);
 
       mdlDesc* oldDesc = null;
       try {
