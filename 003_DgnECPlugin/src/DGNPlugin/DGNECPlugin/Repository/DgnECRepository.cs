@@ -685,6 +685,12 @@ namespace Bentley.DGNECPlugin
 			else
 			{
 				s_log.error("Attempting to commit a relationship when source and target are not both persisted");
+				ExecutionError endpointError = new ExecutionError(0, new RelationshipEndpointNotExistException(
+					"Attempting to commit an ECRelationshipInstance " + relationshipInstance +
+					" when either source: " + relationshipInstance.Source +
+					" or target: " + relationshipInstance.Target +
+					" is not already persisted"));
+				batchController.RaiseExecutionResultAvailable(new ExecutionResult<IECInstance>(operationSequence, relationshipInstance, endpointError, "Bentley.DGNECPlugin"));
 			}
 		}
 
