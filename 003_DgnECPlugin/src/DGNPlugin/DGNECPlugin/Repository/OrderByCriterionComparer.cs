@@ -40,8 +40,12 @@ namespace Bentley.DGNECPlugin
                 return (null == x ? 0 : 1) - (null == y ? 0 : 1);
 
             double xNumber, yNumber;
-            if (double.TryParse (x, NumberStyles.Float, CultureInfo.InvariantCulture, out xNumber) && double.TryParse (y, NumberStyles.Float, CultureInfo.InvariantCulture, out yNumber))
+            bool xIsNumber = double.TryParse (x, NumberStyles.Float, CultureInfo.InvariantCulture, out xNumber);
+            bool yIsNumber = double.TryParse (y, NumberStyles.Float, CultureInfo.InvariantCulture, out yNumber);
+            if (xIsNumber && yIsNumber)
                 return xNumber.CompareTo (yNumber);
+            if (!m_naturalSort && xIsNumber != yIsNumber)
+                return xIsNumber ? -1 : 1;
 
             return m_naturalSort ? CompareNatural (x, y) : string.Compare (x, y, StringComparison.CurrentCulture);
         }
@@ -56,7 +60,7 @@ namespace Bentley.DGNECPlugin
                     int iEnd = i, jEnd = j;
                     while (iEnd < x.Length && char.IsDigit (x[iEnd])) iEnd++;
                     while (jEnd < y.Length && char.IsDigit (y[jEnd])) jEnd++;
-                    int result = decimal.Parse (x.Substring (i, iEnd - i), CultureInfo.InvariantCulture).CompareTo (decimal.Parse (y.Substring (j, jEnd - j), CultureInfo.InvariantCulture));
+                    int result = CompareDigitRuns (x, i, iEnd, y, j, jEnd);
                     if (0 != result)
                         return result;
                     i = iEnd;
@@ -70,6 +74,16 @@ namespace Bentley.DGNECPlugin
                 j++;
                 }
             return (x.Length - i).CompareTo (y.Length - j);
+        }
+
+        static int CompareDigitRuns (string x, int i, int iEnd, string y, int j, int jEnd)
+        {
+            while (i < iEnd && 0 == char.GetNumericValue (x[i])) i++;
+            while (j < jEnd && 0 == char.GetNumericValue (y[j])) j++;
+            int result = (iEnd - i).CompareTo (jEnd - j);
+            for (int k = 0; 0 == result && k < iEnd - i; k++)
+                result = char.GetNumericValue (x[i + k]).CompareTo (char.GetNumericValue (y[j + k]));
+            return result;
         }
     }
 }
