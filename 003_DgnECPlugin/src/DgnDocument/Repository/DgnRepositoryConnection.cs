@@ -50,7 +50,7 @@ namespace Bentley.DGNECPlugin
             IList<string> whereNames = GetPropertyNamesForWhereClause(whereCriteria);
             IList<string>labelNames = null;
 
-            bool selectAll = selectCriteria.SelectAllProperties;
+            bool selectAll = (null == selectCriteria) || selectCriteria.SelectAllProperties;
             if (!selectAll)
                 {
                 if (loadInstanceLabelProperty)
