@@ -619,12 +619,13 @@ namespace Bentley.DGNECPlugin
             int pageSize = 1000;
             DgnECRepository dgnECRepository = GetDgnECRepository (GetDgnRepositoryConnection (connection));
             dgnECRepository.SuppressInstanceChangedEvents(true);
-            QueryResultsDataSupplier queryResultsForRelatedInstanceUpdater = ExecuteQueryInternal (connection, query, pageSize,
-                                                                                                   loadModifiers, extendedParameters);
-            QueryResults queryResults = new QueryResults (connection, queryResultsForRelatedInstanceUpdater.Count, pageSize, queryResultsForRelatedInstanceUpdater, query);
+            QueryResults queryResults = null;
 
             try
             {
+                QueryResultsDataSupplier queryResultsForRelatedInstanceUpdater = ExecuteQueryInternal (connection, query, pageSize,
+                                                                                                       loadModifiers, extendedParameters);
+                queryResults = new QueryResults (connection, queryResultsForRelatedInstanceUpdater.Count, pageSize, queryResultsForRelatedInstanceUpdater, query);
                 ExecuteOperations (connection, queryResults, comments, operationSequence, loadModifiers, writeModifiers,
                                    batchExecutionController, extendedParameters);
             }
