@@ -1039,6 +1039,14 @@ namespace Bentley.DGNECPlugin
             {
             if (m_instanceChangeEventOptions.ListenToUndoRedoEvents)
                 {
+                if (m_instanceUndoRedoChanges.ContainsKey(instanceChangeRecord.InstanceIdBeforeChange))
+                    {
+                    if (ChangeSetElementState.DELETED != instanceChangeRecord.InstanceChangeType && ChangeSetElementState.ADDED != instanceChangeRecord.InstanceChangeType)
+                        return;
+
+                    m_instanceUndoRedoChanges.Remove(instanceChangeRecord.InstanceIdBeforeChange);
+                    }
+
                 m_instanceUndoRedoChanges.Add(instanceChangeRecord.InstanceIdBeforeChange, instanceChangeRecord);
                 if (DgnECRepository.Log.isSeverityEnabled(Bentley.Logging.SEVERITY.SEVERITY_DEBUG))
                     {
