@@ -209,7 +209,7 @@ namespace Bentley.DGNECPlugin
 			this.m_indexByDgnCache = new Dictionary<IntPtr, DgnModelIndexer>();
 			string configValue = Utils.GetConfigVariableValue(DgnECRepositoryIndexer.DGNECPLUGIN_INDEXING_OPTIONS, 10).ToUpperInvariant();
 			if (DgnECRepositoryIndexer.DGNECPLUGIN_INDEXING_OPTIONS_ON == configValue) {
-				this.m_options = IndexingOptions.ReadOnly;
+				this.m_options = IndexingOptions.On;
 			} else if (DgnECRepositoryIndexer.DGNECPLUGIN_INDEXING_OPTIONS_OFF == configValue) {
 				this.m_options = IndexingOptions.Off;
 			} else if (DgnECRepositoryIndexer.DGNECPLUGIN_INDEXING_OPTIONS_READONLY == configValue) {
