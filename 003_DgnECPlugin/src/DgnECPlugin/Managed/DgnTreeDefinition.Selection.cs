@@ -17,7 +17,7 @@ namespace Bentley.DGNECPlugin
         /// </summary>
         private unsafe void HandleGraphicalElementSelectionChange (bool dragEvent, bool updateSelectionNode)
         {
-            m_updateSelectioNodeOnGroupPanelExpand = false;
+            m_updateSelectioNodeOnGroupPanelExpand = !SelectionNodeEnabled;
             if (!SelectionNodeEnabled || !updateSelectionNode || IsConnectionNullOrClosed)
                 return;
 
