@@ -440,7 +440,7 @@ internal partial class Module1
             return false;
             }
         bool isClosed;
-        if (NamedValueAccessor<RepositoryConnectionClosed, bool>.TryGetFrom(connection, out isClosed))
+        if (NamedValueAccessor<RepositoryConnectionClosed, bool>.TryGetFrom(connection, out isClosed) && isClosed)
             {
             throw ThrowingPolicy.Apply(new ClosedRepositoryException(connection.Session, connection.RepositoryIdentifier, connection.ConnectionInfo));
             }
