@@ -191,12 +191,14 @@ namespace Bentley.DGNECPlugin
             foreach (IECInstance ecInstance in instanceList)
                 {
                 IElementRef* elementRef = null;
+                bool elementStarted = false;
                 try
                     {
                     elementRef = null;
                     Utils.TryGetElementRef (connection, ecInstance.InstanceId, out elementRef);
 
                     DumpElementStart (elementRef, modelRef, 1, elementInfoLevel);
+                    elementStarted = true;
 
                     DumpECInstance (ecInstance, elementRef, elementInfoLevel);
 
@@ -221,8 +223,6 @@ namespace Bentley.DGNECPlugin
                         // Check to see if we should dump out ECX Relationships
                         DumpECXRelationship (elementRef, modelRef);
                         }
-
-                    DumpElementEnd (elementInfoLevel);
                     }
                 catch (Exception ex)
                     {
@@ -231,6 +231,11 @@ namespace Bentley.DGNECPlugin
                     s_log.error(string.Format(CultureInfo.CurrentCulture,
                         "Exception occurred while Dumping <ECInstance>:{0} and its ECRelationships for DgnElement:\r\n{1}\r\nException: {2}",
                         args));
+                    }
+                finally
+                    {
+                    if (elementStarted)
+                        DumpElementEnd (elementInfoLevel);
                     }
                 }
             }
