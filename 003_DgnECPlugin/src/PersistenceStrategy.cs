@@ -535,8 +535,8 @@ namespace Bentley.DGNECPlugin
                   this.GetRelatedModelForRelation (source.DGNConnection,
                                                          source.ElementRef,
                                                          directRelation,
-                                                         source.ElementModel,
-                                                         source.ElementRef,
+                                                         relationTarget.ElementModel,
+                                                         relationTarget.ElementRef,
                                                          source.ExtendedParameters);
 
                 // Build RelationArgs for this related target ElementArgs
