@@ -690,10 +690,10 @@ namespace Bentley.DGNECPlugin
             {
                 if (strategy.IsAcceptableElement(dgnConnection, candidateModel, elRef, extendedParameters))
                 {
-                    strategy.GetTargetReferenceModel(dgnConnection, elementModel, extendedParameters);
+                    DgnModelRef* targetModel = strategy.GetTargetReferenceModel(dgnConnection, elementModel, extendedParameters);
 
-                    if (null != elementModel)
-                        return elementModel;
+                    if (null != targetModel)
+                        return targetModel;
                 }
             }
 
