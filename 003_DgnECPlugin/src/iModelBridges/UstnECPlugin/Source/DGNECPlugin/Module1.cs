@@ -582,6 +582,8 @@ internal partial class Module1
             bool deletedSomething = false;
             PepDescriptor endToRemove = null;
             var oldPeps = (List<PepDescriptor>)GCHandle.FromIntPtr(new IntPtr(*(int*)(handlerBase + OldPepsOffset))).Target;
+            if (GetRootTarget(cacheRoot) == null)
+                return;
             if (null != oldPeps && oldPeps.Count >= 1)
                 {
                 foreach (var nextPep in oldPeps)
