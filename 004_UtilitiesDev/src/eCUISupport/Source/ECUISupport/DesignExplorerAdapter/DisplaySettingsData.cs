@@ -82,7 +82,7 @@ namespace Bentley.ECUISupport
             // some default values
             decimal zoomfactor = (decimal)1.5;
             m_zoomFactor = zoomfactor;
-            m_relationshipTypes = null;
+            m_relationshipTypes = new ArrayList();
             m_nestingDeph = 1;
             m_applyOnlyToSelectedView = true;
             if (Bentley.PowerPlatform.FeatureAspects.IsAllowed(unchecked((Bentley.PowerPlatform.AspectID)0xEDD76033)))
