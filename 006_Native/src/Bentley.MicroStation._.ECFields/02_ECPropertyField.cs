@@ -373,6 +373,11 @@ namespace ObneVik
                 accessString = accessString.Substring (dotPos + 1);
 
             accessString = ProcessDWGToDGNAccessString (target, accessString);
+            if (null == accessString)
+                {
+                ReleaseTargetInternal (s, target);
+                return (int)BentleyStatus.ERROR;
+                }
 
             // Find the matching property...
             for (result = 0; result < instanceList.Count; ++result)
