@@ -327,7 +327,7 @@ namespace ObneVik
       int commitTime = document.GetCommitTime(0);
       document.Dispose();
 
-      return 0;
+      return commitTime;
     }
 
   }
