@@ -245,7 +245,7 @@ namespace Bentley.MicroStation.Templates.Support
             if ((int) DetailSymbolStyleTypes.SmallestDrawingElement <= (int) detailSymbolType &&
                 (int) DetailSymbolStyleTypes.LargestDrawingElement >= (int) detailSymbolType)
                 {
-                for (int i = 0; i < s_ActiveTemplatePaths.Length; i++)
+                for (int i = (int) detailSymbolType; i <= (int) detailSymbolType; i++)
                     {
                     if (null == templateDataNode)
                         s_ActiveTemplatePaths[i] = string.Empty;
