@@ -249,7 +249,7 @@ namespace Bentley.MicroStation.Templates.Support
                     XmlProcessingData processData = m_DataTypesCheckedListBox.Items[e.Index] as XmlProcessingData;
                     processData.Selected = true;
                     }
-                OKButton.Enabled = true;
+                OKButton.Enabled = !(m_CheckFileExists && !File.Exists (FileName));
                 }
             }
 
