@@ -98,7 +98,11 @@ namespace Bentley.MicroStation.Templates.Support
 			void AddMenuItemsForCategory(ContextMenuEntryArray menuEntries, string category, string includeProperty, IECPropertyValue firstValue, ECEnumerablePropertyDescriptor propDescr, TemplateDataGrid control, bool enableEntries)
 			{
 				bool notHandled = false;
-				if (category.Equals("General"))
+				if (null == category)
+				{
+					notHandled = true;
+				}
+				else if (category.Equals("General"))
 				{
 					AddMenuItemsForGeneralCategory(menuEntries, includeProperty, null, firstValue, propDescr, control, enableEntries,
 						99999);
