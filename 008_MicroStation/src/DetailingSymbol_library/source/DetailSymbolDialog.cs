@@ -302,12 +302,14 @@ namespace Bentley.MicroStation.Templates.Support
 			{
 				FileImportXMLMenu.Enabled = false;
 				FileExportXMLMenu.Enabled = false;
-				FileImportSettingMenu.Enabled = false;
+				if (null != FileImportSettingMenu)
+					FileImportSettingMenu.Enabled = false;
 				GenerateHTMLReportMenuItem.Enabled = false;
 				OpenNamedExpressionEditorMenuItem.Enabled = false;
 				OpenTemplateEditorMenuItem.Enabled = false;
 				
-				ToolsRefreshTemplatesMenuItem.Enabled = false;
+				if (null != ToolsRefreshTemplatesMenuItem)
+					ToolsRefreshTemplatesMenuItem.Enabled = false;
 			}
 			else
 			{
@@ -315,8 +317,10 @@ namespace Bentley.MicroStation.Templates.Support
 				GenerateHTMLReportMenuItem.Enabled = true;
 
 				FileImportXMLMenu.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
-				FileImportSettingMenu.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
-				ToolsRefreshTemplatesMenuItem.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
+				if (null != FileImportSettingMenu)
+					FileImportSettingMenu.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
+				if (null != ToolsRefreshTemplatesMenuItem)
+					ToolsRefreshTemplatesMenuItem.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
 				OpenTemplateEditorMenuItem.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
 				OpenNamedExpressionEditorMenuItem.Enabled = ! TemplateExtensionManager.ElementTemplateDataTree.CurrentFile.IsReadOnly;
 			}
