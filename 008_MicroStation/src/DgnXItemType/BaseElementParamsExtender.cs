@@ -672,6 +672,7 @@ namespace Bentley.MicroStation.Templates.Support
             
             foreach (ECStructValue aStructValue in arrayOfValues)
                 {
+                criteria = string.Empty;
                 if (0 == returnSubPropertyName.Length)      
                     primaryArrayProperty = aStructValue;    // start by assuming array value will be returned.
                 
@@ -681,7 +682,7 @@ namespace Bentley.MicroStation.Templates.Support
                         continue;
                         
                     if (subPropertyValue.Property.Name.Equals ("Criteria"))
-                        criteria = aStructValue.StringValue;
+                        criteria = subPropertyValue.StringValue;
                     
                     
                     if (returnSubPropertyName.Length > 0 && subPropertyValue.Property.Name.Equals (returnSubPropertyName))
