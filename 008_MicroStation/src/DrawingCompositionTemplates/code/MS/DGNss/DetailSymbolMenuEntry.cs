@@ -111,6 +111,10 @@ namespace Bentley.MicroStation.Templates.Support
                                     m_DataGridControl.InstanceDataChanged(null, m_args);
                                 }
                             }
+                            else
+                            {
+                                m_DataGridControl.AllowRefreshes = true;
+                            }
                         }
                     }
                     else if (Name.Equals("RemoveSectionCallout") ||
