@@ -69,6 +69,7 @@ namespace Bentley.MicroStation.Templates.Support
             {
             if (null == m_NodeList)
                 m_NodeList = new ArrayList ();
+            node.Parent = m_Owner;
             m_NodeList.Insert (index, node);
             }
 
@@ -446,7 +447,7 @@ namespace Bentley.MicroStation.Templates.Support
                     {
                     // If folders on top, decorate node names with a leading underscore to make them appear first.
                     string nameX;
-                    if (foldersOnTop)
+                    if (foldersOnTop && nodeX.AllowChildren)
                         {
                         nameX = String.Format ("_{0}", nodeX.Name);
                         }
@@ -456,7 +457,7 @@ namespace Bentley.MicroStation.Templates.Support
                         }
 
                     string nameY;
-                    if (foldersOnTop)
+                    if (foldersOnTop && nodeY.AllowChildren)
                         {
                         nameY = String.Format ("_{0}", nodeY.Name);
                         }
