@@ -478,6 +478,11 @@ char                    *wPath
 
             ECXDataTreeNode dataTreeNode = TemplateExtensionManager.MainTaskDataTree.FindNodeByPath (newPath, null);
 
+            if (null == dataTreeNode)
+                {
+                return StatusError;
+                }
+
             NamedToolDataNode* tmpNode = (NamedToolDataNode*) @new ((uint)sizeof (NamedToolDataNode));
             NamedToolDataNode* retVal = null;
             bool initialized = false;
