@@ -334,6 +334,8 @@ namespace Bentley.MicroStation.Templates.Support
             int newArrayEntryIndex = arrayElem.Count;
             IECStructValue comStruct = (IECStructValue) arrayElem[newArrayEntryIndex];
             TemplateApiSupport.SetParameterFromValueDescr (comStruct, param, valDesc, modelRef);
+            if (IntPtr.Zero != (IntPtr)arrayIndexCreated)
+                *arrayIndexCreated = newArrayEntryIndex;
             return (int) BentleyStatus.SUCCESS;
         }
 
