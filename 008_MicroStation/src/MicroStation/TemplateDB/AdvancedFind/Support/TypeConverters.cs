@@ -171,7 +171,7 @@ namespace Bentley.MicroStation.Templates.Support
             ECPropertyPane.CallMultiInstanceBeforeChangeEvent (propertyDescriptor);
             foreach (IECStructValue structVal in propertyDescriptor)
                 {
-                string[] subValues = externalString.Split ('|');
+                string[] subValues = externalString.Split (';');
                 if (subValues.Length > 0)
                     {
                     double newValue = CoordinateFormatter.CoordinateFromString (subValues[0], modelRef, 0) / modelRef.UORsPerMeter;
@@ -541,8 +541,7 @@ namespace Bentley.MicroStation.Templates.Support
                 {
                 if (null != criteria)
                     structVal[m_criteriaPropertyName].StringValue = criteria;
-                else
-                    structVal[m_valuePropertyName].DoubleValue = value;
+                structVal[m_valuePropertyName].DoubleValue = value;
             }  
             ECPropertyPane.CallMultiInstanceAfterChangeEvent (propertyDescriptor);
 
@@ -767,7 +766,8 @@ namespace Bentley.MicroStation.Templates.Support
                         else
                             {
                             type = 0;
-                            structVal[m_criteriaPropertyName].StringValue = subValues[0];
+                            if (subValues.Length > 1)
+                                structVal[m_criteriaPropertyName].StringValue = subValues[1];
                             }
                         }
                     else
