@@ -156,7 +156,8 @@ namespace Bentley.MicroStation.Templates.Support
             }
 
             //Restore the last used icon provider used in the create new icon form
-            ImageSourceComboBox.SelectedIndex = TemplateExtensionManager.ApplicationState.IconSelectorComboIndex;
+            if (TemplateExtensionManager.ApplicationState.IconSelectorComboIndex < ImageSourceComboBox.Items.Count)
+                ImageSourceComboBox.SelectedIndex = TemplateExtensionManager.ApplicationState.IconSelectorComboIndex;
 
             // Finalize the contents of the form
             this.SynchItems();
