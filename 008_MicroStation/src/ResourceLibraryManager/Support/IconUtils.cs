@@ -524,6 +524,9 @@ namespace Bentley.MicroStation.Templates.Support  {
                             FindNodeByPath(toolPathProp.StringValue, null);
                         if (null != refNode) {
                             instance = refNode.GetECInstanceByClassName(BaseUIExtender.BaseClassName);
+                            if (null == instance) {
+                                return null;
+                            }
                         }
                     }
                 }
