@@ -83,6 +83,13 @@ namespace Bentley.MicroStation.Templates.Support
                     m_namedExpression = expression;
                     this.namedExpressionCombo.Text = expression.Label;
                 }
+                else // An inline expression with no required symbol sets
+                {
+                    m_expressionType = ExpressionTypes.InLine;
+                    m_symbolSetArray = null;
+                    m_expressionString = expressionString;
+                    namedExpressionCombo.SelectedIndex = 1;
+                }
             }
 			m_initializing = false;
 			SynchExpressionBuilderControl();
