@@ -638,8 +638,9 @@ namespace Bentley.MicroStation.Templates.Support
         private unsafe void AddToolsToToolBox (SettingsHeader* setHdrP, string settingTypeName, ECXDataTreeNode componentNode, ECXDataTreeNode toolGroupNode,
                     IECInstance toolSettingsInstance, bool addTemplateReference)
             {
-            if ( (((setHdrP->validMask & (uint)GENERAL_VALID.TOOL_COMMAND) != 0) && (0 != setHdrP->toolCommand[0])) ||
-                        ( (null != componentNode) && toolSettingsInstance.ContainsValues ))
+            if ( (null != componentNode) &&
+                 ( (((setHdrP->validMask & (uint)GENERAL_VALID.TOOL_COMMAND) != 0) && (0 != setHdrP->toolCommand[0])) ||
+                        toolSettingsInstance.ContainsValues ))
                 {
                 // Name composition: "Template_SettingsType" i.e. "Stair_DimensionValues".
                 string balloonText = String.Format("{0}_{1}", componentNode.Name, settingTypeName);
