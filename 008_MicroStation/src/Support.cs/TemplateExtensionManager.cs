@@ -509,7 +509,7 @@ namespace Bentley.MicroStation.Templates.Support
                     if (menuLabel.Length > 0)
                     {
                         int lastSeparator = menuLabel.LastIndexOf("\\");
-                        if (lastSeparator > 0)
+                        if (lastSeparator < 0)
                             insertLabel = menuLabel;
                         else
                             insertLabel = menuLabel.Substring(lastSeparator + 1);
@@ -614,7 +614,7 @@ namespace Bentley.MicroStation.Templates.Support
                     if (menuItemLabel.Length > 0)
                     {
                         int lastSeparator = menuItemLabel.LastIndexOf("\\");
-                        if (lastSeparator > 0)
+                        if (lastSeparator < 0)
                             insertLabel = menuItemLabel;
                         else
                             insertLabel = menuItemLabel.Substring(lastSeparator + 1);
@@ -871,7 +871,7 @@ namespace Bentley.MicroStation.Templates.Support
 
                 foreach (ECXDataTreeNode subToolDataNode in toolDataNode.Nodes)
                 {
-                    if (ToolBoxManager.MenuContainsMatchingEntry(parentMenuCollection, subToolDataNode.Name))
+                    if (ToolBoxManager.MenuContainsMatchingEntry(menuEntry.childItems, subToolDataNode.Name))
                     {
                         if (s_showDebugEntries)
                             Bentley.MicroStation.WinForms.Utils.TraceString("Ignoring Duplicate", String.Format("menu item {0}", subToolDataNode.FullPath));
@@ -1397,6 +1397,7 @@ namespace Bentley.MicroStation.Templates.Support
 
         public static ECXDataTreeNode GetEffectiveTaskContainerNode(ECXDataTreeNode taskDataNode, IECInstance taskInstance)
         {
+            HashSet<string> visitedTaskPaths = new HashSet<string>(StringComparer.CurrentCultureIgnoreCase);
             while (null != taskDataNode)
             {
                 if (null == taskInstance)
@@ -1426,6 +1427,8 @@ namespace Bentley.MicroStation.Templates.Support
                     {   // Reset for next pass 
                         if ((taskDataNode.FullPath + @"\").StartsWith(refNode.FullPath + @"\", StringComparison.CurrentCultureIgnoreCase))
                             return null;   // A\.\B\A  situation
+                        if (!visitedTaskPaths.Add(refNode.FullPath))
+                            return null;   // reference loop between branches
 
                         taskInstance = null;
                         taskDataNode = refNode;
@@ -1446,6 +1449,8 @@ namespace Bentley.MicroStation.Templates.Support
                     {   // Reset for next pass 
                         if ((taskDataNode.FullPath + @"\").StartsWith(refMainTaskNode.FullPath + @"\", StringComparison.CurrentCultureIgnoreCase))
                             return null;   // A\.\B\A  situation
+                        if (!visitedTaskPaths.Add(refMainTaskNode.FullPath))
+                            return null;   // reference loop between branches
 
                         taskInstance = null;
                         taskDataNode = refMainTaskNode;
