@@ -1670,13 +1670,14 @@ namespace Bentley.MicroStation.Templates.Support
             foreach (IECPropertyValue arrayEntry in arrayOfValues)
                 {
                 ECStructValue structValue = (ECStructValue) arrayEntry;
+                criteria = string.Empty;
                 if (0 == returnSubPropertyName.Length)
                     result = structValue;
 
                 foreach (IECPropertyValue memberValue in structValue)
                     {
                     if (memberValue.Property.Name.Equals ("Criteria"))
-                        criteria = structValue.StringValue;
+                        criteria = memberValue.StringValue;
 
                     if (0 < returnSubPropertyName.Length && memberValue.Property.Name.Equals (returnSubPropertyName))
                         result = memberValue;
