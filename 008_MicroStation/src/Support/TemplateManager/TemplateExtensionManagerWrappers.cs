@@ -55,8 +55,10 @@ namespace Bentley.MicroStation.Templates.Support
 
         private static unsafe int wrapper_dgnFileObj_isWriteable (Bentley.DgnFile* dgnFile)
             {
+            if (null == dgnFile)
+                return 0;
             string path = new string (Mdl.dgnFileObj_wGetName (dgnFile));
-            return null != dgnFile && !(System.IO.File.Exists (path) && new System.IO.FileInfo (path).IsReadOnly) ? 1 : 0;
+            return !(System.IO.File.Exists (path) && new System.IO.FileInfo (path).IsReadOnly) ? 1 : 0;
             }
 
         private static unsafe int wrapper_mdlDgnFileObj_checkRights (Bentley.DgnFile* dgnFile, int rights, MessageDestination destination) { return null == dgnFile ? 1 : 0; }
