@@ -383,7 +383,7 @@ using Bentley.PowerPlatform;
 			ECO.UI.ECPropertyPane.SetRequiresRefresh (terminatorProperty);
 
 			ECO.Schema.ECArrayType terminatorArrayType = new ECO.Schema.ECArrayType (terminatorClass);
-			ECO.Schema.IECProperty terminatorSpec = GeneratePropertyInCategory ("Terminators", cellNameArrayType, m_CellCategory, MAXID - 2000);
+			ECO.Schema.IECProperty terminatorSpec = GeneratePropertyInCategory ("Terminators", terminatorArrayType, m_CellCategory, MAXID - 2000);
 			ECO.UI.ECPropertyPane.SetExtendedType (terminatorSpec, extendedTypeArray1);
 
 			ECO.Instance.IECInstance customTerminatorStruct = ECO.UI.ECPropertyPane.CreateExtendedType("ElementParams_TerminatorStruct");
@@ -506,7 +506,7 @@ using Bentley.PowerPlatform;
 
 			ECO.Schema.ECArrayType cellNameArray = new ECO.Schema.ECArrayType (cellNameRefClass);
 
-			ECO.Schema.IECProperty bNameSpec = GeneratePropertyInCategory ("PatternCells", cellNameArrayType, m_PatternCategory, MAXID - 1000);
+			ECO.Schema.IECProperty bNameSpec = GeneratePropertyInCategory ("PatternCells", cellNameArray, m_PatternCategory, MAXID - 1000);
 
 			ECO.UI.ECPropertyPane.SetExtendedType (bNameSpec, extendedTypeArray1);
 			ECO.Instance.IECInstance customPatCellStruct = ECO.UI.ECPropertyPane.CreateExtendedType("ElementParams_PatternCellStruct");
