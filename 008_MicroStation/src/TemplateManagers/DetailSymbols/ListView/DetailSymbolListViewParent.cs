@@ -719,14 +719,14 @@ namespace Bentley.MicroStation.Templates.Support
 						{
 						StyleListViewItem item = new StyleListViewItem (node.FullPath);
 
-						Text = node.Name;
+						item.Text = node.Name;
 						if (node.ParentDgnFile.IsActiveFile)
 							{
 							item.LocalDataTreeNode = node;
 							item.ToolTipText = string.Format("{0}-{1}\n{2}", node.Name, GetString("LABEL_LocalStyle"), node.DgnFileName); 
 							item.ImageKey="Library";		// Update this one.
 							//make this bold so it comes out at the top.
-							Font = new Font(Font,FontStyle.Bold);
+							item.Font = new Font(item.Font,FontStyle.Bold);
 							}
 						else
 							{
@@ -734,7 +734,7 @@ namespace Bentley.MicroStation.Templates.Support
 							item.ToolTipText = string.Format("{0}-{1}\n{2}", node.Name, GetString("LABEL_LibraryStyle"), node.DgnFileName); 
 							item.ImageKey="LibraryAvailable";	// Update this one.
 							// make this regular to allow local to bubble to the top.
-							Font = new Font(Font,FontStyle.Regular);
+							item.Font = new Font(item.Font,FontStyle.Regular);
 							}
 
 						itemList.Add (item);
