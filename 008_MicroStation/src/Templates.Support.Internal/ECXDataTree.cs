@@ -637,6 +637,7 @@ namespace Bentley.MicroStation.Templates.Support
             int lastLevelIndex = totalLevels - 1;
             string itemToCreateName = pathLevels[lastLevelIndex];
             node = null;
+            ECXDataTreeNode lastFoundNode = null;
             
             int index;
 
@@ -658,13 +659,14 @@ namespace Bentley.MicroStation.Templates.Support
                     break;
 
                 nodes = node.Nodes;
+                lastFoundNode = node;
                 }
 
             //.. Create levels not found, starting from the point it failed...
             IECXDataTreeNodeCollectionOwner parent;
 
-            if (null != node)
-                parent = node;
+            if (null != lastFoundNode)
+                parent = lastFoundNode;
             else
                 parent = workingFile;
 
