@@ -390,6 +390,7 @@ unsafe partial class Module1
 				return 32768;
 				}
 			Module1.strncpy(strOut, nameStart, (uint)(closeParen - openParen - 1));
+			strOut[closeParen - nameStart] = 0;
 			return 0;
 			}
 		return 32768;
@@ -462,8 +463,7 @@ unsafe partial class Module1
 				else
 					{
 					IECPropertyValue propValue = ((IECValueContainer)ecInstance)[new string(propertyName)];
-					getPropvalues(valDesc, propValue);
-					result = 0;
+					result = getPropvalues(valDesc, propValue);
 					}
 				}
 			}
