@@ -157,10 +157,12 @@ namespace Bentley.MicroStation.Templates.Support
                     XmlNode    isDefaultNode   = sizeNode.SelectSingleNode ("default");
                     XmlNode    toPctNode       = sizeNode.SelectSingleNode ("maxVectorPct");
                     XmlNode    filterNode      = sizeNode.SelectSingleNode ("heightWidthFilter");
+                    if (null == widthNode || null == heightNode)
+                        continue;
 
                     int         width           = Int32.Parse (widthNode.InnerText,            System.Globalization.NumberFormatInfo.InvariantInfo);
                     int         height          = Int32.Parse (heightNode.InnerText,           System.Globalization.NumberFormatInfo.InvariantInfo);
-                    bool        defaultIndex    = 0 == string.Compare (isDefaultNode.InnerText, "true", StringComparison.CurrentCultureIgnoreCase);
+                    bool        defaultIndex    = null != isDefaultNode && 0 == string.Compare (isDefaultNode.InnerText, "true", StringComparison.CurrentCultureIgnoreCase);
                     double      maxPct;
                     if (null != toPctNode)
                         maxPct = Double.Parse (toPctNode.InnerText, System.Globalization.NumberFormatInfo.InvariantInfo);
