@@ -11,6 +11,7 @@ namespace Bentley.MicroStation.WinForms.Controls
     {
         private DisplayPriorityDropDownPanel m_panel;
         private bool m_wasPopupCancelled;
+        private bool m_wasEnterPressed;
 
         public event EventHandler SelectedValueChanged;
 
@@ -38,7 +39,7 @@ namespace Bentley.MicroStation.WinForms.Controls
         protected override void OnFormClosing(FormClosingEventArgs args)
         {
             Rectangle formRect = ClientRectangle;
-            if (!formRect.Contains(this.PointToClient(Control.MousePosition)))
+            if (!m_wasEnterPressed && !formRect.Contains(this.PointToClient(Control.MousePosition)))
                 m_wasPopupCancelled = true;
 
             base.OnFormClosing(args);
@@ -76,6 +77,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
         private void m_panel_EnterPressed(Object sender, EventArgs args)
         {
+            m_wasEnterPressed = true;
             Close();
         }
 
