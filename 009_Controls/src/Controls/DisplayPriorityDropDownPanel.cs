@@ -53,7 +53,8 @@ namespace Bentley.MicroStation.WinForms.Controls
 
                 m_text.Text = value.ToString();
                 TrySetListValue(value);
-                m_slider.Value = value;
+                m_slider.Value = Math.Max(m_slider.Minimum, Math.Min(m_slider.Maximum - m_slider.LargeChange + 1, value));
+                m_text.Text = value.ToString();
                 m_previousValidValue = value;
 
                 OnSelectedValueChanged(EventArgs.Empty);
@@ -224,7 +225,8 @@ namespace Bentley.MicroStation.WinForms.Controls
                 return;
             }
 
-            m_slider.Value = val;
+            m_slider.Value = Math.Max(m_slider.Minimum, Math.Min(m_slider.Maximum - m_slider.LargeChange + 1, val));
+            m_text.Text = val.ToString();
             TrySetListValue(val);
             m_previousValidValue = val;
 
