@@ -14,6 +14,8 @@ namespace Bentley.MicroStation.WinForms.Controls
 
         private bool m_wasPopupCancelled;
 
+        private bool m_wasValueConfirmed;
+
         public event EventHandler SelectedValueChanged;
 
         public int SelectedValue
@@ -42,7 +44,7 @@ namespace Bentley.MicroStation.WinForms.Controls
         protected override void OnFormClosing (FormClosingEventArgs args)
             {
             Rectangle areaRect = this.ClientRectangle;
-            if (false == areaRect.Contains (this.PointToClient (Control.MousePosition)))
+            if (!m_wasValueConfirmed && false == areaRect.Contains (this.PointToClient (Control.MousePosition)))
                 {
                 m_wasPopupCancelled = true;
                 }
@@ -82,6 +84,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
         void M_panel_EnterPressed (object sender, EventArgs args)
             {
+            m_wasValueConfirmed = true;
             this.Close ();
             }
 
