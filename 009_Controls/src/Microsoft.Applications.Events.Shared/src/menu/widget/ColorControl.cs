@@ -591,7 +591,14 @@ private void ColorTextBox_TextChanged(object sender, System.EventArgs e)
         if (!m_synchronizing && colorText.Length > 0)
             {
             colorValue = 0;
-            colorValue = int.Parse (colorText);
+            try
+                {
+                colorValue = int.Parse (colorText);
+                }
+            catch (System.OverflowException)
+                {
+                colorValue = int.MaxValue;
+                }
 
             if ((colorValue >= 0 && colorValue <= 255) ||
                 (colorValue == -1 || colorValue == -2))
