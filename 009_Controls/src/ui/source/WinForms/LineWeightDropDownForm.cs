@@ -19,6 +19,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
         private LineWeightDropDownPanel    m_panel;
         private bool                       m_wasPopupCancelled;
+        private bool                       m_wasEnterPressed;
 
         #endregion
 
@@ -82,7 +83,7 @@ namespace Bentley.MicroStation.WinForms.Controls
         ///</param>
         protected override void OnFormClosing(System.Windows.Forms.FormClosingEventArgs args)
         {
-            if (!this.ClientRectangle.Contains (this.PointToClient (System.Windows.Forms.Control.MousePosition)))
+            if (!m_wasEnterPressed && !this.ClientRectangle.Contains (this.PointToClient (System.Windows.Forms.Control.MousePosition)))
                 m_wasPopupCancelled = true;
 
             base.OnFormClosing(args);
@@ -115,6 +116,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
         private void OnPanel_enterPressed (object sender, System.EventArgs args)
         {
+            m_wasEnterPressed = true;
             this.Close();
         }
 
