@@ -360,6 +360,7 @@ namespace Bentley.Properties.TextProperties
                     }
                 }
             catch (OverflowException) { }
+            catch (FormatException) { }
 
             return propVal.IntValue;
             }
@@ -547,6 +548,7 @@ namespace Bentley.Properties.TextProperties
 
             IntPtr msDgnFilePtr = modelRef.MSDgnFileIntPtr;
 
+            m_selectedFont = null;
             List<MstnFont> fontList = GetFontList (msDgnFilePtr);
             EnterKeyImageListBox fontListBox = GetFontListBox (fontList, propertyValue);
 
@@ -564,7 +566,7 @@ namespace Bentley.Properties.TextProperties
             if (propertyValue.IsNull || propertyValue.NativeValue is MstnFont || propertyValue.NativeValue == null)
                 return m_selectedFont; // Return the MstnFont so it refreshes across multiple models.
             else
-                return value = (int) m_selectedFont.FindNumberInFile (msDgnFilePtr, true);
+                return value = (null == m_selectedFont) ? value : (int) m_selectedFont.FindNumberInFile (msDgnFilePtr, true);
         }
 
         private void ProcessSelectedListItem (ListBox listBox)
