@@ -167,7 +167,10 @@ namespace Bentley.Properties
             {
             Element                     element         = (Element)instanceData;
             PropertyIndex               propIndex       = (PropertyIndex)propertyData;
-            PropertyManager.MetersToUORs (ref point, element.GetModelReference());
+            if (Element.ElementType.View == element.Type)
+                PropertyManager.MetersToUORs (ref point, ((View)element).RootModelRef);
+            else
+                PropertyManager.MetersToUORs (ref point, element.GetModelReference());
 
             switch (element.Type)
                 {
