@@ -168,7 +168,6 @@ namespace Bentley.Properties.LevelMask
         {
             get
             {
-                if (null == m_generalPropertiesClass)
                 {
                     m_generalPropertiesClass = new LightweightClass("GeneralLevelMaskProperties");
                     m_generalPropertiesClass.IsReadOnlyDelegate = new ReadOnlyDelegate(LevelMaskReadOnlyDelegate);
