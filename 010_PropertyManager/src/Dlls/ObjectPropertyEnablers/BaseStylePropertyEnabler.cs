@@ -109,7 +109,7 @@ namespace Bentley.Properties.Model
 
             if (m_propertyInfo.PropertyType == typeof(uint))
                 {
-                return Convert.ToInt32(m_propertyInfo.GetValue(instanceData, null));
+                return unchecked((Int32)(uint)m_propertyInfo.GetValue(instanceData, null));
                 }
 
             return base.GetIntValue(instanceData, propertyData, arrayIndex, propVal);
@@ -156,7 +156,7 @@ namespace Bentley.Properties.Model
         public override void SetDoubleValue(object instanceData, object propertyData, int arrayIndex, Bentley.ECObjects.Instance.IECPropertyValue propVal, Double value)
             {
             TextStyle tStyle = instanceData as TextStyle;
-            if (null == tStyle)
+            if (null == tStyle && m_distance)
                 return;
 
             Double val = m_distance ? PropertyManager.MetersToUORs(value, tStyle.AssociatedModelReference) : value;
