@@ -46,6 +46,8 @@ namespace Bentley.Properties
         public string GetFormattedString(ECObjects.Instance.IECPropertyValue propVal, ECObjects.Instance.IECInstance formatControl)
         {
             ModelReference model = PropertyManager.GetModelRefFromInstance(propVal.Instance);
+            if (null == propVal.NativeValue)
+                return String.Empty;
             double radians = (double)propVal.NativeValue;
             return DirectionFormatProvider.GetFormattedString(radians, formatControl, model);
         }
