@@ -548,7 +548,7 @@ namespace Bentley.Properties.Model
                 case ModelPropertySelector.RefSymbologyTemplate:
                 {
                     if (refAttach.IsSymbologyTemplateSupported) 
-                    refAttach.SymbologyTemplate = (String.IsNullOrEmpty(valueIn)? PropertyManager.GetLocalizedString("None") : valueIn);
+                    refAttach.SymbologyTemplate = ((String.IsNullOrEmpty(valueIn) || valueIn == PropertyManager.GetLocalizedString("None")) ? String.Empty : valueIn);
                     break;
                 }
 

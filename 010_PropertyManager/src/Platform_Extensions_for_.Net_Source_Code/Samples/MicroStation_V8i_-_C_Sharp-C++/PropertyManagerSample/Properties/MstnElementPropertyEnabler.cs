@@ -265,7 +265,7 @@ namespace Bentley.Properties
                     break;
                 case PropertyIndex.RefSymbologyTemplate:
                     if (refElm.IsSymbologyTemplateSupported)
-                        refElm.SymbologyTemplate = String.IsNullOrEmpty(value) ? PropertyManager.GetLocalizedString("None") : value;
+                        refElm.SymbologyTemplate = (String.IsNullOrEmpty(value) || value == PropertyManager.GetLocalizedString("None")) ? String.Empty : value;
                     break;
                 default:
                     break;
