@@ -87,7 +87,7 @@ namespace Bentley.Properties
             LightweightProperty rotYProp = AddProperty(lwClass, "RotationY", doubleType, SortPriority.RotationY, category, PropertyIndex.RotationY, false, rotationType);
             LightweightProperty rotZProp = AddProperty(lwClass, "RotationZ", doubleType, SortPriority.RotationZ, category, PropertyIndex.RotationZ, false, rotationType);
 
-            LightweightProperty rotAngleProp = AddProperty(lwClass, "RotationAngle", intType, SortPriority.ElementClass, category, PropertyIndex.LocalRotationAngle, false, rotationType);
+            LightweightProperty rotAngleProp = AddProperty(lwClass, "RotationAngle", doubleType, SortPriority.Rotation, category, PropertyIndex.LocalRotationAngle, false, rotationType);
 
             LightweightProperty rotViewProp = AddProperty(lwClass, "RotationPlane", PropertyExtendedType.None, SortPriority.RotationView, category, PropertyIndex.LocalRotationView,
                 true, rotationIntType, enumNames, enumLists);
