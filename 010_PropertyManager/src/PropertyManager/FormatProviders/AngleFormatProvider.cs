@@ -250,6 +250,7 @@ namespace Bentley.Properties
                     case (int)AngleSpec.DegMinSec:    
                     case (int)AngleSpec.Gradians:    
                     case (int)AngleSpec.Radians: 
+                    case (int)AngleSpec.UseActiveSettings:
                         fmtProp.IntValue = units;
                         break;
 
@@ -453,6 +454,7 @@ namespace Bentley.Properties
                     case (int)AngleSpec.DegMinSec:    // DDMMSS
                     case (int)AngleSpec.Gradians:
                     case (int)AngleSpec.Radians:
+                    case (int)AngleSpec.UseActiveSettings:
                         {
                         fmtProp.IntValue = ParensStatus;
                         break;
