@@ -293,6 +293,8 @@ namespace Bentley.Properties
 
             IECPropertyValue luFmt = formatControl["LuFmt"];
             StringBuilder builder = new StringBuilder ();
+            IECPropertyValue clearedCF = null;
+            double clearedCFValue = 0.0;
 
             if (!luFmt.IsNull)
             {
@@ -331,6 +333,8 @@ namespace Bentley.Properties
                             }
                             if (ctVal != 0)
                             {
+                                clearedCF = cf;
+                                clearedCFValue = cfVal;
                                 cf.SetToNull();
                                 retAppend.Append ("%ct");
                                 retAppend.Append (ctVal);
@@ -348,6 +352,8 @@ namespace Bentley.Properties
             }
 
             BaseFormatProvider.AppendGeneralPropertiesToDwgFormatString(ref requiredVersionNumber, builder, maximumVersionNumber, formatControl);
+            if (null != clearedCF)
+                clearedCF.DoubleValue = clearedCFValue;
             builder.Insert (0, retstr);
             return builder.ToString ();
         }
