@@ -501,11 +501,15 @@ namespace Bentley.Properties
                     newRotation.TransposeOf(ref newRotation);
                 }
                 else
-                    newRotation = DMatrix3d.Identity;
+                {
+                    newRotation = new DMatrix3d();
+                    elementRotation.GetRotation(ref newRotation);
+                }
             }
             else
             {
-                newRotation = DMatrix3d.Identity;
+                newRotation = new DMatrix3d();
+                elementRotation.GetRotation(ref newRotation);
             }
         }
 
