@@ -37,7 +37,7 @@ namespace Bentley.Properties.Model
         #region ECPANE interface to quick access
         private void SetCategory(ref LightweightProperty property, ECPanePropertyAttribute attr, ReflectedPropertyOverrides pOverride)
             {
-            if (null == m_overrides)
+            if (null == m_overrides || null == pOverride)
                 {
                 ECPropertyPane.SetCategory(property, attr.Category);
                 return;
@@ -60,6 +60,7 @@ namespace Bentley.Properties.Model
             if (pOverride.IsSortPrioritySet)
                 {
                 ECPropertyPane.SetPriority(property, pOverride.SortPriority);
+                return;
                 }
             ECPropertyPane.SetPriority(property, attr.SortPriority);
             }
@@ -93,7 +94,7 @@ namespace Bentley.Properties.Model
                 ECPropertyPane.SetIgnoreZ(property);
                 return;
                 }
-            if (pOverride.IsIgnoreZSet && pOverride.IgnoreZ)
+            if (null != pOverride && pOverride.IsIgnoreZSet && pOverride.IgnoreZ)
                 {
                 ECPropertyPane.SetIgnoreZ(property);
                 return;
@@ -141,10 +142,13 @@ namespace Bentley.Properties.Model
                     property.DisplayLabel = PropertyManager.GetLocalizedString(pi.Name);
                     property.IsReadOnly = pi.CanWrite ? false : true;
                     
-                    SetCategory(ref property, attr, m_overrides[pi]);
-                    SetSortPriority(ref property, attr, m_overrides[pi]);
-                    SetExtendedType(ref property, attr, m_overrides[pi]);
-                    SetIgnoreZ(ref property, attr, m_overrides[pi]);
+                    ReflectedPropertyOverrides pOverride = null;
+                    if (null != m_overrides)
+                        m_overrides.TryGetValue(pi, out pOverride);
+                    SetCategory(ref property, attr, pOverride);
+                    SetSortPriority(ref property, attr, pOverride);
+                    SetExtendedType(ref property, attr, pOverride);
+                    SetIgnoreZ(ref property, attr, pOverride);
 
                     switch ( pi.Name )
                         {
