@@ -214,7 +214,7 @@ namespace Bentley.Properties.Model
             switch (pi.Name)
                 {
                 case "ShxBigFont":
-                    readOnly |= (MstnFontType.Shx != textStyle.Font.GetType());
+                    readOnly |= (null == textStyle.Font || MstnFontType.Shx != textStyle.Font.GetType());
                     break;
                 case "SlantAngle":
                     readOnly |= !textStyle.Italics;
@@ -229,7 +229,7 @@ namespace Bentley.Properties.Model
                     readOnly = textStyle.Fractions;
                     break;
                 case "Bold":
-                    readOnly = (MstnFontType.True == textStyle.Font.GetType());
+                    readOnly = (null != textStyle.Font && MstnFontType.True == textStyle.Font.GetType());
                     break;
                 case "Underlinestyleflag":
                 case "UnderlineOffset":
