@@ -419,7 +419,12 @@ namespace Bentley.Properties
                         break;
                     case PropertyIndex.LSGlobalWidth:
                         if (IsConstantLinestyleWidth(lsParams))
-                            return PropertyManager.UORsToMeters(lsParams.startWidth, element.GetModelReference());
+                            {
+                            if (IsLinestyleParamPresent(lsParams, LineStyleFlags.UOR_WIDTH))
+                                return PropertyManager.UORsToMeters(lsParams.startWidth, element.GetModelReference());
+                            else
+                                return PropertyManager.MasterUnitsToMeters(lsParams.startWidth, element.GetModelReference());
+                            }
                         break;
                     case PropertyIndex.LSDistancePhase:
                         if (IsLinestyleParamPresent(lsParams, LineStyleFlags.DIST_PHASE))
