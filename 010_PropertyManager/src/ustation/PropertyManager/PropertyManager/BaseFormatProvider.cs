@@ -594,6 +594,17 @@ namespace Bentley.Properties
             }
         }
 
+        private static void CopyDoubleProperty(IECInstance target, IECInstance source, String name)
+        {
+            IECPropertyValue sourceValue = source.GetPropertyValue(name);
+            IECPropertyValue targetValue = target[name];
+
+            if (null == sourceValue || sourceValue.IsNull)
+                targetValue.SetToNull();
+            else
+                targetValue.DoubleValue = sourceValue.DoubleValue;
+        }
+
         internal static void CopyStringProperty(IECInstance target, IECInstance source, String name)
         {
             IECPropertyValue sourceValue = source.GetPropertyValue(name);
@@ -613,7 +624,7 @@ namespace Bentley.Properties
         {
             if (wantConversionFactor)
             {
-                CopyIntProperty(target, source, "CF");
+                CopyDoubleProperty(target, source, "CF");
             }
 
             CopyStringProperty(target, source, "PX");
@@ -1170,28 +1181,28 @@ namespace Bentley.Properties
 
                 if (propName.Equals("LeadingZero"))
                 {
-                    if (pv.IntValue == 1)
+                    if (pv.IntValue == 0)
                         zeroSuppression |= ZERO_SUPPRESSION_LEADING;
                     continue;
                 }
 
                 if (propName.Equals("TrailingZeros"))
                 {
-                    if (pv.IntValue == 1)
+                    if (pv.IntValue == 0)
                         zeroSuppression |= ZERO_SUPPRESSION_TRAILING;
                     continue;
                 }
 
                 if (propName.Equals("ZMU"))
                 {
-                    if (pv.IntValue == 1)
+                    if (pv.IntValue == 0)
                         zeroSuppression |= ZERO_SUPPRESSION_MASTER_UNITS;
                     continue;
                 }
 
                 if (propName.Equals("ZSU"))
                 {
-                    if (pv.IntValue == 1)
+                    if (pv.IntValue == 0)
                         zeroSuppression |= ZERO_SUPPRESSION_SECONDARY_UNITS;
                     continue;
                 }
