@@ -26,7 +26,7 @@ namespace Bentley.ApplicationFramework
         { }
 
         ~PropertyContainerManager()
-        { Dispose(true); }
+        { Dispose(false); }
 
         private void Dispose(Boolean disposing)
         {
