@@ -253,7 +253,7 @@ namespace Bentley.Building.Mechanical.Api
                 // Searching the POLYMORPHIC relationship "relationname" starting from the FROM object.
                 foreach (IECRelationshipInstance instance in objFrom.Instance.GetRelationshipInstances())
                     {
-                    if (InstanceDefinedAsClass(instance, relName, true))
+                    if (InstanceDefinedAsClass(instance, relName, true) && instance.Source.InstanceId.Equals(objFrom.Instance.InstanceId))
                         {
                         cs.Add(instance, ChangeSetElementState.Deleted);
                         listTargets.Add(instance.Target);
@@ -597,7 +597,10 @@ namespace Bentley.Building.Mechanical.Api
 
         public unsafe int GetShowCenterlines(DynamicViewSettings* dvs, bool* showCenterlines)
             {
-            return Module1.mdlView_getShowCenterlines(dvs, (int*)showCenterlines);
+            int showValue = *showCenterlines ? 1 : 0;
+            int status = Module1.mdlView_getShowCenterlines(dvs, &showValue);
+            *showCenterlines = (0 != showValue);
+            return status;
         }
 
         public void DeferHiliteDatum()
