@@ -951,7 +951,7 @@ namespace Bentley.Building.Mechanical.Api
 
                                 if (null == sourcePropValue || sourcePropValue.IsNull)
                                 {
-                                    return;
+                                    continue;
                                 }
 
                                 string valueString = sourcePropValue.StringValue;
@@ -1399,7 +1399,7 @@ namespace Bentley.Building.Mechanical.Api
 
             if (nTh >= 0 && nTh < portList.Count) 
             {
-                FluidPort FlPort = (Bentley.Building.Mechanical.Components.FluidPort)(portList[nTh]);
+                FluidPort FlPort = portList[nTh] as Bentley.Building.Mechanical.Components.FluidPort;
 
                 if (null == FlPort)
                 {
