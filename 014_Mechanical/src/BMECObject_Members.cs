@@ -317,6 +317,11 @@ namespace Bentley.Building.Mechanical.Api
                     port.Location = _transform.Multiply(port.Location);
                     port.Direction = _transform.Matrix.Multiply(port.Direction);
                 }
+                foreach (Port port in _tapPorts)
+                {
+                    port.Location = _transform.Multiply(port.Location);
+                    port.Direction = _transform.Matrix.Multiply(port.Direction);
+                }
             }
 
             _modelRef = Mdl.mdlModelRef_getActive();
