@@ -93,16 +93,24 @@ namespace Bentley.Building.Mechanical.Api
             BMECApi backstageMecApi = BMECApi.Instance;
             IECInstance joint = null;
             ECInstanceList ECInstListA = backstageMecApi.GetAllRelatedInstance(_portA.Instance);
-            if (joint == null)
-            {
-                ECInstListA = backstageMecApi.GetAllRelatedInstance(_portB.Instance);
-            }
             foreach (IECInstance tempInstance in ECInstListA)
             {
                 if (tempInstance.ClassDefinition.Name.Equals("JOINT"))
                 {
                     joint = tempInstance;
                     break;
+                }
+            }
+            if (joint == null)
+            {
+                ECInstListA = backstageMecApi.GetAllRelatedInstance(_portB.Instance);
+                foreach (IECInstance tempInstance in ECInstListA)
+                {
+                    if (tempInstance.ClassDefinition.Name.Equals("JOINT"))
+                    {
+                        joint = tempInstance;
+                        break;
+                    }
                 }
             }
             this._jointInstance = joint;
