@@ -711,8 +711,7 @@ namespace Bentley.Building.Mechanical.Api
                 offSetVal = GetIntersectionDepth(mainOD * 0.5, branchRadius);
                 if (branchCode.Contains(@"STUB_IN"))
                 {
-                    BMECApi.GetDoubleProperty(mainObject.Ports[0].Instance, @"INSIDE_DIAMETER");
-                    double mainIDOrODradius = mainOD - 0.5;
+                    double mainIDOrODradius = BMECApi.GetDoubleProperty(mainObject.Ports[0].Instance, @"INSIDE_DIAMETER");
                     if (mainIDOrODradius > 0.0)
                     {
                         offSetVal = GetIntersectionDepth(mainIDOrODradius * 0.5, branchRadius);
