@@ -429,7 +429,7 @@ internal partial class Module1
         BMECObject bmecComponent = api.ObjectCache.Find( new IntPtr( pKey ).ToInt32() );
         return ECInstanceListToStdVectorIECInstancePointer(
                                 api.GetRelatedInstancesByStrength(
-                                        bmecComponent.Instance,
+                                        null == bmecComponent ? null : bmecComponent.Instance,
                                         relationshipName,
                                         (StrengthType)relationshipStrength,
                                         forward) );
@@ -442,7 +442,7 @@ internal partial class Module1
         BMECObject bmecComponent = api.ObjectCache.Find( new IntPtr( pKey ).ToInt32() );
         return ECInstanceListToStdVectorIECInstancePointer(
                                 api.GetRelatedInstancesByStrength(
-                                        bmecComponent.Instance,
+                                        null == bmecComponent ? null : bmecComponent.Instance,
                                         relationshipName,
                                         (StrengthType)relationshipStrength) );
     }
@@ -572,6 +572,8 @@ internal partial class Module1
         BMECApi api = BMECApi.Instance;
         BMECObject srcComponent = api.ObjectCache.Find(new IntPtr(compSrc).ToInt32());
         BMECObject dstComponent = api.ObjectCache.Find(new IntPtr(compNew).ToInt32());
+        if (null == srcComponent || null == dstComponent)
+            return;
         IECInstance iso = api.GetRelatedISOSheet(srcComponent.Instance);
         if (null != iso)
         {

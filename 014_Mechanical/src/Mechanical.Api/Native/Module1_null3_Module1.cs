@@ -369,7 +369,10 @@ internal partial class Module1
 		if (IntPtr.Zero != (IntPtr)pKey)
 		{
 			BMECObject bMECObject = mf(pKey);
-			BMECApi.Instance.DeleteAllRelatedObjects(bMECObject.Instance);
+			if (null != bMECObject)
+			{
+				BMECApi.Instance.DeleteAllRelatedObjects(bMECObject.Instance);
+			}
 		}
 	}
 	internal static unsafe void mdlBMECObject_getPortDataByIndex(void* thisComponent,int* portIndex,_dPoint3d* pPortDirection,_dPoint3d* pPortOrientation,_dPoint3d* pPortLocation)
