@@ -59,6 +59,7 @@ namespace Bentley.Building.Mechanical.Api
                     {
                         // Create a fastener to be added
                         BMECObject fastener1 = null;
+                        List<BMECObject> fasteners = new List<BMECObject>();
                         // find all the fastener instances
                         RelatedInstanceArgs reArgsF = new RelatedInstanceArgs(sourceJointInstance, "FASTENER", "JOINT_HAS_FASTENER", RelatedInstanceDirection.Forward);
                         List<IECInstance> fastenerInstances = FindRelatedInstances(reArgsF);
@@ -69,6 +70,7 @@ namespace Bentley.Building.Mechanical.Api
                         int countS = sealInstances.Count;
 
                         BMECObject seal1 = null;
+                        List<BMECObject> seals = new List<BMECObject>();
 
                         IECInstance isoInstance = null;
                         // Find parent iso
@@ -89,6 +91,7 @@ namespace Bentley.Building.Mechanical.Api
                             fastener1 = new BMECObject();
                             BMECObject tempFastener = CreateBMECObjectForInstance(instance);
                             fastener1.Copy(tempFastener);
+                            fasteners.Add(fastener1);
                         }
 
                         foreach (IECInstance instance in sealInstances)
@@ -96,6 +99,7 @@ namespace Bentley.Building.Mechanical.Api
                             seal1 = new BMECObject();
                             BMECObject tempSeal = CreateBMECObjectForInstance(instance);
                             seal1.Copy(tempSeal);
+                            seals.Add(seal1);
                         }
 
                         // Delete the source joint
@@ -109,19 +113,19 @@ namespace Bentley.Building.Mechanical.Api
                         // if the joint exists
                         if (null != targetJointInstance)
                         {
-                            if (null != fastener1)
+                            foreach (BMECObject fastener in fasteners)
                             {
-                                fastener1.Create();
-                                AddFastenerToJoint(targetJointInstance, fastener1.Instance);
+                                fastener.Create();
+                                AddFastenerToJoint(targetJointInstance, fastener.Instance);
                                 // Associate the fastener with the ISO sheet
-                                AssociateComponentWithISOSheet(fastener1.Instance, isoInstance);
+                                AssociateComponentWithISOSheet(fastener.Instance, isoInstance);
                             }
 
-                            if (null != seal1)
+                            foreach (BMECObject seal in seals)
                             {
-                                seal1.Create();
-                                AddSealToJoint(targetJointInstance, seal1.Instance);
-                                AssociateComponentWithISOSheet(seal1.Instance, isoInstance);
+                                seal.Create();
+                                AddSealToJoint(targetJointInstance, seal.Instance);
+                                AssociateComponentWithISOSheet(seal.Instance, isoInstance);
                             }
                         }
                     }
