@@ -445,11 +445,11 @@ namespace Bentley.Building.Mechanical.Api
             // (that would have activated the modify tool)
             if (!modifyTool)
                 {
-                 if (changedValue.Property.Name == "CONNECTION_TYPE" || changedValue.Property.Name == "ANGLE" ||
+                 if (null != changedValue && (changedValue.Property.Name == "CONNECTION_TYPE" || changedValue.Property.Name == "ANGLE" ||
                     changedValue.Property.Name == "TYPE" || changedValue.Property.Name == "BRANCH1_ANGLE" ||
                     changedValue.Property.Name == "BRANCH_TYPE" ||
                     changedValue.Property.Name == "RUN_DIAMETER" || changedValue.Property.Name == "BRANCH_DIAMETER" || changedValue.Property.Name == "BRANCH1_DIAMETER" || changedValue.Property.Name == "BRANCH2_DIAMETER" ||
-                    dimensionValueChanged(changedValue))
+                    dimensionValueChanged(changedValue)))
                     {
                     // ones to ignore not the ones to watch DIAMETER RADIUS OUTER_DIAMETER NOMAINAL_DIAMETER WIDTH HEIGHT OUTER_WIDTH, OUTER_HEIGHT
                     showDialog = true;
@@ -877,6 +877,8 @@ namespace Bentley.Building.Mechanical.Api
             int plain;
             
             // a plain/buttweld prep are always plain
+            if (string.IsNullOrEmpty(endPrep))
+                return false;
             if (endPrep.Equals("PLAIN_END") || endPrep.Equals("BUTT_WELD") || endPrep.Equals("BEVELED_END"))
                 return true;
                 
