@@ -343,14 +343,14 @@ namespace Bentley.Building.Mechanical.Api
                 double result = 0;
 
                 // Try using the english locale first
-                if (Double.TryParse(variableName, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+                if (Double.TryParse(variableName, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                 {
                     conversion = result;
                 }
                 else
                 {
                     // Try using commas as decimal indicator
-                    if (Double.TryParse(variableName.Replace(".", ","), NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+                    if (Double.TryParse(variableName.Replace(",", "."), NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                     {
                         conversion = result;
                     }
