@@ -604,7 +604,7 @@ namespace Bentley.Building.Mechanical.Api
         public override string ConvertToString(IECPropertyValue propVal, ECEnumerablePropertyDescriptor propertyDescriptor,
             int coordinateIndex, CultureInfo culture, object value)
         {
-            return value.ToString();
+            return value != null ? value.ToString() : string.Empty;
         }
 
     }
@@ -625,7 +625,7 @@ namespace Bentley.Building.Mechanical.Api
         public override string ConvertToString(IECPropertyValue propVal, ECEnumerablePropertyDescriptor propertyDescriptor,
             int coordinateIndex, CultureInfo culture, object value)
         {
-            return value.ToString();
+            return value != null ? value.ToString() : string.Empty;
         }
     }
 
