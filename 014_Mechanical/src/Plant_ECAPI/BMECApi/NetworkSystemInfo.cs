@@ -208,7 +208,8 @@ namespace Bentley.Building.Mechanical.Api
                         _component = "SUPPORT";
                         break;
                     case BMdDiscipline.BMECD_EQUIPMENT:
-                        _component = "EQUIPMENT";
+                        if ("NOZZLE" != _component && "EQUIPMENT_DATUM" != _component)
+                            _component = "EQUIPMENT";
                         break;
                     case BMdDiscipline.BMECD_ELECTRICAL:
                         _component = "CABLETRAY_COMPONENT";
