@@ -1093,6 +1093,8 @@ namespace Bentley.Building.Mechanical.Api
                     insertionData.Dispose ();
 
                     BMECObject          pipeBend            = InsertPipeBend (autoFittingInfoList);
+                    if (null == pipeBend)
+                        return null;
 
                     // Send warning to the message center for TR# 184815
                     String  strShort;
@@ -1572,6 +1574,8 @@ namespace Bentley.Building.Mechanical.Api
 
                     if (JointValidation.GetJointClassName (afInfo.EndPrep, endPrep, ref hashTable, ref jointClassName, false, false))
                         matched = JointValidation.ValidJointExists (instance, classInstance, afInfo.Object.Instance, afInfo.ClosestPort.Instance, default (JointValidation.WarningDialogOptions));
+                    else
+                        matched = false;
                     if (matched == false)
                         break;
                     }
