@@ -127,7 +127,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             // Max center offset
 
-            maxCenterOffset = ductwidth > ductheight ? (ductwidth - runheight)/2.0 : (ductheight - runheight)/2.0;
+            maxCenterOffset = widthOffset == 0 ? (ductwidth - runheight)/2.0 : (ductheight - runheight)/2.0;
 
             // Width Offset and Height Offset
             if (widthOffset ==0)
