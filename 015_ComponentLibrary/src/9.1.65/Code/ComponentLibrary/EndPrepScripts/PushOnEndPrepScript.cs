@@ -27,6 +27,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.EndPrepScripts
         {
             DPoint3d drawOrigin = this.GetDrawOrigin();
             DMatrix3d myMatrix = this.EndPrepOrientation;
+            double drawDiameter = this.endPrepDiameter + 2d * insulation;
 
             List<ElementHolder> lst = null;
             string name = BMECInstanceManager.FindConfigVariableName("OPM_SIMPLE_ENDS");
@@ -35,16 +36,16 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.EndPrepScripts
                 // A single cylinder
                 DVector3d vec = new DVector3d(1.0, 0.0, 0.0);
                 myMatrix.MultiplyInPlace(ref vec);
-                SolidCylinder cyl = new SolidCylinder(this.endPrepDiameter, this.endPrepDiameter, this.endPrepLength, 0d, drawOrigin, vec);
+                SolidCylinder cyl = new SolidCylinder(drawDiameter, drawDiameter, this.endPrepLength, 0d, drawOrigin, vec);
                 lst = cyl.Create3DElements();
             }
             else
             {
                 // A sleeve with an inner diameter
-                double spigotOffset = -((this.endPrepDiameter - ((FluidPort)this.sourcePort).Diameter) / 2d);
+                double spigotOffset = -((drawDiameter - ((FluidPort)this.sourcePort).Diameter) / 2d);
                 DVector3d vec = new DVector3d(1.0, 0.0, 0.0);
                 myMatrix.MultiplyInPlace(ref vec);
-                CylindricalShell cyl = new CylindricalShell(drawOrigin, myMatrix, this.endPrepLength, this.endPrepDiameter, this.endPrepDiameter, spigotOffset, false);
+                CylindricalShell cyl = new CylindricalShell(drawOrigin, myMatrix, this.endPrepLength, drawDiameter, drawDiameter, spigotOffset, false);
                 lst = cyl.Create3dElements();
             }
 
