@@ -452,7 +452,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 this.SetParam_A(this.angle);
                 this.SetParam_E(this.elevation);
                 this.SetParam_R(this.radius);
-                this.SetParam_L(this.elevation - cutElev);
                 if (this.elevation > cutElev)
                 {
                     this.SetParam_L(this.elevation - cutElev);
