@@ -249,7 +249,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (connectionProfile.Equals("RECTANGULAR"))
             {
                 mainPort_round = null;
-                this.mainPort_rect = BMEndPrepHelper.GetPortByID(this._ports, 1) as RectangularGasPort;
+                this.mainPort_rect = BMEndPrepHelper.GetPortByID(this._ports, 1) as RectangularGasPort ?? new RectangularGasPort();
             }
             else if(connectionProfile.Equals("ROUND"))
             {
