@@ -60,7 +60,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 }
 
                 Normalntranglezvector = DVector3d.FromXYZ(0.707, 0.707, 0.0);
-                double slopeLength = Math.Sqrt(outletDiameter + outletDiameter);
+                double slopeLength = Math.Sqrt(outletDiameter * outletDiameter + outletDiameter * outletDiameter);
                 solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, slopeLength, DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
