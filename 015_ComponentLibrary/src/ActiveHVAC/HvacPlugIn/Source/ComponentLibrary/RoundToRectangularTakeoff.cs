@@ -145,7 +145,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 mainPort.Location = DPoint3d.FromXYZ(0.0, 0.0, 0.0);
                 mainPort.Orientation = orientDir;
                 mainPort.Direction = DVector3d.FromXYZ(0.0, -1.0, 0.0);
-                mainPort.Diameter = runheight;
+                mainPort.Diameter = ductdiameter;
                 mainPort.isFixedEndprep = true;
             }
 
