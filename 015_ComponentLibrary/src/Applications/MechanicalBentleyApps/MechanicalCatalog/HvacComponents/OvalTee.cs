@@ -185,7 +185,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     m_branch_Offset = m_tee_Length - (((m_main_Width + (wallThickness * 2.0)) / 2.0) / Math.Tan(angleRadian) + m_tee_Length / 2.0);
                     _bmECObject.SetDoubleValue("BRANCH_OFFSET", m_branch_Offset);
 
-                    if (m_main_Width == m_run_Width)
+                    if (m_main_Width == m_run_Width && m_main_Height == m_run_Height)
                     {
                         _bmECObject.SetDoubleValue("LENGTH", m_tee_Length);
 
@@ -1312,7 +1312,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (distanceLimit > distanceUpLimit)
             {
                 m_tee_Length += distanceLimit - distanceUpLimit;
-                m_tee_Length = System.Math.Round(lengthLimit + 0.004, 2);
+                m_tee_Length = System.Math.Round(m_tee_Length + 0.004, 2);
                 _bmECObject.SetDoubleValue("LENGTH", m_tee_Length);
                 part.TeeLength = m_tee_Length;
                 distanceUpLimit += distanceLimit - distanceUpLimit;
