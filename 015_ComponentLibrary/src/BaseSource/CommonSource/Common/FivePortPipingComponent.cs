@@ -130,12 +130,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
             branchDirection.NormalizeInPlace();
             branchPort.Direction = branchDirection;
             DPoint3d temp = DPoint3d.FromXYZ(this._branchLength * branchDirection.X, this._branchLength * branchDirection.Y, this._branchLength * branchDirection.Z);
-            branchPort.Location = BMEndPrepHelper.PortLocation(branchPort, branchPort.Direction, this._mainLength + temp.X, temp.Y, temp.Z);
+            branchPort.Location = BMEndPrepHelper.PortLocation(branchPort, branchPort.Direction, this._mainLength - engagementLength + temp.X, temp.Y, temp.Z);
             branchRunPort.Orientation = mainPort.Direction;
             branchRunDirection.NormalizeInPlace();
             branchRunPort.Direction = branchRunDirection;
             DPoint3d tempBranchRun = DPoint3d.FromXYZ(this._branchLength * branchRunDirection.X, this._branchLength * branchRunDirection.Y, this._branchLength * branchRunDirection.Z);
-            branchRunPort.Location = BMEndPrepHelper.PortLocation(branchRunPort, branchRunPort.Direction, this._mainLength + tempBranchRun.X, tempBranchRun.Y, tempBranchRun.Z);
+            branchRunPort.Location = BMEndPrepHelper.PortLocation(branchRunPort, branchRunPort.Direction, this._mainLength - engagementLength + tempBranchRun.X, tempBranchRun.Y, tempBranchRun.Z);
             }
           }
         if(null != sideOutletPort)
@@ -144,7 +144,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
           outletDirection.NormalizeInPlace();
           sideOutletPort.Direction = outletDirection;
           DPoint3d tempBranchRun = DPoint3d.FromXYZ(this._branchLength * outletDirection.X, this._branchLength * outletDirection.Y, this._branchLength * outletDirection.Z);
-          sideOutletPort.Location = BMEndPrepHelper.PortLocation(sideOutletPort, sideOutletPort.Direction, this._mainLength + tempBranchRun.X, tempBranchRun.Y, tempBranchRun.Z);
+          sideOutletPort.Location = BMEndPrepHelper.PortLocation(sideOutletPort, sideOutletPort.Direction, this._mainLength - engagementLength + tempBranchRun.X, tempBranchRun.Y, tempBranchRun.Z);
           PlacementPoint pp = new PlacementPoint(branchPort);
           pp.IsPort = true;
           this._placementPoints.Add(pp);

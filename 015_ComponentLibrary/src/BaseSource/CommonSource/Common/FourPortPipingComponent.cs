@@ -121,12 +121,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
           branchDirection.NormalizeInPlace();
           branchPort.Direction=branchDirection;
           DPoint3d temp=DPoint3d.FromXYZ(this._branchLength*branchDirection.X,this._branchLength*branchDirection.Y,this._branchLength*branchDirection.Z);
-          branchPort.Location=BMEndPrepHelper.PortLocation(branchPort,branchPort.Direction,this._mainLength+temp.X,temp.Y,temp.Z);
+          branchPort.Location=BMEndPrepHelper.PortLocation(branchPort,branchPort.Direction,this._mainLength-engagementLength+temp.X,temp.Y,temp.Z);
           branchRunPort.Orientation=mainPort.Direction;
           branchRunDirection.NormalizeInPlace();
           branchRunPort.Direction=branchRunDirection;
           DPoint3d tempBranchRun=DPoint3d.FromXYZ(this._branchLength*branchRunDirection.X,this._branchLength*branchRunDirection.Y,this._branchLength*branchRunDirection.Z);
-          branchRunPort.Location=BMEndPrepHelper.PortLocation(branchRunPort,branchRunPort.Direction,this._mainLength+tempBranchRun.X,tempBranchRun.Y,tempBranchRun.Z);
+          branchRunPort.Location=BMEndPrepHelper.PortLocation(branchRunPort,branchRunPort.Direction,this._mainLength-engagementLength+tempBranchRun.X,tempBranchRun.Y,tempBranchRun.Z);
           }
         
         PlacementPoint pp=new PlacementPoint(branchPort);
