@@ -132,7 +132,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
                     branchDirection.NormalizeInPlace();
                     branchPort.Direction = branchDirection;
                     DPoint3d tempBranchLocation = DPoint3d.FromXYZ(_branchLength * branchDirection.X, _branchLength * branchDirection.Y, _branchLength * branchDirection.Z);
-                    branchPort.Location = BMEndPrepHelper.PortLocation(branchPort, branchPort.Direction, (_mainLength) + tempBranchLocation.X, tempBranchLocation.Y, tempBranchLocation.Z);
+                    branchPort.Location = BMEndPrepHelper.PortLocation(branchPort, branchPort.Direction, (_mainLength) - engagement + tempBranchLocation.X, tempBranchLocation.Y, tempBranchLocation.Z);
                 }
                 PlacementPoint ppBranchPort = new PlacementPoint(branchPort);
                 ppBranchPort.IsPort = true;
