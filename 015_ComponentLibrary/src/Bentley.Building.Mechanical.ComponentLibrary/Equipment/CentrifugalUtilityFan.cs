@@ -381,6 +381,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             DVector3d portZ = DVector3d.FromXYZ(0, 0, 1);
 
             this.distanceToLocalOrigin = Math.Sqrt(Math.Pow(this.fanboxLength, 2) + Math.Pow((this.radiusD * 0.5), 2));
+            this.airflowLength = this.fanboxLength * 0.25;
             DPoint3d runLocation = DPoint3d.FromXYZ(0, -(this.fanboxWidth + this.airflowLength), 0);
             DVector3d runDirection = DVector3d.FromXYZ(0, -1, 0);
 
