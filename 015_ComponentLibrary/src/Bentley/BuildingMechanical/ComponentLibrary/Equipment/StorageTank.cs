@@ -400,6 +400,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             if (propValue != null)
                 propValue.StringValue = z.ToString();
 
+            nozzles.Add(sampleNozzle);
+            nozzles.Add(sampleNozzle2);
             return nozzles;
         }
 
