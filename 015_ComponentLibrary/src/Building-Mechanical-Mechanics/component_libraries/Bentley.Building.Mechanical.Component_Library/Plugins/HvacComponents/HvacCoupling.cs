@@ -103,8 +103,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
 			try
 			{
-				this._elements.Clear();
-
 				BMGatheredElement shapeCoupling = this._app.CreateGatheredElement();
 				shapeCoupling.isHVAC = true;
 
