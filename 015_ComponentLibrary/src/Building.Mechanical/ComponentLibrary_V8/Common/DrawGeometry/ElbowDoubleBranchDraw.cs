@@ -75,6 +75,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 m_branch1Port.Location = gatherElement.Cursor.Location;
 
                 //Create the branch2 components
+                endData.Width = m_branch2Port.Diameter;
+                endData.Depth = endData.Width;
                 gatherElement.Cursor.Initialize();
                 gatherElement.Cursor.Rotate(BMdCursorDirection.West, Angle.DegreesToRadians(0));
                 gatherElement.Cursor.Location = lineStart;
@@ -173,6 +175,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             m_branch2Port.Diameter += 2 * insulationThickness;
             
             insulation.AddRange(Create3DElements());
+
+            m_mainPort.Diameter -= 2 * insulationThickness;
+            m_branch1Port.Diameter -= 2 * insulationThickness;
+            m_branch2Port.Diameter -= 2 * insulationThickness;
 
             if (insulation != null)
             {
