@@ -179,11 +179,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         {
 
             List<ElementHolder> insulation = new List<ElementHolder>();
-            double mainPortDia = m_mainPort.Diameter;
-            double runPortDia = m_runPort.Diameter;
-            double branchPortDia = m_branchPort.Diameter;
+            double mainPortDia = m_mainPort.Diameter + 2 * insulationThickness;
+            double runPortDia = m_runPort.Diameter + 2 * insulationThickness;
+            double branchPortDia = m_branchPort.Diameter + 2 * insulationThickness;
 
-            insulation = Create3DElements();
+            CoplanarFourPortComponent insulatedTee = new CoplanarFourPortComponent(mainPortDia, runPortDia, branchPortDia,
+                                            m_mainLength, m_runLength, m_branchLength,
+                                            DPoint3d.FromXYZ(0, 0, 0), DVector3d.FromXYZ(1, 0, 0), m_branchAngle, m_branchRunAngle);
+
+            insulation = insulatedTee.Create3DElements();
 
             if (insulation != null)
             {
