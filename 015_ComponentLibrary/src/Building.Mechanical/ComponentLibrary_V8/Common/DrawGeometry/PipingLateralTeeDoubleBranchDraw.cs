@@ -188,7 +188,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             double runPortDia = m_runPort.Diameter;
             double branchPortDia = m_branchPort.Diameter;
 
-            insulation = Create3DElements();
+            CoplanarFourPortComponent insulationTee = new CoplanarFourPortComponent(mainPortDia + 2 * insulationThickness,
+                                               runPortDia + 2 * insulationThickness, branchPortDia + 2 * insulationThickness,
+                                               m_mainLength, m_runLength, m_branchLength,
+                                               DPoint3d.FromXYZ(0, 0, 0), DVector3d.FromXYZ(1, 0, 0), m_branchAngle, m_branchRunAngle);
+            insulation = insulationTee.Create3DElements();
 
             if (insulation != null)
             {
