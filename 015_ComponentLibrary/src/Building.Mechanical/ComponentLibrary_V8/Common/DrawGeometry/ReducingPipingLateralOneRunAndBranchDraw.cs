@@ -164,7 +164,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             double runPortDia = m_runPort.Diameter;
             double branchPortDia = m_branchPort.Diameter;
 
-            List<ElementHolder> insulation = Create3DElements();
+            CoplanarThreePortComponent insulationComponent = new CoplanarTeeComponent(mainPortDia + 2 * insulationThickness, runPortDia + 2 * insulationThickness, branchPortDia + 2 * insulationThickness,
+                                            m_mainLength, m_runLength, m_branchLength,
+                                            DPoint3d.FromXYZ(0, 0, 0), DVector3d.FromXYZ(1, 0, 0), 0, m_angle);
+
+            List<ElementHolder> insulation = insulationComponent.Create3DElements();
 
             if (insulation != null)
             {
