@@ -154,11 +154,19 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
             List<ElementHolder> insulation = new List<ElementHolder>();
 
+            double mainPortDiameter = m_mainPort.Diameter;
+            double runPortDiameter = m_runPort.Diameter;
+            double pipeDiameter = m_pipeDiameter;
+
             m_mainPort.Diameter += 2 * insulationThickness;
             m_runPort.Diameter += 2 * insulationThickness;
             m_pipeDiameter += 2 * insulationThickness;
 
             insulation.AddRange(Create3DElements());
+
+            m_mainPort.Diameter = mainPortDiameter;
+            m_runPort.Diameter = runPortDiameter;
+            m_pipeDiameter = pipeDiameter;
 
             if (insulation != null)
             {
