@@ -69,6 +69,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.ValveOperator
         
         public override void Setup()
         {
+            base.Setup();
             lengthOfCube = _bmECObject.GetDoubleValue("CUBE_LENGTH");
             thicknessOfCube = _bmECObject.GetDoubleValue("CUBE_THICKNESS");
             widthOfCube = _bmECObject.GetDoubleValue("CUBE_WIDTH");

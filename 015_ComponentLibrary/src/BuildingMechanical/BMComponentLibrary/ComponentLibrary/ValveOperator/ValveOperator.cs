@@ -52,6 +52,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.ValveOperator
 
 		public override void Setup()
 		{
+			base.Setup();
+
 			this.operatorDiameter = this._bmECObject.GetDoubleValue("DIAMETER");
 			this.operatorLength = this._bmECObject.GetDoubleValue("LENGTH");
 			this.operatorAngle = this._bmECObject.GetDoubleValue("ANGLE");
