@@ -305,7 +305,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 }
                 else
                 {
-                    lines = new ElementHolder[10];
+                    lines = new ElementHolder[11];
                 }
             }
             else if (m_run1_Extension > 0.001 || m_run2_Extension > 0.001)
