@@ -31,12 +31,18 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         {
             List<ElementHolder> outputs = new List<ElementHolder>();
             this.insulationThickness = insulationThickness;
+            double baseDiameter = mainDiameter;
+            double baseMainPortDiameter = mainPort.Diameter;
+            double baseRunPortDiameter = runPort.Diameter;
             mainDiameter = mainDiameter + (2 *this.insulationThickness);
             mainPort.Diameter = mainDiameter;
             runPort.Diameter = mainDiameter;
             creatingInsulation = true;
             outputs.AddRange(Create3DElements());
             creatingInsulation = false;
+            mainDiameter = baseDiameter;
+            mainPort.Diameter = baseMainPortDiameter;
+            runPort.Diameter = baseRunPortDiameter;
             if (outputs != null)
             {
                 foreach (ElementHolder e1 in outputs)
