@@ -241,6 +241,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
              if(connectionProfile.Equals("RECTANGULAR"))
              {
                 mainPort_rect = BMEndPrepHelper.GetPortByID(_ports, 1) as RectangularGasPort;
+                if (mainPort_rect == null)
+                    mainPort_rect = new RectangularGasPort();
                 mainPort_round = null;
              }
              else if (connectionProfile.Equals("ROUND"))
