@@ -163,7 +163,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             DPoint3d _toPoint = _ports[0].Location;
 
-            _toPoint.X += length;
+            _toPoint.Y += length + mainPortOffset;
 
             elements.Add(_app.CreateLineElement(_ports[0].Location, _toPoint));
 

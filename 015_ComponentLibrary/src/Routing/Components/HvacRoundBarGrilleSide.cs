@@ -184,7 +184,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         {
             List<ElementHolder> container = new List<ElementHolder>();
             DPoint3d endPoint = _ports[0].Location;
-            endPoint.X += this.length;
+            endPoint.Y += length + 0.5 * mainDiameter;
             container.Add(_app.CreateLineElement(_ports[0].Location, endPoint));
 
             if (container != null)

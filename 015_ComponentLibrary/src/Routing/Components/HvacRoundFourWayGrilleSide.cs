@@ -194,7 +194,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         {
             List<ElementHolder> container = new List<ElementHolder>();
             DPoint3d endPoint = _ports[0].Location;
-            endPoint.X += this.length;
+            endPoint.Y += length + 0.5 * mainDiameter;
             if (_ports.Count > 1)
             {
                 container.Add(_app.CreateLineElement(_ports[0].Location, endPoint));

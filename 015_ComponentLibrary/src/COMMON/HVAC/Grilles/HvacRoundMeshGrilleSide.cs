@@ -117,7 +117,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         {
             List<ElementHolder> elements = new List<ElementHolder>();
             DPoint3d nextLoc = _ports[0].Location;
-            nextLoc.X += length;
+            nextLoc.Y += length + mainDiameter / 2.0;
             elements.Add(_app.CreateLineElement(_ports[0].Location, nextLoc));
             if (elements != null) { SetTypeAndSymbology(ref elements, BMdGraphicsType.CenterLine); }
             return elements;

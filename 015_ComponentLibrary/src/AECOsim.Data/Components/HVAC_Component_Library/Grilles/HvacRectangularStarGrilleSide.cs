@@ -190,7 +190,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> retVal = new List<ElementHolder>();
 
             DPoint3d point = _ports[0].Location;
-            point.X += length;
+            point.Y += length + mainPortOffset;
 
             // Draw CenterLine
             retVal.Add(_app.CreateLineElement(_ports[0].Location, point));

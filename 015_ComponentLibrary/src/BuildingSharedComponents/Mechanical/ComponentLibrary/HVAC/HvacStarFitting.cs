@@ -412,7 +412,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             // Add model line representing center-line
             DPoint3d endPoint = base._ports[0].Location;
-            endPoint.X = endPoint.X + this.length;
+            endPoint.Y = endPoint.Y + length + this.mainDiameter/2;
 
             lines.Add(_app.CreateLineElement(_ports[0].Location, endPoint));
 

@@ -109,7 +109,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> eList = new List<ElementHolder>();
 
             DPoint3d ptEnd = _ports[0].Location;
-            ptEnd.X += length;
+            ptEnd.Y += length + (mainDiameter / 2);
             eList.Add(_app.CreateLineElement(_ports[0].Location, ptEnd));
             if (eList != null)
                 this.SetTypeAndSymbology(ref eList, BMdGraphicsType.CenterLine);
@@ -467,7 +467,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> eList = new List<ElementHolder>();
 
             DPoint3d ptEnd = _ports[0].Location;
-            ptEnd.X += length;
+            ptEnd.Y += length + (mainDiameter / 2);
             eList.Add(_app.CreateLineElement(_ports[0].Location, ptEnd));
             if (eList != null)
                 this.SetTypeAndSymbology(ref eList, BMdGraphicsType.CenterLine);

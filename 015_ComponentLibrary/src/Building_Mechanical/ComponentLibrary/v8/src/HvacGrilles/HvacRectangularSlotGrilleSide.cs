@@ -185,7 +185,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         {
             List<ElementHolder> centerlines = new List<ElementHolder>();
             DPoint3d endPoint = _ports[0].Location;
-            endPoint.X += length;
+            endPoint.Y += length + mainPortOffset;
             centerlines.Add(_app.CreateLineElement(_ports[0].Location, endPoint));
 
             // Set symbology
