@@ -297,6 +297,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 arcElms[1] = _app.CreateArcElementByPoints(DPoint3d.FromXYZ(gateLength, gateDia * 0.5, 0), DPoint3d.FromXYZ(gateLength, 0, gateDia * 0.5), DPoint3d.FromXYZ(gateLength, -gateDia * 0.5, 0));
 
                 gathered.AddLoftingSurface(arcElms[0], arcElms[1], BMdGraphicsType.Fabrication);
+                elements.Add(gathered.Create());
 
                 gathered.Cursor.Initialize();
             }
