@@ -180,7 +180,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     _bmECObject.SetStringValue("PITCH", pitch + " %");
                 }
 
-                pitch = pitch / 100 * 45;
+                pitch = System.Math.Atan(pitch / 100) * (180 / System.Math.PI);
             }
             else if (pitchtype == "SU_MU")
             {
