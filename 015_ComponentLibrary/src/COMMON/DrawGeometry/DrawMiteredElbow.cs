@@ -56,12 +56,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
             if (this.mainLength > this.runLength)
             {
-                mainEndPipeLength = mainLength - radius * Math.Tan(Angle.DegreesToRadians(this.angle / 2));
+                mainEndPipeLength = this.mainLength - radius * Math.Tan(Angle.DegreesToRadians(this.angle / 2));
             }
             else
                 if (this.runLength > this.mainLength)
                 {
-                    runEndPipeLength = runLength - radius * Math.Tan(Angle.DegreesToRadians(this.angle / 2));
+                    runEndPipeLength = this.runLength - radius * Math.Tan(Angle.DegreesToRadians(this.angle / 2));
                 }
         }
         public override List<ElementHolder> Create3DElements()
