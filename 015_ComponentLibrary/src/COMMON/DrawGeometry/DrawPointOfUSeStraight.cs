@@ -64,7 +64,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             {
                 foreach (ElementHolder ehItem in returnEhList1)
                 {
-                    ehItem.SetGraphicsType(BMdGraphicsType.Center, false);
+                    ehItem.SetGraphicsType(BMdGraphicsType.Insulation, false);
                 }
             }
             return returnEhList1;
