@@ -101,7 +101,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             List<ElementHolder> insulation = new List<ElementHolder>();
 
             this.mainPort.Diameter += (2.0*insulationThickness);
-            this.runPort.Diameter += (2.0 * insulationThickness);
+            if (this.runPort != null)
+                this.runPort.Diameter += (2.0 * insulationThickness);
             this.insulationThickness = insulationThickness;
             insulation.AddRange(Create3DElements());
 
