@@ -122,7 +122,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             {
                 foreach (ElementHolder ehItem in returnEhList)
                 {
-                    ehItem.SetGraphicsType(BMdGraphicsType.Center, false);
+                    ehItem.SetGraphicsType(BMdGraphicsType.Insulation, false);
                 }
             }
             return returnEhList;
