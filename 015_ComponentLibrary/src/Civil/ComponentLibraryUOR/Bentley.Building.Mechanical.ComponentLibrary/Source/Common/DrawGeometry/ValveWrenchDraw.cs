@@ -77,7 +77,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
                 //------------Cylinder------------//
                 SolidCylinder handleOperator = new SolidCylinder(shaftDiameter, shaftDiameter, leverDiameter / 2, 0.0,
-                    DPoint3d.FromXYZ(Math.Cos(angle) * leverLength, 0.0, Math.Sin(angle) * leverLength), DVector3d.FromXYZ(Math.Cos(angle - Math.PI / 2), 0.0, Math.Sin(angle - Math.PI / 2)));
+                    DPoint3d.FromXYZ(location.X + Math.Cos(angle) * leverLength, location.Y, location.Z + Math.Sin(angle) * leverLength), DVector3d.FromXYZ(Math.Cos(angle - Math.PI / 2), 0.0, Math.Sin(angle - Math.PI / 2)));
                 eleHolder.AddRange(handleOperator.Create3DElements());
 
                 foreach (ElementHolder eh in eleHolder)
@@ -97,7 +97,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 DPoint3d up = DPoint3d.FromXYZ(0, 0, 1);
 
                 openGatheredElem.Cursor.Initialize();
-                openGatheredElem.Cursor.Location = DPoint3d.FromXYZ(Math.Cos(angle) * leverLength, -(leverDiameter + shaftDiameter) / 4, Math.Sin(angle) * leverLength);
+                openGatheredElem.Cursor.Location = DPoint3d.FromXYZ(location.X + Math.Cos(angle) * leverLength, location.Y - (leverDiameter + shaftDiameter) / 4, location.Z + Math.Sin(angle) * leverLength);
 
                 openGatheredElem.AddRadiusBend(endData, (leverDiameter + shaftDiameter) / 4, 90, up, BMdComponentType.Equipment, BMdGraphicsType.Normal);
                 openGatheredElem.SaveBodySet(openGatheredElem.Cursor.Location, 0);
