@@ -304,7 +304,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             #region Port
             if (connectionProfile.Equals("RECTANGULAR"))
             {
-                mainPort_rect               = BMEndPrepHelper.GetPortByID(_ports, 1) as RectangularGasPort;
+                mainPort_rect               = BMEndPrepHelper.GetPortByID(_ports, 1) as RectangularGasPort ?? new RectangularGasPort();
                 mainPort_round              = null;
             }
             else if (connectionProfile.Equals("ROUND"))
