@@ -219,7 +219,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 double temp         = numBars * barThickness + (numBars + 1) * (0.0001);
                 if (temp > frameHeight)
                 {
-                    numBars         = System.Convert.ToInt32((frameHeight - (0.0001)) / (barThickness + (0.0001)));
+                    numBars         = System.Convert.ToInt32(Math.Floor((frameHeight - (0.0001)) / (barThickness + (0.0001))));
                 }
                 return;
             }
@@ -233,7 +233,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             double temp1            = numBars * barThickness + (numBars + 1) * (0.0001);
             if (temp1 > frameWidth)
             {
-                numBars             = System.Convert.ToInt32((frameWidth - (0.0001)) / (barThickness + (0.0001)));
+                numBars             = System.Convert.ToInt32(Math.Floor((frameWidth - (0.0001)) / (barThickness + (0.0001))));
             }
             return;
         }
