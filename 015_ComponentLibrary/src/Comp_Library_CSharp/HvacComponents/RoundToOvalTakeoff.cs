@@ -235,7 +235,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 mainPort.Location = DPoint3d.FromXYZ(0, 0, 0);
                 mainPort.Orientation = portOrientation;
                 mainPort.Direction = DVector3d.FromXYZ(0, -1, 0);
-                mainPort.Diameter = runheight;
+                mainPort.Diameter = ductdiameter;
                 mainPort.isFixedEndprep = true;
             }
 
@@ -347,7 +347,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             BMechEndData roundBig = new BMechEndData();
             roundBig.Width = ductdiameter - 0.0001;
             roundBig.Depth = ductdiameter - 0.0001;
-            roundBig.Shape = BMdEndShape.Rectangular;
+            roundBig.Shape = BMdEndShape.Round;
 
             BMGatheredElement gathElem = _app.CreateGatheredElement();
             gathElem.isHVAC = true;
