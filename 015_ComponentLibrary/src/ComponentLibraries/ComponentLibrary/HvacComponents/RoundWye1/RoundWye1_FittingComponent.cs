@@ -348,7 +348,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 //add stright section a R1
                 gather.Cursor.Initialize();
-                gather.Cursor.Location = this._ports[1].Location;
+                gather.Cursor.Location = DPoint3d.FromXYZ(m_radius * Math.Sin(Angle.DegreesToRadians(m_angle1)), 0, m_radius - m_radius * Math.Cos(Angle.DegreesToRadians(m_angle1)));
 
                 gather.Cursor.Rotate(BMdCursorDirection.XAxis, Angle.DegreesToRadians(-m_angle1));
 
@@ -363,7 +363,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 //add stright section a R2
                 gather.Cursor.Initialize();
-                gather.Cursor.Location = _ports[2].Location;
+                gather.Cursor.Location = DPoint3d.FromXYZ(m_radius * Math.Sin(Angle.DegreesToRadians(m_angle2)), 0, m_centerLine_Offset - m_radius + m_radius * Math.Cos(Angle.DegreesToRadians(m_angle2)));
 
                 gather.Cursor.Rotate(BMdCursorDirection.XAxis, Angle.DegreesToRadians(m_angle2));
 
