@@ -49,6 +49,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             mainPort.Diameter = mainPort.Diameter + (2 * insulationThickness);
             runPort.Diameter = runPort.Diameter + (2 * insulationThickness);
             branchPort.Diameter = branchPort.Diameter + (2 * insulationThickness);
+            branchRunPort.Diameter = branchRunPort.Diameter + (2 * insulationThickness);
 
             ehList.AddRange(this.Create3DElements());
 
