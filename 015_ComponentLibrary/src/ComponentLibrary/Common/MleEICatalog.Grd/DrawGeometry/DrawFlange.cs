@@ -41,6 +41,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             this.mainPort = new FluidPort (mainPort);
             this.runPort = new FluidPort (runPort);
             this.shellThickness = shellThickness;
+            this.mainDiameter = ((this.mainPort.Diameter + this.mainPort.DiameterFlangeEnd) / 2);
+            this.runDiameter = this.runPort.Diameter;
             this.mainOffset = BMEndPrepHelper.GetEndPrepLength (this.mainPort);
             this.runOffset = BMEndPrepHelper.GetEndPrepLength (this.runPort);
             this.length = length - mainOffset - runOffset;
@@ -108,7 +110,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             this.mainPort = new FluidPort (mainPort);
             this.runPort = new FluidPort (runPort);
             this.shellThickness = 0;
-            this.mainDiameter = ((this.mainPort.Diameter + this.mainPort.DiameterFlangeEnd) / 2);
+            this.mainDiameter = this.mainPort.Diameter;
             this.runDiameter = this.runPort.Diameter;
             this.mainOffset = BMEndPrepHelper.GetEndPrepLength (this.mainPort);
             this.runOffset = BMEndPrepHelper.GetEndPrepLength (this.runPort);
@@ -127,7 +129,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                     }
 
                 var trans = DPoint3d.FromXYZ (mainOffset, 0, 0);
-                Cylindrical flange = new Cylindrical (mainPort.Diameter, runPort.Diameter, length, DPoint3d.Zero, trans, DVector3d.FromXYZ (1, 0, 0), shellThickness);
+                Cylindrical flange = new Cylindrical (mainDiameter, runDiameter, length, DPoint3d.Zero, trans, DVector3d.FromXYZ (1, 0, 0), shellThickness);
                 List<ElementHolder> cylinderList = flange.Create3DElements ();
                 if (cylinderList != null)
                     {
