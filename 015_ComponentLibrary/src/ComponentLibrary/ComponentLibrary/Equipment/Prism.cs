@@ -62,6 +62,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         public Prism(double[] lengths, double height, DPoint3d location, DVector3d direction)
         {
             bmApp = new BMApplication();
+            this.prismatic = true;
             this.height = height;
             this.location = location;
             this.direction = direction;
