@@ -66,21 +66,17 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 }
                 smaller[nSides] = smaller[0];
                 DPoint3d[] nodes = new DPoint3d[24];
-                int index = 0;
-                for (int i = 0; i < nSides; i++)
+                for (int index = 0; index < 24; index++)
                 {
-                    nodes[index++] = smaller[i];
+                    double t = (double)index * nSides / 24.0;
+                    int i = (int)t;
                     DVector3d vect = DVector3d.FromXYZ(smaller[i + 1].x - smaller[i].x, smaller[i + 1].y - smaller[i].y, smaller[i + 1].z - smaller[i].z);
-                    for (int j = 1; j < nNodesOnCircular; j++)
-                    {
-                        double factor = j;
-                        factor /= nNodesOnCircular;
-                        DVector3d vect2 = vect;
-                        vect2.ScaleInPlace(factor);
-                        DPoint3d p = smaller[i];
-                        p.AddInPlace(ref vect2);
-                        nodes[index++] = p;
-                    }
+                    double factor = t - i;
+                    DVector3d vect2 = vect;
+                    vect2.ScaleInPlace(factor);
+                    DPoint3d p = smaller[i];
+                    p.AddInPlace(ref vect2);
+                    nodes[index] = p;
                 }
                 BMGatheredElement gathered = bmApp.CreateGatheredElement();
                 gathered.AddSurface(larger, nodes, BMdGraphicsType.NormalElement, BMdComponentType.Duct);

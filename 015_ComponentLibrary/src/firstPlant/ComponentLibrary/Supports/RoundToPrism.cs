@@ -53,22 +53,16 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 points_Q[nSides] = points_Q[0]; 
 
                 DPoint3d[] Bodypoints = new DPoint3d[24];
-                int mark=0;
-                for (int i = 0; i < nSides; i++)
+                for (int mark = 0; mark < 24; mark++)
                 {
-                    Bodypoints[mark++] = points_Q[i];
+                    double U = (double)mark * nSides / 24.0;
+                    int i = (int)U;
                     DVector3d mid = DVector3d.FromXYZ(points_Q[i + 1].x - points_Q[i].x, points_Q[i + 1].y - points_Q[i].y, points_Q[i + 1].z - points_Q[i].z);
-                    // precisePoints is the interval for dots between the given points_Q[i] and points_Q[i+1].
-                    for (int j = 1; j < precisePoints; j++)
-                    {
-                        double U = j;
-                        U = U / precisePoints;
-                        DVector3d mz = mid;
-                        mz.ScaleInPlace(U);
-                        DPoint3d Pt = points_Q[i];
-                        Pt.AddInPlace(ref mz);
-                        Bodypoints[mark++] = Pt;
-                    }
+                    DVector3d mz = mid;
+                    mz.ScaleInPlace(U - i);
+                    DPoint3d Pt = points_Q[i];
+                    Pt.AddInPlace(ref mz);
+                    Bodypoints[mark] = Pt;
                 }
                 BMGatheredElement BMGE = bmApp.CreateGatheredElement();
                 BMGE.AddSurface(points,Bodypoints, BMdGraphicsType.FacetedLify, BMdComponentType.Support);
