@@ -1159,6 +1159,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //return
                     localOrigin = getConnectDirection(retConnectSide);
                     localTranslation = getConnectLocation(retConnectSide, retConnectLength, retSideOffset, retBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (retConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (retConnectSide.Equals("BACK"))
@@ -1172,6 +1173,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //gas inlet connection
                     localOrigin = getConnectDirection(inGasConnectSide);
                     localTranslation = getConnectLocation(inGasConnectSide, inGasConnectLength, inGasSideOffset, inGasBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (inGasConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (inGasConnectSide.Equals("BACK"))
@@ -1186,6 +1188,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //air intake connection
                     localOrigin = getConnectDirection(inAirConnectSide);
                     localTranslation = getConnectLocation(inAirConnectSide, inAirConnectLength, inAirSideOffset, inAirBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (inAirConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (inAirConnectSide.Equals("BACK"))
@@ -1199,6 +1202,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //drain connection
                     localOrigin = getConnectDirection(drainConnectSide);
                     localTranslation = getConnectLocation(drainConnectSide, drainConnectLength, drainSideOffset, drainBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (drainConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (drainConnectSide.Equals("BACK"))
@@ -1212,6 +1216,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //flue connection
                     localOrigin = getConnectDirection(flueConnectSide);
                     localTranslation = getConnectLocation(flueConnectSide, flueConnectLength, flueSideOffset, flueBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (flueConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (flueConnectSide.Equals("BACK"))
@@ -1225,6 +1230,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     //electric connection
                     localOrigin = getConnectDirection(eleConnectSide);
                     localTranslation = getConnectLocation(eleConnectSide, eleConnectLength, eleSideOffset, eleBottomOffset, false);
+                    localRotationAngle = Angle.DegreesToRadians(0);
                     if (eleConnectSide.Equals("TOP"))
                         localRotationAngle = Angle.DegreesToRadians(-90d);
                     else if (eleConnectSide.Equals("BACK"))
