@@ -274,7 +274,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 			List<ElementHolder> lstElementHolders = new List<ElementHolder>();
 			try
 			{
-                radius = radius = 0.6 *mainLength* Math.Tan(45) *0.7;
+                radius = radius = 0.6 *mainLength* Math.Tan(45 * Math.PI / 180.0) *0.7;
                 double totalLength = mainLength + runLength;
 
                 double mainOffset = BMEndPrepHelper.GetEndPrepLength(mainPort);
