@@ -180,9 +180,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             {
                 IECPropertyValue bend_points_radius = _bmECObject.Instance["BEND_POINT_RADIUS"];
 
-                if (bend_points_radius != null && !bend_points_radius.IsNull && !_bmECObject.Instance.IsReadOnly)
+                if (bend_points_radius != null && !bend_points_radius.IsNull)
                 {
-                    if (_bmECObject.Instance["BEND_POINT_RADIUS"].StringValue.Contains("R"))
+                    if (!_bmECObject.Instance.IsReadOnly && _bmECObject.Instance["BEND_POINT_RADIUS"].StringValue.Contains("R"))
                     {
                         _bmECObject.Instance["BEND_POINT_RADIUS"].NativeValue = _bmECObject.Instance["BEND_POINT_RADIUS"].StringValue.Replace("R", "").Trim();
                     }
