@@ -224,6 +224,20 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 
                     bmAPi.SendToMessageCenter(MessageCenterAction.Info, CommonLocalized.PROMPT_BEND_ANGLE_RANGE + " " + SupportedMinAngle + "° " + CommonLocalized.PROMPT_AND + " " + maxAngle + "°");
                     _bmECObject.SetDoubleValue("ANGLE", angle);
+
+                    double bendFactor = (angle == 180) ? 1 : Math.Tan(Angle.DegreesToRadians(angle / 2));
+                    pointOne_x_value = LengthToBend + radius * bendFactor;
+                    pointTwo_z_value = LengthAfterBend + radius * bendFactor;
+                    fixedOffset = (angle == 180) ? radius * 2 : 0;
+                    if (pointTwo_z_value == 0)
+                    {
+                        pointTwo_z_value = pointOne_x_value;
+                    }
+                    if (!_bmECObject.Instance.IsReadOnly)
+                    {
+                        _bmECObject.SetDoubleValue("DESIGN_LENGTH_CENTER_TO_OUTLET_END", pointOne_x_value);
+                        _bmECObject.SetDoubleValue("LENGTH", pointOne_x_value + pointTwo_z_value);
+                    }
                 }
             }
 
