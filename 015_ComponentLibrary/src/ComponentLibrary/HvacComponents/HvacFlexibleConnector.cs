@@ -77,7 +77,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> eh = new List<ElementHolder>();
             try
                 {
-                _elements.Clear();
+                if (!insulation)
+                    _elements.Clear();
 				BMGatheredElement gElement = _app.CreateGatheredElement();
 				gElement.isHVAC = true;
 				BMechEndData endData = new BMechEndData();
