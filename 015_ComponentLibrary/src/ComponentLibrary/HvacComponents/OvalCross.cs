@@ -459,7 +459,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                             {
                                 // size has changed, recalclute sizes
 
-                                this.m_length = m_branch1_Width + (2 * thickness) + 10 + this.m_run_Reducing_Length;
+                                this.m_length = m_branch1_Width + (2 * thickness) + HvacUtil.ConvertValue (10) + this.m_run_Reducing_Length;
                                 _bmECObject.SetDoubleValue("LENGTH", this.m_length);
 
                                 if (thickness != 0)
@@ -1441,7 +1441,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (offsetLowLimit > offsetUpLimit)
             {
                 m_length += offsetLowLimit - offsetUpLimit;
-                m_length = System.Math.Round(lowLimit + 0.004, 2);
+                m_length = System.Math.Round(m_length + 0.004, 2);
                 _bmECObject.SetDoubleValue("LENGTH", m_length);
                 valid.TeeLength = m_length;
                 offsetUpLimit += offsetLowLimit - offsetUpLimit;
@@ -1579,7 +1579,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (offsetLowLimit > offsetUpLimit)
             {
                 m_length += offsetLowLimit - offsetUpLimit;
-                m_length = System.Math.Round(lowLimit + 0.004, 2);
+                m_length = System.Math.Round(m_length + 0.004, 2);
                 _bmECObject.SetDoubleValue("LENGTH", m_length);
                 valid.TeeLength = m_length;
                 offsetUpLimit += offsetLowLimit - offsetUpLimit;
