@@ -334,21 +334,25 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                                 switch (sTType)
                                 {
                                     case "FLAT_TOP":
+                                    case "FLAT TOP":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCEI-" + mainwidth + "-" + mainheight + "-" + runwidth + "-" + thickness + "_FOT");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_BOTTOM":
+                                    case "FLAT BOTTOM":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCEI-" + mainwidth + "-" + mainheight + "-" + runwidth + "-" + thickness + "_FOB");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_LEFT":
+                                    case "FLAT LEFT":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCEI-" + mainwidth + "-" + mainheight + "-" + runwidth + "-" + thickness + "_FOL");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_RIGHT":
+                                    case "FLAT RIGHT":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCEI-" + mainwidth + "-" + mainheight + "-" + runwidth + "-" + thickness + "_FOR");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
@@ -365,21 +369,25 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                                 switch (sTType)
                                 {
                                     case "FLAT_TOP":
+                                    case "FLAT TOP":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCE-" + mainwidth + "-" + mainheight + "-" + runwidth + "_FOT");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_BOTTOM":
+                                    case "FLAT BOTTOM":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCE-" + mainwidth + "-" + mainheight + "-" + runwidth + "_FOB");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_LEFT":
+                                    case "FLAT LEFT":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCE-" + mainwidth + "-" + mainheight + "-" + runwidth + "_FOL");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");
                                         break;
                                     case "FLAT_RIGHT":
+                                    case "FLAT RIGHT":
                                         length = mainwidth - runwidth + 6.0;
                                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORCE-" + mainwidth + "-" + mainheight + "-" + runwidth + "_FOR");
                                         _bmECObject.SetStringValue("DESCRIPTION", "Oval to round eccentric reducer");

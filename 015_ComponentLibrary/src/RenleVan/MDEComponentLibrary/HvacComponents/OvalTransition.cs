@@ -296,19 +296,23 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                             switch (sTType)
                             {
                                 case "FLAT_TOP":
+                                case "FLAT TOP":
                                     _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOREI-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString() + "-" + wallThk.ToString() + "_FOT");
                                     _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval eccentric reducer");
                                     break;
 
                                 case "FLAT_BOTTOM":
+                                case "FLAT BOTTOM":
                                     _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOREI-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString() + "-" + wallThk.ToString() + "_FOB");
                                     _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval eccentric reducer");
                                     break;
                                 case "FLAT_LEFT":
+                                case "FLAT LEFT":
                                     _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOREI-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString() + "-" + wallThk.ToString() + "_FOL");
                                     _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval eccentric reducer");
                                     break;
                                 case "FLAT_RIGHT":
+                                case "FLAT RIGHT":
                                     _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOREI-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString() + "-" + wallThk.ToString() + "_FOR");
                                     _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval eccentric reducer");
                                     break;
