@@ -209,7 +209,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 runPort.Name = "RUN_PORT";
                 pt = DPoint3d.FromXYZ(length, 0.0, (mainheight / 2.0) - (runheight / 2.0));
                 dir = DVector3d.FromXYZ(1.0, 0.0, 0.0);
-                double val = Math.Cos(Math.Abs(riseoffset));
+                double val = 0.0;
                 if (riseoffset < 0.0)
                 {
                     pt.Z += riseoffset;
@@ -234,6 +234,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 double offz = (mainheight / 2.0) + branchradius1;
                 if (runheight > mainheight)
                     offz += (runheight - mainheight);
+                if (branchradius2 > branchradius1)
+                    offz += (branchradius2 - branchradius1);
                 offz += branchext;
                 pt = DPoint3d.FromXYZ(halfslen + branchradius1 + (branchheight / 2.0), 0.0, -offz);
                 if (riseoffset < 0.0)
