@@ -203,7 +203,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     centerOffset);
 
                 runPort.Orientation = zVector;
-                runPort.Direction = DVector3d.FromXYZ(0.0, 1.0, centerOffset);
+                runPort.Direction = DVector3d.FromXYZ(0.0, 1.0, 0.0);
                 runPort.Width = runwidth;
                 runPort.Height = runheight;
 
