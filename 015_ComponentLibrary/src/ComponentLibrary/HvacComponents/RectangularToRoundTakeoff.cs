@@ -217,6 +217,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> elements = new List<ElementHolder>();
 
             this.rundiameter = this.rundiameter + (2 * _insulationThickness);
+            this.maindiameter = this.maindiameter + (2 * _insulationThickness);
             this.creatingInsulation = true;
             elements.AddRange(this.Create3DElements());
             this.creatingInsulation = false;
