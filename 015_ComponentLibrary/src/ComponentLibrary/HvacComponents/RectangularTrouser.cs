@@ -37,7 +37,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             run1Port.ID = 2;
             run1Port.Name = "RUN1_PORT";
             run2Port = new RectangularGasPort();
-            run2Port.ID = 2;
+            run2Port.ID = 3;
             run2Port.Name = "RUN2_PORT";
 
             _ports.Add(mainPort);
