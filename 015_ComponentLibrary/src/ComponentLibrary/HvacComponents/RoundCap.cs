@@ -209,6 +209,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             // create insulation
             holder.AddRange(Create3DProfile());
 
+            // restore paras
+            mainDiameter -= (2 * _insulationThickness);
+            length -= _insulationThickness;
+            handleDepth -= (2 * _insulationThickness);
+            handleHeight -= (2 * _insulationThickness);
+            handleWidth -= (_insulationThickness);
+
             // set params
             if (holder != null)
                 SetTypeAndSymbology(ref holder, BMdGraphicsType.Insulation);

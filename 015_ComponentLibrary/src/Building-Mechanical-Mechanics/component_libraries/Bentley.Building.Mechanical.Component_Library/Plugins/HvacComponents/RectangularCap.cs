@@ -277,6 +277,14 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 			// draw the profile
 			ge_insulation.AddRange(this.Create3DProfile());
 
+			//restore data
+			this.mainheight = this.mainheight - 2.0 * this._insulationThickness;
+			this.mainwidth = this.mainwidth - 2.0 * this._insulationThickness;
+			this.length = this.length - this._insulationThickness;
+			this.handledepth = this.handledepth - 2.0 * this._insulationThickness;
+			this.handleheight = this.handleheight - 2.0 * this._insulationThickness;
+			this.handlewidth = this.handlewidth - this._insulationThickness;
+
 			if (ge_insulation != null)
 			{
 				this.SetTypeAndSymbology(ref ge_insulation, BMdGraphicsType.InsulationCenterline);

@@ -248,6 +248,14 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             thisInsulationElement.AddRange(Create3DProfile());
 
+            //Restore the sizes
+            mainHeight -= (2 * _insulationThickness);
+            mainWidth -= (2 * _insulationThickness);
+            length -= _insulationThickness;
+            handleDepth -= (2 * _insulationThickness);
+            handleHeight -= (2 * _insulationThickness);
+            handleWidth -= _insulationThickness;
+
 
             //Set Symbology for the insulation
             if (thisInsulationElement != null)
