@@ -225,7 +225,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             // create connections
             if (this.connectionProfile.Equals("RECTANGULAR"))
             {
-                this.mainPort_rect = BMEndPrepHelper.GetPortByID(this._ports, 1) as RectangularGasPort;
+                this.mainPort_rect = (BMEndPrepHelper.GetPortByID(this._ports, 1) as RectangularGasPort) ?? new RectangularGasPort();
                 this.mainPort_round = null;
             }
             else if (this.connectionProfile.Equals("ROUND"))
