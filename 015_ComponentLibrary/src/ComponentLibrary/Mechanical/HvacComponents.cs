@@ -372,7 +372,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     ElementHolder[] vaneLvLines = new ElementHolder[2];
                     vaneLvLines[0] = _app.CreateArcElement(pt1, endVanePt, pt2);
                     bool isVaneOverlap = false;
-                    for (int k = 0; k < 8; k++)
+                    for (int k = 0; k < 8 && k < ElbowElementList.Length; k++)
                     {
                         DPoint3d ptIntersect = new DPoint3d();
                         vaneLvLines[1] = ElbowElementList[k];
@@ -400,7 +400,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     ElementHolder[] vaneLvLines = new ElementHolder[2];
                     vaneLvLines[0] = _app.CreateLineElement(pt1, startVanePt);
                     bool isVaneOverlap = false;
-                    for (int k = 0; k < 8; k++)
+                    for (int k = 0; k < 8 && k < ElbowElementList.Length; k++)
                     {
                         DPoint3d ptIntersect = new DPoint3d();
                         vaneLvLines[1] = ElbowElementList[k];
@@ -427,7 +427,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     tempPt.AddInPlace(ref SEPtOffset);
                     vaneLvLines[0] = _app.CreateLineElement(startVanePt, tempPt);
                     bool isVaneOverlap = false;
-                    for (int k = 2; k < 8; k++)
+                    for (int k = 2; k < 8 && k < ElbowElementList.Length; k++)
                     {
                         DPoint3d ptIntersect = new DPoint3d();
                         vaneLvLines[1] = ElbowElementList[k];
@@ -574,9 +574,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     {
                         BMGatheredElement tempSurface = _app.CreateGatheredElement();
                         tempSurface.isHVAC = true;
-                        tempSurface.AddLoftingSurface(vaneLines[i * 6], vaneLines[(i * 6) + 1], BMdGraphicsType.BMDGRAPHICS_SURFACE);
-                        tempSurface.AddLoftingSurface(vaneLines[(i * 6) + 2], vaneLines[(i * 6) + 3], BMdGraphicsType.BMDGRAPHICS_SURFACE);
-                        tempSurface.AddLoftingSurface(vaneLines[(i * 6) + 4], vaneLines[(i * 6) + 5], BMdGraphicsType.BMDGRAPHICS_SURFACE);
+                        tempSurface.AddLoftingSurface(vaneLines[vaneLines.Count - 6], vaneLines[vaneLines.Count - 5], BMdGraphicsType.BMDGRAPHICS_SURFACE);
+                        tempSurface.AddLoftingSurface(vaneLines[vaneLines.Count - 4], vaneLines[vaneLines.Count - 3], BMdGraphicsType.BMDGRAPHICS_SURFACE);
+                        tempSurface.AddLoftingSurface(vaneLines[vaneLines.Count - 2], vaneLines[vaneLines.Count - 1], BMdGraphicsType.BMDGRAPHICS_SURFACE);
                         allVanes.Add(tempSurface.Create());
                         CalculateOutsideSurfaceArea(tempSurface.SurfaceArea);
                     }
@@ -662,8 +662,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     {
                         BMGatheredElement tempSurface = _app.CreateGatheredElement();
                         tempSurface.isHVAC = true;
-                        tempSurface.AddLoftingSurface(vaneLines[i * 4], vaneLines[(i * 4) + 1], BMdGraphicsType.BMDGRAPHICS_SURFACE);
-                        tempSurface.AddLoftingSurface(vaneLines[(i * 4) + 2], vaneLines[(i * 4) + 3], BMdGraphicsType.BMDGRAPHICS_SURFACE);
+                        tempSurface.AddLoftingSurface(vaneLines[vaneLines.Count - 4], vaneLines[vaneLines.Count - 3], BMdGraphicsType.BMDGRAPHICS_SURFACE);
+                        tempSurface.AddLoftingSurface(vaneLines[vaneLines.Count - 2], vaneLines[vaneLines.Count - 1], BMdGraphicsType.BMDGRAPHICS_SURFACE);
                         allVanes.Add(tempSurface.Create());
                         CalculateOutsideSurfaceArea(tempSurface.SurfaceArea);
                     }
