@@ -1168,11 +1168,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 iCase = GetBestReducingForm();
             }
-            if (iCase == 1)
+            if (iCase == 1 || iCase == 0)
             {
                 DPoint3d[] endPoints = new DPoint3d[6];
 
-                CalculateElbowPoints(ref endPoints, iCase);
+                CalculateElbowPoints(ref endPoints, 1);
 
                 // The 0 and 5 indices are on the main port, the 2 and 3 on the run port.
                 // The 1 and 4 are on the plane that parses the elbow into equl halves.
