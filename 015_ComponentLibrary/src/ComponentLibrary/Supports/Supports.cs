@@ -104,10 +104,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 mainPrtLocZ = (double)ecProp.DoubleValue;
             }            
 
-            DPoint3d mainPrt = DPoint3d.FromXYZ(mainPrtLocX, mainPrtLocY, mainPrtLocZ);
+            double uorPerSub = ((BMECObject)_bmECObject).GetActiveUorPerSub();
+            DPoint3d mainPrt = DPoint3d.FromXYZ(mainPrtLocX * uorPerSub, mainPrtLocY * uorPerSub, mainPrtLocZ * uorPerSub);
 
             double runPrtLocX = 0, runPrtLocY = 0, runPrtLocZ = 0;
-            double uorPerSub = ((BMECObject)_bmECObject).GetActiveUorPerSub();
             
             ecProp = runPortInstance.GetPropertyValue("LOCATION_X");
             if (ecProp != null && !ecProp.IsNull)
