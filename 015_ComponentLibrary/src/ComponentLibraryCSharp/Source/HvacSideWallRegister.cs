@@ -195,7 +195,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 mainPort.Location = DPoint3d.FromXYZ(0, 0, 0);
                 mainPort.Orientation = DVector3d.FromXYZ(0.0, 0.0, 1.0);
                 mainPort.Direction = DVector3d.FromXYZ(0.0, -1.0, 0.0);
-                mainPort.Diameter = width;
+                mainPort.Diameter = ductDiameter;
                 mainPort.isFixedEndprep = true;
 
                 _ports[0] = mainPort;
