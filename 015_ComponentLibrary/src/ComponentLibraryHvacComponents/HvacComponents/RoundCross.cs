@@ -977,7 +977,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (lowerOffset > upperOffset)
             {
                 m_length += (lowerOffset - upperOffset);
-                m_length = Math.Round(lowestTeeLength + 0.004, 2);
+                m_length = Math.Round(m_length + 0.004, 2);
                 this._bmECObject.SetDoubleValue("LENGTH", this.m_length);
                 m_validation.TeeLength = m_length;
                 upperOffset += (lowerOffset - upperOffset);
@@ -1034,7 +1034,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (lowerOffset > upperOffset)
             {
                 m_length += (lowerOffset - upperOffset);
-                m_length = Math.Round(lowestTeeLength + 0.004, 2);
+                m_length = Math.Round(m_length + 0.004, 2);
                 this._bmECObject.SetDoubleValue("LENGTH", this.m_length);
                 m_validation.TeeLength = this.m_length;
                 upperOffset += (lowerOffset - upperOffset);

@@ -1007,7 +1007,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 //Increase Length when Offset is cutting the banch in two parts
                 this.m_length = this.m_length + (limit - limitUpper);
 
-                this.m_length = Math.Round(lengthLimit + 0.004, 2);
+                this.m_length = Math.Round(this.m_length + 0.004, 2);
                 _bmECObject.SetDoubleValue("LENGTH", this.m_length);
                 validation.TeeLength = this.m_length;
                 limitUpper = limitUpper + Math.Round((limit - limitUpper) + 0.004, 2);

@@ -964,7 +964,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 if (offsetCheck > upperValue)
                 {
                     m_tee_Length = m_tee_Length + (offsetCheck - upperValue);
-                    m_tee_Length = Math.Round(checkValue + 0.004, 2);
+                    m_tee_Length = Math.Round(m_tee_Length + 0.004, 2);
                     _bmECObject.SetDoubleValue("LENGTH", m_tee_Length);
                     upperValue = upperValue + (offsetCheck - upperValue);
                     validate.TeeLength = validate.TeeLength + (offsetCheck - upperValue);
