@@ -129,7 +129,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 }
                 
                 gathered.Cursor.Initialize();
-                Oz = m_box_Height;
+                Oz = m_box_Height + m_connection_Length;
             }
             else if (m_connection_Location == "SIDE")
             {
