@@ -886,6 +886,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     }
                 }
 
+                portIndex = BMEndPrepHelper.GetPortIndexByID(_fluidPorts, 2);
                 connectDir = getConnectDirection(airAltInConnectSide);
                 connectLoc = getConnectLocation(airAltInConnectSide, airAltInLength, airAltInSideOffset, airAltInBottomOffset);
                 connectOri = DVector3d.FromXYZ(0, 0, 1);
@@ -1024,6 +1025,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     }
                 }
 
+                portIndex = BMEndPrepHelper.GetPortIndexByID(_fluidPorts, 4);
                 connectDir = getConnectDirection(airAltOutConnectSide);
                 connectLoc = getConnectLocation(airAltOutConnectSide, airAltOutLength, airAltOutSideOffset, airAltOutBottomOffset);
                 connectOri = DVector3d.FromXYZ(0, 0, 1);
