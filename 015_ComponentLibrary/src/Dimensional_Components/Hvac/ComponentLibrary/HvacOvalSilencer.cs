@@ -47,14 +47,14 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             damperSpaceDist = GetPropertyAsDouble("DAMPER_SPACE_DISTANCE",true);
             numDampers = GetPropertyAsDouble("NUMBER_OF_DAMPERS", true);
 
-            if (Math.Abs(mainWidth - runWidth) > 0.0)
+            if (Math.Abs(width - runWidth) > 0.0)
             {
-                runWidth = mainWidth;
+                runWidth = width;
                 SetPropertyAsDouble("RUN_WIDTH", runWidth, true);
             }
-            if (Math.Abs(mainHeight - runHeight) > 0.0)
+            if (Math.Abs(height - runHeight) > 0.0)
             {
-                runHeight = mainHeight;
+                runHeight = height;
                 SetPropertyAsDouble("RUN_HEIGHT", runHeight, true);
             }
             if (Math.Abs(mainWidth - width) > 0.0)
