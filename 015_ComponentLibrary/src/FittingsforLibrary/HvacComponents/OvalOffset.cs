@@ -165,7 +165,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 return;
             }
-            this.checkContructionConfiguration();
             if (spec != "")
             {
                 api.CurrentSpecName = spec;
@@ -174,6 +173,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             {
                 spec = api.CurrentSpecName;
             }
+            this.checkContructionConfiguration();
+            this.setFittingDefaults();
             if (spec.ToLower().Contains("lindab-singlewall") || spec.ToLower().Contains("lindab-doublewall"))
             {
                 this.SetEndprepValues();
@@ -185,6 +186,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 {
                     m_length = _maxLength;
                     _bmECObject.SetDoubleValue("LENGTH", m_length);
+                    this.setFittingDefaults();
 
                 }
               
