@@ -290,7 +290,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         /// </summary>
         public void Port_Side_Properties()
         {
-            if (portSide.Equals("LEFT"))
+            if (portSide.Equals("LEFT") || portSide.Equals("BOTH"))
             {
                 signValue1 = -1;
                 signValue2 = 1;
