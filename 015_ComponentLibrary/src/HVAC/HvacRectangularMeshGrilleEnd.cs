@@ -181,7 +181,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
 
          // Since ECProperty UI list for ProfileCode doesn't provide select by position, check the name property
          if (connectionProfile.Equals("RECTANGULAR")) {
-            mainPort_rect = BMEndPrepHelper.GetPortByID(_ports, 1) as RectangularGasPort;
+            mainPort_rect = (BMEndPrepHelper.GetPortByID(_ports, 1) as RectangularGasPort) ?? new RectangularGasPort();
             mainPort_round = null;
          }
          else if (connectionProfile.Equals("ROUND")) {
