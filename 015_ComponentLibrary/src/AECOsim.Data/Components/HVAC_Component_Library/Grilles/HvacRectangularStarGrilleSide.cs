@@ -248,7 +248,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (mainPort != null)
             {
                 mainPort.Location = DPoint3d.FromXYZ(0, 0, 0);
-                mainPort.Orientation = DVector3d.FromXYZ(0, 1, 0);
+                mainPort.Orientation = DVector3d.FromXYZ(0, 0, 1);
                 mainPort.Direction = DVector3d.FromXYZ(0, -1, 0);
                 mainPort.Width = mainWidth;
                 mainPort.Height = mainHeight;
