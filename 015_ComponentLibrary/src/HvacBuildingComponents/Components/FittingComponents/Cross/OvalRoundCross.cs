@@ -506,7 +506,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                                 _bmECObject.SetDoubleValue("BRANCH1_LENGTH", m_branch1_Length);
                                 m_branch2_Length = m_branch1_Length;
                                 _bmECObject.SetDoubleValue("BRANCH2_LENGTH", m_branch2_Length);
-                                if (m_main_Width != m_run_Width)
+                                if (m_main_Width != m_run_Width || m_main_Height != m_run_Height)
                                 {
                                     m_length = m_branch1_Diameter + 2.0*wallThickness_local + HvacUtil.ConvertValue(6.0) + m_extension_Length;
                                     _bmECObject.SetDoubleValue("LENGTH", m_length);

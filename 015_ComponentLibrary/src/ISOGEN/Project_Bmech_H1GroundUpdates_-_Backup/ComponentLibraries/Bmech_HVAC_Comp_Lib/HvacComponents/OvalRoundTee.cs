@@ -373,7 +373,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         m_branch_Length = (m_main_Width + 2 * thickness) / 2 + HvacUtil.ConvertValue(4);
                         _bmECObject.SetDoubleValue("BRANCH_LENGTH", m_branch_Length);
 
-                        if (m_main_Width != m_run_Width)
+                        if (m_main_Width != m_run_Width || m_main_Height != m_run_Height)
                         {
                             m_tee_Length = m_branch_Diameter + 2 * thickness + HvacUtil.ConvertValue(8) + m_run_Reducing_Length;
                             _bmECObject.SetDoubleValue("LENGTH", m_tee_Length);
@@ -478,7 +478,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         m_branch_Length = (m_main_Width + 2 * thickness) / 2 + HvacUtil.ConvertValue(4);
                         _bmECObject.SetDoubleValue("BRANCH_LENGTH", m_branch_Length);
 
-                        if (m_main_Width != m_run_Width)
+                        if (m_main_Width != m_run_Width || m_main_Height != m_run_Height)
                         {
                             m_tee_Length = m_branch_Diameter + 2 * thickness + HvacUtil.ConvertValue(4) + m_run_Reducing_Length;
                             _bmECObject.SetDoubleValue("LENGTH", m_tee_Length);
