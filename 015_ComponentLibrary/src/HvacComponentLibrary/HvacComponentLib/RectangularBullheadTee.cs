@@ -136,10 +136,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 _bmECObject.SetDoubleValue("BRANCH_LENGTH", branchlength); 
             }
 
-            if (branchheight > length)          // The branch height can not exceed the length.
+            if (branchheight > (length - 2 * epislon) * Math.Sin(angle * Math.PI / 180))          // The branch height can not exceed the length.
             {
-                branchheight = length;
-                _bmECObject.SetDoubleValue("BRANCH_HEIGHT", length);
+                branchheight = (length - 2 * epislon) * Math.Sin(angle * Math.PI / 180);
+                _bmECObject.SetDoubleValue("BRANCH_HEIGHT", branchheight);
             }
 
             minbranchOffset = (branchheight / 2 / Math.Sin(angle * Math.PI / 180));
