@@ -103,6 +103,44 @@ namespace DgnECPlugin.Tests
             DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
         }
 
+        // Job 2: a query ordered by a property sorts plain numbers before text (by value among themselves); with natural
+        // sorting, runs of digits in text (here Arabic-Indic ones) compare by their value.
+        [Fact]
+        public void OrderedQuerySortsNumbersAndDigitRuns()
+        {
+            HostStandIn.Session.ActiveFile = HostStandIn.DesignFile.Parse("model Default\n", "ordered.dgn");
+            var schema = new ECSchema("Ordered", 1, 0, "od");
+            foreach (var name in new[] { "Pump", "Valve" })
+            {
+                var ecClass = new ECClass(name);
+                ecClass.Add(new ECProperty("Tag", Bentley.ECObjects.ECObjects.StringType));
+                schema.AddClass(ecClass);
+            }
+            var onlyECXAttributes = Bentley.Collections.ExtendedParameters.Create("ExtensionsFilter", new List<string> { "Bentley.DGNECPlugin.ECXAttributesExtension" });
+            var connection = DgnECRepositoryConnectionProvider.GetInstance().Open(new ECSession(), "", new DgnECConnectionOptions { AllowEditing = true }.ConnectionInfoObject, onlyECXAttributes);
+            var provider = DgnECPersistenceProvider.GetInstance();
+            provider.ImportSchema(connection, schema, Bentley.Collections.ExtendedParameters.Create());
+            string[] Sorted(string className, bool natural, params string[] tags)
+            {
+                var changeSet = new ChangeSet();
+                foreach (var tag in tags)
+                {
+                    var instance = schema.GetClass(className).CreateInstance();
+                    instance["Tag"].StringValue = tag;
+                    changeSet.Add(instance, ChangeSetElementState.New);
+                }
+                provider.CommitChangeSet(connection, changeSet, "", WriteModifiers.None, null, null, new Bentley.ECSystem.Operations.BatchExecutionController<IECInstance>(), Bentley.Collections.ExtendedParameters.Create());
+                var query = new ECQuery(schema.GetClass(className));
+                query.OrderBy.Add("Tag", true);
+                if (natural)
+                    query.ExtendedDataValueSetter["NATURAL_SORTED_QUERY"] = true;
+                return provider.ExecuteQuery(connection, query, -1, LoadModifiers.None, Bentley.Collections.ExtendedParameters.Create()).ElementsInAllPages.Select(i => i["Tag"].StringValue).ToArray();
+            }
+            Assert.Equal(new[] { "2", "10", "1a" }, Sorted("Pump", false, "1a", "2", "10"));
+            Assert.Equal(new[] { "\u0645-\u0662", "\u0645-\u0661\u0660" }, Sorted("Valve", true, "\u0645-\u0661\u0660", "\u0645-\u0662"));
+            DgnECRepositoryConnectionProvider.GetInstance().Close(connection, null);
+        }
+
         // Job 3: the default strategy handles its schemas; ordered relationships are "Ordered" ones whose ordered end is many.
         [Fact]
         public void DefaultStrategyHandlesItsSchemasAndOrderedRelationships()

@@ -117,6 +117,17 @@ namespace DgnECPlugin.Tests
             var found = Assert.Single(Provider.ExecuteQuery(connection, query, -1, LoadModifiers.None, None).ElementsInAllPages);
             Assert.Equal(motor.InstanceId, Assert.Single(found.GetRelationshipInstances()).Target.InstanceId);
             Assert.Throws<InvalidOperationException>(() => Relate(pump, motor));
+
+            // inserted by operations, a relationship to a motor not yet stored gives an error result
+            var toUnstored = (IECRelationshipInstance)hasMotor.CreateInstance();
+            toUnstored.Source = pump;
+            toUnstored.Target = schema.GetClass("MOTOR").CreateInstance();
+            var controller = new Bentley.ECSystem.Operations.BatchExecutionController<IECInstance>();
+            var results = new System.Collections.Generic.List<Bentley.ECSystem.Operations.ExecutionResult<IECInstance>>();
+            controller.ExecutionResultAvailable += results.Add;
+            Provider.ExecuteOperations(connection, new PageableContainer<IECInstance>(1, 1, new ForwardCursorDataSupplier<IECInstance>(new[] { toUnstored })), "",
+                Bentley.ECSystem.Operations.OperationSequenceHelper.CreateSequence(new Bentley.EC.Persistence.Operations.InsertOperation()), LoadModifiers.None, WriteModifiers.None, controller, None);
+            Assert.IsType<RelationshipEndpointNotExistException>(Assert.Single(results).Error.Exception);
         }
 
         // host dgnec tree Pumps: the default tree, a saved one loaded, its options control (items limited by the config)

@@ -42,4 +42,21 @@ public class ConverterTests
         Assert.All(values, v => Assert.Equal(2.5, v.DoubleValue));
         Assert.Equal("2.5", converter.ConvertToString(values[1], descriptor, 0, null, null));
     }
+
+    // A distance shown with its criteria ("value;criteria") is edited: both are stored.
+    [Fact]
+    public void DistanceStructKeepsValueAndCriteria()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        var offset = new ECClass("Offset", true);
+        offset.Add(new ECProperty("Value", EC.DoubleType));
+        offset.Add(new ECProperty("Criteria", EC.StringType));
+        var cls = new ECClass("Dimension");
+        cls.Add(new ECProperty("Offset", offset));
+        var value = cls.CreateInstance()["Offset"];
+        var converter = new BaseDistanceStructTypeConverter();
+
+        converter.ConvertFromString(value, new ECEnumerablePropertyDescriptor("Offset", new[] { value }), 0, null, "2.5;Level == 1");
+        Assert.Equal("2.5;Level == 1", converter.ConvertToString(value, null, 0, null, null));
+    }
 }

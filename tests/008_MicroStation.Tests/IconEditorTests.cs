@@ -46,4 +46,22 @@ public class IconEditorTests
             Assert.True(Bentley.MicroStation.WinForms.ECPropertyPane.ElementPropertyPane.EditValue(icon));
         Assert.Equal("Hinge", icon["BitMapIcon.BitMapName"].StringValue);
     }
+
+    // The icon source saved last time (ApplicationState.IconSelectorComboIndex) is no longer in the list: the dialog
+    // still opens.
+    [Fact]
+    public void DialogOpensWhenTheSavedIconSourceIsGone()
+    {
+        NativeTemplateApiTests.LoadFile("");
+        TemplateExtensionManager.ApplicationState.IconSelectorComboIndex = 99;
+        try
+        {
+            using (var dialog = new IconSpecificationEditorDialog())
+                Assert.NotNull(dialog);
+        }
+        finally
+        {
+            TemplateExtensionManager.ApplicationState.IconSelectorComboIndex = 0;
+        }
+    }
 }

@@ -44,8 +44,9 @@ public class NativeTemplateApiTests
         level.data.pointer = Marshal.StringToHGlobalUni("Walls");
         var color = new valuedescr { type = 3 };
         color.data.int4 = 3;
-        int index;
+        int index = -1;
         Assert.Equal(0, TemplateThunks.mdlElementTemplate_addElementParam(created, &index, ElementParameterType.Levels, &level));
+        Assert.Equal(0, index);   // the index of the entry added
         Assert.Equal(0, TemplateThunks.mdlElementTemplate_addElementParam(created, &index, ElementParameterType.Colors, &color));
         Assert.Equal(0, global::Module1.mdlElementTemplate_save(created));
 
@@ -64,6 +65,20 @@ public class NativeTemplateApiTests
         var element = Session.ActiveModel.Find(7);
         Assert.Equal(0, TemplateThunks.mdlElementTemplate_applyElementParams(loaded, (IElementRef*)IElementRef.For(element), Mdl.ModelRefOf(element.Model), 0));
         Assert.Equal(("Walls", 3), (element.Level, element.Color));
+    }
+
+    // A template whose path names a group that exists and one that does not: the missing group is made under the
+    // existing one, and the template under it.
+    [Fact]
+    public unsafe void TemplateIsCreatedUnderTheGroupsOfItsPath()
+    {
+        LoadFile("");
+        ElementTemplate* outer = null, door = null;
+        fixed (char* path = @"Walls\Outer")
+            Assert.Equal(0, TemplateThunks.mdlElementTemplate_create(&outer, path));
+        fixed (char* path = @"Walls\Inner\Door")
+            Assert.Equal(0, TemplateThunks.mdlElementTemplate_create(&door, path));
+        Assert.Equal(@"Walls\Inner\Door", TemplateThunks.ECOM_nodeP(door).FullPath);
     }
 
     // The apply thunk's rules: no template or element, an element of another model, an element that must but does not

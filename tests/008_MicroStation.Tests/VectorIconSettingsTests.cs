@@ -24,4 +24,19 @@ public class VectorIconSettingsTests
         Assert.Equal(new[] { "Toolbar" }, VectorIconHelper.IconModelDescriptions);
         Assert.Equal(new[] { "Icons" }, VectorIconHelper.RenderLevelNames);
     }
+
+    // A size entry without the "default" element is read as not the default size.
+    [Fact]
+    public void SizeWithoutDefaultElementIsRead()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "h5-icons-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "sizes.xml"),
+            "<VectorIcons><Sizes><size><width>24</width><height>24</height></size></Sizes></VectorIcons>");
+        Session.ActiveFile = DesignFile.Parse("config ICONDIR = " + dir);
+
+        Assert.Equal(0, VectorIconHelper.LoadRenderSettingsFile("$(ICONDIR)/sizes.xml"));
+        var size = Assert.Single(VectorIconHelper.IconRenderSizes);
+        Assert.Equal((24, 24, false), (size.Width, size.Height, size.UseByDefault));
+    }
 }

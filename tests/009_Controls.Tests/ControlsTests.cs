@@ -53,7 +53,8 @@ public class ControlsTests
     static void Raise(Control control, string handler, EventArgs args) =>
         control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null).Invoke(control, new object[] { args });
 
-    // job 1: ByCell only in a model placed as a cell; a bad index is reported and undone, a good one is taken on OK
+    // job 1: ByCell only in a model placed as a cell; a bad index (also one too long for a number) is reported and
+    // undone, a good one is taken on OK
     [Fact]
     public void ColorPickerOffersByCellInACellModelAndTakesTheTypedIndex()
     {
@@ -69,6 +70,9 @@ public class ControlsTests
             Raise(text, "OnLostFocus", EventArgs.Empty);
             Assert.Equal("3", text.Text);
             Assert.Contains(Session.Messages, m => m.StartsWith("Invalid Color Number"));
+            text.Text = "99999999999";
+            Raise(text, "OnLostFocus", EventArgs.Empty);
+            Assert.Equal("3", text.Text);
             text.Text = "12";
             Raise(text, "OnLostFocus", EventArgs.Empty);
             Raise(picker.Controls.Find("OkButton", true).Single(), "OnClick", EventArgs.Empty);
@@ -80,8 +84,8 @@ public class ControlsTests
             Assert.Empty(picker.Controls.Find("ByCellButton", true));
     }
 
-    // jobs 1, 2: a picker opens its drop-down; what the user picks there (typed, or a list item clicked with the
-    // pointer over the drop-down) becomes its value
+    // jobs 1, 2: a picker opens its drop-down; what the user picks there (typed, a list item clicked with the
+    // pointer over the drop-down, or chosen with Enter wherever the pointer rests) becomes its value
     [Fact]
     public void PickersTakeWhatIsPickedInTheirDropDown()
     {
@@ -113,6 +117,25 @@ public class ControlsTests
             list.SelectedIndex = 7;
             Raise(list, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             Assert.Equal(5, weight.SelectedValue);
+
+            Raise(weight, "OnClick", EventArgs.Empty);
+            dropDown = Application.OpenForms.OfType<DropDownFormBase>().Last();
+            list = (ImageListBox)dropDown.Controls[0].Controls[0].Controls[0];
+            Cursor.Position = dropDown.PointToScreen(new Point(dropDown.Width + 20, dropDown.Height + 20));
+            list.SelectedIndex = 9;
+            typeof(PopupPanel).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dropDown.Controls[0], new object[] { Keys.Return });
+            Assert.Equal(7, weight.SelectedValue);
+        }
+
+        // a display priority beyond the drop-down's -500..500 slider, typed (focus then leaving the text) or shown
+        using (var priority = new DisplayPriorityDropDownPanel())
+        {
+            var text = priority.Controls.OfType<TextBox>().Single();
+            text.Text = "1000";
+            Raise(text, "OnLostFocus", EventArgs.Empty);
+            Assert.Equal(1000, priority.SelectedValue);
+            priority.SelectedValue = -2000;
+            Assert.Equal("-2000", text.Text);
         }
     }
 

@@ -54,6 +54,25 @@ public class MstnElementPropertyEnablerTests
     }
 
     [Fact]
+    public void ALineStylesGlobalWidthIsReadInTheUnitsItIsStoredIn()
+    {
+        PropertyManagerTests.Load();
+        var line = Add("Line lsmodifiers=8 lsstartwidth=2 0,0 1,1");   // a constant width, in master units (no UOR flag)
+        var lineStyle = (IECInstance)Properties(line, "MstnGraphHeader")["LineStyleParams"].NativeValue;
+        Assert.Equal(2.0, lineStyle["LSStartWidth"].DoubleValue, 9);
+        Assert.Equal(2.0, lineStyle["LSGlobalWidth"].DoubleValue, 9);
+    }
+
+    [Fact]
+    public void ALocalRotationAngleLeavesARotationThatIsNoLocalOneAsItIs()
+    {
+        PropertyManagerTests.Load();
+        var arc = Add("Arc radius=2 sweep=1.5707963 rotation=0.3,0,0 5,5,0");   // rotated about X
+        Properties(arc, "MstnRotation")["RotationAngle"].DoubleValue = 0.5;
+        Assert.Equal(0.3, Properties(arc, "MstnRotation")["RotationX"].DoubleValue, 9);
+    }
+
+    [Fact]
     public void ALockedElementsValuesAreReadOnly()
     {
         PropertyManagerTests.Load();

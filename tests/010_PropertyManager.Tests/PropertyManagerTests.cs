@@ -91,6 +91,17 @@ public class PropertyManagerTests
     }
 
     [Fact]
+    public void TheDwgFormatStringSuppressesTheZerosSetToHide()
+    {
+        Load();
+        var formatter = ECPropertyPane.GetPropertyValueFormatter("Angle");
+        var control = formatter.GetFormatControl(1, false);   // a DWG format
+        control["LeadingZero"].IntValue = 1;                  // Show
+        control["TrailingZeros"].IntValue = 0;                // Hide
+        Assert.Contains("%zs8", formatter.GetDWGFormatString(out int version, 16, null, control));
+    }
+
+    [Fact]
     public void CoordinatesAreWrittenRelativeToTheGlobalOrigin()
     {
         Load("config GLOBAL_ORIGIN = 1000,0,0\n");
@@ -189,6 +200,14 @@ public class EnablerTests
         Assert.False(props["Vertical"].IsReadOnly);
         style.IsLibraryStyle = true;
         Assert.True(props["Vertical"].IsReadOnly);
+    }
+
+    [Fact]
+    public void ATextStyleWithoutAFontKeepsItsFontReadOnlyRules()
+    {
+        PropertyManagerTests.Load("config TEXTSTYLES = Plain\nconfig TEXTSTYLE_Plain = height=3500\n");
+        var props = PropertyManager.Instance.GetObjectProperties(TextStyle.GetAll(false)[0]).First(i => i.ClassDefinition.Name == "GeneralTextStyleObjProperties");
+        Assert.True(props["ShxBigFont"].IsReadOnly);
     }
 
     [Fact]

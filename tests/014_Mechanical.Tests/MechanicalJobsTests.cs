@@ -99,6 +99,13 @@ public partial class MechanicalTests
         Assert.StartsWith("DGNEC::", Output(() => DgnECPluginJoin.Query("PIPE_ELBOW_90_DEGREE_LONG_RADIUS")));   // the elbow, in the DGN
     }
 
+    [Fact]
+    public void AnElbowAngleBeyondTheRulesToleranceGivesNoFittingWithoutACornerOption()
+    {
+        string a = PlacePipe("FLANGED", "DIRECTION_Z=1"), b = PlacePipe("FLANGED", "DIRECTION_X=-1 PORT.DIRECTION_Z=0.2");   // an elbow of 101 degrees: past the 90 degree rule
+        Assert.StartsWith("no fitting", Output(() => MechanicalJobsJoin.AutoFit(a + " " + b + " Piping LONG")));
+    }
+
     // host copy of a pipe's element and of the component element holding its port: the agenda manager's pre-modify hook
     // collects the pipe and its port
     [Fact]

@@ -34,6 +34,14 @@ public partial class MechanicalTests
     }
 
     [Fact]
+    public void TheDimConversionFactorReadsACommaAsTheDecimalSeparator()
+    {
+        Session.ActiveFile.ConfigVariables["OPM_SPECPLUGIN_OPM_DIM_CONVERSIONFACTOR"] = "25,4";   // as a comma locale writes it
+        try { Assert.Equal(25.4, BMECApi.Instance.GetDimConversionFactor(), 9); }
+        finally { Session.ActiveFile.ConfigVariables.Remove("OPM_SPECPLUGIN_OPM_DIM_CONVERSIONFACTOR"); }
+    }
+
+    [Fact]
     public void SchemaOfTheConfigVariablesGivesInstancesWithDefaultsAndPaneConverters()
     {
         var manager = BMECInstanceManager.Instance;

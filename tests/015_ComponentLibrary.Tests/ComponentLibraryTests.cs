@@ -67,6 +67,17 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void ElbowHelpersTagTheirInsulationAsInsulation()
+    {
+        var jackets = new[] {
+            new DrawElbow(Port(10, 0, -1), Port(10, 0, -1), 20, 20, 90).CreateInsulation(2),
+            new ReturnBends(Port(10, 0, -1), Port(10, 0, -1), 20, 20, 180).CreateInsulation(2),
+            new DrawMiteredElbow(Port(10, 0, -1), Port(10, 0, -1), 20, 20, 90, 3).CreateInsulation(2) };
+        Assert.All(jackets, jacket => Assert.NotEmpty(jacket));
+        Assert.All(jackets.SelectMany(j => j), h => Assert.Equal(BMdGraphicsType.Insulation, h.GetGraphicsType()));
+    }
+
+    [Fact]
     public void FlangeEndPrepDrawsAtItsPortAndAgainForInsulation()
     {
         var endType = new ECClass("FLANGED");

@@ -32,6 +32,19 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void ARoundToPrismOfAnySideCountJoinsTheRoundToItsPolygon()
+    {
+        foreach (var sides in new[] { 5, 30 })   // not a divisor of 24, more than 24
+        {
+            var body = Place(Assert.Single(new Bentley.Building.Mechanical.ComponentLibrary.Equipment.RoundToPrism(20, sides, 5, 30, Bentley.Geometry.DPoint3d.Zero, Bentley.Geometry.DVector3d.UnitX).Create3DElements()));
+            var polygon = body.Points.Skip(24).ToList();
+            Assert.Equal(24, polygon.Count);
+            Assert.Equal(30, System.Math.Abs(polygon[0][0]), 9);
+            Assert.All(polygon, p => Assert.Equal(polygon[0][0], p[0], 9));   // every node on the polygon, its height from the round
+        }
+    }
+
+    [Fact]
     public void AnAirCooledChillerPlacesItsFlueOutletOnItsOwnPort()
     {
         GasPortClass("ROUND_GAS_PORT");
@@ -41,6 +54,17 @@ public partial class ComponentLibraryTests
             ("LENGTH", 200.0), ("FLUE_OUTLET_DIAMETER", 10.0), ("NUMBER_OF_FANS", 2.0), ("FAN_DIAMETER", 30.0), ("FAN_CYLINDER_HEIGHT", 10.0) }, sides), out var placed);
         var flue = Assert.IsType<HvacAircooledChiller>(placed.Component).Ports.Single(p => p.Name == "FLUE_OUTLET_PORT");
         Assert.Equal(5, flue.ID);   // after the chiller's four ports
+        Assert.NotEmpty(added);
+    }
+
+    [Fact]
+    public void ASurfaceCondenserWithOutletsOnBothSidesPutsItsOutletPortOnTheFirstSide()
+    {
+        var added = PlaceScript(Hvac("SURFACE_CONDENSER", "Equipment.SurfaceCondenser", new[] { ("CONDENSER_DEPTH", 100.0), ("CONDENSER_WIDTH", 200.0), ("CONDENSER_HEIGHT", 150.0),
+            ("LOWER_CONDENSER_HEIGHT", 50.0), ("UPPER_CONDENSER_HEIGHT", 100.0), ("FAN_DIAMETER", 40.0), ("FAN_LENGTH", 10.0), ("REFRIG_PORT_DIAMETER", 10.0), ("NUMBER_OF_FANS", 1.0) },
+            ("PAIR_OF_REFRIG_PORTS", "ONE"), ("PORT_SIDE", "BOTH")), out var placed);
+        var outlet = Assert.IsType<SurfaceCondenser>(placed.Component).Ports.Single(p => p.Name == "OUTLET_PORT_1");
+        Assert.Equal(-55, outlet.Location.X, 9);   // 5 out of the left face (half the depth), where the left outlets are drawn
         Assert.NotEmpty(added);
     }
 }
@@ -75,5 +99,13 @@ public partial class ComponentLibraryTests
         Assert.Equal(30, points["nonPortLocation"].Z);
         Assert.Equal(10, points["nonPortLocation"].X, 9);
         Assert.Equal(1, points["portDirection"].Z);
+    }
+
+    [Fact]
+    public void ACentrifugalUtilityFanPutsItsOutletPortAtTheEndOfItsOutlet()
+    {
+        PlaceScript(Piping("CENTRIFUGAL_UTILITY_FAN", "Equipment.CentrifugalUtilityFan", 0, ("FAN_BOX_WIDTH", 40), ("FAN_BOX_LENGTH", 80), ("FAN_ANGLE", 0), ("RADIUS_D", 50), ("MAIN_DIAMETER", 30),
+            ("MOTOR_HOUSING_WIDTH", 20), ("MOTOR_HOUSING_DEPTH", 20), ("MOTOR_HOUSING_LENGTH", 20), ("STAND_LENGTH", 30)), out var placed);
+        Assert.Equal(-60, placed.Component.Ports[1].Location.Y, 9);   // the box's width and the outlet, a quarter of its length, out
     }
 }

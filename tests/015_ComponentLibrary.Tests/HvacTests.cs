@@ -43,6 +43,28 @@ public partial class ComponentLibraryTests
         Assert.Equal(new[] { 15.0, 0, 15 }, added.Single(e => e.Type == "Arc").Points[2].Select(v => System.Math.Round(v, 9)));
     }
 
+    [Fact]
+    public void ARoundToOvalTakeoffSitsOnARoundDuctOfItsDiameter()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        GasPortClass("OVAL_GAS_PORT");
+        var added = PlaceScript(Hvac("ROUND_TO_OVAL_TAKEOFF", "HvacComponents.RoundToOvalTakeoff", new[] { ("DUCT_DIAMETER", 30.0), ("RUN_HEIGHT", 10.0), ("RUN_WIDTH", 20.0), ("LENGTH", 5.0), ("ANGLE", 0.0), ("MAIN_DIAMETER", 0.0) },
+            ("MANUFACTURER", ""), ("DESCRIPTION", ""), ("DEVICE_TYPE_CODE", "")), out var placed);
+        var main = Assert.IsType<Bentley.Building.Mechanical.Components.RoundGasPort>(placed.Component.Ports[0]);
+        Assert.Equal(30, main.Diameter);                                                  // the port on the main duct takes its diameter
+        var cutter = added.Single(e => e.Properties.ContainsKey("cuttingToolSet"));       // the saddle is cut to the round duct
+        Assert.Equal(((int)Bentley.Building.Mechanical.Components.BMdEndShape.Round).ToString(), cutter.Properties["end1Shape"]);
+    }
+
+    [Fact]
+    public void AMiteredElbowWithVanesButNoConnectionLengthsDrawsItsVanes()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var added = PlaceScript(Hvac("RECTANGULAR_MITERED_ELBOW", "HvacComponents.RectangularMiteredElbow", new[] { ("MAIN_WIDTH", 20.0), ("MAIN_HEIGHT", 20.0), ("RUN_WIDTH", 20.0), ("RUN_HEIGHT", 20.0),
+            ("ANGLE", 90.0), ("MAIN_CONNECTION_LENGTH", 0.0), ("RUN_CONNECTION_LENGTH", 0.0), ("ELBOW_NUMBEROF_VANES", 2.0) }, ("ELBOW_VANE_SIZES", "5;5"), ("ELBOW_VANE_TYPES", "SHORT_RADIUS")), out _);
+        Assert.Equal(2, added.Count(e => e.Type == "LoftedSurface"));   // an outline of fewer than eight sides, each vane checked against it
+    }
+
     // An HVAC script whose class also has text properties (connection type, cell library, ...), placed as Piping places it.
     static Bentley.ECObjects.Instance.IECInstance Hvac(string ecClass, string script, (string, double)[] values, params (string name, string value)[] texts)
     {
@@ -83,6 +105,15 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void AnInsulatedFlexibleConnectorKeepsItsBodyBesideItsInsulation()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var added = PlaceScript(Hvac("HVAC_FLEXIBLE_CONNECTOR", "HvacComponents.HvacFlexibleConnector", new[] { ("LENGTH", 10.0), ("MAIN_WIDTH", 20.0), ("MAIN_HEIGHT", 10.0),
+            ("RUN_WIDTH", 20.0), ("RUN_HEIGHT", 10.0), ("INSULATION_THICKNESS", 2.0) }, ("CONNECTION_TYPE", "RECTANGULAR")), out _);
+        Assert.Equal(new[] { "20", "24" }, added.Where(e => e.Type == "Surface").Take(2).Select(e => e.Properties["end1Width"]));   // the body, then the insulation 2 round it (then its end preps)
+    }
+
+    [Fact]
     public void AnOvalTeeBranchWhoseFlatMeetsTheRoundOfTheMainSitsFurtherAlongIt()
     {
         GasPortClass("OVAL_GAS_PORT");
@@ -97,5 +128,40 @@ public partial class ComponentLibraryTests
         // a branch narrower than high on a main wider than high: its flat (80 - 60) / 2 leaves the main's round (radius 100)
         // lower by 0.5, which the 45° branch carries 0.5 along the main
         Assert.Equal(0.5, Offset(60) - Offset(120), 2);
+    }
+
+    [Fact]
+    public void AnInsulatedDuctFittingDrawsItsJacketBesideItsBody()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var coupling = PlaceScript(Hvac("HVAC_COUPLING", "HvacComponents.HvacCoupling", new[] { ("LENGTH", 10.0), ("MAIN_WIDTH", 20.0), ("MAIN_HEIGHT", 10.0), ("RUN_WIDTH", 20.0), ("RUN_HEIGHT", 10.0),
+            ("MAIN_DIAMETER", 0.0), ("RUN_DIAMETER", 0.0), ("INSULATION_THICKNESS", 1.0) }, ("CONNECTION_TYPE", "RECTANGULAR"), ("COMPONENT_SHAPE", ""), ("SPECIFICATION", ""), ("MANUFACTURER", ""), ("DEVICE_TYPE_CODE", ""), ("DESCRIPTION", "")), out _);
+        Assert.Equal(new[] { "20", "22" }, coupling.Where(e => e.Type == "Surface").Take(2).Select(e => e.Properties["end1Width"]));   // the body, then the jacket round it
+        // a breech whose branches both run on and whose main doesn't: its jacket outline has eleven segments
+        var breech = PlaceScript(Piping("RECTANGULAR_BREECH", "HvacComponents.RectangularBreech", 0, ("MAIN_WIDTH", 20), ("MAIN_HEIGHT", 10), ("RUN_WIDTH", 20), ("RUN_HEIGHT", 8), ("BRANCH_WIDTH", 20), ("BRANCH_HEIGHT", 8),
+            ("BRANCH1_ANGLE", 45), ("BRANCH2_ANGLE", 45), ("BRANCH1_RADIUS", 10), ("BRANCH2_RADIUS", 10), ("BRANCH1_EXTENSION", 5), ("BRANCH2_EXTENSION", 5), ("MAIN_EXTENSION1", 0), ("MAIN_EXTENSION2", 0), ("INSULATION_THICKNESS", 1)), out _);
+        Assert.Equal(2, breech.Count(e => e.Type == "ProjectedSurface"));
+    }
+
+    [Fact]
+    public void ATakeoffFromARoundDuctGivesItsMainPortTheDuctsDiameter()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        foreach (var (ecClass, script) in new[] { ("ROUND_TO_RECT_TAKEOFF", "HvacComponents.RoundToRectangularTakeoff"), ("ROUND_TO_RECT_LATERAL", "HvacComponents.HvacRoundToRectangularLateral") })
+        {
+            PlaceScript(Piping(ecClass, script, 0, ("DUCT_DIAMETER", 300), ("MAIN_DIAMETER", 0), ("RUN_HEIGHT", 100), ("RUN_WIDTH", 200), ("LENGTH", 100), ("ANGLE", 45), ("RUN_CONNECTION_LENGTH", 0)), out var placed);
+            Assert.Equal(300, Assert.IsType<Bentley.Building.Mechanical.Components.RoundGasPort>(placed.Component.Ports[0]).Diameter);
+        }
+    }
+
+    [Fact]
+    public void ARoofCurbPitchedInPercentRisesThatPercentOfItsRun()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        var added = PlaceScript(Hvac("ROOF_CURB", "HvacComponents.RoofCurb", new[] { ("MAIN_WIDTH", 40.0), ("MAIN_HEIGHT", 30.0), ("HEIGHT", 20.0), ("OUTER_WIDTH", 0.0), ("OUTER_DEPTH", 0.0), ("CANT_HEIGHT", 0.0), ("RAISED_HEIGHT", 0.0) },
+            ("TYPE", ""), ("PITCH_TYPE", "PERCENT"), ("PITCH", "50"), ("CONNECTION_TYPE", "")), out _);
+        var roofSide = added.First(e => e.Type == "ProjectedSurface").Points.Where(p => p[2] < 30).ToList();   // its edge along the roof
+        Assert.Equal(0.5, (roofSide.Max(p => p[2]) - roofSide.Min(p => p[2])) / (roofSide.Max(p => p[0]) - roofSide.Min(p => p[0])), 9);
     }
 }

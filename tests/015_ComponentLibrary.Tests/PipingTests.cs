@@ -80,6 +80,14 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void AnExpanderFlangeIsInsulatedByItsThicknessAroundItsBody()
+    {
+        var added = PlaceScript(Piping("EXPANDER_FLANGE", "InlineDevices.Round.ExpanderFlange", 2, ("LENGTH", 20), ("INSULATION_THICKNESS", 2)), out _);
+        var insulation = added.Single(e => e.Properties.TryGetValue("graphicsType", out var t) && t == ((int)Bentley.Building.Mechanical.Components.BMdGraphicsType.Insulation).ToString());
+        Assert.Equal(new[] { "14", "14" }, new[] { insulation.Properties["end1Width"], insulation.Properties["end2Width"] });   // the body's 10, twice the thickness wider
+    }
+
+    [Fact]
     public void PlacingAHandwheelOnAValveDrawsItsOperator()
     {
         var added = PlaceScript(Piping("HANDWHEEL", "ValveOperator.Handwheel", 0, ("DIAMETER", 50), ("LENGTH", 80), ("ANGLE", 0)), out var placed);
@@ -114,5 +122,14 @@ public partial class ComponentLibraryTests
         var sweep = Session.ActiveModel.Elements.Skip(before).Single(e => e.Type == "Sweep");   // drawn along the path where it was drawn
         Assert.Equal(new[] { 10.0, 0, 0, 60, 0, 0, 60, 40, 0 }, sweep.Points.SelectMany(p => p).Select(v => System.Math.Round(v, 9) + 0.0));
         Assert.Equal(new[] { 60.0, 40, 0 }, new[] { placed.Ports[1].Location.X, placed.Ports[1].Location.Y, placed.Ports[1].Location.Z }.Select(v => System.Math.Round(v, 9) + 0.0));
+    }
+
+    [Fact]
+    public void AnInsulatedElbowWithTwoBranchesKeepsTheSizesOfItsPorts()
+    {
+        var added = PlaceScript(Piping("PIPE_ELBOW_DOUBLE_BRANCH", "Fittings.Round.PipeElbowDoubleBranch", 3, ("NOMINAL_DIAMETER", 10), ("NOMINAL_DIAMETER_BRANCH_END", 8),
+            ("DESIGN_LENGTH_CENTER_TO_OUTLET_END", 30), ("DESIGN_LENGTH_CENTER_TO_RUN_END", 30), ("DESIGN_LENGTH_CENTER_TO_BRANCH_END", 30), ("INSULATION_THICKNESS", 2)), out var placed);
+        Assert.Equal(new[] { 10.0, 8, 8 }, placed.Component.Ports.Select(p => ((Bentley.Building.Mechanical.Components.FluidPort)p).Diameter));
+        Assert.Equal(new[] { "8", "8", "12", "12" }, added.Where(e => e.Type == "Bend").Select(e => e.Properties["endWidth"]));   // the branches, then their jacket 2 thick
     }
 }
