@@ -54,6 +54,9 @@ public partial class ComponentLibraryTests
         Assert.Equal(30, main.Diameter);                                                  // the port on the main duct takes its diameter
         var cutter = added.Single(e => e.Properties.ContainsKey("cuttingToolSet"));       // the saddle is cut to the round duct
         Assert.Equal(((int)Bentley.Building.Mechanical.Components.BMdEndShape.Round).ToString(), cutter.Properties["end1Shape"]);
+        GasPortClass("RECTANGULAR_GAS_PORT");                                             // so does a round-to-rectangular takeoff's
+        PlaceScript(Piping("ROUND_TO_RECT_TAKEOFF", "HvacComponents.RoundToRectangularTakeoff", 0, ("DUCT_DIAMETER", 300), ("MAIN_DIAMETER", 0), ("RUN_HEIGHT", 100), ("RUN_WIDTH", 200), ("LENGTH", 100), ("ANGLE", 45), ("RUN_CONNECTION_LENGTH", 0)), out placed);
+        Assert.Equal(300, Assert.IsType<Bentley.Building.Mechanical.Components.RoundGasPort>(placed.Component.Ports[0]).Diameter);
     }
 
     [Fact]
@@ -141,18 +144,6 @@ public partial class ComponentLibraryTests
         var breech = PlaceScript(Piping("RECTANGULAR_BREECH", "HvacComponents.RectangularBreech", 0, ("MAIN_WIDTH", 20), ("MAIN_HEIGHT", 10), ("RUN_WIDTH", 20), ("RUN_HEIGHT", 8), ("BRANCH_WIDTH", 20), ("BRANCH_HEIGHT", 8),
             ("BRANCH1_ANGLE", 45), ("BRANCH2_ANGLE", 45), ("BRANCH1_RADIUS", 10), ("BRANCH2_RADIUS", 10), ("BRANCH1_EXTENSION", 5), ("BRANCH2_EXTENSION", 5), ("MAIN_EXTENSION1", 0), ("MAIN_EXTENSION2", 0), ("INSULATION_THICKNESS", 1)), out _);
         Assert.Equal(2, breech.Count(e => e.Type == "ProjectedSurface"));
-    }
-
-    [Fact]
-    public void ATakeoffFromARoundDuctGivesItsMainPortTheDuctsDiameter()
-    {
-        GasPortClass("ROUND_GAS_PORT");
-        GasPortClass("RECTANGULAR_GAS_PORT");
-        foreach (var (ecClass, script) in new[] { ("ROUND_TO_RECT_TAKEOFF", "HvacComponents.RoundToRectangularTakeoff"), ("ROUND_TO_RECT_LATERAL", "HvacComponents.HvacRoundToRectangularLateral") })
-        {
-            PlaceScript(Piping(ecClass, script, 0, ("DUCT_DIAMETER", 300), ("MAIN_DIAMETER", 0), ("RUN_HEIGHT", 100), ("RUN_WIDTH", 200), ("LENGTH", 100), ("ANGLE", 45), ("RUN_CONNECTION_LENGTH", 0)), out var placed);
-            Assert.Equal(300, Assert.IsType<Bentley.Building.Mechanical.Components.RoundGasPort>(placed.Component.Ports[0]).Diameter);
-        }
     }
 
     [Fact]
