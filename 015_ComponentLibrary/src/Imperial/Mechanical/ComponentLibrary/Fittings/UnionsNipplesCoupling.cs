@@ -52,6 +52,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             catch (Exception error)
             {
                 string strError = error.Message;
+                throw;
             }
             return elements;
         }
