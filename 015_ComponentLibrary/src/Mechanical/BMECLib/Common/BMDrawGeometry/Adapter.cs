@@ -48,8 +48,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             this.nominalDiameter = nominalDiameter;
             this.runDiameter = nominalDiameter;
             this.eccentricOffset = 0;
-            this.mainOffsetLength = 0;
-            this.runOffsetLength = 0;
+            this.mainOffsetLength = mainOffset;
+            this.runOffsetLength = runOffset;
+            this.compLength -= this.mainOffsetLength;
+            this.compLength -= this.runOffsetLength;
         }
 
         public Adapter(double compLength, double nominalDiameter, double runDiameter, double mainOffset, double runOffset)
