@@ -30,7 +30,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
             BMECApi bmApi = BMECApi.Instance;
             EndPrepTypeInfo epti = bmApi.GetEndPrepTypeInfo(port);
-            if (epti != null)
+            if (epti != null && epti.EndPrepScript != null)
             {
                 IEndPrepScript epScript = epti.EndPrepScript;
                 epScript.Insulation = component.GetPropertyValue("INSULATION_THICKNESS").DoubleValue;
