@@ -45,7 +45,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 midlength_a = Math.Sqrt(Math.Pow(m_baselength, 2) + Math.Pow(m_offset, 2));
                 double acosAngle = Math.Acos((m_baselength) / midlength_a);
                 acosAngle = Angle.RadiansToDegrees(acosAngle);
-                m_angle = acosAngle;
+                this.m_angle = m_angle = acosAngle;
             }
             m_tildangle = m_angle / 2;
         }
