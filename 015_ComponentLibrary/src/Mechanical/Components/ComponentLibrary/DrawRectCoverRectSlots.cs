@@ -72,7 +72,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 double temp = numStrips * stripThickness + numStrips * .0001;
                 if (temp > .5 * insideWidth)
                     numStrips = (int) (.5 * insideWidth / (stripThickness + .0001));
-                if (temp > .5 * insideHeight)
+                if (numStrips * stripThickness + numStrips * .0001 > .5 * insideHeight)
                     numStrips = (int) (.5 * insideHeight / (stripThickness + .0001));
                 List<ElementHolder> slots = GetRectSlots (insideWidth, insideHeight,
                     numStrips, stripThickness);
