@@ -151,6 +151,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             elements.AddRange(Create3DElements());
 
             creatingInsulation = false;
+            maindiameter -= 2 * dInsulationOffset;
+            mainPort.Diameter = maindiameter;
+            runPort.Diameter = maindiameter;
 
             if (elements != null)
                 SetTypeAndSymbology(ref elements, BMdGraphicsType.kInsulation);
