@@ -68,7 +68,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             double yOffset = m_radius - m_radius * Math.Cos(thetaRad);
 
             var cursor = new BMCursor();
-            cursor.Rotate(BMdCursorDirection.Right, thetaRad);
+            cursor.Rotate(BMdCursorDirection.Right, -thetaRad);
 
             DVector3d directionVector, orientationVector;
             directionVector = cursor.Orientation.GetColumn(0);
@@ -317,6 +317,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 {
                 m_run1_Height = m_main_Height;
                 _bmECObject.SetDoubleValue("RUN1_HEIGHT", m_run1_Height);
+                m_run1_Width = m_main_Width;
+                _bmECObject.SetDoubleValue("RUN1_WIDTH", m_run1_Width);
                 }
             if (m_run2_Height < minHeight)
                 {
