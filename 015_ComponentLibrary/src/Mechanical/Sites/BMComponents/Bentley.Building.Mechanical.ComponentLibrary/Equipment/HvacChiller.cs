@@ -227,7 +227,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             }
             else if (side.Equals("FRONT"))// Port Orientation Front
             {
-                connectLocation = DPoint3d.FromXYZ(sideOffset, -connectLength, bottomOffset);
+                connectLocation = DPoint3d.FromXYZ(sideOffset, 0, bottomOffset);
                 if (isPortLocation)
                 {
                     connectLocation.Y = connectLocation.Y - connectLength;
