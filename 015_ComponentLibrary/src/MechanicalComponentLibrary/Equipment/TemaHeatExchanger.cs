@@ -718,8 +718,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     }
 
                 // Set semi-ellipsoid height as 1/4 diameter
-                stationaryHeadHeight = isStationaryElliptical ? stationaryHeadDiameter / 4 : 0;
-                tailHeadHeight = isTailHeadElliptical ? tailHeadDiameter / 4 : 0;
+                stationaryHeadHeight = "B" == stationaryHeadType ? stationaryHeadDiameter / 4 : 0;
+                tailHeadHeight = ("M" == tailHeadType || "S" == tailHeadType || "T" == tailHeadType || "U" == tailHeadType) ? tailHeadDiameter / 4 : 0;
 
                 // Since rainbow allows more combinations than TEMA, fix some combinations
                 if ("D" == stationaryHeadType)
