@@ -291,10 +291,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             distVecA.NormalizeInPlace();
             distVecB.NormalizeInPlace();
             Angle dif = distVecA.AngleTo(ref distVecB);
-            if (branch1angle < dif.Radians)
+            if (branch1angle < dif.Radians && dif.Degrees + 0.001 <= 90)
                 {
                 //changing the angle in case the select angle cannot create a valid model
                 _bmECObject.SetDoubleValue("BRANCH1_ANGLE", dif.Degrees + 0.001);
+                branch1angle = (dif.Degrees + 0.001) * (System.Math.PI / 180);
                 return Create3DElements();
                 }
             //setting remaining points to proper location
@@ -332,9 +333,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             distVecC.NormalizeInPlace();
             distVecD.NormalizeInPlace();
             Angle dif2 = distVecC.AngleTo(ref distVecD);
-            if (branch2angle < dif2.Radians)
+            if (branch2angle < dif2.Radians && dif2.Degrees + .001 <= 90)
                 {
                 _bmECObject.SetDoubleValue("BRANCH2_ANGLE", dif2.Degrees+.001);
+                branch2angle = (dif2.Degrees + .001) * (System.Math.PI / 180);
                 return Create3DElements();
                 }
             //setting remaining points
