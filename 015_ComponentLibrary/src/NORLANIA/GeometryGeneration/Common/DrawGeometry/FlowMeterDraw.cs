@@ -121,10 +121,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                     connPortOrigPointDown.x -= m_meterLength;
                     connPortOrigPointDown.z -= m_meterHeight / 4;
 
-                    Cylindrical connPortUp = new Cylindrical(m_meterHeight / 4, m_meterHeight / 4, m_meterLength / 6, 0,
+                    Cylindrical connPortUp = new Cylindrical(m_connectionPortDiameter, m_connectionPortDiameter, m_connectionPortLength, 0,
                             connPortOrigPointUp, Bentley.Geometry.DVector3d.FromXYZ(-1, 0, 0));
 
-                    Cylindrical connPortDown = new Cylindrical(m_meterHeight / 4, m_meterHeight / 4, m_meterLength / 6, 0,
+                    Cylindrical connPortDown = new Cylindrical(m_connectionPortDiameter, m_connectionPortDiameter, m_connectionPortLength, 0,
                             connPortOrigPointDown, Bentley.Geometry.DVector3d.FromXYZ(-1, 0, 0));
 
                     allElements.AddRange(connPortUp.Create3DElements());
