@@ -71,6 +71,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         public override List<Bentley.Building.Mechanical.Components.ElementHolder> Create3DElements()
         {
             List<ElementHolder> allElements = new List<ElementHolder>();
+            double savedLowerChamberHeight = this.lowerChamberHeight, savedUpperChamberHeight = this.upperChamberHeight, savedGaugeHeight = this.gaugeHeight;
 
             try
             {
@@ -258,6 +259,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             catch(Exception e)
             {
             }
+
+            this.lowerChamberHeight = savedLowerChamberHeight;
+            this.upperChamberHeight = savedUpperChamberHeight;
+            this.gaugeHeight = savedGaugeHeight;
 
             return allElements;
         }
