@@ -79,8 +79,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
         if (pv2 != null && pv2.IsNull)
         {
             string defaultLength = BMECInstanceManager.FindConfigVariableName("OPM_DEFAULT_WELD_LENGTH");
-            double length = double.Parse(defaultLength, System.Globalization.NumberFormatInfo.InvariantInfo);
-            pv2.DoubleValue = length;
+            if (!string.IsNullOrEmpty(defaultLength))
+            {
+                double length = double.Parse(defaultLength, System.Globalization.NumberFormatInfo.InvariantInfo);
+                pv2.DoubleValue = length;
+            }
         }
 
         if (pv != null && !pv.IsNull && pv.StringValue.Contains("FIT"))
