@@ -118,7 +118,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 end1.Width = m_run_Width + (2D * _insulationThickness);
                 end1.Depth = m_run_Height + (2d * _insulationThickness);
                 end1.Shape = BMdEndShape.Rectangle;
-                z = m_rise;
+                z = (m_main_Height - m_run_Height) * 0.5 + m_rise;
                 var origin = DPoint3d.FromXYZ(0, 0, z);
                 Gelement.AddSurface(end, end1, origin, BMdGraphicsType.Insulation, BMdComponentType.Other, m_length);
             }
@@ -544,11 +544,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 }
                 z = m_main_Height * 0.5;
                 x = m_mitreL_12;
-                points[pointer++] = DPoint3d.FromXYZ(x, y, z);
+                points[pointer] = DPoint3d.FromXYZ(x, y, z);
                 if (m_mitreL_12 > eps)
                 {
                     x = 0;
-                    points[pointer] = DPoint3d.FromXYZ(x, y, z);
+                    points[++pointer] = DPoint3d.FromXYZ(x, y, z);
                 }
                 for (int i = 0; i < pointer; i++)
                 {
@@ -1368,7 +1368,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             if (Math.Abs(this.m_rise) > this.m_length )
             {
-                this.m_rise = m_length;
+                this.m_rise = Math.Sign(this.m_rise) * m_length;
                 this._bmECObject.SetDoubleValue("RISE_OFFSET", this.m_rise);
             }
             if (this.m_radius_11 < 0)
