@@ -91,8 +91,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                     pipeDiameter += insulationThickness * 2;
                     }
 
-                //  insulatation thickness to be subtracted to arrive at the pad thickness.
-                padThickness = padDistance - pipeDiameter * .5 - insulationThickness;
+                //  radius including insulatation thickness to be subtracted to arrive at the pad thickness.
+                padThickness = padDistance - pipeDiameter * .5;
 
                 if (padThickness <= 0)
                     {
