@@ -106,8 +106,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 VerticalPlateHeight -= PlateThickness; //Because total plate height. We need to subtract base plate from total height  
 
                 ZPosForExtrusion = new double[2];
-                ZPosForExtrusion[0] = VerticalPlateHeight + (pipeDiameter * .5) - Math.Sqrt(Math.Pow(pipeDiameter * .5, 2) - Math.Pow(((BasePlateWidth / 2) * .7), 2));
-                ZPosForExtrusion[1] = VerticalPlateHeight + (pipeDiameter * .5) - Math.Sqrt(Math.Pow(pipeDiameter * .5, 2) - Math.Pow(((BasePlateWidth * .25) * .7), 2));
+                ZPosForExtrusion[0] = VerticalPlateHeight + (pipeDiameter * .5) - Math.Sqrt(Math.Max(0.0, Math.Pow(pipeDiameter * .5, 2) - Math.Pow(((BasePlateWidth / 2) * .7), 2)));
+                ZPosForExtrusion[1] = VerticalPlateHeight + (pipeDiameter * .5) - Math.Sqrt(Math.Max(0.0, Math.Pow(pipeDiameter * .5, 2) - Math.Pow(((BasePlateWidth * .25) * .7), 2)));
                 }
             catch (System.Exception)
                 {
