@@ -473,8 +473,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
             try
             {
-                compLength -= mainOffsetLength;
-                compLength -= runOffsetLength;
+                double length = compLength - mainOffsetLength;
+                length -= runOffsetLength;
                 DPoint3d mainEnd = DPoint3d.FromXYZ(0.0, 0.0, depth / 2.0);
                 double eOffset = -1 * eccentricOffset;
                 Channel c;
@@ -490,7 +490,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                     mainEnd = DPoint3d.FromXYZ(mainOffsetLength, 0.0, depth / 2.0);
                 }
 
-                c = new Channel(nominalWidth, runWidth, depth, compLength, eOffset, mainEnd, DVector3d.FromXYZ(1, 0, 0));
+                c = new Channel(nominalWidth, runWidth, depth, length, eOffset, mainEnd, DVector3d.FromXYZ(1, 0, 0));
                 newElements = c.Create3DElements();
 
                 if (newElements != null)
@@ -498,7 +498,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
                 if (runOffsetLength > .001)
                 {
-                    mainEnd = DPoint3d.FromXYZ(mainOffsetLength + compLength, eOffset, depth / 2.0);
+                    mainEnd = DPoint3d.FromXYZ(mainOffsetLength + length, eOffset, depth / 2.0);
                     c = new Channel(runWidth, runWidth, depth, runOffsetLength, 0, mainEnd, DVector3d.FromXYZ(1, 0, 0));
                     newElements = c.Create3DElements();
 
@@ -513,7 +513,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
                 mainEnd = DPoint3d.FromXYZ(0, 0, 0);
                 // Centerline
-                ElementHolder centerLine = bmApp.CreateLineElement(mainEnd, DPoint3d.FromXYZ(mainOffsetLength + compLength + runOffsetLength, eOffset, 0));
+                ElementHolder centerLine = bmApp.CreateLineElement(mainEnd, DPoint3d.FromXYZ(mainOffsetLength + length + runOffsetLength, eOffset, 0));
                 if (centerLine != default)
                 {
                     centerLine.LineWeight = 1;
