@@ -182,6 +182,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 {
                     m_length = 60;
                     _bmECObject.SetDoubleValue("LENGTH", m_length);
+                    setFittingDefaults();
                 }
 
                 if (contructionConfig.ToLower().Contains("doublewall"))
