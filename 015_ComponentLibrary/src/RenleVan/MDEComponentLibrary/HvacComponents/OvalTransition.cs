@@ -359,8 +359,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                                     //no nothing
                                     break;
                             }
-                            _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOR-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString());
-                            _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval concentric reducer");
+                            if (sTType == "CONCENTRIC")
+                            {
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOR-" + m_main_Width.ToString() + "-" + m_main_Height.ToString() + "-" + m_run_Width.ToString() + "-" + m_run_Height.ToString());
+                                _bmECObject.SetStringValue("DESCRIPTION", "Oval to oval concentric reducer");
+                            }
 
                         }
 
