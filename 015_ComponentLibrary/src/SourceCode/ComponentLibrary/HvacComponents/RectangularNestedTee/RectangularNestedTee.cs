@@ -132,7 +132,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 run1Radius = 0.0;
                 SetPropertyAsDouble("RUN1_RADIUS", run1Radius);
             }
-            if (run1Radius == 0.0 && run1ThroatLength1 > 0.0 && run1ThroatLength2 > 0.0)
+            if (run1Radius == 0.0 && !(run1ThroatLength1 > 0.0 && run1ThroatLength2 > 0.0))
             {
                 run1ThroatLength1 = run1ThroatLength2 = 6.0;
             }
@@ -142,7 +142,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 run3Radius = 0.0;
                 SetPropertyAsDouble("RUN3_RADIUS", run3Radius);
             }
-            if (run3Radius == 0.0 && run3ThroatLength1 > 0.0 && run3ThroatLength2 > 0.0)
+            if (run3Radius == 0.0 && !(run3ThroatLength1 > 0.0 && run3ThroatLength2 > 0.0))
             {
                 run3ThroatLength1 = run3ThroatLength2 = 6.0;
             }
@@ -773,10 +773,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     gatheredElement.AddProjectedSurfaceWithFaceRemoval(shapeElement, shapefinalPoints, BMdGraphicsType.Surface,
                                                                                    BMdComponentType.Solid, height, DPoint3d.FromXYZ(0, 0, 1));
 
-                    shapefinalPoints[1] = run2Port.Location;
-                    shapeElement = _app.CreateShapeElement(shapePoints1);
-                    gatheredElement.AddProjectedSurfaceWithFaceRemoval(shapeElement, shapefinalPoints, BMdGraphicsType.Surface,
-                                                                                   BMdComponentType.Solid, height, DPoint3d.FromXYZ(0, 0, 1));
+                    if (mainWidth2 > 0.0)
+                    {
+                        shapefinalPoints[1] = run2Port.Location;
+                        shapeElement = _app.CreateShapeElement(shapePoints1);
+                        gatheredElement.AddProjectedSurfaceWithFaceRemoval(shapeElement, shapefinalPoints, BMdGraphicsType.Surface,
+                                                                                       BMdComponentType.Solid, height, DPoint3d.FromXYZ(0, 0, 1));
+                    }
 
                     shapefinalPoints[1] = run3Port.Location;
                     shapeElement = _app.CreateShapeElement(shapePoints3);
