@@ -89,7 +89,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
 
                 Bentley.Geometry.DVector3d Y = new Bentley.Geometry.DVector3d (0, 0, 1);
 
-                Torus semiCircleElbow = new Torus (this.m_radius, branchDiameter / 2, Bentley.Geometry.Angle.FromDegrees (this.sweepAngle), Bentley.Geometry.DPoint3d.Zero, this.direction, Y);
+                Torus semiCircleElbow = new Torus (this.m_radius, branchDiameter / 2, Bentley.Geometry.Angle.FromDegrees (this.sweepAngle), Bentley.Geometry.DPoint3d.Zero, new Bentley.Geometry.DVector3d (1, 0, 0), Y);
 
                 List<ElementHolder> tempElemList = semiCircleElbow.Create3DElements ();
 
