@@ -34,7 +34,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     [BMechAttribute("COIL_TYPE", "Coil Type")]
     [BMechAttribute("COIL_OD", "Coil Outer Diameter/Width", BMdAttrDataType.Distance)]
     [BMechAttribute("COIL_OFFSET", "Coil Offset", BMdAttrDataType.Distance)]
-    [BMechAttribute("COIL_CONNECTION_SIDE", "Coil Connection Side", BMdAttrDataType.Distance)]
+    [BMechAttribute("COIL_CONNECTION_SIDE", "Coil Connection Side")]
     [BMechAttribute("COIL_CONNECTION_OFFSET", "Coil Connection Offset", BMdAttrDataType.Distance)]
 
     public class SingleInletVariableAirVolumeDevice : HvacComponent
