@@ -15,7 +15,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 
         public PadPlate(double length, double breadth, double height) : this(length, breadth, height, DPoint3d.Zero, DVector3d.UnitY) { }
 
-        public PadPlate(double length, double breadth, double height, double eccentricOffSet, double radius, double thickness) : this(length, breadth, DPoint3d.Zero, DVector3d.UnitY) { }
+        public PadPlate(double length, double breadth, double height, double eccentricOffSet, double radius, double thickness) : this(length, breadth, DPoint3d.Zero, DVector3d.UnitY) { this.height = height; this.eccentricOffSet = eccentricOffSet; this.radius = radius; this.thickness = thickness; }
 
         public PadPlate(double length, double radius, double thickness, DPoint3d location, DVector3d direction) {
             this.bmApp = new BMApplication();
