@@ -394,7 +394,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
 
             if (bDrawInsulation) {
                 if (this.insulationThickness > 0.001) {
-                    diameter = diameter + this.insulationThickness;
+                    diameter = diameter + 2 * this.insulationThickness;
 
                 } else {
                     return null;
@@ -416,6 +416,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
         }
 
         private System.Collections.Generic.List<Bentley.Building.Mechanical.Components.ElementHolder> DrawNozzleLocaterGraphics() {
+            System.Collections.Generic.List<Bentley.Building.Mechanical.Components.ElementHolder> locaterElements = new System.Collections.Generic.List<Bentley.Building.Mechanical.Components.ElementHolder>();
 
             try {
                 elements.Clear();
@@ -425,7 +426,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
                 double radius = mainDiameter / 2;
                 Equipment.Ellipse ellipseEquipment = new Equipment.Ellipse(mainDiameter / 2, mainDiameter / 2, Bentley.Geometry.DPoint3d.Zero);
 
-                this.elements.AddRange(ellipseEquipment.Create3DElements());
+                locaterElements.AddRange(ellipseEquipment.Create3DElements());
 
                 // Draw a line from center through the direction of the port.
                 using (Components.BMApplication bmApp = new Components.BMApplication()) {
@@ -440,13 +441,13 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles {
                     Components.ElementHolder lineElementHolder = bmApp.CreateLineElement(startPoint, endPoint);
 
                     if (lineElementHolder != null) {
-                        elements.Add(lineElementHolder);
+                        locaterElements.Add(lineElementHolder);
                     }
                 }
             } catch (System.Exception) {
             }
 
-            return elements;
+            return locaterElements;
         }
 
         public override void Setup() {
