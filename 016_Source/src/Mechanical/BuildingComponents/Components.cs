@@ -726,14 +726,14 @@ namespace Bentley.Building.Mechanical.Components
             List<ElementHolder> element_vector = new List<ElementHolder>();
             element_vector.Add(element);
 
-            element_vector = this.TranslateElement(element_vector, rotation, location);
+            List<ElementHolder> translated = new List<ElementHolder>(this.TranslateElement(element_vector, rotation, location));
 
             element_vector.Clear();
 
             if (element_vector is IDisposable)
                 ((IDisposable)element_vector).Dispose();
 
-            return element_vector;
+            return translated;
             }
 
         #endregion
