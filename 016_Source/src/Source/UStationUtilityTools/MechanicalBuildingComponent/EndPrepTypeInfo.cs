@@ -42,7 +42,7 @@ namespace Bentley.Building.Mechanical.Components
         {
             get
             {
-                return endPrepTypeInstance.ClassDefinition.Name;
+                return endPrepTypeInstance != null ? endPrepTypeInstance.ClassDefinition.Name : endPrepTypeClassName;
             }
         }
 
