@@ -70,7 +70,7 @@ namespace Bentley.Building.Mechanical.Components
     
     public IECInstance Instance {
       get { return _instance; }
-      set { _instance = value; }
+      set { _instance = value; _findConnectedPort = null; }
     }
 
 		public int getIntValue(string propName)
