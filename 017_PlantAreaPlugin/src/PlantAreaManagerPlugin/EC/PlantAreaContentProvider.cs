@@ -635,9 +635,9 @@ namespace Bentley.Plant.PlantAreaBrowser
                 basePoint.Y = (element.Range.High.Y + element.Range.Low.Y) / 2;
                 basePoint.Z = (element.Range.High.Z + element.Range.Low.Z) / 2;
                 Bentley.Interop.MicroStationDGN.Matrix3d rotMatrix = new Bentley.Interop.MicroStationDGN.Matrix3d();
-                rotMatrix.RowX.X = rotMatrix.RowX.Y = rotMatrix.RowX.Z = 0;
-                rotMatrix.RowY.X = rotMatrix.RowY.Y = rotMatrix.RowY.Z = 0;
-                rotMatrix.RowZ.X = rotMatrix.RowZ.Y = rotMatrix.RowZ.Z = 0;
+                rotMatrix.RowX.Y = rotMatrix.RowX.Z = 0; rotMatrix.RowX.X = 1;
+                rotMatrix.RowY.X = rotMatrix.RowY.Z = 0; rotMatrix.RowY.Y = 1;
+                rotMatrix.RowZ.X = rotMatrix.RowZ.Y = 0; rotMatrix.RowZ.Z = 1;
 
                 Bentley.Interop.MicroStationDGN.TextElement  te = app.CreateTextElement1(null, Bentley.Plant.Utilities.SchemaUtilities.GetDisplayNameForECInstance(m_ECInstace), ref basePoint, ref rotMatrix);
                 Bentley.Interop.MicroStationDGN.TextStyle currentStyle = null;
