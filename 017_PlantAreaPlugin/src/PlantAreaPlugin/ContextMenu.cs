@@ -205,7 +205,7 @@ namespace Bentley.Plant.PlantAreaBrowser
                 if (PlantAreaContentProvider.CurrentSelectedNode != null)
                     selectedInstance = PlantAreaContentProvider.CurrentSelectedNode.IECInstance;
 
-                if (selectedInstance == null && commandID == CMD_ADD_ROOT_OBJECT)
+                if (commandID == CMD_ADD_ROOT_OBJECT)
                 {
                     IECClass classToAddTo = m_Utils.GetVolumeClass();
 
