@@ -124,7 +124,7 @@ namespace Bentley.Plant.TypeConverters
             {
                 string strMatch = match.Value;
                 objProp = ((IECValueContainer)propVal.Instance).GetPropertyValue(strMatch);
-                lstWhrClauseProp.Add(strMatch, objProp);
+                lstWhrClauseProp[strMatch] = objProp;
             }
             return lstWhrClauseProp;
         }
