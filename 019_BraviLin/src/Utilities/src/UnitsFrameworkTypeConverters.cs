@@ -31,6 +31,8 @@ namespace Bentley.Plant.TypeConverters
             // handler. When user changes the value of a Specification property in Property Grid
             IECPropertyValue specVal = ((IECValueContainer) propVal.Instance).GetPropertyValue ("SPECIFICATION");
             string specValue = (null == specVal || specVal.IsNull) ? string.Empty : specVal.StringValue;
+            propVal.Instance.ECPropertyValueChanged -= new ECPropertyValueChangedHandler ((Instance_ECPropertyValueChanged));
+            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler ((Instance_ECPropertyValueChanged));
             // Do not fill out the values, if it is already filled out.
             if (lastSpec == specValue)
             {
@@ -39,7 +41,6 @@ namespace Bentley.Plant.TypeConverters
 
             values.Clear();
             lastSpec = specValue;
-            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler ((Instance_ECPropertyValueChanged));
             System.Collections.ArrayList sizes = DatabaseUtilities.SpecReader.GetSizes(specValue);
        
             if(sizes.Count > 0)
@@ -195,6 +196,10 @@ namespace Bentley.Plant.TypeConverters
 
         public override object ConvertFromString (IECPropertyValue propVal, ECEnumerablePropertyDescriptor propertyDescriptor, int coordinateIndex, System.Globalization.CultureInfo culture, string value)
         {
+            if (m_dStateList.Count == 0)
+            {
+                m_dStateList = m_pwDStateProvider.DesignStates;
+            }
             if (value == null || (value.Trim () == "" && m_dStateList.Count == 0))
             {
                 //Design States is not mandatory property. Design store does not have any states. Return the incoming value

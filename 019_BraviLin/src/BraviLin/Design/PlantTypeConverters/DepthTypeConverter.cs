@@ -32,13 +32,14 @@ namespace Bentley.Plant.TypeConverters
             IECPropertyValue widthValue = ((IECValueContainer)propVal.Instance).GetPropertyValue("NOMINAL_DIAMETER");
             string width = widthValue.IsNull ? string.Empty : widthValue.StringValue;
 
+            propVal.Instance.ECPropertyValueChanged -= new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
+            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
             if (lastSpec == spec && lastWidth == width)
                 return false;
 
             values.Clear();
             lastSpec = spec;
             lastWidth = width;
-            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
 
             string lookAtColumn = "CABLETRAY_COMPONENT.DEPTH";
             string searchCondition = "[NOMINAL_DIAMETER] = " + width.ToString();

@@ -21,12 +21,13 @@ namespace Bentley.Plant.TypeConverters
         {
             IECPropertyValue specValue = ((IECValueContainer)propVal.Instance).GetPropertyValue("SPECIFICATION");
             string spec = ((specValue == null) || (specValue.IsNull)) ? string.Empty : specValue.StringValue;
+            propVal.Instance.ECPropertyValueChanged -= new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
+            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
             if (lastSpec == spec)
                 return false;
 
             values.Clear();
             lastSpec = spec;
-            propVal.Instance.ECPropertyValueChanged += new ECPropertyValueChangedHandler(Instance_ECPropertyValueChanged);
 
             ArrayList lstSize = DatabaseUtilities.SpecReader.GetHVACSizes(spec, "MAIN_HEIGHT");
             for (int i = 0; i < lstSize.Count; i++)
