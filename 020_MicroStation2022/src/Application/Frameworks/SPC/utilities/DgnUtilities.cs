@@ -259,7 +259,7 @@ namespace Bentley.Plant.Utilities
                     foreach (IECPropertyValue pv in ecInst)
                     {
                        
-                        if ("datetime" == pv.Type.Name.ToLower())
+                        if ("datetime" == pv.Type.Name.ToLower() && !pv.IsNull && !string.IsNullOrEmpty(pv.StringValue))
                         {
                             System.DateTime dt = System.DateTime.Parse(pv.StringValue);
                             stringInstance += "<" + pv.Property.Name + ">" + dt.Ticks + "</" + pv.Property.Name + ">" + Environment.NewLine;
@@ -275,7 +275,7 @@ namespace Bentley.Plant.Utilities
                         }
                         else
                         {
-                            stringInstance += "<" + pv.Property.Name + ">" + pv.StringValue + "</" + pv.Property.Name + ">" + Environment.NewLine;
+                            stringInstance += "<" + pv.Property.Name + ">" + System.Security.SecurityElement.Escape(pv.StringValue) + "</" + pv.Property.Name + ">" + Environment.NewLine;
                         }
                     }
 
@@ -311,7 +311,7 @@ namespace Bentley.Plant.Utilities
                     relationshipInst += string.Format("<{0} instanceID=\"{1}\" xmlns=\"OpenPlant_3D.01.07\"> ", ecInst.ClassDefinition.Name, ecInst.InstanceId) + Environment.NewLine;
                     foreach (IECPropertyValue pv in ecInst)
                     {
-                            relationshipInst += "<" + pv.Property.Name + ">" + pv.StringValue + "</" + pv.Property.Name + ">" + Environment.NewLine;
+                            relationshipInst += "<" + pv.Property.Name + ">" + System.Security.SecurityElement.Escape(pv.StringValue) + "</" + pv.Property.Name + ">" + Environment.NewLine;
                         
                     }
                     relationshipInst += "</" + ecInst.ClassDefinition.Name + ">" + Environment.NewLine;
