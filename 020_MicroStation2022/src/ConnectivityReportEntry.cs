@@ -95,7 +95,7 @@ namespace Bentley.Plant.Utilities
 				return "";
 
 			StringBuilder status = new StringBuilder();
-			string jointType = Joint["TYPE"].StringValue;
+			string jointType = Joint != null ? Joint["TYPE"].StringValue : "";
 			ArrayList requiredFasteners = JointValidation.GetFastenerListForJoint(jointType);
 
 			status.Append(LocalizableStrings.FastenerFound + "'");
