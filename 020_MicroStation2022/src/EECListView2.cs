@@ -149,7 +149,7 @@ namespace Bentley.Plant.Utilities
 			
 			
 			IECProperty ecBusinessKeyProperty = SchemaUtilities.GetBusinessKeyForClass(_ECClass);
-			string propName = ecBusinessKeyProperty.Name;
+			string propName = ecBusinessKeyProperty != null ? ecBusinessKeyProperty.Name : "";
 		}
 
 		private void EnhancedECListView2_FormatRow(object sender, FormatRowEventArgs e)
@@ -489,9 +489,9 @@ namespace Bentley.Plant.Utilities
 		{
 			ArrayList MRUOptions = GetLastUsedSettings(ecClass);
 
-			if (ExtraProperty != "" && MRUOptions.Contains(ExtraProperty) == false)
+			if (ExtraProperty != "" && IsPropertyLastUsed(MRUOptions, ExtraProperty) == false && ecClass[ExtraProperty] != null)
 			{
-				MRUOptions.Add(ExtraProperty);
+				MRUOptions.Add(new ECPropertyData(ecClass, ecClass[ExtraProperty]));
 			}
 			
 			for (int i = 0; i < MRUOptions.Count;i++)
