@@ -88,7 +88,7 @@ namespace Bentley.Plant.Utilities
                 //Hide all plant properties for multiselection (VSTFS 304695)
                 if (instanceListSet.Count > 1)
                 {
-                    IECClass plantClass = SchemaUtilities.PlantSchema.GetClass(propertyValue.Property.ClassDefinition.Name);
+                    IECClass plantClass = SchemaUtilities.PlantSchema.GetClass(prop.ClassDefinition.Name);
                     if (plantClass == null)
                         return retValue;
 
