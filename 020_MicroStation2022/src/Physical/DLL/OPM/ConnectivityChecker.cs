@@ -149,7 +149,7 @@ namespace Bentley.Plant.Utilities
                 else
                 {
                     //no base class is specified, proceed with performing the default checks.
-                    if (!SchemaUtilities.IsPipingComponent(instance) && !SchemaUtilities.IsNozzle(instance) && CheckTrays && !SchemaUtilities.IsTrayComponent(instance))
+                    if (!SchemaUtilities.IsPipingComponent(instance) && !SchemaUtilities.IsNozzle(instance) && (!CheckTrays || !SchemaUtilities.IsTrayComponent(instance)))
                     {
                         continue;
                     }
