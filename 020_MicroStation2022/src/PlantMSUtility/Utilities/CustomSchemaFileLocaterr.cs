@@ -60,7 +60,7 @@ namespace Bentley.Plant.Utilities
                                  );
               reader = new ECSchemaXmlStreamReader(fileStream);
               schema = reader.Deserialize();
-              m_schemas.Add(schemaName + versionMajor.ToString() + versionMinor.ToString(), schema);
+              m_schemas.Add(schemaName + versionMajor.ToString() + versionMinor.ToString() + matchType.ToString(), schema);
             }
             catch (Exception e)
             {
@@ -97,7 +97,7 @@ namespace Bentley.Plant.Utilities
     {
       IECSchema schema = null;
 
-      m_schemas.TryGetValue(schemaName + versionMajor.ToString() + versionMinor.ToString(), out schema);
+      m_schemas.TryGetValue(schemaName + versionMajor.ToString() + versionMinor.ToString() + matchType.ToString(), out schema);
       if(null == schema)
       {
           schema = locateSchemaByFile(
