@@ -40,6 +40,9 @@ namespace Bentley.Plant.Utilities
             catch (FormatException)
             {
             }
+            catch (OverflowException)
+            {
+            }
             return iReturn;
         }
 
