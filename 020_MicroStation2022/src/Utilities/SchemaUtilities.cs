@@ -926,7 +926,7 @@ namespace Bentley.Plant.Utilities
                 }
             }
 
-            if (strName != "")
+            if (strName == "")
             {
                 strName = (ecInstance).ToString();
             }
