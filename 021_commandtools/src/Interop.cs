@@ -34,6 +34,11 @@ namespace Bentley.Ustn.Events
     unsafe private void FreeButtonEvent ()
       {
       MarshalingHelper.FreeNativeStruct (_buttonEvent);
+      if (null != _viewport)
+        {
+        MarshalingHelper.FreeNativeStruct (_viewport);
+        _viewport = null;
+        }
       }
 
     unsafe public virtual Bentley.Ustn.Native.IViewport* Viewport {
@@ -498,8 +503,8 @@ namespace Bentley.MicroStation.Tools
 
     public virtual unsafe void OnDecorateScreen (Bentley.Ustn.Viewport* vp)
         {
-        raise_DecorateScreenEvent (this,
-            new Bentley.Ustn.Events.ViewportEventArgs (vp));              
+        using (var args = new Bentley.Ustn.Events.ViewportEventArgs (vp))
+          raise_DecorateScreenEvent (this, args);
         }
 
     public virtual unsafe bool OnResetButton (Bentley.Ustn.MstnButtonEvent* ev)
@@ -520,8 +525,8 @@ namespace Bentley.MicroStation.Tools
 
     public virtual unsafe bool OnModelMotion (Bentley.Ustn.MstnButtonEvent* ev)
       {
-      raise_ModelMotionEvent (this,
-          new Bentley.Ustn.Events.ButtonEventArgs (ev));              
+      using (var args = new Bentley.Ustn.Events.ButtonEventArgs (ev))
+        raise_ModelMotionEvent (this, args);
           
       return true;
       }
@@ -568,8 +573,8 @@ namespace Bentley.MicroStation.Tools
 
     public virtual unsafe void OnComplexDynamics (Bentley.Ustn.MstnButtonEvent* ev)
       {
-        raise_ComplexDynamicsEvent (this,
-            new Bentley.Ustn.Events.ButtonEventArgs (ev));
+        using (var args = new Bentley.Ustn.Events.ButtonEventArgs (ev))
+          raise_ComplexDynamicsEvent (this, args);
       }
 
     public virtual bool OnModifierKeyTransition (bool wentDown, int key)
