@@ -173,7 +173,7 @@ namespace OPMCommon
     public class OPMConstantLists
     {
 
-        // For avoiding ArrayList Recreation.
+        // Shared list instance.
         public static ArrayList list = new ArrayList();
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.NONE);
                 list.Add(OPMConstants.HEMISPHERICAL);
                 list.Add(OPMConstants.SEMI_ELLIPTICAL);
@@ -198,7 +198,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.NONE);
                 list.Add(OPMConstants.HEMISPHERICAL);
                 list.Add(OPMConstants.SEMI_ELLIPTICAL);
@@ -213,7 +213,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.CONE);
                 list.Add(OPMConstants.DOME);
                 list.Add(OPMConstants.FLAT);
@@ -229,7 +229,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.NONE);
                 list.Add(OPMConstants.ROUND);
                 list.Add(OPMConstants.SQUARE); ;
@@ -245,7 +245,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.RECTANGULAR);
                 list.Add(OPMConstants.ROUND);
 
@@ -258,7 +258,7 @@ namespace OPMCommon
         {
             get
             {
-                list.Clear();
+                ArrayList list = new ArrayList();
                 list.Add(OPMConstants.END);
                 list.Add(OPMConstants.SIDE);
                 list.Add(OPMConstants.TOP);
