@@ -67,6 +67,18 @@ public partial class ComponentLibraryTests
         Assert.Equal(-55, outlet.Location.X, 9);   // 5 out of the left face (half the depth), where the left outlets are drawn
         Assert.NotEmpty(added);
     }
+
+    [Fact]
+    public void AnEvaporativeChillerPutsItsFrontConnectionsOnItsFrontFace()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        var sides = new[] { "CHILLED_WATER_IN", "CHILLED_WATER_OUT", "DRAIN", "ELECTRIC_SUPPLY", "CONTROL" }.Select(n => (n + "_CONNECTION_SIDE", "FRONT")).ToArray();
+        var added = PlaceScript(Hvac("HVAC_EVAPORATIVE_CHILLER", "Equipment.HvacEvaporativeChiller", new[] { ("WIDTH", 100.0), ("HEIGHT", 80.0), ("LENGTH", 200.0),
+            ("CHILLED_WATER_IN_DIAMETER", 10.0), ("CHILLED_WATER_IN_SIDE_OFFSET", 50.0), ("CHILLED_WATER_IN_BOTTOM_OFFSET", 20.0) }, sides), out var placed);
+        var chilledIn = placed.Component.Ports.Single(p => p.ID == 1);
+        Assert.Equal(-101.6, chilledIn.Location.Y, 9);   // its connection, 4 in (101.6) long, out of the front face at Y 0
+        Assert.NotEmpty(added);
+    }
 }
 
 public partial class ComponentLibraryTests

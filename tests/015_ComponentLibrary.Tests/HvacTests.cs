@@ -155,4 +155,67 @@ public partial class ComponentLibraryTests
         var roofSide = added.First(e => e.Type == "ProjectedSurface").Points.Where(p => p[2] < 30).ToList();   // its edge along the roof
         Assert.Equal(0.5, (roofSide.Max(p => p[2]) - roofSide.Min(p => p[2])) / (roofSide.Max(p => p[0]) - roofSide.Min(p => p[0])), 9);
     }
+
+    [Fact]
+    public void AnOvalWyeTurnsItsRunPortUpAndItsBranchDownAndSizesItsRunAsItsMain()
+    {
+        GasPortClass("OVAL_GAS_PORT");
+        var added = PlaceScript(Piping("OVAL_WYE1", "HvacComponents.OvalWye1", 0, ("ANGLE1", 45), ("ANGLE2", 45), ("CENTERLINE_OFFSET", 0), ("RADIUS", 30), ("MAIN_WIDTH", 40), ("MAIN_HEIGHT", 20),
+            ("RUN1_WIDTH", 30), ("RUN1_HEIGHT", 20), ("RUN2_WIDTH", 20), ("RUN2_HEIGHT", 10)), out var placed);
+        var ports = placed.Component.Ports.Cast<Bentley.Building.Mechanical.Components.OvalGasPort>().ToList();
+        Assert.True(ports[1].Direction.Z > 0.5);    // the run bends up, away from the main
+        Assert.True(ports[2].Direction.Z < -0.5);   // the branch bends down
+        Assert.Equal(40, ports[1].Width);           // the run takes the main's size, written back
+        Assert.Equal(40, placed.GetDoubleValue("RUN1_WIDTH"));
+        Assert.NotEmpty(added);
+    }
+
+    [Fact]
+    public void AnInsulatedFlexibleDuctKeepsItsPortsAtItsDiameter()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        var duct = Piping("HVAC_FLEXIBLE_DUCT", "HvacComponents.HvacFlexibleDuct", 0, ("MAIN_DIAMETER", 20), ("RIDGE_DISTANCE", 5), ("LENGTH", 0), ("INSULATION_THICKNESS", 2));
+        var placed = new BMECObject(duct);
+        placed.Component.Setup();   // as the route tool hands it the path drawn, once set up
+        using (var app = new Bentley.Building.Mechanical.Components.BMApplication())
+            ((Bentley.Building.Mechanical.Components.IFlexible)placed.Component).PathElement = app.CreateLineStringElement(new[] {
+                Bentley.Geometry.DPoint3d.FromXYZ(0, 0, 0), Bentley.Geometry.DPoint3d.FromXYZ(60, 0, 0), Bentley.Geometry.DPoint3d.FromXYZ(60, 40, 0) });
+        Assert.Equal(0, placed.Create());
+        Assert.Equal(new[] { 20.0, 20 }, placed.Component.Ports.Select(p => ((Bentley.Building.Mechanical.Components.RoundGasPort)p).Diameter));   // not the jacket's 24
+    }
+
+    [Fact]
+    public void ASlotCoverTallerThanWideFitsItsSlotsInItsWidth()
+    {
+        var slots = new DrawRectCoverRectSlots(12, 42, 10, 40, 30, 1, Bentley.Geometry.DPoint3d.Zero, Bentley.Geometry.DVector3d.UnitX).Create3DElements();
+        Assert.Equal(4, slots.Count);   // half the width 10 holds four strips 1 thick, not the 19 of half the height
+    }
+
+    [Fact]
+    public void ANestedFittingWhoseBranchNeedsMoreThanARightAngleStillPlaces()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        foreach (var (runHeight, insulation) in new[] { (20.0, 2.0), (40.0, 0.0) })   // insulation thicker than the branch radii; a run taller than the main and both radii
+        {
+            var nested = Hvac("RECTANGULAR_NESTED", "HvacComponents.RectangularNested", new[] { ("LENGTH", 100.0), ("MAIN_WIDTH", 20.0), ("MAIN_HEIGHT", 20.0), ("RUN_WIDTH", 20.0), ("RUN_HEIGHT", runHeight),
+                ("BRANCH1_WIDTH", 20.0), ("BRANCH1_HEIGHT", 10.0), ("BRANCH1_ANGLE", 45.0), ("BRANCH1_RADIUS", 1.0), ("BRANCH2_WIDTH", 20.0), ("BRANCH2_HEIGHT", 10.0), ("BRANCH2_ANGLE", 45.0), ("BRANCH2_RADIUS", 1.0),
+                ("INSULATION_THICKNESS", insulation) }, ("END_TYPE", ""));
+            Assert.NotEmpty(PlaceScript(nested, out _));   // no endless re-drawing for an angle the 90° limit takes back
+            Assert.Equal(new[] { 45.0, 45 }, new[] { nested["BRANCH1_ANGLE"].DoubleValue, nested["BRANCH2_ANGLE"].DoubleValue });
+        }
+    }
+
+    [Fact]
+    public void ARectangularNestedTeeKeepsItsThroatLengthsAndInsulatesOnlyTheRunsItHas()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        (string, double)[] Tee(double width2, double angle, double insulation) => new[] { ("HEIGHT", 10.0), ("MAIN_WIDTH1", 10.0), ("MAIN_WIDTH2", width2), ("MAIN_WIDTH3", 10.0),
+            ("RUN1_ANGLE", angle), ("RUN1_RADIUS", 0.0), ("RUN1_CONNECTION_LENGTH", 30.0), ("RUN1_THROAT_LENGTH1", 10.0), ("RUN1_THROAT_LENGTH2", 20.0), ("RUN2_CONNECTION_LENGTH", 30.0),
+            ("RUN3_ANGLE", angle), ("RUN3_RADIUS", 0.0), ("RUN3_CONNECTION_LENGTH", 30.0), ("RUN3_THROAT_LENGTH1", 10.0), ("RUN3_THROAT_LENGTH2", 20.0), ("INSULATION_THICKNESS", insulation) };
+        var throat = PlaceScript(Piping("RECTANGULAR_NESTED_TEE", "HvacComponents.RectangularNestedTee", 0, Tee(10, 90, 0)), out _);
+        Assert.Equal(35, throat.SelectMany(e => e.Points).Max(p => p[1]), 9);   // run 1 turned up after its 10 throat, 20 long, above the middle run's 5
+        var straight = PlaceScript(Piping("RECTANGULAR_NESTED_TEE", "HvacComponents.RectangularNestedTee", 0, Tee(0, 0, 1)), out _);
+        Assert.Equal(4, straight.Count(e => e.Type == "ProjectedSurface"));       // no middle run: two runs, each with its jacket
+        Assert.All(straight.Where(e => e.Type == "ProjectedSurface"), e => Assert.Equal(30, e.Points.Max(p => p[0]) - e.Points.Min(p => p[0]), 9));
+    }
 }

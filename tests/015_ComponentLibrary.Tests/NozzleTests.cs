@@ -100,4 +100,16 @@ public partial class ComponentLibraryTests
             Assert.Equal(new[] { expected[i].Item1 / 40 * 44, expected[i].Item2 / 40 * 44, 13 }, added[i].Points[1].Select(v => System.Math.Round(v, 9)));
         }
     }
+
+    [Fact]
+    public void AFreeformNozzleIsInsulatedAllRoundAndItsLocaterDrawnOnce()
+    {
+        Hvac("FREEFORM_NOZZLE", "Nozzles.FreeformNozzle", new[] { ("LENGTH", 20.0), ("INSULATION_THICKNESS", 2.0) }, ("PLACEMENT_TYPE", ""));
+        var nozzle = PlaceScript(Piping("FREEFORM_NOZZLE", "Nozzles.FreeformNozzle", 1, ("LENGTH", 20), ("INSULATION_THICKNESS", 2)), out _);
+        Assert.Contains(nozzle, e => e.Type == "Surface" && e.Properties["end1Width"] == "14" && e.Properties["end2Width"] == "14");   // its jacket: the port's 10, twice the thickness wider
+        var locater = Piping("FREEFORM_NOZZLE", "Nozzles.FreeformNozzle", 1, ("LENGTH", 20));
+        locater["PLACEMENT_TYPE"].StringValue = "NOZZLE_LOCATER";
+        var added = PlaceScript(locater, out _);
+        Assert.Equal(new[] { "Ellipse", "Line" }, added.Where(e => e.Type != "ECInstanceHost").Select(e => e.Type));   // one circle and its direction line
+    }
 }

@@ -132,4 +132,23 @@ public partial class ComponentLibraryTests
         Assert.Equal(new[] { 10.0, 8, 8 }, placed.Component.Ports.Select(p => ((Bentley.Building.Mechanical.Components.FluidPort)p).Diameter));
         Assert.Equal(new[] { "8", "8", "12", "12" }, added.Where(e => e.Type == "Bend").Select(e => e.Properties["endWidth"]));   // the branches, then their jacket 2 thick
     }
+
+    [Fact]
+    public void AnSBendOfStyleTwoRunsItsMiddlePipeToItsRunEnd()
+    {
+        var main = new Bentley.Building.Mechanical.Components.FluidPort { Diameter = 10 };
+        var run = new Bentley.Building.Mechanical.Components.FluidPort { Diameter = 10, Location = Bentley.Geometry.DPoint3d.FromXYZ(100, 20, 0) };
+        var pipes = new Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry.DrawPipesBends(main, run, 45, 20, 100, 2).Create3DElements().Select(Place).ToList();
+        var middle = pipes[1].Points;   // the angle recomputed from the length and offset, not the 45 given
+        Assert.Equal(new[] { 100.0, 20 }, new[] { middle[1][0] - middle[0][0], middle[1][1] - middle[0][1] }.Select(v => System.Math.Round(v, 9)));
+    }
+
+    [Fact]
+    public void AWeldWithoutALengthOrADefaultLengthIsStillDrawn()
+    {
+        var weld = Piping("WELD", "Fittings.Round.Weld", 0, ("NOMINAL_DIAMETER", 10), ("LENGTH", 0));
+        weld["LENGTH"].SetToNull();   // no OPM_DEFAULT_WELD_LENGTH configured
+        var added = PlaceScript(weld, out _);
+        Assert.Contains(added, e => e.Type == "Sphere");
+    }
 }

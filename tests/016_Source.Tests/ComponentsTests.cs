@@ -109,6 +109,8 @@ public class ComponentsTests
         var moved = app.TranslateElement(new List<ElementHolder> { app.CreateLineElement(DPoint3d.Zero, DPoint3d.FromXYZ(1, 0, 0)) },
             DVector3d.FromXYZ(0, 2, 0), DPoint3d.FromXYZ(5, 5, 5));
         AssertPoint(5, 6, 5, Place(moved[0]).Points[1]);
+        var one = app.TranslateElement(app.CreateLineElement(DPoint3d.Zero, DPoint3d.FromXYZ(1, 0, 0)), DMatrix3d.Identity, DPoint3d.FromXYZ(0, 0, 2));
+        AssertPoint(1, 0, 2, Place(one.Single()).Points[1]); // one element: the list holding it moved
         DPoint3d foot = DPoint3d.Zero, crossing = DPoint3d.Zero, tangent = DPoint3d.Zero, from = DPoint3d.FromXYZ(2, 3, 0);
         Assert.Equal(0, app.ProjectPerpendicular(ref foot, ref crossing, ref tangent, app.CreateLineElement(DPoint3d.Zero, DPoint3d.FromXYZ(4, 0, 0)), ref from, 1));
         Assert.Equal(DPoint3d.FromXYZ(2, 0, 0), foot);

@@ -111,6 +111,9 @@ public class PlantAreaBrowserTests
         Assert.Equal(("cell", "AREA_CLASS", "7,text"), (cell.Type, cell.Properties["name"], cell.Properties["components"]));
         Assert.Equal(new[] { 5.0, 10.0, 0.0 }, cell.Points.Single());
         Assert.Equal("DGNEC::m0-" + cell.Id.ToString("X") + "::1", area.InstanceId);
+
+        Select(area); // the tool bar's and a root area's menu "Add" with that area selected
+        Assert.NotNull(Add("ADD_ROOT_OBJECT", "East", 7));
     }
 
     [Fact]

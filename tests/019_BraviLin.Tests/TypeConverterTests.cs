@@ -113,6 +113,8 @@ public class TypeConverterTests
     public void ChangingTheSpecificationResetsTheSizeAndDepth()
     {
         Assert.Contains("reset: NOMINAL_DIAMETER: 6 -> 4", Session.RunKeyin("host typeconverter NominalDiameterTypeConverter PIPING_NETWORK_SYSTEM NOMINAL_DIAMETER SPECIFICATION=SS300 NOMINAL_DIAMETER=6 SET SPECIFICATION=CS150"));
+        // a second line on the spec the list was filled for still hears its spec change
+        Assert.Contains("reset: NOMINAL_DIAMETER: 4 -> 6", Session.RunKeyin("host typeconverter NominalDiameterTypeConverter PIPING_NETWORK_SYSTEM NOMINAL_DIAMETER SPECIFICATION=CS150 NOMINAL_DIAMETER=4 SET SPECIFICATION=SS300"));
         Assert.Contains("reset: DEPTH: 20 -> 50", Session.RunKeyin("host typeconverter DepthTypeConverter CABLETRAY DEPTH SPECIFICATION=SS300 NOMINAL_DIAMETER=100 DEPTH=20 SET SPECIFICATION=CS150"));
     }
 
@@ -135,6 +137,7 @@ public class TypeConverterTests
         Assert.Equal("FF", map.ConvertFrom(new Context(end), null, "Flat face"));
         Assert.Equal("", map.ConvertFrom(new Context(end), null, "Socket"));
 
+        Assert.Equal("Draft", new PWDesignStateTypeConverter().ConvertFromString(line["NAME"], null, 0, null, "Draft"));   // typed before the list was asked
         var states = new PWDesignStateTypeConverter();
         Assert.Equal(new[] { "Draft", "Approved" }, Values(states, line["NAME"]));
         Assert.Equal("Approved", states.ConvertFromString(line["NAME"], null, 0, null, "Approved"));

@@ -98,6 +98,9 @@ public class PlantUtilitiesTests
         Assert.Contains("errors found", report);
         Assert.Matches(@"PhysicallyCloseNoJointFound: (Fluid )?Port of C-[12] at \(110, 0, 0\) / (Fluid )?Port of C-[12] at \(110, 0, 0\)", report);
         Assert.Contains("OpenEnd: Port of C-1 at (100, 0, 0)", report);
+        // the default check (trays off) looks at piping components and nozzles only
+        var line = SchemaUtilities.PlantSchema.GetClass("PIPING_NETWORK_SYSTEM").CreateInstance();
+        Assert.Empty(new ConnectivityChecker(new ECInstanceList { line }, new ECInstanceList(), new ECInstanceList(), new ECInstanceList()).ConnectivityReport);
     }
 
     [Fact]
@@ -125,6 +128,7 @@ public class PlantUtilitiesTests
         Assert.Equal(1.5, NominalSizeConverter.ToDouble("1+1/2in", ref trailing));
         Assert.Equal("in", trailing);
         Assert.Equal(0, Converter.ToDouble("12a"));
+        Assert.Equal(0, Converter.ToInt("99999999999"));
         Assert.Equal(-1, new DoubleComparer().Compare("2", "10"));
         Assert.Equal(1, new Bentley.Plant.Utilities.StringComparer().Compare("2", "10"));
     }
@@ -136,6 +140,11 @@ public class PlantUtilitiesTests
         Assert.Contains("L-V1 | L-9 | 3", Run("host plant listview VALVE"));
         Assert.Matches(@"1 components selected\.[\s\S]*selected: \d+", Run("host plant toolbar VALVE highlight select"));
         Assert.Contains("no button spin", Run("host plant toolbar VALVE spin"));
+        using (var view = new EnhancedECListView2(SchemaUtilities.PlantSchema.GetClass("VALVE")) { ExtraProperty = "DESCRIPTION" })
+        {
+            view.LoadECInstances(new ArrayList());
+            Assert.Contains(view.Columns.Cast<ColumnHeader>(), c => c.Text == SchemaUtilities.PlantSchema.GetClass("VALVE")["DESCRIPTION"].DisplayLabel);
+        }
     }
 
     [Fact]

@@ -45,10 +45,10 @@ public unsafe class ToolTests
     {
         var tool = new ElementSetToolHelper();
         ButtonEventArgs dynamics = null;
-        ViewportEventArgs decorate = null;
+        IntPtr decorated = IntPtr.Zero;
         bool restarted = false, undone = false;
         tool.ComplexDynamicsEvent += (s, e) => dynamics = e;
-        tool.DecorateScreenEvent += (s, e) => decorate = e;
+        tool.DecorateScreenEvent += (s, e) => decorated = e.Viewport->_tag0; // the args are released after the event
         tool.RestartCommandEvent += (s, e) => restarted = true;
         tool.UndoCommandEvent += (s, e) => undone = true;
 
@@ -60,7 +60,7 @@ public unsafe class ToolTests
         tool.OnUndoAction();
 
         Assert.Equal(8, dynamics.Point.Y);
-        Assert.Equal((IntPtr)(&view), decorate.Viewport->_tag0);
+        Assert.Equal((IntPtr)(&view), decorated);
         Assert.True(restarted);
         Assert.True(undone);
     }

@@ -34,5 +34,8 @@ public class PlantDesignTests
         var sorted = (object[])heads.Clone();
         System.Array.Sort(sorted);
         Assert.Equal(sorted, heads);
+        var kept = OPMConstantLists.HEADTYPES;
+        Assert.Equal(2, OPMConstantLists.LEGTYPES.Count);
+        Assert.Equal(heads, kept.ToArray()); // a kept list stays as it was
     }
 }
