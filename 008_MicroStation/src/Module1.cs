@@ -24,7 +24,7 @@ internal partial class Module1
             ECXDataTreeNode node = TemplateExtensionManager.ElementTemplateDataTree.FindNodeByPath(new string(wPath), TemplateExtensionManager.ElementTemplateDataTree.CurrentFile);
             if (null != node)
             {
-                *pTemplateID = (ulong)node.ElementID;
+                *pTemplateID = node.ElementID;
                 return SUCCESS;
             }
 

@@ -231,7 +231,7 @@ namespace Bentley.MicroStation.Templates.Support
         {
             IntPtr res = (IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
             *((int*)gchnd) = (int)res.ToPointer();
-            return (GCHndl*) gchnd;
+            return gchnd;
         }
 
         [System.Diagnostics.DebuggerStepThrough]
@@ -249,7 +249,7 @@ namespace Bentley.MicroStation.Templates.Support
             IntPtr h = new IntPtr (*((int*)gchnd));
             System.Runtime.InteropServices.GCHandle backref = (System.Runtime.InteropServices.GCHandle)h;
             backref.Target = target;
-            return (GCHndl*) gchnd;
+            return gchnd;
         }
 
         internal static unsafe string GCHndl_llGet (GCHndl* gchnd)

@@ -164,7 +164,7 @@ namespace Bentley.MicroStation.Templates.Support
             {
                 m_isDirty = value;
 
-                FontStyle fontStyle = (FontStyle) (null == m_localDataTreeNode ? FontStyle.Regular : FontStyle.Bold);
+                FontStyle fontStyle = null == m_localDataTreeNode ? FontStyle.Regular : FontStyle.Bold;
                 this.Font = new Font (this.Font, fontStyle);
 
                 ForeColor = (value) ? Color.Blue : this.ListView.ForeColor;

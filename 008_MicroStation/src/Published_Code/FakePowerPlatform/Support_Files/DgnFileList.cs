@@ -256,7 +256,7 @@ namespace Bentley.MicroStation.Templates.Support
             foreach (DgnFileEntry entry in this)
                 {
                 if (true == entry.IsSameFile (fileName))
-                    return (DgnFileEntry) entry;
+                    return entry;
                 }
             return null;
             }

@@ -279,7 +279,7 @@ namespace Bentley.MicroStation.Templates.Support
                 string className;
                 foreach (Bentley.ECObjects.Instance.IECInstance currentECXmlInstance in m_ECInstanceList)
                 {
-                    ecInstance = currentECXmlInstance as IECInstance;
+                    ecInstance = currentECXmlInstance;
                     className = ecInstance.ClassDefinition.Name;
                     if (null == ECXDataTree.GetSchemaByClassName(className))
                     {
