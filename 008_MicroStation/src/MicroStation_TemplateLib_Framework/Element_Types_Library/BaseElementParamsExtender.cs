@@ -6,8 +6,7 @@ namespace Bentley.MicroStation.Templates.Support
         {
             public override void Activated()
             {
-                TemplateDataGrid enabled = m_dataGridControl;
-                if (null != enabled && null != enabled.SelectedDataTreeNodes)
+                if (null != m_dataGridControl && null != m_dataGridControl.SelectedDataTreeNodes)
                 {
                     string name = Name;
                     if (name.Equals("Remove"))
@@ -195,16 +194,13 @@ namespace Bentley.MicroStation.Templates.Support
                                     int patternIsAnnotation;
                                     if (!Bentley.Internal.MicroStation.Settings.UseAnnotationScale)
                                     {
-                                        int num5 = 0;
-                                        patternIsAnnotation = num5;
+                                        patternIsAnnotation = 0;
                                     }
                                     else
                                     {
-                                        int num5 = 1;
-                                        patternIsAnnotation = num5;
+                                        patternIsAnnotation = 1;
                                     }
-                                    int value2 = patternIsAnnotation;
-                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", value2);
+                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", patternIsAnnotation);
                                 }
                                 else if (name.Equals("AreaPatterningProps"))
                                 {
@@ -217,16 +213,13 @@ namespace Bentley.MicroStation.Templates.Support
                                     int patternIsAnnotation2;
                                     if (!Bentley.Internal.MicroStation.Settings.UseAnnotationScale)
                                     {
-                                        int num5 = 0;
-                                        patternIsAnnotation2 = num5;
+                                        patternIsAnnotation2 = 0;
                                     }
                                     else
                                     {
-                                        int num5 = 1;
-                                        patternIsAnnotation2 = num5;
+                                        patternIsAnnotation2 = 1;
                                     }
-                                    int value3 = patternIsAnnotation2;
-                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", value3);
+                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", patternIsAnnotation2);
                                 }
                                 else if (name.Equals("HatchingProps"))
                                 {
@@ -235,16 +228,13 @@ namespace Bentley.MicroStation.Templates.Support
                                     int patternIsAnnotation3;
                                     if (!Bentley.Internal.MicroStation.Settings.UseAnnotationScale)
                                     {
-                                        int num5 = 0;
-                                        patternIsAnnotation3 = num5;
+                                        patternIsAnnotation3 = 0;
                                     }
                                     else
                                     {
-                                        int num5 = 1;
-                                        patternIsAnnotation3 = num5;
+                                        patternIsAnnotation3 = 1;
                                     }
-                                    int value4 = patternIsAnnotation3;
-                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", value4);
+                                    iECPropertyValue = AddArrayIntMember(iECInstance, "PatternIsAnnotationArray", "Value", patternIsAnnotation3);
                                 }
                                 else if (name.Equals("MlineStyles"))
                                 {
@@ -298,12 +288,11 @@ namespace Bentley.MicroStation.Templates.Support
                 {
                     if (null == m_appTypes)
                     {
-                        string[] obj = new string[2]
+                        m_appTypes = new string[2]
                         {
                             "Bentley.EC.Controls.ItemTypeSelectorEvent",
                             "Bentley.EC.Controls.ItemTypeSelectorEvent"
                         };
-                        m_appTypes = obj;
                     }
                     return m_appTypes;
                 }
@@ -351,8 +340,7 @@ namespace Bentley.MicroStation.Templates.Support
                         }
                         else
                         {
-                            global::System.Collections.Generic.IList<Bentley.ECObjects.Schema.IECSchema> libraries = GetItemTypeLibrariesFromFile(null, text, false);
-                            itemTypeLibrariesFromFile = libraries;
+                            itemTypeLibrariesFromFile = GetItemTypeLibrariesFromFile(null, text, false);
                         }
                         global::System.Collections.Generic.IList<Bentley.ECObjects.Schema.IECClass> itemTypesFromLibraries = GetItemTypesFromLibraries(itemTypeLibrariesFromFile, false, true);
                         ((Bentley.MicroStation.WinForms.ItemTypeSelectorEvent)itemTypeSelectorOpenFileEvent).ItemTypes = itemTypesFromLibraries;
