@@ -31,7 +31,7 @@ internal partial class Module1
             return ERROR; /* Not found */
         }
 
-        return -126; /* Bad arg value */
+        return StatusBadArgument; /* Bad arg value */
     }
 
     internal static unsafe listModel* mdlElementTemplate_createPropertiesListModel(Bentley.DgnFile* dgnFileP, char* pwPath)
@@ -104,7 +104,7 @@ internal partial class Module1
                                                                        Bentley.Ustn.DgnModelRef* modelRef)
     {
         if (IntPtr.Zero == (IntPtr)patternParams)
-            return -126;
+            return StatusBadArgument;
 
         ECXDataTreeNode treenode = (IntPtr.Zero == (IntPtr)elementTemplate)
                                  ? TemplateExtensionManager.ActiveElementTemplate
@@ -120,7 +120,7 @@ internal partial class Module1
     internal static unsafe int mdlElementTemplate_save(ElementTemplate* elementTemplate)
     {
         if (IntPtr.Zero == (IntPtr)elementTemplate)
-            return -126;
+            return StatusBadArgument;
 
         ECXDataTreeNode treenode = GetTemplateNode(elementTemplate);
 
@@ -284,7 +284,7 @@ internal partial class Module1
                                                                               int checkElements)
     {
         if (IntPtr.Zero == (IntPtr)pIterator)
-            return -126;
+            return StatusBadArgument;
 
         *pIterator = null;
 
@@ -317,7 +317,7 @@ internal partial class Module1
     internal static unsafe int mdlElementTemplate_markCurrentErrorIgnored(TemplateCheckerIterator* iterator, char* isIgnoredBy, double ignoredWhen)
     {
         if (IntPtr.Zero == (IntPtr)iterator)
-            return -126;
+            return StatusBadArgument;
 
         if (TemplateCheckType.SessionInstances != (TemplateCheckType)iterator->CheckType)
         {
@@ -346,7 +346,7 @@ internal partial class Module1
     internal static unsafe int mdlElementTemplate_markCurrentErrorNotIgnored(TemplateCheckerIterator* iterator)
     {
         if (IntPtr.Zero == (IntPtr)iterator)
-            return -126;
+            return StatusBadArgument;
 
         if (TemplateCheckType.SessionInstances != (TemplateCheckType)iterator->CheckType)
         {
@@ -703,7 +703,7 @@ internal partial class Module1
     internal static unsafe int mdlNamedTool_getName(TaskNamedTool* namedTool, char* nameBuf, uint bufChars)
     {
         if (IntPtr.Zero == (IntPtr)namedTool)
-            return -126;
+            return StatusBadArgument;
 
         return taskGetName(namedTool, nameBuf, (int)bufChars);
     }
@@ -711,7 +711,7 @@ internal partial class Module1
     internal static unsafe int mdlNamedTool_getPath(TaskNamedTool* namedTool, char* pathBuf, uint bufChars)
     {
         if (IntPtr.Zero == (IntPtr)namedTool)
-            return -126;
+            return StatusBadArgument;
 
         return taskGetPath(namedTool, pathBuf, (int)bufChars);
     }
@@ -719,7 +719,7 @@ internal partial class Module1
     internal static unsafe int mdlNamedTool_activate(TaskNamedTool* namedTool)
     {
         if (IntPtr.Zero == (IntPtr)namedTool)
-            return -126;
+            return StatusBadArgument;
 
         return taskActivate(namedTool);
     }
@@ -727,7 +727,7 @@ internal partial class Module1
     internal static unsafe int mdlNamedTool_getToolSetting(TaskNamedTool* namedTool, valuedescr* valDesc, ToolSettingsType setting)
     {
         if (IntPtr.Zero == (IntPtr)namedTool)
-            return -126;
+            return StatusBadArgument;
 
         return taskgetToolSetting(namedTool, valDesc, setting);
     }
@@ -735,7 +735,7 @@ internal partial class Module1
     internal static unsafe int mdlNamedTool_getLockValue(TaskNamedTool* namedTool, int* pIsSet, LockType @lock)
     {
         if (IntPtr.Zero == (IntPtr)namedTool)
-            return -126;
+            return StatusBadArgument;
 
         return taskgetLockValue(namedTool, pIsSet, @lock);
     }

@@ -21,7 +21,7 @@ unsafe partial class Module1
 			Bentley.MicroStation.Templates.Support.DetailSymbolExtender.SetActiveTemplate(xStyle, (DetailSymbolStyleTypes)detailSymbolType);
 			return 0;
 			}
-		return 32768;
+		return StatusError;
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_applyStyleGlobally (ElementTemplate* style)
 		{
@@ -31,7 +31,7 @@ unsafe partial class Module1
 			xStyle = Module1.xl(style);
 			if (null == xStyle)
 				{
-				return 32768;
+				return StatusError;
 				}
 			}
 		int styleType = 0;
@@ -83,7 +83,7 @@ unsafe partial class Module1
 			string text2 = new string(wPath);
 			if (null == Bentley.MicroStation.Templates.Support.DetailSymbolExtender.DataTree.FindNodeByPath(text2, null))
 				{
-				return 32768;
+				return StatusError;
 				}
 			int pathIndex = 0;
 			do
@@ -123,14 +123,14 @@ unsafe partial class Module1
 		int result;
 		if (null == xStyle)
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
 			int num;
 			if (!Bentley.MicroStation.Templates.Support.DetailSymbolExtender.Instance.ApplySymbologyToSymbolDef(symbolDef, modelRef, xStyle))
 				{
-				num = 32768;
+				num = StatusError;
 				}
 			else
 				{
@@ -151,14 +151,14 @@ unsafe partial class Module1
 		int result;
 		if (null == xStyle)
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
 			int num;
 			if (!Bentley.MicroStation.Templates.Support.DetailSymbolExtender.Instance.ApplySymbologyToSymbolDef(symbolDef, Module1.mdlModelRef_getActive(), xStyle))
 				{
-				num = 32768;
+				num = StatusError;
 				}
 			else
 				{
@@ -174,7 +174,7 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode dataNode = Bentley.MicroStation.Templates.Support.DetailSymbolExtender.DataTree.FindNodeByPath(new string(wPath), null);
 		if (null == dataNode)
 			{
-			return 32768;
+			return StatusError;
 			}
 		ElementTemplate* newTemplate = (ElementTemplate*)Module1.@new(8u);
 		ElementTemplate* elementStyle;
@@ -201,15 +201,15 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.DgnFileEntry entry;
 		if (null == detailSymbolStyleTemplateDataNode)
 			{
-			result = -126;
+			result = StatusBadArgument;
 			}
 		else if (null == elemRef)
 			{
-			result = -126;
+			result = StatusBadArgument;
 			}
 		else if (Bentley.MicroStation.Templates.Support.TemplateExtensionManager.ElementRefIsEffectivelyLocked(modelRef, elemRef, 0))
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
@@ -218,7 +218,7 @@ unsafe partial class Module1
 			Bentley.MicroStation.Templates.Support.ECXDataTreeNode addedNode = detailSymbolStyleTemplateDataNode.AddToFile(entry);
 			if (null == addedNode)
 				{
-				result = 32768;
+				result = StatusError;
 				}
 			else
 				{
@@ -233,7 +233,7 @@ unsafe partial class Module1
 		int result;
 		if (null == elementStyle)
 			{
-			result = -126;
+			result = StatusBadArgument;
 			}
 		else
 			{
@@ -248,20 +248,20 @@ unsafe partial class Module1
 		int num;
 		if (null == elementStyle)
 			{
-			result = -126;
+			result = StatusBadArgument;
 			}
 		else
 			{
 			xStyle = Module1.xl(elementStyle);
 			if (null == xStyle)
 				{
-				result = 32768;
+				result = StatusError;
 				}
 			else
 				{
 				if (!Bentley.MicroStation.Templates.Support.DetailSymbolExtender.Instance.ScheduleTemplateReferenceAttachment(graphicElemHandle, xStyle))
 					{
-					num = 32768;
+					num = StatusError;
 					}
 				else
 					{
@@ -327,14 +327,14 @@ unsafe partial class Module1
 		Bentley.Ustn.DgnModelRef* modelRef;
 		if (!Module1.apr((Bentley.Ustn.Element.ElemHandle*)ehandle))
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
 			node = Bentley.MicroStation.Templates.Support.DetailSymbolExtender.DataTree.FindNodeByPath(new string(detailSymbolStylePath), null);
 			if (null == node)
 				{
-				result = 32768;
+				result = StatusError;
 				}
 			else
 				{
@@ -381,19 +381,19 @@ unsafe partial class Module1
 			sbyte* openParen = Module1.strchr(unparsed, '(');
 			if (null == openParen)
 				{
-				return 32768;
+				return StatusError;
 				}
 			sbyte* nameStart = openParen + 1;
 			sbyte* closeParen = Module1.strchr(nameStart, ')');
 			if (null == closeParen)
 				{
-				return 32768;
+				return StatusError;
 				}
 			Module1.strncpy(strOut, nameStart, (uint)(closeParen - openParen - 1));
 			strOut[closeParen - nameStart] = 0;
 			return 0;
 			}
-		return 32768;
+		return StatusError;
 		}
 	internal static int getIconSizeCount ()
 		{
@@ -419,7 +419,7 @@ unsafe partial class Module1
 				}
 			else
 				{
-				return 32768;
+				return StatusError;
 				}
 			}
 		else if((object)valType == (object)Bentley.ECObjects.ECObjects.StringType)
@@ -444,21 +444,21 @@ unsafe partial class Module1
 		int result;
 		if (null == pDetailSymbolStyle)
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
 			ECXDataTreeNode xStyle = Module1.xl(pDetailSymbolStyle);
 			if (null == xStyle)
 				{
-				result = 32768;
+				result = StatusError;
 				}
 			else
 				{
 				IECInstance ecInstance = xStyle.GetECInstanceByClassName(new string(baseClass));
 				if (null == (object)ecInstance)
 					{
-					result = 32768;
+					result = StatusError;
 					}
 				else
 					{
@@ -474,21 +474,21 @@ unsafe partial class Module1
 		int result;
 		if (null == pDetailSymbolStyle)
 			{
-			result = 32768;
+			result = StatusError;
 			}
 		else
 			{
 			ECXDataTreeNode xStyle = Module1.xl(pDetailSymbolStyle);
 			if (null == xStyle)
 				{
-				result = 32768;
+				result = StatusError;
 				}
 			else
 				{
 				IECInstance ecInstance = xStyle.GetECInstanceByClassName(new string(baseClass));
 				if (null == (object)ecInstance)
 					{
-					result = 32768;
+					result = StatusError;
 					}
 				else
 					{
@@ -504,12 +504,12 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = Module1.xl(pElementTemplate);
 		if (null == xStyle)
 			{
-			return 32768;
+			return StatusError;
 			}
 		IECInstance ecInstance = xStyle.GetECInstanceByClassName(Bentley.MicroStation.Templates.Support.DetailSymbolExtender.BaseClassName);
 		if (null == (object)ecInstance)
 			{
-			return 32768;
+			return StatusError;
 			}
 		bool flag = true;
 		Bentley.Ustn.DetailingSymbolStylePropMask* newMask = (Bentley.Ustn.DetailingSymbolStylePropMask*)Module1.@new(8u);
@@ -540,7 +540,7 @@ unsafe partial class Module1
 		int result2;
 		if (!flag)
 			{
-			result2 = 32768;
+			result2 = StatusError;
 			}
 		else
 			{
