@@ -79,7 +79,7 @@ internal unsafe partial class Module1
     }
 
     // Exports the icons of the cache's file to the directory.
-    internal static int aob (Bentley.DgnCache* cache, char* destinationDirectory)
+    internal static int ExportVectorIcons (Bentley.DgnCache* cache, char* destinationDirectory)
     {
         return Mdl.mdlVectorIcon_exportIcons (cache, destinationDirectory);
     }

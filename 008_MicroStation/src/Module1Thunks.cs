@@ -65,7 +65,7 @@ internal unsafe partial class Module1
     }
 
     // std::wstring::c_str
-    internal static char* aif (std.aq* value)
+    internal static char* GetStdWStringChars (std.aq* value)
     {
         return null == value ? null : value->chars;
     }
@@ -137,11 +137,6 @@ internal unsafe partial class Module1
     }
 
     internal static ECXDataTreeNode GetTemplateNode (ElementTemplate* elementTemplate)
-    {
-        return GetElementTemplateNode (elementTemplate);
-    }
-
-    internal static ECXDataTreeNode xl (ElementTemplate* elementTemplate)
     {
         return GetElementTemplateNode (elementTemplate);
     }
@@ -413,7 +408,7 @@ internal unsafe partial class Module1
     }
 
     // Writes the style element to the externalizer.
-    internal static BentleyStatus aqw (ExpandingDataExternalizer* sink, Bentley.IElementRef* styleRef)
+    internal static BentleyStatus ExternalizeStyle (ExpandingDataExternalizer* sink, Bentley.IElementRef* styleRef)
     {
         byte[] data = StyleData (styleRef);
         if (null == data)
@@ -424,7 +419,7 @@ internal unsafe partial class Module1
 
     // Copies the persisted data of the file's style of that name into the buffer (ERROR: no such style, or it does
     // not fit).
-    internal static BentleyStatus aqx (Bentley.WString* styleName, void* data, int size, Bentley.DgnFile* dgnFileP)
+    internal static BentleyStatus CopyPersistedStyleData (Bentley.WString* styleName, void* data, int size, Bentley.DgnFile* dgnFileP)
     {
         DgnFileEntry entry = DetailSymbolExtender.DataTree.GetFileEntryByDgnFileP (new IntPtr (dgnFileP));
         ECXDataTreeNode style = (null == styleName || null == entry) ? null : DetailSymbolExtender.DataTree.FindNodeByPath (new string (styleName->chars), entry);
@@ -436,15 +431,15 @@ internal unsafe partial class Module1
     }
 
     // DetailingSymbolStylePropMask constructor (no property); IPropMask::SetAll; DetailingSymbolStylePropMask::Clear.
-    internal static Bentley.Ustn.DetailingSymbolStylePropMask* aqu (Bentley.Ustn.DetailingSymbolStylePropMask* mask)
+    internal static Bentley.Ustn.DetailingSymbolStylePropMask* ConstructDetailingSymbolStylePropMask (Bentley.Ustn.DetailingSymbolStylePropMask* mask)
     {
         mask->bits = 0;
         return mask;
     }
 
-    internal static void aqs (Bentley.Ustn.IPropMask* mask) { mask->bits = ulong.MaxValue; }
+    internal static void PropMaskSetAll (Bentley.Ustn.IPropMask* mask) { mask->bits = ulong.MaxValue; }
 
-    internal static void aal (Bentley.Ustn.DetailingSymbolStylePropMask* mask) { mask->bits = 0; }
+    internal static void ClearDetailingSymbolStylePropMask (Bentley.Ustn.DetailingSymbolStylePropMask* mask) { mask->bits = 0; }
 
     // The host's style handler of the detailing-symbol type, and its combined property mask for the style (the
     // handler adds the mask's properties to the one given out).

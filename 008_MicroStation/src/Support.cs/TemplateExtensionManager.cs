@@ -1778,7 +1778,7 @@ namespace Bentley.MicroStation.Templates.Support
                     char* pString;
                     IntPtr stringPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(destinationDirectory);
                     pString = (char*)stringPtr.ToPointer();
-                    int returnStatus = global::Module1.aob(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
+                    int returnStatus = global::Module1.ExportVectorIcons(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
                     stringPtr = new System.IntPtr(pString);
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(stringPtr);
                     return returnStatus;
@@ -1789,7 +1789,7 @@ namespace Bentley.MicroStation.Templates.Support
                 unsafe
                 {
                     char* pString = null;
-                    int returnStatus = global::Module1.aob(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
+                    int returnStatus = global::Module1.ExportVectorIcons(global::Module1.mdlModelRef_getCache(global::Module1.mdlModelRef_getActive()), pString);
 
                     return returnStatus;
                 }

@@ -15,7 +15,7 @@ unsafe partial class Module1
 			Bentley.MicroStation.Templates.Support.DetailSymbolExtender.SetActiveTemplate(null, (DetailSymbolStyleTypes)detailSymbolType);
 			return 0;
 			}
-		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = Module1.xl(pStyle);
+		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = Module1.GetElementTemplateNode(pStyle);
 		if (null != xStyle)
 			{
 			Bentley.MicroStation.Templates.Support.DetailSymbolExtender.SetActiveTemplate(xStyle, (DetailSymbolStyleTypes)detailSymbolType);
@@ -28,7 +28,7 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = null;
 		if (null != style)
 			{
-			xStyle = Module1.xl(style);
+			xStyle = Module1.GetElementTemplateNode(style);
 			if (null == xStyle)
 				{
 				return StatusError;
@@ -74,7 +74,7 @@ unsafe partial class Module1
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_setAllStylePathStrings (Bentley.WString* path)
 		{
-		return Module1.mdlDetailSymbolTemplate_setStylePathStrings(Module1.aif((std.aq*)path), (DetailSymbolStyleTypes)2);
+		return Module1.mdlDetailSymbolTemplate_setStylePathStrings(Module1.GetStdWStringChars((std.aq*)path), (DetailSymbolStyleTypes)2);
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_setStylePath (char* wPath, DetailSymbolStyleTypes detailSymbolType)
 		{
@@ -107,7 +107,7 @@ unsafe partial class Module1
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_setAllStylePath (Bentley.WString* path)
 		{
-		return Module1.mdlDetailSymbolTemplate_setStylePath(Module1.aif((std.aq*)path), (DetailSymbolStyleTypes)2);
+		return Module1.mdlDetailSymbolTemplate_setStylePath(Module1.GetStdWStringChars((std.aq*)path), (DetailSymbolStyleTypes)2);
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_createListModelItems (listModel* pListModel, int nameColIndex, [MarshalAs (UnmanagedType.U1)]bool storeFullPath)
 		{
@@ -118,7 +118,7 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = null;
 		if (null != dsStyleDataNode)
 			{
-			xStyle = Module1.xl(dsStyleDataNode);
+			xStyle = Module1.GetElementTemplateNode(dsStyleDataNode);
 			}
 		int result;
 		if (null == xStyle)
@@ -146,7 +146,7 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = null;
 		if (null != ElementTemplate)
 			{
-			xStyle = Module1.xl(ElementTemplate);
+			xStyle = Module1.GetElementTemplateNode(ElementTemplate);
 			}
 		int result;
 		if (null == xStyle)
@@ -237,7 +237,7 @@ unsafe partial class Module1
 			}
 		else
 			{
-			result = Module1.mdlDetailSymbolTemplate_setTemplateReference(Module1.xl(elementStyle), elemRef, modelRef);
+			result = Module1.mdlDetailSymbolTemplate_setTemplateReference(Module1.GetElementTemplateNode(elementStyle), elemRef, modelRef);
 			}
 		return result;
 		}
@@ -252,7 +252,7 @@ unsafe partial class Module1
 			}
 		else
 			{
-			xStyle = Module1.xl(elementStyle);
+			xStyle = Module1.GetElementTemplateNode(elementStyle);
 			if (null == xStyle)
 				{
 				result = StatusError;
@@ -303,7 +303,7 @@ unsafe partial class Module1
 						}
 					else
 						{
-						result = Module1.aqw(sink, styleRef);
+						result = Module1.ExternalizeStyle(sink, styleRef);
 						}
 					}
 				}
@@ -312,7 +312,7 @@ unsafe partial class Module1
 		}
 	internal static unsafe BentleyStatus mdlDetailSymbolTemplate_getETDLFile (Bentley.WString* styleName, void* data, int size, Bentley.DgnFile* dgnFileP)
 		{
-		return Module1.aqx(styleName, data, size, dgnFileP);
+		return Module1.CopyPersistedStyleData(styleName, data, size, dgnFileP);
 		}
 	internal static int mdlDetailSymbolTemplate_load ()
 		{
@@ -448,7 +448,7 @@ unsafe partial class Module1
 			}
 		else
 			{
-			ECXDataTreeNode xStyle = Module1.xl(pDetailSymbolStyle);
+			ECXDataTreeNode xStyle = Module1.GetElementTemplateNode(pDetailSymbolStyle);
 			if (null == xStyle)
 				{
 				result = StatusError;
@@ -478,7 +478,7 @@ unsafe partial class Module1
 			}
 		else
 			{
-			ECXDataTreeNode xStyle = Module1.xl(pDetailSymbolStyle);
+			ECXDataTreeNode xStyle = Module1.GetElementTemplateNode(pDetailSymbolStyle);
 			if (null == xStyle)
 				{
 				result = StatusError;
@@ -501,7 +501,7 @@ unsafe partial class Module1
 		}
 	internal static unsafe int getStylePropMaskCombinedEx (Bentley.Ustn.DetailingSymbolStylePropMask* pPropMaskOut, ElementTemplate* pElementTemplate, int detailSymbolType)
 		{
-		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = Module1.xl(pElementTemplate);
+		Bentley.MicroStation.Templates.Support.ECXDataTreeNode xStyle = Module1.GetElementTemplateNode(pElementTemplate);
 		if (null == xStyle)
 			{
 			return StatusError;
@@ -517,7 +517,7 @@ unsafe partial class Module1
 		bool constructed = false;
 		try
 			{
-			ptr2 = (null != newMask) ? Module1.aqu(newMask) : null;
+			ptr2 = (null != newMask) ? Module1.ConstructDetailingSymbolStylePropMask(newMask) : null;
 			constructed = true;
 			}
 		finally
@@ -527,8 +527,8 @@ unsafe partial class Module1
 				Module1.delete((void*)newMask);
 				}
 			}
-		Module1.aqs((Bentley.Ustn.IPropMask*)ptr2);
-		Module1.aal(ptr2);
+		Module1.PropMaskSetAll((Bentley.Ustn.IPropMask*)ptr2);
+		Module1.ClearDetailingSymbolStylePropMask(ptr2);
 		for (int i = 0; i <= 6; i++)
 			{
 			Bentley.Ustn.IDetailingSymbolStyleHandler* handler = Module1.aaw((DetailSymbolStyleTypes)i);
