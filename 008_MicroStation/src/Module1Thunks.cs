@@ -92,7 +92,7 @@ internal unsafe partial class Module1
     }
 
     // Puts the string into the value descriptor (a wide string the caller frees).
-    internal static void aao (valuedescr* valDesc, string value)
+    internal static void SetValueDescriptorString (valuedescr* valDesc, string value)
     {
         valDesc->type = 2;
         valDesc->data.pointer = Marshal.StringToHGlobalUni (value ?? string.Empty);
@@ -121,12 +121,6 @@ internal unsafe partial class Module1
         elementTemplate->vfptr = 0;
         elementTemplate->node.handle = (int)GCHandle.ToIntPtr (GCHandle.Alloc (node));
         return elementTemplate;
-    }
-
-    // the decompiled names of the same two
-    internal static ElementTemplate* xg (ElementTemplate* elementTemplate, ECXDataTreeNode node)
-    {
-        return InitializeElementTemplate (elementTemplate, node);
     }
 
     internal static ECXDataTreeNode GetElementTemplateNode (ElementTemplate* elementTemplate)
@@ -294,7 +288,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The detailing-symbol styles of the files the customize dialog shows, as rows (by name or full path).</summary>
-    internal static int zw (listModel* model, int nameColIndex, int storeFullPath, int styleType)
+    internal static int AddDetailSymbolStylesToListModel (listModel* model, int nameColIndex, int storeFullPath, int styleType)
     {
         ECXDataTree tree = DetailSymbolExtender.DataTree;
         if (null == model || null == tree)
@@ -338,17 +332,17 @@ internal unsafe partial class Module1
     }
 
     // ElemHandle::IsValid, GetElementRef, GetModelRef
-    internal static bool apr (Bentley.Ustn.Element.ElemHandle* handle)
+    internal static bool elemHandle_isValid (Bentley.Ustn.Element.ElemHandle* handle)
     {
         return null != handle && (null != handle->descr || null != handle->elemRef);
     }
 
-    internal static Bentley.IElementRef* ada (Bentley.Ustn.Element.ElemHandle* handle)
+    internal static Bentley.IElementRef* elemHandle_getElementRef (Bentley.Ustn.Element.ElemHandle* handle)
     {
         return null == handle ? null : handle->elemRef;
     }
 
-    internal static Bentley.Ustn.DgnModelRef* agb (Bentley.Ustn.Element.ElemHandle* handle)
+    internal static Bentley.Ustn.DgnModelRef* elemHandle_getModelRef (Bentley.Ustn.Element.ElemHandle* handle)
     {
         return null == handle ? null : handle->modelRef;
     }
@@ -443,12 +437,12 @@ internal unsafe partial class Module1
 
     // The host's style handler of the detailing-symbol type, and its combined property mask for the style (the
     // handler adds the mask's properties to the one given out).
-    internal static Bentley.Ustn.IDetailingSymbolStyleHandler* aaw (DetailSymbolStyleTypes styleType)
+    internal static Bentley.Ustn.IDetailingSymbolStyleHandler* detailingSymbol_getStyleHandler (DetailSymbolStyleTypes styleType)
     {
         return Mdl.detailingSymbol_getStyleHandler ((int)styleType);
     }
 
-    internal static int apx (Bentley.Ustn.IDetailingSymbolStyleHandler* handler, Bentley.Ustn.DetailingSymbolStylePropMask* maskOut, Bentley.Ustn.DetailingSymbolStylePropMask* mask, ElementTemplate* style)
+    internal static int styleHandler_getPropMaskCombined (Bentley.Ustn.IDetailingSymbolStyleHandler* handler, Bentley.Ustn.DetailingSymbolStylePropMask* maskOut, Bentley.Ustn.DetailingSymbolStylePropMask* mask, ElementTemplate* style)
     {
         if (null == handler || null == maskOut || null == mask)
             return 0;

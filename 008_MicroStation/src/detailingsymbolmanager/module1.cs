@@ -111,7 +111,7 @@ unsafe partial class Module1
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_createListModelItems (listModel* pListModel, int nameColIndex, [MarshalAs (UnmanagedType.U1)]bool storeFullPath)
 		{
-		return Module1.zw(pListModel, nameColIndex, storeFullPath ? 1 : 0, 2);
+		return Module1.AddDetailSymbolStylesToListModel(pListModel, nameColIndex, storeFullPath ? 1 : 0, 2);
 		}
 	internal static unsafe int mdlDetailSymbolTemplate_applySymbologyForModel (ElementTemplate* dsStyleDataNode, Bentley.Ustn.IDetailingSymbol* symbolDef, Bentley.Ustn.DgnModelRef* modelRef)
 		{
@@ -181,7 +181,7 @@ unsafe partial class Module1
 		bool constructed = false;
 		try
 			{
-			elementStyle = (null != newTemplate) ? Module1.xg(newTemplate, dataNode) : null;
+			elementStyle = (null != newTemplate) ? Module1.InitializeElementTemplate(newTemplate, dataNode) : null;
 			constructed = true;
 			}
 		finally
@@ -325,7 +325,7 @@ unsafe partial class Module1
 		Bentley.MicroStation.Templates.Support.ECXDataTreeNode node;
 		Bentley.IElementRef* elemRef;
 		Bentley.Ustn.DgnModelRef* modelRef;
-		if (!Module1.apr((Bentley.Ustn.Element.ElemHandle*)ehandle))
+		if (!Module1.elemHandle_isValid((Bentley.Ustn.Element.ElemHandle*)ehandle))
 			{
 			result = StatusError;
 			}
@@ -338,14 +338,14 @@ unsafe partial class Module1
 				}
 			else
 				{
-				elemRef = Module1.ada((Bentley.Ustn.Element.ElemHandle*)ehandle);
-				if (null == Module1.agb((Bentley.Ustn.Element.ElemHandle*)ehandle))
+				elemRef = Module1.elemHandle_getElementRef((Bentley.Ustn.Element.ElemHandle*)ehandle);
+				if (null == Module1.elemHandle_getModelRef((Bentley.Ustn.Element.ElemHandle*)ehandle))
 					{
 					modelRef = Module1.mdlModelRef_getActive();
 					}
 				else
 					{
-					modelRef = Module1.agb((Bentley.Ustn.Element.ElemHandle*)ehandle);
+					modelRef = Module1.elemHandle_getModelRef((Bentley.Ustn.Element.ElemHandle*)ehandle);
 					}
 				int num = Module1.mdlDetailSymbolTemplate_setTemplateReference(node, elemRef, modelRef);
 				Bentley.MicroStation.Templates.Support.DetailSymbolExtender.Instance.ApplySymbologyToElement(ehandle, node);
@@ -424,7 +424,7 @@ unsafe partial class Module1
 			}
 		else if((object)valType == (object)Bentley.ECObjects.ECObjects.StringType)
 			{
-			Module1.aao(valDesc, propvalue.StringValue);
+			Module1.SetValueDescriptorString(valDesc, propvalue.StringValue);
 			}
 		else if((object)valType == (object)Bentley.ECObjects.ECObjects.IntegerType)
 			{
@@ -531,8 +531,8 @@ unsafe partial class Module1
 		Module1.ClearDetailingSymbolStylePropMask(ptr2);
 		for (int i = 0; i <= 6; i++)
 			{
-			Bentley.Ustn.IDetailingSymbolStyleHandler* handler = Module1.aaw((DetailSymbolStyleTypes)i);
-			if (null != handler && 1 != Module1.apx(handler, pPropMaskOut, ptr2, pElementTemplate))
+			Bentley.Ustn.IDetailingSymbolStyleHandler* handler = Module1.detailingSymbol_getStyleHandler((DetailSymbolStyleTypes)i);
+			if (null != handler && 1 != Module1.styleHandler_getPropMaskCombined(handler, pPropMaskOut, ptr2, pElementTemplate))
 				{
 				flag = false;
 				}
