@@ -31,20 +31,20 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
             try
             {
-                DPoint3d parser = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
-                DVector3d Normalntranglezvector = DVector3d.FromXYZ(1.0, 0.0, 0.0);
-                SolidCylinder solidCylinder = new SolidCylinder(mainPort.Diameter, mainPort.Diameter, valveLength * 0.1, DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                DPoint3d location = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
+                DVector3d direction = DVector3d.FromXYZ(1.0, 0.0, 0.0);
+                SolidCylinder solidCylinder = new SolidCylinder(mainPort.Diameter, mainPort.Diameter, valveLength * 0.1, DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + valveLength * 0.1 + compDiameter / 2.0, 0.0, 0.0);
-                ElementHolder elementHolder10 = bmApp.CreateSphereElement(parser, compDiameter / 2.0);
+                location = DPoint3d.FromXYZ(mainOffset + valveLength * 0.1 + compDiameter / 2.0, 0.0, 0.0);
+                ElementHolder elementHolder10 = bmApp.CreateSphereElement(location, compDiameter / 2.0);
                 if (elementHolder10 != null)
                 {
                     elementHolders.Add(elementHolder10);
                 }
 
-                parser = DPoint3d.FromXYZ(mainOffset + valveLength * 0.1 + compDiameter, 0.0, 0.0);
-                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, (valveLength - (valveLength * 0.1 + compDiameter)), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + valveLength * 0.1 + compDiameter, 0.0, 0.0);
+                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, (valveLength - (valveLength * 0.1 + compDiameter)), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
                 
                 foreach (ElementHolder tmp in elementHolders)

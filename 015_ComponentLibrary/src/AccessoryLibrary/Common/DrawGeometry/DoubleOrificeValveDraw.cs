@@ -34,30 +34,30 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             
             try
             {
-                DPoint3d parser = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
-                DVector3d Normalntranglezvector = DVector3d.FromXYZ(1.0, 0.0, 0.0);
-                Cylindrical cylindrical = new Cylindrical(mainPort.Diameter, mainPort.Diameter, (valveLength*0.1), 0.0, parser, Normalntranglezvector);
+                DPoint3d location = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
+                DVector3d direction = DVector3d.FromXYZ(1.0, 0.0, 0.0);
+                Cylindrical cylindrical = new Cylindrical(mainPort.Diameter, mainPort.Diameter, (valveLength*0.1), 0.0, location, direction);
                 elementHolders.AddRange(cylindrical.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.1), 0.0, 0.0);
-                SolidCylinder solidCylinder = new SolidCylinder((mainPort.Diameter * 1.4), (mainPort.Diameter * 1.4), (valveLength * 0.5), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.1), 0.0, 0.0);
+                SolidCylinder solidCylinder = new SolidCylinder((mainPort.Diameter * 1.4), (mainPort.Diameter * 1.4), (valveLength * 0.5), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.6), 0.0, 0.0);
-                solidCylinder = new SolidCylinder(compDiameter, compDiameter, (valveLength * 0.2), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.6), 0.0, 0.0);
+                solidCylinder = new SolidCylinder(compDiameter, compDiameter, (valveLength * 0.2), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.8), 0.0, 0.0);
-                solidCylinder = new SolidCylinder((mainPort.Diameter * 1.4), (mainPort.Diameter * 1.4), (valveLength * 0.2), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.8), 0.0, 0.0);
+                solidCylinder = new SolidCylinder((mainPort.Diameter * 1.4), (mainPort.Diameter * 1.4), (valveLength * 0.2), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.4), 0.0, 0.0);
-                Normalntranglezvector = DVector3d.FromXYZ(0.0, 1.0, 0.0);
-                solidCylinder = new SolidCylinder((mainPort.Diameter * 0.7), (mainPort.Diameter * 0.7), (outletLength * 0.85), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.4), 0.0, 0.0);
+                direction = DVector3d.FromXYZ(0.0, 1.0, 0.0);
+                solidCylinder = new SolidCylinder((mainPort.Diameter * 0.7), (mainPort.Diameter * 0.7), (outletLength * 0.85), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.4), (outletLength * 0.85), 0.0);
-                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, (outletLength * 0.15), DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + (valveLength * 0.4), (outletLength * 0.85), 0.0);
+                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, (outletLength * 0.15), DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
                 
                 foreach (ElementHolder tmp in elementHolders)

@@ -32,19 +32,19 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             
             try
             {
-                DPoint3d parser = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
-                DVector3d Normalntranglezvector = DVector3d.FromXYZ(1.0, 0.0, 0.0);
+                DPoint3d location = DPoint3d.FromXYZ(mainOffset, 0.0, 0.0);
+                DVector3d direction = DVector3d.FromXYZ(1.0, 0.0, 0.0);
 
                 double orificeLength = valveLength - outletDiameter;
 
-                Cylindrical cylindrical = new Cylindrical(mainPort.Diameter, mainPort.Diameter, orificeLength * 0.2, 0.0, parser, Normalntranglezvector);
+                Cylindrical cylindrical = new Cylindrical(mainPort.Diameter, mainPort.Diameter, orificeLength * 0.2, 0.0, location, direction);
                 elementHolders.AddRange(cylindrical.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + orificeLength * 0.2, 0.0, 0.0);
-                SolidCylinder solidCylinder = new SolidCylinder(mainPort.Diameter * 1.2, mainPort.Diameter * 1.2, orificeLength * 0.8, DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                location = DPoint3d.FromXYZ(mainOffset + orificeLength * 0.2, 0.0, 0.0);
+                SolidCylinder solidCylinder = new SolidCylinder(mainPort.Diameter * 1.2, mainPort.Diameter * 1.2, orificeLength * 0.8, DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
-                parser = DPoint3d.FromXYZ(mainOffset + orificeLength + outletDiameter / 2.0, 0.0, 0.0);
+                location = DPoint3d.FromXYZ(mainOffset + orificeLength + outletDiameter / 2.0, 0.0, 0.0);
                 BMCursor bmCursor = new BMCursor();
                 bmCursor.Initialize();
                 DMatrix3d rotateMatrix = new DMatrix3d();
@@ -52,16 +52,16 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 rotateMatrix = bmCursor.Orientation;
 
                 ElementHolder elementHolder13 = bmApp.CreateEllipticalElement(DPoint3d.FromXYZ(0.0, 0.0, 0.0), outletDiameter / 2.0, outletDiameter / 2.0, rotateMatrix, 1, Angle.DegreesToRadians(180));
-                bmApp.TranslateElement(elementHolder13, rotateMatrix, parser);
+                bmApp.TranslateElement(elementHolder13, rotateMatrix, location);
                 if (elementHolder13 != null)
                 {
                     elementHolder13.SetGraphicsType(BMdGraphicsType.Physical, false);
                     elementHolders.Add(elementHolder13);
                 }
 
-                Normalntranglezvector = DVector3d.FromXYZ(0.707, 0.707, 0.0);
+                direction = DVector3d.FromXYZ(0.707, 0.707, 0.0);
                 double slopeLength = Math.Sqrt(outletDiameter * outletDiameter + outletDiameter * outletDiameter);
-                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, slopeLength, DPoint3d.FromXYZ(0.0, 0.0, 0.0), parser, Normalntranglezvector);
+                solidCylinder = new SolidCylinder(outletDiameter, outletDiameter, slopeLength, DPoint3d.FromXYZ(0.0, 0.0, 0.0), location, direction);
                 elementHolders.AddRange(solidCylinder.Create3DElements());
 
                 
