@@ -69,40 +69,40 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             List<ElementHolder> returnEhList = new List<ElementHolder>();
             try
             {
-                Angle becpq = Angle.FromDegrees(angle / mitercuts);
-                Angle grbecpq = Angle.FromProductOf(becpq, 0.5);
+                Angle cutAngle = Angle.FromDegrees(angle / mitercuts);
+                Angle halfCutAngle = Angle.FromProductOf(cutAngle, 0.5);
                 double diff = (mainPort.Diameter - runPort.Diameter) / mitercuts;
 
                 Angle theta;
-                theta = becpq;
+                theta = cutAngle;
                 double dx, dy;
                 dx = mainPort.Diameter;
                 dy = mainPort.Diameter - diff;
-                double maincutlen = (radius + ((dx + dy) / 4)) * grbecpq.Tan + mainEndPipeLength;
-                double incut = 2 * maincutlen - ((dx + dy) / 2) * grbecpq.Tan;
+                double maincutlen = (radius + ((dx + dy) / 4)) * halfCutAngle.Tan + mainEndPipeLength;
+                double incut = 2 * maincutlen - ((dx + dy) / 2) * halfCutAngle.Tan;
                 DVector3d wd = mainPort.Direction;
                 wd.NegateInPlace();
                 DPoint3d startpoint = DPoint3d.FromXYZ(mainOffset, 0, 0);
-                MiterPipe miterpipe = new MiterPipe(dx, dy, maincutlen, Angle.FromDegrees(0), grbecpq, startpoint, wd, DVector3d.FromXYZ(0, 1, 0));
+                MiterPipe miterpipe = new MiterPipe(dx, dy, maincutlen, Angle.FromDegrees(0), halfCutAngle, startpoint, wd, DVector3d.FromXYZ(0, 1, 0));
                 returnEhList.AddRange(miterpipe.Create3DElements());
                 startpoint = DPoint3d.FromXYZ(mainOffset + incut / 2, 0, 0);
                 for (int mitercut = 1; mitercut < mitercuts; mitercut++)
                 {
                     dx = dy; dy = dy - diff;
-                    maincutlen = ((radius + (dx + dy) / 4) * grbecpq.Tan) * 2;
-                    incut = maincutlen - ((dx + dy) / 2) * grbecpq.Tan;
+                    maincutlen = ((radius + (dx + dy) / 4) * halfCutAngle.Tan) * 2;
+                    incut = maincutlen - ((dx + dy) / 2) * halfCutAngle.Tan;
                     wd = DVector3d.FromSpherical(1, Angle.Zero, theta);
-                    MiterPipe mp = new MiterPipe(dx, dy, maincutlen, grbecpq, grbecpq, startpoint, wd, DVector3d.FromXYZ(0, 1, 0));
+                    MiterPipe mp = new MiterPipe(dx, dy, maincutlen, halfCutAngle, halfCutAngle, startpoint, wd, DVector3d.FromXYZ(0, 1, 0));
                     returnEhList.AddRange(mp.Create3DElements());
                     startpoint = DPoint3d.FromSphericalOffset(ref startpoint, incut, Angle.Zero, theta);
-                    theta = theta + becpq;
+                    theta = theta + cutAngle;
                 }
                 wd = runPort.Direction;
                 wd.NegateInPlace();
-                maincutlen = (radius + ((runPort.Diameter + dy) / 4)) * grbecpq.Tan + runEndPipeLength;
-                incut = 2 * maincutlen - ((runPort.Diameter + dy) / 2) * grbecpq.Tan;
+                maincutlen = (radius + ((runPort.Diameter + dy) / 4)) * halfCutAngle.Tan + runEndPipeLength;
+                incut = 2 * maincutlen - ((runPort.Diameter + dy) / 2) * halfCutAngle.Tan;
                 startpoint = DPoint3d.FromSphericalOffset(ref startpoint, incut / 2, Angle.Zero, theta);
-                MiterPipe lastMiterPipe = new MiterPipe(runPort.Diameter, dy, maincutlen, Angle.FromDegrees(0), grbecpq, startpoint, wd, DVector3d.FromXYZ(0, -1, 0));
+                MiterPipe lastMiterPipe = new MiterPipe(runPort.Diameter, dy, maincutlen, Angle.FromDegrees(0), halfCutAngle, startpoint, wd, DVector3d.FromXYZ(0, -1, 0));
                 returnEhList.AddRange(lastMiterPipe.Create3DElements());
             }
             catch (Exception)
