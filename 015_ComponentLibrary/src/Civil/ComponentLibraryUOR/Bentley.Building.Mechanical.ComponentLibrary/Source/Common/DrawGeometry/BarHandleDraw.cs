@@ -56,8 +56,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
 
             DPoint3d pointLoc = operatorLocation;
-            double HOp = LenOfVertCylinder * 0.75;
-            SolidCylinder model = new SolidCylinder(diameter, diameter, HOp, 0.0, operatorLocation, DVector3d.FromXYZ(0.0, 0.0, 1.0));
+            double lowerColumnLength = LenOfVertCylinder * 0.75;
+            SolidCylinder model = new SolidCylinder(diameter, diameter, lowerColumnLength, 0.0, operatorLocation, DVector3d.FromXYZ(0.0, 0.0, 1.0));
             List<ElementHolder> colum1 = model.Create3DElements();
 
             if (colum1 != null)
@@ -65,12 +65,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
                 baseAssemblyElement.AddRange(colum1);
                 }
 
-            operatorLocation = DPoint3d.FromXYZ(operatorLocation.x, operatorLocation.y, operatorLocation.z + HOp);
+            operatorLocation = DPoint3d.FromXYZ(operatorLocation.x, operatorLocation.y, operatorLocation.z + lowerColumnLength);
 
             double diacol = diameter * 1.5;
-            double ualo = LenOfVertCylinder - HOp;
+            double upperColumnLength = LenOfVertCylinder - lowerColumnLength;
 
-            SolidCylinder model1 = new SolidCylinder(diacol, diacol, ualo, 0.0, operatorLocation, DVector3d.FromXYZ(0.0, 0.0, 1.0));
+            SolidCylinder model1 = new SolidCylinder(diacol, diacol, upperColumnLength, 0.0, operatorLocation, DVector3d.FromXYZ(0.0, 0.0, 1.0));
             List<ElementHolder> colum2 = model1.Create3DElements();
 
             if (colum2 != null)
@@ -81,7 +81,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             double h = diameter;
             double w = LenOfHorCylinder;
 
-            operatorLocation = DPoint3d.FromXYZ(operatorLocation.x - w * 0.5, operatorLocation.y, HOp + ualo * 0.5);
+            operatorLocation = DPoint3d.FromXYZ(operatorLocation.x - w * 0.5, operatorLocation.y, lowerColumnLength + upperColumnLength * 0.5);
 
             SolidCylinder model3 = new SolidCylinder(h, h, w, 0, operatorLocation, DVector3d.FromXYZ(1, 0, 0));
 
