@@ -36,8 +36,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
 
                 //Draw the component
                 //create an instance of the valve geometry class and draw 
-                LargeOrificeValveDraw GPSK = new LargeOrificeValveDraw(this.mainPort, this.valveLength, this.compDiameter);
-                List<ElementHolder> compShape = GPSK.Create3DElements();
+                LargeOrificeValveDraw valveDraw = new LargeOrificeValveDraw(this.mainPort, this.valveLength, this.compDiameter);
+                List<ElementHolder> compShape = valveDraw.Create3DElements();
 
                 //Check for null (Create3DElements may return a list containing null) and add to output list
                 if (compShape != null)
@@ -48,7 +48,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
                 if (insulationThickness > 0.001)
                 {
                     //create insulation if insulation is turned on for the component
-                    this.elements.AddRange(GPSK.CreateInsulation(insulationThickness));
+                    this.elements.AddRange(valveDraw.CreateInsulation(insulationThickness));
                 }
 
                 //Use this utility if the main port is female. Place it before end treatment geometry creation if caps are to be rendered with shrink or weld.

@@ -107,25 +107,25 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
                 // Call component setup
                 this.Setup();
                 //Draw the component
-                MultiStageValveDraw GPSK = null;
+                MultiStageValveDraw valveDraw = null;
 
                 if(stages == 1)
                 {
                     //create an instance of the multi-stage valve geometry class for a single stage
-                    GPSK = new MultiStageValveDraw(stage1Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, baseStageCenter);
+                    valveDraw = new MultiStageValveDraw(stage1Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, baseStageCenter);
                 }
                 else if(stages == 2) 
                 {
                     //create an instance of the multi-stage valve geometry class for two stages
-                    GPSK = new MultiStageValveDraw(stage1Ports, stage2Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, stage2, angleStage2, baseStageCenter);
+                    valveDraw = new MultiStageValveDraw(stage1Ports, stage2Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, stage2, angleStage2, baseStageCenter);
                 }
                 if(stages == 3) 
                 {
                     //create an instance of the multi-stage valve geometry class for three stages
-                    GPSK = new MultiStageValveDraw(stage1Ports, stage2Ports, stage3Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, stage2, stage3, angleStage2, angleStage3, baseStageCenter);
+                    valveDraw = new MultiStageValveDraw(stage1Ports, stage2Ports, stage3Ports, valveLength, stageHeight, stageWidth, distToOutlet, distToBranch, actuatorType, actuatorDiameter, actuatorLength, stage1, stage2, stage3, angleStage2, angleStage3, baseStageCenter);
                 }      
 
-                List<ElementHolder> compShape = GPSK.Create3DElements();
+                List<ElementHolder> compShape = valveDraw.Create3DElements();
 
                 //Check for null (Create3DElements may return a list containing null) and add to output list
                 if (compShape != null)
@@ -136,7 +136,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Valve
                 if (insulationThickness > 0.001)
                 {
                     //create insulation if insulation is turned on for the component
-                    this.elements.AddRange(GPSK.CreateInsulation(insulationThickness));
+                    this.elements.AddRange(valveDraw.CreateInsulation(insulationThickness));
                 }
 
                 //Use this utility if the main port is female. Place it before end treatment geometry creation if caps are to be rendered with shrink or weld.
