@@ -42,15 +42,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.InlineDevices.Round
                     }
 
                 // Create a pointstring element to specify stretch points.
-                var _delphiApp = new BMApplication();
-                ElementHolder psElemStr1 = _delphiApp.CreatePointStringElement(
+                var bmApp = new BMApplication();
+                ElementHolder psElemStr1 = bmApp.CreatePointStringElement(
                     DPoint3d.FromXYZ(componentLength / 2,
                         0, 0),
                         DVector3d.FromXYZ(-1, 0, 0),
                         DVector3d.FromXYZ(0, 0, 1));
                 elements.Add(psElemStr1);
                 // Create a pointstring element to specify stretch points.
-                ElementHolder psElemStr2 = _delphiApp.CreatePointStringElement(
+                ElementHolder psElemStr2 = bmApp.CreatePointStringElement(
                     DPoint3d.FromXYZ(componentLength / 2,
                         0, 0),
                         DVector3d.FromXYZ(1, 0, 0),
