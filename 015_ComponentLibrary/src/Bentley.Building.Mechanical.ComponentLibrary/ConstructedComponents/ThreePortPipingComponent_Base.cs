@@ -138,9 +138,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
                 ppBranchPort.IsPort = true;
                 _placementPoints.Add(ppBranchPort);
 
-                double distCx04 = (BMEndPrepHelper.GetEngagementLength(mainPort));
+                double mainEngagementLength = (BMEndPrepHelper.GetEngagementLength(mainPort));
                 DPoint3d tempPoint = DPoint3d.Zero;
-                tempPoint.X = _mainLength - distCx04;
+                tempPoint.X = _mainLength - mainEngagementLength;
                 ppBranchPort = new PlacementPoint(tempPoint);
                 ppBranchPort.IsPort = false;                                                                        //false indicates it has only Location and no direction.
                 _placementPoints.Add(ppBranchPort);                                                                 //This is Used to draw the BranchPipe upto the TTeeElement.

@@ -30,7 +30,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             this.m_length = m_length;
             this.m_offset = m_offset;
             this.style = style;
-            double min_point0003 = 0;
+            double minEndLength = 0;
             m_main_Diameter = mainPort.Diameter;
             m_run_Diameter = runPort.Diameter;
 
@@ -38,9 +38,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             mlength_p1 = (m_length - m_baselength) / 2;
             midlength_a = Math.Sqrt(Math.Pow(m_baselength, 2) + Math.Pow(m_offset, 2));
 
-            if ((mlength_p1 / 2) < min_point0003 || style == 2)
+            if ((mlength_p1 / 2) < minEndLength || style == 2)
             {
-                mlength_p1 = min_point0003;
+                mlength_p1 = minEndLength;
                 m_baselength = m_length - 2 * mlength_p1;
                 midlength_a = Math.Sqrt(Math.Pow(m_baselength, 2) + Math.Pow(m_offset, 2));
                 double acosAngle = Math.Acos((m_baselength) / midlength_a);
