@@ -31,7 +31,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
             BMGatheredElement gathered = bmApp.CreateGatheredElement();
 
             // Re-init with override of dimension data.
-            compEndData.Width = (double)(this.outSideDiameter);
+            compEndData.Width = this.outSideDiameter;
             compEndData.Depth = compEndData.Width;
             compEndData.Shape = BMdEndShape.Cylinder;
             gathered.Cursor.Initialize();

@@ -77,9 +77,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			if (null != mainPort_rnd)
 			{
               
-				mainPort_rnd.Location = DPoint3d.FromXYZ(-((double)box_width / 2) + ((double)mainDiameter) / 2,
+				mainPort_rnd.Location = DPoint3d.FromXYZ(-(box_width / 2) + mainDiameter / 2,
 						0,
-						((double)box_height / 2) + ((double)(box_height * .1)));
+						(box_height / 2) + (box_height * .1));
 							mainPort_rnd.Orientation = outputVector;
 				mainPort_rnd.Direction = DVector3d.FromXYZ(0, 0, (double)1);				
 				mainPort_rnd.Diameter = mainDiameter;
@@ -87,9 +87,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			if (null != runPort_rnd)
 			{           
 				
-				runPort_rnd.Location = DPoint3d.FromXYZ(((double)box_width / 2) - ((double)runDiameter) / 2,
+				runPort_rnd.Location = DPoint3d.FromXYZ((box_width / 2) - runDiameter / 2,
 						0,
-						((double)box_height / 2) + ((double)(box_height * .1)));
+						(box_height / 2) + (box_height * .1));
 							runPort_rnd.Orientation = outputVector;
 				runPort_rnd.Direction = DVector3d.FromXYZ(0, 0, (double)1);				
 				runPort_rnd.Diameter = runDiameter;
@@ -115,15 +115,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			ElementHolder temp;
 			//4 points to make up the shape polygon
 			DPoint3d[] points = new DPoint3d[4];
-			points[0] = DPoint3d.FromXYZ((((double)box_width / 2)*(-1)), (((double)box_depth / 2)*(-1)), ((double)box_height / 2));
-			points[1] = DPoint3d.FromXYZ((((double)box_width / 2)), (((double)box_depth / 2)*(-1)), ((double)box_height / 2));
-			points[2] = DPoint3d.FromXYZ((((double)box_width / 2)), (((double)box_depth / 2)*(-1)),  (((double)box_height / 2)*(-1)));
-			points[3] = DPoint3d.FromXYZ((((double)box_width / 2)*(-1)), (((double)box_depth / 2)*(-1)), (((double)box_height / 2)*(-1)));
+			points[0] = DPoint3d.FromXYZ(((box_width / 2)*(-1)), ((box_depth / 2)*(-1)), (box_height / 2));
+			points[1] = DPoint3d.FromXYZ(((box_width / 2)), ((box_depth / 2)*(-1)), (box_height / 2));
+			points[2] = DPoint3d.FromXYZ(((box_width / 2)), ((box_depth / 2)*(-1)),  ((box_height / 2)*(-1)));
+			points[3] = DPoint3d.FromXYZ(((box_width / 2)*(-1)), ((box_depth / 2)*(-1)), ((box_height / 2)*(-1)));
 		
 			temp = _app.CreateShapeElement(points, 0);
             elem.Cursor.Initialize();
             //Project the shape along the y axis by the depth of the box as a solid
-            elem.AddProjectedSurfaceWithFaceRemoval(temp, null, BMdGraphicsType.Solid, BMdComponentType.Undefined, (double)box_depth, DPoint3d.FromXYZ(0, 1, 0));
+            elem.AddProjectedSurfaceWithFaceRemoval(temp, null, BMdGraphicsType.Solid, BMdComponentType.Undefined, box_depth, DPoint3d.FromXYZ(0, 1, 0));
 
 			//Main Connection:
 			BMechEndData mainConn = new BMechEndData();
@@ -133,11 +133,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			
 			elem.Cursor.Initialize();
 			elem.Cursor.Rotate(BMdCursorDirection.Project, Bentley.Geometry.Angle.DegreesToRadians(-90));
-			elem.Cursor.Location = DPoint3d.FromXYZ(-((double)box_width / 2) + ((double)mainDiameter) / 2,
+			elem.Cursor.Location = DPoint3d.FromXYZ(-(box_width / 2) + mainDiameter / 2,
 					0,
-					((double)box_height / 2));
+					(box_height / 2));
 		
-			elem.AddSurface(mainConn, mainConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, ((double)box_height * .1 * 2));
+			elem.AddSurface(mainConn, mainConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, (box_height * .1 * 2));
 
 			//Run Connection:
 			BMechEndData runConn = new BMechEndData();
@@ -148,11 +148,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 
 			elem.Cursor.Initialize();
 			elem.Cursor.Rotate(BMdCursorDirection.Project, Bentley.Geometry.Angle.DegreesToRadians(-90));
-			elem.Cursor.Location = DPoint3d.FromXYZ(((double)box_width / 2) - ((double)runDiameter) / 2,
+			elem.Cursor.Location = DPoint3d.FromXYZ((box_width / 2) - runDiameter / 2,
 					0,
-					((double)box_height / 2));
+					(box_height / 2));
 
-			elem.AddSurface(runConn, runConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, ((double)box_height * .1 * 2));
+			elem.AddSurface(runConn, runConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, (box_height * .1 * 2));
 
 			//Gauge 
 			BMechEndData gaugeConn = new BMechEndData();
@@ -164,10 +164,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			elem.Cursor.Initialize();
 			elem.Cursor.Rotate(BMdCursorDirection.Right, Bentley.Geometry.Angle.DegreesToRadians(-90));
 			elem.Cursor.Location = DPoint3d.FromXYZ((double)0,
-					((double)box_depth / 2)*(-1),
-					((double)box_height / 8*2));
+					(box_depth / 2)*(-1),
+					(box_height / 8*2));
 		
-			elem.AddSurface(gaugeConn, gaugeConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, ((double)gauge_diameter * .25));
+			elem.AddSurface(gaugeConn, gaugeConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, (gauge_diameter * .25));
 
 			//circle
 			DMatrix3d rotPanelTransMatrix;
@@ -181,17 +181,17 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			ElementHolder holder = null;
 
 			holder = _app.CreateEllipseElement(DPoint3d.FromXYZ((double)0,
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4)), gauge_diameter / 2, gauge_diameter / 2, rotPanelTransMatrix, 0);
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4)), gauge_diameter / 2, gauge_diameter / 2, rotPanelTransMatrix, 0);
 			
 			elements.Add(holder);
 			
 			//circle hole
-			double secGausgeDiameter = ((double)gauge_diameter * (double)0.95);
+			double secGausgeDiameter = (gauge_diameter * 0.95);
 			
 			holder = _app.CreateEllipseElement (DPoint3d.FromXYZ((double)0,
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4)), secGausgeDiameter / 2, secGausgeDiameter / 2, rotPanelTransMatrix, 0);
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4)), secGausgeDiameter / 2, secGausgeDiameter / 2, rotPanelTransMatrix, 0);
 
 			elements.Add(holder);
 			
@@ -200,21 +200,21 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 				
 			DPoint3d[] shapePoints = new DPoint3d[4];
 					
-			shapePoints[0] = DPoint3d.FromXYZ((double)0-((double)(box_width*.01)),
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4));
+			shapePoints[0] = DPoint3d.FromXYZ((double)0-(box_width*.01),
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4));
 					
-			shapePoints[1] = DPoint3d.FromXYZ((double)0-((double)(box_width*.01)),
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4)+(((double)gauge_diameter / 2)*.85));
+			shapePoints[1] = DPoint3d.FromXYZ((double)0-(box_width*.01),
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4)+((gauge_diameter / 2)*.85));
 						
-			shapePoints[2] = DPoint3d.FromXYZ((double)((double)(box_width*.01)),
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4)+(((double)gauge_diameter / 2)*.85));
+			shapePoints[2] = DPoint3d.FromXYZ((box_width*.01),
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4)+((gauge_diameter / 2)*.85));
 						
-			shapePoints[3] = DPoint3d.FromXYZ((double)((double)(box_width*.01)),
-					((double)box_depth / 2)*(-1) - (((double)gauge_diameter * .25)),
-					((double)box_height / 4));
+			shapePoints[3] = DPoint3d.FromXYZ((box_width*.01),
+					(box_depth / 2)*(-1) - ((gauge_diameter * .25)),
+					(box_height / 4));
 			
 			shapeHelper= _app.CreateShapeElement(shapePoints, 0);
 			elements.Add(shapeHelper);
@@ -224,9 +224,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			{
 				elem.Cursor.Initialize();				
 				elem.Cursor.Rotate(BMdCursorDirection.Project, Bentley.Geometry.Angle.DegreesToRadians(-90));
-				elem.Cursor.Location = DPoint3d.FromXYZ(-((double)box_width / 2) + ((double)mainDiameter) / 2,
+				elem.Cursor.Location = DPoint3d.FromXYZ(-(box_width / 2) + mainDiameter / 2,
 						0,
-						((double)box_height / 2) + ((double)(box_height * .1)));
+						(box_height / 2) + (box_height * .1));
 			
 				elem.AddSurface(mainConn, mainConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, mainConnectionLength);
 
@@ -236,9 +236,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 			{
 				elem.Cursor.Initialize();				
 				elem.Cursor.Rotate(BMdCursorDirection.Project, Bentley.Geometry.Angle.DegreesToRadians(-90));
-				elem.Cursor.Location = DPoint3d.FromXYZ(((double)box_width / 2) - ((double)runDiameter) / 2,
+				elem.Cursor.Location = DPoint3d.FromXYZ((box_width / 2) - runDiameter / 2,
 						0,
-						((double)box_height / 2) + ((double)(box_height * .1)));
+						(box_height / 2) + (box_height * .1));
 			
 				elem.AddSurface(runConn, runConn, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Undefined, runConnectionLength);
 			}

@@ -112,20 +112,20 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 if (trimAngle > 0.0)
                 {
                     // Temporary bounding lengths which were determined by trial and error.
-                    double bndlx = (double)secondaryRadius * 5.0;
+                    double bndlx = secondaryRadius * 5.0;
                     double bndly = bndlx;
                     double bndlz = bndlx * Math.Sin(trimAngle);
                     BMechEndData box = new BMechEndData();
                     box.Width = bndlx;
                     box.Depth = bndly;
                     box.Shape = BMdEndShape.Rect;
-                    element.Cursor.Location = DPoint3d.FromXYZ(element.Cursor.Location.X + (double)secondaryRadius, element.Cursor.Location.Y, element.Cursor.Location.Z);
+                    element.Cursor.Location = DPoint3d.FromXYZ(element.Cursor.Location.X + secondaryRadius, element.Cursor.Location.Y, element.Cursor.Location.Z);
                     element.Cursor.Rotate(Bentley.Building.Mechanical.Components.BMdCursorDirection.Pitch, -trimAngle);
 
                     element.AddSolid(box, box, DPoint3d.Zero, BMdGraphicsType.NormalElement, Bentley.Building.Mechanical.Components.BMdComponentType.MechanicalEquipment, bndlz);
                     element.SaveBodySet(element.Cursor.Location);
                     // Subset which lies somewhere inside the trim box.
-                    DPoint3d keeppnt = DPoint3d.FromXYZ((double)secondaryRadius, -(double)secondaryRadius, (double)secondaryRadius);
+                    DPoint3d keeppnt = DPoint3d.FromXYZ(secondaryRadius, -secondaryRadius, secondaryRadius);
                     element.SetCuttingToolSubsetKeepPoint(keeppnt);
                     element.SaveCuttingToolSet(element.Cursor.Location);
                 }

@@ -161,7 +161,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             {
                 holders = geom.CreateInsulation(insulationThickness);
 
-                elements.AddRange(holders as List<ElementHolder>);
+                elements.AddRange(holders);
             }
           
             AdjustGeometryForFemaleEndPreps(mainPort);
