@@ -32,8 +32,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common
         public EndPrepTypeInfo GetEndPrepTypeInfo(Port port)
         {
             BMECApi bmecApi = BMECApi.Instance;
-            EndPrepTypeInfo endPrepTypeInfo = bmecApi.GetEndPrepTypeInfo(port);
-            return endPrepTypeInfo;          
+            return bmecApi.GetEndPrepTypeInfo(port);
         }
 
         //Shifts the piping elements back along the X axis by the end prep length when the end prep has an engagement length

@@ -21,8 +21,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
 
     public virtual List<ElementHolder> CreateInsulation(double insulationThickness)
       {
-      List<ElementHolder> insulationElements=null;
-      return insulationElements;
+      return null;
       }
 
     public static void SetSymbologyForElementTypes(List<ElementHolder> graphics,int startPos, int endPos, BMSymbolBasisType basis, IBMECObject bmECObject)

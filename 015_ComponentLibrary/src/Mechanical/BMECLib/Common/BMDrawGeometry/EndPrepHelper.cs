@@ -180,8 +180,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Common.DrawGeometry
         public static double NDConversionFactor()
         {
             BMECApi bmApi = BMECApi.Instance;
-            double nominalDiaToModelDiaConversionFactor = bmApi.GetDimConversionFactor();
-            return nominalDiaToModelDiaConversionFactor;
+            return bmApi.GetDimConversionFactor();
         }
     }
 }
