@@ -72,7 +72,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         public override List<ElementHolder> Create3DElements()
         {
             List<ElementHolder> elements = new List<ElementHolder>();
-            if (topDiameter <= 0.0001 && bottomDiameter <= 0.0001 || Math.Abs(length) <= 0.0001)
+            if (topDiameter <= Constants.ThicknessTolerance && bottomDiameter <= Constants.ThicknessTolerance || Math.Abs(length) <= Constants.ThicknessTolerance)
             {
                 return elements;
             }

@@ -42,7 +42,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         public override List<ElementHolder> Create3DElements()
         {
             List<ElementHolder> elements = new List<ElementHolder>();
-            if (breadth <= 0.0001 || height <= 0.0001 || length <= 0.0001)
+            if (breadth <= Constants.ThicknessTolerance || height <= Constants.ThicknessTolerance || length <= Constants.ThicknessTolerance)
             {
                 return elements;
             }

@@ -95,7 +95,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         public override List<ElementHolder> Create3DElements()
         {
             List<ElementHolder> elements = new List<ElementHolder>();
-            if (this.lengths[0] <= 0.0001 || height <= 0.0001)
+            if (this.lengths[0] <= Constants.ThicknessTolerance || height <= Constants.ThicknessTolerance)
             {
                 return elements;
             }

@@ -38,7 +38,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         {
             List<ElementHolder> eleList = null;
 
-            if (topDiameter <= 0.0001 && bottomDiameter <= 0.0001 || length <= 0.0001)
+            if (topDiameter <= Constants.ThicknessTolerance && bottomDiameter <= Constants.ThicknessTolerance || length <= Constants.ThicknessTolerance)
             {
                 return eleList;
             }
