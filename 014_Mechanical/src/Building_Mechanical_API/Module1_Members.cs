@@ -85,7 +85,7 @@ namespace Bentley.Building.Mechanical.Api
         /// <summary>
         /// Gives the fastener instance the pipeline values of the reference component (specification, line number).
         /// </summary>
-        internal static void pu(BMECObject referenceObject, IECInstance fastenerInstance)
+        internal static void CopyPipelineValues(BMECObject referenceObject, IECInstance fastenerInstance)
         {
             foreach (string name in new string[] { "SPECIFICATION", "LINENUMBER" })
             {
@@ -99,7 +99,7 @@ namespace Bentley.Building.Mechanical.Api
         /// <summary>
         /// Puts the fastener in the network system and segment of the reference component.
         /// </summary>
-        internal static void pr(BMECObject referenceObject, BMECObject fastenerObject)
+        internal static void CopyNetworkSystemAndSegment(BMECObject referenceObject, BMECObject fastenerObject)
         {
             fastenerObject.NetworkSystem = referenceObject.NetworkSystem;
             fastenerObject.NetworkSegment = referenceObject.NetworkSegment;
@@ -129,14 +129,6 @@ namespace Bentley.Building.Mechanical.Api
             for (uint i = 0; null != child && i < nthCell; i++)
                 child = child->next;
             return child;
-        }
-
-        /// <summary>
-        /// Constructs an edit handle (native memory) on the element of a model.
-        /// </summary>
-        internal static unsafe Bentley.Ustn.Element.EditElemHandle* sa(Bentley.Ustn.Element.EditElemHandle* eeh, IElementRef* elementRef, DgnModelRef* modelRef)
-        {
-            return EditElemHandleConstruct(eeh, elementRef, modelRef);
         }
 
         /// <summary>

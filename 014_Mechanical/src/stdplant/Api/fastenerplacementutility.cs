@@ -642,8 +642,8 @@ namespace Bentley.Building.Mechanical.Api
             fastenerObject.NetworkSystem = referenceObject.NetworkSystem;
             fastenerObject.NetworkSegment = referenceObject.NetworkSegment;
             fastenerObject.SetStringValue("LINENUMBER", referenceObject.GetStringValue("LINENUMBER"));
-            Module1.pu(referenceObject, fastenerObject.Instance);
-            Module1.pr(referenceObject, fastenerObject);
+            Module1.CopyPipelineValues(referenceObject, fastenerObject.Instance);
+            Module1.CopyNetworkSystemAndSegment(referenceObject, fastenerObject);
         }
 
         public IECInstance GetGasketInstance()

@@ -339,7 +339,7 @@ namespace Bentley.Building.Mechanical.Api
                     {
                         if (portHandle != null)
                         {
-                            initializedHandle = Module1.sa(portHandle, portEd->el.ph.This, portEd->el.ph.Model);
+                            initializedHandle = Module1.EditElemHandleConstruct(portHandle, portEd->el.ph.This, portEd->el.ph.Model);
                         }
                         else
                         {
