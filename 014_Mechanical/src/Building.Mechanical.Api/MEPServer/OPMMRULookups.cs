@@ -504,7 +504,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             if (_exclusions.ContainsKey(className))
             {
-                List<string> propertyNames = (List<string>)(_exclusions[className]);
+                List<string> propertyNames = _exclusions[className];
                 if (!propertyNames.Contains(propertyName))
                 {
                     propertyNames.Add(propertyName);
@@ -523,7 +523,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             if (_exclusions.ContainsKey(className))
             {
-                List<string> propertyNames = (List<string>)(_exclusions[className]);
+                List<string> propertyNames = _exclusions[className];
                 if (propertyNames.Contains(propertyName))
                 {
                     propertyNames.Remove(propertyName);

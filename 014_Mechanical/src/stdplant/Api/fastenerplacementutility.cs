@@ -104,10 +104,10 @@ namespace Bentley.Building.Mechanical.Api
 
                 String connectingPortEndPrep = connectingPort.Instance["END_PREPARATION"].StringValue;
                 String toConnectPortEndPrep = toConnectPort.Instance["END_PREPARATION"].StringValue;
-                IECInstance jointIn = (IECInstance)GetJoint(toConnectPort);
+                IECInstance jointIn = GetJoint(toConnectPort);
                 if (null == jointIn)
                 {
-                    jointIn = (IECInstance)GetJoint(this._connectingPort);
+                    jointIn = GetJoint(this._connectingPort);
                 }
                 String jointType = jointIn["TYPE"].StringValue;
                 ArrayList fasteners = JointValidation.GetFastenerListForJoint(jointType);
@@ -127,7 +127,7 @@ namespace Bentley.Building.Mechanical.Api
                     if (JointValidation.IsJointSpecDriven(connectingPortEndPrep, toConnectPortEndPrep))
                     {
                         string upperKey = fastenerInstance.ClassDefinition.Name;
-                        foreach (DictionaryEntry de in (Hashtable)hstblClassAndACPartDiscriminators)
+                        foreach (DictionaryEntry de in hstblClassAndACPartDiscriminators)
                             upperKey = upperKey + de.Key.ToString() + de.Value.ToString();
                         if (null != BMECApi._fastenerCache && BMECApi._fastenerCache.ContainsKey(upperKey))
                         {
@@ -207,10 +207,10 @@ namespace Bentley.Building.Mechanical.Api
                 Port toConnectPort = this._toConnectPort;
                 string connectingPortEndPrep = connectingPort.Instance["END_PREPARATION"].StringValue;
                 string toConnectPortEndPrep = toConnectPort.Instance["END_PREPARATION"].StringValue;
-                IECInstance jointIn = (IECInstance)GetJoint(toConnectPort);
+                IECInstance jointIn = GetJoint(toConnectPort);
                 if (null == jointIn)
                 {
-                    jointIn = (IECInstance)GetJoint(this._connectingPort);
+                    jointIn = GetJoint(this._connectingPort);
                 }
                 String jointType = jointIn["TYPE"].StringValue;
 

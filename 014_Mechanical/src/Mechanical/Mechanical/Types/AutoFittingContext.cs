@@ -42,7 +42,7 @@ namespace Bentley.Building.Mechanical.Api
             _defaultInst = defaultInst;
             _querySpec = true;
 
-            String disciplineStr = (String)discipline.ToLower();
+            String disciplineStr = discipline.ToLower();
 
             if ("hvac" == disciplineStr)
             {
@@ -79,7 +79,7 @@ namespace Bentley.Building.Mechanical.Api
 
             if (BMdDiscipline.HVAC == _discipline)
             {
-                AutoFittingInfo info = (AutoFittingInfo)autoFittingInfoList[0];
+                AutoFittingInfo info = autoFittingInfoList[0];
             }
         }
         #endregion

@@ -782,7 +782,7 @@ namespace Bentley.Building.Mechanical.Api
                 if (typeof(System.Double) == nativeType)
                     propValue.DoubleValue = (System.Double)0.0f;
                 else if (typeof(System.Int32) == nativeType)
-                    propValue.IntValue = (System.Int32)0;
+                    propValue.IntValue = 0;
                 else if (typeof(bool) == nativeType)
                     propValue.NativeValue = (object)false;
                 else if (typeof(DateTime) == nativeType)
@@ -1134,7 +1134,7 @@ namespace Bentley.Building.Mechanical.Api
 
             for (int i = 0; i < alClasses.Count; i++)
             {
-                cls = (IECClass)alClasses[i];
+                cls = alClasses[i];
                 if (cls.Name.StartsWith("ASSOCIATED_ITEM_")
                     || cls.Name == "TRANSFORM3D"
                     || cls.Name == "OPMS_DATA"
@@ -1152,7 +1152,7 @@ namespace Bentley.Building.Mechanical.Api
 
                 for (int j = 0; j < alProperties.Count; j++)
                 {
-                    ecProperty = (IECProperty)alProperties[j];
+                    ecProperty = alProperties[j];
 
                     if (!propertyColl.ContainsKey(ecProperty.Name))
                     {

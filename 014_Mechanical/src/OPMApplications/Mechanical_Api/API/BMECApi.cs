@@ -246,10 +246,10 @@ namespace Bentley.Building.Mechanical.Api
                     return true;
                     
                 // setup things to do validation
-                IECInstance existingEquip = existingComp.Instance as IECInstance;
-                IECInstance existingPort = existingCompPort._instance as IECInstance;
-                IECInstance newEquip = newComp.Instance as IECInstance;
-                IECInstance newPort = newCompPort._instance as IECInstance;
+                IECInstance existingEquip = existingComp.Instance;
+                IECInstance existingPort = existingCompPort._instance;
+                IECInstance newEquip = newComp.Instance;
+                IECInstance newPort = newCompPort._instance;
 
                 // call U&I shared function
                 if ((null != newEquip) && (null != newPort) && (null != existingEquip) && (null != existingPort))
@@ -883,7 +883,7 @@ namespace Bentley.Building.Mechanical.Api
                 return true;
                 
             // see if the prep is part of the plain end preps array
-            plain = CheckUserConfiguration(endPrep, "OPM_CUSTOM_WELD_TYPE_END_PREPS") ? (int)1 : (int)0;
+            plain = CheckUserConfiguration(endPrep, "OPM_CUSTOM_WELD_TYPE_END_PREPS") ? 1 : 0;
             
             return (plain != 0);
             }
@@ -904,7 +904,7 @@ namespace Bentley.Building.Mechanical.Api
                 return true;
                 
             // see if the prep is part of the flanged end preps array
-            flanged = CheckUserConfiguration(endPrep, "OPM_CUSTOM_FLANGE_TYPE_END_PREPS") ? (int)1 : (int)0;
+            flanged = CheckUserConfiguration(endPrep, "OPM_CUSTOM_FLANGE_TYPE_END_PREPS") ? 1 : 0;
             
             return (flanged != 0);
             }
@@ -925,7 +925,7 @@ namespace Bentley.Building.Mechanical.Api
                 return true;
   
             // see if the prep is part of the wafer end preps array
-            wafered = CheckUserConfiguration(endPrep, "OPM_CUSTOM_WAFER_TYPE_END_PREPS") ? (int)1 : (int)0;
+            wafered = CheckUserConfiguration(endPrep, "OPM_CUSTOM_WAFER_TYPE_END_PREPS") ? 1 : 0;
             
             return (wafered != 0);
             }

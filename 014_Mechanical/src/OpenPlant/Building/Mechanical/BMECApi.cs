@@ -680,7 +680,7 @@ namespace Bentley.Building.Mechanical.Api
             providerIdList.Add("Bentley.DGNECPlugin");
             parms.Set<ProviderFilter>(new ProviderFilter(true, providerIdList));
 
-            QueryResults results = BMPersistenceService.ExecuteQuery((RepositoryConnection)this.Connection, query, -1, parms);
+            QueryResults results = BMPersistenceService.ExecuteQuery(this.Connection, query, -1, parms);
 
             if (0 < results.Count)
             {
