@@ -342,8 +342,7 @@ namespace Bentley.Building.Mechanical.Api
         /// </summary>
         double CalculateBoltLength()
         { 
-            double length = CalculateBoltLength(this._toConnectComp, this._connectingComp, this._toConnectPort,this._connectingPort);
-            return length;
+            return CalculateBoltLength(this._toConnectComp, this._connectingComp, this._toConnectPort,this._connectingPort);
         }
 
         double CalculateNonWaferMatingBoltLength()

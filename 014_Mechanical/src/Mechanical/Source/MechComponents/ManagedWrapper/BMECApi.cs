@@ -810,8 +810,7 @@ namespace Bentley.Building.Mechanical.Api
             string modelType = null;
             Instance.GetElementRefInfo(out modelRef, out elemRef, out modelType, instance);
 
-            bool locked = ((1 == MicroStationAPI.mdlElementRef_isEffectivelyLocked(modelRef, elemRef, 1)) ? true : false);
-            return locked;
+            return ((1 == MicroStationAPI.mdlElementRef_isEffectivelyLocked(modelRef, elemRef, 1)) ? true : false);
         }
 
         // Tests whether the element of the instance can be modified

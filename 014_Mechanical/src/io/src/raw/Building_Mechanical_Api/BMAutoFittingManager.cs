@@ -432,8 +432,7 @@ namespace Bentley.Building.Mechanical.Api
                     continue;
 
                 List<AutoFittingCondition>  conditions      = (List<AutoFittingCondition>) entry.Value;
-                AutoFittingRule             rule            = FindMatchingRule (conditions, shapes, types, coincident, angle, elbowType, branchType, matchingSizes, misalignmentAllowance);
-                return rule;
+                return FindMatchingRule (conditions, shapes, types, coincident, angle, elbowType, branchType, matchingSizes, misalignmentAllowance);
                 }
 
             return null;
@@ -837,9 +836,7 @@ namespace Bentley.Building.Mechanical.Api
                     }
                 }
 
-            ECInstanceList      instanceList            = bmecApi.RunSpecQuery (ecClass, whereClauseList, specName, false, "");
-
-            return instanceList;
+            return bmecApi.RunSpecQuery (ecClass, whereClauseList, specName, false, "");
             }
 
         ECInstanceList     QuerySpec (IECClass ecClass, double diameter, string specName)

@@ -472,11 +472,8 @@ namespace Bentley.Building.Mechanical.Api
             parmsFromTable[0] = NetworkSysInfo.NetworkSystem;
             parmsFromTable[1] = pipelineName;
             
-            IECInstance pipelineInstance = 
-                        (IECInstance)(useAssembly.GetType("Bentley.Plant.StandardPreferences.DlgStandardPreference").
+            return (IECInstance)(useAssembly.GetType("Bentley.Plant.StandardPreferences.DlgStandardPreference").
                         GetMethod("GetInstanceFromTable").Invoke(dlgStandardPreferenceInstance, parmsFromTable));
-            
-            return pipelineInstance;
         }
         /// <summary>
         /// Call to display the MicroStation message center - the one that shows on the alert menu
