@@ -146,7 +146,7 @@ namespace Bentley.Building.Mechanical.Api
         {
             const int callbackAborted = 2;
             const int success = 0;
-            int returnValue = 0;
+            int returnValue = success;
             if (22 == pElement->hdr.dhdr.type)
             {
                 var instance = BMECApi.Instance.FindQueriedInstance(pEd->h.elementRef, modelRef);
