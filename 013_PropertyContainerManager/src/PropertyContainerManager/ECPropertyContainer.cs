@@ -123,9 +123,7 @@ namespace Bentley.ApplicationFramework
 
         public virtual Bentley.ECObjects.Instance.IECInstance CreateInstance(string className)
         {
-            IECInstance instance = ECSchema[className].CreateInstance();
-
-            return instance;
+            return ECSchema[className].CreateInstance();
         }
 
         public virtual Bentley.ApplicationFramework.Interfaces.IPropertyContainerSerialization Serialization
