@@ -5,7 +5,7 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
     /// <summary>
     /// A gcroot of the plugin's native module (decompiler name bc): the GCHandle, as a pointer, of a DgnECRepository.
     /// </summary>
-    internal unsafe struct bc
+    internal unsafe struct RepositoryRoot
         {
         internal void* m_handle;
         }

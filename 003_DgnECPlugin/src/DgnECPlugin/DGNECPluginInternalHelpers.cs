@@ -200,21 +200,21 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 			}
 
 		[System.Diagnostics.DebuggerStepThrough]
-		internal static unsafe bc* Alloc (bc* handle)
+		internal static unsafe RepositoryRoot* Alloc (RepositoryRoot* handle)
 			{
 			IntPtr intPtr = GCHandle.ToIntPtr (GCHandle.Alloc (null));
 			*(void**)handle = intPtr.ToPointer();
 			return handle;
 			}
 
-		internal static unsafe bc* Alloc (bc* handle, Bentley.DGNECPlugin.DgnECRepository repository)
+		internal static unsafe RepositoryRoot* Alloc (RepositoryRoot* handle, Bentley.DGNECPlugin.DgnECRepository repository)
 			{
 			IntPtr intPtr = GCHandle.ToIntPtr (GCHandle.Alloc (repository));
 			*(void**)handle = intPtr.ToPointer(); 
 			return handle;
 			}
 
-		internal static unsafe bc* Alloc (bc* handle, bc* other)
+		internal static unsafe RepositoryRoot* Alloc (RepositoryRoot* handle, RepositoryRoot* other)
 			{
 			IntPtr otherIntPtr = new System.IntPtr (*(void**)other);
 			GCHandle otherHandle = (GCHandle) otherIntPtr;			
@@ -224,7 +224,7 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 			}
  
 		[System.Diagnostics.DebuggerStepThrough]
-		internal static unsafe void Free (bc* handle)
+		internal static unsafe void Free (RepositoryRoot* handle)
 			{
 			IntPtr intPtr = new System.IntPtr (*(void**)handle);
 			GCHandle gcHandle = (GCHandle) intPtr;
@@ -232,7 +232,7 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 			*(void**)handle = null;
 			}
 
-		internal static unsafe bc* Set (bc* handle, bc* repositoryHandle)
+		internal static unsafe RepositoryRoot* Set (RepositoryRoot* handle, RepositoryRoot* repositoryHandle)
 			{
 			DgnECRepository repository = GetRepository (repositoryHandle);
 			IntPtr intPtr = new System.IntPtr (*(void**)handle);
@@ -241,14 +241,14 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 			return handle;
 			}
 
-		internal static unsafe Bentley.DGNECPlugin.DgnECRepository Get (bc* handle)
+		internal static unsafe Bentley.DGNECPlugin.DgnECRepository Get (RepositoryRoot* handle)
 			{
 			IntPtr handleIntPtr = new System.IntPtr (*(void**)handle);
 			GCHandle gcHandle = (GCHandle) handleIntPtr;
 			return (Bentley.DGNECPlugin.DgnECRepository) gcHandle.Target;
 			}
  
-		internal static unsafe Bentley.DGNECPlugin.DgnECRepository GetRepository (bc* repositoryHandle)
+		internal static unsafe Bentley.DGNECPlugin.DgnECRepository GetRepository (RepositoryRoot* repositoryHandle)
 			{
 			IntPtr repositoryIntPtr = new System.IntPtr (*(void**)repositoryHandle);
 			GCHandle repositoryGCHandle = (GCHandle) repositoryIntPtr;

@@ -205,7 +205,7 @@ internal static unsafe partial class Module1
     /// <summary>
     /// Attaches the indexer's tracker to the cache, so the cache's index is dropped when MicroStation empties the cache.
     /// </summary>
-    internal static void sn (Bentley.DgnCache* dgnCache)
+    internal static void AttachIndexerDgnCacheTracker (Bentley.DgnCache* dgnCache)
     {
         IndexerDgnCacheTracker_attach (dgnCache);
     }
@@ -226,7 +226,7 @@ internal static unsafe partial class Module1
     /// Whether the connection reaches one model twice (the same cache through two attachments): the tree of such a
     /// connection is repopulated on each expansion.
     /// </summary>
-    internal static bool afg (Bentley.ECSystem.Repository.RepositoryConnection connection)
+    internal static bool HasDuplicateModel (Bentley.ECSystem.Repository.RepositoryConnection connection)
     {
         Bentley.DGNECPlugin.DgnRepositoryConnection dgnConnection = Bentley.DGNECPlugin.Utils.GetDgnRepositoryConnection (connection);
         if (null == dgnConnection)

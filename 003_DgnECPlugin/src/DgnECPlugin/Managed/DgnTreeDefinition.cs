@@ -941,7 +941,7 @@ namespace Bentley.DGNECPlugin
                     // enable tooltips (currently not supported by configurable navigation plugin)
                     base.NavigationTreeControl.ShowToolTips = true;
 
-                    bool hasDuplicateModel = Module1.afg (repositoryConnection);
+                    bool hasDuplicateModel = Module1.HasDuplicateModel (repositoryConnection);
                     
                     // currently most users won't be editing.
                     // based on feedback from customers they prefer not a full update on every refresh.

@@ -257,7 +257,7 @@ namespace Bentley.DGNECPlugin
 
 			DgnModelIndexer tempIndexer = new DgnModelIndexer(modelRef); dgnModelIndexer = tempIndexer;
 			this.m_indexByDgnCache.Add(cachePointer, tempIndexer);
-			Module1.sn(dgnCache);
+			Module1.AttachIndexerDgnCacheTracker(dgnCache);
 			return true;
 		}
 

@@ -338,7 +338,7 @@ internal partial class Module1
         }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool OnRefreshElemRefData(RelationshipData* c, IElementRef* host, [MarshalAs(UnmanagedType.U1)] bool qvCacheDeleted, ElemRefChangeReason __unnamed002)
+    internal static unsafe bool OnRefreshElemRefData(RelationshipData* c, IElementRef* host, [MarshalAs(UnmanagedType.U1)] bool qvCacheDeleted, ElemRefChangeReason reason)
         {
         IntPtr dataToRefresh = new IntPtr(*(int*)((byte*)c + RelationshipDataRootOffset));
         var pFileToRegisterCache = (System.Runtime.InteropServices.GCHandle)dataToRefresh;
