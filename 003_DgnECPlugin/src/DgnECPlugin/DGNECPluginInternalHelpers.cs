@@ -420,8 +420,8 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 
 		internal static unsafe UInt32 i_bpart_nxtsz (UInt32* a, UInt32* b)		
 			{
-		    UInt32 aload = *(UInt32*) a;
-		    UInt32 bload = *(UInt32*) b;
+		    UInt32 aload = *a;
+		    UInt32 bload = *b;
 		    UInt32 divisor = gcd (aload, bload);
 
 		    return (aload / divisor) * bload;
@@ -434,9 +434,9 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 
 		    do
 		        {
-		        C = (UInt32) B;
-		        B = (UInt32) (A % B);
-		        A = (UInt32) C;
+		        C = B;
+		        B = A % B;
+		        A = C;
 		        }
 		    while (B != 0);
 
@@ -645,7 +645,7 @@ namespace DGNECPlugin.DGNECPluginInternalHelpers
 			string message = "";
 			foreach (string name in incompatibleSchemas.Keys)
 				{
-				List<IECSchema> dups = (List<IECSchema>) incompatibleSchemas[name];
+				List<IECSchema> dups = incompatibleSchemas[name];
 				if (dups.Count > 0)
 					{
 					IECSchema currentSchema = dups[0];

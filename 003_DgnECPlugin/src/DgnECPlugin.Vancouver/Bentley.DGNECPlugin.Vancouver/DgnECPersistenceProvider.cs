@@ -1331,7 +1331,7 @@ namespace Bentley.DGNECPlugin
 
                         foreach (IECRelationshipInstance relationship in relationships)
                         {
-                            foundRelationship = relationship as IECRelationshipInstance;
+                            foundRelationship = relationship;
 
                             removedRelationshipInstances.Add (foundRelationship);
 
