@@ -286,9 +286,7 @@ internal partial class Module1
             return null;
             }
 
-        IECPropertyValue propValue = instance.GetPropertyValue(geometryPropertyName);
-        
-        return propValue;
+        return instance.GetPropertyValue(geometryPropertyName);
         }
 
     internal static Bentley.Geometry.Common.IGeometry GetElementGeometryFromECInstancePropertyValue(
@@ -391,8 +389,7 @@ internal partial class Module1
 
     internal static string GetECOperationTypeAsAString(ECOperation operation)
         {
-        string output = operation.GetType().Name;
-        return output;
+        return operation.GetType().Name;
         }
 
     internal static void FixInvalidInstanceId(IECInstance instance, Bentley.ECSystem.Operations.ECOperation operation)

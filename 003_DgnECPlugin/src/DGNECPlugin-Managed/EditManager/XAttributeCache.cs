@@ -457,8 +457,7 @@ namespace Bentley.DGNECPlugin
 			{
 			CheckAndInitialize();
 
-			RelationAccessor ppath = m_pepByKeyStrings[relatedInstanceId];
-			return ppath;
+			return m_pepByKeyStrings[relatedInstanceId];
 			}
 
 		public void	SetPepOffset (string pepKey, uint offset)

@@ -457,10 +457,8 @@ namespace Bentley.DGNECPlugin
 
         static public unsafe IntPtr GetDgnCachePForActiveModelIntPtr()
         {
-            IntPtr returnValue;
             DgnCache* dgnCache = mdlModelRef_getCache(mdlModelRef_getActive());
-            returnValue = new System.IntPtr(dgnCache);
-            return returnValue;
+            return new System.IntPtr(dgnCache);
         }
 
         static public unsafe bool IsModelAChildOfRootModel(DgnRepositoryConnection dgnConnection, DgnModelRef* modelRef)

@@ -107,11 +107,10 @@ namespace Bentley.DGNECPlugin
             if (null == sourceElKey || null == targetElKey)
                 return null;
 
-            RelationshipChangeRecord changeRecord = CreateRelationshipRecord(changeAction,
-                                                                             relationshipClass,
-                                                                             sourceElKey,
-                                                                             targetElKey);
-            return changeRecord;
+            return CreateRelationshipRecord(changeAction,
+                                            relationshipClass,
+                                            sourceElKey,
+                                            targetElKey);
             }
 
         private RelationshipChangeRecord CreateRelationshipRecord
