@@ -62,12 +62,12 @@ namespace Bentley.DGNECPlugin
         public static ECInstanceList GetPresentationOptions(Bentley.ECSystem.Session.ECSession session)
         {
             NavigationProvider[] extensionImplementationsOf = (NavigationProvider[])ExtensionDirectory.GetSharedImplementationsOf(typeof(NavigationProvider));
-            int length = 0;
+            int index = 0;
             if (0 < extensionImplementationsOf.Length)
             {
                 do
                 {
-                    NavigationProvider provider = extensionImplementationsOf[length];
+                    NavigationProvider provider = extensionImplementationsOf[index];
                     if (provider.GetECPluginIdentifier(session).ECPluginID == NAVIGATION_PROVIDER_ID)
                     {
                         ICollection<IECClass> treePresentationOptionsInfo = provider.GetTreePresentationOptionsInfo((RepositoryConnection)null, (IExtendedParameters)null);
@@ -75,12 +75,12 @@ namespace Bentley.DGNECPlugin
                         {
                             ECInstanceList list = new ECInstanceList();
                             list.Capacity = treePresentationOptionsInfo.Count;
-                            foreach (IECClass class2 in treePresentationOptionsInfo)
+                            foreach (IECClass optionsClass in treePresentationOptionsInfo)
                             {
-                                IECInstance instance = class2.GetCustomAttributes(class2);
+                                IECInstance instance = optionsClass.GetCustomAttributes(optionsClass);
                                 if (null == instance)
                                 {
-                                    instance = class2.CreateInstance();
+                                    instance = optionsClass.CreateInstance();
                                 }
                                 list.Add((IECInstance)instance.Clone());
                             }
@@ -88,9 +88,9 @@ namespace Bentley.DGNECPlugin
                         }
                         return null;
                     }
-                    length++;
+                    index++;
                 }
-                while (length < extensionImplementationsOf.Length);
+                while (index < extensionImplementationsOf.Length);
             }
             throw ThrowingPolicy.Apply(new ApplicationException("Missing ConfigurableNavigationProvider"));
         }
@@ -120,10 +120,10 @@ namespace Bentley.DGNECPlugin
                     options.ReferenceModelScope = ReferenceModelScopeOptions.RMS_Exclude;
                 }
             }
-            int num = 0;
-            if (TryGetCfgValueAsInt(CFG_VAR_TREE_ALLOW_EDITING, out num))
+            int allowEditingValue = 0;
+            if (TryGetCfgValueAsInt(CFG_VAR_TREE_ALLOW_EDITING, out allowEditingValue))
             {
-                bool allowEditing = 1 == num;
+                bool allowEditing = 1 == allowEditingValue;
                 options.AllowEditing = allowEditing;
             }
             str = Environment.ExpandVariable(CFG_VAR_TREE_DISCOVER_ITEM_TYPES);
