@@ -313,13 +313,13 @@ namespace Bentley.DGNECPlugin
                 if (!string.IsNullOrEmpty (modelName) && "default" != modelName.ToLower (CultureInfo.CurrentCulture))
                     throw ThrowingPolicy.Apply (new FailedToCreateException ("Bentley.DGNECPlugin", string.Format (CultureInfo.CurrentCulture, Resources.GetLocalizedString (LocalizedStrings.ExceptionFailedToCreateCreationOfNamedModelsNotSupported), modelName)));
 
-                string filePath2 = seedProp.StringValue;
-                if ((null != filePath2) && (badParam != string.IsNullOrEmpty (filePath2)))
+                string seedFilePath = seedProp.StringValue;
+                if ((null != seedFilePath) && (badParam != string.IsNullOrEmpty (seedFilePath)))
                 {
-                    if (!File.Exists (filePath2))
-                        throw ThrowingPolicy.Apply (new FailedToCreateException ("Bentley.DGNECPlugin", string.Format (CultureInfo.CurrentCulture, Resources.GetLocalizedString (LocalizedStrings.ExceptionFailedToCreateSeedFileNotFound), filePath2)));
+                    if (!File.Exists (seedFilePath))
+                        throw ThrowingPolicy.Apply (new FailedToCreateException ("Bentley.DGNECPlugin", string.Format (CultureInfo.CurrentCulture, Resources.GetLocalizedString (LocalizedStrings.ExceptionFailedToCreateSeedFileNotFound), seedFilePath)));
 
-                    File.Copy (filePath2, filePath);
+                    File.Copy (seedFilePath, filePath);
                     if (!File.Exists (filePath))
                         throw ThrowingPolicy.Apply (new FailedToCreateException ("Bentley.DGNECPlugin", string.Format (CultureInfo.CurrentCulture, Resources.GetLocalizedString (LocalizedStrings.ExceptionFailedToCreateUnknownReason), filePath)));
 
