@@ -124,7 +124,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
             SelectedValue = m_popupForm.SelectedValue;
             m_popupForm = null;
-            this.ToggleState = (PopupToggleState)(this.ToggleState ^ (PopupToggleState.FormIsOpen));
+            this.ToggleState = this.ToggleState ^ (PopupToggleState.FormIsOpen);
         }
     }
 }

@@ -245,7 +245,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 		public unsafe void Reparent()
 		{
 			IntPtr hwndNew = this.Handle;
-            mdlDialog_reparentManaged(m_dbP, (void*)(IntPtr)hwndNew, global::Module1.mdlSystem_getCurrMdlDesc(), this.m_hookProc, true, 0, 0);
+            mdlDialog_reparentManaged(m_dbP, (void*)hwndNew, global::Module1.mdlSystem_getCurrMdlDesc(), this.m_hookProc, true, 0, 0);
 			m_bParented = true;
 		} // End of Reparent method
 
@@ -301,7 +301,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 			        {
                         m_internalResizing = true;
 				        Point d = new Point (0,0);
-				        this.AutoScrollPosition = (Point) d;
+				        this.AutoScrollPosition = d;
 
                         dlgHeight = ChildSize.Height;
 			            global::Module1.mdlWindow_extentSet (mswinGDP, dlgWidth, dlgHeight);
@@ -440,7 +440,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
 						int amount;							
 
-						if (0 != ((int) *((int*)((int)dialogMessage + 20)) & 8))
+						if (0 != (*((int*)((int)dialogMessage + 20)) & 8))
 						{
 							int add;
                             Rectangle displayRect = DisplayRectangle;
