@@ -276,7 +276,7 @@ namespace Bentley.Properties
 
                 IECPropertyValue value2;
                 value2 = newFormatControl["LabelFormat"];
-                value2.IntValue = (int) lfMode;
+                value2.IntValue = lfMode;
 
                 // setup accuracy
                 if (accuracy != -1)

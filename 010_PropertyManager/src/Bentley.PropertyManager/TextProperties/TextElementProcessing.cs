@@ -113,7 +113,7 @@ namespace Bentley.Properties.TextProperties
 
             set
             {
-                MstnFont fontToApply = (MstnFont)value;
+                MstnFont fontToApply = value;
                 RunProperties curRunProp = null;
                 bool bRepBlockNeeded = false;
 
@@ -693,7 +693,7 @@ namespace Bentley.Properties.TextProperties
                 {
                     return;
                 }
-                bool bItalics = Convert.ToBoolean((int)value);
+                bool bItalics = Convert.ToBoolean(value);
 
                 RunProperties curRunProp = null;
 

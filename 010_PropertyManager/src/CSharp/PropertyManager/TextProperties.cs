@@ -693,20 +693,20 @@ namespace Bentley.Properties.TextProperties
 
         public override IECInstance GetFormatControl (int mode, bool initializeAll)
             {
-            return StringFormatProvider.CreateFormatControllerInstance ((int) mode, initializeAll);
+            return StringFormatProvider.CreateFormatControllerInstance (mode, initializeAll);
             }
 
         public override string GetFormattedString (IECPropertyValue propVal, IECInstance formatControl)
             {
             string str;
 
-            if (((int) propVal.IntValue) == -1)
+            if (propVal.IntValue == -1)
                 str = PropertyManager.GetLocalizedString ("VariesAcross");
             else
                 {
                 try
                     {
-                    str = PropertyManager.GetLocalizedString (System.Enum.GetName (m_EnumType, (int) propVal.IntValue));
+                    str = PropertyManager.GetLocalizedString (System.Enum.GetName (m_EnumType, propVal.IntValue));
                     }
                 catch (System.Exception)
                     {

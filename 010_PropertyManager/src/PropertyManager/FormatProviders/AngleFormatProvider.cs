@@ -430,7 +430,7 @@ namespace Bentley.Properties
                         break;
 
                     default:
-                        fmtProp.IntValue = (int)ParensStatus;
+                        fmtProp.IntValue = ParensStatus;
                         break;
                 }                
             }

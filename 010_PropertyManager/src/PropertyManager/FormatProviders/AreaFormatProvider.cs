@@ -373,7 +373,7 @@ namespace Bentley.Properties
             bool isDwg = (ecClass == s_dwgAreaClass);
             if (isDwg)
             {
-                int luFmt = (int)BaseFormatProvider.GetOptionalPropertyValue(instance, "LuFmt", (int)-1);
+                int luFmt = (int)BaseFormatProvider.GetOptionalPropertyValue(instance, "LuFmt", -1);
                 bool HideCF = false;
                 bool HideTlingOrLding = false;           
                 bool HideTSorUnitsOrCF = false;

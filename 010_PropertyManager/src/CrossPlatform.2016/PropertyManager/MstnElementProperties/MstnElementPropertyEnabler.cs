@@ -503,7 +503,7 @@ namespace Bentley.Properties
         private double GetEnclosesVolumeDoubleDelegate (object instanceData, object propertyData, int arrayIndex, IECPropertyValue propVal)
             {
             PropertyIndex               propIndex       = (PropertyIndex)propertyData;
-            IElementVolume              element         = (IElementVolume)(instanceData as IElementVolume);
+            IElementVolume              element         = instanceData as IElementVolume;
             Element                     mstnElement     = (Element)instanceData;
 
             if (null != element)

@@ -148,7 +148,7 @@ namespace Bentley.Properties
                     if (elementId < MstnElementPropertyEnabler.TentativeElementIdSpaceStart)
                         return String.Format("{0}", elementId);
                     else
-                        return String.Format("{0} ({1})", elementId - (ulong)MstnElementPropertyEnabler.TentativeElementIdSpaceStart, elementId);
+                        return String.Format("{0} ({1})", elementId - MstnElementPropertyEnabler.TentativeElementIdSpaceStart, elementId);
                     }
                 }
             }

@@ -113,7 +113,7 @@ namespace Bentley.Properties.LevelMask
                 {
                     if (value.Index == levelValue.Index)
                     {
-                        value.State = (bool) valueIn;
+                        value.State = valueIn;
                         found = true;
                     }
                 }
@@ -126,7 +126,7 @@ namespace Bentley.Properties.LevelMask
             else if (propertyDataIn is LMReferenceStateData)
             {
                 LMReferenceStateData referenceStateData = propertyDataIn as LMReferenceStateData;
-                referenceStateData.LMTreeEntry.ReferenceState = ((bool) valueIn) ? LMReferenceState.ReferenceDisplayCapableBackground : LMReferenceState.ReferenceDisplayOff;
+                referenceStateData.LMTreeEntry.ReferenceState = valueIn ? LMReferenceState.ReferenceDisplayCapableBackground : LMReferenceState.ReferenceDisplayOff;
                 WriteReferenceStateToElement();
             }
         }
