@@ -400,8 +400,7 @@ namespace Bentley.Properties
         /// <returns>double value of the angle in radian</returns>
         public static double AngleFromString(string value, ModelReference modelRef)
         {
-            double result = MdlString.ParseAngle(value);
-            return result;
+            return MdlString.ParseAngle(value);
         }
 
         /// <summary>
@@ -413,8 +412,7 @@ namespace Bentley.Properties
         public static int AngleFromString(out double angle, string value, ModelReference modelRef)
         {
             angle = 0.0;
-            int status = MdlString.ParseAngle(out angle, value);
-            return status;
+            return MdlString.ParseAngle(out angle, value);
         }
 
         /// <summary>
@@ -424,8 +422,7 @@ namespace Bentley.Properties
         /// <returns>double value of the angle in radian</returns>
         public static double DirectionAngleFromString(string value, ModelReference modelRef)
         {
-            double result = MdlString.ParseDirectionAngle(value);
-            return result;
+            return MdlString.ParseDirectionAngle(value);
         }
 
         /// <summary>
@@ -436,8 +433,7 @@ namespace Bentley.Properties
         /// <returns>status of the underlying ParseAngle call (0) is success.</returns>
         public static int DirectionAngleFromString(out double angle, string value, ModelReference modelRef)
         {
-            int status = MdlString.ParseDirectionAngle(out angle, value);
-            return status;
+            return MdlString.ParseDirectionAngle(out angle, value);
         }
 
         /// <summary>

@@ -61,16 +61,14 @@ namespace Bentley.Properties
         {
             IECSchema schema = Schema; 
             ECInstanceBinaryReader reader = new ECInstanceBinaryReader();
-            IECInstance instance = reader.DeserializeInstance(formatControl, schema, new PropertyFormatter());
-            return instance;
+            return reader.DeserializeInstance(formatControl, schema, new PropertyFormatter());
         }
 
         internal static IECInstance CreateFormatInstanceFromString(string serializedFormatControl)
         {
             IECSchema schema = Schema;
             ECInstanceXmlStringReader xmlStringReader = new ECInstanceXmlStringReader(schema, serializedFormatControl);
-            IECInstance instance = xmlStringReader.Deserialize();
-            return instance;
+            return xmlStringReader.Deserialize();
         }
 
         internal static byte[] CreatePersistentFromFormatInstance(IECInstance formatControl)
@@ -78,9 +76,8 @@ namespace Bentley.Properties
             IECSchema schema = Schema;
 
             ECInstanceBinaryWriter  writer = new ECInstanceBinaryWriter();
-            byte[] tmp = writer.SerializeInstance(formatControl, new PropertyFormatter());
 
-            return tmp;
+            return writer.SerializeInstance(formatControl, new PropertyFormatter());
         }
 
         internal static string CreateStringFromFormatInstance(IECInstance formatControl)

@@ -248,9 +248,8 @@ namespace Bentley.Properties
 
 		LightweightProperty AddProperty(LightweightClass targetClass, string name, PropertyExtendedType extendedType, SortPriority sortPriority, PropertyCategory category, PropertyIndex index, bool readOnly, IECLightweightType lwType, bool alwaysExpand, bool expandArrayMembers, string dwgName)
 		{  
-			LightweightProperty p = AddProperty( targetClass, name, extendedType, sortPriority, category, index, readOnly, lwType, dwgName );
 
-			return p;
+			return AddProperty( targetClass, name, extendedType, sortPriority, category, index, readOnly, lwType, dwgName );
 		}
 
 		LightweightProperty AddProperty(LightweightClass targetClass, string name, PropertyExtendedType extendedType, SortPriority sortPriority, PropertyCategory category, PropertyIndex index, bool readOnly, LightweightBooleanType lwType, string trueStringKey, string falseStringKey, string dwgName)

@@ -54,9 +54,8 @@ namespace Bentley.Properties
         public static IECInstance CreateFormatControllerInstance (int mode, bool initializeAll)
             {
             IECClass pChainClass = GetFormatControllerClass ();
-            IECInstance pInstance = pChainClass.CreateInstance ();
 
-            return pInstance;
+            return pChainClass.CreateInstance ();
             }
 
         /// <summary>

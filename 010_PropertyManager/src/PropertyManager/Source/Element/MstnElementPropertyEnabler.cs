@@ -218,8 +218,7 @@ namespace Bentley.Properties
                 {
                 if (value is string)
                     {
-                    string s = (string)value;
-                    return s;
+                    return (string)value;
                     }
                 return null;
                 }

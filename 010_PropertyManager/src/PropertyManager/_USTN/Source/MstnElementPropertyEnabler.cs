@@ -80,8 +80,7 @@ namespace Bentley.Properties
                                 int length = objectData.ReadInt32();// entire structure length 
                                 char[] chars = objectData.ReadVariChars(length); // this will read the AppminorData and AppData which is just the string (e.g "PointCell Data %i", PMObject->GetObjectID())
 
-                                String objectInfo = new string(chars);
-                                return objectInfo;
+                                return new string(chars);
                             }
                         }
                     }

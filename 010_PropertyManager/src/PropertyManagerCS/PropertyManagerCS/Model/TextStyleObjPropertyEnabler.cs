@@ -467,8 +467,7 @@ namespace Bentley.Properties.Model
             // fill the type converter
             FillTypeConverters(overrides, pis);
 
-            ReflectedTypeHelper td = new ReflectedTypeHelper(elementType, overrides, m_rodelegate, m_isNullDelegate);
-            return td;
+            return new ReflectedTypeHelper(elementType, overrides, m_rodelegate, m_isNullDelegate);
             }
 
         #endregion Enabling Logic  (defines what properties will appear)

@@ -159,8 +159,7 @@ namespace Bentley.Properties
 
                 if (propIndex == PropertyIndex.TextString)
                     {
-                    string result = note.TextString;
-                    return result;
+                    return note.TextString;
                     }
                 // otherwise, we're confused at how it got here...
                 }

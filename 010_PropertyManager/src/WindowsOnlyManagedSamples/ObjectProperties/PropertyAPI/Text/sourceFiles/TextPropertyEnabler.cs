@@ -107,8 +107,7 @@ namespace Bentley.Properties.TextProperties
             }
         private LightweightProperty AddPropertyNSCategory(LightweightClass targetClass, string name, IECInstance extendedType, SortPriority sortPriority, IECInstance category, PropertyIndex index, bool readOnly, IECLightweightType lwType, string dwgName)
             {
-            LightweightProperty prop = AddProperty(targetClass,name, extendedType, sortPriority, category, index, readOnly, lwType,dwgName);
-            return prop;
+            return AddProperty(targetClass,name, extendedType, sortPriority, category, index, readOnly, lwType,dwgName);
             }
 
         //Property Categories are the orginal APIs
