@@ -345,7 +345,7 @@ namespace Bentley.Properties
 
             {
                 StringBuilder builder = new StringBuilder ();
-                requiredVersionNumber = 15;
+                requiredVersionNumber = DWG_FORMAT_2005;
 
                 IECPropertyValue propValue = formatControl["LuFmt"];
                 if (!propValue.IsNull)

@@ -277,7 +277,7 @@ namespace Bentley.Properties
         internal static string GetDWGFormatStringCommon(out int requiredVersionNumber, int maximumVersionNumber, IECInstance formatControl)
         {
             StringBuilder retstr = new StringBuilder();
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
 
             formatControl = AngleFormatProvider.ConvertFormatControlToMode(ModeDwg, formatControl);
 

@@ -288,7 +288,7 @@ namespace Bentley.Properties
 
         internal static string GetDWGFormatStringCommon(out int requiredVersionNumber, int maximumVersionNumber, IECInstance formatControl)
         {
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
             string retstr = "";
 
             IECPropertyValue luFmt = formatControl["LuFmt"];

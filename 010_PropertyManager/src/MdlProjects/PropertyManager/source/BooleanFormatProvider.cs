@@ -135,7 +135,7 @@ namespace Bentley.Properties
 
             // "BoolWords30F2;%Ld" is the string in MicroStation.rsc for True/False
             string fromAttribute = GetDWGFormatFromAttribute (property);
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
             if (null != fromAttribute)
                 formatString.Append (fromAttribute);
             else if (null != formatControl)

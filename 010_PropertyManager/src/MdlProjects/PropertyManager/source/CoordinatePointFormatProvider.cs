@@ -261,7 +261,7 @@ namespace Bentley.Properties
             int maximumVersionNumber,
             IECInstance formatControl)
             {
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
             if (null == formatControl)
                 {
                 return null;

@@ -139,7 +139,7 @@ namespace Bentley.Properties
             //  but 0x04, 0x02, and 0x01 appear on both sides of the bit manipulation.
             int bitmask = 0x07;
 
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
             string name;
             foreach (IECPropertyValue val in formatControl)
                 {

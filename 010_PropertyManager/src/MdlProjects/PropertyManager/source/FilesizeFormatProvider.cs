@@ -127,7 +127,7 @@ namespace Bentley.Properties
             int maximumVersionNumber,
             IECInstance formatControl)
             {
-            requiredVersionNumber = 15;
+            requiredVersionNumber = DWG_FORMAT_2005;
             if (null == formatControl)
                 {
                 return "%ld%by1";
@@ -185,7 +185,7 @@ namespace Bentley.Properties
             long fileSize = (long) propVal.NativeValue;
 
             int ignoredUsed;
-            int formatVersion = 15;
+            int formatVersion = DWG_FORMAT_2005;
             string sizeString = GetDWGFormatString (out ignoredUsed, formatVersion, formatControl);
 
             if (null == sizeString || 0 == sizeString.Length)
@@ -220,7 +220,7 @@ namespace Bentley.Properties
             IECPropertyValue storageFormat = formatControl ["Format"];
 
             int widthNotNeeded;
-            int storageVersionNumber = 15;
+            int storageVersionNumber = DWG_FORMAT_2005;
             storageFormat.StringValue =
                 GetDWGFormatString (out widthNotNeeded, storageVersionNumber, formatControl);
 
