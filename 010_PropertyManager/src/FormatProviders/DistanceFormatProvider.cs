@@ -127,7 +127,7 @@ namespace Bentley.Properties
         /// <returns>IECClass</returns>
         public static IECClass GetFormatControllerClassInternal (int mode)
             {
-            if (0 == mode)
+            if (ModeDgn == mode)
                 return GetDGNFormatControllerClass ();
             else
                 return GetDWGFormatControllerClass ();
@@ -217,7 +217,7 @@ namespace Bentley.Properties
 
         internal static void ConvertDistancePropertiesToMode (int mode, IECInstance newFormatControl, IECInstance oldFormatControl)
             {
-            if (mode == 0)
+            if (mode == ModeDgn)
                 {
                 // convert to DGN
                 IECPropertyValue value1 = oldFormatControl["LuFmt"];
@@ -322,7 +322,7 @@ namespace Bentley.Properties
                 return null;
 
             string dwgName = "DistanceClass";
-            if (mode != 0)
+            if (mode != ModeDgn)
                 dwgName = "DDist";
 
             string oldName = ((IECNamed) oldFormatControl.ClassDefinition).Name;
@@ -392,7 +392,7 @@ namespace Bentley.Properties
 
             {
                 // Make sure this is a DWG mode IECInstance
-                formatControl = ConvertFormatControlToMode (1, formatControl);
+                formatControl = ConvertFormatControlToMode (ModeDwg, formatControl);
 
                 return GetDWGFormatStringFromDWGFormat (out requiredVersionNumber, maximumVersionNumber, formatControl);
             }

@@ -98,7 +98,7 @@ namespace Bentley.Properties
             {
             PropertyFormatter.Initialize ();
 
-            if (0 == mode)
+            if (ModeDgn == mode)
                 return GetDGNFormatControllerClassInternal();
             else
                 return GetDWGFormatControllerClassInternal();
@@ -226,7 +226,7 @@ namespace Bentley.Properties
             if (null == oldFormatControl)
                 return null;
 
-            IECClass desiredChain = (0 == mode)
+            IECClass desiredChain = (ModeDgn == mode)
                 ? s_dgnPointClass
                 : s_dwgPointClass;
 
@@ -267,7 +267,7 @@ namespace Bentley.Properties
                 return null;
                 }
 
-            formatControl = ConvertFormatControlToMode (1, formatControl);
+            formatControl = ConvertFormatControlToMode (ModeDwg, formatControl);
 
             string distanceFormatString =
                 DistanceFormatProvider.GetDWGFormatStringFromDWGFormat (
