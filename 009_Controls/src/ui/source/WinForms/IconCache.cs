@@ -90,7 +90,7 @@ namespace Bentley.MicroStation.WinForms.Controls
                 {
                     Icon icon = new Icon (
                         name,
-                        (IconType)1464427374,
+                        IconType.WindowsIcon,
                         iconStyle,
                         ColorIndex.None,
                         ref size);
@@ -139,7 +139,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
                 if (false == m_imageNameHash.Contains (name))
                 {
-                    Icon icon = new Icon (name, (IconType)1464427374, (IconStyle)0, ColorIndex.None, ref size);
+                    Icon icon = new Icon (name, IconType.WindowsIcon, IconStyle.Normal, ColorIndex.None, ref size);
 
                     if (icon != null)
                     {
@@ -185,7 +185,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
                 if (false == m_imageNameHash.Contains (name))
                 {
-                    Icon icon = new Icon (name, (IconStyle)0, ColorIndex.None);
+                    Icon icon = new Icon (name, IconStyle.Normal, ColorIndex.None);
 
                     if (icon != null)
                     {
@@ -253,7 +253,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
                 if (false == m_imageNameHash.Contains (name))
                 {
-                    Icon icon = new Icon ((IconType)iconType, id, owner, (IconStyle)0, ref size);
+                    Icon icon = new Icon ((IconType)iconType, id, owner, IconStyle.Normal, ref size);
 
                     if (icon != null)
                     {
@@ -328,7 +328,7 @@ namespace Bentley.MicroStation.WinForms.Controls
 
                 if (false == m_imageNameHash.Contains (name))
                 {
-                    Icon icon = new Icon ((IconType)iconType, id, owner, (IconStyle)0);
+                    Icon icon = new Icon ((IconType)iconType, id, owner, IconStyle.Normal);
 
                     if (icon != null)
                     {
