@@ -4,7 +4,7 @@ using Bentley.Building.Mechanical.Components;
 namespace Bentley.Building.Mechanical.ComponentLibrary
 {
     /// <summary>
-    /// The members of IBMechComponent as Grille.Round.SideMesh holds them, for the ref50 components whose other fragment
+    /// The members of IBMechComponent as Grille.Round.SideMesh holds them, for the components whose other fragment
     /// (Bentley.Building.Mechanical.ComponentLibrary.cs) holds only the discipline and end data (RoundConnection, Fixture,
     /// Mesh): it keeps the BMECObject it is given, has no ports or placement points and draws nothing.
     /// </summary>
