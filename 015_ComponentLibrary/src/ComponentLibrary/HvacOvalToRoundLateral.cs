@@ -298,8 +298,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             rundiameter = _bmECObject.GetDoubleValue("RUN_DIAMETER");
             inlinelength = _bmECObject.GetDoubleValue("LENGTH");
             angle = _bmECObject.GetDoubleValue("ANGLE");
-            widthOffset = (double)_bmECObject.GetDoubleValue("WIDTH_OFFSET");
-            centerOffset = (double)_bmECObject.GetDoubleValue("CENTER_OFFSET");
+            widthOffset = _bmECObject.GetDoubleValue("WIDTH_OFFSET");
+            centerOffset = _bmECObject.GetDoubleValue("CENTER_OFFSET");
             m_connectOnSide = (_bmECObject.GetIntValue("WIDTH_OFFSET") == 1);
             IECPropertyValue proptypeOnSide = _bmECObject.Instance["TAPTYPE"];
             if (proptypeOnSide != null && !proptypeOnSide.IsNull)

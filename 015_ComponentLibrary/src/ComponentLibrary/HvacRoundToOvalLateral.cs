@@ -263,7 +263,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents {
 			cornerPointDrill.Depth = ductdiameter + HvacUtil.ConvertValue(.1);
 			cornerPointDrill.Shape = BMdEndShape.ROUND;
 			
-			BMGatheredElement mainPipe = (BMGatheredElement)_app.CreateGatheredElement();
+			BMGatheredElement mainPipe = _app.CreateGatheredElement();
 			mainPipe.isHVAC = true;
 			mainPipe.Cursor.Initialize();			
 			mainPipe.Cursor.Rotate(BMdCursorDirection.POINTING_AT_X, angle);

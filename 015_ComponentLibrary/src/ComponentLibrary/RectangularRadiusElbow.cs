@@ -516,8 +516,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 mainPort.Location = DPoint3d.FromXYZ(0, 0, 0);
                 mainPort.Orientation = z;
                 mainPort.Direction = DVector3d.FromXYZ(-1, 0, 0);
-                mainPort.Width = (double)(mainwidth);
-                mainPort.Height = (double)(mainheight);
+                mainPort.Width = mainwidth;
+                mainPort.Height = mainheight;
             }
 
             // Run Port
@@ -535,8 +535,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 runPort.Orientation = z;
                 runPort.Direction = y;
                 runPort.Location = DPoint3d.FromXYZ(distToOnPort * Math.Sin(angle), 0, -distToOnPort * Math.Cos(angle) + distanceToLocalOrigin);
-                runPort.Width = (double)(runwidth);
-                runPort.Height = (double)(runheight);
+                runPort.Width = runwidth;
+                runPort.Height = runheight;
             }
 
             // Cannot change ports. As we use it at other locations like CREATE_3D etc.
@@ -896,7 +896,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     BMGatheredElement vaneWrap = _app.CreateGatheredElement();
                     vaneWrap.isHVAC = true;
 
-                    int inLi = (int)(tempPath.Count) - 2;
+                    int inLi = tempPath.Count - 2;
 
                     vaneWrap.AddLoftingSurface(tempPath[inLi], tempPath[inLi + 1], BMdGraphicsType.ELbowStandard);
                     newElements.Add(vaneWrap.Create());
@@ -912,7 +912,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     vpt1.y = -yVal;
                     chorda.y = -yVal;
                     tempPath.Add(_app.CreateArcElement(vptcap, vpt1, chorda));
-                    int inLi = (int)(tempPath.Count) - 2;
+                    int inLi = tempPath.Count - 2;
                     BMGatheredElement vaneWrapLargeRadius = _app.CreateGatheredElement();
                     vaneWrapLargeRadius.isHVAC = true;
                     vaneWrapLargeRadius.AddLoftingSurface(tempPath[inLi], tempPath[inLi + 1], BMdGraphicsType.ELbowStandard);
@@ -931,7 +931,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         vptcap1.y = -vptcap1.y;
 
                         tempPath.Add(_app.CreateLineElement(vptcap, vptcap1));
-                        inLi = (int)(tempPath.Count) - 2;
+                        inLi = tempPath.Count - 2;
                         vaneWrapLargeRadius.AddLoftingSurface(tempPath[inLi], tempPath[inLi + 1], BMdGraphicsType.ELbowStandard);
                         inlc++;
                     }
@@ -953,7 +953,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                             chorda.y = -chorda.y;
                             ptLineEnd.y = -ptLineEnd.y;
                             tempPath.Add(_app.CreateLineElement(chorda, ptLineEnd));
-                            indd = (int)(tempPath.Count) - 2;
+                            indd = tempPath.Count - 2;
                             vaneWrapLargeRadius.AddLoftingSurface(tempPath[indd], tempPath[indd + 1], BMdGraphicsType.ELbowStandard);
                             inlc++;
                         }
@@ -985,7 +985,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                         vptcap.y = vptcap.y * -1;
                         vpt0.y = vpt0.y * -1;
 
-                        int inLi = (int)(tempPath.Count) - 2;
+                        int inLi = tempPath.Count - 2;
 
                         vaneWrapShortAngle.AddLoftingSurface(tempPath[inLi], tempPath[inLi + 1], BMdGraphicsType.ELbowStandard);
 
@@ -1002,7 +1002,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                         tempPath.Add(_app.CreateLineElement(chorda, vpt0));
 
-                        int inLi1 = (int)(tempPath.Count) - 2;
+                        int inLi1 = tempPath.Count - 2;
 
                         vaneWrapShortAngle.AddLoftingSurface(tempPath[inLi1], tempPath[inLi1 + 1], BMdGraphicsType.ELbowStandard);
 
@@ -1066,7 +1066,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                             vpt0.y = -vpt0.y;
 
-                            int iner = (int)(tempPath.Count) - 2;
+                            int iner = tempPath.Count - 2;
 
                             vaneWrapLongAngle.AddLoftingSurface(tempPath[iner], tempPath[iner + 1], BMdGraphicsType.ELbowStandard);
 
@@ -1107,7 +1107,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                             vpt0.y = -vpt0.y;
                             tempPath.Add(_app.CreateLineElement(vpt0, xvpt1));
 
-                            int inerc = (int)(tempPath.Count) - 2;
+                            int inerc = tempPath.Count - 2;
 
                             vaneWrapLongAngle.AddLoftingSurface(tempPath[inerc], tempPath[inerc + 1], BMdGraphicsType.ELbowStandard);
 

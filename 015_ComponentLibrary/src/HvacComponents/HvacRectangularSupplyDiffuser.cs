@@ -502,11 +502,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
 			m_noise_Emission = _bmECObject.GetDoubleValue("NOISE_EMISSION");
 			
-			m_number_Of_Horizontal_Bars = (int)Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_HORIZONTAL_BARS"));
+			m_number_Of_Horizontal_Bars = Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_HORIZONTAL_BARS"));
 
-			m_number_Of_Vertical_Bars = (int)Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_VERTICAL_BARS"));
+			m_number_Of_Vertical_Bars = Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_VERTICAL_BARS"));
 
-			m_number_Of_Slots = (int)Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_SLOTS"));
+			m_number_Of_Slots = Math.Abs(_bmECObject.GetIntValue("NUMBER_OF_SLOTS"));
 
 			m_throw_Distance = Math.Abs(_bmECObject.GetDoubleValue("THROW_DISTANCE"));
 

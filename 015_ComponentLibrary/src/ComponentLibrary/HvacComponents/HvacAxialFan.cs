@@ -56,10 +56,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     ID = 3,
                     Name = "ELE_SUPPLY_PORT"
                 };
-            ((RoundGasPort) eleSupplyPort).EndPreparation = "HVAC_PLAIN_END";
-            ((RoundGasPort) eleSupplyPort).EndPreparationLength = 0;
-            ((RoundGasPort) eleSupplyPort).EndPreparationSize = 0;
-            ((RoundGasPort) eleSupplyPort).isFixedEndprep = true;
+            eleSupplyPort.EndPreparation = "HVAC_PLAIN_END";
+            eleSupplyPort.EndPreparationLength = 0;
+            eleSupplyPort.EndPreparationSize = 0;
+            eleSupplyPort.isFixedEndprep = true;
 
             _ports.Add(eleSupplyPort);
             }

@@ -1009,25 +1009,25 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             List<ElementHolder> cline = new List<ElementHolder>();
 
             // MAIN
-            cline.Add(_app.CreateLineElement(((OvalGasPort)this.mainPort).Location, ((OvalGasPort)this.runPort).Location));
-            DPoint3d tmpPoint = DPoint3d.FromXYZ((double)m_branch1_Offset, 0.0, 0.0);
+            cline.Add(_app.CreateLineElement(this.mainPort.Location, this.runPort.Location));
+            DPoint3d tmpPoint = DPoint3d.FromXYZ(m_branch1_Offset, 0.0, 0.0);
             if (m_branch1_Offset < 0 && m_branch1_Angle < 89.9)
             {
                 double tan1 = Math.Tan(((double)(m_branch1_Angle * Math.PI / 180.0)));
-                tmpPoint = DPoint3d.FromXYZ(0.0, 0.0, (double)m_branch1_Offset * tan1);
+                tmpPoint = DPoint3d.FromXYZ(0.0, 0.0, m_branch1_Offset * tan1);
             }
-            cline.Add(_app.CreateLineElement(tmpPoint, ((OvalGasPort)this.branchPort1).Location));
+            cline.Add(_app.CreateLineElement(tmpPoint, this.branchPort1.Location));
 
             if (m_branch2_Offset < 0 && m_branch2_Angle < 89.9)
             {
                 double tan2 = Math.Tan(((double)(m_branch2_Angle * Math.PI / 180.0)));
-                tmpPoint = DPoint3d.FromXYZ(0.0, 0.0, -(double)m_branch2_Offset * tan2);
+                tmpPoint = DPoint3d.FromXYZ(0.0, 0.0, -m_branch2_Offset * tan2);
             }
             else
             {
-                tmpPoint = DPoint3d.FromXYZ((double)m_branch2_Offset, 0.0, 0.0);
+                tmpPoint = DPoint3d.FromXYZ(m_branch2_Offset, 0.0, 0.0);
             }
-            cline.Add(_app.CreateLineElement(tmpPoint, ((OvalGasPort)this.branchPort2).Location));
+            cline.Add(_app.CreateLineElement(tmpPoint, this.branchPort2.Location));
 
             // Set color, weight and style
             if (cline != null)

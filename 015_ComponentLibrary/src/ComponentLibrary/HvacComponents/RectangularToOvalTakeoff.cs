@@ -146,12 +146,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             //Get takeoff properties
 
-            ductheight = (double)_bmECObject.GetDoubleValue("DUCT_HEIGHT");
-            ductwidth = (double)_bmECObject.GetDoubleValue("DUCT_WIDTH");
-            runheight = (double)_bmECObject.GetDoubleValue("RUN_HEIGHT");
-            runwidth = (double)_bmECObject.GetDoubleValue("RUN_WIDTH");
-            inlinelength = (double)_bmECObject.GetDoubleValue("LENGTH");
-            angle = (double)_bmECObject.GetDoubleValue("ANGLE");
+            ductheight = _bmECObject.GetDoubleValue("DUCT_HEIGHT");
+            ductwidth = _bmECObject.GetDoubleValue("DUCT_WIDTH");
+            runheight = _bmECObject.GetDoubleValue("RUN_HEIGHT");
+            runwidth = _bmECObject.GetDoubleValue("RUN_WIDTH");
+            inlinelength = _bmECObject.GetDoubleValue("LENGTH");
+            angle = _bmECObject.GetDoubleValue("ANGLE");
             this.runConnectionLength = _bmECObject.GetDoubleValue("RUN_CONNECTION_LENGTH");
             this.widthOffset = _bmECObject.GetDoubleValue("WIDTH_OFFSET");
             this.centerOffset = _bmECObject.GetDoubleValue("CENTER_OFFSET");

@@ -135,12 +135,12 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             }
 
             //Get takeoff properties
-            ductheight = (double)_bmECObject.GetDoubleValue("DUCT_HEIGHT");
-            ductwidth = (double)_bmECObject.GetDoubleValue("DUCT_WIDTH");
-            maindiameter = (double)_bmECObject.GetDoubleValue("MAIN_DIAMETER");
-            rundiameter = (double)_bmECObject.GetDoubleValue("RUN_DIAMETER");
-            inlinelength = (double)_bmECObject.GetDoubleValue("LENGTH");
-            angle = (double)_bmECObject.GetDoubleValue("ANGLE");
+            ductheight = _bmECObject.GetDoubleValue("DUCT_HEIGHT");
+            ductwidth = _bmECObject.GetDoubleValue("DUCT_WIDTH");
+            maindiameter = _bmECObject.GetDoubleValue("MAIN_DIAMETER");
+            rundiameter = _bmECObject.GetDoubleValue("RUN_DIAMETER");
+            inlinelength = _bmECObject.GetDoubleValue("LENGTH");
+            angle = _bmECObject.GetDoubleValue("ANGLE");
             this.runConnectionLength = _bmECObject.GetDoubleValue("RUN_CONNECTION_LENGTH");
             this.widthOffset = _bmECObject.GetDoubleValue("WIDTH_OFFSET");
             this.centerOffset = _bmECObject.GetDoubleValue("CENTER_OFFSET");
@@ -190,7 +190,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             if (null != runPort)
             {
 
-                runPort.Location = DPoint3d.FromXYZ(0.0, mainPortOffset + (double)inlinelength, centerOffset);
+                runPort.Location = DPoint3d.FromXYZ(0.0, mainPortOffset + inlinelength, centerOffset);
 
                 runPort.Orientation = zVector;
                 runPort.Direction = DVector3d.FromXYZ(0.0, 1.0, 0.0);

@@ -128,7 +128,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             endData.Depth = height;
             endData.Shape = BMdEndShape.Rectangle;
 
-            ductStripElementHolder.AddSolid(endData, endData,(DPoint3d)DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, length);
+            ductStripElementHolder.AddSolid(endData, endData,DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, length);
 
             assumptionFactor = 0.1;
             ductStripElementHolder.Cursor.Translate(DPoint3d.FromXYZ(assumptionFactor * tempDamperWidth - length, 0, 0));
@@ -146,7 +146,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             endData1.Depth = height1;
             endData1.Shape = BMdEndShape.Rectangle;
 
-            ductStripElementHolder.AddSolid(endData1, endData1, (DPoint3d)DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght1);
+            ductStripElementHolder.AddSolid(endData1, endData1, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght1);
 
             assumptionFactor = 0.005;       // factor for actuator length
             ductStripElementHolder.Cursor.Translate(DPoint3d.FromXYZ(assumptionFactor * damperWidth + hingeDistance + depthFactor - lenght1, 0, 0));
@@ -160,7 +160,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             endData2.Depth = height2;
             endData2.Shape = BMdEndShape.Rectangle;
 
-            ductStripElementHolder.AddSolid(endData2, endData2, (DPoint3d)DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght2);
+            ductStripElementHolder.AddSolid(endData2, endData2, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght2);
 
             ductStripElementHolder.Cursor.Initialize();
             ductStripElementHolder.Cursor.Rotate(BMdCursorDirection.AlongX, -angle);
@@ -173,7 +173,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             height = assumptionFactor * tempDamperDepth;
             length = assumptionFactor * tempDamperWidth;
 
-            ductStripElementHolder.AddSolid(endData, endData, (DPoint3d)DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, length);
+            ductStripElementHolder.AddSolid(endData, endData, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, length);
 
             assumptionFactor = 0.1;
             ductStripElementHolder.Cursor.Translate(DPoint3d.FromXYZ(assumptionFactor * tempDamperWidth - length, 0, 0));
@@ -185,7 +185,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             endData1.Depth = height1;
             endData1.Shape = BMdEndShape.Rectangle;
 
-            ductStripElementHolder.AddSolid(endData1, endData1, (DPoint3d)DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght1);
+            ductStripElementHolder.AddSolid(endData1, endData1, DPoint3d.Zero, BMdGraphicsType.Solid, BMdComponentType.Rigid, lenght1);
             
             return ductStripElementHolder;
         }

@@ -838,20 +838,20 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             double minRadius = 0.10;
 
             //get user input
-            m_main_Height = (double)_bmECObject.GetDoubleValue("MAIN_HEIGHT");
-            m_main_Width = (double)_bmECObject.GetDoubleValue("MAIN_WIDTH");
-            m_run1_Height = (double)_bmECObject.GetDoubleValue("RUN_HEIGHT");
-            m_run1_Width = (double)_bmECObject.GetDoubleValue("RUN_WIDTH");
-            m_run2_Height = (double)_bmECObject.GetDoubleValue("BRANCH_HEIGHT");
-            m_run2_Width = (double)_bmECObject.GetDoubleValue("BRANCH_WIDTH");
-            m_angle1 = (double)_bmECObject.GetDoubleValue("BRANCH1_ANGLE");
-            m_angle2 = (double)_bmECObject.GetDoubleValue("BRANCH2_ANGLE");
-            m_radius1 = (double)_bmECObject.GetDoubleValue("BRANCH1_RADIUS");
-            m_radius2 = (double)_bmECObject.GetDoubleValue("BRANCH2_RADIUS");
-            m_main_Extension1 = (double)_bmECObject.GetDoubleValue("MAIN_EXTENSION1");
-            m_main_Extension2 = (double)_bmECObject.GetDoubleValue("MAIN_EXTENSION2");
-            m_run1_Extension = (double)_bmECObject.GetDoubleValue("BRANCH1_EXTENSION");
-            m_run2_Extension = (double)_bmECObject.GetDoubleValue("BRANCH2_EXTENSION");
+            m_main_Height = _bmECObject.GetDoubleValue("MAIN_HEIGHT");
+            m_main_Width = _bmECObject.GetDoubleValue("MAIN_WIDTH");
+            m_run1_Height = _bmECObject.GetDoubleValue("RUN_HEIGHT");
+            m_run1_Width = _bmECObject.GetDoubleValue("RUN_WIDTH");
+            m_run2_Height = _bmECObject.GetDoubleValue("BRANCH_HEIGHT");
+            m_run2_Width = _bmECObject.GetDoubleValue("BRANCH_WIDTH");
+            m_angle1 = _bmECObject.GetDoubleValue("BRANCH1_ANGLE");
+            m_angle2 = _bmECObject.GetDoubleValue("BRANCH2_ANGLE");
+            m_radius1 = _bmECObject.GetDoubleValue("BRANCH1_RADIUS");
+            m_radius2 = _bmECObject.GetDoubleValue("BRANCH2_RADIUS");
+            m_main_Extension1 = _bmECObject.GetDoubleValue("MAIN_EXTENSION1");
+            m_main_Extension2 = _bmECObject.GetDoubleValue("MAIN_EXTENSION2");
+            m_run1_Extension = _bmECObject.GetDoubleValue("BRANCH1_EXTENSION");
+            m_run2_Extension = _bmECObject.GetDoubleValue("BRANCH2_EXTENSION");
 
             //apply defaults if input is out of range, auto-corrects may change these values
             if (m_main_Extension1 < 0.0)

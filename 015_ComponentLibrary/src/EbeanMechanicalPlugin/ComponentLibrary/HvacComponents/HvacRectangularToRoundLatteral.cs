@@ -99,11 +99,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             if (0.0 == widthOffset)
             {
-                mainPortOffset = (double)((ductheight / 2) / (Math.Sin(angle)));
+                mainPortOffset = ((ductheight / 2) / (Math.Sin(angle)));
             }
             else
             {
-                mainPortOffset = (double)((ductwidth / 2) / (Math.Sin(angle)));
+                mainPortOffset = ((ductwidth / 2) / (Math.Sin(angle)));
             }
 
             if (centerOffset < -temp)

@@ -132,7 +132,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     string[] sWords = sDEVTYPECODE.Split('-');
                     if(sWords.Length >0)
                     {
-                        double dLength = Math.Ceiling((double)length);
+                        double dLength = Math.Ceiling(length);
                         int iLength = (int)dLength;
                         _bmECObject.SetStringValue("DEVICE_TYPE_CODE",
                             sWords[0] + "-" + diameter.ToString() + "-" + iLength.ToString());

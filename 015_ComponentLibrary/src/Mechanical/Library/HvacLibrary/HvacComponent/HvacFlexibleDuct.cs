@@ -89,8 +89,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 runPort = _ports[1] as RoundGasPort;
             }
 
-            maindiameter = (double)_bmECObject.GetDoubleValue("MAIN_DIAMETER");
-            ridgedistance = (double)_bmECObject.GetDoubleValue("RIDGE_DISTANCE");
+            maindiameter = _bmECObject.GetDoubleValue("MAIN_DIAMETER");
+            ridgedistance = _bmECObject.GetDoubleValue("RIDGE_DISTANCE");
             ValidateProperties();
 
             creatingInsulation = false;

@@ -74,7 +74,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 
                 element.Cursor.Initialize();
                 element.Cursor.Location = loc;
-                element.AddSurface(top, bottom, (DPoint3d)eccentricVector, BMdGraphicsType.SOLID, BMdComponentType.PIPE, (double)length);
+                element.AddSurface(top, bottom, eccentricVector, BMdGraphicsType.SOLID, BMdComponentType.PIPE, length);
                 elementList.Add(element.Create());
             }
             catch (Exception)
@@ -121,7 +121,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
 
                 element.Cursor.Initialize();
                 element.Cursor.Location = loc;
-                element.AddSolid(top, bottom, (DPoint3d)eccentricVector, BMdGraphicsType.SOLID, BMdComponentType.PIPE, (double)length);
+                element.AddSolid(top, bottom, eccentricVector, BMdGraphicsType.SOLID, BMdComponentType.PIPE, length);
                 elementList.Add(element.Create());
             }
             catch (Exception)
