@@ -130,8 +130,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         {
             get
             {
-                List<BMechEndData> results = new List<BMechEndData>();
-                return results;
+                return new List<BMechEndData>();
             }
         }
 

@@ -145,8 +145,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
     
         public List<IECInstance> CreateNozzles()
         {
-            List<IECInstance> insts = new List<IECInstance>();
-            return insts;
+            return new List<IECInstance>();
         }
         public void TogglePlacementOrigin()
         {

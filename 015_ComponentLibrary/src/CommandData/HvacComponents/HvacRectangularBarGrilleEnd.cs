@@ -359,8 +359,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// </summary>
         public override List<ElementHolder> CreateInsulation()
         {
-        	List<ElementHolder> elements = new List<ElementHolder>();
-    		return elements;
+        	return new List<ElementHolder>();
         }
         #endregion
     }

@@ -311,8 +311,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
         {
             get
             {
-                List<BMechEndData> endDatacollection = new List<BMechEndData>();
-                return endDatacollection;
+                return new List<BMechEndData>();
             }
         }
 

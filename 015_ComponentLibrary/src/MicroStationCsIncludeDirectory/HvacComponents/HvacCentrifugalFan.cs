@@ -432,8 +432,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> insData = new List<ElementHolder>();
-            return insData;
+            return new List<ElementHolder>();
         }
     }
 }

@@ -192,8 +192,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         /// <returns></returns>
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> insulationElements = new List<ElementHolder>();
-            return insulationElements;
+            return new List<ElementHolder>();
         }
         #endregion
 

@@ -211,8 +211,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
         public override List<ElementHolder> CreateInsulation(double insulationThickness)
             {
             // insulation is typically attached
-            List<ElementHolder> insulationList = null;
-            return insulationList;
+            return null;
             }
         }   // end class DrawRectCoverFourWay
     }   // end namespace

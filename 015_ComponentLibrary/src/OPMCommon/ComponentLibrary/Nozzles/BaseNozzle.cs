@@ -46,8 +46,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Nozzles
         public EndPrepTypeInfo GetEndPrepTypeInfo(Port port)
         {
             BMECApi api = BMECApi.Instance;
-            EndPrepTypeInfo retVal = api.GetEndPrepTypeInfo(port);
-            return retVal;
+            return api.GetEndPrepTypeInfo(port);
         }
 
         public void AdjustGeometryForFemaleEndPreps(Port port)

@@ -568,8 +568,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public virtual List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> tempHolderList = null;
-            return tempHolderList;
+            return null;
         }
         #endregion
 

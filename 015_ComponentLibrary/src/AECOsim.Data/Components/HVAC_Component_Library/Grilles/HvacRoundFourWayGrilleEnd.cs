@@ -205,8 +205,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> retVal = new List<ElementHolder>();
-            return retVal;
+            return new List<ElementHolder>();
         }
 
         #endregion

@@ -209,8 +209,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> oList = new List<ElementHolder>();
-            return oList;
+            return new List<ElementHolder>();
         }
     }
 
@@ -374,8 +373,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> oList = new List<ElementHolder>();
-            return oList;
+            return new List<ElementHolder>();
         }
     }
 
@@ -567,8 +565,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> oList = new List<ElementHolder>();
-            return oList;
+            return new List<ElementHolder>();
         }
     }
 }

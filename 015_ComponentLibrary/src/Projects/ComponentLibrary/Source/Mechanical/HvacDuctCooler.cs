@@ -527,8 +527,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
         public override List<ElementHolder> CreateInsulation()
         {
-            List<ElementHolder> insElem = new List<ElementHolder>();
-            return insElem;
+            return new List<ElementHolder>();
         }
 
     }
