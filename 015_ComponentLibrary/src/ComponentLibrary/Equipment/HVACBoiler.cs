@@ -1109,7 +1109,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     localTranslation = DPoint3d.FromXYZ(baseLength - braceRad, 0.0, 0.0);
                     elements.AddRange(fittingComponentMain.AddBrace(braceProfile, braceRad, DVector3d.Zero, localTranslation, localOrigin, braceTransform));
                     //3rd brace
-                    double pi_val = 3.14159265358979323846;
+                    double pi_val = Math.PI;
                     braceTransform = DMatrix3d.Zero;
                     braceTransform.InitRotation(2, Angle.FromRadians(pi_val));
                     localOrigin = DVector3d.Zero;
@@ -1250,7 +1250,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     localTranslation = DPoint3d.FromXYZ(length, -width / 2 + ctrlWidth + ctrlSideOffset,
                                                         height / 2 - ctrlHeight - ctrlTopOffset);
                     DMatrix3d matrix = DMatrix3d.Zero;
-                    double pi = 3.14159265358979323846;
+                    double pi = Math.PI;
                     Angle angle = Angle.FromRadians(pi);
                     matrix.InitRotation(2, angle);
                     RectangularWedge wedgeComponent = new RectangularWedge(ctrlWidth, ctrlHeight, ctrlLength,
@@ -1277,7 +1277,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     localTranslation = DPoint3d.FromXYZ(length - ctrlWidth - ctrlSideOffset, width / 2,
                                                         height / 2 - ctrlHeight - ctrlTopOffset);
                     DMatrix3d matrix = DMatrix3d.Zero;
-                    double pi = 3.14159265358979323846;
+                    double pi = Math.PI;
                     Angle angle = Angle.FromRadians(pi);
                     matrix.InitRotation(2, angle);
                     RectangularWedge wedgeComponent = new RectangularWedge(ctrlWidth, ctrlHeight, ctrlLength,
@@ -1291,7 +1291,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     localTranslation = DPoint3d.FromXYZ(ctrlWidth + ctrlSideOffset, -width / 2,
                                                         height / 2 - ctrlHeight - ctrlTopOffset);
                     DMatrix3d matrix = DMatrix3d.Zero;
-                    double pi = 3.14159265358979323846;
+                    double pi = Math.PI;
                     Angle angle = Angle.FromRadians(pi);
                     matrix.InitRotation(2, angle);
                     RectangularWedge wedgeComponent = new RectangularWedge(ctrlWidth, ctrlHeight, ctrlLength,
@@ -1304,7 +1304,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     localTranslation = DPoint3d.FromXYZ(ctrlWidth + ctrlSideOffset, width / 2 - ctrlHeight - ctrlTopOffset,
                                                         height / 2);
                     DMatrix3d matrix = DMatrix3d.Zero;
-                    double pi = 3.14159265358979323846 / 2;
+                    double pi = Math.PI / 2;
                     Angle angle = Angle.FromRadians(pi);
                     matrix.InitRotation(1, angle);
                     RectangularWedge wedgeComponent = new RectangularWedge(ctrlWidth, ctrlHeight, ctrlLength,
