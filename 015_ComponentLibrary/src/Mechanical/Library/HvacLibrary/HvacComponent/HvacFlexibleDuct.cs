@@ -201,7 +201,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
     
             var ele = _Tube.Create();
 
-            elements.Add(ele as ElementHolder);
+            elements.Add(ele);
             CalculateOutsideSurfaceArea(_Tube.SurfaceArea);
 
             SetTypeAndSymbology(ref elements, BMdGraphicsType.k3dData);
