@@ -98,7 +98,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                     propName = "UBOLT_LENGTH";
                     uboltLength = _bmECObject.Instance.GetPropertyValue(propName).DoubleValue;
                    
-                    uboltWidth = pipeDiameter + 0.15;
+                    uboltWidth = pipeDiameter + Constants.UBoltClearance;
                     secondaryRadius = uboltDiameter / 2;
                     primaryRadius = uboltWidth / 2 + secondaryRadius;
 
