@@ -16,11 +16,11 @@ namespace ObneVik
         * @description Return the value of the field's property (its Enabler, Class and Access
         *   data) among the EC instances of the target, or null.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public IECPropertyValue GetPropertyValue (ECField s, object target)
+        public IECPropertyValue GetPropertyValue (ECField field, object target)
             {
-            string enabler = s.GetData ("Enabler") as string;
-            string className = s.GetData ("Class") as string;
-            string accessString = s.GetData ("Access") as string;
+            string enabler = field.GetData ("Enabler") as string;
+            string className = field.GetData ("Class") as string;
+            string accessString = field.GetData ("Access") as string;
             if (null == className || null == accessString)
                 return null;
 

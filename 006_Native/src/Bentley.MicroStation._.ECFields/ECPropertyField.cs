@@ -66,10 +66,10 @@ namespace ObneVik
         /// <summary>
         /// Return the object whose properties supply the value of the field.
         /// </summary>
-        /// <param name="s"></param>
+        /// <param name="field"></param>
         /// <param name="reason"></param>
         /// <returns></returns>
-        public abstract object GetTarget(ECField s, EvaluationReason reason);
+        public abstract object GetTarget(ECField field, EvaluationReason reason);
 
         /*------------------------------------------------------------------------------**//**
         * @description Create the user interface necessary to edit fields of this type.
@@ -103,18 +103,18 @@ namespace ObneVik
         * @description Fill the active editor control with the properties of the field's
         *   target and select the property of the field.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual int DisplayField(ECField s)
+        public virtual int DisplayField(ECField field)
             {
-            string label;
+            string className;
             ECInstanceList instances;
-            string stuff = s.GetData("Access") as string;
-            label = s.GetData("Class") as string;
-            instances = GetInstanceListOfPossibleProperties(s);
+            string accessString = field.GetData("Access") as string;
+            className = field.GetData("Class") as string;
+            instances = GetInstanceListOfPossibleProperties(field);
             if (null == instances)
                 return (int)BentleyStatus.ERROR;
 
-            m_activeControl.SetPropertiesFromInstanceList (s, instances);
-            m_activeControl.SelectPropertyByClassAndAccessString (label, stuff);
+            m_activeControl.SetPropertiesFromInstanceList (field, instances);
+            m_activeControl.SelectPropertyByClassAndAccessString (className, accessString);
             m_activeControl.m_propertySelectPane.PropertySelectedChanged += m_activeControl.m_selectedChangedHandler;
             m_activeControl.PropertySelectedChanged (this, null);
 
@@ -184,15 +184,15 @@ namespace ObneVik
                 }
             }
 
-        internal ECInstanceList GetInstanceListOfPossibleProperties (ECField s)
+        internal ECInstanceList GetInstanceListOfPossibleProperties (ECField field)
             {
             ECInstanceList  instances = null;
-            object          target = GetTargetInternal (s, EvaluationReason.Unconditional);
+            object          target = GetTargetInternal (field, EvaluationReason.Unconditional);
 
             if (null != target)
                 {
                 instances = GetInstanceList (target);
-                ReleaseTargetInternal (s, target);
+                ReleaseTargetInternal (field, target);
                 }
 
             return instances;
@@ -303,7 +303,7 @@ namespace ObneVik
         /*------------------------------------------------------------------------------**//**
         * @description Override this function if your handler wants DWG conversion support.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual string GetACEvaluatorName(ECField s)
+        public virtual string GetACEvaluatorName(ECField field)
             {
             return String.Empty;
             }
@@ -326,7 +326,7 @@ namespace ObneVik
             get { return false; }
             }
 
-        public virtual long get_CurrentTargetFileSaveTime (ECField s)
+        public virtual long get_CurrentTargetFileSaveTime (ECField field)
             {
             return 0L;
             }
@@ -353,7 +353,7 @@ namespace ObneVik
         *
         * If you override this function consider calling this base class implementation first.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual int ConvertFromDWG(ECField s, string type, string accessString)
+        public virtual int ConvertFromDWG(ECField field, string type, string accessString)
             {
             if (!SupportsACEvaluatorType(type))
                 return (int)BentleyStatus.ERROR;
@@ -361,7 +361,7 @@ namespace ObneVik
             int result;
             ArrayList instanceList = new ArrayList();
             ECPropertyFieldListEntry fieldListEntry;
-            object target = GetTargetInternal (s, EvaluationReason.Unconditional);
+            object target = GetTargetInternal (field, EvaluationReason.Unconditional);
 
             if (null == target)
                 return (int)BentleyStatus.ERROR;
@@ -375,7 +375,7 @@ namespace ObneVik
             accessString = ProcessDWGToDGNAccessString (target, accessString);
             if (null == accessString)
                 {
-                ReleaseTargetInternal (s, target);
+                ReleaseTargetInternal (field, target);
                 return (int)BentleyStatus.ERROR;
                 }
 
@@ -385,17 +385,17 @@ namespace ObneVik
                 fieldListEntry = (ECPropertyFieldListEntry) instanceList [result];
                 if (0 == accessString.CompareTo (fieldListEntry.DWGVariableName))
                     {
-                    s.SetData ("Enabler", fieldListEntry.Enabler);
-                    s.SetData ("Class", fieldListEntry.ClassName);
-                    s.SetData ("Access", fieldListEntry.AccessString);
+                    field.SetData ("Enabler", fieldListEntry.Enabler);
+                    field.SetData ("Class", fieldListEntry.ClassName);
+                    field.SetData ("Access", fieldListEntry.AccessString);
 
-                    s.EvaluatorID = this.EvaluatorID;
+                    field.EvaluatorID = this.EvaluatorID;
 
-                    HandlerInfo handlerInfo = GetHandlerInfo (s);
+                    HandlerInfo handlerInfo = GetHandlerInfo (field);
                     handlerInfo.m_property = fieldListEntry.Property;
 
-                    IECPropertyValueFormatter pvf = GetPropertyValueFormatter (s);
-                    string str = s.GetData ("AC_Format") as string;
+                    IECPropertyValueFormatter pvf = GetPropertyValueFormatter (field);
+                    string str = field.GetData ("AC_Format") as string;
                     if (null == pvf)
                         {
                         if (null != str)
@@ -412,22 +412,22 @@ namespace ObneVik
                     }
                 }
 
-            ReleaseTargetInternal (s, target);
+            ReleaseTargetInternal (field, target);
 
             return (result < instanceList.Count) ? (int)BentleyStatus.SUCCESS : (int)BentleyStatus.ERROR;
             }
 
         /*------------------------------------------------------------------------------**//**
         * @description Build the AutoCAD equivalent field for this DGN field.
-        * @@param s [IN,OUT]
+        * @@param field [IN,OUT]
         *   This is the DGN version of the field. The routine will add key/value pairs to this
         *   field that combine with the inherent DGN data to help the AC system find and use
         *   the value.
         * @@see ConvertFromDWG
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual int ConvertToDWG(ECField s)
+        public virtual int ConvertToDWG(ECField field)
             {
-            IECProperty    property = GetFieldProperty (s);
+            IECProperty    property = GetFieldProperty (field);
             if (null == property)
                 return (int)BentleyStatus.ERROR;
 
@@ -443,30 +443,30 @@ namespace ObneVik
                 // Perimeter we have to change the variable name.
                 if (variableName.Equals ("Perimeter"))
                     {
-                    if (GetHandlerInfo (s).m_isElliptical)
+                    if (GetHandlerInfo (field).m_isElliptical)
                         variableName = "Circumference";
                     else
                         variableName = "Length";
                     }
 
-                evaluatorName = GetACEvaluatorName (s);
-                formatString = s.GetData ("AC_Format") as string;
+                evaluatorName = GetACEvaluatorName (field);
+                formatString = field.GetData ("AC_Format") as string;
 
                 if (null == formatString)
                     {
-                    formatString = GetDWGFormatString (ref version, s);
+                    formatString = GetDWGFormatString (ref version, field);
 
                     if (!String.IsNullOrEmpty(formatString))
                         {
-                        s.SetData ("AC_Format", formatString);
+                        field.SetData ("AC_Format", formatString);
                         }
                     }
 
                 if (16 == version)
                     evaluatorName += ".16.2";
 
-                s.SetData ("AC_Evaluator", evaluatorName);
-                s.SetData ("AC_Access", variableName);
+                field.SetData ("AC_Evaluator", evaluatorName);
+                field.SetData ("AC_Access", variableName);
                 return (int)BentleyStatus.SUCCESS;
                 }
 
@@ -482,11 +482,11 @@ namespace ObneVik
         /// DWG format string.
         /// </summary>
         /// <param name="requiredVersion">DWG version the format string requires</param>
-        /// <param name="s">field whose format is converted</param>
+        /// <param name="field">field whose format is converted</param>
         /// <returns>AC format string or null or ""</returns>
-        public virtual string GetDWGFormatString(ref int requiredVersion, ECField s)
+        public virtual string GetDWGFormatString(ref int requiredVersion, ECField field)
             {
-            IECPropertyValueFormatter pvf = GetPropertyValueFormatter (s);
+            IECPropertyValueFormatter pvf = GetPropertyValueFormatter (field);
             if (null == pvf)
                 return null;
 
@@ -495,10 +495,10 @@ namespace ObneVik
 
             requiredVersion = 15;
 
-            HandlerInfo handlerInfo = GetHandlerInfo (s);
+            HandlerInfo handlerInfo = GetHandlerInfo (field);
             if (null != handlerInfo && null != handlerInfo.m_formatInstance)
                 {
-                property = GetFieldProperty (s);
+                property = GetFieldProperty (field);
                 return pvf.GetDWGFormatString (out requiredVersion, maximum, property, handlerInfo.m_formatInstance);
                 }
 
@@ -517,9 +517,9 @@ namespace ObneVik
         * @description Get the DWG AccessString for this field, typically from
         *   the Property attribute on the IECProperty.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public string GetDWGVariableName (ECField s)
+        public string GetDWGVariableName (ECField field)
             {
-            return GetDWGVariableName (GetFieldProperty (s));
+            return GetDWGVariableName (GetFieldProperty (field));
             }
 
         /*------------------------------------------------------------------------------**//**
@@ -527,23 +527,23 @@ namespace ObneVik
         *   ask the target element for the property value and then ask the value for its property.
         *   However, if the property instance has a cached of the the property we just return it.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        internal IECProperty GetFieldProperty(ECField s)
+        internal IECProperty GetFieldProperty(ECField field)
             {
-            HandlerInfo     handlerInfo = GetHandlerInfo (s);
+            HandlerInfo     handlerInfo = GetHandlerInfo (field);
 
             if (null == handlerInfo.m_property)
                 {
-                object              target = GetTargetInternal (s, EvaluationReason.None);
+                object              target = GetTargetInternal (field, EvaluationReason.None);
                 if (null != target)
                     {
-                    IECPropertyValue    pv = GetPropertyValue (s, target);
+                    IECPropertyValue    pv = GetPropertyValue (field, target);
                     if (null != pv)
                         {
                         handlerInfo.m_property = pv.Property;
                         }
                     }
 
-                ReleaseTargetInternal (s, target);
+                ReleaseTargetInternal (field, target);
                 }
 
             return handlerInfo.m_property;
@@ -552,19 +552,19 @@ namespace ObneVik
         /// <summary>
         /// Get the IECPropertyValue for a field.
         /// </summary>
-        /// <param name="s"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public IECPropertyValue GetFieldPropertyValue (ECField s)
+        public IECPropertyValue GetFieldPropertyValue (ECField field)
             {
             IECPropertyValue    pv = null;
-            object              target = GetTargetInternal (s, EvaluationReason.None);
+            object              target = GetTargetInternal (field, EvaluationReason.None);
 
             if (null != target)
                 {
-                pv = GetPropertyValue (s, target);
+                pv = GetPropertyValue (field, target);
                 }
 
-            ReleaseTargetInternal (s, target);
+            ReleaseTargetInternal (field, target);
             return pv;
             }
 
@@ -623,9 +623,9 @@ namespace ObneVik
         * @description Cache the target of this field so that we can get the property(ies) even if we
         *   are told to purge the cache of element properties.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        object CacheTarget(ECField s, EvaluationReason reason)
+        object CacheTarget(ECField field, EvaluationReason reason)
             {
-            object              target = GetTarget(s, reason);
+            object              target = GetTarget(field, reason);
         
             m_target = target;
             return  target;
@@ -634,55 +634,55 @@ namespace ObneVik
         /*------------------------------------------------------------------------------**//**
         * @description Release the cached target, if there is one.
         +---------------+---------------+---------------+---------------+---------------+------*/
-        void ReleaseCachedTarget(ECField s)
+        void ReleaseCachedTarget(ECField field)
             {
             object          target = m_target;
 
             if (null != target)
                 {
-                ReleaseTarget(s, target);
+                ReleaseTarget(field, target);
                 m_target = null;
                 }
             }
 
-        object GetTargetInternal(ECField s, EvaluationReason reason)
+        object GetTargetInternal(ECField field, EvaluationReason reason)
             {
             object          target = m_target;
         
             if (null != target)
                 return  target;
 
-            return GetTarget(s, reason);
+            return GetTarget(field, reason);
             }
 
-        void ReleaseTargetInternal(ECField s, object target)
+        void ReleaseTargetInternal(ECField field, object target)
             {
             if (null != target && target != m_target)
-                ReleaseTarget (s, target);
+                ReleaseTarget (field, target);
             }
 
         /// <summary>
         /// Override this function if your handler needs to set up time-sensitive information before
         /// the target is released, for example, dialog-specific data.
         /// </summary>
-        /// <param name="s"></param>
+        /// <param name="field"></param>
         /// <param name="target"></param>
-        public virtual void ReleaseTarget (ECField s, object target)
+        public virtual void ReleaseTarget (ECField field, object target)
             {
             }
 
         [return:MarshalAs(UnmanagedType.U1)]
-        private bool IsEvaluationAllowed(ECField s, EvaluationReason reason)
+        private bool IsEvaluationAllowed(ECField field, EvaluationReason reason)
             {
             if (EvaluationReason.FullMetadataEvaluation != reason)
                 return true;
 
-            string      label = s.GetData ("Class") as string;
+            string      className = field.GetData ("Class") as string;
 
-            if (!label.Equals("DgnFileProperties") && !label.Equals("DwgFileProperties"))
+            if (!className.Equals("DgnFileProperties") && !className.Equals("DwgFileProperties"))
                 return true;
 
-            string accessString = s.GetData ("Access") as string;
+            string accessString = field.GetData ("Access") as string;
 
             if (accessString.Equals("SaveDate") || accessString.Equals("RevisionNumber"))
                 return false;
@@ -754,14 +754,14 @@ namespace ObneVik
         * @@see getPersistentString
         * @@see getPersistentBinary
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual string GetPersistenceKey (ECField s, [MarshalAs (UnmanagedType.U1)] bool forBinary)
+        public virtual string GetPersistenceKey (ECField field, [MarshalAs (UnmanagedType.U1)] bool forBinary)
             {
-            HandlerInfo                 handlerInfo = GetHandlerInfo (s);
+            HandlerInfo                 handlerInfo = GetHandlerInfo (field);
 
             if (null == handlerInfo.m_formatInstance)
                 return null;
 
-            return GetFormatterName(s);
+            return GetFormatterName(field);
             }
 
 
@@ -776,9 +776,9 @@ namespace ObneVik
          * @@see ECField::GetPersistenceKey
          * @@see IFieldHandler::InitializeField
          +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual string GetPersistentString(ECField s)
+        public virtual string GetPersistentString(ECField field)
             {
-            HandlerInfo     handlerInfo = GetHandlerInfo (s);
+            HandlerInfo     handlerInfo = GetHandlerInfo (field);
             IECInstance     instance = handlerInfo.m_formatInstance;
 
             if (null == instance)
@@ -786,7 +786,7 @@ namespace ObneVik
 
             ECInstanceXmlStringWriter   writer;
 
-            if (null == GetPropertyValueFormatter (s))
+            if (null == GetPropertyValueFormatter (field))
                 return null;
 
             writer = new ECInstanceXmlStringWriter ();
@@ -804,9 +804,9 @@ namespace ObneVik
         *   usable in the same subsequent session.
         * @see fieldGetPersistenceKey
         +---------------+---------------+---------------+---------------+---------------+------*/
-        public virtual byte    [] GetPersistentBinary(ECField s)
+        public virtual byte    [] GetPersistentBinary(ECField field)
             {
-            HandlerInfo     handlerInfo = GetHandlerInfo (s);
+            HandlerInfo     handlerInfo = GetHandlerInfo (field);
             IECInstance     instance = handlerInfo.m_formatInstance;
 
             if (null == instance)
@@ -815,7 +815,7 @@ namespace ObneVik
             if (!instance.ContainsValues)
                 return null;
 
-            IECPropertyValueFormatter   formatter = GetPropertyValueFormatter (s);
+            IECPropertyValueFormatter   formatter = GetPropertyValueFormatter (field);
             if (null == formatter)
                 return null;
 

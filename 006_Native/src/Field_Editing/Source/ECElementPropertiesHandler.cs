@@ -31,7 +31,7 @@ namespace ObneVik
         // Get the evaluator ID that should be used for an ECField originating 
         // in AutoCAD
         //----------------------------------------------------------------------
-        public override string GetACEvaluatorName(ECField s) {return "AcObjProp";}
+        public override string GetACEvaluatorName(ECField field) {return "AcObjProp";}
 
         /// <summary>Get the element underlying this ECField, if any.</summary>
         /// <param name="field">The ECField instance.</param>

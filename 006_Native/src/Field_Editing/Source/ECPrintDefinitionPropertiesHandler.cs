@@ -63,7 +63,7 @@ namespace ObneVik
             {get{return "ECPrintDefProp";}}
 
         /// <summary>Get the current target of a print definition properties evaluator.</summary>
-        public override object GetTarget (ECField s, EvaluationReason t)
+        public override object GetTarget (ECField field, EvaluationReason reason)
             {
             // First, try to find the surrogate.
             object target = this.m_cachedActiveSurrogateTarget;

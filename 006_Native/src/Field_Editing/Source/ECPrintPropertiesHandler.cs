@@ -55,7 +55,7 @@ namespace ObneVik
 
         /// <summary>Release any resources that were allocated by GetTarget.</summary>
         /// <remarks>For these handlers, shared cached values are always dumped, they are short lived.</remarks>
-        public override void ReleaseTarget (ECField s, object t)
+        public override void ReleaseTarget (ECField field, object target)
             {
             m_cachedActiveSurrogateTarget = null;
             m_cachedActivePrintSetItemTarget = null;
