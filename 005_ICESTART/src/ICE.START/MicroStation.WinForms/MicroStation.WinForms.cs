@@ -237,8 +237,7 @@ namespace Bentley.MicroStation.WinForms
 
             List<System.Drawing.Image> o = new List<System.Drawing.Image>(1);
             o.Add(image);
-            int iconIndex = ImportImagesAsDgnIcon(name, o, dgnFilePtr);
-            return iconIndex;
+            return ImportImagesAsDgnIcon(name, o, dgnFilePtr);
         }
 
         #region Unsafe Methods
