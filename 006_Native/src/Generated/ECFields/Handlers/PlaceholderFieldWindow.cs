@@ -18,8 +18,7 @@ namespace ObneVik
      {
        get 
        {
-           IntPtr parenthWnd = new System.IntPtr((void*)Mdl.mdlNativeWindow_getMainHandle(0));
-         return parenthWnd;
+         return new System.IntPtr((void*)Mdl.mdlNativeWindow_getMainHandle(0));
        }
      }
 
