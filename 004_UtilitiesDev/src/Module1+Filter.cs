@@ -18,7 +18,7 @@ internal partial class Module1
 		{
 			if (filterCriteriaEnumerator.MoveNext())
 			{
-				connection = (Bentley.ECSystem.Repository.RepositoryConnection) filterCriteriaEnumerator.Current;
+				connection = filterCriteriaEnumerator.Current;
 			}
 		}
 		finally

@@ -106,9 +106,9 @@ namespace Bentley.ECUISupport
 
         private unsafe static mdlDesc* mdlSystem_findMdlDesc(sbyte* sMdlId) => Mdl.mdlSystem_findMdlDesc(sMdlId);
 
-        private unsafe static sbyte* COMPONENTVIEW_ID = (sbyte*)((IntPtr)(Marshal.StringToHGlobalAnsi("frame2d")));  // this is the unique ID for the dependency library.
+        private unsafe static sbyte* COMPONENTVIEW_ID = (sbyte*)(Marshal.StringToHGlobalAnsi("frame2d"));  // this is the unique ID for the dependency library.
 
-        private unsafe static sbyte* COMPONENTVIEW_MA_NAME = (sbyte*)((IntPtr)(Marshal.StringToHGlobalAnsi("frame2d")));  // this is the unique ID for the dependency library.
+        private unsafe static sbyte* COMPONENTVIEW_MA_NAME = (sbyte*)(Marshal.StringToHGlobalAnsi("frame2d"));  // this is the unique ID for the dependency library.
 
         private static IntPtr s_context = IntPtr.Zero;
 

@@ -11,7 +11,7 @@ namespace Bentley.ECUISupport
         static unsafe DisplaySettingsManager()
         {
             SETTINGS_FILE_NAME = "ECUISupportDisplaySettings.xml";
-            SETTINGS_DIRECTRY_VARIABLE = (sbyte*)((IntPtr)(Marshal.StringToHGlobalAnsi("_USTN_USERPREF")));
+            SETTINGS_DIRECTRY_VARIABLE = (sbyte*)(Marshal.StringToHGlobalAnsi("_USTN_USERPREF"));
         }
 
         /// <summary>
