@@ -214,7 +214,7 @@ namespace ObneVik
                 {
                 if (null != field && null != ActiveFieldEditor)
                     {
-                    ECField  testField = (ECField)ActiveFieldEditor.GetCurrentEditorField ();
+                    ECField  testField = ActiveFieldEditor.GetCurrentEditorField ();
                     if (null != testField)
                         {
                         //  This transfers the edited information back to the caller.
@@ -325,7 +325,7 @@ namespace ObneVik
             if (null == newControl)
                 return EditorFailed;
 
-            AddEditorControl(newControl as Control);
+            AddEditorControl(newControl);
 
             int status = fieldEditor.Activating (m_defaultField);
             if (0 != status)

@@ -41,7 +41,7 @@ namespace ObneVik
             {
             if (null==field)
                 return null;
-            ECFieldElement dependentElement = ((ECField)field).GetDependentElement (0);
+            ECFieldElement dependentElement = field.GetDependentElement (0);
             if (null == dependentElement)
                 return null;
             return dependentElement.GetManagedElement ();
