@@ -235,9 +235,9 @@ namespace Bentley.MicroStation.WinForms
                 return 32768; // 0x8000 = The ustation.dll database does not accept the Icon index 32768
             }
 
-            List<System.Drawing.Image> o = new List<System.Drawing.Image>(1);
-            o.Add(image);
-            return ImportImagesAsDgnIcon(name, o, dgnFilePtr);
+            List<System.Drawing.Image> images = new List<System.Drawing.Image>(1);
+            images.Add(image);
+            return ImportImagesAsDgnIcon(name, images, dgnFilePtr);
         }
 
         #region Unsafe Methods
