@@ -866,10 +866,10 @@ namespace Bentley.MicroStation.WinForms
         /// </remarks>
         protected virtual void OnHostResize ()
             {
-            AttachmentType ncountmin = this.m_attachmentType;
+            AttachmentType attachmentType = this.m_attachmentType;
 
-            if ((Bentley.MicroStation.WinForms.AttachmentType.GuiDockable == ncountmin) ||
-                (Bentley.MicroStation.WinForms.AttachmentType.ToolSettings == ncountmin) != false)
+            if ((Bentley.MicroStation.WinForms.AttachmentType.GuiDockable == attachmentType) ||
+                (Bentley.MicroStation.WinForms.AttachmentType.ToolSettings == attachmentType) != false)
                 {
                 if (this.UseHostSize)
                     {
