@@ -143,12 +143,12 @@ namespace Bentley.ECUISupport
         public static DisplaySettingsData LoadSettings()
         {
             DisplaySettingsData retVal = new DisplaySettingsData();
-            string mapBoxSettingsFile = GetSettingsFile();
+            string settingsFilePath = GetSettingsFile();
 
-            if (!System.IO.File.Exists(mapBoxSettingsFile))
+            if (!System.IO.File.Exists(settingsFilePath))
                 return retVal;
 
-            System.IO.TextReader settingsFile = new System.IO.StreamReader(new FileStream(mapBoxSettingsFile, FileMode.OpenOrCreate, FileAccess.Read), Encoding.Unicode);
+            System.IO.TextReader settingsFile = new System.IO.StreamReader(new FileStream(settingsFilePath, FileMode.OpenOrCreate, FileAccess.Read), Encoding.Unicode);
 
             // Deserialize text file to a new object.
             System.Xml.Serialization.XmlSerializer deserializerObj = new System.Xml.Serialization.XmlSerializer(retVal.GetType());
