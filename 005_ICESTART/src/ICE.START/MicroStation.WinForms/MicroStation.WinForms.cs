@@ -202,8 +202,7 @@ namespace Bentley.MicroStation.WinForms
         /// <param name="val">The boolean value from the earlier function call.</param>
         public static void TraceResult (bool val)
         {
-            bool resultBool = val;
-            toolSubsystem_printf("     result is " + resultBool.ToString() + "\n");
+            toolSubsystem_printf("     result is " + val.ToString() + "\n");
         }
 
         public Utils() {}
