@@ -84,16 +84,16 @@ namespace Bentley.ECUISupport.DesignExplorerAdapter
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         private static bool ExtensionTypeRegistered(Type generalType, string childTypeName)
         {
-            Type[] registeredTypesOfReporterDataProviders = Bentley.ECSystem.Extensibility.ExtensionDirectory.GetImplementationsOf(generalType);
+            Type[] registeredTypes = Bentley.ECSystem.Extensibility.ExtensionDirectory.GetImplementationsOf(generalType);
 
             int ii;
 
-            if (null == registeredTypesOfReporterDataProviders)
+            if (null == registeredTypes)
                 return false;
 
-            for (ii = 0; ii < registeredTypesOfReporterDataProviders.Length; ii++)
+            for (ii = 0; ii < registeredTypes.Length; ii++)
             {
-                if (registeredTypesOfReporterDataProviders[ii].FullName == childTypeName)
+                if (registeredTypes[ii].FullName == childTypeName)
                     return true;
 
             }
