@@ -5,7 +5,7 @@ using Bentley.Ustn.Element;
 
 namespace Bentley.DGNECPlugin
 {
-	// The members of DgnElementLocator that it calls and the first commit lacks.
+	// The members of DgnElementLocator that it calls.
 	public partial class DgnElementLocator
 	{
 		unsafe delegate int NamedGroupMemberCallback (DisplayPath* path, NamedGroup* groupP, int index, void* args);

@@ -3,7 +3,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
 	{
-	// The constructors of DgnModelRefWrapper that open a named model or a work DGN file, which the first commit lacks.
+	// The constructors of DgnModelRefWrapper that open a named model or a work DGN file.
 	partial class DgnModelRefWrapper
 		{
 		/// <summary>

@@ -11,7 +11,7 @@ namespace Bentley.DGNECPlugin
 	using Bentley.Exceptions;
 	using Bentley.Ustn;
 
-	// The members of PersistenceStrategy that its callers and subclasses use and the first commit lacks.
+	// The members of PersistenceStrategy that its callers and subclasses use.
 	public abstract partial class PersistenceStrategy
 		{
 		/// <summary>
@@ -86,7 +86,7 @@ namespace Bentley.DGNECPlugin
 			}
 		}
 
-	// The members of DefaultPersistenceStrategy that it calls and the first commit lacks.
+	// The members of DefaultPersistenceStrategy that it calls.
 	public partial class DefaultPersistenceStrategy
 		{
 		/// <summary>

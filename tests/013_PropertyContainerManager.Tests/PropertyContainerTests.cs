@@ -112,7 +112,7 @@ public class PropertyContainerTests
         var connection = new RepositoryConnection("plant");
         var changes = new ChangeSet();
         changes.Add(container.Instance);
-        // nothing in the first commit creates it: its only constructor is private
+        // nothing in the part creates it: its only constructor is private
         var serializer = (ECPropertySerialization)Activator.CreateInstance(typeof(ECPropertySerialization),
             BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { new PersistenceService(), connection, changes }, null);
         container.Serialization = serializer;

@@ -5,7 +5,7 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.DGNECPlugin
 {
-    // The members of DgnRepositoryConnection that its callers use and the first commit lacks.
+    // The members of DgnRepositoryConnection that its callers use.
     public partial class DgnRepositoryConnection
     {
         /// <summary>

@@ -4,7 +4,7 @@ using Bentley.Exceptions;
 
 namespace Bentley.DGNECPlugin
     {
-    // The EventManager member the first commit registers and lacks: the handler of reference detachment.
+    // The EventManager member it registers: the handler of reference detachment.
     internal partial class EventManager
         {
         //-----------------------------------------------------------------------------------------

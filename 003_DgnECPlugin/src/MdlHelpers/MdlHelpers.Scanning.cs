@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Bentley.DGNECPlugin.MdlHelpers
     {
-    // The members of ModelScannerCriteria and ElementRefEnumerator that the callers use and the first commit lacks:
+    // The members of ModelScannerCriteria and ElementRefEnumerator that the callers use:
     // the scan itself runs in MicroStation (mdlScanCriteria_* through the module's native glue).
     public partial class ModelScannerCriteria
         {

@@ -1,7 +1,7 @@
 namespace Bentley.ApplicationFramework.Events
   {
   /// <summary>
-  /// Fields of ApplicationFrameworkEvent (the fragment the first commit lacks).
+  /// Fields of ApplicationFrameworkEvent.
   /// </summary>
   public abstract partial class ApplicationFrameworkEvent
     {

@@ -8,7 +8,7 @@ using Bentley.ECObjects.Transformation;
 
 namespace Bentley.DGNECPlugin
 {
-    // The member of DgnECPersistenceProvider that runs a schema update, which the first commit lacks.
+    // The member of DgnECPersistenceProvider that runs a schema update.
     public partial class DgnECPersistenceProvider
     {
         /// <summary>
@@ -48,7 +48,7 @@ namespace Bentley.DGNECPlugin
 
 namespace Bentley.DGNECPlugin
 {
-    // The constructor of DgnECPersistenceProvider, which the first commit lacks.
+    // The constructor of DgnECPersistenceProvider.
     public partial class DgnECPersistenceProvider
     {
         /// <summary>

@@ -1,6 +1,6 @@
 namespace Bentley.DGNECPlugin
     {
-    // The member of DgnECNativeHelpers that frees native user data, which the first commit lacks.
+    // The member of DgnECNativeHelpers that frees native user data.
     internal static partial class DgnECNativeHelpers
         {
         /// <summary>Frees native memory the module allocated (operator delete).</summary>

@@ -4,8 +4,8 @@ using Bentley.ECObjects.Instance;
 
 namespace Bentley.DGNECPlugin
 {
-    // The options control of DgnTreeDefinition (GetOptionsControl), which the first commit looks its children up in and
-    // lacks: the tree presentation options (check boxes and the maximum number of items) and the defined search.
+    // The options control of DgnTreeDefinition (GetOptionsControl), which the definition looks its children up in:
+    // the tree presentation options (check boxes and the maximum number of items) and the defined search.
     public partial class DgnTreeDefinition
     {
         /// <summary>

@@ -6,8 +6,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
 {
-    // The member of DgnTreeDefinition that keeps the tree's selection node in step with the graphical selection, which
-    // the first commit lacks.
+    // The member of DgnTreeDefinition that keeps the tree's selection node in step with the graphical selection.
     public partial class DgnTreeDefinition
     {
         /// <summary>

@@ -21,7 +21,7 @@ using Bentley.Ustn.Element;
 
 namespace Bentley.DGNECPlugin
 {
-	// The half of DgnECRepository the first commit lacks: element processing of queries, the instance operations of a
+	// The other half of DgnECRepository: element processing of queries, the instance operations of a
 	// change set, relationship bookkeeping, and the change-track callbacks that EventManager hands on.
 	internal unsafe partial class DgnECRepository
 	{

@@ -8,7 +8,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
     {
-    // The constructor of DgnECQueryEvaluator, which the first commit lacks.
+    // The constructor of DgnECQueryEvaluator.
     internal partial class DgnECQueryEvaluator
         {
         /// <summary>

@@ -3,7 +3,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
     {
-    // The member of ECDumperScanHelper that opens the XML element of a DGN element, which the first commit lacks.
+    // The member of ECDumperScanHelper that opens the XML element of a DGN element.
     partial class ECDumperScanHelper
         {
         /// <summary>

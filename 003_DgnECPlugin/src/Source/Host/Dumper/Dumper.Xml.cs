@@ -10,7 +10,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
 {
-    // The DumpXml overload that the others call, which the first commit lacks.
+    // The DumpXml overload that the others call.
     public sealed partial class Dumper
     {
         /// <summary>

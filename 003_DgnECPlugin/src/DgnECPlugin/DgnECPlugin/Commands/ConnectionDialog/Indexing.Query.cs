@@ -5,7 +5,7 @@ using Bentley.Ustn;
 
 namespace Bentley.DGNECPlugin
 	{
-	// The member of DgnModelIndexer that answers a query from the index, which the first commit lacks.
+	// The member of DgnModelIndexer that answers a query from the index.
 	internal partial class DgnModelIndexer
 		{
 		/// <summary>

@@ -6,7 +6,7 @@ using Bentley.Exceptions;
 
 namespace Bentley.DGNECPlugin
 {
-    // The member of SchemaUpdateHelper the persistence provider calls, which the first commit lacks.
+    // The member of SchemaUpdateHelper the persistence provider calls.
     internal sealed partial class SchemaUpdateHelper
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Bentley.DGNECPlugin
     using Bentley.ECSystem.Repository;
     using Bentley.Exceptions;
 
-    // The location helpers of DgnECRepositoryConnectionProvider, which the first commit lacks.
+    // The location helpers of DgnECRepositoryConnectionProvider.
     public partial class DgnECRepositoryConnectionProvider
     {
         /// <summary>
