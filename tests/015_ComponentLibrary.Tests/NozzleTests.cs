@@ -6,7 +6,7 @@ using Bentley.ECObjects.Schema;
 using Bentley.Geometry;
 using Xunit;
 
-// Nozzles and lugs on equipment, the nozzle location calculators and NonGraphical (issue 20), with the helpers of PipingTests.cs.
+// Nozzles and lugs on equipment, the nozzle location calculators and NonGraphical, with the helpers of PipingTests.cs.
 public partial class ComponentLibraryTests
 {
     [Fact]
