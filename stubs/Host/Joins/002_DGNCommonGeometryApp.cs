@@ -32,12 +32,12 @@ namespace Host.Joins
             if (value is DPoint3d p) return p.ToString();
             var kind = value.GetType().GetInterfaces().Where(i => i.Namespace == "Bentley.Geometry.Common" && i.Name != "IExtendable")
                 .OrderByDescending(i => i.GetInterfaces().Length).First().Name;
-            var parts = value.GetType().GetInterfaces().Where(i => i.Name == kind).SelectMany(i => i.GetProperties().Select(pi => pi.Name + "=" + Describe1(pi.GetValue(value)))
-                .Concat(i.GetMethods().Where(m => m.GetParameters().Length == 0 && !m.IsSpecialName).Select(m => m.Name + "=" + Describe1(m.Invoke(value, null)))));
+            var parts = value.GetType().GetInterfaces().Where(i => i.Name == kind).SelectMany(i => i.GetProperties().Select(pi => pi.Name + "=" + DescribeMember(pi.GetValue(value)))
+                .Concat(i.GetMethods().Where(m => m.GetParameters().Length == 0 && !m.IsSpecialName).Select(m => m.Name + "=" + DescribeMember(m.Invoke(value, null)))));
             return kind + "(" + string.Join(" ", parts) + ")";
         }
 
-        static string Describe1(object value) => value is IEnumerable list && !(value is string)
+        static string DescribeMember(object value) => value is IEnumerable list && !(value is string)
             ? "[" + string.Join(" ", list.Cast<object>().Select(Describe)) + "]"
             : value is double d ? d.ToString("0.####", CultureInfo.InvariantCulture) : value is IGeometry || value is DPoint3d ? Describe(value) : Convert.ToString(value, CultureInfo.InvariantCulture);
 
