@@ -14,7 +14,7 @@ namespace Bentley.Building.Mechanical.Components
         None = 0,
         ObjectDisposed = -11,
         CannotAddHandler = -10,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         ErrInInitialization = -12,
         Success = None,
         }

@@ -8,7 +8,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdComponentTypeExtension = 2,
         bmdComponentTypeBranch = 1,
         bmdComponentTypeBody = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         AddSurface = 6,
         Attachment = 7,
         BMComponentTypeNone = 8,

@@ -5,7 +5,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdCursorDirectionTertiary = 2,
         bmdCursorDirectionSecondary = 1,
         bmdCursorDirectionPrimary = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         Along = bmdCursorDirectionPrimary,
         AlongPrimary = bmdCursorDirectionPrimary,
         AlongX = bmdCursorDirectionPrimary,

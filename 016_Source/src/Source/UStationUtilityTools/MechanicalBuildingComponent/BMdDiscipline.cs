@@ -10,7 +10,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdDiscipline_Electrical = 2,
         bmdDiscipline_Plumbing = 1,
         bmdDiscipline_HVAC = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         BMCD_DSCP_HVAC = bmdDiscipline_HVAC,
         BMDISCIPLINE_HVAC = bmdDiscipline_HVAC,
         BMDSCIPLINE_HVAC = bmdDiscipline_HVAC,
@@ -43,7 +43,7 @@ namespace Bentley.Building.Mechanical.Components
         SsSupport = bmdDiscipline_Support,
         Support = bmdDiscipline_Support,
         Mechanical = 10,
-        // HVAC names used by 015 issue 18 callers
+        // HVAC names used by 015 callers
         Air = bmdDiscipline_HVAC,
         BMDDISCIPLINE_HVAC = bmdDiscipline_HVAC,
         BMHVAC = bmdDiscipline_HVAC,
@@ -54,7 +54,7 @@ namespace Bentley.Building.Mechanical.Components
         Mechanical_HVAC_Metric = bmdDiscipline_HVAC,
         kDuct = bmdDiscipline_HVAC,
         BMdDiscipline_MECHANICAL = Mechanical,
-        // more names of 015 issue 18 callers (the rest of the HVAC files)
+        // more names of 015 callers (the rest of the HVAC files)
         HvacDiscipline = bmdDiscipline_HVAC,
         AirSide = bmdDiscipline_HVAC,
         Ductwork = bmdDiscipline_HVAC,

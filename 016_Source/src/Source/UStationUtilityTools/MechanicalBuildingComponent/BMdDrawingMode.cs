@@ -4,7 +4,7 @@ namespace Bentley.Building.Mechanical.Components
         {
         bmdDoubleLine = 1,
         bmdSingleLine = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         BMD_DRAWING_MODE_SINGLE_LINE = bmdSingleLine,
         BMdDrawingModeGraphic = 2,
         Hidden = 3,

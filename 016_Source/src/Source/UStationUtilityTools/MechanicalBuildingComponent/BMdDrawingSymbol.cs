@@ -8,7 +8,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdFront = 2,
         bmdBottom = 1,
         bmdTop = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         BMD_DRAWING_SYMBOL_BACK = bmdBack,
         BMD_DRAWING_SYMBOL_BOTTOM = bmdBottom,
         BMD_DRAWING_SYMBOL_FRONT = bmdFront,

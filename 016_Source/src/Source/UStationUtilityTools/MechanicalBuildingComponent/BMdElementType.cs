@@ -25,7 +25,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdFitting = 2,
         bmdLinear = 1,
         bmdUnknown = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         BMdBuildingItem = 23,
         BMdComponents = 24,
         BMdDetectors = 25,

@@ -6,7 +6,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdFlatOval = 3,
         bmdRound = 2,
         bmdRectangular = 1,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         BMDENDSHAPE_OVAL2 = bmdFlatOval,
         BMD_ENDSHAPE_Ellipticcircle = bmdFlatOval,
         BMD_END_OFF_OBROUND = bmdFlatOval,

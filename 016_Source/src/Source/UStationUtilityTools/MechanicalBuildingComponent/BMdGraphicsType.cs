@@ -11,7 +11,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdGraphicsTypeCenterline = 2,
         bmdGraphicsTypeEdge = 1,
         bmdGraphicsTypeNone = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         Active = 9,
         Ancillary = 10,
         Area = 11,

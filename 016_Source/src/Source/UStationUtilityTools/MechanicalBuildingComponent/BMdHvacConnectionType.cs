@@ -7,7 +7,7 @@ namespace Bentley.Building.Mechanical.Components
         bmdFemaleEnd = 2,
         bmdMaleEnd = 1,
         bmdUndefinedEnd = 0,
-        // names the callers in 014/015/023 use (issue 11); a name that means an existing member has its value
+        // names the callers in 014/015/023 use; a name that means an existing member has its value
         Flange = bmdFlangedEnd,
         Plain = bmdPlainEnd,
         Saddle = 5,
