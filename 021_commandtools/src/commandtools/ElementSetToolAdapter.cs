@@ -270,23 +270,23 @@ namespace Bentley.MicroStation.Tools
 		public virtual Bentley.MicroStation.Tools.HitSource HitSource { get { return ((Bentley.MicroStation.Tools.HitSource)(0)); } set { } }
 		public virtual Bentley.Ustn.MstnElementSetTool.ElemSource ElemementSource { get { return ((Bentley.Ustn.MstnElementSetTool.ElemSource)(0)); } set { } }
 		public virtual uint GroupOperationCount { get { return ((uint)(1)); } set { } }
-		public virtual bool AccurateSnapping { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool UseGroups { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool NeedAcceptPoint { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool NeedPointForDynamics { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool NeedPointForSelection { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool AcceptIdentifiesNext { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool WantDynamics { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
+		public virtual bool AccurateSnapping { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool UseGroups { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool NeedAcceptPoint { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool NeedPointForDynamics { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool NeedPointForSelection { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool AcceptIdentifiesNext { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool WantDynamics { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
 		public virtual Bentley.Ustn.MstnElementSetTool.UsesDragSelect AllowDragSelect { get { return ((Bentley.Ustn.MstnElementSetTool.UsesDragSelect)(2)); } set { } }
 		public virtual Bentley.Ustn.MstnElementSetTool.UsesDragSelect IsDragSelectActive { get { return ((Bentley.Ustn.MstnElementSetTool.UsesDragSelect)(2)); } set { } }
 		public virtual Bentley.Ustn.MstnElementSetTool.UsesFence AllowFence { get { return ((Bentley.Ustn.MstnElementSetTool.UsesFence)(2)); } set { } }
 		public virtual Bentley.Ustn.MstnElementSetTool.UsesSelection AllowSelection { get { return ((Bentley.Ustn.MstnElementSetTool.UsesSelection)(0)); } set { } }
-		public virtual bool HiliteFenceElems { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(false)); } set { } }
-		public virtual bool FilterAgendaEntries { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(false)); } set { } }
-		public virtual bool IsModifyOriginal { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool IsFenceOverlap { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
-		public virtual bool IsFenceClip { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(false)); } set { } }
-		public virtual bool CheckStop { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return ((bool)(true)); } set { } }
+		public virtual bool HiliteFenceElems { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return false; } set { } }
+		public virtual bool FilterAgendaEntries { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return false; } set { } }
+		public virtual bool IsModifyOriginal { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool IsFenceOverlap { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
+		public virtual bool IsFenceClip { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return false; } set { } }
+		public virtual bool CheckStop { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return true; } set { } }
 		#endregion
 	}
 }
