@@ -289,8 +289,7 @@ namespace Bentley.Plant.PlantAreaBrowser
                 if (inst.Target == ecNavNode.IECInstance)
                 {
                     IECInstance parentInstance = inst.Source;
-                    NavNode parentNode = CreateNavNode(inst.Source, true);
-                    return parentNode;
+                    return CreateNavNode(inst.Source, true);
                 }
             }
             return null;
