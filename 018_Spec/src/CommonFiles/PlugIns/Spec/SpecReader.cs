@@ -715,9 +715,7 @@ namespace Bentley.Plant.SpecReader
             obj = ProviderObjects[type.FullName];
 
             MethodInfo mi = type.GetMethod(Method);
-            IECInstance result = (IECInstance)mi.Invoke(obj, Params);
-
-            return result;
+            return (IECInstance)mi.Invoke(obj, Params);
         }
         #endregion
 
