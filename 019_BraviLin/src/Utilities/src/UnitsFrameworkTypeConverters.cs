@@ -83,9 +83,7 @@ namespace Bentley.Plant.TypeConverters
         {
             IECPropertyValue pipeInstance = ECMultiInstancePropertyAdapter.GetPropertyValueFromContext (context);
             FillValues(pipeInstance);
-            System.ComponentModel.TypeConverter.StandardValuesCollection returnValue = new System.ComponentModel.TypeConverter.StandardValuesCollection(values);
-                                                            
-            return returnValue;
+            return new System.ComponentModel.TypeConverter.StandardValuesCollection(values);
         }
 
         public override bool GetStandardValuesSupported (ITypeDescriptorContext context)
@@ -183,8 +181,7 @@ namespace Bentley.Plant.TypeConverters
             {
                 m_dStateList = m_pwDStateProvider.DesignStates;
             }
-            StandardValuesCollection mySVC = new StandardValuesCollection (m_dStateList);
-            return mySVC;
+            return new StandardValuesCollection (m_dStateList);
         }
 
         public override bool GetStandardValuesSupported (ITypeDescriptorContext context)
