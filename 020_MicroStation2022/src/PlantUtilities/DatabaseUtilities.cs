@@ -99,12 +99,10 @@ namespace Bentley.Plant.Utilities
             }
             if (specGroupInst == null)
             {
-                ArrayList tempList = new ArrayList();
-                return tempList;
+                return new ArrayList();
             }
             ArrayList filteredSpecList = WorkspaceUtilities.GetSpecGroup(SpecGroupClassName, SchemaUtilities.GetDisplayNameForECInstance(specGroupInst));
-            ArrayList validatedSpecList = FilterValidateList(SpecList, filteredSpecList);
-            return validatedSpecList;
+            return FilterValidateList(SpecList, filteredSpecList);
         }
         static public Hashtable GetCodesLevel1(string tableName)
         {

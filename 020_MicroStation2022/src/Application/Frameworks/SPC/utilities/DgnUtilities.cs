@@ -96,16 +96,12 @@ namespace Bentley.Plant.Utilities
         /// <returns></returns>
         public RepositoryConnection GetDGNConnection()
         {
-             RepositoryConnection repConn = GetModelerDgnConnection();
-
-            return repConn;
+            return GetModelerDgnConnection();
         }
 
         public RepositoryConnection GetDGNConnectionForPipelineManager()
         {
-            RepositoryConnection repConn = GetModelerDgnConnectionForPipelineManager();
-
-            return repConn;
+            return GetModelerDgnConnectionForPipelineManager();
         }
 
         /// <summary>
