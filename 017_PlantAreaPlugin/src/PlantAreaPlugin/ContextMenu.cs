@@ -61,17 +61,17 @@ namespace Bentley.Plant.PlantAreaBrowser
             m_instanceToolBar = new AUICommandItemList[1];
             AUICommandItemList pvtCommandInputList = new AUICommandItemList(PlantAreaPluginConstants.PROVIDER_ID, LocalizableStrings.utilitiesToolbarDisplay);
             
-            Bitmap image048 = null;
+            Bitmap addVolumeImage = null;
             
             // Make the Tool icon image resource.
-            if (GetImage("AddVolume.png", ref image048))
-                ((Bentley.Collections.IAddAndSetNamedValues<System.Object>)extendedParameters).Add("Add_Image", image048);
+            if (GetImage("AddVolume.png", ref addVolumeImage))
+                ((Bentley.Collections.IAddAndSetNamedValues<System.Object>)extendedParameters).Add("Add_Image", addVolumeImage);
 
-            Bitmap image049 = null;
+            Bitmap deleteVolumeImage = null;
 
             // Make the Tool icon image resource.
-            if (GetImage("DeleteVolume.png", ref image049))
-                ((Bentley.Collections.IAddAndSetNamedValues<System.Object>)extendedParameters).Add("Delete_Image", image049);
+            if (GetImage("DeleteVolume.png", ref deleteVolumeImage))
+                ((Bentley.Collections.IAddAndSetNamedValues<System.Object>)extendedParameters).Add("Delete_Image", deleteVolumeImage);
 
             AUICommandItem addCommand = new AUICommandItem(CMD_ADD_ROOT_OBJECT, extendedParameters, string.Format(LocalizableStrings.contextMenuAddNewObject, "Volume"), string.Format(LocalizableStrings.contextMenuAddNewObject, "Volume"), "Add_Image", false, PlantAreaContentProvider.IsRunningInEditMode, true);
             pvtCommandInputList.Add(addCommand);
