@@ -153,20 +153,20 @@ namespace Bentley.Building.Mechanical.Components
           IECInstance[] customAttributes2 = property.GetCustomAttributes();
           if (customAttributes2 != null && customAttributes2.Length != 0)
           {
-            foreach (IECInstance c2 in customAttributes2)
+            foreach (IECInstance customAttribute in customAttributes2)
             {
               IECArrayValue iecArrayValue = null;
-              int num = 0;
-              foreach (IECPropertyValue c3 in c2)
+              int valueCount = 0;
+              foreach (IECPropertyValue attributeValue in customAttribute)
               {
-                ++num;
-                if (num > 1)
+                ++valueCount;
+                if (valueCount > 1)
                 {
                   iecArrayValue = null;
                   break;
                 }
-                else if (c3 is IECArrayValue c4)
-                  iecArrayValue = c4;
+                else if (attributeValue is IECArrayValue arrayValue)
+                  iecArrayValue = arrayValue;
               }
               if (iecArrayValue != null)
               {
