@@ -60,6 +60,19 @@ public unsafe class CommonGeometryTests
     }
 
     [Fact]
+    public void StringKeptAsExtendedDataIsReadBack()
+    {
+        Open("element Line 0,0 10,0");
+        var line = ToCG(1);
+        ((IExtendable)line).ExtendedData["DGN.Name"] = "Wall";
+        // the translators' base class is internal to the part
+        var deref = typeof(Out).Assembly.GetType("Bentley.DGNCommonGeometry.TranslatorBase").GetMethod("DerefString");
+        var args = new object[] { line, "DGN.Name", null };
+        Assert.True((bool)deref.Invoke(null, args));
+        Assert.Equal("Wall", args[2]);
+    }
+
+    [Fact]
     public void CommonGeometryBecomesElements()
     {
         Open("");

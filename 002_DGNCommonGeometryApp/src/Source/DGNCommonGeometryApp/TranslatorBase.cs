@@ -42,7 +42,7 @@ namespace Bentley.DGNCommonGeometry
             (
             IGeometry g,
             string extParamToken,
-            string stringValue
+            out string stringValue
             )
             {
             stringValue = null;
