@@ -71,6 +71,21 @@ public class ElementTemplateTests
         Assert.Equal("Doors", ((Bentley.ECObjects.Instance.IECStructValue)levels[0])["Value"].StringValue);
     }
 
+    // Templates gathered into a list of no owner (as the merged task list gathers its tasks) sort by their tree.
+    [Fact]
+    public void TemplatesGatheredIntoAListOfTheirOwnAreSorted()
+    {
+        Session.ActiveFile = DesignFile.Parse("");
+        var door = NewTemplate("Door");
+        var wall = NewTemplate("Wall");
+        var gathered = new ECXDataTreeNodeCollection();
+        gathered.AddOrphan(wall);
+        gathered.AddOrphan(door);
+        gathered.SortDataNodes();
+        Assert.Same(door, gathered[0]);
+        Assert.Same(wall, gathered[1]);
+    }
+
     // Job 9: the customize XML export and import: a file's templates written as XML and read into another file.
     [Fact]
     public unsafe void TemplatesExportedAsXmlAreImportedIntoAnotherFile()

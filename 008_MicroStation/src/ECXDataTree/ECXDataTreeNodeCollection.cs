@@ -284,7 +284,7 @@ namespace Bentley.MicroStation.Templates.Support
             {
             if (Count > 1)
                 {
-                ECXDataTree parentTree = m_Owner.ParentTree;
+                ECXDataTree parentTree = null != m_Owner ? m_Owner.ParentTree : this[0].ParentTree;
                 if (null != parentTree)
                     {
                     if ((parentTree.SortType & 4) == 4)
