@@ -117,10 +117,12 @@ public class PropertyContainerTests
             BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { new PersistenceService(), connection, changes }, null);
         container.Serialization = serializer;
 
-        new PropertyContainerManager { PropertyContainer = container }.Serialize();
+        var manager = new PropertyContainerManager { PropertyContainer = container };
+        Assert.True(manager.Serialize());
         Assert.Contains(container.Instance, connection.Instances);
 
         connection.Close();
         Assert.False(serializer.Serialize());
+        Assert.False(manager.Serialize());
     }
 }

@@ -123,15 +123,17 @@ namespace Bentley.ApplicationFramework
                 PropertyContainerView.Close();
         }
 
-        public void Serialize()
+        public bool Serialize()
         {
             if (PropertyContainer != null)
             {
                 IPropertyContainerSerialization serializer = PropertyContainer.Serialization;
 
                 if (serializer != null)
-                    serializer.Serialize();
+                    return serializer.Serialize();
             }
+
+            return false;
         }
 
         public IToolStateInstanceContainer ToolStateInstanceContainer
