@@ -209,6 +209,34 @@ public class PlantAreaBrowserTests
     }
 
     [Fact]
+    public void ALeafVolumeWithoutAChildListIsNoParentOfTheTopClass()
+    {
+        // as the schema reader gives it for <VOLUMEDEFCLASS><ICON>Unit</ICON></VOLUMEDEFCLASS>: no CHILDREN
+        var schema = new ECSchema("OpenPlant_3D", 8, 11, "op");
+        foreach (var name in new[] { "AREA_CLASS", "UNIT" })
+        {
+            var attributeClass = new ECClass("VOLUMEDEFCLASS");
+            if (name == "AREA_CLASS") attributeClass.Add(new ECProperty("CHILDREN", new ECArrayType(EC.StringType)));
+            var attribute = attributeClass.CreateInstance();
+            if (name == "AREA_CLASS") ((IECArrayValue)attribute["CHILDREN"])[0].StringValue = "UNIT";
+            var c = new ECClass(name);
+            c.CustomAttributes.Add(attribute);
+            schema.AddClass(c);
+        }
+        SchemaUtilities.Initialize(schema);
+        try
+        {
+            var utilities = new PlantAreaUtilities();
+            Assert.Null(utilities.GetParentClass(schema.GetClass("AREA_CLASS")));
+            Assert.Equal("AREA_CLASS", utilities.GetTopPlantAreaClass().Name);
+        }
+        finally
+        {
+            SchemaUtilities.Initialize(Schema);
+        }
+    }
+
+    [Fact]
     public void AnAreaAddedInTheAreaFileThatYesOpensLandsInThatFilesTree()
     {
         var before = Session.ActiveFile;

@@ -94,8 +94,8 @@ namespace Bentley.Plant.PlantAreaBrowser
                             if (childStr.Trim().ToLower() == ecClass.Name.ToLower())
                                 return retClass;
                         }
-                        retClass = null;
                     }
+                    retClass = null;
                 }
             }
             catch (Exception ex)
