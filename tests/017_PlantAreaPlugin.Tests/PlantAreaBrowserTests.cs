@@ -228,6 +228,7 @@ public class PlantAreaBrowserTests
         {
             var utilities = new PlantAreaUtilities();
             Assert.Null(utilities.GetParentClass(schema.GetClass("AREA_CLASS")));
+            Assert.Null(utilities.GetParentClass("AREA_CLASS"));
             Assert.Equal("AREA_CLASS", utilities.GetTopPlantAreaClass().Name);
         }
         finally

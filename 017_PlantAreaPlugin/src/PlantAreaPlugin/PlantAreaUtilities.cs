@@ -128,8 +128,8 @@ namespace Bentley.Plant.PlantAreaBrowser
                             if (childStr.Trim().ToLower() == ecClass.ToLower())
                                 return retClass;
                         }
-                        retClass = null;
                     }
+                    retClass = null;
                 }
             }
             catch (Exception ex)
