@@ -158,6 +158,20 @@ public class PlantAreaBrowserTests
         Assert.All(toolBar, item => Assert.Equal(16, ((Bitmap)item.CommandArgs[item.ImageId]).Width));
     }
 
+    [Fact]
+    public void AddSiblingOfASelectedUnitAddsAUnitToItsArea()
+    {
+        PlantAreaContentProvider.CurrentSelectedNode = null;
+        var area = Add("ADD_ROOT_OBJECT", "West", 10);
+        Select(area);
+        var unit = Add("ADD_CHILD_OBJECT;UNIT", "Pumps", 9);
+        Select(unit);
+        var sibling = Add("ADD_SIBLING_OBJECT", "Fans", 9);
+        Assert.Equal("UNIT", sibling.ClassDefinition.Name);
+        Assert.Equal(new[] { unit.InstanceId, sibling.InstanceId },
+            DgnUtilities.GetInstance().GetRelatedInstances(area, AreaHasUnit, Schema.GetClass("UNIT"), Connection).Select(i => i.InstanceId).OrderBy(id => id));
+    }
+
     class RefreshCount : IEventHookHandler
     {
         public int Count;

@@ -227,6 +227,21 @@ namespace Bentley.Plant.PlantAreaBrowser
                     return true;
                 }
 
+                // a volume of the selected one's class beside it, under the selected one's parent
+                if (selectedInstance != null && commandID == CMD_ADD_SIBLING_OBJECT)
+                {
+                    IECInstance parentInstance = null;
+                    IECClass parentClass = m_Utils.GetParentClass(selectedInstance.ClassDefinition);
+                    foreach (IECInstance parent in m_dgn_utils.GetInstancesFromDgn(parentClass, connection))
+                        foreach (IECInstance child in m_dgn_utils.GetRelatedInstances(parent, m_Utils.GetRelationshipToChildClass(parentClass), selectedInstance.ClassDefinition, connection))
+                            if (child.InstanceId == selectedInstance.InstanceId)
+                                parentInstance = parent;
+                    IECInstance newVolumeInstance = m_dgn_utils.ShowECInstanceToDgnDialog(selectedInstance.ClassDefinition.Name);
+                    if (newVolumeInstance != null)
+                        SelectArea(newVolumeInstance, parentInstance, connection);
+                    return true;
+                }
+
                 if (commandID == CMD_DELETE_OBJECT)
 				{
                     if (MessageBox.Show(LocalizableStrings.contextMenuDeleteSelected, LocalizableStrings.contextMenuSubMsgDelete, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
