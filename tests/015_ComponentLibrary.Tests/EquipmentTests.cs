@@ -102,6 +102,14 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void AHorizontalChannelBendTurnsToTheDirectionItIsGiven()
+    {
+        var bend = Place(Assert.Single(new ChannelBendHorizontal(10, 4, 2, Bentley.Geometry.Angle.FromDegrees(90), Bentley.Geometry.DVector3d.FromXYZ(0, 0, 1),
+            Bentley.Geometry.DPoint3d.Zero, Bentley.Geometry.DVector3d.FromXYZ(0, 1, 0), Bentley.Geometry.DVector3d.FromXYZ(0, 0, 1)).Create3DElements()));
+        Assert.Equal(new[] { -10.0, 10, 0 }, bend.Points.Last().Select(v => System.Math.Round(v, 9) + 0.0));   // leaves along +Y, turns to -X
+    }
+
+    [Fact]
     public void AnAxialNozzleStandsItsLengthBelowItsPortAtTheGivenAngle()
     {
         var nozzle = Piping("NOZZLE_H20", "Nozzles.Nozzle", 0, ("LENGTH", 20), ("PARAM_A", 90), ("PARAM_R", 10), ("PARAM_E", 50));
