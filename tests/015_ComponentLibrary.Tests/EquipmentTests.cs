@@ -110,6 +110,17 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void InsideAndOutsideChannelBendsLeaveAlongTheDirectionTheyAreGiven()
+    {
+        var alongY = Bentley.Geometry.DVector3d.FromXYZ(0, 1, 0);
+        var up = Bentley.Geometry.DVector3d.FromXYZ(0, 0, 1);
+        var inside = Place(Assert.Single(new ChannelBendInside(10, 4, 2, Bentley.Geometry.Angle.FromDegrees(90), Bentley.Geometry.DVector3d.FromXYZ(0, -1, 0), Bentley.Geometry.DPoint3d.Zero, alongY, up).Create3DElements()));
+        Assert.Equal(new[] { 0.0, 10, 10 }, inside.Points.Last().Select(v => System.Math.Round(v, 9) + 0.0));    // along +Y, then up
+        var outside = Place(Assert.Single(new ChannelBendOutside(10, 4, 2, Bentley.Geometry.Angle.FromDegrees(90), alongY, Bentley.Geometry.DPoint3d.Zero, alongY, up).Create3DElements()));
+        Assert.Equal(new[] { 0.0, 10, -10 }, outside.Points.Last().Select(v => System.Math.Round(v, 9) + 0.0));  // along +Y, then down
+    }
+
+    [Fact]
     public void AnAxialNozzleStandsItsLengthBelowItsPortAtTheGivenAngle()
     {
         var nozzle = Piping("NOZZLE_H20", "Nozzles.Nozzle", 0, ("LENGTH", 20), ("PARAM_A", 90), ("PARAM_R", 10), ("PARAM_E", 50));

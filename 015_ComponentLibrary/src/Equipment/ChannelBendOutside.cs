@@ -51,7 +51,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 gatherElement.Cursor.Initialize ();
                 gatherElement.Cursor.Location = DPoint3d.FromXYZ (0, 0, 0);
 
-                elmMat.InitIdentity ();
+                Bentley.Geometry.DVector3d Y = orientation.CrossProduct (ref direction);
+                elmMat.InitColumns (ref direction, ref Y, ref orientation);
                 gatherElement.AddRadiusBend (endData, primaryRadius, Angle.RadiansToDegrees (angle), pt, BMdComponentType.BMdCompOther, BMdGraphicsType.BMdGraphicsCore);
                 gatherElement.SaveBodySet (gatherElement.Cursor.Location);
 

@@ -51,7 +51,8 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 element.Cursor.Initialize();
                 element.Cursor.Location = DPoint3d.FromXYZ(0, 0, 0);
 
-                directionMatrix.InitIdentity();
+                DVector3d Y = orientation.CrossProduct(ref direction);
+                directionMatrix.InitColumns(ref direction, ref Y, ref orientation);
 
                 element.AddRadiusBend(endData, primaryRadius, Angle.RadiansToDegrees(angle),
                                         bendPosition, BMdComponentType.ChannelBend, BMdGraphicsType.NormalElement);
