@@ -90,9 +90,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
 
             BMCursor cursor = new BMCursor();
             double posnNomZvalue = (BMdDrawingSymbol.Front == settings.SymbolType) ? -diameterOffset : diameterOffset;
-            coordinates[0] = cursor.TranslatePointByDirection(DPoint3d.Zero, BMdCursorDirection.Y_Positive, diameterOffset);
+            coordinates[0] = cursor.TranslatePointByDirection(DPoint3d.Zero, BMdCursorDirection.Z_Positive, diameterOffset);
             coordinates[1] = cursor.TranslatePointByDirection(coordinates[0], BMdCursorDirection.X_Positive, length);
-            coordinates[2] = cursor.TranslatePointByDirection(coordinates[1], BMdCursorDirection.Y_Positive, -2.0 * diameterOffset);
+            coordinates[2] = cursor.TranslatePointByDirection(coordinates[1], BMdCursorDirection.Z_Positive, -2.0 * diameterOffset);
             coordinates[3] = cursor.TranslatePointByDirection(coordinates[2], BMdCursorDirection.X_Positive, -length);
 
             for (int ii = 0; ii < 4; ++ii)
@@ -124,9 +124,9 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
             BMCursor cursor = new BMCursor();
 
             double posnNomZvalue = (BMdDrawingSymbol.Top == settings.SymbolType) ? diameterOffset : -diameterOffset;
-            coordinates[0] = cursor.TranslatePointByDirection(DPoint3d.Zero, BMdCursorDirection.Z_Positive, diameterOffset);
+            coordinates[0] = cursor.TranslatePointByDirection(DPoint3d.Zero, BMdCursorDirection.Y_Positive, diameterOffset);
             coordinates[1] = cursor.TranslatePointByDirection(coordinates[0], BMdCursorDirection.X_Positive, length);
-            coordinates[2] = cursor.TranslatePointByDirection(coordinates[1], BMdCursorDirection.Z_Positive, -2.0 * diameterOffset);
+            coordinates[2] = cursor.TranslatePointByDirection(coordinates[1], BMdCursorDirection.Y_Positive, -2.0 * diameterOffset);
             coordinates[3] = cursor.TranslatePointByDirection(coordinates[2], BMdCursorDirection.X_Positive, -length);
 
             for (int ii = 0; ii < 4; ++ii)
