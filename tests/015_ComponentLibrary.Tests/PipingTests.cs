@@ -148,13 +148,16 @@ public partial class ComponentLibraryTests
     {
         var pipe = (Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round.StraightPipe)new BMECObject(
             Piping("STRAIGHT_PIPE", "Fittings.Round.StraightPipe", 2, ("OUTSIDE_DIAMETER", 10), ("LENGTH", 100))).Component;
-        // the front one lies on the pipe's front face (Y -5) across Z, the top one on its top (Z 5) across Y
+        // the front one lies on the pipe's front face (Y -5) across Z, the top one on its top (Z 5) across Y; in wireframe their ends too
         foreach (var (view, face, at, across) in new[] { (Bentley.Building.Mechanical.Components.BMdDrawingSymbol.Front, 1, -5.0, 2), (Bentley.Building.Mechanical.Components.BMdDrawingSymbol.Top, 2, 5.0, 1) })
         {
             var symbol = pipe.CreateDrawingSymbol(new Bentley.Building.Mechanical.Components.DrawingSymbolArgs { SymbolType = view });
             var outline = Place(symbol.DrawingElements[0].Elements[0]).Points;
             Assert.All(outline, p => Assert.Equal(at, p[face], 9));
             Assert.Equal(new[] { -5.0, 5 }, outline.Select(p => System.Math.Round(p[across], 9)).Distinct().OrderBy(v => v));
+            var wireframe = pipe.CreateDrawingSymbol(new Bentley.Building.Mechanical.Components.DrawingSymbolArgs { SymbolType = view, DrawingMode = Bentley.Building.Mechanical.Components.BMdDrawingMode.Wireframe });
+            var end = Place(wireframe.DrawingElements[0].Elements[1]).Points;   // its end drawn across the same way
+            Assert.Equal(new[] { -5.0, 5 }, end.Select(p => System.Math.Round(p[across], 9)).OrderBy(v => v));
         }
     }
 

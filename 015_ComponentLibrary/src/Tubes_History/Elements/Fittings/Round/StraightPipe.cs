@@ -215,11 +215,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Fittings.Round
                         {
                             case BMdDrawingSymbol.Top:
                             case BMdDrawingSymbol.Bottom:
-                                direction = BMdCursorDirection.Z_Positive;
+                                direction = BMdCursorDirection.Y_Positive;
                                 break;
                             case BMdDrawingSymbol.Front:
                             case BMdDrawingSymbol.Rear:
-                                direction = BMdCursorDirection.Y_Positive;
+                                direction = BMdCursorDirection.Z_Positive;
                                 break;
                             default:
                                 direction = BMdCursorDirection.Z_Positive;
