@@ -45,6 +45,20 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void APrismOfUnequalSidesIsDrawnWithThoseSides()
+    {
+        foreach (var sides in new[] { new[] { 30.0, 40, 30, 40 }, new[] { 30.0, 30, 50 } })   // a rectangle; a blunt triangle (its circle's centre outside it)
+            foreach (var prism in new System.Func<System.Collections.Generic.List<Bentley.Building.Mechanical.Components.ElementHolder>>[] {
+                () => new Bentley.Building.Mechanical.ComponentLibrary.Equipment.Prism(sides, 10).Create3DElements(),
+                () => new Bentley.Building.Mechanical.ComponentLibrary.Supports.Prism(sides, 10).Create3DElements() })
+            {
+                var end = Place(prism()[0]).Points;
+                var drawn = end.Zip(end.Skip(1), (a, b) => System.Math.Round(System.Math.Sqrt(a.Zip(b, (u, v) => (u - v) * (u - v)).Sum()), 6));
+                Assert.Equal(sides.OrderBy(l => l), drawn.OrderBy(l => l));
+            }
+    }
+
+    [Fact]
     public void AnAirCooledChillerPlacesItsFlueOutletOnItsOwnPort()
     {
         GasPortClass("ROUND_GAS_PORT");

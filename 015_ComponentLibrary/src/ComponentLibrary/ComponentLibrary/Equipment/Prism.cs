@@ -129,9 +129,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
             Angle angle;
             angle = new Angle();
             angle.Radians = angleSubtended / 2.0;
+            int longest = Array.IndexOf(lengths, lengths.Max());
             for (int i = 0; i < num_sides; i++)
             {
-                angle.Radians += angleSubtended;
+                // unequal sides: each turns by the angle it subtends, the longest closing the polygon
+                angle.Radians += (regular || 0 == i) ? angleSubtended : 2.0 * Math.Asin(lengths[(i + longest) % num_sides] / (2.0 * radius));
                 if (prismatic)
                 {
                     largerNodes[i] = DPoint3d.FromCylindrical(radius, angle, -height);
@@ -163,7 +165,17 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
         {
             if (!regular)
             {
-                return 0.0;
+                // the circle through every vertex: the angles the sides subtend at its centre make a full turn
+                double longest = lengths.Max(), low = 0.0, high = Math.PI;
+                for (int i = 0; i < 60; i++)
+                {
+                    double half = (low + high) / 2.0; // half the angle the longest side subtends
+                    if (half - Math.Asin(Math.Sin(half)) + lengths.Sum(l => Math.Asin(Math.Sin(half) * (l / longest))) < Math.PI)
+                        low = half;
+                    else
+                        high = half;
+                }
+                return longest / (2.0 * Math.Sin(low));
             }
             double alpha = Math.PI / (double)num_sides;
             return this.lengths[0] / (2.0 * Math.Sin(alpha));

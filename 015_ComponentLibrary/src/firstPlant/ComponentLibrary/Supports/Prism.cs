@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Bentley.Building.Mechanical.Components;
 using Bentley.MicroStation;
 using Bentley.Geometry;
@@ -118,9 +119,11 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
             double sweepAngle = 2 * Math.PI / num_sides;
             Angle ASX = new Angle();
             ASX.Radians = sweepAngle / 2;
+            int longest = Array.IndexOf(lengths, lengths.Max());
             for (int i = 0; i < num_sides; i++)
             {
-                ASX.Radians += sweepAngle;
+                // unequal sides: each turns by the angle it subtends, the longest closing the polygon
+                ASX.Radians += (regular || i == 0) ? sweepAngle : 2 * Math.Asin(lengths[(i + longest) % num_sides] / (2 * radius));
                 if (prismatic)
                 {
                     endVertices[i] = DPoint3d.FromCylindrical(radius, ASX, -height);
@@ -153,7 +156,19 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Supports
                 return lengths[0] / (2 * Math.Sin(angle));
             }
             else
-                return 0;
+            {
+                // the circle through every vertex: the angles the sides subtend at its centre make a full turn
+                double longest = lengths.Max(), low = 0, high = Math.PI;
+                for (int i = 0; i < 60; i++)
+                {
+                    double half = (low + high) / 2; // half the angle the longest side subtends
+                    if (half - Math.Asin(Math.Sin(half)) + lengths.Sum(l => Math.Asin(Math.Sin(half) * (l / longest))) < Math.PI)
+                        low = half;
+                    else
+                        high = half;
+                }
+                return longest / (2 * Math.Sin(low));
+            }
         }
         #endregion
     }
