@@ -44,6 +44,20 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void ASegmentedCleaningElbowSetUpOnceTurnsItsMitresByTheAngleItKeeps()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        var elbow = new BMECObject(Hvac("SEGMENTED_CLEANING_ELBOW", "HvacComponents.SegmentedCleaningElbow", new[] { ("MAIN_DIAMETER", 30.0), ("RUN_DIAMETER", 30.0), ("BRANCH_DIAMETER", 26.0),
+            ("BRANCH_LENGTH", 40.0), ("ANGLE", 120.0), ("RADIUS_TO_DIAMETER", 1.0), ("RADIUS", 0.0) }, ("CLEANING_SIDE", "SIDE"), ("COMPONENT_TYPE", "")));
+        elbow.Component.Setup();                                                   // as the host's script set-up call does, alone
+        Assert.Equal(90, elbow.GetDoubleValue("ANGLE"));
+        var run = (Bentley.Building.Mechanical.Components.RoundGasPort)elbow.Component.Ports[1];
+        var centerLine = ((SegmentedCleaningElbow)elbow.Component).CreateCenterLine();
+        Assert.Equal(new[] { 30.0, 0, 30 }, new[] { run.Location.X, run.Location.Y, run.Location.Z }.Select(v => System.Math.Round(v, 9)));
+        Assert.Equal(new[] { 30.0, 0, 30 }, Place(centerLine[centerLine.Count - 2]).Points.Last().Select(v => System.Math.Round(v, 9)));   // the last mitre ends at the run port
+    }
+
+    [Fact]
     public void ARoundToOvalTakeoffSitsOnARoundDuctOfItsDiameter()
     {
         GasPortClass("ROUND_GAS_PORT");

@@ -164,10 +164,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             m_numberOfMitres = 3;
             m_offset = 0.000;
 
-            // Calculate Additional Parameters
-            m_segment_Angle = m_angle / m_numberOfMitres;
-            m_endSegment_Angle = m_segment_Angle * 0.5;
-
             // Validate Parameters
             ValidateProperties();
             string comp_type = GetPropertyAsString("COMPONENT_TYPE", false);
@@ -197,6 +193,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 m_angle = Math.Round(chord_angle + 0.005, 2);
                 _bmECObject.SetDoubleValue("ANGLE", m_angle);
             }
+
+            // Calculate Additional Parameters
+            m_segment_Angle = m_angle / m_numberOfMitres;
+            m_endSegment_Angle = m_segment_Angle * 0.5;
 
             // Setup Component Ports
             DVector3d ORIENTATION = DVector3d.FromXYZ(0, 0, 1);
