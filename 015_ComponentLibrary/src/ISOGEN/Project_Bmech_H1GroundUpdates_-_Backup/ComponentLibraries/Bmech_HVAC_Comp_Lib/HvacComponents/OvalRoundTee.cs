@@ -302,7 +302,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                                 if (m_angle != 90)
                                 {
                                     _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOTVC" + m_angle.ToString() + "-" + m_main_Width + "-" + m_main_Height + "-" +
-                                                                m_run_Width + "-" + m_run_Height + "-" + m_branch_Diameter + thickness);
+                                                                m_run_Width + "-" + m_run_Height + "-" + m_branch_Diameter);
                                     _bmECObject.SetStringValue("DESCRIPTION", "Oval tee with lateral round tap on minor axis");
                                 }
                                 else
