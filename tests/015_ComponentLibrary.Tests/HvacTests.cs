@@ -153,10 +153,10 @@ public partial class ComponentLibraryTests
         GasPortClass("OVAL_GAS_PORT");
         GasPortClass("ROUND_GAS_PORT");
         HostStandIn.Session.ActiveFile.ConfigVariables["MASTER_UNIT_UORS"] = "304.8";   // a model in feet: the Lindab catalog values apply
-        string Code(double runWidth, double runHeight)
+        string Code(double runWidth, double runHeight, string branchType = "STRAIGHT_TAP")
         {
             var tee = Hvac("OVAL_ROUND_TEE", "HvacComponents.OvalRoundTee", new[] { ("MAIN_WIDTH", 40.0), ("MAIN_HEIGHT", 30.0), ("RUN_WIDTH", runWidth), ("RUN_HEIGHT", runHeight), ("BRANCH_DIAMETER", 26.0),
-                ("LENGTH", 0.0), ("BRANCH_OFFSET", 0.0), ("BRANCH_LENGTH", 0.0), ("TAPER_LENGTH", 0.0), ("ANGLE", 45.0) }, ("BRANCH_AXIS", "MINOR"), ("BRANCH_TYPE", "STRAIGHT_TAP"), ("MANUFACTURER", ""),
+                ("LENGTH", 0.0), ("BRANCH_OFFSET", 0.0), ("BRANCH_LENGTH", 0.0), ("TAPER_LENGTH", 0.0), ("ANGLE", 45.0) }, ("BRANCH_AXIS", "MINOR"), ("BRANCH_TYPE", branchType), ("MANUFACTURER", ""),
                 ("SPECIFICATION", "lindab-singlewall"), ("COMPONENT_TYPE", "SINGLEWALL"), ("DEVICE_TYPE_CODE", ""), ("DESCRIPTION", ""));
             var activeSpec = BMECApi.Instance.CurrentSpecName;
             PlaceScript(tee, out _);
@@ -165,6 +165,7 @@ public partial class ComponentLibraryTests
         }
         Assert.Equal("FORTVC45-40-30-36-28-26", Code(36, 28));   // no wall thickness after a single wall's branch diameter, reducing
         Assert.Equal("FOTVC45-40-30-40-30-26", Code(40, 30));    // or not
+        Assert.Equal("FORTBSC-40-30-36-28-26", Code(36, 28, "BOOT_TAP"));   // a reducing tee with a boot tap coded as reducing
     }
 
     [Fact]

@@ -382,15 +382,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                             if (thickness != 0d)
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOTBSCI-" + m_main_Width + "-" + m_main_Height + "-" +
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORTBSCI-" + m_main_Width + "-" + m_main_Height + "-" +
                                                            m_run_Width + "-" + m_run_Height + "-" + m_branch_Diameter + thickness);
-                                _bmECObject.SetStringValue("DESCRIPTION", "Double wall Oval tee with round boot tap on minor axis");
+                                _bmECObject.SetStringValue("DESCRIPTION", "Double wall Oval reducing tee with round boot tap on minor axis");
                             }
                             else
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOTBSC-" + m_main_Width + "-" + m_main_Height + "-" +
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORTBSC-" + m_main_Width + "-" + m_main_Height + "-" +
                                                            m_run_Width + "-" + m_run_Height + "-" + m_branch_Diameter);
-                                _bmECObject.SetStringValue("DESCRIPTION", "Oval tee with round boot tap on minor axis");
+                                _bmECObject.SetStringValue("DESCRIPTION", "Oval reducing tee with round boot tap on minor axis");
                             }
                         }
                         else
@@ -402,15 +402,15 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                             if (thickness != 0d)
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORTBSCI-" + m_main_Width + "-" + m_main_Height + "-" +
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOTBSCI-" + m_main_Width + "-" + m_main_Height + "-" +
                                                            m_branch_Diameter + thickness);
-                                _bmECObject.SetStringValue("DESCRIPTION", "Oval reducing tee with round boot tap on minor axis");
+                                _bmECObject.SetStringValue("DESCRIPTION", "Double wall Oval tee with round boot tap on minor axis");
                             }
                             else
                             {
-                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FORTBSC-" + m_main_Width + "-" + m_main_Height + "-" +
+                                _bmECObject.SetStringValue("DEVICE_TYPE_CODE", "FOTBSC-" + m_main_Width + "-" + m_main_Height + "-" +
                                                            m_branch_Diameter);
-                                _bmECObject.SetStringValue("DESCRIPTION", "Oval reducing tee with round boot tap on minor axis");
+                                _bmECObject.SetStringValue("DESCRIPTION", "Oval tee with round boot tap on minor axis");
                             }
                         }
                         _bmECObject.SetStringValue("MANUFACTURER", "Lindab");
