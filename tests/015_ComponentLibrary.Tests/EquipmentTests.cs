@@ -93,6 +93,24 @@ public partial class ComponentLibraryTests
         Assert.Equal(-101.6, chilledIn.Location.Y, 9);   // its connection, 4 in (101.6) long, out of the front face at Y 0
         Assert.NotEmpty(added);
     }
+
+    [Fact]
+    public void ACoolingTowerMovesAConnectionOffItsControlBoxOnTheSameSide()
+    {
+        GasPortClass("ROUND_GAS_PORT");
+        var tower = new BMECObject(Hvac("HVAC_COOLING_TOWER", "Equipment.HvacCoolingTower", new[] { ("WIDTH", 100.0), ("HEIGHT", 80.0), ("LENGTH", 200.0),
+            ("NUMBER_OF_FANS", 1.0), ("FAN_DIAMETER", 30.0), ("FAN_CYLINDER_HEIGHT", 10.0), ("NUMBER_OF_INLETS", 1.0), ("INLET_DIAMETER", 10.0), ("INLET_SIDE_OFFSET", 20.0),
+            ("INLET_BOTTOM_OFFSET", 20.0), ("OUTLET_DIAMETER", 10.0), ("OUTLET_SIDE_OFFSET", 50.0), ("OUTLET_BOTTOM_OFFSET", 20.0), ("OVERFLOW_DIAMETER", 10.0),
+            ("OVERFLOW_SIDE_OFFSET", 70.0), ("OVERFLOW_BOTTOM_OFFSET", 20.0), ("DRAIN_DIAMETER", 10.0), ("DRAIN_SIDE_OFFSET", 90.0), ("DRAIN_BOTTOM_OFFSET", 20.0),
+            ("ELECTRIC_SUPPLY_DIAMETER", 4.0), ("ELECTRIC_SUPPLY_SIDE_OFFSET", 40.0), ("ELECTRIC_SUPPLY_BOTTOM_OFFSET", 70.0), ("CONTROL_WIDTH", 20.0),
+            ("CONTROL_HEIGHT", 10.0), ("CONTROL_LENGTH", 5.0), ("CONTROL_TOP_OFFSET", 5.0), ("CONTROL_SIDE_OFFSET", 30.0) },
+            ("FAN_CONNECTION_SIDE", "TOP"), ("INLET_CONNECTION_SIDE", "LEFT"), ("OUTLET_CONNECTION_SIDE", "FRONT"), ("ELECTRIC_SUPPLY_CONNECTION_SIDE", "RIGHT"),
+            ("CONTROL_CONNECTION_SIDE", "RIGHT")));
+        Assert.IsType<HvacCoolingTower>(tower.createComponentInstance());
+        tower.Component.Setup();                                                   // a first setup, as the host runs it on its own
+        Assert.True(tower.GetDoubleValue("ELECTRIC_SUPPLY_SIDE_OFFSET") > 52);      // past the box (30 to 50 along the right face) by its radius
+        Assert.True(tower.Component.Ports.Single(p => p.Name == "ELECTRIC_SUPPLY_PORT").Location.Y > 52);
+    }
 }
 
 public partial class ComponentLibraryTests

@@ -542,6 +542,25 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                 height = GetPropertyAsDouble("HEIGHT", true);
                 length = GetPropertyAsDouble("LENGTH", true);
 
+                ctrlConnectionSide = GetPropertyAsString("CONTROL_CONNECTION_SIDE", true);
+                ctrlConnectionSide = ctrlConnectionSide.ToUpper();
+                ctrlWidth = GetPropertyAsDouble("CONTROL_WIDTH", true);
+                ctrlHeight = GetPropertyAsDouble("CONTROL_HEIGHT", true);
+                ctrlLength = GetPropertyAsDouble("CONTROL_LENGTH", true);
+                ctrlTopOffset = GetPropertyAsDouble("CONTROL_TOP_OFFSET", true);
+                ctrlSideOffset = GetPropertyAsDouble("CONTROL_SIDE_OFFSET", true);
+
+                bool updateCtlProperty = validateBoxProperties(ref ctrlSideOffset, ref ctrlTopOffset,
+                                                                  ref ctrlWidth, ref ctrlHeight, ctrlConnectionSide);
+
+                if (updateCtlProperty)
+                {
+                    SetPropertyAsDouble("CONTROL_TOP_OFFSET", ctrlTopOffset, true);
+                    SetPropertyAsDouble("CONTROL_SIDE_OFFSET", ctrlSideOffset, true);
+                    SetPropertyAsDouble("CONTROL_WIDTH", ctrlWidth, true);
+                    SetPropertyAsDouble("CONTROL_HEIGHT", ctrlHeight, true);
+                }
+
                 fanConnectSide = GetPropertyAsString("FAN_CONNECTION_SIDE", true);
                 fanConnectSide = fanConnectSide.ToUpper();
 
@@ -660,25 +679,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.Equipment
                     SetPropertyAsDouble("ELECTRIC_SUPPLY_SIDE_OFFSET", eleSideOffset, true);
                     SetPropertyAsDouble("ELECTRIC_SUPPLY_BOTTOM_OFFSET", eleBottomOffset, true);
                     SetPropertyAsDouble("ELECTRIC_SUPPLY_DIAMETER", eleDia, true);
-                }
-
-                ctrlConnectionSide = GetPropertyAsString("CONTROL_CONNECTION_SIDE", true);
-                ctrlConnectionSide = ctrlConnectionSide.ToUpper();
-                ctrlWidth = GetPropertyAsDouble("CONTROL_WIDTH", true);
-                ctrlHeight = GetPropertyAsDouble("CONTROL_HEIGHT", true);
-                ctrlLength = GetPropertyAsDouble("CONTROL_LENGTH", true);
-                ctrlTopOffset = GetPropertyAsDouble("CONTROL_TOP_OFFSET", true);
-                ctrlSideOffset = GetPropertyAsDouble("CONTROL_SIDE_OFFSET", true);
-
-                bool updateCtlProperty = validateBoxProperties(ref ctrlSideOffset, ref ctrlTopOffset,
-                                                                  ref ctrlWidth, ref ctrlHeight, ctrlConnectionSide);
-
-                if (updateCtlProperty)
-                {
-                    SetPropertyAsDouble("CONTROL_TOP_OFFSET", ctrlTopOffset, true);
-                    SetPropertyAsDouble("CONTROL_SIDE_OFFSET", ctrlSideOffset, true);
-                    SetPropertyAsDouble("CONTROL_WIDTH", ctrlWidth, true);
-                    SetPropertyAsDouble("CONTROL_HEIGHT", ctrlHeight, true);
                 }
 
             }
