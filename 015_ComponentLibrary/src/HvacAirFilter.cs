@@ -70,10 +70,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             cellSymbolName = GetPropertyAsString("CELL_SYMBOL", true);
             cellNames = GetCellNamesFromSymbol(cellSymbolName, out scale);
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
-
             if (legType.Equals(""))
                 legType = "RECTANGULAR";
 
@@ -105,6 +101,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
                 }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
             }
 
         private List<ElementHolder> create3DProfile()

@@ -110,6 +110,21 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void ACellDrawnEquipmentNarrowsItsRunPortWithItsMainPortToItsBody()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        GasPortClass("ROUND_GAS_PORT");                                           // the electric supply's
+        foreach (var script in new[] { "HvacAirFilter", "HvacAxialFan", "HvacCentrifugalFan", "HvacDuctHeater", "HvacDuctCooler", "HvacHumidifier" })
+        {
+            var equipment = new BMECObject(Hvac("RUN_OF_" + script.ToUpper(), "HvacComponents." + script, new[] { ("LENGTH", 40.0), ("WIDTH", 20.0), ("HEIGHT", 10.0), ("MAIN_WIDTH", 30.0), ("MAIN_HEIGHT", 8.0), ("MAIN_DIAMETER", 0.0) },
+                ("CONNECTION_TYPE", "RECTANGULAR"), ("CELL_SYMBOL", "TOP;SIDE;FRONT"), ("TYPE", "ELECTRIC"), ("CONNECTION_SIDE", "LEFT"), ("COMPONENT_SHAPE", "")));
+            equipment.createComponentInstance().Setup();                          // a first setup, as the host runs it on its own
+            var run = Assert.IsType<Bentley.Building.Mechanical.Components.RectangularGasPort>(equipment.Component.Ports.Single(p => p.Name == "RUN_PORT"));
+            Assert.Equal(20, run.Width);                                          // as wide as the main port, narrowed to the body
+        }
+    }
+
+    [Fact]
     public void PlacingAStarGrilleDrawsItsFrameOutsideAnOutwardFlangeAndItsStarCover()
     {
         GasPortClass("RECTANGULAR_GAS_PORT");

@@ -137,10 +137,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 SetPropertyAsDouble("DRAIN_DIAMETER", m_drainDia, true);
             }
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
-
             if (legType.Equals("")) legType = "RECTANGULAR";
             SetPropertyAsString("COMPONENT_SHAPE", legType, true);
 
@@ -163,6 +159,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     mainDiameter = width;
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
             }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
 
             if (m_drainDia > length)
             {

@@ -79,10 +79,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
              cellSymbolName = GetPropertyAsString("CELL_SYMBOL", true);
              cellNames =  GetCellNamesFromSymbol(cellSymbolName, out scale);
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
-
             m_eleSupplyDia = 1.0;
 
             if (legType.Equals(""))
@@ -109,6 +105,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                     mainDiameter = width;
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
                 }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
             }
 
         private List<ElementHolder> create3DProfile()

@@ -94,9 +94,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             cellSymbolName = GetPropertyAsString("CELL_SYMBOL", true);
             cellNames = GetCellNamesFromSymbol(cellSymbolName, out scale);
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
             m_eleSupplyDia = 1.0;
             if (legType.Equals(""))
             {
@@ -126,6 +123,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
                 }
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
             }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
         }
 
         private List<ElementHolder> create3DProfile()

@@ -113,10 +113,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             m_connectBottomOffset = GetPropertyAsDouble("CONNECTION_OFFSET", true);
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
-
             m_inletDia = GetPropertyAsDouble("INLET_DIAMETER", true);
             m_outletDia = GetPropertyAsDouble("OUTLET_DIAMETER", true);
             m_eleSupplyDia = 1.0;
@@ -152,6 +148,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
             }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
 
             if (length < 0.5)   // Length must be larger than half of an inch for calculation errors
             {

@@ -97,10 +97,6 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
             m_inletLength = GetPropertyAsDouble("INLET_LENGTH", true);
             m_outletLength = GetPropertyAsDouble("OUTLET_LENGTH", true);
 
-            runDiameter = mainDiameter;
-            runHeight = mainHeight;
-            runWidth = mainWidth;
-
             // Check properties for reasonable values, and modify the property
             // values if the properties are drastically off.
             if (legType.Equals(""))
@@ -128,6 +124,10 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
                 SetPropertyAsDouble("MAIN_DIAMETER", mainDiameter, true);
             }
+
+            runDiameter = mainDiameter;
+            runHeight = mainHeight;
+            runWidth = mainWidth;
 
             if (length < 0.5)
             {
