@@ -125,6 +125,21 @@ public partial class ComponentLibraryTests
     }
 
     [Fact]
+    public void ARoundConnectionOnASquareDuctCoolerOrHumidifierIsNarrowedToTheBody()
+    {
+        GasPortClass("RECTANGULAR_GAS_PORT");
+        GasPortClass("ROUND_GAS_PORT");
+        foreach (var script in new[] { "HvacDuctCooler", "HvacHumidifier" })
+        {
+            var equipment = new BMECObject(Hvac("SQUARE_" + script.ToUpper(), "HvacComponents." + script, new[] { ("LENGTH", 40.0), ("WIDTH", 20.0), ("HEIGHT", 20.0), ("MAIN_DIAMETER", 30.0) },
+                ("CONNECTION_TYPE", "ROUND"), ("CELL_SYMBOL", "TOP;SIDE;FRONT"), ("TYPE", "COIL"), ("CONNECTION_SIDE", "LEFT"), ("COMPONENT_SHAPE", "")));
+            equipment.createComponentInstance().Setup();
+            Assert.Equal(20, equipment.GetDoubleValue("MAIN_DIAMETER"));
+            Assert.Equal(20, Assert.IsType<Bentley.Building.Mechanical.Components.RoundGasPort>(equipment.Component.Ports.Single(p => p.Name == "RUN_PORT")).Diameter);
+        }
+    }
+
+    [Fact]
     public void PlacingAStarGrilleDrawsItsFrameOutsideAnOutwardFlangeAndItsStarCover()
     {
         GasPortClass("RECTANGULAR_GAS_PORT");

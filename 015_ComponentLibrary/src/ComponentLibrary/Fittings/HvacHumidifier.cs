@@ -153,7 +153,7 @@ namespace Bentley.Building.Mechanical.ComponentLibrary.HvacComponents
 
             if ((mainDiameter > width) || (mainDiameter > height))
             {
-                if (width > height)
+                if (width >= height)
                     mainDiameter = height;
                 if (height > width)
                     mainDiameter = width;
