@@ -91,6 +91,16 @@ public class PropertyManagerTests
     }
 
     [Fact]
+    public void VolumeConverterReadsBackTheVolumeItWrites()
+    {
+        Load();
+        var converter = (ECCustomFormatTypeConverter)Activator.CreateInstance(ECPropertyPane.GetExtendedTypeInfo("Volume").TypeConverter, true);
+        var value = ModelValue(2.5);
+        Assert.Equal("2.5000", converter.ConvertToString(value, null, 0, CultureInfo.InvariantCulture, 2.5));
+        Assert.Equal(0.75, (double)converter.ConvertFromString(value, null, 0, CultureInfo.InvariantCulture, "0.75"), 6);
+    }
+
+    [Fact]
     public void TheDwgFormatStringSuppressesTheZerosSetToHide()
     {
         Load();

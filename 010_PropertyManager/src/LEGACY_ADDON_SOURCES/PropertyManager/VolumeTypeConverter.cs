@@ -34,7 +34,7 @@ namespace Bentley.Properties
             if (null == mr)
                 return null;
             double metersToUORs = mr.UORsPerMeter; //  UORsPerMeter
-            double volumeInUorsCube = CoordinateFormatter.AreaFromString(value, mr);
+            double volumeInUorsCube = CoordinateFormatter.AreaFromString(value, mr) * mr.UORsPerMasterUnit; //  square UORs of the number, times UORs per master unit
             double volumeInCubicMeters = volumeInUorsCube / (metersToUORs * metersToUORs * metersToUORs);
             UnitInitialization.Initialize();
             PropertyManager.ConvertECUnits(StandardUnits.METRE_CUBED, propVal, ref volumeInCubicMeters, false);
