@@ -87,6 +87,45 @@ public partial class MechanicalTests
         Assert.Equal("CS150", api.FindInstance(api.GetElementRef(pipe), Mdl.mdlModelRef_getActive())["SPECIFICATION"].StringValue);   // read back from the DGN
     }
 
+    // A storage tank's script (015's StorageTank) creates two nozzles; the spec A1-OPM they name gives their row.
+    [Fact]
+    public void WritingAnEquipmentsScriptNozzlesCreatesTheNozzlesItsScriptGives()
+    {
+        var schema = (Bentley.ECObjects.Schema.ECSchema)BMECInstanceManager.Instance.Schema;
+        if (null == schema.GetClass("STORAGE_TANK"))
+        {
+            var creation = new Bentley.ECObjects.Schema.ECClass("CREATION_ATTRIBUTE");
+            foreach (var p in new[] { "ASSEMBLY_NAME", "NAMESPACE", "CLASS_NAME" }) creation.Add(new Bentley.ECObjects.Schema.ECProperty(p, Bentley.ECObjects.ECObjects.StringType));
+            var attribute = creation.CreateInstance();
+            attribute["ASSEMBLY_NAME"].StringValue = "Bentley.Building.Mechanical.ComponentLibrary";
+            attribute["NAMESPACE"].StringValue = "Bentley.Building.Mechanical.ComponentLibrary.Equipment";
+            attribute["CLASS_NAME"].StringValue = "StorageTank";
+            var tankClass = new Bentley.ECObjects.Schema.ECClass("STORAGE_TANK", schema.GetClass("PLANT_BASE_OBJECT"), false);
+            tankClass.CustomAttributes.Add(attribute);
+            foreach (var p in "DIAMETER HEIGHT BASEHEIGHT BASEDIAMETER".Split(' '))
+                tankClass.Add(new Bentley.ECObjects.Schema.ECProperty(p, Bentley.ECObjects.ECObjects.DoubleType));
+            schema.AddClass(tankClass);
+            var nozzleClass = new Bentley.ECObjects.Schema.ECClass("NOZZLE", schema.GetClass("PLANT_BASE_OBJECT"), false);
+            foreach (var p in "NUMBER LENGTH SPECIFICATION NOMINAL_DIAMETER".Split(' '))
+                nozzleClass.Add(new Bentley.ECObjects.Schema.ECProperty(p, Bentley.ECObjects.ECObjects.StringType));
+            schema.AddClass(nozzleClass);
+            schema.AddClass(new Bentley.ECObjects.Schema.ECRelationshipClass("EQUIPMENT_HAS_NOZZLE"));
+        }
+        File.WriteAllText(Path.Combine(Session.ActiveFile.ConfigVariables["OPM_DIR_SPECS"], "A1-OPM"), "NOZZLE NOMINAL_DIAMETER=8 LENGTH=30\n");
+        var api = Host.Joins.MechanicalJobsJoin.Api;
+        Host.Joins.MechanicalJoin.ImportSchema();
+        var tank = BMECInstanceManager.Instance.CreateECInstance("STORAGE_TANK");
+        tank["DIAMETER"].DoubleValue = 100;
+        tank["HEIGHT"].DoubleValue = 200;
+        tank["BASEHEIGHT"].DoubleValue = 5;
+        tank["BASEDIAMETER"].DoubleValue = 110;
+        Assert.Equal(0, new BMECObject(tank).Create());   // the tank placed, then its nozzles written
+        api.WriteEquipmentScriptNozzles(tank);
+        var nozzles = Output(() => Host.Joins.DgnECPluginJoin.Query("NOZZLE")).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, nozzles.Count(l => l.StartsWith("DGNEC::")));
+        Assert.Equal(new[] { "14", "25" }, api.GetRelatedInstances(tank, "EQUIPMENT_HAS_NOZZLE").Select(n => n["NUMBER"].StringValue).OrderBy(n => n));
+    }
+
     [Fact]
     public void PortsOf016GetTheirInstanceFrom014()
     {

@@ -540,7 +540,9 @@ namespace Bentley.Building.Mechanical.Api
                 public void WriteEquipmentScriptNozzles(IECInstance equipment)
                 {
                         BMECObject bmecEquipInstance = new BMECObject(equipment);
-                        List<IECInstance> nozzles = new List<IECInstance>();
+                        // the nozzles the equipment's script creates: an IScriptNozzleHolder of the component library, which builds on this assembly and is reached by name
+                        System.Reflection.MethodInfo createNozzles = bmecEquipInstance.Component?.GetType().GetInterface("IScriptNozzleHolder")?.GetMethod("CreateNozzles");
+                        List<IECInstance> nozzles = (null != createNozzles) ? (List<IECInstance>)createNozzles.Invoke(bmecEquipInstance.Component, null) : new List<IECInstance>();
                         ChangeSet relationSet = new ChangeSet();
                         PersistenceService persistence = BMPersistenceService;
                         foreach (IECInstance nozzle in nozzles)
