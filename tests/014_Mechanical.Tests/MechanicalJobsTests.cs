@@ -90,6 +90,20 @@ public partial class MechanicalTests
         Assert.StartsWith("not connected", Output(() => MechanicalJobsJoin.Connect(b + " " + c)));   // no joint type for FLANGED to BUTT_WELD
     }
 
+    // The pipe's port relationships moved to a pipe not placed yet: the new ones cannot be written after the old were deleted.
+    [Fact]
+    public void MovingRelationshipsThatCannotBeWrittenTellsTheCaller()
+    {
+        var api = MechanicalJobsJoin.Api;
+        MechanicalJoin.ImportSchema();
+        var pipe = BMECInstanceManager.Instance.CreateECInstance("PIPE");
+        MechanicalJoin.AddPorts(pipe, 1, "PIPING_COMPONENT_HAS_PORT", new string[0][]);
+        var from = new BMECObject(pipe);
+        Assert.Equal(0, from.Create());
+        var to = new BMECObject(BMECInstanceManager.Instance.CreateECInstance("PIPE"));
+        Assert.Throws<Bentley.EC.Persistence.RelationshipEndpointNotExistException>(() => api.MoveRelationships("PIPING_COMPONENT_HAS_PORT", from, to));
+    }
+
     [Fact]
     public void AutoFittingPlacesTheElbowTheRulesGiveForTheAngle()
     {

@@ -289,6 +289,7 @@ namespace Bentley.Building.Mechanical.Api
             catch (System.Exception ex)
                 {
                 System.Diagnostics.Debug.WriteLine(ex.StackTrace);
+                throw;
                 }
 
             cs.Dispose();
