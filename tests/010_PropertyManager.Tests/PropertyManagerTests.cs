@@ -80,6 +80,16 @@ public class PropertyManagerTests
     }
 
     [Fact]
+    public void ANamedImageWithoutItsIconFormIsAddedFromItsBitmap()
+    {
+        Load();
+        var list = new Bentley.UI.Controls.WinForms.NamedImageList();
+        int index = PropertyManager.Instance.AddNamedImage(list, "Delete_24x24");   // the host's icons hold it as a bitmap only
+        Assert.Equal(0, index);
+        Assert.Equal(16, list.ImageList.Images[index].Width);
+    }
+
+    [Fact]
     public void DistanceConverterWritesAndReadsMasterUnits()
     {
         Load();

@@ -1176,8 +1176,8 @@ namespace Bentley.Properties
             icon = new MicroStation.WinForms.Icon(name, MicroStation.WinForms.IconStyle.None);
             if (null != icon)
             {
+                Image? image = (Image?)icon.GetBitmap()?.Clone();     // A copy: disposing of icon releases its bitmap.
                 icon.Dispose();
-                Image? image = icon.GetBitmap();
                 if (null != image)
                     return imageList.AddNamedImage(name, image);
             }
