@@ -87,6 +87,8 @@ public class PropertyManagerTests
         int index = PropertyManager.Instance.AddNamedImage(list, "Delete_24x24");   // the host's icons hold it as a bitmap only
         Assert.Equal(0, index);
         Assert.Equal(16, list.ImageList.Images[index].Width);
+        Assert.Equal(1, PropertyManager.Instance.AddNamedImage(list, "Delete"));   // its icon form
+        Assert.Equal(16, list.ImageList.Images[1].Width);
     }
 
     [Fact]

@@ -1168,7 +1168,7 @@ namespace Bentley.Properties
                 MicroStation.WinForms.ColorIndex.ByCell, ref size);
             if (null != icon)
             {
-                System.Drawing.Icon ?iconImage = icon.GetIcon();
+                System.Drawing.Icon ?iconImage = (System.Drawing.Icon?)icon.GetIcon()?.Clone();     // A copy: disposing of icon releases its icon.
                 icon.Dispose();     // Dispose of icon, we don't need it any more and will just end up leaking.
                 if (null != iconImage)
                     return imageList.AddNamedIcon(name, iconImage);
