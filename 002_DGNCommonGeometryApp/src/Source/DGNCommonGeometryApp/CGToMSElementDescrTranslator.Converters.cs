@@ -143,10 +143,10 @@ partial class CGToMSElementDescrTranslator
         return PointGroupMembersToMSElementDescr (points, bCell, name);
         }
 
-    // a complex chain (12) of the curves
+    // a complex chain (12) of the curves, or a cell (bCell) holding them
     private unsafe msElementDescr* CurveGroupMembersToMSElementDescr (IList<ICurve> curves, bool bCell, string name)
         {
-        msElementDescr *chain = GroupMembersToMSElementDescr (curves.Cast<IGeometry> ().ToList (), false, name);
+        msElementDescr *chain = GroupMembersToMSElementDescr (curves.Cast<IGeometry> ().ToList (), bCell, name);
         if (bCell || null == chain)
             return chain;
         msElementDescr *header = mdlElmdscr_createElement (12, null, 0);
