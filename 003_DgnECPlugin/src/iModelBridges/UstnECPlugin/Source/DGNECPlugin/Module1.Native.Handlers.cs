@@ -14,7 +14,7 @@ internal static unsafe partial class Module1
     static uint HandlerId (XAttributeHandlerId handler) { return (uint)handler.majorId << 16 | handler.minorId; }
 
     internal static void XAttributeHandle_Construct (XAttributeHandle* xAttr, IElementRef* elRef, XAttributeHandlerId handler, uint id) { Mdl.XAttributeHandle_construct (xAttr, elRef, HandlerId (handler), id); }
-    internal static void operator_valid (XAttributeIter* iter) { Mdl.XAttributeHandle_isValid (&iter->handle); }
+    internal static bool operator_valid (XAttributeIter* iter) { return Mdl.XAttributeHandle_isValid (&iter->handle); }
     internal static bool operator_not_equal (XAttributeIter* iter, XAttributeHandlerId handler, uint id) { return Mdl.XAttributeHandle_isOn (&iter->handle, HandlerId (handler), id); }
     internal static void post_increment (XAttributeHandle* xAttr) { Mdl.XAttributeHandle_next (xAttr); }
 
