@@ -61,7 +61,7 @@ namespace Bentley.MicroStation.Templates.Support
             return !(System.IO.File.Exists (path) && new System.IO.FileInfo (path).IsReadOnly) ? 1 : 0;
             }
 
-        private static unsafe int wrapper_mdlDgnFileObj_checkRights (Bentley.DgnFile* dgnFile, int rights, MessageDestination destination) { return null == dgnFile ? 1 : 0; }
+        private static unsafe int wrapper_mdlDgnFileObj_checkRights (Bentley.DgnFile* dgnFile, int rights, MessageDestination destination) { return Bentley.DgnFile.CheckRights (dgnFile, rights, destination); }
 
         private static unsafe char* wrapper_dgnFileObj_wGetName (Bentley.DgnFile* dgnFile)
             {
