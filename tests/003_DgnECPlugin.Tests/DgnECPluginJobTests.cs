@@ -163,6 +163,13 @@ namespace DgnECPlugin.Tests
             Assert.True(strategy.IsECRelationshipTargetOrdered(parts));
             Assert.False(strategy.IsECRelationshipSourceOrdered(parts));
             Assert.False(strategy.IsECRelationshipTargetOrdered(plain));
+
+            // only the relationships of a schema a relationship-persisting strategy handles are stored as ECXAttributes
+            var loose = new ECSchema("Loose", 1, 0, "l");
+            var looseParts = new ECRelationshipClass("ItemHasParts");
+            loose.AddClass(looseParts);
+            Assert.True(DgnECPersistence.IsECXRelationship(new DirectedRelationship(parts, RelatedInstanceDirection.Forward)));
+            Assert.False(DgnECPersistence.IsECXRelationship(new DirectedRelationship(looseParts, RelatedInstanceDirection.Forward)));
         }
 
         // Job 4: a relationship set keeps the element paths of its blocks by key, ordered sets also by order id.

@@ -65,7 +65,7 @@ namespace Bentley.DGNECPlugin
         /// </summary>
         public static bool IsECXRelationship (DirectedRelationship relationship)
         {
-            return null != relationship && null != relationship.RelationshipClass && null != relationship.RelationshipClass.Schema;
+            return null != relationship && null != relationship.RelationshipClass && null != ECXRelationshipsManager.GetHandler (relationship.RelationshipClass.Schema);
         }
     }
 }
